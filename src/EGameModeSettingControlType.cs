@@ -1,0 +1,9 @@
+/// <summary>
+/// Explicit values, so stored settings keep their control kind.
+/// </summary>
+public enum EGameModeSettingControlType : int
+{
+    Checkbox = 0,
+    Dropdown = 1,
+    Slider = 2
+}

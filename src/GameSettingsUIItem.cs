@@ -1,0 +1,481 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using TMPro;
+using UnityEngine;
+using UnityEngine.InputSystem.UI;
+using UnityEngine.UI;
+
+public partial class GameSettingsUIItem : MonoBehaviour
+{
+    public GameModeItem SettingsItem { get; set; }
+
+    public bool IsSelected { get; set; }
+    public bool HasFocus { get; set; }
+    public bool IsInteractable { get; set; }
+    /// <summary>
+    /// Reads the toggle state, so it reflects both player and code changes.
+    /// </summary>
+    public bool IsOverrideOn => m_overrideToggle.IsOn;
+    public EGameModeSettingControlType ControlType => SettingsItem.ControlType;
+    /// <summary>
+    /// Override counts only if the item is interactable, customization is allowed or not needed,
+    /// the toggle is on, and there is a control.
+    /// </summary>
+    public bool IsOverrideActive =>
+        IsInteractable && (_menu.GetBoardCustomizationAllowed() || !SettingsItem.MustBeCustomizable) && IsOverrideOn && ControlType != EGameModeSettingControlType.NONE;
+    /// <summary>
+    /// Compares the preset value with the item's own default using a 0.0001 tolerance to absorb
+    /// float error.
+    /// </summary>
+    public bool IsDifferentFromPreset => Mathf.Abs(GetDefaultValue(out bool _) - SettingsItem.SliderDefaultValue.Value) > 0.0001f;
+
+    [SerializeField] public MouseInteraction m_mouseInteraction;
+    [SerializeField] public TextMeshProUGUI m_label;
+    [SerializeField] public ToggleUI m_overrideToggle;
+    [SerializeField] public GameObject m_showWhenSelected;
+    [SerializeField] public GameObject[] m_sliderValueArrows;
+    [SerializeField] public GameSettingsUIItem.GraphicToTint[] m_graphicsToTint;
+
+    [Header("Settings Slider")]
+    [SerializeField] public CanvasGroup m_canvasGroupWhenInactive;
+    [SerializeField] public float m_alphaWhenInactive;
+    [SerializeField] public SliderUI m_settingsSlider;
+    [SerializeField] public RectTransform m_settingsSliderDefaultValue;
+
+    [Header("DEBUG")]
+    [SerializeField] public GameObject m_showWhenNotImplemented;
+
+    public event Action<GameSettingsUIItem> OnSelected;
+    public event Action<GameSettingsUIItem> OnDeselected;
+    public event Action<GameSettingsUIItem> OnOverridden;
+
+    public NewGameUI _menu;
+
+    public void SetItem(NewGameUI menu, GameModeItem item)
+    {
+        _menu = menu;
+        SettingsItem = item;
+
+        SetupUISlider(SettingsItem);
+        RefreshLocalization();
+    }
+
+    public void SetIsInteractable(bool isInteractable)
+    {
+        IsInteractable = isInteractable;
+        UpdateVisualState();
+    }
+
+    public void SetIsSelected(bool isSelected)
+    {
+        if (IsSelected != isSelected)
+        {
+            if (isSelected)
+                OnSelected?.Invoke(this);
+            else
+                OnDeselected?.Invoke(this);
+        }
+
+        IsSelected = isSelected;
+
+        UpdateVisualState();
+
+        if (isSelected)
+        {
+            GetComponent<MouseInteraction>().Select();
+        }
+    }
+
+    public void SetIsOverrideOn(bool isOn)
+    {
+        m_overrideToggle.IsOn = isOn;
+        UpdateVisualState();
+    }
+
+    public float GetValue()
+    {
+        float value = m_settingsSlider.GetValue();
+
+        // Rounds to one decimal, for example 2.46 becomes 2.5; Float_Float rounds to three
+        // decimals.
+        if (SettingsItem.SliderFormatOption == ESliderValueFormatOption.Int_WholeNumber_Float)
+        {
+            value *= 10f;
+            value = Mathf.Round(value);
+            value /= 10f;
+        }
+        else if (SettingsItem.SliderFormatOption == ESliderValueFormatOption.Float_Float)
+        {
+            value *= 1000f;
+            value = Mathf.Round(value);
+            value /= 1000f;
+        }
+
+        return value;
+    }
+
+    public void ResetToDefault()
+    {
+        m_settingsSlider.SetValue(GetDefaultValue(out bool r));
+        UpdateVisualState();
+    }
+
+    public void TryToggleOverrideByPlayer()
+    {
+        if (IsInteractable)
+        {
+            SetIsOverrideOn(!IsOverrideOn);
+        }
+    }
+
+    public void ControllerNavigationHorizontal(int direction)
+    {
+        if (ControlType == EGameModeSettingControlType.SliderUI)
+        {
+            m_settingsSlider.NavigateSlider(direction);
+        }
+    }
+
+    /// <summary>
+    /// Reads the value from the last board prefab of the current tab when that board has dual board
+    /// settings, and falls back to the item default with isInPreset false when there is no menu, no
+    /// tab index or no entry.
+    /// </summary>
+    public float GetDefaultValue(out bool isInPreset)
+    {
+        isInPreset = false;
+
+        if (_menu == null || _menu.currentGameModeTabIndex < 0)
+            return SettingsItem.SliderDefaultValue.Value;
+
+        var board = _menu.m_gameSettingsTabsWithBoards[_menu.currentGameModeTabIndex].prefabsList.Last();
+
+        if (board.TryGetComponent(out AbstractDualBoarModeSettings dualBoard))
+        {
+            switch (_menu.m_gameSettingsTabs[_menu.currentGameModeTabIndex])
+            {
+                case GameSettingsTab.Multiplayer:
+                    if (dualBoard.BoardSettings.TryGetValue(SettingsItem, out float val))
+                    {
+                        isInPreset = true;
+                        return val;
+                    }
+                    break;
+                case GameSettingsTab.Endless:
+                    if (dualBoard.BoardSettings.TryGetValue(SettingsItem, out float val2))
+                    {
+                        isInPreset = true;
+                        return val2;
+                    }
+                    break;
+                case GameSettingsTab.Offline:
+                    if (dualBoard.BoardSettings.TryGetValue(SettingsItem, out float val3))
+                    {
+                        isInPreset = true;
+                        return val3;
+                    }
+                    break;
+            }
+        }
+
+        return SettingsItem.SliderDefaultValue.Value;
+    }
+
+    public void RefreshLocalization()
+    {
+        m_label.text = SettingsItem.Name.ToLocalized();
+    }
+
+    public void OnOverrideToggleChanged(bool a)
+    {
+        UpdateVisualState();
+
+        OnOverridden?.Invoke(this);
+    }
+
+    public void UpdateVisualState()
+    {
+        // The toggle is greyed by interactability alone, but it only accepts clicks when board
+        // customization also allows this setting.
+        bool allowInteraction =
+            IsInteractable && (_menu.GetBoardCustomizationAllowed() || !SettingsItem.MustBeCustomizable);
+
+        // just show a completely gray checkbox if the controls are inactive
+        m_overrideToggle.m_uiComponents.ColorIsDisabled = !IsInteractable;
+        m_overrideToggle.IsInteractable = allowInteraction;
+
+        switch (SettingsItem.ControlType)
+        {
+            case EGameModeSettingControlType.Toggle:
+                if (!IsOverrideActive)
+                {
+                    GetDefaultValue(out bool isInPreset);
+                    // The preset flag from the first call is the one used below; any non-zero
+                    // default counts as on.
+                    bool b = GetDefaultValue(out bool isInPreset2) != 0.0f;
+
+                    // When the item is not interactable, the shown switch state is inverted.
+                    b = IsInteractable ? b : !b;
+                    m_settingsSlider.SetValue(b ? 1 : 0);
+
+                    // The preset tooltip is shown only while the switch matches the item default,
+                    // where a value above 0.5 counts as on.
+                    if (isInPreset && b != (SettingsItem.SliderDefaultValue > 0.5f))
+                        isInPreset = false;
+
+                    m_overrideToggle.GetComponent<MouseInteraction>().SetTooltipText(isInPreset ? MenuPreferences.Tooltip_UseSetupScreenSettings : MenuPreferences.Tooltip_KeepDefaultValue);
+                }
+                else
+                {
+                    m_overrideToggle.GetComponent<MouseInteraction>().SetTooltipText(
+                        IsSelected ? MenuPreferences.Tooltip_KeepCustomGameSettings : MenuPreferences.GetTooltip_CustomGameSettings(_menu.GetBoardCustomizationAllowed()));
+                }
+
+                if (IsInteractable)
+                {
+                    m_settingsSlider.Slider.interactable = IsOverrideActive;
+                    SlicedFilledImage[] componentsInChildren = m_settingsSlider.GetComponentsInChildren<SlicedFilledImage>();
+
+                    Color color = m_settingsSlider.Slider.interactable ? new Color(1f, 1f, 1f, 1f) : Color.grey;
+
+                    for (int i = 0; i < componentsInChildren.Length; i++)
+                    {
+                        componentsInChildren[i].color = color;
+                    }
+
+                    GameSettingsUIItem.SetSliderSwitchValueLabel(m_settingsSlider.ValueText, !IsOverrideActive ?
+                        new Color(245f / 255f, 174f / 255f, 65f / 255f, 200f / 255f) :
+                        MenuPreferences.Color_SettingsValueActive,
+                        m_sliderValueArrows);
+
+                    if (m_settingsSlider._switchOff != null)
+                    {
+                        m_settingsSlider._switchOff.color = m_settingsSlider.Slider.interactable ? MenuPreferences.Color_ControllerDefaultActive : MenuPreferences.Color_ControllerDefaultInactive;
+                    }
+                }
+
+                m_settingsSlider.IsInteractable = IsInteractable && !IsOverrideActive;
+                break;
+
+            case EGameModeSettingControlType.SliderUI:
+                // With an active override, the slider is also reset to the default here.
+                if (IsOverrideActive)
+                {
+                    m_settingsSlider.SetValue(GetDefaultValue(out bool _));
+                    m_overrideToggle.GetComponent<MouseInteraction>().SetTooltipText(
+                        IsSelected ? MenuPreferences.Tooltip_KeepCustomGameSettings : MenuPreferences.GetTooltip_CustomGameSettings(_menu.GetBoardCustomizationAllowed()));
+                }
+                else
+                {
+                    float defaultValue2 = GetDefaultValue(out bool isInPreset2);
+                    m_settingsSlider.SetValue(defaultValue2);
+
+                    // A preset that differs from the item's own default shows the keep default
+                    // tooltip.
+                    if (isInPreset2 && IsDifferentFromPreset)
+                        isInPreset2 = false;
+
+                    m_overrideToggle.GetComponent<MouseInteraction>().SetTooltipText(isInPreset2 ? MenuPreferences.Tooltip_UseSetupScreenSettings : MenuPreferences.Tooltip_KeepDefaultValue);
+                }
+
+                if (IsInteractable)
+                {
+                    m_settingsSlider.Slider.interactable = IsOverrideActive;
+                    SlicedFilledImage[] componentsInChildren2 = m_settingsSlider.GetComponentsInChildren<SlicedFilledImage>();
+
+                    Color val2 = m_settingsSlider.Slider.interactable ?
+                        Color.white : ColorLib.LightBlueWhenDisabled;
+
+                    for (int j = 0; j < componentsInChildren2.Length; j++)
+                    {
+                        componentsInChildren2[j].color = val2;
+                    }
+
+                    SetSliderSwitchValueLabel(m_settingsSlider.ValueText, IsOverrideActive ?
+                        MenuPreferences.Color_SettingsValueActive :
+                        MenuPreferences.Color_SettingsValueInActive, m_sliderValueArrows);
+
+                    if (m_settingsSlider._switchOff != null)
+                    {
+                        m_settingsSlider._switchOff.color = m_settingsSlider.Slider.interactable ? MenuPreferences.Color_ControllerDefaultActive : MenuPreferences.Color_ControllerDefaultInactive;
+                    }
+                }
+
+                m_settingsSlider.IsInteractable = IsInteractable && IsOverrideActive;
+                break;
+        }
+
+        Color defaultTextColor = ColorLib.TextColor;
+
+        if (IsSelected)
+        {
+            defaultTextColor = MenuPreferences.UISelectedColor;
+        }
+        else if (!IsInteractable && SettingsItem.ControlType == EGameModeSettingControlType.SliderUI)
+        {
+            defaultTextColor = ColorLib.LightBlueWhenDisabled;
+        }
+
+        // Rebuilt on each call; a duplicate graphic name throws, and the override text and label
+        // graphics must be in the list or the lookups throw.
+        Dictionary<string, GameSettingsUIItem.GraphicToTint> dictionary = new Dictionary<string, GameSettingsUIItem.GraphicToTint>();
+
+        for (int k = 0; k < m_graphicsToTint.Length; k++)
+        {
+            GameSettingsUIItem.GraphicToTint value = m_graphicsToTint[k];
+            dictionary.Add(value.GraphicsToTint.name, value);
+        }
+
+        GameSettingsUIItem.GraphicToTint graphicToTint = dictionary[MenuPreferences.OverrideText.name];
+
+        graphicToTint.Normal = defaultTextColor;
+        graphicToTint.Overridden = ColorLib.LightBlueWhenDisabled;
+        graphicToTint.Highlighted = MenuPreferences.UISelectedColor;
+
+        GameSettingsUIItem.GraphicToTint graphicToTint2 = dictionary[m_label.gameObject.name];
+
+        graphicToTint2.Normal = defaultTextColor;
+        graphicToTint2.Overridden = ColorLib.LightBlueWhenDisabled;
+        graphicToTint2.Highlighted = MenuPreferences.UISelectedColor;
+
+        foreach (var a in m_graphicsToTint)
+        {
+            // Selected wins; the override colour is used only when an override is active on an
+            // item that cannot be interacted with.
+            a.GraphicsToTint.color = IsSelected ?
+                a.Highlighted :
+                (IsOverrideActive && !IsInteractable ? a.Overridden : a.Normal);
+        }
+
+        if (m_showWhenNotImplemented != null)
+        {
+            m_showWhenNotImplemented.SetActive(SettingsItem.Is_NotImplemented);
+        }
+
+        // Value arrows keep the active colour unless selected, regardless of override state.
+        if (dictionary.TryGetValue("Arrow01", out var value2) && dictionary.TryGetValue("Arrow02", out var value3))
+        {
+            value2.Overridden = value2.Normal;
+            value2.GraphicsToTint.color = (IsSelected ? value2.Highlighted :
+                MenuPreferences.Color_SettingsValueActive);
+
+            value3.Overridden = value3.Normal;
+            value3.GraphicsToTint.color = (IsSelected ? value3.Highlighted :
+                MenuPreferences.Color_SettingsValueActive);
+        }
+    }
+
+    public void OnPlayerMouseEnter()
+    {
+        ProgressionLockManager.MouseToolTip.Dissable_ToolTip(SettingsItem.Name, SettingsItem.ProgressionLockedByCode);
+    }
+
+    public void OnPlayerMouseExit()
+    {
+        // Disables the tooltip canvas and passes the assignment's false result to
+        // EnableGameObject.
+        ProgressionLockManager.MouseToolTip.EnableGameObject(ProgressionLockManager.MouseToolTip.gameObject.GetComponentInChildren<Canvas>().enabled = false);
+    }
+
+    public string FormatSliderValue(float value)
+    {
+        switch (SettingsItem.SliderFormatOption)
+        {
+            case ESliderValueFormatOption.Int_WholeNumber_Float:
+                {
+                    float value2 = value * 10f;
+                    value = Mathf.Round(value2);
+                    value /= 10f;
+                    break;
+                }
+            case ESliderValueFormatOption.Float_Float:
+                {
+                    float value2 = value * 1000f;
+                    value = Mathf.Round(value2);
+                    value /= 1000f;
+                    break;
+                }
+            default:
+                break;
+        }
+
+        // The display template replaces {0} with the formatted value; when there is no template
+        // the plain value is shown.
+        return SettingsItem.SliderDisplayValueOverride.GetValueOrDefault("{0}").Replace("{0}", m_settingsSlider.ValueFormatUtils.GetString(value, SettingsItem.SliderFormatOption));
+    }
+
+    public void SetupUISlider(GameModeItem item)
+    {
+        m_settingsSlider.ValueFormatOption = item.SliderFormatOption;
+
+        switch (ControlType)
+        {
+            case EGameModeSettingControlType.SliderUI:
+            case EGameModeSettingControlType.Toggle:
+
+                // These optional fields must have values for slider and toggle items, or .Value
+                // throws.
+                m_settingsSlider.MinSliderValue = item.SliderMinValue.Value;
+                m_settingsSlider.MaxSliderValue = item.SliderMaxValue.Value;
+                m_settingsSlider.Slider.wholeNumbers = item.SliderValueOnlyWholeNumbers.Value;
+                m_settingsSlider.MinSliderDisplayValue = item.SliderMinDisplay.Value;
+                m_settingsSlider.MaxSliderDisplayValue = item.SliderMaxDisplay.Value;
+                m_settingsSlider.SliderTickLabel.enabled = item.SliderShowTickLabel.Value;
+                m_settingsSlider.SkipNavOnOtherValuesThanMinMaxDefault = item.SkipLeftRightNavAmongOtherValuesThanMinMinMidMaxDefault.Value;
+
+                if (ControlType == EGameModeSettingControlType.SliderUI)
+                {
+                    m_settingsSlider.ValueText.enabled = item.SliderShowValueText[0];
+
+                    if (item.SliderShowValueText[0])
+                    {
+                        foreach (var value in m_sliderValueArrows)
+                        {
+                            value.SetActive(item.SliderShowValueText[1]);
+                        }
+                    }
+
+                    // Places the default marker along the slider width by the min/max ratio around
+                    // its centre; for example, with min 0 it sits at the left edge, half the width
+                    // from the centre.
+                    m_settingsSliderDefaultValue.localPosition = new Vector3(m_settingsSlider.Slider.GetComponent<RectTransform>().sizeDelta.x * (m_settingsSlider.MinSliderValue / m_settingsSlider.MaxSliderValue - 0.5f), 0f, 0f);
+                }
+                else if (ControlType == EGameModeSettingControlType.Toggle)
+                {
+                    m_settingsSlider.ValueText.enabled = true;
+                    m_settingsSlider.ValueText.transform.parent.gameObject.SetActive(true);
+                    m_settingsSliderDefaultValue.gameObject.SetActive(false);
+                    // The offset is added to the value text's own RectTransform on each call, so
+                    // repeated setup moves it again.
+                    m_settingsSlider.ValueText.GetComponentInParent<RectTransform>().anchoredPosition += new Vector2(2.5f, 0);
+                    m_settingsSlider.ValueText.rectTransform.anchoredPosition = new Vector2(472, 0);
+
+                    foreach (var value2 in m_sliderValueArrows)
+                    {
+                        value2.SetActive(item.SliderShowValueText[1]);
+                    }
+
+                    m_settingsSlider._switchOff.enabled = true;
+                }
+
+                m_settingsSlider.MinSlider_Label = item.SliderLabel_Min;
+                m_settingsSlider.MaxSlider_Label = item.SliderLabel_Max;
+                m_settingsSlider.NeutralSlider_Label = item.SliderLabel_Neutral;
+
+                m_settingsSlider.LabelInit();
+
+                break;
+        }
+    }
+
+    [Serializable]
+    public struct GraphicToTint
+    {
+        public Graphic GraphicsToTint;
+        public Color Normal;
+        public Color Overridden;
+        public Color Highlighted;
+    }
+}

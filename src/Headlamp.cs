@@ -1,0 +1,62 @@
+using UnityEngine;
+
+/// <summary>
+/// Toggled headlamp that also eases its object's local rotation back toward identity every frame.
+/// </summary>
+public class Headlamp : MonoBehaviour
+{
+    [SerializeField]
+    public GameObject mainObj;
+    [SerializeField]
+    public float lerpSpeed;
+    public bool _isOn;
+    public bool isOn { get { return _isOn; } }
+
+    // Start is called at the beginning
+    public void Start()
+    {
+    }
+
+    // Update is called once per frame
+    public void Update()
+    {
+        if (mainObj != null)
+        {
+            // Multiplying by deltaTime keeps the easing rate tied to time rather than frame rate.
+            mainObj.transform.localRotation = Quaternion.Lerp(mainObj.transform.localRotation, Quaternion.identity, Time.deltaTime * lerpSpeed);
+        }
+
+        if (Input.GetKeyDown(KeyCode.V))
+        {
+            ToggleLight();
+        }
+    }
+
+    public void ToggleLight()
+    {
+        if (_isOn)
+        {
+            TurnOff();
+        }
+        else
+        {
+            TurnOn();
+        }
+    }
+
+    public void TurnOff()
+    {
+        // Turning off needs the FMODAudioSource on this object; without it this line throws before
+        // the state changes.
+        gameObject.GetComponent<FMODAudioSource>().pslParams._params.Stop();
+        _isOn = false;
+        mainObj.SetActive(false);
+    }
+
+    public void TurnOn()
+    {
+        gameObject.GetComponent<FMODAudioSource>().Play();
+        _isOn = true;
+        mainObj.SetActive(true);
+    }
+}

@@ -1,0 +1,775 @@
+using Mirror;
+using System.Collections.Generic;
+using System;
+using System.Linq;
+using UnityEngine;
+using Rewired;
+
+/// <summary>
+/// Contains a count of items a client has picked up with a left/right-click in an inventory or machine.
+/// </summary>
+[Serializable]
+public class MouseCursorBuffer
+{
+	public int type;
+	public int count;
+	public bool isActive;
+
+	public int prevCount;
+	public int prevType;
+
+	public int pendingCountChange;
+	public int desiredCountChange;
+
+	public GenericMachineInstanceRef sourceMachine;
+	public int sourceInventoryNum;
+	public int sourceSlotNum;
+
+	private float _timeSinceLastIncrementChange;
+
+	public ResourceStack uiStack => VoxelyticGameInformation.resourcesById[type];
+	public int uiCount => count;
+
+	public static MouseCursorBuffer instance => GameContext.instance.pickedUpObjectCount;
+
+	public void TryCancel()
+	{
+		// To cancel a transfer, the human must be controlling a machine.
+		if (MachineGUIManager.instance.metaContext != null)
+		{
+			sourceMachine = MachineGUIManager.instance.metaContext.sourceMachine;
+
+			NetworkUiUtility.CloseMachineUnderWatch();
+		}
+
+		// Since cancelling inventory items also restores the inventory that was affected, there's no need to reset the inventory.
+		if (isActive)
+		{
+			CmdCancel();
+		}
+	}
+
+	public void TryPickUpFromMachineSlot(GenericMachineInstanceRef targetMachine, int inventoryIndex, int slotNum, SlotTransferMode mode)
+	{
+		DebugUtility.Assert(targetMachine);
+		DebugUtility.Assert(targetMachine.machineInventories.Count() > inventoryIndex);
+		DebugUtility.Assert(targetMachine.machineInventories[inventoryIndex].Count > 0);
+		DebugUtility.Assert(targetMachine.machineInventories[inventoryIndex][slotNum] != null);
+		try
+		{
+			InitSlotAssociation(targetMachine, inventoryIndex, slotNum);
+			int amountToTransfer = mode switch
+			{
+				SlotTransferMode.WholeStack => Mathf.Min(targetMachine.machineInventories[inventoryIndex][slotNum].resourceStack.quantity, ResourceStack.MAX_ITEMS_IN_STACK),
+				SlotTransferMode.HalfStack => (int)(Mathf.Min(targetMachine.machineInventories[inventoryIndex][slotNum].resourceStack.quantity, ResourceStack.MAX_ITEMS_IN_STACK) * 0.5f),
+				SlotTransferMode.Single => 1,
+				_ => throw new ArgumentOutOfRangeException()
+			};
+			if (targetMachine.machineInventories[inventoryIndex][slotNum].resourceStack.resourceType.allowStacking == false)
+			{
+				amountToTransfer = Mathf.Min(amountToTransfer, 1);
+			}
+			DoTransferXResources(amountToTransfer, mode, targetMachine.netId, inventoryIndex, slotNum, true, targetMachine.netId == 0);
+		}
+		catch (Exception e)
+        {
+            DebugUtility.LogWarning("MouseCursorBuffer", e.Message);
+            if(MultiplayerManager.IsSinglePlayerSessionActive())
+            {
+                // steamID can be 0 in single player, in which case we don't need to emit a bug report.
+            }
+            else
+            {
+                DebugUtility.Assert(DebugUtility.IS_PC_BUILD ? PlayFabManager.instance.lobbyId.m_SteamID != 0 : true, "Client couldn't find a lobby to associate this failed pickup attempt with.", logErrorOnFail: false);
+            }
+        }
+
+	}
+
+	///<summary>
+	///Theoretically only ever invoked when this is running on the client side of a player's connection
+	///</summary>
+	public void TryPickUpFromMyInventory(int slotNum, SlotTransferMode mode)
+	{
+		DebugUtility.Assert(GetType().IsSubclassOf(typeof(NetworkBehaviour)) == false, "Invalid call to non-networked code, bailing out");
+
+		NetworkInventorySlot targetedSlot = PlayerHUDv2.instance.myPlayerInv[slotNum];
+		int amountToTransfer = mode switch
+		{
+			SlotTransferMode.WholeStack => Mathf.Min(targetedSlot.resourceStack.quantity, ResourceStack.MAX_ITEMS_IN_STACK),
+			SlotTransferMode.HalfStack => (int)(Mathf.Min(targetedSlot.resourceStack.quantity, ResourceStack.MAX_ITEMS_IN_STACK) * 0.5f),
+			SlotTransferMode.Single => 1,
+			_ => throw new ArgumentOutOfRangeException()
+		};
+		if (targetedSlot.resourceStack.resourceType.allowStacking == false)
+		{
+			amountToTransfer = 1;
+		}
+		DoTransferXResources(amountToTransfer, mode, 0, -1, slotNum, true, true);
+	}
+
+	public void TryTransferToSlot(GenericMachineInstanceRef targetMachine, int inventoryIndex, int slotNum, SlotTransferMode mode)
+	{
+		DebugUtility.Assert(targetMachine);
+		DebugUtility.Assert(targetMachine.machineInventories.Count() > inventoryIndex);
+		DebugUtility.Assert(targetMachine.machineInventories[inventoryIndex].Count > 0);
+		DebugUtility.Assert(targetMachine.machineInventories[inventoryIndex][slotNum] != null);
+		DebugUtility.Assert(isActive);
+
+		int amountToTransfer = mode switch
+		{
+			SlotTransferMode.WholeStack => Mathf.Min(count, ResourceStack.MAX_ITEMS_IN_STACK),
+			SlotTransferMode.HalfStack => (int)(Mathf.Min(count, ResourceStack.MAX_ITEMS_IN_STACK) * 0.5f),
+			SlotTransferMode.Single => 1,
+			_ => throw new ArgumentOutOfRangeException()
+		};
+		if (GameContext.instance.pickedUpObjectCount.uiStack.resourceType.allowStacking == false)
+		{
+			amountToTransfer = Mathf.Min(amountToTransfer, 1);
+		}
+
+		if (targetMachine.netId == 0)
+        {
+            DoTransferXResources(amountToTransfer, mode, targetMachine.netId, inventoryIndex, slotNum, false, true,
+                true);
+        }
+        else
+        {
+            CmdTransferResources(mode, targetMachine, inventoryIndex, slotNum);
+        }
+	}
+
+	public void TryTransferToMachine(GenericMachineInstanceRef targetMachine, SlotTransferMode mode)
+	{
+		int checkMachineInventoryID = 0;
+		if (count == 1)
+		{
+			for (int i = 0; i < targetMachine.machineInventories.Length; ++i)
+			{
+				for (int j = 0; j < targetMachine.machineInventories[i].Count; ++j)
+				{
+					if (targetMachine.machineInventories[i][j].resourceStack.resourceType == VoxelyticGameInformation.resourcesById[type])
+					{
+						checkMachineInventoryID = i;
+						TryTransferToSlot(targetMachine, i, j, mode);
+						return;
+					}
+				}
+			}
+		}
+		TryTransferToSlot(targetMachine, checkMachineInventoryID, 0, mode);
+	}
+
+	public void TryTransferToMyInventorySlot(SlotTransferMode mode, int slotNum)
+	{
+		DebugUtility.Assert(isActive);
+
+		int amountToTransfer = mode switch
+		{
+			SlotTransferMode.WholeStack => Mathf.Min(count, ResourceStack.MAX_ITEMS_IN_STACK),
+			SlotTransferMode.HalfStack => (int)(Mathf.Min(count, ResourceStack.MAX_ITEMS_IN_STACK) * 0.5f),
+			SlotTransferMode.Single => 1,
+			_ => throw new ArgumentOutOfRangeException()
+		};
+		if (isActive && uiStack.resourceType.allowStacking == false)
+		{
+			amountToTransfer = Mathf.Min(amountToTransfer, 1);
+		}
+		DoTransferXResources(amountToTransfer, mode, 0, -1, slotNum, false, true);
+	}
+
+	public void TryTransferToMyInventory(SlotTransferMode mode)
+	{
+		DebugUtility.Assert(isActive);
+
+        List<int> validInventorySlots = new();
+		for (int i = 0; i < PlayerHUDv2.instance.myPlayerInv.Count; ++i)
+        {
+            if(PlayerInventoryUiWrapper.CanUseSlot(i, count, type))
+            {
+                validInventorySlots.Add(i);
+            }
+		}
+        if(validInventorySlots.Count > 0)
+        {
+            int bestInventorySlot = PlayerHUDv2.instance.currentHotbarSelection switch
+            {
+                0 => validInventorySlots.Contains(9) 
+                    ? 9
+                    : validInventorySlots.Contains(8)
+                        ? 8
+                        : validInventorySlots.Contains(7) 
+                            ? 7
+                            : validInventorySlots.Contains(6)
+                                ? 6
+                                : validInventorySlots.Contains(5)
+                                    ? 5
+                                    : validInventorySlots.Contains(4)
+                                        ? 4
+                                        : validInventorySlots.Contains(3)
+                                            ? 3
+                                            : validInventorySlots.Contains(2)
+                                                ? 2
+                                                : validInventorySlots.Contains(0)
+                                                    ? 0
+                                                    : 1,
+                1 => validInventorySlots.Contains(0)
+                    ? 0
+                    : validInventorySlots.Contains(9) 
+                        ? 9
+                        : validInventorySlots.Contains(8)
+                            ? 8
+                            : validInventorySlots.Contains(7) 
+                                ? 7
+                                : validInventorySlots.Contains(6)
+                                ? 6
+                                    : validInventorySlots.Contains(5)
+                                        ? 5
+                                        : validInventorySlots.Contains(4)
+                                            ? 4
+                                            : validInventorySlots.Contains(3)
+                                                ? 3
+                                                : validInventorySlots.Contains(2)
+                                                    ? 2
+                                                    : 1,
+                
+                2 => validInventorySlots.Contains(1)
+                    ? 1
+                    : validInventorySlots.Contains(0)
+                        ? 0
+                        : validInventorySlots.Contains(9)
+                            ? 9
+                            : validInventorySlots.Contains(8)
+                                ? 8
+                                : validInventorySlots.Contains(7) 
+                                    ? 7
+                                    : validInventorySlots.Contains(6) ? 6
+                                        : validInventorySlots.Contains(5) ? 5
+                                        : validInventorySlots.Contains(4) ? 4
+                                        : validInventorySlots.Contains(3) ? 3
+                                        : 2,
+                
+                3 => validInventorySlots.Contains(2)
+                    ? 2
+                    : validInventorySlots.Contains(1)
+                        ? 1
+                        : validInventorySlots.Contains(0)
+                            ? 0
+                            : validInventorySlots.Contains(9)
+                                ? 9
+                                : validInventorySlots.Contains(8)
+                                    ? 8
+                                    : validInventorySlots.Contains(7) ? 7
+                                        : validInventorySlots.Contains(6) ? 6
+                                        : validInventorySlots.Contains(5) ? 5
+                                        : validInventorySlots.Contains(4) ? 4
+                                        : 3,
+                
+                4 => validInventorySlots.Contains(3)
+                    ? 3
+                    : validInventorySlots.Contains(2)
+                        ? 2
+                        : validInventorySlots.Contains(1)
+                            ? 1
+                            : validInventorySlots.Contains(0)
+                                ? 0
+                                : validInventorySlots.Contains(9)
+                                    ? 9
+                                    : validInventorySlots.Contains(8)
+                                        ? 8
+                                        : validInventorySlots.Contains(7) ? 7
+                                            : validInventorySlots.Contains(6) ? 6
+                                            : validInventorySlots.Contains(5) ? 5
+                                            : 4,
+                
+                5 => validInventorySlots.Contains(4)
+                    ? 4
+                    : validInventorySlots.Contains(3)
+                        ? 3
+                        : validInventorySlots.Contains(2)
+                            ? 2
+                            : validInventorySlots.Contains(1)
+                                ? 1
+                                : validInventorySlots.Contains(0)
+                                    ? 0
+                                    : validInventorySlots.Contains(9)
+                                        ? 9
+                                        : validInventorySlots.Contains(8)
+                                            ? 8
+                                            : validInventorySlots.Contains(7) ? 7
+                                                : validInventorySlots.Contains(6) ? 6
+                                                : 5,
+                
+                6 => validInventorySlots.Contains(5) ? 5
+                    : validInventorySlots.Contains(4)
+                        ? 4
+                        : validInventorySlots.Contains(3)
+                            ? 3
+                            : validInventorySlots.Contains(2)
+                                ? 2
+                                : validInventorySlots.Contains(1)
+                                    ? 1
+                                    : validInventorySlots.Contains(0)
+                                        ? 0
+                                        : validInventorySlots.Contains(9)
+                                            ? 9
+                                            : validInventorySlots.Contains(8)
+                                                ? 8
+                                                : validInventorySlots.Contains(7)
+                                                    ? 7
+                                                    : 6,
+                
+                7 => validInventorySlots.Contains(6)
+                    ? 6
+                    : validInventorySlots.Contains(5)
+                        ? 5
+                        : validInventorySlots.Contains(4)
+                            ? 4
+                            : validInventorySlots.Contains(3)
+                                ? 3
+                                : validInventorySlots.Contains(2)
+                                    ? 2
+                                    : validInventorySlots.Contains(1)
+                                        ? 1
+                                        : validInventorySlots.Contains(0)
+                                            ? 0
+                                            : validInventorySlots.Contains(9)
+                                                ? 9
+                                                : validInventorySlots.Contains(8)
+                                                    ? 8
+                                                    : 7,
+                
+                8 => validInventorySlots.Contains(7) ? 7
+                    : validInventorySlots.Contains(6)
+                        ? 6
+                        : validInventorySlots.Contains(5)
+                            ? 5
+                            : validInventorySlots.Contains(4)
+                                ? 4
+                                : validInventorySlots.Contains(3)
+                                    ? 3
+                                    : validInventorySlots.Contains(2)
+                                        ? 2
+                                        : validInventorySlots.Contains(1)
+                                            ? 1
+                                            : validInventorySlots.Contains(0)
+                                                ? 0
+                                                : validInventorySlots.Contains(9)
+                                                    ? 9
+                                                    : 8,
+                
+                9 => validInventorySlots.Contains(8)
+                    ? 8
+                    : validInventorySlots.Contains(7)
+                        ? 7
+                        : validInventorySlots.Contains(6)
+                            ? 6
+                            : validInventorySlots.Contains(5)
+                                ? 5
+                                : validInventorySlots.Contains(4)
+                                    ? 4
+                                    : validInventorySlots.Contains(3)
+                                        ? 3
+                                        : validInventorySlots.Contains(2)
+                                            ? 2
+                                            : validInventorySlots.Contains(1)
+                                                ? 1
+                                                : validInventorySlots.Contains(0)
+                                                    ? 0
+                                                    : 9,
+                _ => validInventorySlots[0]
+            };
+            TryTransferToMyInventorySlot(mode, bestInventorySlot);
+        }
+    }
+
+	/// <summary>
+	/// Invoked from a client a player is controlling after requesting a change in quantity to the stack
+	/// </summary>
+	/// <param name="numChanged"></param>
+	public void TryAdjustStackCount(int numChanged)
+	{
+		if (NetworkClient.isConnected)
+		{
+			CmdChangeHeldStackSize();
+		}
+		else
+		{
+			DoChangeHeldStackSize(numChanged);
+		}
+	}
+
+	public void CmdCancel()
+	{
+		DoCancel();
+	} 
+	
+	public void CmdChangeHeldStackSize()
+	{
+		DebugUtility.Print("Changing the size of the held stack by", $"{desiredCountChange}");
+		int checkDeltaChange = desiredCountChange;
+		desiredCountChange = 0;
+		DoChangeHeldStackSize(checkDeltaChange);
+	}
+
+	public void CmdTransferResources(SlotTransferMode mode, GenericMachineInstanceRef machine, int machineInventoryIndex, int targetSlotNum,
+		bool isPickup = false)
+	{
+		if (GameContext.instance.serverState == GameContext.HeadlessServerState.LocalSession)
+			DoTransferResources(mode, machine.netId, machineInventoryIndex, targetSlotNum, isPickup, isPlayerInventory: false);
+		else
+			DoTransferXResources(desiredCountChange, mode, machine.netId, machineInventoryIndex, targetSlotNum, isPickup, false, clearBuffer: false);
+	}
+
+	/// <summary>
+	/// This is called from the client that is trying to pick up or add to, or empty if holding nothing, the held resource stack
+	/// </summary>
+	public void DoCancel()
+	{
+		if (sourceMachine != null)
+		{
+			DebugUtility.Print("Canceling the transfer by", $"{(int)SlotTransferMode.CancelTransfer}");
+			bool machineTransferSuccess = sourceMachine.machineInventories[sourceInventoryNum][sourceSlotNum].UpdateQuantity(count.Absoluteized(), (int)SlotTransferMode.CancelTransfer);
+			NetworkIdentity machineActor = sourceMachine.GetComponent<NetworkIdentity>();
+			if (machineActor != null)
+			{
+				MachineInventoryDelta inventoryChange = new MachineInventoryDelta();
+				inventoryChange[sourceInventoryNum] = PooledObjectList<BulkStackModification>.GetNew();
+				inventoryChange[sourceInventoryNum].Add(new BulkStackModification() {deltaQuantity = count.Absoluteized(), inventorySlotNum = sourceSlotNum});
+				sourceMachine.UpdateClientInventories(inventoryChange);
+			}
+			DebugUtility.Assert(machineTransferSuccess);
+		}
+		DoTransferXResources(count, SlotTransferMode.CancelTransfer,0, sourceInventoryNum, sourceSlotNum, false, true, true);
+	}
+
+	public bool DoChangeHeldStackSize(int deltaCount)
+	{
+		DebugUtility.Print("Changing the size of the held stack by", $"{deltaCount}");
+		bool successfulTransfer = true;
+		GenericMachineInstanceRef machineReference = null;
+		int machineInventoryID = -1;
+		if (sourceMachine != null)
+		{
+			machineReference = sourceMachine;
+			machineInventoryID = sourceInventoryNum;
+		}
+
+		if (deltaCount == 0)
+		{
+			isActive = true;
+			return true;
+		}
+		if (isActive)
+		{
+			count += deltaCount;
+		}
+		if (count == 0)
+		{
+			isActive = false;
+		}
+
+		// Figuring out where to put the items:
+		if (sourceMachine == null)
+		{
+			successfulTransfer &= machineReference ? machineReference.machineInventories[machineInventoryID][sourceSlotNum].UpdateQuantity(deltaCount.Absoluteized(), (int)SlotTransferMode.SetFromRecipe) : true; // Always assume it doesn't modify the direction on the backend side if it's coming here, since it is meant to be used for the server's instance of it.
+		}
+		else if (isActive && (count == 0))
+		{
+			// transfer count worth of stuff from slot inventory over to your hand
+			successfulTransfer &= (deltaCount >= 0 || sourceMachine.machineInventories[sourceInventoryNum][sourceSlotNum].UpdateQuantity(count.Absoluteized(), (int)SlotTransferMode.CancelTransfer));
+		}
+		if (machineReference != null)
+		{
+			NetworkIdentity machineActor = machineReference.GetComponent<NetworkIdentity>();
+			if (machineActor != null)
+			{
+				MachineInventoryDelta inventoryChange = new MachineInventoryDelta();
+				inventoryChange[sourceInventoryNum] = PooledObjectList<BulkStackModification>.GetNew();
+				inventoryChange[sourceInventoryNum].Add(new BulkStackModification() {deltaQuantity = deltaCount, inventorySlotNum = sourceSlotNum});
+				machineReference.UpdateClientInventories(inventoryChange);
+			}
+		}
+
+		return successfulTransfer;
+	}
+
+	/// <summary>
+	/// This is called from the client that is trying to pick up or add to the held resource stack
+	/// </summary>
+	public void DoTransferResources(SlotTransferMode mode, uint machineId, int machineInventoryIndex, int targetSlotNum, bool isPickup, bool isPlayerInventory)
+	{
+		GenericMachineInstanceRef machine = NetworkIdentity.spawned[machineId].GetComponent<GenericMachineInstanceRef>();
+		var startResourceQuantity = machine?.machineInventories[machineInventoryIndex][targetSlotNum].resourceStack.quantity ?? PlayerHUDv2.instance.myPlayerInv[targetSlotNum].resourceStack.quantity;
+		int amountToTransfer = mode switch
+		{
+			SlotTransferMode.WholeStack => Mathf.Min(startResourceQuantity, ResourceStack.MAX_ITEMS_IN_STACK),
+			SlotTransferMode.HalfStack => (int)(Mathf.Min(startResourceQuantity, ResourceStack.MAX_ITEMS_IN_STACK) * 0.5f),
+			SlotTransferMode.Single => 1,
+			_ => throw new ArgumentOutOfRangeException()
+		};
+		if (isActive && count < amountToTransfer)
+		{
+			amountToTransfer = count;
+		}
+		DoTransferXResources(amountToTransfer, mode, machineId, machineInventoryIndex, targetSlotNum, isPickup, isPlayerInventory);
+	}
+
+	public void DoTransferXResources(int numToTransfer, SlotTransferMode modeContext, uint machineId, int machineInventoryIndex, int targetSlotNum, bool isPickup,
+		bool isPlayerInventory)
+	{
+		GenericMachineInstanceRef machine = NetworkIdentity.spawned.TryGetValue(machineId, out NetworkIdentity netIdentity) ? netIdentity.GetComponent<GenericMachineInstanceRef>() : null;
+        NetworkInventorySlot transferringSlot = machine?.machineInventories[machineInventoryIndex][targetSlotNum] ?? PlayerHUDv2.instance.myPlayerInv[targetSlotNum];
+		if (transferringSlot.resourceStack.resourceType.allowStacking == false)
+		{
+			numToTransfer = Mathf.Min(numToTransfer, 1);
+		}
+		DoTransferXResources(numToTransfer, modeContext, machineId, machineInventoryIndex, targetSlotNum, isPickup, isPlayerInventory, false);
+	}
+
+	public void DoTransferXResources(int numToTransfer, SlotTransferMode modeContext, uint machineId, int machineInventoryIndex, int targetSlotNum, bool isPickup, bool isPlayerInventory, bool clearBuffer)
+	{
+		DebugUtility.Print("Transfering", $"{numToTransfer} in {modeContext} mode to machine {machineId}'s inventory {machineInventoryIndex} at {targetSlotNum}");
+		GenericMachineInstanceRef machine = NetworkIdentity.spawned.TryGetValue(machineId, out NetworkIdentity netIdentity) ? netIdentity.GetComponent<GenericMachineInstanceRef>() : null;
+		InventoryWrapper playerInv = null;
+		if (isPlayerInventory)
+		{
+			string state = NetworkClient.active ? NetworkClient.localPlayer.GetComponent<PlayerGameStateNetworking>().displayedContextState : GameState.EmitReference(GameState.Wandering);
+			if (state == GameState.EmitReference(GameState.Wandering))
+			{
+				playerInv = new InventoryWrapper(PlayerHUDv2.instance.myPlayerInv);
+			}
+			else if (state == GameState.EmitReference(GameState.Crafting_Player))
+			{
+				playerInv = new InventoryWrapper(InventoryWrapper.Category.PlayerCrafting, push: (InventoryWrapper.Category pushedCategory, int numToPush, int resId) =>
+				        {
+					        if (state == GameState.EmitReference(GameState.Crafting_Player))
+					        {
+						        PlayerHUDv2.instance.playerPanelContainer.playerCrafting.fabricationSlotGrid.GetComponent<InventoryUiVisual>().DoPushAnimation();
+					        }
+					        else if (state == GameState.EmitReference(GameState.Crafting_Base))
+					        {
+						        GridController.instance.baseCraftingGrid.GetComponent<InventoryUiVisual>().DoPushAnimation();
+					        }
+				        });
+			}
+			else if (state == GameState.EmitReference(GameState.Crafting_Base))
+			{
+				playerInv = new InventoryWrapper(InventoryWrapper.Category.BaseCrafting, push: (InventoryWrapper.Category pushedCategory, int numToPush, int resId) =>
+				        {
+					        if (state == GameState.EmitReference(GameState.Crafting_Player))
+					        {
+						        PlayerHUDv2.instance.playerPanelContainer.playerCrafting.fabricationSlotGrid.GetComponent<InventoryUiVisual>().DoPushAnimation();
+					        }
+					        else if (state == GameState.EmitReference(GameState.Crafting_Base))
+					        {
+						        GridController.instance.baseCraftingGrid.GetComponent<InventoryUiVisual>().DoPushAnimation();
+					        }
+				        });
+			}
+		}
+		else
+		{
+			playerInv = machine.GetInventory(machineInventoryIndex);
+		}
+
+		PooledObjectList<BulkStackModification> machineSlotDelta = null; // We want to return this to the pool ourselves once we know if we're going to use it
+		bool successfulTransfer = true;
+		switch (modeContext)
+		{
+		case SlotTransferMode.WholeStack:
+		case SlotTransferMode.HalfStack:
+		{
+			// testing adding the held items to the machine's slot
+			// need to add numToTransfer incase the server's copy didn't match the sent over value
+			if (machine != null)
+			{
+				machineSlotDelta = PooledObjectList<BulkStackModification>.GetNew();
+				successfulTransfer &= playerInv.TransferResources(machine.machineInventories[machineInventoryIndex], numToTransfer, targetSlotNum, directionIn: !isPickup, changeOutput: machineSlotDelta);
+			}
+			if (isActive)
+			{
+				count = Mathf.Max(count - numToTransfer, 0);
+			}
+			if (count == 0)
+			{
+				isActive = false;
+			}
+			break;
+		}
+		case SlotTransferMode.Single:
+			// transfer one from mouse slot, including updating resourcestack, resource id, and isActive
+			// need to check the below incase the transfer fails, or the server's copy didn't match the sent over value
+			machineSlotDelta = PooledObjectList<BulkStackModification>.GetNew();
+			successfulTransfer &= playerInv.TransferResources(machine ? machine.machineInventories[machineInventoryIndex] : PlayerHUDv2.instance.myPlayerInv, 1,
+				targetSlotNum, directionIn: !isPickup, changeOutput: machineSlotDelta);
+			
+			if (isActive)
+			{
+				count = Mathf.Max(count - 1, 0);
+			}
+
+			if (count == 0)
+			{
+				isActive = false;
+			}
+			break;
+		case SlotTransferMode.SetFromRecipe:
+		{
+			// fired from recipe selection process, which handles removing items from the machine slot and updating the mouse slot / input slots accordingly
+			int recipeType = type;
+			Clear();
+			type = recipeType;
+			count = numToTransfer;
+			isActive = true;
+			break;
+		}
+		case SlotTransferMode.ConsumeFromMachine:
+			{
+				machineSlotDelta = PooledObjectList<BulkStackModification>.GetNew();
+				successfulTransfer &= machine.machineInventories[machineInventoryIndex].TransferResources(playerInv, numToTransfer, targetSlotNum, directionIn: !isPickup, changeOutput: machineSlotDelta);
+				break;
+			}
+		case SlotTransferMode.CancelTransfer:
+		{
+			// reset the player and machine inventory to what they were before transferring started
+			if (!isPickup && machine != null)
+			{
+				machineSlotDelta = PooledObjectList<BulkStackModification>.GetNew();
+				successfulTransfer &= playerInv.TransferResources(machine.machineInventories[machineInventoryIndex], numToTransfer, targetSlotNum, directionIn: true, changeOutput: machineSlotDelta);
+			}
+			Clear();
+			break;
+		} 
+        default:
+            throw new ArgumentOutOfRangeException();
+        }
+
+		DebugUtility.Assert(successfulTransfer);
+		if (machine != null)
+		{
+			if (isPlayerInventory)
+			{
+				NetworkedPlayer.DisplayInventory(playerInv, true);
+			}
+
+			if (machineSlotDelta.IsNotEmpty())
+			{
+				
+				MachineInventoryDelta machineDelta = new MachineInventoryDelta
+				{
+					[machineInventoryIndex] = machineSlotDelta
+				};
+				machine.UpdateClientInventories(machineDelta);
+				machineSlotDelta.ReturnToPool();
+			}
+			else
+			{
+				machineSlotDelta.ReturnToPool();
+			}
+		}
+		
+		// If the server didn't correctly resolve the transfer
+		if (!successfulTransfer || clearBuffer)
+		{
+			// If we're trying to push back an item that the player can't pick back up
+			if (PlayerHUDv2.instance.GetMyInventoryCount(type) == 0)
+			{
+				// Just make the items disappear - doesn't make much sense to return it to the player forcefully
+				_timeSinceLastIncrementChange = 0.0f;
+			}
+			else
+			{
+				// Do a refund
+				count = uiStack.resourceType.allowStacking ? PlayerHUDv2.instance.GetMyInventoryCount(type) : count;
+				successfulTransfer &= playerInv.TransferResources(machine ? machine.machineInventories[machineInventoryIndex] : PlayerHUDv2.instance.myPlayerInv, uiCount,
+					targetSlotNum, directionIn: isPickup);
+			}
+			Clear();
+			ResourceSelectionManager manager = GridController.instance.GetMyPlayerInvManager();
+			if (manager != null)
+			{
+				manager.DisplayInventory();
+			}
+		}
+	}
+
+	public void InitSlotAssociation(GenericMachineInstanceRef newSourceMachine, int newSourceInventoryNum, int newSourceSlotNum)
+	{
+		sourceMachine = newSourceMachine;
+		sourceInventoryNum = newSourceInventoryNum;
+		sourceSlotNum = newSourceSlotNum;
+	}
+
+	public void InitStack(NetworkInventorySlot slot)
+	{
+		Clear();
+		if (slot.resourceStack.isEmpty)
+			return;
+		type = slot.resourceStack.resourceType.resourceID;
+		count = slot.resourceStack.quantity;
+		isActive = true;
+	}
+
+	public void Update()
+	{
+		if (GameContext.instance != null)
+		{
+			if (GameContext.instance.confirmDangerActive != null || GameContext.instance.activityLevel >= GameContext.ActivityLevel.EarlyGUI ||
+			    PauseMenu.paused || MachineGUIManager.instance.metaContext == null || !MachineGUIManager.instance.metaContext.connected)
+			{
+				TryCancel();
+			}
+		}
+	}
+
+	public int GetNumAvailableToPickUp()
+	{
+		return uiStack == null ? 0 : uiStack.resourceType.allowStacking ? uiStack.quantity.AtMost(ResourceStack.MAX_ITEMS_IN_STACK) : uiStack.quantity.AtMost(1);
+	}
+
+	public void HandleCountChange(int newCount, bool playerInitiated)
+	{
+		if (isActive == false)
+			return;
+		if (playerInitiated == false)
+		{
+			desiredCountChange = newCount - count;
+			return;
+		}
+		float multiplier = newCount - count;
+		newCount = Mathf.Clamp(newCount, 0, uiStack.resourceType.allowStacking ? ResourceStack.MAX_ITEMS_IN_STACK : 1);
+		if (count < newCount) // if we're increasing the number
+		{
+			HUDSoundUI.PlayIncrementAffirm();
+		}
+		else
+		{
+			HUDSoundUI.PlayDecrementAffirm();
+		}
+		int countDelta = newCount - count;
+		desiredCountChange = ReInput.players.GetPlayer(0).GetButton(RewiredConsts.Action.SlotModificationModifier) ? countDelta * 10 : countDelta;
+
+		_timeSinceLastIncrementChange = Mathf.Clamp(_timeSinceLastIncrementChange / (multiplier * multiplier), 0.1f, 0.2f);
+		if (_timeSinceLastIncrementChange == 0.1f)
+		{
+			InteractPromptUI.instance.maxPromptOverride = new InteractPromptUI.PromptOverride(true, "Yeah, I got it! I got it.", "[AAAAAAAAAAAAA]", ColorScheme.instance.sixth1, 1.0f);
+		}
+	}
+
+	public void Clear()
+	{
+		type = 0;
+		count = 0;
+
+		prevType = 0;
+		prevCount = 0;
+
+		sourceMachine = null;
+
+		sourceSlotNum = 0;
+		sourceInventoryNum = -1;
+
+		isActive = false;
+	}
+}

@@ -1,0 +1,241 @@
+using Mirror;
+using Rewired;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography;
+using Unity.Mathematics;
+using UnityEngine;
+using static AsteroidsInfo;
+using Random = System.Random;
+
+public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
+  {
+    public void OnAsteroidHitPlayer(int asteroidIndex, uint playerNetId)
+    {
+      RemoveAsteroid(asteroidIndex, EAsteroidKillType.HitPlayer, playerNetId);
+    }
+
+    public void OnAsteroidHitNexus(int asteroidIndex)
+    {
+      ChangeNexusHealth(-1);
+      RemoveAsteroid(asteroidIndex, EAsteroidKillType.HitNexus, 0);
+    }
+
+    public void OnAsteroidDestroyedByShot(MultiplayerGameState gameState, ShootInfo shotInfo, int asteroidIndex)
+    {
+      // A hit destroys every asteroid within 20 units of the hit asteroid, and that includes the
+      // hit asteroid itself.
+      DestroyAllAsteroidsAround(_asteroids[asteroidIndex].Instance.transform.position, 20, shotInfo.ShootingPlayer.PlayerNetId);
+    }
+
+    public void DestroyAllAsteroidsAround(Vector3 position, float radius, uint playerToAttributeTo)
+    {
+      for (int i = 0; i < _asteroids.Length; ++i)
+      {
+        if (!_asteroids[i].Active)
+          break;
+
+        if ((_asteroids[i].Instance.transform.position - position).sqrMagnitude > radius * radius)
+          continue;
+
+        DestroyAsteroid(i, EAsteroidKillType.DestroyedByAnotherAsteroid, _asteroids[i].Instance.transform.position, playerToAttributeTo);
+        // RemoveAsteroid shifts later entries down one slot, so the same index is checked again.
+        --i;
+      }
+    }
+
+    public void DestroyAsteroid(int asteroidIndex, EAsteroidKillType asteroidKillType, uint playerToAttributeTo)
+    {
+      DestroyAsteroid(asteroidIndex, asteroidKillType, _asteroids[asteroidIndex].Instance.transform.position, playerToAttributeTo);
+    }
+    public void DestroyAsteroid(int asteroidIndex, EAsteroidKillType asteroidKillType, Vector3 asteroidPositionWhenDestroyed, uint playerToAttributeTo)
+    {
+      if (!_asteroids[asteroidIndex].Active)
+        return;
+
+      if (_asteroids[asteroidIndex].AsteroidDefinition.SpawnAfterDeath.Count > 0)
+      {
+        List<Vector3> randomSpawnSpread = new()
+        {
+          Vector3.zero
+        };
+
+        // Builds one offset per asteroid spawned at a minimum, with the first at the death point.
+        // The delegate indexes this list by the running asteroid count, not by its own place here.
+        for (int i = 1; i < _asteroids[asteroidIndex].AsteroidDefinition.SpawnAfterDeath.Sum((setting) => setting.AutoSpawnNumberMin); ++i)
+        {
+          randomSpawnSpread.Add(UnityEngine.Random.insideUnitSphere * 50);
+        }
+
+        foreach (AsteroidDefinition.AutoSpawnSetting subAsteroidSettings in _asteroids[asteroidIndex].AsteroidDefinition.SpawnAfterDeath)
+        {
+          Host_SendSpawnAsteroidNetworkAction(subAsteroidSettings.TypesToSpawn, (int index, ref AsteroidSpawnInfo spawnInfo) =>
+          {
+            spawnInfo.StartTime = Settings.Time;
+            spawnInfo.Position = asteroidPositionWhenDestroyed + randomSpawnSpread[index];
+          });
+
+          int i = 0;
+
+          while (i < subAsteroidSettings.AutoSpawnNumberMin)
+          {
+            Host_SendSpawnAsteroidNetworkAction(subAsteroidSettings.TypesToSpawn, (int index, ref AsteroidSpawnInfo spawnInfo) =>
+            {
+              spawnInfo.StartTime = Settings.Time;
+              spawnInfo.RotationDirection = Quaternion.Euler(new(subAsteroidSettings.HorizontalRange.RandomRange(_random), subAsteroidSettings.VerticalRange.RandomRange(_random), 0));
+              spawnInfo.LinearSpeed = subAsteroidSettings.LinearSpeed.RandomRange(_random);
+            });
+
+            ++i;
+          }
+        }
+      }
+
+      RemoveAsteroid(asteroidIndex, asteroidKillType, asteroidPositionWhenDestroyed, playerToAttributeTo);
+    }
+    public void RemoveAsteroid(int asteroidIndex, EAsteroidKillType asteroidKillType, uint playerToAttributeTo)
+    {
+      RemoveAsteroid(asteroidIndex, asteroidKillType, _asteroids[asteroidIndex].Instance.transform.position, playerToAttributeTo);
+    }
+
+    /// <summary>
+    /// Records the removal for clients, destroys the object, then closes the gap so the live
+    /// entries stay packed at the front.
+    /// </summary>
+    public void RemoveAsteroid(int asteroidIndex, EAsteroidKillType asteroidKillType, Vector3 asteroidPositionWhenDestroyed, uint playerToAttributeTo)
+    {
+      if (!_asteroids[asteroidIndex].Active)
+        return;
+
+      _runtimeState.removedAsteroids.Add(new()
+      {
+        Id = _asteroids[asteroidIndex].Id,
+        PlayerID = playerToAttributeTo,
+        KillType = asteroidKillType,
+        Position = asteroidPositionWhenDestroyed,
+      });
+
+      MultiplayerGame.instance.gameState.customGameState = JsonUtility.ToJson(_runtimeState);
+      MultiplayerGame.instance.gameState.SetDirty();
+
+      UnityEngine.Object.Destroy(_asteroids[asteroidIndex].Instance);
+
+      if (_asteroids[asteroidIndex].IsWaveAsteroid)
+        _currentAsteroidsCount--;
+
+      _asteroids[asteroidIndex] = new();
+
+      for (int i = asteroidIndex; i < _asteroids.Length - 1; i++)
+      {
+        if (!_asteroids[i + 1].Active)
+          break;
+
+        _asteroids[i] = _asteroids[i + 1];
+        _asteroids[i + 1] = new();
+      }
+
+      _asteroids[^1] = new();
+    }
+
+    public void ClearAllAsteroids()
+    {
+      for (int i = 0; i < _asteroids.Length; i++)
+      {
+        if (_asteroids[i].Active)
+        {
+          UnityEngine.Object.Destroy(_asteroids[i].Instance);
+          _asteroids[i] = new();
+        }
+        else
+          break;
+      }
+    }
+
+    public void ChangeNexusHealth(int change)
+    {
+      // Health is kept between 0 and MaximumNexusHealth; the game ends in Update when it reaches
+      // 0.
+      _runtimeState.nexusHealth = Mathf.Clamp(_runtimeState.nexusHealth + change, 0, Settings.MaximumNexusHealth);
+    }
+
+    public int GetPointsScaledToLoop(int points)
+    {
+      return (int)(points * LoopPointsMultiplier);
+    }
+
+    /// <summary>
+    /// Randomly picks N nexuses to target
+    /// </summary>
+    public void PickRandomNexusesForWave(int randomSeed)
+    {
+      _waveNexuseIds.Clear();
+      _nexusBoundsToInstanceId.Clear();
+
+      // Only seeds this local generator; the nexus picks themselves draw from _random.
+      Random random = new(randomSeed);
+
+      // 1. Pick N Nexuses
+      for (int i = 0; i < CurrentWave.NexusesToSpawnCount; ++i)
+      {
+        ref NexusInstance nexusInstance = ref GetRandomNexusInstanceRef();
+
+        // 2. Collect their renderer/collider bounds for future bound check
+        Bounds bounds = nexusInstance.NexusInfo.NexusRenderer.localBounds;
+        // The bounds are grown by 10% so that intersection checks catch near misses.
+        bounds.size *= 1.1f;
+        _nexusBoundsToInstanceId[nexusInstance.Id] = bounds;
+
+        // 3. Register all nexuses to an array, that will be used by the method below
+        _waveNexuseIds.Add(nexusInstance.Id);
+      }
+    }
+
+    public ref NexusInstance GetRandomNexusInstanceRef()
+    {
+      while (true)
+      {
+        // Draws from nexus ids just above the service base id, up to half the maximum player
+        // count. This loops forever until it finds a nexus with a claimed pad whose player has a
+        // nexus and which is not empty.
+        uint nexusId = (uint)_random.Next((int)NexusesService.nexusId + 1, (int)(NexusesService.nexusId + MultiplayerGame.instance.gameState.MaximumPlayersCount / 2));
+
+        if (!NexusesService.TryGetNexus(nexusId, out uint _))
+        {
+          continue;
+        }
+
+        ref NexusInstance nexusInstance = ref NexusesService.GetNexusRef(nexusId);
+
+        if (nexusInstance.PlayerHarborPosition.guid.Equals(default))
+        {
+          continue;
+        }
+
+        if (!MultiplayerGame.instance.gameState.TryFindPlayer(nexusInstance.PlayerHarborPosition.guid, out MultiplayerPlayerDivingPad match))
+        {
+          continue;
+        }
+
+        if (match.networkPlayer.nexusInstanceRef.IsUnset)
+        {
+          continue;
+        }
+
+        if (nexusInstance.IsEmpty)
+        {
+          continue;
+        }
+
+        return ref nexusInstance;
+      }
+    }
+
+    public void RegisterAsteroid(AsteroidDefinition asteroidDefinition)
+    {
+      if (_asteroidsPerTypeCountInWave.TryAdd(asteroidDefinition.RuntimeData.UniqueId, 1))
+        return;
+
+      _asteroidsPerTypeCountInWave[asteroidDefinition.RuntimeData.UniqueId]++;
+    }
+  }

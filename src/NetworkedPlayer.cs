@@ -1,0 +1,848 @@
+using Mirror;
+using Rewired;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+
+public class MachineInventoryChange : Dictionary<int, List<NetworkInventorySlot>>
+{
+    public void Add(MachineInventoryChange other)
+    {
+        foreach (var (machineNetId, machineSlotEvents) in other)
+        {
+            if (ContainsKey(machineNetId))
+            {
+                this[machineNetId].AddRange(machineSlotEvents);
+            }
+            else
+            {
+                this[machineNetId] = machineSlotEvents;
+            }
+        }
+    }
+
+    public void Remove(MachineInventoryChange other)
+    {
+        foreach (var (machineNetId, machineSlotEvents) in other)
+        {
+            DebugUtility.AssertKeyForStd(machineNetId, nameof(MachineInventoryChange), nameof(Remove), this);
+            foreach (NetworkInventorySlot otherSlot in machineSlotEvents)
+            {
+                int mySlotEventIndex = this[machineNetId].FindIndex((slot) => slot.Equals(otherSlot));
+                DebugUtility.AssertNotInGame(mySlotEventIndex >= 0, "When trying to remove a machine slot event from another, Could not find matching event: " +  otherSlot);
+                this[machineNetId].RemoveAt(mySlotEventIndex);
+            }
+        }
+    }
+
+    public bool IsEmpty()
+    {
+        if (Count == 0)
+        {
+            return true;
+        }
+
+        bool result = true;
+        foreach (var (machineId, machineSlotEvents) in this)
+        {
+            DebugUtility.AssertKeyForStd(machineId,nameof(MachineInventoryChange),nameof(IsEmpty), this);
+            result = result && (machineSlotEvents.Count == 0);
+
+            if (result == false)
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+}
+
+public class MouseBufferChange
+{
+    public int resID;
+    public int deltaQuantity;
+
+    public void Add(MouseBufferChange other)
+    {
+        // Fold into our own stack
+        if (other.resID == resID)
+            deltaQuantity += other.deltaQuantity;
+        // Assume that if this is a different item, we want to replace it entirely
+        else
+        {
+            resID = other.resID;
+            deltaQuantity = other.deltaQuantity;
+        }
+    }
+
+    public void Remove(MouseBufferChange other)
+    {
+        // Fold into our own stack
+        if (other.resID == resID)
+            deltaQuantity -= other.deltaQuantity;
+        // Just set our initial item
+        else
+        {
+            resID = other.resID;
+            deltaQuantity = -other.deltaQuantity;
+        }
+    }
+}
+
+public class NetworkedPlayer : NetworkBehaviour
+{
+    // __INIT__
+
+    public const string PLAYER_JOINED_GAME_MESSAGE = "{0} has Joined the Game";
+    public const string PLAYER_LEFT_GAME_MESSAGE = "{0} has Left the Game";
+    [SyncVar(hook = nameof(UpdateNetworkID))]
+    public string NetworkID;
+    [SyncVar(hook = nameof(UpdateUsageStatus))]
+    public int toolUsageStatus = 0;
+    public int _toolUsageStatus;
+    [SyncVar(hook = nameof(UpdateTargetPosition))]
+    public Vector3 toolTargetPos = Vector3.zero;
+    public Vector3 _toolTargetPos;
+    [SyncVar(hook = nameof(UpdateToolbarItem))]
+    public int toolID = 7;
+    public int _toolID;
+
+    [SyncVar]
+    public EMultiplayerTeam _preferredMultiplayerTeam;
+
+    public bool finishedLoading = false;
+
+    public bool IsReadyToStartMultiplayerGame => finishedLoading;
+
+    public PlatformUserId playerID;
+    public NetworkedThirdPerson display;
+    public NetworkConnection connection;
+
+    public readonly SyncDictionary<int, NetworkInventorySlot> networkedInventory = new();
+
+    public ServerInventory serverInventory;
+    public PlayerCrafting serverCrafting;
+
+    public NetworkInventorySlot mouseBuffer;
+    public bool flagForInvRefresh = false;
+
+    public SaveState.ToolbarSettingsData toolbarSettings = new();
+
+    public Dictionary<string, NetworkAction> pendingActions = new Dictionary<string, NetworkAction>();
+
+    public Dictionary<uint, MachineInventoryChange> pendingMachineInventory = new Dictionary<uint, MachineInventoryChange>();
+    public List<NetworkInventorySlot> pendingPlayerInventory = new List<NetworkInventorySlot>();
+    public MouseBufferChange pendingMouseBuffer;
+
+    public void UpdateUsageStatus(int oldValue, int newValue)
+    {
+        DebugUtility.Print("Usage from Server:", $"{newValue}");
+        if (!isLocalPlayer || !isServer)
+            _toolUsageStatus = newValue;
+    }
+
+    public void UpdateTargetPosition(Vector3 oldValue, Vector3 newValue)
+    {
+        if (!isLocalPlayer || !isServer)
+            _toolTargetPos = newValue;
+    }
+
+    public void UpdateToolbarItem(int oldValue, int newValue)
+    {
+        if (!isLocalPlayer || !isServer)
+            _toolID = newValue;
+    }
+
+	public EMultiplayerTeam preferredMultiplayerTeam => _preferredMultiplayerTeam;
+
+    public bool FinishedLoading => finishedLoading;
+    // __PUBLIC_METHODS__
+
+    public void Awake()
+    {
+    }
+
+    public override void OnStartClient()
+    {
+        base.OnStartClient();
+        DebugUtility.Print("Client Joined Server:", $"{gameObject.GetDebugName()}");
+
+        display.netId = netId;
+
+        if (!isLocalPlayer)
+        {
+            _toolUsageStatus = toolUsageStatus;
+            _toolTargetPos = toolTargetPos;
+            _toolID = toolID;
+            VFXController.instance.Trigger("generic_item_pickup", transform.position);
+        }
+    }
+
+    public override void OnStartLocalPlayer()
+    {
+        base.OnStartLocalPlayer();
+
+        DebugUtility.Print("Local Player Singleton Created", $"{netId}");
+        LocalPlayer.instance = this;
+        RequestInitialSaveData();
+        UpdateToolbarIndex(PlayerHUDv2.instance.currentHotbarSelection);
+        UpdateToolbarSettings(GameContext.instance.fileData.playerSaveInfo.toolbarData);
+        if (GameContext.instance.serverState == GameContext.HeadlessServerState.Dedicated)
+        {
+            if (ReInput.players.GetPlayer(0).GetButton(RewiredConsts.Action.Sprint))
+            {
+                ArchipelagoMultiplayerModule.instance.AddPlayerAsTeam(EMultiplayerTeam.RED, netId, true);
+            }
+            else if (ReInput.players.GetPlayer(0).GetButton(RewiredConsts.Action.SprintModifier))
+            {
+                ArchipelagoMultiplayerModule.instance.AddPlayerAsTeam(EMultiplayerTeam.GREEN, netId, true);
+            }
+            SetPreferredMultiplayerTeamOnHost(preferredMultiplayerTeam);
+        }
+
+        if (GameContext.instance.serverState == GameContext.HeadlessServerState.PublishedDedicated)
+        {
+            SetPreferredMultiplayerTeamOnHost(ArchipelagoMultiplayerModule.GetPreferredMultiplayerTeam());
+        }
+        else
+        {
+            SetPreferredMultiplayerTeam(ArchipelagoMultiplayerModule.GetPreferredMultiplayerTeam());
+        }
+
+        if (GameContext.instance.localServer != null)
+        {
+            try
+            {
+                GameContext.instance.localServer.originTransform.position =
+                    GameContext.instance.localPlayerInstigator.transform.position;
+            }
+            catch (Exception)
+            {
+            }
+        }
+        
+    }
+
+    public override void OnStartServer()
+    {
+        base.OnStartServer();
+    }
+    
+    public override void OnStopAuthority()
+    {
+        Destroy(display.gameObject);
+        base.OnStopAuthority();
+    }
+
+    public override void OnStopClient()
+    {
+        base.OnStopClient();
+    }
+
+    public override void OnStopServer()
+    {
+        base.OnStopServer();
+    }
+
+    public void UpdateNetworkID(string oldValue, string newValue)
+    {
+        NetworkID = newValue;
+    }
+
+    [Command(requiresAuthority = false)]
+    public void UpdateToolbarSettings(SaveState.ToolbarSettingsData toolbar)
+    {
+        toolbarSettings = toolbar;
+    }
+
+    [Command(requiresAuthority = false)]
+    public void UpdateToolbarSelection(int selectedIndex)
+    {
+        PlayerHUDv2.instance.currentHotbarSelection = selectedIndex;
+    }
+
+    [Command(requiresAuthority = false)]
+    public void UpdateToolbarIndex(int selectedIndex)
+    {
+        PlayerHUDv2.instance.currentHotbarSelection = selectedIndex;
+    }
+
+    [Command(requiresAuthority = false)]
+    public void RequestInitialSaveData(NetworkConnectionToClient sender = null)
+    {
+        StartCoroutine(SendSaveString(sender));
+    }
+
+    [Command(requiresAuthority = false)]
+    public void UpdateEquipment(int resourceID, Vector3 targetPos, int usageStatus)
+    {
+        _toolID = resourceID;
+        _toolTargetPos = targetPos;
+        _toolUsageStatus = usageStatus;
+    }
+
+    public void SetPreferredMultiplayerTeam(EMultiplayerTeam team)
+    {
+        MultiplayerPlayerList.GetPreferredMultiplayerTeam = team;
+        SetPreferredMultiplayerTeamOnHost(team);
+    }
+
+    [Command]
+    public void SetPreferredMultiplayerTeamOnHost(EMultiplayerTeam team)
+    {
+        ArchipelagoMultiplayerModule.instance.AddPlayerAsTeam(team, netId);
+    }
+
+    public IEnumerator SendSaveString(NetworkConnectionToClient sender)
+    {
+        const int CHUNK_SIZE = 4096;
+        string saveString = SaveState.SerializeObject(LoadOrCreateSaveFile()) ?? string.Empty;
+        int numTotal = Mathf.Max(1, (saveString.Length + CHUNK_SIZE - 1) / CHUNK_SIZE);
+        for (int i = 0; i < numTotal; ++i)
+        {
+            int start = i * CHUNK_SIZE;
+            string partialData = start < saveString.Length
+                ? saveString.Substring(start, Mathf.Min(CHUNK_SIZE, saveString.Length - start))
+                : string.Empty;
+            LoadInitialSaveDataFromServer(sender, partialData, i, numTotal);
+            yield return null;
+        }
+    }
+    
+    [TargetRpc]
+    public void LoadInitialSaveDataFromServer(NetworkConnection connection, string partialData, int index, int numTotal)
+    {
+        StringBuilder accumulatedData = new StringBuilder(serverInventory.loadSaveBuffer);
+        accumulatedData.Append(partialData);
+        serverInventory.loadSaveBuffer = accumulatedData.ToString();
+
+        if (index.Mod(numTotal) >= numTotal - 1)
+        {
+            SaveState.PlayerSaveInfo incomingSaveData = SaveState.DeserializeObject<SaveState.PlayerSaveInfo>(serverInventory.loadSaveBuffer);
+
+            serverInventory.loadSaveBuffer = string.Empty;
+            LoadInventoryFromSave(incomingSaveData);
+        }
+    }
+
+    public void SetPlayerFinishedLoading()
+    {
+        DebugUtility.Print("Player", $"{gameObject.GetDebugName()} finished identifying");
+        finishedLoading = true;
+    }
+
+	public static void DisplayInventory(InventoryWrapper inv, bool delta)
+	{
+		if (inv.category == InventoryWrapper.Category.PlayerInventory)
+		{
+			DisplayInventory(inv.slots, delta);
+		}
+		else
+		{
+			var category = inv.category;
+			var craftingCategory = inv.craftingCategory;
+			var machineInstance = inv.machineInstance;
+			if (category == InventoryWrapper.Category.ExternalMachine)
+			{
+				craftingCategory = machineInstance.structureReference.representedStructure.craftingCategory.type switch
+				{
+					RecipeLocationCategory.Type.BaseCrafting => InventoryWrapper.Category.BaseCrafting,
+					RecipeLocationCategory.Type.WristCrafting => InventoryWrapper.Category.PlayerExternalCrafting,
+					RecipeLocationCategory.Type.NotCraftable => InventoryWrapper.Category.ExternalMachine,
+					_ => InventoryWrapper.Category.None
+				};
+			}
+
+            ResourceSelectionManager manager = GameContext.instance.localPlayerInstigator.localPlayerClient.GetCraftingSelectionMenu(InventoryWrapper.CategoryToContextState(category), craftingCategory, callUpdate: delta);
+			if (manager)
+			{
+				manager.DisplayInventory();
+				machineInstance.metaContext.transform.GetComponent<CanvasGroup>().alpha = 1;
+			}
+			
+			DisplayInventory(inv.slots, delta);
+		}
+	}
+
+	public static void DisplayInventory(ICollection<NetworkInventorySlot> slots, bool delta)
+	{
+		foreach (NetworkInventorySlot slot in slots)
+		{
+			GridController.instance.baseLibraryGrid.pendingMerge |= PlayerHUDv2.instance.playerPanelContainer.playerInventoryGrid.pendingMerge |= (slot is {resourceStack: {isEmpty: false}});
+		}
+	}
+
+	public void AddPendingAction(NetworkAction action)
+    {
+        pendingActions[action.uuid] = action;
+        switch (action.inventoryType)
+        {
+            case NetworkAction.TargetInventory.Machine:
+                {
+                    NetworkAction.MachineAction machineAction = (NetworkAction.MachineAction)action;
+                    IEnumerable<NetworkInventorySlot> affectedSlots = action.GetAffectedSlots();
+                    if (GameContext.instance.localServer.machineRefById.TryGetValue(machineAction.machineId, out GenericMachineInstanceRef machine))
+                    {
+                        if (transform == GameContext.instance.localPlayerInstigator.transform.root)
+                        {
+                            DisplayInventory(new InventoryWrapper(machine), true);
+                        }
+                        
+                        var affectedMachineSlots = affectedSlots.Where((slot) => machine.machineInventories[machineAction.machineInventoryNum].Contains(slot)).ToList();
+
+                        if (affectedMachineSlots.Any())
+                        {
+                            if (pendingMachineInventory.TryGetValue(machineAction.machineId, out var machineDelta))
+                            {
+                                foreach (NetworkInventorySlot affectedSlot in affectedMachineSlots)
+                                {
+                                    // Has this slot been affected by another action?
+                                    if (machineDelta.TryGetValue(machineAction.machineInventoryNum,
+                                            out List<NetworkInventorySlot> pendingSlotChanges))
+                                    {
+                                        NetworkInventorySlot finalSlotResult = null;
+                                        foreach (NetworkInventorySlot pendingSlot in pendingSlotChanges)
+                                        {
+                                            // Fold any further actions that affect this slot so we can later reject the server's response and predict the actual result
+                                            if (pendingSlot.Network_InventoryNum == affectedSlot.Network_InventoryNum &&
+                                                pendingSlot.Network_SlotNum == affectedSlot.Network_SlotNum &&
+                                                pendingSlot.Network_ResourceType == affectedSlot.Network_ResourceType)
+                                            {
+                                                finalSlotResult = pendingSlot;
+                                            }
+                                        }
+
+                                        if (finalSlotResult != null)
+                                        {
+                                            affectedSlot.Network_Quantity += finalSlotResult.Network_Quantity;
+                                        }
+                                    }
+                                    else
+                                    {
+                                        machineDelta[machineAction.machineInventoryNum] = new List<NetworkInventorySlot>();
+                                    }
+
+                                    machine.machineInventories[machineAction.machineInventoryNum][affectedSlot.Network_SlotNum].Network_Quantity =
+                                        affectedSlot.Network_Quantity;
+                                    machineDelta[machineAction.machineInventoryNum].Add(affectedSlot);
+
+                                    if (transform == GameContext.instance.localPlayerInstigator.transform.root)
+                                    {
+                                        DisplayInventory(new InventoryWrapper(machine), true);
+                                    }
+                                }
+                            }
+                            else
+                            {
+                                pendingMachineInventory[machineAction.machineId] =
+                                    new MachineInventoryChange
+                                        { [machineAction.machineInventoryNum] = affectedMachineSlots };
+                            }
+                        }
+                    }
+
+                    break;
+                }
+            case NetworkAction.TargetInventory.MouseBuffer:
+            {
+                if (transform == GameContext.instance.localPlayerInstigator.transform.root)
+                {
+                    if (pendingMouseBuffer != null)
+                    {
+                        foreach (NetworkInventorySlot pendingMouse in action
+                            .GetAffectedSlots())
+                        {
+                            pendingMouseBuffer.Add(new MouseBufferChange
+                            {
+                                resID = pendingMouse.Network_ResourceType,
+                                deltaQuantity = pendingMouse.Network_Quantity
+                            });
+                            mouseBuffer.Add(pendingMouse);
+                        }
+                    }
+                    else
+                    {
+                        pendingMouseBuffer = new MouseBufferChange
+                        {
+                            resID = mouseBuffer.Network_ResourceType,
+                            deltaQuantity = mouseBuffer.Network_Quantity
+                        };
+                        pendingMouseBuffer.Remove(new MouseBufferChange
+                        {
+                            resID = mouseBuffer.Network_ResourceType,
+                            deltaQuantity = mouseBuffer.Network_Quantity
+                        });
+                    }
+
+                    MouseCursorBuffer.instance.type = mouseBuffer.Network_ResourceType;
+                    MouseCursorBuffer.instance.count = mouseBuffer.Network_Quantity;
+                    MouseCursorBuffer.instance.isActive = mouseBuffer.Network_Quantity > 0;
+                }
+            }
+                break;
+            case NetworkAction.TargetInventory.Player:
+            {
+                DebugUtility.Assert(pendingPlayerInventory.Count == 0);
+                pendingPlayerInventory = action.GetAffectedSlots().Select((slot) => slot.Copy()).ToList();
+                foreach (NetworkInventorySlot affectedSlot in pendingPlayerInventory)
+                {
+                    serverInventory.inventory[affectedSlot.Network_SlotNum] = affectedSlot;
+                    DisplayInventory(new InventoryWrapper(serverInventory.inventory), true);
+                    if (affectedSlot.Network_InventoryNum != 0)
+                    {
+                        serverCrafting.fabricationGrid[affectedSlot.Network_SlotNum] = affectedSlot;
+                    }
+                    DebugUtility.Print("CRAFT_PLAYER:", $"CraftingCategory: {RecipeLocationCategory.Type.WristCrafting}. Updating Tables for {(transform == GameContext.instance.localPlayerInstigator.transform.root ? "Local Player" : "Remote")}");
+                    PlayerHUDv2.instance.playerPanelContainer.playerCrafting.UpdateTables(RecipeLocationCategory.Type.WristCrafting, clearResponses: true);
+                    PlayerHUDv2.instance.playerPanelContainer.playerCrafting.UpdateTables(RecipeLocationCategory.Type.BaseCrafting, clearResponses: true);
+                }
+            }
+                break;
+            default:
+                break;
+        }
+    }
+
+    public void ClearPendingAction(string actionID, bool successful)
+    {
+        if (pendingActions.TryGetValue(actionID, out NetworkAction targetedAction))
+        {
+            if (successful == false)
+            {
+                switch (targetedAction.inventoryType)
+                {
+                    case NetworkAction.TargetInventory.Machine:
+                        {
+                            MachineInventoryChange inventoryChange = new MachineInventoryChange();
+                            NetworkAction.MachineAction machineAction = (NetworkAction.MachineAction)targetedAction;
+                            IEnumerable<NetworkInventorySlot> affectedSlots = targetedAction.GetAffectedSlots();
+                            if (GameContext.instance.localServer.machineRefById.TryGetValue(machineAction.machineId, out GenericMachineInstanceRef machine))
+                            {
+                                if (transform == GameContext.instance.localPlayerInstigator.transform.root)
+                                {
+                                    DisplayInventory(new InventoryWrapper(machine), true);
+                                }
+                                var affectedMachineSlots = affectedSlots.Where((slot) => machine.machineInventories[machineAction.machineInventoryNum].Contains(slot));
+                                affectedMachineSlots.ForEach((affectedSlot) =>
+                                {
+                                    // Has this slot been affected by another action? Don't overwrite those
+                                    bool collidesWithPendingAction =
+                                        pendingActions.Values.Any((otherPendingAction) =>
+                                            otherPendingAction != targetedAction &&
+                                            otherPendingAction.GetAffectedSlots().Any((otherPendingActionSlot) =>
+                                                otherPendingActionSlot.Network_InventoryNum ==
+                                                affectedSlot.Network_InventoryNum &&
+                                                otherPendingActionSlot.Network_SlotNum == affectedSlot.Network_SlotNum &&
+                                                otherPendingActionSlot.Network_ResourceType ==
+                                                affectedSlot.Network_ResourceType));
+                                    if (collidesWithPendingAction == false)
+                                    {
+                                        _ = machine.machineInventories[machineAction.machineInventoryNum][
+                                                affectedSlot.Network_SlotNum].TryAddQuantity(
+                                                affectedSlot.Network_Quantity).ToFalse(() =>
+                                                Debug.LogError(
+                                                    $"Can't make up on {machineAction.changeType}e action with {affectedSlot.Network_Quantity} {VoxelyticGameInformation.resourcesById[affectedSlot.Network_ResourceType].itemName} in slot {machineAction.machineInventoryNum}-{affectedSlot.Network_SlotNum} failed, despite our prediction of no interference in player's behalf - {gameObject.GetDebugName()}"))
+                                            .ToTrue(() =>
+                                            {
+                                                if (inventoryChange.TryGetValue(machineAction.machineInventoryNum,
+                                                        out List<NetworkInventorySlot> modifiedSLots))
+                                                {
+                                                    modifiedSLots.Add(affectedSlot);
+                                                }
+                                                else
+                                                {
+                                                    inventoryChange[machineAction.machineInventoryNum] =
+                                                        new List<NetworkInventorySlot> { affectedSlot };
+                                                }
+                                            });
+                                    }
+                                });
+
+                                if (inventoryChange.IsEmpty() == false)
+                                {
+                                    if (transform == GameContext.instance.localPlayerInstigator.transform.root)
+                                    {
+                                        DisplayInventory(new InventoryWrapper(machine), true);
+                                    }
+                                }
+                            }
+                            break;
+                        }
+                    case NetworkAction.TargetInventory.MouseBuffer:
+                        {
+                            NetworkAction.MouseBufferAction mouseAction = (NetworkAction.MouseBufferAction)targetedAction;
+                            // Has this slot been affected by another action? Don't pick it up from our mouse buffer - just leave it
+                            bool collidesWithPendingAction =
+                                pendingActions.Values.Any((otherPendingAction) =>
+                                    otherPendingAction != targetedAction &&
+                                    otherPendingAction.GetAffectedSlots().Any((otherPendingActionSlot) =>
+                                        otherPendingActionSlot.Network_InventoryNum == -1 &&
+                                        otherPendingActionSlot.Network_ResourceType == mouseAction.buffer.resID));
+                            if (collidesWithPendingAction == false)
+                            {
+                                switch (mouseAction.changeType)
+                                {
+                                    case NetworkAction.ChangeType.Add:
+                                        MouseCursorBuffer.instance.DoTransferXResources(mouseAction.deltaResults, SlotTransferMode.CancelTransfer, 0, -1, mouseAction.transferResultantSlot, false, true, true);
+                                        break;
+                                    case NetworkAction.ChangeType.Remove:
+                                        MouseCursorBuffer.instance.DoTransferXResources(mouseAction.deltaResults, SlotTransferMode.SetFromRecipe, 0, -1, mouseAction.transferResultantSlot, false, true, true);
+                                        break;
+                                    default:
+                                        throw new ArgumentOutOfRangeException();
+                                }
+                            }
+                            
+                            break;
+                        }
+                    case NetworkAction.TargetInventory.Player:
+                        {
+                            NetworkAction.PlayerSlotAction mouseAction = (NetworkAction.PlayerSlotAction)targetedAction;
+                            // Has this slot been affected by another action? Don't overwrite those
+                            bool collidesWithPendingAction =
+                                pendingActions.Values.Any((otherPendingAction) =>
+                                    otherPendingAction != targetedAction &&
+                                    otherPendingAction.GetAffectedSlots().Any((otherPendingActionSlot) =>
+                                        serverInventory.inventory.Contains(otherPendingActionSlot)));
+                            if (collidesWithPendingAction == false)
+                            {
+                                mouseAction.PopulateInventory(serverInventory.inventory);
+                                var stateFP = gameObject.GetComponent<PlayerGameStateNetworking>().inMemoryGameStateFingerprint;
+                                var invType = stateFP.visibleInventory;
+                                if (GameContext.instance.localPlayerInstigator.transform.root == stateFP.transform.root &&
+                                    stateFP.crafting.category != RecipeLocationCategory.Type.NotCraftable)
+                                {
+                                    GridController.instance.currentManager.DisplayInventory();
+                                }
+
+                                switch (invType)
+                                {
+                                    case GameState.InventoryType.Player:
+                                    {
+                                        DisplayInventory(new InventoryWrapper(serverInventory.inventory), true);
+                                        break;
+                                    } 
+                                    case GameState.InventoryType.Machine:
+                                    {
+                                        DisplayInventory(new InventoryWrapper(GridController.instance.openMachine), true);
+
+                                        break;
+                                    }
+                                    default:
+                                    {
+                                        DebugUtility.Assert(false, $"Inventory Type not valid for displaying inventory: {invType}");
+                                        break;
+                                    }
+                                }
+
+                            }
+
+                        }
+                        break;
+                    default:
+                        break;
+                }
+            }
+            switch (targetedAction.inventoryType)
+            {
+                case NetworkAction.TargetInventory.Machine:
+                {
+                    if (transform == GameContext.instance.localPlayerInstigator.transform.root)
+                    {
+                        GameContext.instance.localServer.machineRefById.TryGetValue(((NetworkAction.MachineAction) targetedAction).machineId, out GenericMachineInstanceRef machine);
+                        DisplayInventory(new InventoryWrapper(machine), false);
+                    }
+
+                    break;
+                }
+                case NetworkAction.TargetInventory.MouseBuffer:
+                {
+                    if (transform == GameContext.instance.localPlayerInstigator.transform.root)
+                    {
+                        pendingMouseBuffer.Remove(((NetworkAction.MouseBufferAction) targetedAction).buffer);
+                    }
+                    break;
+                }
+                case NetworkAction.TargetInventory.Player:
+                {
+                    GridController.instance.GetMyPlayerInvManager()?.DisplayInventory();
+                    if (transform == GameContext.instance.localPlayerInstigator.transform.root)
+                    {
+                        pendingPlayerInventory.Clear();
+                    }
+                    break;
+                }
+                default:
+                    break;
+            }
+            pendingActions.Remove(actionID);
+        }
+    }
+
+    // __UPDATES__
+    public void Update()
+    {
+        if (toolUsageStatus != _toolUsageStatus)
+        {
+            toolUsageStatus = _toolUsageStatus;
+            EquipVisualController display = this.display.GetComponentInChildren<EquipVisualController>();
+            if (display)
+            {
+                display._isUsing = (EquipVisualController.UsageState)toolUsageStatus;
+            }
+
+            if (isLocalPlayer)
+            {
+                UpdateUsageStatus(toolUsageStatus, _toolUsageStatus);
+            }
+        }
+
+        if (toolTargetPos != _toolTargetPos)
+        {
+            toolTargetPos = _toolTargetPos;
+            EquipVisualController display = this.display.GetComponentInChildren<EquipVisualController>();
+            if (display)
+            {
+                display._targetPos = toolTargetPos;
+            }
+            else
+                Debug.LogWarning("");
+
+            if (isLocalPlayer)
+            {
+                UpdateTargetPosition(toolTargetPos, _toolTargetPos);
+            }
+        }
+
+        if (toolID != _toolID)
+        {
+            int oldToolId = toolID;
+            toolID = _toolID;
+            EquipVisualController display = this.display.GetComponentInChildren<EquipVisualController>();
+            if (display)
+            {
+                DebugUtility.Print("Updating Visual Controller For Networked Player to", $"{toolID}");
+                display.desiredVisual = toolID;
+                if (isLocalPlayer)
+                {
+                    UpdateToolbarItem(oldToolId, _toolID);
+                }
+            }
+        }
+
+        DebugUtility.Print("Inventory Size", $"{networkedInventory.Count}");
+        if (flagForInvRefresh)
+        {
+            flagForInvRefresh = false;
+            DisplayInventory(new InventoryWrapper(serverInventory.inventory), true);
+        }
+
+        if (finishedLoading)
+        {
+            timeSinceToolbarUpdated += Time.deltaTime;
+
+            if (timeSinceToolbarUpdated >= TOOLBAR_REFRESH_INTERVAL)
+            {
+                timeSinceToolbarUpdated = 0;
+
+                if (display == null)
+                {
+                    DebugUtility.LogWarning(nameof(NetworkedPlayer), "Player model has not been spawned on client" + gameObject.GetDebugName());
+                }
+                else
+                {
+                    UpdateToolbarIndex(PlayerHUDv2.instance.currentHotbarSelection);
+                    UpdateToolbarSelection(PlayerHUDv2.instance.currentHotbarSelection); // Called periodically to keep the toolbar selection up-to-date even after interact requests, as the toolbar selection is altered client-side again even after the server changes it.
+                }
+            }
+        }
+        
+
+    }
+
+    public ResourceInfo SelectedToolbarInfo()
+    {
+        return VoxelyticGameInformation.resourcesById[toolID];
+    }
+
+    #region Player Save File
+
+    public void WriteToSaveFile(ref SaveState.PlayerSaveInfo saveData)
+    {
+        saveData.toolbarData = toolbarSettings;
+        serverInventory.SaveStateTo(ref saveData);
+        saveData.SetPosition(transform.root.position);
+        saveData.SetRotation(transform.rotation);
+        saveData.SetRotation(display.transform.rotation);
+
+        saveData.lastUsedUsername = PlatformIdentityProvider.instance.platformActiveUser.userDisplayName;
+        try
+        {
+            if (saveData.myProgress == null)
+            {
+                saveData.myProgress = new PlayerProgressionTracking(this, loadData: false);
+            }
+        }
+        catch (Exception e)
+        {
+            DebugUtility.LogException(e);
+        }
+    }
+
+    public SaveState.PlayerSaveInfo LoadOrCreateSaveFile()
+    {
+        DebugUtility.LogVerbose(nameof(LoadOrCreateSaveFile));
+        GameContext.PlayerFileData currentFileData = GameContext.instance.fileData;
+        SaveState.PlayerSaveInfo playerSaveState = currentFileData.playerSaveInfo;
+
+        WriteToSaveFile(ref playerSaveState);
+        DebugUtility.AssertNotNull(playerSaveState);
+
+        if (StartupSettings.servingFile && StartupSettings.usedArchipelago)
+            PlatformSetupParameters.instance.onConfigurationComplete.AddListener(ArchipelagoMultiplayerModule.instance
+                .PopulatePlayerDataFromArchipelago);
+
+        return playerSaveState;
+    }
+
+    public void LoadInventoryFromSave(SaveState.PlayerSaveInfo saveData)
+    {
+        serverInventory.LoadSave(saveData);
+        DisplayInventory(new InventoryWrapper(serverInventory.inventory), true);
+        PlayerHUDv2.instance.ClearAllSlotDisplays();
+        transform.root.position =
+            saveData.desiredPosition + Vector3.up * 0.5f;
+        display.transform.rotation = saveData.rotation;
+
+        if (saveData.myProgress != null)
+        {
+            try
+            {
+                if (saveData.myProgress.BioprintsByVariant.Count == 0)
+                {
+                    saveData.myProgress.BioprintsByVariant[VoxelyticGameInformation.instance.fabricationJarFleshVariant] = 0;
+                    foreach (var xenofauna in VoxelyticGameInformation.instance.rfLibraryAccess.xenofauna)
+                    {
+                        saveData.myProgress.BioprintsByVariant[xenofauna.core.id] = 0;
+                    }
+                }
+                this.serverCrafting.playerProgress = saveData.myProgress;
+            }
+            catch (Exception e)
+            {
+                DebugUtility.LogException(e);
+            }
+        }
+
+    }
+
+    #endregion
+
+	float timeSinceToolbarUpdated = 0.0f;
+	public const float TOOLBAR_REFRESH_INTERVAL = 5.0f;
+}

@@ -1,0 +1,396 @@
+using System;
+using UnityEngine;
+using Random = UnityEngine.Random;
+using System.Collections.Generic;
+using ContentManaging;
+using System.Runtime.CompilerServices;
+
+public partial class PlanterDefinition : MachineDefinition<PlanterInstance, PlanterDefinition>
+{
+	[System.Serializable]
+	public class ExtraPlanterPlantSlotSaveData
+	{
+		public int seedType;
+		public float growthTime;
+	}
+
+	[System.Serializable]
+	public class ExtraPlanterSaveData
+	{
+		public List<ExtraPlanterPlantSlotSaveData> slotData;
+	}
+
+	public float craftingEfficiency;
+
+	[System.NonSerialized]
+	public int[] slotDynamicMatrixIndices;
+
+	[System.NonSerialized]
+	public PlanterOverrideSettings runtimeSettings;
+	/// <summary>
+	/// Runtime copy of tuning values, filled in InitOverrideSettings so overrides do not touch the
+	/// serialized asset.
+	/// </summary>
+	public struct  PlanterOverrideSettings
+	{
+		public float craftingEfficiency;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override bool ShouldTieIdleAudioWithIsOnState()
+	{
+		return false;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override FunctionContainerForMachineInstance<PlanterInstance> CreateResourceContainerImplementation()
+	{
+		PlanterFunctions dm = new PlanterFunctions();
+		dm.CanGiveAnyResource = (ref PlanterInstance me) =>
+		{
+			for (int i = 0; i < me.defInventories.Length; i++)
+			{
+				ref Inventory inventory = ref me.defInventories[i];
+				ref Slot[] slots = ref inventory.GetSlots();
+				for (int j = 0; j < slots.Length; j++)
+				{
+					ref Slot slot = ref slots[j];
+					if (slot.HasStack)
+						return true;
+				}
+			}
+
+			return false;
+		};
+
+		dm.CanGiveResources = (ref PlanterInstance me, int resId, int count) =>
+		{
+			for (int i = 0; i < me.defInventories.Length; i++)
+			{
+				ref Inventory inventory = ref me.defInventories[i];
+				ref Slot[] slots = ref inventory.GetSlots();
+
+				for (int j = 0; j < slots.Length; j++)
+				{
+					ref Slot slot = ref slots[j];
+					if (slot.HasStack)
+					{
+						// A single stack must hold count; amounts are not summed across slots.
+						if (slot.stack.resourceType == resId && slot.stack.amount >= count)
+							return true;
+					}
+				}
+			}
+
+			return false;
+		};
+
+		dm.PeekResourcesToBeTaken = (ref PlanterInstance me) =>
+		{
+			List<ResourceStack> outList = new List<ResourceStack>();
+
+			for (int i = 0; i < me.defInventories.Length; i++)
+			{
+				ref Inventory inventory = ref me.defInventories[i];
+				ref Slot[] slots = ref inventory.GetSlots();
+
+				for (int j = 0; j < slots.Length; j++)
+				{
+					ref Slot slot = ref slots[j];
+
+					if (slot.HasStack)
+						outList.Add(new ResourceStack(slot.stack.resourceType, slot.stack.amount, 1));
+				}
+			}
+
+			return outList;
+		};
+
+		dm.RefreshInventoryState = (ref PlanterInstance me) =>
+		{
+			int numInvs = me.defInventories.Length;
+
+			for (int i = 0; i < numInvs; i++)
+			{
+				ref Inventory inv = ref me.defInventories[i];
+				inv.ResetCollapsedState();
+				// After collapsing, seed stacks are grouped again.
+				inv.CollapseInventory(CommandMachine.ResourceFilterType.Seed);
+			}
+		};
+
+		dm.TakeAll = (ref PlanterInstance me) =>
+		{
+			List<ResourceStack> outList = new List<ResourceStack>();
+
+			for (int i = 0; i < me.defInventories.Length; i++)
+			{
+				ref Inventory inventory = ref me.defInventories[i];
+				ref Slot[] slots = ref inventory.GetSlots();
+
+				for (int j = 0; j < slots.Length; j++)
+				{
+					ref Slot slot = ref slots[j];
+
+					if (slot.HasStack)
+					{
+						// Only seed stacks are taken; other stacks stay in their slots.
+						if (GameData.GetResourceTags(slot.stack.resourceType).HasFlag(CommandMachine.ResourceFilterType.Seed))
+						{
+							outList.Add(slots[j].stack);
+							slot.stack = default;
+						}
+					}
+				}
+			}
+
+			return outList;
+		};
+
+		dm.TakeAvailableRes = (ref PlanterInstance me, out ResourceStack stack, in Vector3Int takePos, int filterType, int maxCount) =>
+		{
+			for (int i = 0; i < me.defInventories.Length; i++)
+			{
+				ref Inventory inventory = ref me.defInventories[i];
+				ref Slot[] slots = ref inventory.GetSlots();
+
+				for (int j = 0; j < slots.Length; j++)
+				{
+					ref Slot slot = ref slots[j];
+					if (slot.HasStack && GameData.GetResourceTags(slot.stack.resourceType).HasFlag((CommandMachine.ResourceFilterType)filterType))
+					{
+						// A random amount is requested; TakeOneStackHelper returns how many were
+						// actually taken from the slot.
+						int numTaken = RNG.RandRangeInt(1, maxCount + 1, RNG.Global);
+						numTaken = CommandMachine.TakeOneStackHelper(ref slot, numTaken);
+						stack = new ResourceStack(slot.stack.resourceType, numTaken, 1);
+
+						return true;
+					}
+				}
+			}
+
+			stack = default;
+			return false;
+		};
+
+		return dm;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override MachineTypeEnum GetInstanceType()
+	{
+		return MachineTypeEnum.Planter;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override void CacheUpdateDelegates()
+	{
+		
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public static void UpdateStreamedVisuals(ref PlanterInstance inst, Span<Matrix4x4> dynamicLocalMatrices, ref StreamedMachineData<PlanterInstance, PlanterDefinition> streamedData, float dt)
+	{
+		PlanterDefinition myDef = streamedData.definition;
+
+		// While the planter is off, growth timers do not advance.
+		if (inst.IsOn)
+		{
+			ref Inventory inv = ref inst.defInventories[0];
+
+			for (int i = 0; i < inv.Capacity; i++)
+			{
+				ref PlanterSlotInfo info = ref inst.slotInfos[i];
+
+				if (info.state == PlanterSlotInfo.SlotState.Growing)
+				{
+					info.growthTimer += dt;
+					if (info.growthTimer >= info.maxGrowDur)
+					{
+						info.state = PlanterSlotInfo.SlotState.ReadyToHarvest;
+
+						// Each slot owns two matrices: the base at its index and the plant at
+						// index + 1. A zero plant matrix hides the plant.
+						dynamicLocalMatrices[streamedData.firstDynamicMatrixIndex + myDef.slotDynamicMatrixIndices[i] + 1] = Matrix4x4.zero;
+
+						Matrix4x4 baseMat = dynamicLocalMatrices[streamedData.firstDynamicMatrixIndex + myDef.slotDynamicMatrixIndices[i]];
+						baseMat.m00 = myDef.gridSlotSize;
+						baseMat.m22 = myDef.gridSlotSize;
+						dynamicLocalMatrices[streamedData.firstDynamicMatrixIndex + myDef.slotDynamicMatrixIndices[i]] = baseMat;
+					}
+					else
+					{
+						float growthProgress = info.growthTimer / info.maxGrowDur;
+						// Plant scale grows from 1. For example, progress 0.5 with growthSizeMulti
+						// 2 gives scale 2.
+						float val = growthProgress * myDef.growthSizeMulti + 1f;
+						Matrix4x4 plantMat = dynamicLocalMatrices[streamedData.firstDynamicMatrixIndex + myDef.slotDynamicMatrixIndices[i] + 1];
+						plantMat.m00 = val;
+						plantMat.m22 = val;
+						dynamicLocalMatrices[streamedData.firstDynamicMatrixIndex + myDef.slotDynamicMatrixIndices[i] + 1] = plantMat;
+
+						Matrix4x4 baseMat = dynamicLocalMatrices[streamedData.firstDynamicMatrixIndex + myDef.slotDynamicMatrixIndices[i]];
+						baseMat.m00 = 1f;
+						baseMat.m22 = 1f;
+						dynamicLocalMatrices[streamedData.firstDynamicMatrixIndex + myDef.slotDynamicMatrixIndices[i]] = baseMat;
+					}
+				}
+				else
+				{
+					dynamicLocalMatrices[streamedData.firstDynamicMatrixIndex + myDef.slotDynamicMatrixIndices[i] + 1] = Matrix4x4.zero;
+					Matrix4x4 baseMat = dynamicLocalMatrices[streamedData.firstDynamicMatrixIndex + myDef.slotDynamicMatrixIndices[i]];
+					baseMat.m00 = myDef.gridSlotSize;
+					baseMat.m22 = myDef.gridSlotSize;
+					dynamicLocalMatrices[streamedData.firstDynamicMatrixIndex + myDef.slotDynamicMatrixIndices[i]] = baseMat;
+				}
+			}
+		}
+		else
+		{
+			// While off, non-empty slots show only the base at full slot size.
+			for (int i = 0; i < inst.slotInfos.Length; ++i)
+			{
+				ref PlanterSlotInfo info = ref inst.slotInfos[i];
+
+				if (info.state != PlanterSlotInfo.SlotState.Empty)
+				{
+					dynamicLocalMatrices[streamedData.firstDynamicMatrixIndex + myDef.slotDynamicMatrixIndices[i] + 1] = Matrix4x4.zero;
+					Matrix4x4 baseMat = dynamicLocalMatrices[streamedData.firstDynamicMatrixIndex + myDef.slotDynamicMatrixIndices[i]];
+					baseMat.m00 = myDef.gridSlotSize;
+					baseMat.m22 = myDef.gridSlotSize;
+					dynamicLocalMatrices[streamedData.firstDynamicMatrixIndex + myDef.slotDynamicMatrixIndices[i]] = baseMat;
+				}
+			}
+		}
+			
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override void InitOverrideSettings()
+	{
+		runtimeSettings.craftingEfficiency = craftingEfficiency;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override MachineInstanceList<PlanterInstance, PlanterDefinition> GenerateMachineList()
+	{
+		return new PlanterMachineList();
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override void InitInstance(ref PlanterInstance newInstance)
+	{
+		newInstance.slotInfos = new PlanterSlotInfo[capacity];
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override void Register(MachineManager machineManager)
+	{
+		base.Register(machineManager);
+
+		// Matrices are appended only once per definition, so later registrations reuse the
+		// indices.
+		if (slotDynamicMatrixIndices == null || slotDynamicMatrixIndices.Length == 0)
+		{
+			slotDynamicMatrixIndices = new int[capacity];
+			RuntimeMachines runtimeAsset = (RuntimeMachines)machineManager.info.individualMachineAssets[machineEnum];
+			var matrices = runtimeAsset.dynamicMatricesManager.Matrices;
+
+			// Two matrices per slot. For example, capacity 4 adds 8.
+			int matricesToAdd = capacity << 1;
+			int index = matrices.Length;
+
+			Matrix4x4[] newMatrices = new Matrix4x4[matrices.Length + matricesToAdd];
+			Array.Copy(runtimeAsset.dynamicMatricesManager.Matrices, newMatrices, matrices.Length);
+			runtimeAsset.dynamicMatricesManager.Matrices = newMatrices;
+
+			for (int i = 0; i < capacity; ++i)
+			{
+				slotDynamicMatrixIndices[i] = index;
+
+				Matrix4x4 baseTransform = machineManager.info.prefab.transform.localToWorldMatrix;
+				// Raises the slot position by half a slot so the base sits on top of it.
+				Vector3 location = slotLocations[i] + new Vector3(symmetricalZero, 1f, symmetricalZero) * (gridSlotSize * 0.5f);
+				Vector3 scale = new Vector3(gridSlotSize, gridSlotSize, gridSlotSize);
+				Matrix4x4 basePlantTransform = MachineManager.GetTransformMatrix(Quaternion.identity, location, scale);
+				baseTransform *= basePlantTransform;
+				runtimeAsset.dynamicMatricesManager.Matrices[index++] = baseTransform;
+				//Plant 
+				runtimeAsset.dynamicMatricesManager.Matrices[index++] = Matrix4x4.zero;
+			}
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override void SaveStateData(ref PlanterInstance inst, ref SaveState.BuildableSaveData saveData)
+	{
+		if (inst.defInventories != null && inst.defInventories.Length > 0)
+		{
+			ExtraPlanterSaveData extraAuxData = new ExtraPlanterSaveData();
+			ref PlanterSlotInfo[] infos = ref inst.slotInfos;
+
+			for (int i = 0; i < infos.Length; i++)
+			{
+				// Only growing slots are saved; ready-to-harvest slots are not written here.
+				if (infos[i].state == PlanterSlotInfo.SlotState.Growing)
+				{
+					ExtraPlanterPlantSlotSaveData plantSlotSaveData = new ExtraPlanterPlantSlotSaveData
+					{
+						seedType = infos[i].cropTypeId,
+						growthTime = infos[i].growthTimer,
+					};
+
+					if (extraAuxData.slotData == null)
+						extraAuxData.slotData = new List<ExtraPlanterPlantSlotSaveData>();
+
+					ref NetworkItemSlot slotData = ref saveData.itemSlots[0][i];
+					// Clears the saved item slot so the planted seed is not also restored as an
+					// inventory item.
+					slotData.Resource = 0;
+					slotData.Amount = 0;
+
+					extraAuxData.slotData.Add(plantSlotSaveData);
+				}
+			}
+
+			saveData.customMachineSaveData = extraAuxData;
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override void LoadStateData(ref PlanterInstance inst, in SaveState.BuildableSaveData saveData)
+	{
+		if (saveData.customMachineSaveData != null)
+		{
+			ExtraPlanterSaveData extraPlanterSaveData = (ExtraPlanterSaveData)saveData.customMachineSaveData;
+			if (extraPlanterSaveData.slotData == null)
+				return;
+
+			float delay = 1f;
+
+			for (int i = 0; i < extraPlanterSaveData.slotData.Count; i++)
+			{
+				var slotDat = extraPlanterSaveData.slotData[i];
+				// Saved entries are applied by list position, so the first growing slot saved
+				// lands in slot 0.
+				ref PlanterSlotInfo slotInfo = ref inst.slotInfos[i];
+
+				if (delay >= 30f)
+				{
+					delay = 0f;
+					Debug.Log("Action Waiting a second");
+				}
+				else
+				{
+					slotInfo.growthTimer = slotDat.growthTime + delay;
+					delay += 0.1f;
+				}
+
+				slotInfo.state = PlanterSlotInfo.SlotState.Growing;
+				slotInfo.cropTypeId = slotDat.seedType;
+			}
+		}
+	}
+
+}

@@ -1,0 +1,94 @@
+using UnityEngine;
+
+[System.Serializable]
+public class PlayerInventory : InventoryWrapper
+{
+    public void HardRefreshFromNetwork()
+    {
+        InventoryUI.ins?.HardRefreshFromNetwork();
+    }
+
+    /// <summary>
+    /// Copies the first inventoryCount slots in order, so index i of the result matches inventory
+    /// index i.
+    /// </summary>
+    public NetworkInventorySlot[] ToNetworkDiffs()
+    {
+        NetworkInventorySlot[] diffs = new NetworkInventorySlot[this.inventoryCount];
+        for (int i = 0; i < this.inventoryCount; ++i)
+        {
+            diffs[i] = this.inventory[i];
+        }
+        return diffs;
+    }
+
+    /// <summary>
+    /// Keyed by resourceId: an unknown id is appended, and a known id with amount zero or less
+    /// removes the slot.
+    /// </summary>
+    public void SetFromNetwork(NetworkInventorySlot slot, bool onHost)
+    {
+        // The host already holds this inventory locally, so applying the synced copy would only
+        // write its own data back.
+        if (onHost)
+            return; // if this is host, then this is our own data, so no need to change anything
+
+        int index = this.inventory.FindIndex((NetworkInventorySlot s) => s.resourceData.resourceId == slot.resourceData.resourceId);
+
+        // A new slot is added even when its amount is zero or below, because the removal check
+        // applies only to slots already present.
+        if (index == -1)
+        {
+            this.inventory.Add(slot);
+            index = this.inventory.Count - 1;
+        }
+        else if (slot.amount <= 0) // if count is 0, remove resoruce stack
+        {
+            RemoveSlot(index);
+            return;
+        }
+
+        this.inventory[index] = slot;
+
+        // sanity
+        if (inventory[index].amount != slot.amount)
+            Debug.LogError($"SetFromNetwork: {inventory[index].amount} != {slot.amount}");
+    }
+
+    public void SetFromNetwork(Mirror.SyncIDictionary<int, NetworkInventorySlot>.Operation op, int key, NetworkInventorySlot slot)
+    {
+        switch (op)
+        {
+            // OP_SET falls through to OP_ADD, since both end up upserting by resourceId.
+            case Mirror.SyncIDictionary<int, NetworkInventorySlot>.Operation.OP_SET:
+            // don't do anything special here, it is like ADD
+            case Mirror.SyncIDictionary<int, NetworkInventorySlot>.Operation.OP_ADD:
+                SetFromNetwork(slot, MainServer.isRunning); break;
+            case Mirror.SyncIDictionary<int, NetworkInventorySlot>.Operation.OP_CLEAR: 
+                this.inventory.Clear();
+                break;
+            case Mirror.SyncIDictionary<int, NetworkInventorySlot>.Operation.OP_REMOVE: 
+                // Finds the slot by resourceId rather than key; if no slot matches, FindIndex
+                // returns -1 and RemoveAt throws.
+                inventory.RemoveAt(inventory.FindIndex((NetworkInventorySlot s) => s.resourceData.resourceId == slot.resourceData.resourceId));
+                InventoryUIHotbarController.ins.SetFromPlayer();
+                break;
+        }
+    }
+
+    public override void OnAddedResource(int resId)
+    {
+        InventoryUI.ins?.OnAddResource(inventory.Find(obj => obj.resourceData.resourceId == resId));
+    }
+
+    public override void OnRemovedResource(int resId)
+    {
+        InventoryUI.ins?.OnRemoveResource(resId);
+        InventoryUIHotbarController.ins?.OnResourceRemoved(resId);
+    }
+
+    public override void RefreshUI()
+    {
+        InventoryUI.ins?.OnUpdateUI();
+    }
+}

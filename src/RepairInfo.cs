@@ -1,0 +1,5 @@
+[System.Serializable]
+public partial class RepairInfo : NetworkActionInfo
+{
+    public uint machineID;
+}

@@ -1,0 +1,13 @@
+using System;
+using SaveState;
+
+public struct SettingsRuntimeValue
+{
+        /// <summary>
+        /// ValueType tells which of the three value fields below holds the live value.
+        /// </summary>
+        public EGameModeSettingValueType ValueType;
+        public bool BoolValue;
+        public int IntValue;
+        public float FloatValue;
+}

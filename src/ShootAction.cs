@@ -1,0 +1,11 @@
+using System.Runtime.CompilerServices;
+using Mirror;
+using UnityEngine;
+
+/// <summary>
+/// Network action that carries a single shot, with all its hit details held in info.
+/// </summary>
+public class ShootAction : NetworkAction
+{
+	public ShootInfo info;
+}

@@ -1,0 +1,12 @@
+using System.Runtime.CompilerServices;
+using Mirror;
+using UnityEngine;
+using UnityEngine.Serialization;
+
+/// <summary>
+/// Stairs build request, a BuildMachineAction like the simple build.
+/// </summary>
+public class StairsBuildAction : BuildMachineAction
+{
+	public StairsBuildInfo info;
+}

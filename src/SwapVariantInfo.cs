@@ -1,0 +1,15 @@
+using System;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using UnityEngine.Serialization;
+
+/// <summary>
+/// Which machine to switch, and the variant index to switch it to.
+/// </summary>
+[Serializable]
+public class SwapVariantInfo : NetworkActionInfo
+{
+	public uint machineID;
+
+	public int variantIndex;
+}

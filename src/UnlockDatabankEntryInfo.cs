@@ -1,0 +1,13 @@
+using System;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using UnityEngine.Serialization;
+
+[Serializable]
+public class UnlockDatabankEntryInfo : NetworkActionInfo
+{
+	/// <summary>
+	/// Integer id of the entry to unlock.
+	/// </summary>
+	public int databankEntryID;
+}
