@@ -1,0 +1,12 @@
+// Stand-in for FMOD.Studio.PLAYBACK_STATE.
+namespace FMOD.Studio
+{
+    public enum PLAYBACK_STATE
+    {
+        PLAYING,
+        SUSTAINING,
+        STOPPED,
+        STARTING,
+        STOPPING
+    }
+}

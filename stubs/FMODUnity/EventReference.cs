@@ -1,0 +1,10 @@
+// Stand-in for FMODUnity.EventReference: names a sound event of the FMOD project.
+using System;
+
+namespace FMODUnity
+{
+    [Serializable]
+    public struct EventReference
+    {
+    }
+}

@@ -1,0 +1,487 @@
+// Stand-in for the Unity player loop: the live objects, their messages in Unity's order, coroutines and frames.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static class Engine
+    {
+        internal static readonly List<GameObject> objects = new List<GameObject>();
+        internal static readonly Scene DontDestroyScene = new Scene(-1, "DontDestroyOnLoad", -1);
+        static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        static readonly List<AsyncOperation> operations = new List<AsyncOperation>();
+        static readonly List<(Object target, float at)> destroys = new List<(Object, float)>();
+        static readonly List<(MonoBehaviour owner, string method, float at)> invokes = new List<(MonoBehaviour, string, float)>();
+        static readonly HashSet<Component> awoken = new HashSet<Component>();
+        static readonly HashSet<Component> started = new HashSet<Component>();
+        static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
+        static List<Component> deferred;
+        static Scene building;
+        static readonly object nextFrame = new object();
+
+        internal static Scene SceneForNewObjects => deferred != null ? building : SceneManager.GetActiveScene();
+
+        public static void RunStartupMethods(Assembly assembly)
+        {
+            foreach (Type type in assembly.GetTypes())
+            {
+                foreach (MethodInfo method in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (method.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute), false))
+                    {
+                        method.Invoke(null, null);
+                    }
+                }
+            }
+        }
+
+        public static void Frame(float deltaTime)
+        {
+            Time.Advance(deltaTime);
+            foreach (AsyncOperation operation in operations.ToArray())
+            {
+                operation.Step();
+                if (operation.isDone)
+                {
+                    operations.Remove(operation);
+                }
+            }
+            CallStart();
+            while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)
+            {
+                Time.fixedTime += Time.fixedDeltaTime;
+                Broadcast("FixedUpdate");
+            }
+            Broadcast("Update");
+            ResumeCoroutines(false);
+            foreach (var call in invokes.ToArray())
+            {
+                if (call.at <= Time.time)
+                {
+                    invokes.Remove(call);
+                    if (call.owner)
+                    {
+                        Send(call.owner, call.method);
+                    }
+                }
+            }
+            Broadcast("LateUpdate");
+            Broadcast("OnGUI");
+            ResumeCoroutines(true);
+            foreach (var entry in destroys.ToArray())
+            {
+                if (entry.at <= Time.time)
+                {
+                    destroys.Remove(entry);
+                    DestroyNow(entry.target);
+                }
+            }
+        }
+
+        internal static void Register(GameObject go) => objects.Add(go);
+
+        internal static AsyncOperation Queue(AsyncOperation operation)
+        {
+            operations.Add(operation);
+            return operation;
+        }
+
+        internal static void Build(Scene scene, Action builder)
+        {
+            List<Component> outer = deferred;
+            Scene outerScene = building;
+            deferred = new List<Component>();
+            building = scene;
+            try
+            {
+                builder();
+            }
+            finally
+            {
+                List<Component> built = deferred;
+                deferred = outer;
+                building = outerScene;
+                built.ForEach(component => FillDefaults(component, component, 0));
+                built.ForEach(Wake);
+            }
+        }
+
+        internal static void Added(Component component)
+        {
+            if (deferred != null)
+            {
+                deferred.Add(component);
+                return;
+            }
+            FillDefaults(component, component, 0);
+            Wake(component);
+        }
+
+        static void Wake(Component component)
+        {
+            if (component.gameObject.activeInHierarchy && !component.destroyed)
+            {
+                if (awoken.Add(component))
+                {
+                    Send(component, "Awake");
+                }
+                if (component is Behaviour { enabled: true })
+                {
+                    Send(component, "OnEnable");
+                }
+            }
+        }
+
+        internal static void ActiveChanged(GameObject go, bool nowActive)
+        {
+            foreach (Component component in go.components.ToArray())
+            {
+                if (nowActive)
+                {
+                    Wake(component);
+                }
+                else if (awoken.Contains(component))
+                {
+                    Disable(component);
+                }
+            }
+            foreach (Transform child in go.transform.children.ToArray())
+            {
+                if (child.gameObject.activeSelf)
+                {
+                    ActiveChanged(child.gameObject, nowActive);
+                }
+            }
+        }
+
+        static void Disable(Component component)
+        {
+            if (component is Behaviour { enabled: true })
+            {
+                Send(component, "OnDisable");
+            }
+            coroutines.RemoveAll(c => c.owner == (object)component);
+        }
+
+        internal static void EnabledChanged(Behaviour behaviour)
+        {
+            if (!behaviour.gameObject.activeInHierarchy)
+            {
+                return;
+            }
+            if (!awoken.Contains(behaviour))
+            {
+                Wake(behaviour);
+            }
+            else
+            {
+                Send(behaviour, behaviour.enabled ? "OnEnable" : "OnDisable");
+            }
+        }
+
+        internal static void Destroy(Object target, float delay)
+        {
+            if (target is null)
+            {
+                return;
+            }
+            destroys.Add((target, Time.time + delay));
+        }
+
+        static void DestroyNow(Object target)
+        {
+            if (target.destroyed)
+            {
+                return;
+            }
+            if (target is GameObject go)
+            {
+                go.transform.parent?.children.Remove(go.transform);
+                foreach (Transform child in go.transform.children.ToArray())
+                {
+                    DestroyNow(child.gameObject);
+                }
+                for (int i = go.components.Count - 1; i >= 0; i--)
+                {
+                    DestroyNow(go.components[i]);
+                }
+                objects.Remove(go);
+            }
+            else if (target is Component component)
+            {
+                if (component.gameObject.activeInHierarchy && awoken.Contains(component))
+                {
+                    Disable(component);
+                }
+                if (awoken.Remove(component))
+                {
+                    Send(component, "OnDestroy");
+                }
+                started.Remove(component);
+                component.gameObject.components.Remove(component);
+            }
+            target.destroyed = true;
+        }
+
+        internal static void Unload(Scene scene)
+        {
+            foreach (GameObject root in scene.GetRootGameObjects())
+            {
+                DestroyNow(root);
+            }
+        }
+
+        internal static IEnumerable<T> FindAll<T>() where T : Object
+        {
+            foreach (GameObject go in objects.ToArray())
+            {
+                if (!go.activeInHierarchy)
+                {
+                    continue;
+                }
+                if (go is T found)
+                {
+                    yield return found;
+                }
+                foreach (Component component in go.components.ToArray())
+                {
+                    if (component is T match)
+                    {
+                        yield return match;
+                    }
+                }
+            }
+        }
+
+        static IEnumerable<Behaviour> LiveBehaviours()
+        {
+            foreach (GameObject go in objects.ToArray())
+            {
+                if (!go.activeInHierarchy)
+                {
+                    continue;
+                }
+                foreach (Component component in go.components.ToArray())
+                {
+                    if (component is Behaviour { enabled: true } behaviour && !component.destroyed && awoken.Contains(component))
+                    {
+                        yield return behaviour;
+                    }
+                }
+            }
+        }
+
+        static void CallStart()
+        {
+            bool any = true;
+            while (any)
+            {
+                any = false;
+                foreach (Behaviour behaviour in LiveBehaviours())
+                {
+                    if (started.Add(behaviour))
+                    {
+                        any = true;
+                        if (Send(behaviour, "Start") is IEnumerator routine && behaviour is MonoBehaviour mono)
+                        {
+                            StartCoroutine(mono, routine);
+                        }
+                    }
+                }
+            }
+        }
+
+        static void Broadcast(string message)
+        {
+            foreach (Behaviour behaviour in LiveBehaviours())
+            {
+                if (started.Contains(behaviour) && behaviour.gameObject.activeInHierarchy && behaviour.enabled)
+                {
+                    Send(behaviour, message);
+                }
+            }
+        }
+
+        static object Send(Component target, string message)
+        {
+            var key = (target.GetType(), message);
+            if (!messages.TryGetValue(key, out MethodInfo method))
+            {
+                for (Type type = target.GetType(); method == null && type != null && type.Assembly != typeof(Engine).Assembly; type = type.BaseType)
+                {
+                    method = type.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                }
+                messages[key] = method;
+            }
+            if (method == null)
+            {
+                return null;
+            }
+            try
+            {
+                return method.Invoke(target, null);
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException);
+                return null;
+            }
+        }
+
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            var coroutine = new Coroutine(owner, routine);
+            coroutines.Add(coroutine);
+            Advance(coroutine);
+            return coroutine;
+        }
+
+        internal static void StopCoroutine(Coroutine coroutine) => coroutines.Remove(coroutine);
+
+        internal static void StopCoroutines(MonoBehaviour owner) => coroutines.RemoveAll(c => c.owner == (object)owner);
+
+        internal static void Invoke(MonoBehaviour owner, string method, float delay) => invokes.Add((owner, method, Time.time + delay));
+
+        static void ResumeCoroutines(bool endOfFrame)
+        {
+            foreach (Coroutine coroutine in coroutines.ToArray())
+            {
+                if (!coroutines.Contains(coroutine))
+                {
+                    continue;
+                }
+                if (!coroutine.owner || !coroutine.owner.gameObject.activeInHierarchy)
+                {
+                    coroutines.Remove(coroutine);
+                    continue;
+                }
+                object wait = coroutine.waitingOn;
+                bool ready = endOfFrame ? wait is WaitForEndOfFrame
+                    : wait == nextFrame ? coroutine.resumeAt < Time.frameCount
+                    : wait is WaitForSeconds ? coroutine.resumeAt <= Time.time
+                    : wait is Coroutine other ? other.finished
+                    : wait is AsyncOperation operation && operation.isDone;
+                if (ready)
+                {
+                    Advance(coroutine);
+                }
+            }
+        }
+
+        static void Advance(Coroutine coroutine)
+        {
+            while (coroutine.stack.Count > 0)
+            {
+                IEnumerator top = coroutine.stack.Peek();
+                bool more;
+                try
+                {
+                    more = top.MoveNext();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                    break;
+                }
+                if (!more)
+                {
+                    coroutine.stack.Pop();
+                    continue;
+                }
+                object current = top.Current;
+                coroutine.waitingOn = current;
+                switch (current)
+                {
+                    case IEnumerator nested:
+                        coroutine.stack.Push(nested);
+                        continue;
+                    case WaitForSeconds seconds:
+                        coroutine.resumeAt = Time.time + seconds.seconds;
+                        return;
+                    case WaitForEndOfFrame _:
+                        return;
+                    case Coroutine other when !other.finished:
+                        return;
+                    case AsyncOperation operation when !operation.isDone:
+                        return;
+                    case Coroutine _:
+                    case AsyncOperation _:
+                        continue;
+                    default:
+                        coroutine.waitingOn = nextFrame;
+                        coroutine.resumeAt = Time.frameCount;
+                        return;
+                }
+            }
+            coroutine.finished = true;
+            coroutines.Remove(coroutine);
+        }
+
+        // Serialized fields as Unity fills them: empty strings, arrays, lists and [Serializable] classes,
+        // and a blank placeholder child for a component's null reference to an engine or UI stand-in type.
+        internal static object FillDefaults(object target, Component owner, int depth)
+        {
+            for (Type type = target.GetType(); type != null && type.Assembly != typeof(Engine).Assembly; type = type.BaseType)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (field.IsInitOnly || field.IsNotSerialized || !(field.IsPublic || field.IsDefined(typeof(SerializeField), true)))
+                    {
+                        continue;
+                    }
+                    object value = field.GetValue(target);
+                    Type fieldType = field.FieldType;
+                    if (value == null)
+                    {
+                        value = DefaultFor(fieldType, field.Name, depth == 0 ? owner : null, depth);
+                        if (value != null)
+                        {
+                            field.SetValue(target, value);
+                        }
+                    }
+                    else if (fieldType.IsValueType && IsPlainSerializable(fieldType) && depth < 7)
+                    {
+                        field.SetValue(target, FillDefaults(value, owner, depth + 1));
+                    }
+                }
+            }
+            return target;
+        }
+
+        static object DefaultFor(Type type, string fieldName, Component owner, int depth)
+        {
+            if (type == typeof(string))
+            {
+                return "";
+            }
+            if (type.IsArray)
+            {
+                return Array.CreateInstance(type.GetElementType(), 0);
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                return Activator.CreateInstance(type);
+            }
+            if (owner != null && type.Assembly == typeof(Engine).Assembly && !type.IsAbstract && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
+            {
+                var placeholder = new GameObject(fieldName);
+                placeholder.transform.SetParent(owner.transform, false);
+                if (type == typeof(GameObject))
+                {
+                    return placeholder;
+                }
+                return type == typeof(Transform) ? placeholder.transform : placeholder.AddComponent(type);
+            }
+            if (depth < 7 && !type.IsValueType && IsPlainSerializable(type) && type.GetConstructor(Type.EmptyTypes) != null)
+            {
+                return FillDefaults(Activator.CreateInstance(type), owner, depth + 1);
+            }
+            return null;
+        }
+
+        static bool IsPlainSerializable(Type type) => type.IsDefined(typeof(SerializableAttribute), false) && !type.IsPrimitive && !type.IsEnum && !type.IsAbstract && !typeof(Object).IsAssignableFrom(type) && type.Assembly != typeof(object).Assembly;
+    }
+}

@@ -1,0 +1,81 @@
+// Stand-in for UnityEngine.GameObject: holds components, the active flag and the scene it lives in.
+using System;
+using System.Collections.Generic;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+        bool active = true;
+        internal Scene owner;
+
+        public GameObject() : this("New Game Object")
+        {
+        }
+
+        public GameObject(string name)
+        {
+            this.name = name;
+            owner = Engine.SceneForNewObjects;
+            Engine.Register(this);
+            AddComponent<Transform>();
+        }
+
+        public Transform transform { get; private set; }
+
+        public GameObject gameObject => this;
+
+        public Scene scene => transform.root.gameObject.owner;
+
+        public string tag { get; set; } = "Untagged";
+
+        public int layer { get; set; }
+
+        public bool activeSelf => active;
+
+        public bool activeInHierarchy => active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+
+        public void SetActive(bool value)
+        {
+            if (value == active)
+            {
+                return;
+            }
+            bool wasActive = activeInHierarchy;
+            active = value;
+            if (wasActive != activeInHierarchy)
+            {
+                Engine.ActiveChanged(this, activeInHierarchy);
+            }
+        }
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+
+        public Component AddComponent(Type componentType)
+        {
+            var component = (Component)Activator.CreateInstance(componentType, true);
+            component.gameObject = this;
+            transform ??= component as Transform;
+            components.Add(component);
+            Engine.Added(component);
+            return component;
+        }
+
+        public T GetComponent<T>() => transform.GetComponent<T>();
+
+        public T GetComponentInChildren<T>(bool includeInactive = false) => transform.GetComponentInChildren<T>(includeInactive);
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.GetComponentsInChildren<T>(includeInactive);
+
+        public T GetComponentInParent<T>() => transform.GetComponentInParent<T>();
+
+        public bool CompareTag(string tag) => this.tag == tag;
+
+        internal void MoveToScene(Scene target)
+        {
+            owner = target;
+        }
+    }
+}

@@ -1,0 +1,34 @@
+// Stand-in for UnityEngine.Time: clocks that the frame loop advances.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float time { get; private set; }
+
+        public static float deltaTime { get; private set; }
+
+        public static float unscaledTime { get; private set; }
+
+        public static float unscaledDeltaTime { get; private set; }
+
+        public static float realtimeSinceStartup { get; private set; }
+
+        public static float timeScale { get; set; } = 1f;
+
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+
+        public static float fixedTime { get; internal set; }
+
+        public static int frameCount { get; private set; }
+
+        internal static void Advance(float seconds)
+        {
+            frameCount++;
+            unscaledDeltaTime = seconds;
+            unscaledTime += seconds;
+            realtimeSinceStartup += seconds;
+            deltaTime = seconds * timeScale;
+            time += deltaTime;
+        }
+    }
+}
