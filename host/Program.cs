@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
-using System.IO;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -13,7 +12,6 @@ namespace Host
     {
         public static void Boot()
         {
-            Application.persistentDataPath = Path.Combine(AppContext.BaseDirectory, "PersistentData");
             Engine.RunStartupMethods(typeof(StartupScene).Assembly);
             Scenes.Register();
             SceneManager.LoadScene(0);

@@ -18,8 +18,6 @@ namespace UnityEngine
 
         public bool allowSceneActivation { get; set; } = true;
 
-        public event Action<AsyncOperation> completed;
-
         // Loading takes two frames (progress 0.45, then 0.9, where it waits for activation); the frame after, it activates.
         internal void Step()
         {
@@ -29,10 +27,9 @@ namespace UnityEngine
             }
             else if (allowSceneActivation)
             {
-                activate?.Invoke();
+                activate();
                 progress = 1f;
                 isDone = true;
-                completed?.Invoke(this);
             }
         }
     }

@@ -13,14 +13,12 @@ namespace UnityEngine
         internal static readonly Scene DontDestroyScene = new Scene(-1, "DontDestroyOnLoad", -1);
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<AsyncOperation> operations = new List<AsyncOperation>();
-        static readonly List<(Object target, float at)> destroys = new List<(Object, float)>();
-        static readonly List<(MonoBehaviour owner, string method, float at)> invokes = new List<(MonoBehaviour, string, float)>();
         static readonly HashSet<Component> awoken = new HashSet<Component>();
         static readonly HashSet<Component> started = new HashSet<Component>();
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
+        static readonly object nextFrame = new object();
         static List<Component> deferred;
         static Scene building;
-        static readonly object nextFrame = new object();
 
         internal static Scene SceneForNewObjects => deferred != null ? building : SceneManager.GetActiveScene();
 
@@ -57,31 +55,10 @@ namespace UnityEngine
             }
             Broadcast("Update");
             ResumeCoroutines(false);
-            foreach (var call in invokes.ToArray())
-            {
-                if (call.at <= Time.time)
-                {
-                    invokes.Remove(call);
-                    if (call.owner)
-                    {
-                        Send(call.owner, call.method);
-                    }
-                }
-            }
             Broadcast("LateUpdate");
             Broadcast("OnGUI");
             ResumeCoroutines(true);
-            foreach (var entry in destroys.ToArray())
-            {
-                if (entry.at <= Time.time)
-                {
-                    destroys.Remove(entry);
-                    DestroyNow(entry.target);
-                }
-            }
         }
-
-        internal static void Register(GameObject go) => objects.Add(go);
 
         internal static AsyncOperation Queue(AsyncOperation operation)
         {
@@ -89,10 +66,9 @@ namespace UnityEngine
             return operation;
         }
 
+        // A scene's objects wake once the builder has made them all and set their references, as a loaded scene's do.
         internal static void Build(Scene scene, Action builder)
         {
-            List<Component> outer = deferred;
-            Scene outerScene = building;
             deferred = new List<Component>();
             building = scene;
             try
@@ -102,8 +78,7 @@ namespace UnityEngine
             finally
             {
                 List<Component> built = deferred;
-                deferred = outer;
-                building = outerScene;
+                deferred = null;
                 built.ForEach(component => FillDefaults(component, component, 0));
                 built.ForEach(Wake);
             }
@@ -182,21 +157,16 @@ namespace UnityEngine
             }
         }
 
-        internal static void Destroy(Object target, float delay)
+        internal static void Unload(Scene scene)
         {
-            if (target is null)
+            foreach (GameObject root in scene.GetRootGameObjects())
             {
-                return;
+                DestroyNow(root);
             }
-            destroys.Add((target, Time.time + delay));
         }
 
         static void DestroyNow(Object target)
         {
-            if (target.destroyed)
-            {
-                return;
-            }
             if (target is GameObject go)
             {
                 go.transform.parent?.children.Remove(go.transform);
@@ -226,14 +196,6 @@ namespace UnityEngine
             target.destroyed = true;
         }
 
-        internal static void Unload(Scene scene)
-        {
-            foreach (GameObject root in scene.GetRootGameObjects())
-            {
-                DestroyNow(root);
-            }
-        }
-
         internal static IEnumerable<T> FindAll<T>() where T : Object
         {
             foreach (GameObject go in objects.ToArray())
@@ -260,13 +222,9 @@ namespace UnityEngine
         {
             foreach (GameObject go in objects.ToArray())
             {
-                if (!go.activeInHierarchy)
-                {
-                    continue;
-                }
                 foreach (Component component in go.components.ToArray())
                 {
-                    if (component is Behaviour { enabled: true } behaviour && !component.destroyed && awoken.Contains(component))
+                    if (component is Behaviour { enabled: true } behaviour && !component.destroyed && go.activeInHierarchy && awoken.Contains(component))
                     {
                         yield return behaviour;
                     }
@@ -285,9 +243,9 @@ namespace UnityEngine
                     if (started.Add(behaviour))
                     {
                         any = true;
-                        if (Send(behaviour, "Start") is IEnumerator routine && behaviour is MonoBehaviour mono)
+                        if (Send(behaviour, "Start") is IEnumerator routine)
                         {
-                            StartCoroutine(mono, routine);
+                            StartCoroutine((MonoBehaviour)behaviour, routine);
                         }
                     }
                 }
@@ -298,31 +256,28 @@ namespace UnityEngine
         {
             foreach (Behaviour behaviour in LiveBehaviours())
             {
-                if (started.Contains(behaviour) && behaviour.gameObject.activeInHierarchy && behaviour.enabled)
+                if (started.Contains(behaviour))
                 {
                     Send(behaviour, message);
                 }
             }
         }
 
+        // Unity finds a message by name on the script's class or its bases, whatever its access; an exception in it is logged and the frame goes on.
         static object Send(Component target, string message)
         {
             var key = (target.GetType(), message);
             if (!messages.TryGetValue(key, out MethodInfo method))
             {
-                for (Type type = target.GetType(); method == null && type != null && type.Assembly != typeof(Engine).Assembly; type = type.BaseType)
+                for (Type type = target.GetType(); method == null && type.Assembly != typeof(Engine).Assembly; type = type.BaseType)
                 {
                     method = type.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
                 }
                 messages[key] = method;
             }
-            if (method == null)
-            {
-                return null;
-            }
             try
             {
-                return method.Invoke(target, null);
+                return method?.Invoke(target, null);
             }
             catch (TargetInvocationException e)
             {
@@ -339,32 +294,15 @@ namespace UnityEngine
             return coroutine;
         }
 
-        internal static void StopCoroutine(Coroutine coroutine) => coroutines.Remove(coroutine);
-
-        internal static void StopCoroutines(MonoBehaviour owner) => coroutines.RemoveAll(c => c.owner == (object)owner);
-
-        internal static void Invoke(MonoBehaviour owner, string method, float delay) => invokes.Add((owner, method, Time.time + delay));
-
         static void ResumeCoroutines(bool endOfFrame)
         {
             foreach (Coroutine coroutine in coroutines.ToArray())
             {
-                if (!coroutines.Contains(coroutine))
-                {
-                    continue;
-                }
-                if (!coroutine.owner || !coroutine.owner.gameObject.activeInHierarchy)
-                {
-                    coroutines.Remove(coroutine);
-                    continue;
-                }
                 object wait = coroutine.waitingOn;
                 bool ready = endOfFrame ? wait is WaitForEndOfFrame
                     : wait == nextFrame ? coroutine.resumeAt < Time.frameCount
-                    : wait is WaitForSeconds ? coroutine.resumeAt <= Time.time
-                    : wait is Coroutine other ? other.finished
-                    : wait is AsyncOperation operation && operation.isDone;
-                if (ready)
+                    : wait is WaitForSeconds && coroutine.resumeAt <= Time.time;
+                if (ready && coroutines.Contains(coroutine))
                 {
                     Advance(coroutine);
                 }
@@ -373,58 +311,41 @@ namespace UnityEngine
 
         static void Advance(Coroutine coroutine)
         {
-            while (coroutine.stack.Count > 0)
+            bool more;
+            try
             {
-                IEnumerator top = coroutine.stack.Peek();
-                bool more;
-                try
-                {
-                    more = top.MoveNext();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                    break;
-                }
-                if (!more)
-                {
-                    coroutine.stack.Pop();
-                    continue;
-                }
-                object current = top.Current;
-                coroutine.waitingOn = current;
-                switch (current)
-                {
-                    case IEnumerator nested:
-                        coroutine.stack.Push(nested);
-                        continue;
-                    case WaitForSeconds seconds:
-                        coroutine.resumeAt = Time.time + seconds.seconds;
-                        return;
-                    case WaitForEndOfFrame _:
-                        return;
-                    case Coroutine other when !other.finished:
-                        return;
-                    case AsyncOperation operation when !operation.isDone:
-                        return;
-                    case Coroutine _:
-                    case AsyncOperation _:
-                        continue;
-                    default:
-                        coroutine.waitingOn = nextFrame;
-                        coroutine.resumeAt = Time.frameCount;
-                        return;
-                }
+                more = coroutine.routine.MoveNext();
             }
-            coroutine.finished = true;
-            coroutines.Remove(coroutine);
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                more = false;
+            }
+            if (!more)
+            {
+                coroutines.Remove(coroutine);
+                return;
+            }
+            coroutine.waitingOn = coroutine.routine.Current;
+            switch (coroutine.waitingOn)
+            {
+                case WaitForSeconds seconds:
+                    coroutine.resumeAt = Time.time + seconds.seconds;
+                    break;
+                case WaitForEndOfFrame _:
+                    break;
+                default:
+                    coroutine.waitingOn = nextFrame;
+                    coroutine.resumeAt = Time.frameCount;
+                    break;
+            }
         }
 
         // Serialized fields as Unity fills them: empty strings, arrays, lists and [Serializable] classes,
-        // and a blank placeholder child for a component's null reference to an engine or UI stand-in type.
-        internal static object FillDefaults(object target, Component owner, int depth)
+        // and a blank placeholder child for a component's null reference to an engine stand-in type.
+        static object FillDefaults(object target, Component owner, int depth)
         {
-            for (Type type = target.GetType(); type != null && type.Assembly != typeof(Engine).Assembly; type = type.BaseType)
+            for (Type type = target.GetType(); type.Assembly != typeof(Engine).Assembly && type != typeof(object); type = type.BaseType)
             {
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
@@ -433,16 +354,15 @@ namespace UnityEngine
                         continue;
                     }
                     object value = field.GetValue(target);
-                    Type fieldType = field.FieldType;
                     if (value == null)
                     {
-                        value = DefaultFor(fieldType, field.Name, depth == 0 ? owner : null, depth);
+                        value = DefaultFor(field.FieldType, field.Name, depth == 0 ? owner : null, depth);
                         if (value != null)
                         {
                             field.SetValue(target, value);
                         }
                     }
-                    else if (fieldType.IsValueType && IsPlainSerializable(fieldType) && depth < 7)
+                    else if (field.FieldType.IsValueType && IsPlainSerializable(field.FieldType) && depth < 7)
                     {
                         field.SetValue(target, FillDefaults(value, owner, depth + 1));
                     }

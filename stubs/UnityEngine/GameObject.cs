@@ -11,15 +11,11 @@ namespace UnityEngine
         bool active = true;
         internal Scene owner;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
             owner = Engine.SceneForNewObjects;
-            Engine.Register(this);
+            Engine.objects.Add(this);
             AddComponent<Transform>();
         }
 
@@ -28,10 +24,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
 
         public Scene scene => transform.root.gameObject.owner;
-
-        public string tag { get; set; } = "Untagged";
-
-        public int layer { get; set; }
 
         public bool activeSelf => active;
 
@@ -61,21 +53,6 @@ namespace UnityEngine
             components.Add(component);
             Engine.Added(component);
             return component;
-        }
-
-        public T GetComponent<T>() => transform.GetComponent<T>();
-
-        public T GetComponentInChildren<T>(bool includeInactive = false) => transform.GetComponentInChildren<T>(includeInactive);
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.GetComponentsInChildren<T>(includeInactive);
-
-        public T GetComponentInParent<T>() => transform.GetComponentInParent<T>();
-
-        public bool CompareTag(string tag) => this.tag == tag;
-
-        internal void MoveToScene(Scene target)
-        {
-            owner = target;
         }
     }
 }

@@ -7,14 +7,6 @@ namespace UnityEngine
 
         public static float deltaTime { get; private set; }
 
-        public static float unscaledTime { get; private set; }
-
-        public static float unscaledDeltaTime { get; private set; }
-
-        public static float realtimeSinceStartup { get; private set; }
-
-        public static float timeScale { get; set; } = 1f;
-
         public static float fixedDeltaTime { get; set; } = 0.02f;
 
         public static float fixedTime { get; internal set; }
@@ -24,11 +16,8 @@ namespace UnityEngine
         internal static void Advance(float seconds)
         {
             frameCount++;
-            unscaledDeltaTime = seconds;
-            unscaledTime += seconds;
-            realtimeSinceStartup += seconds;
-            deltaTime = seconds * timeScale;
-            time += deltaTime;
+            deltaTime = seconds;
+            time += seconds;
         }
     }
 }

@@ -5,6 +5,8 @@ namespace UnityEngine.SceneManagement
 {
     public struct Scene
     {
+        readonly int handle;
+
         internal Scene(int handle, string name, int buildIndex)
         {
             this.handle = handle;
@@ -12,15 +14,9 @@ namespace UnityEngine.SceneManagement
             this.buildIndex = buildIndex;
         }
 
-        public int handle { get; }
-
         public string name { get; }
 
         public int buildIndex { get; }
-
-        public bool isLoaded => SceneManager.loaded.Contains(this);
-
-        public bool IsValid() => handle != 0;
 
         public GameObject[] GetRootGameObjects()
         {

@@ -7,7 +7,7 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         static readonly List<(string name, Action build)> builders = new List<(string, Action)>();
-        internal static readonly List<Scene> loaded = new List<Scene>();
+        static readonly List<Scene> loaded = new List<Scene>();
         static Scene active;
         static int nextHandle = 1;
 
@@ -22,30 +22,13 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Load(sceneBuildIndex, mode);
 
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Load(IndexOf(sceneName), mode);
-
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Engine.Queue(new AsyncOperation(() => Load(sceneBuildIndex, mode)));
-
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(IndexOf(sceneName), mode);
-
-        static int IndexOf(string sceneName)
-        {
-            int index = builders.FindIndex(b => b.name == sceneName);
-            if (index < 0)
-            {
-                throw new ArgumentException("Scene '" + sceneName + "' is not registered");
-            }
-            return index;
-        }
 
         static void Load(int buildIndex, LoadSceneMode mode)
         {
             if (mode == LoadSceneMode.Single)
             {
-                foreach (Scene scene in loaded.ToArray())
-                {
-                    Engine.Unload(scene);
-                }
+                loaded.ForEach(Engine.Unload);
                 loaded.Clear();
             }
             var newScene = new Scene(nextHandle++, builders[buildIndex].name, buildIndex);

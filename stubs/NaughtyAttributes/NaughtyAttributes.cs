@@ -1,0 +1,16 @@
+// Stand-in for the NaughtyAttributes inspector library: markers the editor reads; they change nothing at run time.
+using System;
+
+namespace NaughtyAttributes
+{
+    public sealed class HideIfAttribute : Attribute
+    {
+        public HideIfAttribute(string condition)
+        {
+        }
+    }
+
+    public sealed class AllowNestingAttribute : Attribute
+    {
+    }
+}
