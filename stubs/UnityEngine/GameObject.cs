@@ -21,8 +21,6 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
 
-        public GameObject gameObject => this;
-
         public Scene scene => transform.root.gameObject.owner;
 
         public bool activeSelf => active;
