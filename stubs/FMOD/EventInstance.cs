@@ -21,8 +21,6 @@ namespace FMOD.Studio
 
         internal static EventInstance Create() => new EventInstance(new State());
 
-        public bool isValid() => state != null;
-
         public RESULT start()
         {
             if (state == null)
