@@ -7,7 +7,6 @@ using UnityEngine.SceneManagement;
 
 namespace Host
 {
-    // The start: does the engine's part (start-up methods, scenes, frames) and hands typed lines to the game.
     public static class Program
     {
         public static void Boot()

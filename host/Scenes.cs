@@ -3,7 +3,6 @@ using UnityEngine.SceneManagement;
 
 namespace Host
 {
-    // The scenes of the build, in build order, as builders of the objects each scene holds.
     public static class Scenes
     {
         public static void Register()

@@ -18,7 +18,6 @@ namespace UnityEngine
 
         public bool allowSceneActivation { get; set; } = true;
 
-        // Loading takes two frames (progress 0.45, then 0.9, where it waits for activation); the frame after, it activates.
         internal void Step()
         {
             if (progress < 0.9f)

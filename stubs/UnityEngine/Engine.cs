@@ -66,7 +66,6 @@ namespace UnityEngine
             return operation;
         }
 
-        // A scene's objects wake once the builder has made them all and set their references, as a loaded scene's do.
         internal static void Build(Scene scene, Action builder)
         {
             deferred = new List<Component>();
@@ -263,7 +262,6 @@ namespace UnityEngine
             }
         }
 
-        // Unity finds a message by name on the script's class or its bases, whatever its access; an exception in it is logged and the frame goes on.
         static object Send(Component target, string message)
         {
             var key = (target.GetType(), message);
@@ -341,8 +339,6 @@ namespace UnityEngine
             }
         }
 
-        // Serialized fields as Unity fills them: empty strings, arrays, lists and [Serializable] classes,
-        // and a blank placeholder child for a component's null reference to an engine stand-in type.
         static object FillDefaults(object target, Component owner, int depth)
         {
             for (Type type = target.GetType(); type.Assembly != typeof(Engine).Assembly && type != typeof(object); type = type.BaseType)
