@@ -219,14 +219,11 @@ namespace UnityEngine
 
         static IEnumerable<Behaviour> LiveBehaviours()
         {
-            foreach (GameObject go in objects.ToArray())
+            foreach (Behaviour behaviour in FindAll<Behaviour>())
             {
-                foreach (Component component in go.components.ToArray())
+                if (behaviour.enabled && !behaviour.destroyed && behaviour.gameObject.activeInHierarchy && awoken.Contains(behaviour))
                 {
-                    if (component is Behaviour { enabled: true } behaviour && !component.destroyed && go.activeInHierarchy && awoken.Contains(component))
-                    {
-                        yield return behaviour;
-                    }
+                    yield return behaviour;
                 }
             }
         }
