@@ -1,4 +1,4 @@
-// Stand-in for FMODUnity.EventReference: names a sound event of the FMOD project.
+// Stand-in for FMODUnity.EventReference: names a sound event of the FMOD project by its path.
 using System;
 
 namespace FMODUnity
@@ -6,5 +6,6 @@ namespace FMODUnity
     [Serializable]
     public struct EventReference
     {
+        public string Path;
     }
 }

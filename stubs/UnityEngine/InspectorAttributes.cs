@@ -23,4 +23,26 @@ namespace UnityEngine
 
         public string fileName { get; set; }
     }
+
+    public sealed class HeaderAttribute : Attribute
+    {
+        public HeaderAttribute(string header)
+        {
+        }
+    }
+
+    public sealed class SpaceAttribute : Attribute
+    {
+        public SpaceAttribute()
+        {
+        }
+
+        public SpaceAttribute(float height)
+        {
+        }
+    }
+
+    public sealed class HideInInspectorAttribute : Attribute
+    {
+    }
 }

@@ -1,0 +1,7 @@
+public static class TechData
+{
+	public static class SaveData
+	{
+		public static bool didMeetPaladin;
+	}
+}
