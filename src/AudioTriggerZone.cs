@@ -94,6 +94,6 @@ public class AudioTriggerZone : TriggerZone
         public float value;
 
         [ShowIf("HasTrigger"), AllowNesting]
-        public Direction direction;
+        public Direction_6Way direction;
     }
 }

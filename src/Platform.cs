@@ -5,7 +5,7 @@ using Steamworks.Data;
 /// <summary>
 /// Platform flags are compile-time constants, so branches on them are fixed per build.
 /// </summary>
-public static class Platform
+public static partial class Platform
 {
     public static PlatformMgr currentMgr;
     public static CloudSaveMgr cloudSaves;

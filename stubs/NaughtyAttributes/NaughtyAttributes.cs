@@ -13,4 +13,11 @@ namespace NaughtyAttributes
     public sealed class AllowNestingAttribute : Attribute
     {
     }
+
+    public sealed class ShowIfAttribute : Attribute
+    {
+        public ShowIfAttribute(string condition)
+        {
+        }
+    }
 }

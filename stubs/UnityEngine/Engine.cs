@@ -16,6 +16,7 @@ namespace UnityEngine
         static readonly HashSet<Component> awoken = new HashSet<Component>();
         static readonly HashSet<Component> started = new HashSet<Component>();
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
+        static readonly List<Object> pendingDestroy = new List<Object>();
         static readonly object nextFrame = new object();
         static List<Component> deferred;
         static Scene building;
@@ -58,6 +59,11 @@ namespace UnityEngine
             Broadcast("LateUpdate");
             Broadcast("OnGUI");
             ResumeCoroutines(true);
+            foreach (Object target in pendingDestroy.ToArray())
+            {
+                pendingDestroy.Remove(target);
+                DestroyNow(target);
+            }
         }
 
         internal static AsyncOperation Queue(AsyncOperation operation)
@@ -164,8 +170,20 @@ namespace UnityEngine
             }
         }
 
-        static void DestroyNow(Object target)
+        internal static void DestroyAtEndOfFrame(Object target)
         {
+            if (!pendingDestroy.Contains(target))
+            {
+                pendingDestroy.Add(target);
+            }
+        }
+
+        internal static void DestroyNow(Object target)
+        {
+            if (target.destroyed)
+            {
+                return;
+            }
             if (target is GameObject go)
             {
                 go.transform.parent?.children.Remove(go.transform);

@@ -52,5 +52,43 @@ namespace UnityEngine
             Engine.Added(component);
             return component;
         }
+
+        public T GetComponent<T>()
+        {
+            foreach (Component component in components)
+            {
+                if (component is T found)
+                {
+                    return found;
+                }
+            }
+            return default;
+        }
+
+        public T[] GetComponentsInChildren<T>()
+        {
+            var found = new List<T>();
+            Collect(transform, found);
+            return found.ToArray();
+        }
+
+        static void Collect<T>(Transform node, List<T> found)
+        {
+            if (!node.gameObject.activeInHierarchy)
+            {
+                return;
+            }
+            foreach (Component component in node.gameObject.components)
+            {
+                if (component is T match)
+                {
+                    found.Add(match);
+                }
+            }
+            foreach (Transform child in node.children)
+            {
+                Collect(child, found);
+            }
+        }
     }
 }

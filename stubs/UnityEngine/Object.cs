@@ -25,6 +25,10 @@ namespace UnityEngine
             go.transform.root.gameObject.owner = Engine.DontDestroyScene;
         }
 
+        public static void Destroy(Object target) => Engine.DestroyAtEndOfFrame(target);
+
+        public static void DestroyImmediate(Object target) => Engine.DestroyNow(target);
+
         public static T FindObjectOfType<T>() where T : Object
         {
             foreach (T found in Engine.FindAll<T>())

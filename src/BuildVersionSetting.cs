@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BuildVersionSetting : ScriptableObject
+{
+	public bool allowAchievements;
+
+	public bool AllowsAchievements()
+	{
+		return allowAchievements;
+	}
+}

@@ -1,0 +1,7 @@
+public enum EVENT
+{
+	FinishedLoadingScreen,
+	SetLoadingScreenLevelPrompt,
+	ShowMultiplayerSettingChanged,
+	SpecificScreenClosing
+}

@@ -1,0 +1,9 @@
+public class IEventParams<T>
+{
+	public T value;
+
+	public IEventParams(T value)
+	{
+		this.value = value;
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class InputHandler : MonoBehaviour
+{
+	public static InputHandler instance;
+
+	public void Initialize()
+	{
+		instance = this;
+	}
+}

@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+
+public static class MenuSystem
+{
+	public static readonly List<MenuType> openMenus = new List<MenuType>();
+
+	public static void OpenMenu(MenuType menu, object data, bool closeOthers)
+	{
+		if (closeOthers)
+		{
+			openMenus.Clear();
+		}
+		if (!openMenus.Contains(menu))
+		{
+			openMenus.Add(menu);
+		}
+	}
+
+	public static void Close(MenuType menu)
+	{
+		openMenus.Remove(menu);
+	}
+}

@@ -1,0 +1,6 @@
+public enum MenuType
+{
+	MainMenu,
+	Pause,
+	Settings
+}

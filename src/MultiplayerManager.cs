@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MultiplayerManager : MonoBehaviour
+{
+	public InputHandler _inputHandler;
+}

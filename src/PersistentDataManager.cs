@@ -1,0 +1,7 @@
+public static class PersistentDataManager
+{
+	public static bool SessionIsSinglePlayer()
+	{
+		return FlowManager.isSinglePlayerGame;
+	}
+}

@@ -1,0 +1,9 @@
+public class WeatherSetting
+{
+	public int value;
+
+	public void Apply(int value)
+	{
+		this.value = value;
+	}
+}
