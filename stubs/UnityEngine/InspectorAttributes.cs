@@ -45,4 +45,11 @@ namespace UnityEngine
     public sealed class HideInInspectorAttribute : Attribute
     {
     }
+
+    public sealed class RangeAttribute : Attribute
+    {
+        public RangeAttribute(float min, float max)
+        {
+        }
+    }
 }

@@ -7,6 +7,8 @@ namespace UnityEngine
     {
         public static float Max(float a, float b) => a > b ? a : b;
 
+        public static float Min(float a, float b) => a < b ? a : b;
+
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
 
         public static float Clamp01(float value) => Clamp(value, 0f, 1f);

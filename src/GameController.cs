@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GameController : MonoBehaviour
+{
+	public static bool buildMode;
+}
