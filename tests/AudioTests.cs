@@ -23,4 +23,15 @@ public class AudioTests
         Assert.Equal("event:/VO/Mirage Radio", path);
         Assert.NotNull(vo.dialogueCallback);
     }
+
+    [Fact]
+    public void AudioDefinesLoadsItsAssetAndListsEveryField()
+    {
+        AudioDefines defines = AudioDefines.instance;
+        Assert.Equal("Audio Defines", defines.name);
+        Assert.Equal("event:/UI/Main Menu/Click Option", defines.mainMenu_ClickOption.eventReference.Path);
+        Assert.Null(defines.buildClick);
+        Assert.Contains("_mainMenu_ClickOption", defines.GetAllAudioClipFieldNames());
+        Assert.Contains("_ui_dropdownClose", defines.GetAllAudioClipFieldNames());
+    }
 }
