@@ -1,0 +1,19 @@
+// Stand-in for Unity.Collections.NativeArray: a fixed-length array whose copies share one managed buffer.
+namespace Unity.Collections
+{
+    public struct NativeArray<T> where T : struct
+    {
+        T[] items;
+
+        public NativeArray(int length, Allocator allocator)
+        {
+            items = new T[length];
+        }
+
+        public T this[int index]
+        {
+            get => items[index];
+            set => items[index] = value;
+        }
+    }
+}
