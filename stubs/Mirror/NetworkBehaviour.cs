@@ -1,0 +1,59 @@
+// Stand-in for Mirror.NetworkBehaviour: the in-process host's view of a spawned object and the start/stop callbacks the server and client raise.
+using UnityEngine;
+
+namespace Mirror
+{
+    public class NetworkBehaviour : MonoBehaviour
+    {
+        NetworkIdentity identity;
+        uint assignedNetId;
+
+        public NetworkIdentity netIdentity
+        {
+            get => identity ?? GetComponent<NetworkIdentity>();
+            internal set => identity = value;
+        }
+
+        public uint netId
+        {
+            get => assignedNetId != 0 ? assignedNetId : netIdentity?.netId ?? 0;
+            set => assignedNetId = value;
+        }
+
+        bool spawnedHere => netIdentity is NetworkIdentity id && id.netId != 0;
+
+        public bool isServer => NetworkServer.active && spawnedHere;
+
+        public bool isClient => NetworkClient.active && spawnedHere;
+
+        public bool isLocalPlayer => spawnedHere && NetworkClient.localPlayer == netIdentity;
+
+        public bool isHost => spawnedHere && netIdentity.owner != null && netIdentity.owner == NetworkServer.localConnection;
+
+        public bool isOwned => NetworkClient.active && isHost;
+
+        public virtual void OnStartServer()
+        {
+        }
+
+        public virtual void OnStopServer()
+        {
+        }
+
+        public virtual void OnStartClient()
+        {
+        }
+
+        public virtual void OnStopClient()
+        {
+        }
+
+        public virtual void OnStartLocalPlayer()
+        {
+        }
+
+        public virtual void OnStopAuthority()
+        {
+        }
+    }
+}
