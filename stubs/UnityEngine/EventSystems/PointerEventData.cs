@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.EventSystems.PointerEventData: what a pointer event carries to its handlers.
+namespace UnityEngine.EventSystems
+{
+    public class PointerEventData
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.Sprite: a named picture asset.
+namespace UnityEngine
+{
+    public class Sprite : Object
+    {
+    }
+}
