@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Rect: a rectangle by position and size.
+// Stand-in for UnityEngine.Rect: a 2D rectangle given by its corner and size.
 using System;
 
 namespace UnityEngine
@@ -6,6 +6,11 @@ namespace UnityEngine
     [Serializable]
     public struct Rect
     {
+        public float x;
+        public float y;
+        public float width;
+        public float height;
+
         public Rect(float x, float y, float width, float height)
         {
             this.x = x;
@@ -13,14 +18,6 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
         }
-
-        public float x { get; set; }
-
-        public float y { get; set; }
-
-        public float width { get; set; }
-
-        public float height { get; set; }
 
         public Vector2 size => new Vector2(width, height);
     }

@@ -21,11 +21,24 @@ namespace UnityEngine
 
         public static Vector3Int one => new Vector3Int(1, 1, 1);
 
+        public static Vector3Int up => new Vector3Int(0, 1, 0);
+
+        public static Vector3Int RoundToInt(Vector3 v) => new Vector3Int(Mathf.RoundToInt(v.x), Mathf.RoundToInt(v.y), Mathf.RoundToInt(v.z));
+
+        public void Scale(Vector3Int scale)
+        {
+            x *= scale.x;
+            y *= scale.y;
+            z *= scale.z;
+        }
+
         public static Vector3Int operator +(Vector3Int a, Vector3Int b) => new Vector3Int(a.x + b.x, a.y + b.y, a.z + b.z);
 
         public static Vector3Int operator -(Vector3Int a, Vector3Int b) => new Vector3Int(a.x - b.x, a.y - b.y, a.z - b.z);
 
         public static Vector3Int operator -(Vector3Int a) => new Vector3Int(-a.x, -a.y, -a.z);
+
+        public static Vector3Int operator *(Vector3Int a, int d) => new Vector3Int(a.x * d, a.y * d, a.z * d);
 
         public static bool operator ==(Vector3Int a, Vector3Int b) => a.x == b.x && a.y == b.y && a.z == b.z;
 
@@ -38,5 +51,7 @@ namespace UnityEngine
         public override bool Equals(object other) => other is Vector3Int v && this == v;
 
         public override int GetHashCode() => HashCode.Combine(x, y, z);
+
+        public override string ToString() => $"({x}, {y}, {z})";
     }
 }
