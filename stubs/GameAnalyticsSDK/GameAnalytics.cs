@@ -8,5 +8,9 @@ namespace GameAnalyticsSDK
         public static void NewDesignEvent(string eventName, IDictionary<string, object> fields)
         {
         }
+
+        public static void NewDesignEvent(string eventName, float eventValue)
+        {
+        }
     }
 }

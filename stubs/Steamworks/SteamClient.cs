@@ -1,7 +1,53 @@
-// Stand-in for Steamworks.SteamClient: the Steam client is not present here.
+// Stand-in for Steamworks.SteamClient: no Steam client runs here, so it is invalid until Init starts it; it queues the callbacks RunCallbacks delivers.
+using System;
+using System.Collections.Generic;
+
 namespace Steamworks
 {
     public static class SteamClient
     {
+        static readonly Queue<Action> callbacks = new Queue<Action>();
+
+        public static bool IsValid { get; private set; }
+
+        public static bool IsLoggedOn { get; private set; }
+
+        public static uint AppId { get; private set; }
+
+        public static SteamId SteamId { get; private set; }
+
+        public static string Name { get; private set; }
+
+        public static void Init(uint appid, bool asyncCallbacks = true)
+        {
+            AppId = appid;
+            SteamId = new SteamId { Value = 76561197960265729UL };
+            Name = Environment.UserName;
+            IsValid = true;
+            IsLoggedOn = true;
+        }
+
+        public static void Shutdown()
+        {
+            IsValid = false;
+            IsLoggedOn = false;
+            SteamId = default;
+            Name = null;
+            callbacks.Clear();
+        }
+
+        public static void RunCallbacks()
+        {
+            int count = callbacks.Count;
+            for (int i = 0; i < count; i++)
+            {
+                callbacks.Dequeue()();
+            }
+        }
+
+        internal static void Post(Action callback)
+        {
+            callbacks.Enqueue(callback);
+        }
     }
 }

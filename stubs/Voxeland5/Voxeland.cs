@@ -1,4 +1,4 @@
-// Stand-in for Voxeland5.Voxeland, the voxel terrain: keeps the list of cameras the terrain is drawn for.
+// Stand-in for Voxeland5.Voxeland, the voxel terrain: keeps its cameras, settings, materials, chunks and mesh templates, and counts the rebakes asked of it.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,5 +7,55 @@ namespace Voxeland5
     public class Voxeland : MonoBehaviour
     {
         public static List<Camera> activeCameras = new List<Camera>();
+
+        public static Texture2D defaultNormal;
+        public static Texture2D defaultDispl;
+        public static Texture2D defaultReflect;
+        public static Texture2D defaultSpecularMask;
+        public static Texture2D defaultEmission;
+        public static Texture2D defaultGrassDensity;
+        public static Texture2D defaultGrassShapeIndexMask;
+        public static Texture2D defaultGrassDensityMask;
+
+        public VoxelandSettings settings = new VoxelandSettings();
+        public List<VoxelandMaterial> materials = new List<VoxelandMaterial>();
+        public ChunkGrid chunks = new ChunkGrid();
+        public Mesh defaultChunkMeshTemplate;
+        public Mesh defaultChunkMeshTemplateDetailed;
+        public Mesh defaultChunkMeshTemplateSimple;
+        public Mesh defaultChunkMeshTemplateSimpleDetailed;
+        public Stylebook stylebook;
+
+        public int mapRebakes { get; private set; }
+
+        public int meshRebakes { get; private set; }
+
+        public int textureUpdates { get; private set; }
+
+        public void RebakeMap()
+        {
+            mapRebakes++;
+        }
+
+        public void RebakeMesh()
+        {
+            meshRebakes++;
+        }
+
+        public void UpdateTexturesSync()
+        {
+            textureUpdates++;
+        }
+    }
+
+    public class VoxelandSettings
+    {
+        public Material VOXELAND_CHUNK_MATERIAL;
+        public Mesh VOXELAND_CHUNK_MESH_TEMPLATE;
+        public bool VERTEX_SMOOTHING_ENABLED;
+    }
+
+    public class Stylebook : ScriptableObject
+    {
     }
 }

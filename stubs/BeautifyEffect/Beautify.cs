@@ -1,0 +1,9 @@
+// Stand-in for BeautifyEffect.Beautify, a camera image effect: plain component.
+using UnityEngine;
+
+namespace BeautifyEffect
+{
+    public class Beautify : MonoBehaviour
+    {
+    }
+}
