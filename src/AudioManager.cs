@@ -8,7 +8,7 @@ using Unity.Mathematics;
 using FMODUnity;
 using FMOD.Studio;
 
-public class AudioManager : MonoBehaviour {
+public partial class AudioManager : MonoBehaviour {
 
 	public const string PARAM_RESCUED_PALADIN = "parameter:/PALADIN Rescue Status";
 	[SerializeField] public AudioDefines _audioDefines;
@@ -80,7 +80,7 @@ public class AudioManager : MonoBehaviour {
 			FieldInfo fieldInfo = _audioDefines.GetType().GetField(fieldName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
 
 			PlayableAudioClip audioClip = fieldInfo.GetValue(_audioDefines) as PlayableAudioClip;
-			propertyToAudioClip[fieldInfo.Name.Split("_")[1]] = audioClip;
+			propertyToAudioClip[fieldInfo.Name.Substring(1)] = audioClip;
 		}
 	}
 

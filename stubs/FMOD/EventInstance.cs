@@ -11,6 +11,7 @@ namespace FMOD.Studio
             public PLAYBACK_STATE playback = PLAYBACK_STATE.STOPPED;
             public bool paused;
             public bool released;
+            public bool releaseOnStop;
             public float volume = 1f;
             public float pitch = 1f;
             public int timelinePosition;
@@ -47,6 +48,7 @@ namespace FMOD.Studio
                 return RESULT.ERR_INVALID_HANDLE;
             }
             state.playback = PLAYBACK_STATE.STOPPED;
+            state.released = state.releaseOnStop;
             return RESULT.OK;
         }
 
@@ -56,7 +58,8 @@ namespace FMOD.Studio
             {
                 return RESULT.ERR_INVALID_HANDLE;
             }
-            state.released = true;
+            state.releaseOnStop = true;
+            state.released = state.playback == PLAYBACK_STATE.STOPPED;
             return RESULT.OK;
         }
 
