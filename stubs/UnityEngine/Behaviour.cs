@@ -17,5 +17,7 @@ namespace UnityEngine
                 }
             }
         }
+
+        public bool isActiveAndEnabled => isEnabled && !destroyed && gameObject.activeInHierarchy;
     }
 }

@@ -9,6 +9,7 @@ namespace UnityEngine
         internal readonly IEnumerator routine;
         internal object waitingOn;
         internal float resumeAt;
+        internal bool done;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {

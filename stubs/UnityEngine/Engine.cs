@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -72,8 +73,15 @@ namespace UnityEngine
             return operation;
         }
 
-        internal static void Build(Scene scene, Action builder)
+        internal static void Build(Scene scene, Action builder) => Batch(scene, builder, true);
+
+        static void Batch(Scene scene, Action builder, bool fill)
         {
+            if (deferred != null)
+            {
+                builder();
+                return;
+            }
             deferred = new List<Component>();
             building = scene;
             try
@@ -84,7 +92,10 @@ namespace UnityEngine
             {
                 List<Component> built = deferred;
                 deferred = null;
-                built.ForEach(component => FillDefaults(component, component, 0));
+                if (fill)
+                {
+                    built.ForEach(component => FillDefaults(component, component, 0));
+                }
                 built.ForEach(Wake);
             }
         }
@@ -143,7 +154,19 @@ namespace UnityEngine
             {
                 Send(component, "OnDisable");
             }
-            coroutines.RemoveAll(c => c.owner == (object)component);
+            StopCoroutines(component);
+        }
+
+        internal static void StopCoroutines(Component owner)
+        {
+            foreach (Coroutine coroutine in coroutines.ToArray())
+            {
+                if (coroutine.owner == (object)owner)
+                {
+                    coroutine.done = true;
+                    coroutines.Remove(coroutine);
+                }
+            }
         }
 
         internal static void EnabledChanged(Behaviour behaviour)
@@ -213,11 +236,11 @@ namespace UnityEngine
             target.destroyed = true;
         }
 
-        internal static IEnumerable<T> FindAll<T>() where T : Object
+        internal static IEnumerable<T> FindAll<T>(bool includeInactive) where T : Object
         {
             foreach (GameObject go in objects.ToArray())
             {
-                if (!go.activeInHierarchy)
+                if (go.destroyed || !includeInactive && !go.activeInHierarchy)
                 {
                     continue;
                 }
@@ -237,7 +260,7 @@ namespace UnityEngine
 
         static IEnumerable<Behaviour> LiveBehaviours()
         {
-            foreach (Behaviour behaviour in FindAll<Behaviour>())
+            foreach (Behaviour behaviour in FindAll<Behaviour>(false))
             {
                 if (behaviour.enabled && !behaviour.destroyed && behaviour.gameObject.activeInHierarchy && awoken.Contains(behaviour))
                 {
@@ -311,14 +334,27 @@ namespace UnityEngine
         {
             foreach (Coroutine coroutine in coroutines.ToArray())
             {
-                object wait = coroutine.waitingOn;
-                bool ready = endOfFrame ? wait is WaitForEndOfFrame
-                    : wait == nextFrame ? coroutine.resumeAt < Time.frameCount
-                    : wait is WaitForSeconds && coroutine.resumeAt <= Time.time;
-                if (ready && coroutines.Contains(coroutine))
+                if (coroutines.Contains(coroutine) && Ready(coroutine, endOfFrame))
                 {
                     Advance(coroutine);
                 }
+            }
+        }
+
+        static bool Ready(Coroutine coroutine, bool endOfFrame)
+        {
+            switch (coroutine.waitingOn)
+            {
+                case WaitForEndOfFrame _:
+                    return endOfFrame;
+                case WaitForSeconds _:
+                    return !endOfFrame && coroutine.resumeAt <= Time.time;
+                case Coroutine inner:
+                    return !endOfFrame && inner.done;
+                case AsyncOperation operation:
+                    return !endOfFrame && operation.isDone;
+                default:
+                    return !endOfFrame && coroutine.resumeAt < Time.frameCount;
             }
         }
 
@@ -336,6 +372,7 @@ namespace UnityEngine
             }
             if (!more)
             {
+                coroutine.done = true;
                 coroutines.Remove(coroutine);
                 return;
             }
@@ -346,12 +383,148 @@ namespace UnityEngine
                     coroutine.resumeAt = Time.time + seconds.seconds;
                     break;
                 case WaitForEndOfFrame _:
+                case Coroutine _:
+                case AsyncOperation _:
+                    break;
+                case IEnumerator nested:
+                    coroutine.waitingOn = StartCoroutine(coroutine.owner, nested);
                     break;
                 default:
                     coroutine.waitingOn = nextFrame;
                     coroutine.resumeAt = Time.frameCount;
                     break;
             }
+        }
+
+        internal static Object Clone(Object original, Transform parent, bool worldPositionStays)
+        {
+            if (original is Component component)
+            {
+                var copy = (GameObject)Clone(component.gameObject, parent, worldPositionStays);
+                return copy.components[component.gameObject.components.IndexOf(component)];
+            }
+            var remap = new Dictionary<Object, Object>();
+            if (!(original is GameObject source))
+            {
+                Object asset = original.Copy();
+                CopyFields(original, asset, typeof(Object), remap, 0);
+                asset.name = original.name + "(Clone)";
+                return asset;
+            }
+            var pairs = new List<(Component, Component)>();
+            GameObject clone = null;
+            Batch(SceneManager.GetActiveScene(), () =>
+            {
+                clone = CloneTree(source, parent, remap, pairs);
+                clone.name = source.name + "(Clone)";
+                if (parent == null || worldPositionStays)
+                {
+                    clone.transform.SetPositionAndRotation(source.transform.position, source.transform.rotation);
+                }
+                pairs.ForEach(pair => CopyFields(pair.Item1, pair.Item2, typeof(Component), remap, 0));
+            }, false);
+            return clone;
+        }
+
+        static GameObject CloneTree(GameObject source, Transform parent, Dictionary<Object, Object> remap, List<(Component, Component)> pairs)
+        {
+            var go = new GameObject(source.name) { active = source.active, layer = source.layer, hideFlags = source.hideFlags };
+            remap[source] = go;
+            if (source.transform.GetType() != typeof(Transform))
+            {
+                go.AddComponent(source.transform.GetType());
+                pairs.Add((source.transform, go.transform));
+            }
+            remap[source.transform] = go.transform;
+            go.transform.SetParent(parent, false);
+            go.transform.localPosition = source.transform.localPosition;
+            go.transform.localRotation = source.transform.localRotation;
+            go.transform.localScale = source.transform.localScale;
+            foreach (Component component in source.components)
+            {
+                if (!(component is Transform))
+                {
+                    Component copy = go.AddComponent(component.GetType());
+                    remap[component] = copy;
+                    pairs.Add((component, copy));
+                }
+            }
+            foreach (Transform child in source.transform.children.ToArray())
+            {
+                CloneTree(child.gameObject, go.transform, remap, pairs);
+            }
+            return go;
+        }
+
+        static readonly object Skip = new object();
+
+        static void CopyFields(object source, object target, Type stop, Dictionary<Object, Object> remap, int depth)
+        {
+            for (Type type = target.GetType(); type != stop && type != typeof(object) && type != null; type = type.BaseType)
+            {
+                bool engine = type.Assembly == typeof(Engine).Assembly;
+                if (type == typeof(Transform) || type == typeof(Component) || type == typeof(Object))
+                {
+                    continue;
+                }
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (engine || !field.IsInitOnly && !field.IsDefined(typeof(NonSerializedAttribute), false) && (field.IsPublic || field.IsDefined(typeof(SerializeField), true)))
+                    {
+                        object value = CopyValue(field.GetValue(source), remap, engine, depth);
+                        if (value != Skip)
+                        {
+                            field.SetValue(target, value);
+                        }
+                    }
+                }
+            }
+        }
+
+        static object CopyValue(object value, Dictionary<Object, Object> remap, bool engine, int depth)
+        {
+            if (value == null || value is string)
+            {
+                return value;
+            }
+            if (value is Object o)
+            {
+                return remap.TryGetValue(o, out Object copy) ? copy : o;
+            }
+            Type type = value.GetType();
+            if (type.IsPrimitive || type.IsEnum || type.IsValueType && type.Assembly == typeof(Engine).Assembly)
+            {
+                return value;
+            }
+            if (value is Array array)
+            {
+                var arrayCopy = (Array)array.Clone();
+                for (int i = 0; array.Rank == 1 && i < array.Length; i++)
+                {
+                    arrayCopy.SetValue(CopyValue(array.GetValue(i), remap, true, depth + 1), i);
+                }
+                return arrayCopy;
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var list = (IList)Activator.CreateInstance(type);
+                foreach (object item in (IList)value)
+                {
+                    list.Add(CopyValue(item, remap, true, depth + 1));
+                }
+                return list;
+            }
+            if (engine && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Dictionary<,>))
+            {
+                return Activator.CreateInstance(type, value);
+            }
+            if (depth < 10 && IsPlainSerializable(type))
+            {
+                object copy = type.IsValueType ? value : type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
+                CopyFields(value, copy, typeof(object), remap, depth + 1);
+                return copy;
+            }
+            return engine ? value : Skip;
         }
 
         static object FillDefaults(object target, Component owner, int depth)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.GameObject: holds components, the active flag and the scene it lives in.
+// Stand-in for UnityEngine.GameObject: holds components, the active flag, the layer and the scene it lives in.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
@@ -8,7 +8,7 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        bool active = true;
+        internal bool active = true;
         internal Scene owner;
 
         public GameObject(string name)
@@ -22,6 +22,8 @@ namespace UnityEngine
         public Transform transform { get; private set; }
 
         public Scene scene => transform.root.gameObject.owner;
+
+        public int layer { get; set; }
 
         public bool activeSelf => active;
 
@@ -47,8 +49,17 @@ namespace UnityEngine
         {
             var component = (Component)Activator.CreateInstance(componentType, true);
             component.gameObject = this;
-            transform ??= component as Transform;
-            components.Add(component);
+            if (component is Transform replacement)
+            {
+                components.Remove(transform);
+                transform?.MoveTo(replacement);
+                transform = replacement;
+                components.Insert(0, component);
+            }
+            else
+            {
+                components.Add(component);
+            }
             Engine.Added(component);
             return component;
         }
@@ -65,29 +76,60 @@ namespace UnityEngine
             return default;
         }
 
-        public T[] GetComponentsInChildren<T>()
+        public bool TryGetComponent<T>(out T component)
         {
-            var found = new List<T>();
-            Collect(transform, found);
-            return found.ToArray();
+            component = GetComponent<T>();
+            return component != null;
         }
 
-        static void Collect<T>(Transform node, List<T> found)
+        public T[] GetComponents<T>()
         {
-            if (!node.gameObject.activeInHierarchy)
-            {
-                return;
-            }
-            foreach (Component component in node.gameObject.components)
+            var found = new List<T>();
+            foreach (Component component in components)
             {
                 if (component is T match)
                 {
                     found.Add(match);
                 }
             }
+            return found.ToArray();
+        }
+
+        public T GetComponentInChildren<T>(bool includeInactive = false)
+        {
+            T[] found = GetComponentsInChildren<T>(includeInactive);
+            return found.Length > 0 ? found[0] : default;
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            var found = new List<T>();
+            Collect(transform, found, includeInactive);
+            return found.ToArray();
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            for (Transform node = transform; node != null; node = node.parent)
+            {
+                if (node.gameObject.activeInHierarchy && node.gameObject.TryGetComponent(out T found))
+                {
+                    return found;
+                }
+            }
+            return default;
+        }
+
+        static void Collect<T>(Transform node, List<T> found, bool includeInactive)
+        {
+            if (!includeInactive && !node.gameObject.activeInHierarchy)
+            {
+                return;
+            }
+            found.AddRange(node.gameObject.GetComponents<T>());
             foreach (Transform child in node.children)
             {
-                Collect(child, found);
+                Collect(child, found, includeInactive);
             }
         }
     }

@@ -1,11 +1,27 @@
 // Stand-in for UnityEngine.Time: clocks that the frame loop advances.
+using System.Diagnostics;
+
 namespace UnityEngine
 {
     public static class Time
     {
+        static readonly Stopwatch clock = Stopwatch.StartNew();
+        static double now;
+        static float levelLoadTime;
+
         public static float time { get; private set; }
 
         public static float deltaTime { get; private set; }
+
+        public static float unscaledTime => (float)now;
+
+        public static double unscaledTimeAsDouble => now;
+
+        public static float unscaledDeltaTime => deltaTime;
+
+        public static float timeSinceLevelLoad => time - levelLoadTime;
+
+        public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
 
         public static float fixedDeltaTime { get; set; } = 0.02f;
 
@@ -18,6 +34,12 @@ namespace UnityEngine
             frameCount++;
             deltaTime = seconds;
             time += seconds;
+            now += seconds;
+        }
+
+        internal static void LevelLoaded()
+        {
+            levelLoadTime = time;
         }
     }
 }

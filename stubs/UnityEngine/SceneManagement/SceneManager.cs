@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.SceneManagement.SceneManager: loads the scenes the host registers as builders.
+// Stand-in for UnityEngine.SceneManagement.SceneManager: loads and unloads the scenes the host registers as builders.
 using System;
 using System.Collections.Generic;
 
@@ -24,12 +24,40 @@ namespace UnityEngine.SceneManagement
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Engine.Queue(new AsyncOperation(() => Load(sceneBuildIndex, mode)));
 
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        {
+            int index = builders.FindIndex(builder => builder.name == sceneName);
+            if (index < 0)
+            {
+                Debug.LogError($"Scene '{sceneName}' couldn't be loaded because it has not been registered");
+                return null;
+            }
+            return LoadSceneAsync(index, mode);
+        }
+
+        public static AsyncOperation UnloadSceneAsync(string sceneName)
+        {
+            int index = loaded.FindIndex(scene => scene.name == sceneName);
+            if (index < 0)
+            {
+                return null;
+            }
+            Scene unloading = loaded[index];
+            loaded.RemoveAt(index);
+            if (unloading == active)
+            {
+                active = loaded.Count > 0 ? loaded[0] : default;
+            }
+            return Engine.Queue(new AsyncOperation(() => Engine.Unload(unloading)));
+        }
+
         static void Load(int buildIndex, LoadSceneMode mode)
         {
             if (mode == LoadSceneMode.Single)
             {
                 loaded.ForEach(Engine.Unload);
                 loaded.Clear();
+                Time.LevelLoaded();
             }
             var newScene = new Scene(nextHandle++, builders[buildIndex].name, buildIndex);
             loaded.Add(newScene);
