@@ -21,6 +21,8 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
 
+        public GameObject gameObject => this;
+
         public Scene scene => transform.root.gameObject.owner;
 
         public int layer { get; set; }
@@ -47,6 +49,13 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
+            foreach (RequireComponent required in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                if (!components.Exists(required.type.IsInstanceOfType))
+                {
+                    AddComponent(required.type);
+                }
+            }
             var component = (Component)Activator.CreateInstance(componentType, true);
             component.gameObject = this;
             if (component is Transform replacement)

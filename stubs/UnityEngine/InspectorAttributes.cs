@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's inspector attributes: markers the editor reads; they change nothing at run time.
+// Stand-in for UnityEngine's inspector and script attributes: markers the editor reads; they change nothing at run time.
 using System;
 
 namespace UnityEngine
@@ -51,5 +51,45 @@ namespace UnityEngine
         public RangeAttribute(float min, float max)
         {
         }
+    }
+
+    public sealed class TextAreaAttribute : Attribute
+    {
+        public TextAreaAttribute(int minLines, int maxLines)
+        {
+        }
+    }
+
+    public sealed class MinAttribute : Attribute
+    {
+        public MinAttribute(float min)
+        {
+        }
+    }
+
+    public sealed class ColorUsageAttribute : Attribute
+    {
+        public ColorUsageAttribute(bool showAlpha, bool hdr)
+        {
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        internal readonly Type type;
+
+        public RequireComponent(Type requiredComponent)
+        {
+            type = requiredComponent;
+        }
+    }
+
+    public sealed class ExecuteInEditMode : Attribute
+    {
+    }
+
+    public sealed class ImageEffectOpaque : Attribute
+    {
     }
 }
