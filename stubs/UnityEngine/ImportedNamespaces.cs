@@ -27,13 +27,6 @@ namespace UnityEngine.Networking
     }
 }
 
-namespace UnityEngine.Playables
-{
-    public class PlayableDirector : Behaviour
-    {
-    }
-}
-
 namespace UnityEngine.Video
 {
     public class VideoPlayer : Behaviour
