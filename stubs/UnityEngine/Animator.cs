@@ -8,21 +8,6 @@ namespace UnityEngine
         Normal = 0
     }
 
-    public enum HumanBodyBones
-    {
-        LeftUpperLeg = 1,
-        RightUpperLeg = 2
-    }
-
-    public class AnimationClip : Object
-    {
-    }
-
-    public class RuntimeAnimatorController : Object
-    {
-        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
-    }
-
     public class AnimatorOverrideController : RuntimeAnimatorController
     {
     }

@@ -18,15 +18,13 @@ namespace UnityEngine
 
         internal virtual bool Overlaps(Vector3 point, float radius) => false;
 
-        internal static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
-
         internal static float MaxAbs(float a, float b) => Math.Max(Math.Abs(a), Math.Abs(b));
 
         internal static bool RaySphere(Vector3 origin, Vector3 direction, Vector3 center, float radius, out float distance)
         {
             Vector3 offset = origin - center;
-            float b = Dot(offset, direction);
-            float c = Dot(offset, offset) - radius * radius;
+            float b = Vector3.Dot(offset, direction);
+            float c = Vector3.Dot(offset, offset) - radius * radius;
             float h = b * b - c;
             distance = h < 0f ? 0f : -b - (float)Math.Sqrt(h);
             return h >= 0f && c > 0f && distance >= 0f;
@@ -141,8 +139,8 @@ namespace UnityEngine
         static Vector3 Closest(Vector3 a, Vector3 b, Vector3 point)
         {
             Vector3 ab = b - a;
-            float length = Dot(ab, ab);
-            return length < 1e-12f ? a : a + ab * Math.Max(0f, Math.Min(1f, Dot(point - a, ab) / length));
+            float length = Vector3.Dot(ab, ab);
+            return length < 1e-12f ? a : a + ab * Math.Max(0f, Math.Min(1f, Vector3.Dot(point - a, ab) / length));
         }
 
         internal override bool Raycast(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
@@ -156,12 +154,12 @@ namespace UnityEngine
             }
             Vector3 ba = b - a;
             Vector3 oa = origin - a;
-            float baba = Dot(ba, ba);
-            float bard = Dot(ba, direction);
-            float baoa = Dot(ba, oa);
+            float baba = Vector3.Dot(ba, ba);
+            float bard = Vector3.Dot(ba, direction);
+            float baoa = Vector3.Dot(ba, oa);
             float qa = baba - bard * bard;
-            float qb = baba * Dot(oa, direction) - baoa * bard;
-            float qc = baba * Dot(oa, oa) - baoa * baoa - r * r * baba;
+            float qb = baba * Vector3.Dot(oa, direction) - baoa * bard;
+            float qc = baba * Vector3.Dot(oa, oa) - baoa * baoa - r * r * baba;
             float h = qb * qb - qa * qc;
             if (qa > 1e-9f && h >= 0f)
             {

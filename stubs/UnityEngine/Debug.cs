@@ -4,11 +4,6 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum LogType
-    {
-        Log = 3
-    }
-
     public static class Debug
     {
         static StreamWriter log;

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public class Light : Behaviour
     {
-        public Color color { get; set; } = new Color { r = 1f, g = 1f, b = 1f, a = 1f };
+        public Color color { get; set; } = Color.white;
 
         public float intensity { get; set; } = 1f;
 

@@ -4,7 +4,7 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         bool playing = true;
-        MinMaxGradient startColor = new Color { r = 1f, g = 1f, b = 1f, a = 1f };
+        MinMaxGradient startColor = Color.white;
         float startRotationXMultiplier = 1f;
 
         public MainModule main => new MainModule(this);

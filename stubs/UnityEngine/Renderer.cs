@@ -60,7 +60,7 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
-        public Color color { get; set; } = new Color { r = 1f, g = 1f, b = 1f, a = 1f };
+        public Color color { get; set; } = Color.white;
     }
 
     public class LineRenderer : Renderer

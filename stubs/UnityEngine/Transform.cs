@@ -94,31 +94,31 @@ namespace UnityEngine
 
         public Vector3 eulerAngles
         {
-            get => ToEuler(rotation);
-            set => rotation = Euler(value);
+            get => rotation.eulerAngles;
+            set => rotation = Quaternion.Euler(value);
         }
 
         public Vector3 localEulerAngles
         {
-            get => ToEuler(localRotation);
-            set => localRotation = Euler(value);
+            get => localRotation.eulerAngles;
+            set => localRotation = Quaternion.Euler(value);
         }
 
         public Vector3 forward
         {
-            get => rotation * new Vector3(0f, 0f, 1f);
-            set => rotation = LookRotation(value, new Vector3(0f, 1f, 0f));
+            get => rotation * Vector3.forward;
+            set => rotation = Quaternion.LookRotation(value);
         }
 
         public Vector3 up
         {
-            get => rotation * new Vector3(0f, 1f, 0f);
-            set => rotation = FromToRotation(new Vector3(0f, 1f, 0f), value);
+            get => rotation * Vector3.up;
+            set => rotation = FromToRotation(Vector3.up, value);
         }
 
-        public Vector3 right => rotation * new Vector3(1f, 0f, 0f);
+        public Vector3 right => rotation * Vector3.right;
 
-        public void LookAt(Vector3 worldPosition) => rotation = LookRotation(worldPosition - position, new Vector3(0f, 1f, 0f));
+        public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position);
 
         public Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
 
@@ -161,9 +161,9 @@ namespace UnityEngine
         static Matrix4x4 Affine(Func<Vector3, Vector3> map)
         {
             Vector3 t = map(Vector3.zero);
-            Vector3 x = map(new Vector3(1f, 0f, 0f)) - t;
-            Vector3 y = map(new Vector3(0f, 1f, 0f)) - t;
-            Vector3 z = map(new Vector3(0f, 0f, 1f)) - t;
+            Vector3 x = map(Vector3.right) - t;
+            Vector3 y = map(Vector3.up) - t;
+            Vector3 z = map(Vector3.forward) - t;
             return new Matrix4x4
             {
                 m00 = x.x, m10 = x.y, m20 = x.z,
@@ -173,83 +173,15 @@ namespace UnityEngine
             };
         }
 
-        static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
-
-        static Quaternion Axis(float degrees, float x, float y, float z)
-        {
-            double half = degrees * Math.PI / 360.0;
-            float s = (float)Math.Sin(half);
-            return new Quaternion(x * s, y * s, z * s, (float)Math.Cos(half));
-        }
-
-        internal static Quaternion Euler(Vector3 degrees) => Axis(degrees.y, 0f, 1f, 0f) * Axis(degrees.x, 1f, 0f, 0f) * Axis(degrees.z, 0f, 0f, 1f);
-
-        internal static Vector3 ToEuler(Quaternion q)
-        {
-            double r12 = 2.0 * (q.y * q.z - q.w * q.x);
-            double x = Math.Asin(Math.Max(-1.0, Math.Min(1.0, -r12)));
-            double y, z;
-            if (Math.Abs(r12) < 0.9999995)
-            {
-                y = Math.Atan2(2.0 * (q.x * q.z + q.w * q.y), 1.0 - 2.0 * (q.x * q.x + q.y * q.y));
-                z = Math.Atan2(2.0 * (q.x * q.y + q.w * q.z), 1.0 - 2.0 * (q.x * q.x + q.z * q.z));
-            }
-            else
-            {
-                y = Math.Atan2(-2.0 * (q.x * q.z - q.w * q.y), 1.0 - 2.0 * (q.y * q.y + q.z * q.z));
-                z = 0.0;
-            }
-            return new Vector3(Degrees(x), Degrees(y), Degrees(z));
-        }
-
-        static float Degrees(double radians)
-        {
-            double degrees = radians * 180.0 / Math.PI % 360.0;
-            return (float)(degrees < 0.0 ? degrees + 360.0 : degrees);
-        }
-
-        internal static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
-        {
-            Vector3 f = forward.normalized;
-            if (f.magnitude < 0.5f)
-            {
-                return Quaternion.identity;
-            }
-            Vector3 r = Vector3.Cross(upwards, f).normalized;
-            if (r.magnitude < 0.5f)
-            {
-                r = Vector3.Cross(Math.Abs(f.x) < 0.9f ? new Vector3(1f, 0f, 0f) : new Vector3(0f, 0f, 1f), f).normalized;
-            }
-            Vector3 u = Vector3.Cross(f, r);
-            float trace = r.x + u.y + f.z;
-            if (trace > 0f)
-            {
-                float s = (float)Math.Sqrt(trace + 1f) * 2f;
-                return new Quaternion((u.z - f.y) / s, (f.x - r.z) / s, (r.y - u.x) / s, 0.25f * s);
-            }
-            if (r.x > u.y && r.x > f.z)
-            {
-                float s = (float)Math.Sqrt(1f + r.x - u.y - f.z) * 2f;
-                return new Quaternion(0.25f * s, (u.x + r.y) / s, (f.x + r.z) / s, (u.z - f.y) / s);
-            }
-            if (u.y > f.z)
-            {
-                float s = (float)Math.Sqrt(1f + u.y - r.x - f.z) * 2f;
-                return new Quaternion((u.x + r.y) / s, 0.25f * s, (f.y + u.z) / s, (f.x - r.z) / s);
-            }
-            float t = (float)Math.Sqrt(1f + f.z - r.x - u.y) * 2f;
-            return new Quaternion((f.x + r.z) / t, (f.y + u.z) / t, 0.25f * t, (r.y - u.x) / t);
-        }
-
         static Quaternion FromToRotation(Vector3 from, Vector3 to)
         {
             Vector3 a = from.normalized;
             Vector3 b = to.normalized;
-            float d = Dot(a, b);
+            float d = Vector3.Dot(a, b);
             if (d < -0.999999f)
             {
-                Vector3 axis = Vector3.Cross(new Vector3(1f, 0f, 0f), a);
-                axis = (axis.magnitude < 1e-6f ? Vector3.Cross(new Vector3(0f, 1f, 0f), a) : axis).normalized;
+                Vector3 axis = Vector3.Cross(Vector3.right, a);
+                axis = (axis.magnitude < 1e-6f ? Vector3.Cross(Vector3.up, a) : axis).normalized;
                 return new Quaternion(axis.x, axis.y, axis.z, 0f);
             }
             Vector3 c = Vector3.Cross(a, b);
