@@ -374,6 +374,13 @@ namespace UnityEngine
             {
                 coroutine.done = true;
                 coroutines.Remove(coroutine);
+                foreach (Coroutine waiting in coroutines.ToArray())
+                {
+                    if (waiting.waitingOn == coroutine)
+                    {
+                        Advance(waiting);
+                    }
+                }
                 return;
             }
             coroutine.waitingOn = coroutine.routine.Current;

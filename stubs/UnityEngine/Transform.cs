@@ -1,10 +1,11 @@
 // Stand-in for UnityEngine.Transform: parent, children and the local and world placement of a GameObject.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component
+    public class Transform : Component, IEnumerable
     {
         internal List<Transform> children = new List<Transform>();
         Transform parentTransform;
@@ -26,6 +27,8 @@ namespace UnityEngine
         public int childCount => children.Count;
 
         public Transform GetChild(int index) => children[index];
+
+        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         public void SetParent(Transform newParent) => SetParent(newParent, true);
 
