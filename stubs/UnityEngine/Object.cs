@@ -1,13 +1,14 @@
 // Stand-in for UnityEngine.Object: the base of engine objects, with Unity's "destroyed equals null" rule.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    [Flags]
     public enum HideFlags
     {
-        None = 0,
-        NotEditable = 8,
         DontSaveInEditor = 4,
+        NotEditable = 8,
         DontSaveInBuild = 16
     }
 
@@ -19,8 +20,7 @@ namespace UnityEngine
 
     public enum FindObjectsSortMode
     {
-        None,
-        InstanceID
+        None
     }
 
     public class Object

@@ -13,6 +13,8 @@ namespace UnityEngine
 
         public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
 
+        public Bounds localBounds { get; set; }
+
         public Material sharedMaterial
         {
             get => slots.Length > 0 ? slots[0] : null;
