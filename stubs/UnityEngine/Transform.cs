@@ -167,13 +167,7 @@ namespace UnityEngine
             Vector3 x = map(Vector3.right) - t;
             Vector3 y = map(Vector3.up) - t;
             Vector3 z = map(Vector3.forward) - t;
-            return new Matrix4x4
-            {
-                m00 = x.x, m10 = x.y, m20 = x.z,
-                m01 = y.x, m11 = y.y, m21 = y.z,
-                m02 = z.x, m12 = z.y, m22 = z.z,
-                m03 = t.x, m13 = t.y, m23 = t.z, m33 = 1f
-            };
+            return new Matrix4x4(new Vector4(x.x, x.y, x.z, 0f), new Vector4(y.x, y.y, y.z, 0f), new Vector4(z.x, z.y, z.z, 0f), new Vector4(t.x, t.y, t.z, 1f));
         }
 
         static Quaternion FromToRotation(Vector3 from, Vector3 to)
