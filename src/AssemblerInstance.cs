@@ -197,7 +197,7 @@ public struct AssemblerInstance : IMachineInstance<AssemblerInstance, AssemblerD
 
                     int outputAmount = myDef.runtimeSettings.outputEfficiency;
 
-                    int outputResult = outInventory.TryAddResourceOrQuantity(outputId, (short)outputAmount);
+                    int outputResult = outInventory.TryAddResourceOrQuantity(outputId, (short)outputAmount, out _);
                 }
             }
         } else
@@ -235,7 +235,7 @@ public struct AssemblerInstance : IMachineInstance<AssemblerInstance, AssemblerD
         Inventory inInventory = GetInputInventory();
         for (int i = 0; i < targetRecipe.resIds.Length; i++)
         {
-            inInventory.TryRemoveResourceOrQuantity(targetRecipe.resIds[i], (short)targetRecipe.resAmounts[i]);
+            inInventory.TryRemoveResourceOrQuantity(targetRecipe.resIds[i], (short)targetRecipe.resAmounts[i], out _);
         }
     }
 
@@ -262,8 +262,8 @@ public struct AssemblerInstance : IMachineInstance<AssemblerInstance, AssemblerD
             inv = me.commonInfo.resourceInventories[j];
             for (int i = 0; i < inv.slotMax; i++)
             {
-                if (inv[i].resourceId >= 0 && inv[i].amount > 0)
-                    resList.Add(new ResourceStack(inv[i].resourceId, inv[i].amount));
+                if (inv.resources[i].resourceId >= 0 && inv.resources[i].amount > 0)
+                    resList.Add(new ResourceStack(inv.resources[i].resourceId, inv.resources[i].amount));
             }
         }
 

@@ -169,7 +169,7 @@ public class BlastSmelterDefinition : MachineDefinition<BlastSmelterInstance, Bl
 
         ExtraBlastSmelterSaveData extraData = new ExtraBlastSmelterSaveData();
         extraData.targetRecipeId = inst.targetRecipe == null ? -1 : inst.targetRecipe.recipeId;
-        extraData.fuelType = inst.currentFuelInfo.resourceId;
+        extraData.fuelType = inst.currentFuelInfo.UniqueId;
         extraData.cooldown = inst.cooldown;
         // Saved under isCrafting but holds hasFuel.
         extraData.isCrafting = inst.hasFuel;

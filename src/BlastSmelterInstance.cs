@@ -180,7 +180,7 @@ public struct BlastSmelterInstance : IMachineInstance<BlastSmelterInstance, Blas
     {
         Inventory inInventory = GetInputInventory();
         // Input must hold more than chunkMaximum minus cooldown: 500 − 10 needs more than 490.
-        if (inInventory.resourceList[0].amount <= myDef.chunkMaximum - myDef.runtimeSettings.cooldown)
+        if (inInventory.resources[0].amount <= myDef.chunkMaximum - myDef.runtimeSettings.cooldown)
             return false;
         if (!hasFuel)
         {
@@ -213,21 +213,21 @@ public struct BlastSmelterInstance : IMachineInstance<BlastSmelterInstance, Blas
         ref Inventory fuelInv = ref commonInfo.resourceInventories[2];
         // Without takeAll this removes fuelStackLimit; with takeAll it removes a full stack of the
         // current fuel.
-        fuelInv.TryRemoveResourceOrQuantity(currentFuelInfo.resourceId, (short)(takeAll ? currentFuelInfo.stackCap : takeAll ? 1 : myDef.fuelStackLimit));
+        fuelInv.TryRemoveResourceOrQuantity(currentFuelInfo.UniqueId, (short)(takeAll ? currentFuelInfo.maxItemStack : takeAll ? 1 : myDef.fuelStackLimit), out _);
 
         Inventory inInventory = GetInputInventory();
         ref Inventory outInventory = ref GetOutputInventory();
         for (int i = 0; i < targetRecipe.resIds.Length; i++)
         {
             // With takeAll the output amount scales by cooldown.
-            outInventory.TryAddResource(targetRecipe.resIds[i], (ushort)((takeAll ? cooldown : 1) * targetRecipe.resAmounts[i]));
+            outInventory.TryAddResourceOrQuantity(targetRecipe.resIds[i], (ushort)((takeAll ? cooldown : 1) * targetRecipe.resAmounts[i]), out _);
         }
 
         // Without takeAll the input removed equals the runtime cooldown value.
-        inInventory.TryRemoveResourceOrQuantity(inInventory.resourceList[0].resourceId, (short)(takeAll ? 
+        inInventory.TryRemoveResourceOrQuantity(inInventory.resources[0].resourceId, (short)(takeAll ? 
             (myDef.chunkMaximum - myDef.runtimeSettings.cooldown) :
             myDef.runtimeSettings.cooldown
-            ));
+            ), out _);
 
         RefreshHasFuel();
     }
@@ -238,9 +238,9 @@ public struct BlastSmelterInstance : IMachineInstance<BlastSmelterInstance, Blas
         ref Inventory fuelInv = ref commonInfo.resourceInventories[2];
         // Consumes one fuelStackLimit portion when available; otherwise reports the fuel
         // inventory's state.
-        if (fuelInv.HasResource(currentFuelInfo.resourceId, (short)myDef.fuelStackLimit))
+        if (fuelInv.Contains(currentFuelInfo.UniqueId, (short)myDef.fuelStackLimit))
         {
-            fuelInv.TryRemoveResourceOrQuantity(currentFuelInfo.resourceId, (short)myDef.fuelStackLimit);
+            fuelInv.TryRemoveResourceOrQuantity(currentFuelInfo.UniqueId, (short)myDef.fuelStackLimit, out _);
             return true;
         }   else
         {
@@ -258,9 +258,9 @@ public struct BlastSmelterInstance : IMachineInstance<BlastSmelterInstance, Blas
         // the fuel type.
         if (fuelInv.Count >= myDef.fuelStackLimit)
         {
-            if (currentFuelInfo.resourceId != fuelInv.resourceList[0].resourceId)
+            if (currentFuelInfo.UniqueId != fuelInv.resources[0].resourceId)
             {
-                currentFuelInfo = ResourceLookup.GetResourceReference(fuelInv.resourceList[0].resourceId);
+                currentFuelInfo = ResourceInfo.GetInfo(fuelInv.resources[0].resourceId);
             }
             hasFuel = true;
         }
@@ -276,11 +276,11 @@ public struct BlastSmelterInstance : IMachineInstance<BlastSmelterInstance, Blas
     {
         Inventory fuelInv = me.commonInfo.resourceInventories[2];
         // With no current fuel, adopts the first slot's type, or returns if the slot is empty.
-        if (me.currentFuelInfo.resourceId == -1)
+        if (me.currentFuelInfo.UniqueId == -1)
         {
-            if (fuelInv.resourceList[0].resourceId != -1)
+            if (fuelInv.resources[0].resourceId != -1)
             {
-                me.currentFuelInfo = ResourceLookup.GetResourceReference(fuelInv.resourceList[0].resourceId);
+                me.currentFuelInfo = ResourceInfo.GetInfo(fuelInv.resources[0].resourceId);
             }
             else return;
         }
@@ -288,7 +288,7 @@ public struct BlastSmelterInstance : IMachineInstance<BlastSmelterInstance, Blas
         {
             // Clears the fuel type once the fuel inventory empties.
             if (fuelInv.Count == 0)
-                me.currentFuelInfo = DefDatabase<ResourceInfo>.nullEntry;
+                me.currentFuelInfo = ResourceInfo.nullInfo;
         }
 
         me.RefreshHasFuel();
@@ -308,20 +308,20 @@ public struct BlastSmelterInstance : IMachineInstance<BlastSmelterInstance, Blas
         Inventory inv = me.commonInfo.resourceInventories[2];
         for (int i = 0; i < inv.slotMax; i++)
         {
-            if (inv[i].resourceId >= 0 && inv[i].amount > 0)
-                resList.Add(new ResourceStack(inv[i].resourceId, inv[i].amount));
+            if (inv.resources[i].resourceId >= 0 && inv.resources[i].amount > 0)
+                resList.Add(new ResourceStack(inv.resources[i].resourceId, inv.resources[i].amount));
         }
         inv = me.commonInfo.resourceInventories[1];
         for (int i = 0; i < inv.slotMax; i++)
         {
-            if (inv[i].resourceId >= 0 && inv[i].amount > 0)
-                resList.Add(new ResourceStack(inv[i].resourceId, inv[i].amount));
+            if (inv.resources[i].resourceId >= 0 && inv.resources[i].amount > 0)
+                resList.Add(new ResourceStack(inv.resources[i].resourceId, inv.resources[i].amount));
         }
         inv = me.commonInfo.resourceInventories[0];
         for (int i = 0; i < inv.slotMax; i++)
         {
-            if (inv[i].resourceId >= 0 && inv[i].amount > 0)
-                resList.Add(new ResourceStack(inv[i].resourceId, inv[i].amount));
+            if (inv.resources[i].resourceId >= 0 && inv.resources[i].amount > 0)
+                resList.Add(new ResourceStack(inv.resources[i].resourceId, inv.resources[i].amount));
         }
         return resList;
     }
@@ -396,7 +396,7 @@ public struct BlastSmelterInstance : IMachineInstance<BlastSmelterInstance, Blas
                     return me.commonInfo.resourceInventories[inventoryIndex].Contains(resId);
                 else
                     return me.commonInfo.resourceInventories[inventoryIndex].Contains(resId, out slotNum, 0, me.myDef.slotLimiter_2) &&
-                        ResourceLookup.GetResourceReference(resId).isFuel;
+                        ResourceInfo.GetInfo(resId).isFuel;
         }
 
         return true;

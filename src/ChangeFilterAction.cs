@@ -22,14 +22,13 @@ public class ChangeFilterAction : NetworkAction
             var difference = item.quantity * (item.isAdded ? 1 : -1);
             var row = new NetworkInventorySlot
             {
-                component_type = ItemType.logistics,
-                component_typeData = machineInstance.machineType == MachineTypeEnum.Assembler
+                slotIndex = machineInstance.machineType == MachineTypeEnum.Assembler
                     ? AssemblerResourceSlot.TO_BE_BUILT_SLOT
                     : item.resId,
-                component_sharedId = machineInstance.machineType == MachineTypeEnum.Assembler
+                resID = machineInstance.machineType == MachineTypeEnum.Assembler
                     ? AssemblerResourceSlot.TO_BE_BUILT_SLOT
                     : item.resId,
-                component_quantity = difference
+                quantity = difference
             };
             result.Add(row);
         }

@@ -729,7 +729,7 @@ public class GPUI_Manager
     [MethodImpl(MethodImplOptions.NoInlining)]
     public DataForGPUI CreateGroupConveyorResource(ResourceInfo res)
     {
-        string text = Conveyor_Line.RESOURCE_PREFAB_PATHS[res.resourceIndex];
+        string text = Conveyor_Line.RESOURCE_PREFAB_PATHS[res.UniqueId];
         PathProfilerSupport.Start("c1");
         if (ObjectReferences.instance.gpuiPrefabManager.prefabList == null)
         {

@@ -340,16 +340,16 @@ public partial struct MemoryTreeInstance : IMachineInstance<MemoryTreeInstance, 
 		for (int i = 1; i < me.defInventories.Length; i++)
 		{
 			ref Inventory inventory = ref me.defInventories[i];
-			ref Slot[] slots = ref inventory.GetSlots();
+			ResourceStack[] slots = inventory.resources;
 
 			for (int j = 0; j < slots.Length; j++)
 			{
-				ref Slot slot = ref slots[j];
+				ref ResourceStack slot = ref slots[j];
 
-				if (slot.HasStack)
+				if (!slot.isEmpty)
 				{
 					// Cloned so the returned list does not share the slot's stack.
-					ResourceStack stack = slots[j].stack.Clone();
+					ResourceStack stack = slots[j];
 					resList.Add(stack);
 				}
 			}
@@ -359,7 +359,7 @@ public partial struct MemoryTreeInstance : IMachineInstance<MemoryTreeInstance, 
 		for (int i = 0; i < me.pendingCoreCount; i++)
 		{
 			// Each pending core refunds exactly one unit of its type.
-			resList.Add(new ResourceStack(me.pendingCores[i].coreType, 1, 1));
+			resList.Add(new ResourceStack(me.pendingCores[i].coreType, 1));
 		}
 
 		return resList;
@@ -377,12 +377,12 @@ public partial struct MemoryTreeInstance : IMachineInstance<MemoryTreeInstance, 
 		slotNum = 0;
 		// Only slot 0 of the chosen inventory is considered, and slotNum is always 0.
 		Inventory inventory = me.defInventories[inventoryIndex];
-		Slot slot = inventory.GetSlots()[slotNum];
+		ResourceStack slot = inventory.resources[slotNum];
 
-		if (slot.HasStack && slot.stack.resourceType != resId)
+		if (!slot.isEmpty && slot.resourceId != resId)
 			return false;
 
-		ResourceData res = GameData.GetResource(resId);
+		ResourceInfo res = ResourceInfo.GetInfo(resId);
 
 		switch (validationType)
 		{
@@ -391,11 +391,11 @@ public partial struct MemoryTreeInstance : IMachineInstance<MemoryTreeInstance, 
 				if (GameState.TestingEditMenu)
 					break;
 
-				bool hasAmount = slot.stack.amount >= 1;
+				bool hasAmount = slot.amount >= 1;
 				if (!hasAmount)
 					return false;
 
-				bool canDeductAnyAmount = AddResourceValidation.CanDeductResourcesAnyAmount(res, slot.stack.amount);
+				bool canDeductAnyAmount = AddResourceValidation.CanDeductResourcesAnyAmount(res, slot.amount);
 
 				if (!canDeductAnyAmount)
 					return false;
@@ -408,7 +408,7 @@ public partial struct MemoryTreeInstance : IMachineInstance<MemoryTreeInstance, 
 
 		// Remaining room in the stack. For example, maxStack 5 with amount 3 leaves 2, which
 		// passes; a full stack fails.
-		int available = res.maxStack - slot.stack.amount;
+		int available = res.maxItemStack - slot.amount;
 
 		return available > 0;
 	}

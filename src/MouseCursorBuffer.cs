@@ -27,7 +27,7 @@ public class MouseCursorBuffer
 
 	private float _timeSinceLastIncrementChange;
 
-	public ResourceStack uiStack => VoxelyticGameInformation.resourcesById[type];
+	public ResourceStack uiStack => new ResourceStack(type, count);
 	public int uiCount => count;
 
 	public static MouseCursorBuffer instance => GameContext.instance.pickedUpObjectCount;
@@ -54,18 +54,18 @@ public class MouseCursorBuffer
 		DebugUtility.Assert(targetMachine);
 		DebugUtility.Assert(targetMachine.machineInventories.Count() > inventoryIndex);
 		DebugUtility.Assert(targetMachine.machineInventories[inventoryIndex].Count > 0);
-		DebugUtility.Assert(targetMachine.machineInventories[inventoryIndex][slotNum] != null);
+		DebugUtility.Assert(targetMachine.machineInventories[inventoryIndex].Count > slotNum);
 		try
 		{
 			InitSlotAssociation(targetMachine, inventoryIndex, slotNum);
 			int amountToTransfer = mode switch
 			{
-				SlotTransferMode.WholeStack => Mathf.Min(targetMachine.machineInventories[inventoryIndex][slotNum].resourceStack.quantity, ResourceStack.MAX_ITEMS_IN_STACK),
-				SlotTransferMode.HalfStack => (int)(Mathf.Min(targetMachine.machineInventories[inventoryIndex][slotNum].resourceStack.quantity, ResourceStack.MAX_ITEMS_IN_STACK) * 0.5f),
+				SlotTransferMode.WholeStack => Mathf.Min(targetMachine.machineInventories[inventoryIndex][slotNum].quantity, ResourceStack.MAX_ITEMS_IN_STACK),
+				SlotTransferMode.HalfStack => (int)(Mathf.Min(targetMachine.machineInventories[inventoryIndex][slotNum].quantity, ResourceStack.MAX_ITEMS_IN_STACK) * 0.5f),
 				SlotTransferMode.Single => 1,
 				_ => throw new ArgumentOutOfRangeException()
 			};
-			if (targetMachine.machineInventories[inventoryIndex][slotNum].resourceStack.resourceType.allowStacking == false)
+			if (ResourceInfo.GetInfo(targetMachine.machineInventories[inventoryIndex][slotNum].resID).allowStacking == false)
 			{
 				amountToTransfer = Mathf.Min(amountToTransfer, 1);
 			}
@@ -96,12 +96,12 @@ public class MouseCursorBuffer
 		NetworkInventorySlot targetedSlot = PlayerHUDv2.instance.myPlayerInv[slotNum];
 		int amountToTransfer = mode switch
 		{
-			SlotTransferMode.WholeStack => Mathf.Min(targetedSlot.resourceStack.quantity, ResourceStack.MAX_ITEMS_IN_STACK),
-			SlotTransferMode.HalfStack => (int)(Mathf.Min(targetedSlot.resourceStack.quantity, ResourceStack.MAX_ITEMS_IN_STACK) * 0.5f),
+			SlotTransferMode.WholeStack => Mathf.Min(targetedSlot.quantity, ResourceStack.MAX_ITEMS_IN_STACK),
+			SlotTransferMode.HalfStack => (int)(Mathf.Min(targetedSlot.quantity, ResourceStack.MAX_ITEMS_IN_STACK) * 0.5f),
 			SlotTransferMode.Single => 1,
 			_ => throw new ArgumentOutOfRangeException()
 		};
-		if (targetedSlot.resourceStack.resourceType.allowStacking == false)
+		if (ResourceInfo.GetInfo(targetedSlot.resID).allowStacking == false)
 		{
 			amountToTransfer = 1;
 		}
@@ -113,7 +113,7 @@ public class MouseCursorBuffer
 		DebugUtility.Assert(targetMachine);
 		DebugUtility.Assert(targetMachine.machineInventories.Count() > inventoryIndex);
 		DebugUtility.Assert(targetMachine.machineInventories[inventoryIndex].Count > 0);
-		DebugUtility.Assert(targetMachine.machineInventories[inventoryIndex][slotNum] != null);
+		DebugUtility.Assert(targetMachine.machineInventories[inventoryIndex].Count > slotNum);
 		DebugUtility.Assert(isActive);
 
 		int amountToTransfer = mode switch
@@ -123,7 +123,7 @@ public class MouseCursorBuffer
 			SlotTransferMode.Single => 1,
 			_ => throw new ArgumentOutOfRangeException()
 		};
-		if (GameContext.instance.pickedUpObjectCount.uiStack.resourceType.allowStacking == false)
+		if (GameContext.instance.pickedUpObjectCount.uiStack.resourceInfo.allowStacking == false)
 		{
 			amountToTransfer = Mathf.Min(amountToTransfer, 1);
 		}
@@ -148,7 +148,7 @@ public class MouseCursorBuffer
 			{
 				for (int j = 0; j < targetMachine.machineInventories[i].Count; ++j)
 				{
-					if (targetMachine.machineInventories[i][j].resourceStack.resourceType == VoxelyticGameInformation.resourcesById[type])
+					if (targetMachine.machineInventories[i][j].resID == type)
 					{
 						checkMachineInventoryID = i;
 						TryTransferToSlot(targetMachine, i, j, mode);
@@ -171,7 +171,7 @@ public class MouseCursorBuffer
 			SlotTransferMode.Single => 1,
 			_ => throw new ArgumentOutOfRangeException()
 		};
-		if (isActive && uiStack.resourceType.allowStacking == false)
+		if (isActive && uiStack.resourceInfo.allowStacking == false)
 		{
 			amountToTransfer = Mathf.Min(amountToTransfer, 1);
 		}
@@ -429,7 +429,7 @@ public class MouseCursorBuffer
 		if (sourceMachine != null)
 		{
 			DebugUtility.Print("Canceling the transfer by", $"{(int)SlotTransferMode.CancelTransfer}");
-			bool machineTransferSuccess = sourceMachine.machineInventories[sourceInventoryNum][sourceSlotNum].UpdateQuantity(count.Absoluteized(), (int)SlotTransferMode.CancelTransfer);
+			bool machineTransferSuccess = sourceMachine.machineInventories[sourceInventoryNum][sourceSlotNum].TryAddQuantity(count.Absoluteized());
 			NetworkIdentity machineActor = sourceMachine.GetComponent<NetworkIdentity>();
 			if (machineActor != null)
 			{
@@ -472,12 +472,12 @@ public class MouseCursorBuffer
 		// Figuring out where to put the items:
 		if (sourceMachine == null)
 		{
-			successfulTransfer &= machineReference ? machineReference.machineInventories[machineInventoryID][sourceSlotNum].UpdateQuantity(deltaCount.Absoluteized(), (int)SlotTransferMode.SetFromRecipe) : true; // Always assume it doesn't modify the direction on the backend side if it's coming here, since it is meant to be used for the server's instance of it.
+			successfulTransfer &= machineReference ? machineReference.machineInventories[machineInventoryID][sourceSlotNum].TryAddQuantity(-deltaCount) : true; // Always assume it doesn't modify the direction on the backend side if it's coming here, since it is meant to be used for the server's instance of it.
 		}
 		else if (isActive && (count == 0))
 		{
 			// transfer count worth of stuff from slot inventory over to your hand
-			successfulTransfer &= (deltaCount >= 0 || sourceMachine.machineInventories[sourceInventoryNum][sourceSlotNum].UpdateQuantity(count.Absoluteized(), (int)SlotTransferMode.CancelTransfer));
+			successfulTransfer &= (deltaCount >= 0 || sourceMachine.machineInventories[sourceInventoryNum][sourceSlotNum].TryAddQuantity(count.Absoluteized()));
 		}
 		if (machineReference != null)
 		{
@@ -500,7 +500,7 @@ public class MouseCursorBuffer
 	public void DoTransferResources(SlotTransferMode mode, uint machineId, int machineInventoryIndex, int targetSlotNum, bool isPickup, bool isPlayerInventory)
 	{
 		GenericMachineInstanceRef machine = NetworkIdentity.spawned[machineId].GetComponent<GenericMachineInstanceRef>();
-		var startResourceQuantity = machine?.machineInventories[machineInventoryIndex][targetSlotNum].resourceStack.quantity ?? PlayerHUDv2.instance.myPlayerInv[targetSlotNum].resourceStack.quantity;
+		var startResourceQuantity = machine?.machineInventories[machineInventoryIndex][targetSlotNum].quantity ?? PlayerHUDv2.instance.myPlayerInv[targetSlotNum].quantity;
 		int amountToTransfer = mode switch
 		{
 			SlotTransferMode.WholeStack => Mathf.Min(startResourceQuantity, ResourceStack.MAX_ITEMS_IN_STACK),
@@ -520,7 +520,7 @@ public class MouseCursorBuffer
 	{
 		GenericMachineInstanceRef machine = NetworkIdentity.spawned.TryGetValue(machineId, out NetworkIdentity netIdentity) ? netIdentity.GetComponent<GenericMachineInstanceRef>() : null;
         NetworkInventorySlot transferringSlot = machine?.machineInventories[machineInventoryIndex][targetSlotNum] ?? PlayerHUDv2.instance.myPlayerInv[targetSlotNum];
-		if (transferringSlot.resourceStack.resourceType.allowStacking == false)
+		if (ResourceInfo.GetInfo(transferringSlot.resID).allowStacking == false)
 		{
 			numToTransfer = Mathf.Min(numToTransfer, 1);
 		}
@@ -681,7 +681,7 @@ public class MouseCursorBuffer
 			else
 			{
 				// Do a refund
-				count = uiStack.resourceType.allowStacking ? PlayerHUDv2.instance.GetMyInventoryCount(type) : count;
+				count = uiStack.resourceInfo.allowStacking ? PlayerHUDv2.instance.GetMyInventoryCount(type) : count;
 				successfulTransfer &= playerInv.TransferResources(machine ? machine.machineInventories[machineInventoryIndex] : PlayerHUDv2.instance.myPlayerInv, uiCount,
 					targetSlotNum, directionIn: isPickup);
 			}
@@ -704,10 +704,10 @@ public class MouseCursorBuffer
 	public void InitStack(NetworkInventorySlot slot)
 	{
 		Clear();
-		if (slot.resourceStack.isEmpty)
+		if (slot.quantity <= 0)
 			return;
-		type = slot.resourceStack.resourceType.resourceID;
-		count = slot.resourceStack.quantity;
+		type = slot.resID;
+		count = slot.quantity;
 		isActive = true;
 	}
 
@@ -725,7 +725,7 @@ public class MouseCursorBuffer
 
 	public int GetNumAvailableToPickUp()
 	{
-		return uiStack == null ? 0 : uiStack.resourceType.allowStacking ? uiStack.quantity.AtMost(ResourceStack.MAX_ITEMS_IN_STACK) : uiStack.quantity.AtMost(1);
+		return uiStack.isEmpty ? 0 : uiStack.resourceInfo.allowStacking ? uiStack.amount.AtMost(ResourceStack.MAX_ITEMS_IN_STACK) : uiStack.amount.AtMost(1);
 	}
 
 	public void HandleCountChange(int newCount, bool playerInitiated)
@@ -738,7 +738,7 @@ public class MouseCursorBuffer
 			return;
 		}
 		float multiplier = newCount - count;
-		newCount = Mathf.Clamp(newCount, 0, uiStack.resourceType.allowStacking ? ResourceStack.MAX_ITEMS_IN_STACK : 1);
+		newCount = Mathf.Clamp(newCount, 0, uiStack.resourceInfo.allowStacking ? ResourceStack.MAX_ITEMS_IN_STACK : 1);
 		if (count < newCount) // if we're increasing the number
 		{
 			HUDSoundUI.PlayIncrementAffirm();

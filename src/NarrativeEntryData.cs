@@ -1,7 +1,11 @@
 using UnityEngine;
 
-public class NarrativeEntryData : ScriptableObject
+public class NarrativeEntryData : UniqueIdScriptableObject
 {
+	public int xpAmount;
+	public string _switchID;
+	public string LinkedNarrativeTags;
+
 	public enum Speaker
 	{
 		Default,

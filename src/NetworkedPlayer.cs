@@ -340,7 +340,7 @@ public class NetworkedPlayer : NetworkBehaviour
 	{
 		if (inv.category == InventoryWrapper.Category.PlayerInventory)
 		{
-			DisplayInventory(inv.slots, delta);
+			DisplayInventory(inv.inventory, delta);
 		}
 		else
 		{
@@ -365,7 +365,7 @@ public class NetworkedPlayer : NetworkBehaviour
 				machineInstance.metaContext.transform.GetComponent<CanvasGroup>().alpha = 1;
 			}
 			
-			DisplayInventory(inv.slots, delta);
+			DisplayInventory(inv.inventory, delta);
 		}
 	}
 
@@ -373,7 +373,7 @@ public class NetworkedPlayer : NetworkBehaviour
 	{
 		foreach (NetworkInventorySlot slot in slots)
 		{
-			GridController.instance.baseLibraryGrid.pendingMerge |= PlayerHUDv2.instance.playerPanelContainer.playerInventoryGrid.pendingMerge |= (slot is {resourceStack: {isEmpty: false}});
+			GridController.instance.baseLibraryGrid.pendingMerge |= PlayerHUDv2.instance.playerPanelContainer.playerInventoryGrid.pendingMerge |= (slot is {quantity: > 0});
 		}
 	}
 
@@ -399,19 +399,20 @@ public class NetworkedPlayer : NetworkBehaviour
                         {
                             if (pendingMachineInventory.TryGetValue(machineAction.machineId, out var machineDelta))
                             {
-                                foreach (NetworkInventorySlot affectedSlot in affectedMachineSlots)
+                                foreach (NetworkInventorySlot pendingAffectedSlot in affectedMachineSlots)
                                 {
+                                    NetworkInventorySlot affectedSlot = pendingAffectedSlot;
                                     // Has this slot been affected by another action?
                                     if (machineDelta.TryGetValue(machineAction.machineInventoryNum,
                                             out List<NetworkInventorySlot> pendingSlotChanges))
                                     {
-                                        NetworkInventorySlot finalSlotResult = null;
+                                        NetworkInventorySlot? finalSlotResult = null;
                                         foreach (NetworkInventorySlot pendingSlot in pendingSlotChanges)
                                         {
                                             // Fold any further actions that affect this slot so we can later reject the server's response and predict the actual result
-                                            if (pendingSlot.Network_InventoryNum == affectedSlot.Network_InventoryNum &&
-                                                pendingSlot.Network_SlotNum == affectedSlot.Network_SlotNum &&
-                                                pendingSlot.Network_ResourceType == affectedSlot.Network_ResourceType)
+                                            if (pendingSlot.inventoryIndex == affectedSlot.inventoryIndex &&
+                                                pendingSlot.slotIndex == affectedSlot.slotIndex &&
+                                                pendingSlot.resID == affectedSlot.resID)
                                             {
                                                 finalSlotResult = pendingSlot;
                                             }
@@ -419,7 +420,7 @@ public class NetworkedPlayer : NetworkBehaviour
 
                                         if (finalSlotResult != null)
                                         {
-                                            affectedSlot.Network_Quantity += finalSlotResult.Network_Quantity;
+                                            affectedSlot.quantity += finalSlotResult.Value.quantity;
                                         }
                                     }
                                     else
@@ -427,8 +428,8 @@ public class NetworkedPlayer : NetworkBehaviour
                                         machineDelta[machineAction.machineInventoryNum] = new List<NetworkInventorySlot>();
                                     }
 
-                                    machine.machineInventories[machineAction.machineInventoryNum][affectedSlot.Network_SlotNum].Network_Quantity =
-                                        affectedSlot.Network_Quantity;
+                                    machine.machineInventories[machineAction.machineInventoryNum][affectedSlot.slotIndex].quantity =
+                                        affectedSlot.quantity;
                                     machineDelta[machineAction.machineInventoryNum].Add(affectedSlot);
 
                                     if (transform == GameContext.instance.localPlayerInstigator.transform.root)
@@ -459,8 +460,8 @@ public class NetworkedPlayer : NetworkBehaviour
                         {
                             pendingMouseBuffer.Add(new MouseBufferChange
                             {
-                                resID = pendingMouse.Network_ResourceType,
-                                deltaQuantity = pendingMouse.Network_Quantity
+                                resID = pendingMouse.resID,
+                                deltaQuantity = pendingMouse.quantity
                             });
                             mouseBuffer.Add(pendingMouse);
                         }
@@ -469,33 +470,33 @@ public class NetworkedPlayer : NetworkBehaviour
                     {
                         pendingMouseBuffer = new MouseBufferChange
                         {
-                            resID = mouseBuffer.Network_ResourceType,
-                            deltaQuantity = mouseBuffer.Network_Quantity
+                            resID = mouseBuffer.resID,
+                            deltaQuantity = mouseBuffer.quantity
                         };
                         pendingMouseBuffer.Remove(new MouseBufferChange
                         {
-                            resID = mouseBuffer.Network_ResourceType,
-                            deltaQuantity = mouseBuffer.Network_Quantity
+                            resID = mouseBuffer.resID,
+                            deltaQuantity = mouseBuffer.quantity
                         });
                     }
 
-                    MouseCursorBuffer.instance.type = mouseBuffer.Network_ResourceType;
-                    MouseCursorBuffer.instance.count = mouseBuffer.Network_Quantity;
-                    MouseCursorBuffer.instance.isActive = mouseBuffer.Network_Quantity > 0;
+                    MouseCursorBuffer.instance.type = mouseBuffer.resID;
+                    MouseCursorBuffer.instance.count = mouseBuffer.quantity;
+                    MouseCursorBuffer.instance.isActive = mouseBuffer.quantity > 0;
                 }
             }
                 break;
             case NetworkAction.TargetInventory.Player:
             {
                 DebugUtility.Assert(pendingPlayerInventory.Count == 0);
-                pendingPlayerInventory = action.GetAffectedSlots().Select((slot) => slot.Copy()).ToList();
+                pendingPlayerInventory = action.GetAffectedSlots().ToList();
                 foreach (NetworkInventorySlot affectedSlot in pendingPlayerInventory)
                 {
-                    serverInventory.inventory[affectedSlot.Network_SlotNum] = affectedSlot;
+                    serverInventory.inventory[affectedSlot.slotIndex] = affectedSlot;
                     DisplayInventory(new InventoryWrapper(serverInventory.inventory), true);
-                    if (affectedSlot.Network_InventoryNum != 0)
+                    if (affectedSlot.inventoryIndex != 0)
                     {
-                        serverCrafting.fabricationGrid[affectedSlot.Network_SlotNum] = affectedSlot;
+                        serverCrafting.fabricationGrid[affectedSlot.slotIndex] = affectedSlot;
                     }
                     DebugUtility.Print("CRAFT_PLAYER:", $"CraftingCategory: {RecipeLocationCategory.Type.WristCrafting}. Updating Tables for {(transform == GameContext.instance.localPlayerInstigator.transform.root ? "Local Player" : "Remote")}");
                     PlayerHUDv2.instance.playerPanelContainer.playerCrafting.UpdateTables(RecipeLocationCategory.Type.WristCrafting, clearResponses: true);
@@ -535,18 +536,18 @@ public class NetworkedPlayer : NetworkBehaviour
                                         pendingActions.Values.Any((otherPendingAction) =>
                                             otherPendingAction != targetedAction &&
                                             otherPendingAction.GetAffectedSlots().Any((otherPendingActionSlot) =>
-                                                otherPendingActionSlot.Network_InventoryNum ==
-                                                affectedSlot.Network_InventoryNum &&
-                                                otherPendingActionSlot.Network_SlotNum == affectedSlot.Network_SlotNum &&
-                                                otherPendingActionSlot.Network_ResourceType ==
-                                                affectedSlot.Network_ResourceType));
+                                                otherPendingActionSlot.inventoryIndex ==
+                                                affectedSlot.inventoryIndex &&
+                                                otherPendingActionSlot.slotIndex == affectedSlot.slotIndex &&
+                                                otherPendingActionSlot.resID ==
+                                                affectedSlot.resID));
                                     if (collidesWithPendingAction == false)
                                     {
                                         _ = machine.machineInventories[machineAction.machineInventoryNum][
-                                                affectedSlot.Network_SlotNum].TryAddQuantity(
-                                                affectedSlot.Network_Quantity).ToFalse(() =>
+                                                affectedSlot.slotIndex].TryAddQuantity(
+                                                affectedSlot.quantity).ToFalse(() =>
                                                 Debug.LogError(
-                                                    $"Can't make up on {machineAction.changeType}e action with {affectedSlot.Network_Quantity} {VoxelyticGameInformation.resourcesById[affectedSlot.Network_ResourceType].itemName} in slot {machineAction.machineInventoryNum}-{affectedSlot.Network_SlotNum} failed, despite our prediction of no interference in player's behalf - {gameObject.GetDebugName()}"))
+                                                    $"Can't make up on {machineAction.changeType}e action with {affectedSlot.quantity} {ResourceInfo.GetInfo(affectedSlot.resID).name} in slot {machineAction.machineInventoryNum}-{affectedSlot.slotIndex} failed, despite our prediction of no interference in player's behalf - {gameObject.GetDebugName()}"))
                                             .ToTrue(() =>
                                             {
                                                 if (inventoryChange.TryGetValue(machineAction.machineInventoryNum,
@@ -581,8 +582,8 @@ public class NetworkedPlayer : NetworkBehaviour
                                 pendingActions.Values.Any((otherPendingAction) =>
                                     otherPendingAction != targetedAction &&
                                     otherPendingAction.GetAffectedSlots().Any((otherPendingActionSlot) =>
-                                        otherPendingActionSlot.Network_InventoryNum == -1 &&
-                                        otherPendingActionSlot.Network_ResourceType == mouseAction.buffer.resID));
+                                        otherPendingActionSlot.inventoryIndex == -1 &&
+                                        otherPendingActionSlot.resID == mouseAction.buffer.resID));
                             if (collidesWithPendingAction == false)
                             {
                                 switch (mouseAction.changeType)
@@ -767,7 +768,7 @@ public class NetworkedPlayer : NetworkBehaviour
 
     public ResourceInfo SelectedToolbarInfo()
     {
-        return VoxelyticGameInformation.resourcesById[toolID];
+        return ResourceInfo.GetInfo(toolID);
     }
 
     #region Player Save File

@@ -332,12 +332,12 @@ public partial struct NexusInstance : IMachineInstance<NexusInstance, NexusDefin
 			return 1f;
 
 		GetInventories(out Inventory input, out _);
-		input.GetStackList(out var available);
+		ResourceStack[] available = input.resources;
 		float availableCharge = 0f;
 
-		for (int i = 0; i < available.Count; i++)
+		for (int i = 0; i < available.Length; i++)
 		{
-			ResourceData resData = GameData.GetResource(available[i]);
+			ResourceInfo resData = ResourceInfo.GetInfo(available[i].resourceId);
 			if (resData.TryGetPropertyParsed(ResourceProps.ENERGY_CHARGE, out float charge))
 			{
 				// Total charge is charge per unit times amount. For example, 2 units at 0.5 each
@@ -365,14 +365,14 @@ public partial struct NexusInstance : IMachineInstance<NexusInstance, NexusDefin
 			return false;
 
 		GetInventories(out Inventory input, out _);
-		input.GetStackList(out var available);
+		ResourceStack[] available = input.resources;
 
 		float chargeToRemove = myDef.teleportEnergyCost;
-		for (int i = 0; i < available.Count; i++)
+		for (int i = 0; i < available.Length; i++)
 		{
-			var stack = available[i];
+			ref ResourceStack stack = ref available[i];
 
-			ResourceData resData = GameData.GetResource(stack);
+			ResourceInfo resData = ResourceInfo.GetInfo(stack.resourceId);
 			if (resData.TryGetPropertyParsed(ResourceProps.ENERGY_CHARGE, out float charge))
 			{
 				// Units are removed one at a time until the cost is covered, so the last unit may
@@ -385,9 +385,6 @@ public partial struct NexusInstance : IMachineInstance<NexusInstance, NexusDefin
 					if (chargeToRemove <= 0f)
 						break;
 				}
-
-				// The stack is a copy, so the reduced amount must be written back to the slot.
-				input.SetStackInSlot(stack, false);
 			}
 
 			if (chargeToRemove <= 0f)

@@ -51,11 +51,11 @@ public partial class PlanterDefinition : MachineDefinition<PlanterInstance, Plan
 			for (int i = 0; i < me.defInventories.Length; i++)
 			{
 				ref Inventory inventory = ref me.defInventories[i];
-				ref Slot[] slots = ref inventory.GetSlots();
+				ResourceStack[] slots = inventory.resources;
 				for (int j = 0; j < slots.Length; j++)
 				{
-					ref Slot slot = ref slots[j];
-					if (slot.HasStack)
+					ref ResourceStack slot = ref slots[j];
+					if (!slot.isEmpty)
 						return true;
 				}
 			}
@@ -68,15 +68,15 @@ public partial class PlanterDefinition : MachineDefinition<PlanterInstance, Plan
 			for (int i = 0; i < me.defInventories.Length; i++)
 			{
 				ref Inventory inventory = ref me.defInventories[i];
-				ref Slot[] slots = ref inventory.GetSlots();
+				ResourceStack[] slots = inventory.resources;
 
 				for (int j = 0; j < slots.Length; j++)
 				{
-					ref Slot slot = ref slots[j];
-					if (slot.HasStack)
+					ref ResourceStack slot = ref slots[j];
+					if (!slot.isEmpty)
 					{
 						// A single stack must hold count; amounts are not summed across slots.
-						if (slot.stack.resourceType == resId && slot.stack.amount >= count)
+						if (slot.resourceId == resId && slot.amount >= count)
 							return true;
 					}
 				}
@@ -92,14 +92,14 @@ public partial class PlanterDefinition : MachineDefinition<PlanterInstance, Plan
 			for (int i = 0; i < me.defInventories.Length; i++)
 			{
 				ref Inventory inventory = ref me.defInventories[i];
-				ref Slot[] slots = ref inventory.GetSlots();
+				ResourceStack[] slots = inventory.resources;
 
 				for (int j = 0; j < slots.Length; j++)
 				{
-					ref Slot slot = ref slots[j];
+					ref ResourceStack slot = ref slots[j];
 
-					if (slot.HasStack)
-						outList.Add(new ResourceStack(slot.stack.resourceType, slot.stack.amount, 1));
+					if (!slot.isEmpty)
+						outList.Add(new ResourceStack(slot.resourceId, slot.amount));
 				}
 			}
 
@@ -126,19 +126,19 @@ public partial class PlanterDefinition : MachineDefinition<PlanterInstance, Plan
 			for (int i = 0; i < me.defInventories.Length; i++)
 			{
 				ref Inventory inventory = ref me.defInventories[i];
-				ref Slot[] slots = ref inventory.GetSlots();
+				ResourceStack[] slots = inventory.resources;
 
 				for (int j = 0; j < slots.Length; j++)
 				{
-					ref Slot slot = ref slots[j];
+					ref ResourceStack slot = ref slots[j];
 
-					if (slot.HasStack)
+					if (!slot.isEmpty)
 					{
 						// Only seed stacks are taken; other stacks stay in their slots.
-						if (GameData.GetResourceTags(slot.stack.resourceType).HasFlag(CommandMachine.ResourceFilterType.Seed))
+						if (GameData.GetResourceTags(slot.resourceId).HasFlag(CommandMachine.ResourceFilterType.Seed))
 						{
-							outList.Add(slots[j].stack);
-							slot.stack = default;
+							outList.Add(slots[j]);
+							slot = ResourceStack.emptyStack;
 						}
 					}
 				}
@@ -152,18 +152,18 @@ public partial class PlanterDefinition : MachineDefinition<PlanterInstance, Plan
 			for (int i = 0; i < me.defInventories.Length; i++)
 			{
 				ref Inventory inventory = ref me.defInventories[i];
-				ref Slot[] slots = ref inventory.GetSlots();
+				ResourceStack[] slots = inventory.resources;
 
 				for (int j = 0; j < slots.Length; j++)
 				{
-					ref Slot slot = ref slots[j];
-					if (slot.HasStack && GameData.GetResourceTags(slot.stack.resourceType).HasFlag((CommandMachine.ResourceFilterType)filterType))
+					ref ResourceStack slot = ref slots[j];
+					if (!slot.isEmpty && GameData.GetResourceTags(slot.resourceId).HasFlag((CommandMachine.ResourceFilterType)filterType))
 					{
 						// A random amount is requested; TakeOneStackHelper returns how many were
 						// actually taken from the slot.
 						int numTaken = RNG.RandRangeInt(1, maxCount + 1, RNG.Global);
 						numTaken = CommandMachine.TakeOneStackHelper(ref slot, numTaken);
-						stack = new ResourceStack(slot.stack.resourceType, numTaken, 1);
+						stack = new ResourceStack(slot.resourceId, numTaken);
 
 						return true;
 					}
@@ -199,7 +199,7 @@ public partial class PlanterDefinition : MachineDefinition<PlanterInstance, Plan
 		{
 			ref Inventory inv = ref inst.defInventories[0];
 
-			for (int i = 0; i < inv.Capacity; i++)
+			for (int i = 0; i < inv.slotMax; i++)
 			{
 				ref PlanterSlotInfo info = ref inst.slotInfos[i];
 

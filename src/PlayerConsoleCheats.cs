@@ -120,7 +120,7 @@ public partial class PlayerConsoleCheats
     [RegisterCommand("scanall|st", Help = "Gives all scans for all available Unlocks")]
     public static void GiveTechScans(CommandArg[] a)
     {
-        Inventory.Instance.AddScans(GameplayMainManager.Instance.gameData.unlocks.AllContainedSOs.Where(t => t.showInTechTree).ToList(), 1);
+        Inventory.Instance.AddScans(GameData.instance.unlocks.AllContainedSOs.Where(t => t.showInTechTree).ToList(), 1);
         
         CloseTerminal();
     }
@@ -416,7 +416,7 @@ public partial class PlayerConsoleCheats
         // Key items are matched case-insensitively by asset name, after turning spaces into
         // underscores.
         string upgradeName = args[0].String.Replace(" ", "_");
-        var    keyItems    = ScriptableObjectSingletonResource<KeyItemDataHolder>.Instance.GetAllKeyItemSO();
+        var    keyItems    = GameData.instance.keyItems.AllContainedSOs;
 
         KeyItemData item = keyItems.FirstOrDefault(e => e.name.Equals(upgradeName, IC_COMPARE));
 
@@ -461,7 +461,7 @@ public partial class PlayerConsoleCheats
     
     public static void KeyItem_Autocomplete(string term, List<string> results)
     {
-        results.AddRange(from v in ScriptableObjectSingletonResource<KeyItemDataHolder>.Instance.GetAllKeyItemSO().ToArray()
+        results.AddRange(from v in GameData.instance.keyItems.AllContainedSOs
                          where string.IsNullOrWhiteSpace(term) || v.name.IndexOf(term, IC_COMPARE) >= 0
                          select v.name);
     }
@@ -584,7 +584,7 @@ public partial class PlayerConsoleCheats
     [RegisterCommand("search|find|/", Help = "Searches all the game databases for the given term", Hint = "\nfind ore                 : Search the game for anything containing \"ore\" in its information\nfind iron ore            : Search the game for anything containing BOTH \"iron\" and \"ore\" in its information")]
     public static void Search(CommandArg[] args)
     {        
-        GameData gameData = ((ProgressionManager)ProgressionManager.Instance).GameData;
+        GameData gameData = GameData.instance;
 
         // Each argument is a separate term, and an asset matches only if all terms match. So "find
         // iron ore" needs both "iron" and "ore".
@@ -595,14 +595,11 @@ public partial class PlayerConsoleCheats
         FindTermInAssets(gameData.unlocks.AllContainedSOs, "Unlock", TELEPORT_COLOUR_PLAYER, ref output, searchTerms, item => $"Costs {item.unlockCost} {item.resourceType.name}");
         FindTermInAssets(gameData.upgrades.AllContainedSOs, "Upgrade", TELEPORT_COLOUR_DEBUG, ref output, searchTerms, item => $"Cost Increment {item.CostIncrement} {item.ResourceType.name}, Max Level {item.MaxLevelValue}, Level Increment {item.LevelIncrement}");
 
-        KeyItemDataHolder keyItemDataHolder = ScriptableObjectSingletonResource<KeyItemDataHolder>.Instance;
-        FindTermInAssets(keyItemDataHolder.GetAllKeyItemSO().ToArray(), "Key Item", TELEPORT_COLOUR_PLAYER, ref output, searchTerms, item => $"Index: {item.index}");
+        FindTermInAssets(gameData.keyItems.AllContainedSOs, "Key Item", TELEPORT_COLOUR_PLAYER, ref output, searchTerms, item => $"Index: {item.index}");
 
-        DatabankManager databankManager = ScriptableObjectSingletonResource<DatabankManager>.Instance;
-        FindTermInAssets(databankManager.getAllDatabankEntrySO().ToArray(), "Databank Entry", TELEPORT_COLOUR_PLAYER, ref output, searchTerms, item => $"Text: {item.LocalizeTitle.GetText()}");
+        FindTermInAssets(gameData.databankEntries.AllContainedSOs, "Databank Entry", TELEPORT_COLOUR_PLAYER, ref output, searchTerms, item => $"Text: {item.LocalizeTitle.GetText()}");
 
-        NarrativeManager narrativeManager = (NarrativeManager)NarrativeManager.Instance;
-        NarrativeEntryData[] allNarratives = narrativeManager.holder.GetAllNarrativeEntrySO().ToArray();
+        NarrativeEntryData[] allNarratives = gameData.narrativeEntries.AllContainedSOs.ToArray();
         
         // This counts how many NarrativeObjects, inactive ones included, reference each entry.
         // Entries with no in-world object report 0.
@@ -680,7 +677,7 @@ public partial class PlayerConsoleCheats
                 _          => label
             };
 
-            output += $"[color={colour}]{type} '{match.name}' (ID: {match.UniqueIndex})[/color]\n";
+            output += $"[color={colour}]{type} '{match.name}' (ID: {match.UniqueId})[/color]\n";
         }
     }
     
@@ -965,7 +962,7 @@ public partial class PlayerConsoleCheats
         NarrativeManager narrativeManager = (NarrativeManager)NarrativeManager.Instance;
         // Narrative entries are matched first, by exact name ignoring case. Only if none matches
         // is the argument tried as a VO key.
-        NarrativeEntryData narrativeEntryData = narrativeManager.holder.GetAllNarrativeEntrySO().FirstOrDefault(narrative => narrative.name.Equals(args[0].String, IC_COMPARE));
+        NarrativeEntryData narrativeEntryData = GameData.instance.narrativeEntries.AllContainedSOs.FirstOrDefault(narrative => narrative.name.Equals(args[0].String, IC_COMPARE));
         
         if (narrativeEntryData is not null)
         {
@@ -1002,7 +999,7 @@ public partial class PlayerConsoleCheats
     
     public static void PlayVoiceOver_Autocomplete(string term, List<string> results)
     {
-        results.AddRange(from data in ScriptableObjectSingletonResource<NarrativeManager.NarrativeDataHolder>.Instance.GetAllNarrativeEntrySO()
+        results.AddRange(from data in GameData.instance.narrativeEntries.AllContainedSOs
                          where string.IsNullOrWhiteSpace(term) || data.name.IndexOf(term, IC_COMPARE) >= 0
                          select data.name);
     }
@@ -1022,18 +1019,18 @@ public partial class PlayerConsoleCheats
     [RegisterCommand("add|addres|add_resource", Help = "Add resources by ID, Name, or Bundle Name ('bb' etc.). Pass 'true' to also add to toolbar.", MinArgCount = 1, MaxArgCount = 3, AutocompleteMethod = nameof(Add_AutoComplete), Hint = "\nTo see list of all available resources use command: <b>LIST_RESOURCES</b>\nadd HCD_Cube                   : Will add the item HCD_Cube (Sparks) - to the player's inventory\nadd BB_Floor_Concrete_1x1 50   : Will add 50 BB_Floor_Concrete_1x1 items to the player inventory\nadd BB_Floor_Concrete_1x1      : Will add max stack amount of BB_Floor_Concrete_1x1 items to the player inventory\nadd BB_Floor_Concrete_1x1 true : Will add BB_Floor_Concrete_1x1 items to the player inventory and assign to first free slot in toolbar\nadd 7 1                        : Will add 1 item id 7 - Assembler - to the player inventory\nadd all belt                   : Will add max stack amount of resources containing 'belt' in their name to the player inventory")]
     public static void Add(CommandArg[] args)
     {
-        var inventory = Inventory.Instance;
+        var inventory = Player.instance.networkedPlayer.serverInventory;
         List<ResourceInfo> gameResourceSOs;
 
         // "all" must match the whole argument, so "add all belt" uses the full resource list.
         if (CompareObjectName(ADD_ALL, args[0].String.Replace(" ", "_")))
         {
-            gameResourceSOs = ((ProgressionManager)ProgressionManager.Instance).GameData.resources.AllContainedSOs;
+            gameResourceSOs = GameData.instance.resources.AllContainedSOs;
         }
         else
         {
             // Find the resource
-            ResourceInfo itemSO = GameResources.Instance.GetResourceInfoFromAnyMatcher(args[0].String.Replace(" ", "_").ToLowerInvariant());
+            ResourceInfo itemSO = ResourceInfo.GetResourceInfoFromAnyMatcher(args[0].String.Replace(" ", "_").ToLowerInvariant());
             gameResourceSOs = itemSO == null ? new List<ResourceInfo>() : new List<ResourceInfo> { itemSO };
         }
 
@@ -1059,13 +1056,11 @@ public partial class PlayerConsoleCheats
             CommandArg intArg = args.FirstOrDefault(e => e.IsInt);
             int        resourceItemAmount = intArg is not null ? intArg.Int : itemSO.maxItemStack;
 
-            // The hidden-slot flag is passed through so resources that live in a hidden slot are
-            // added there.
-            var (added, leftOver) = inventory.AddResource(itemSO, resourceItemAmount, inventory.HasHiddenResourceSlot(itemSO));
+            int added = inventory.TryAddResourceOrQuantity(itemSO.UniqueId, resourceItemAmount, out int leftOver);
 
             if (added > 0)
             {
-                Terminal.Log($"Added {added} of {itemSO.name} (Total: {inventory.GetResourceAmount(itemSO)}) to Inventory. Was capped at max stack {itemSO.maxItemStack}");
+                Terminal.Log($"Added {added} of {itemSO.name} (Total: {inventory.GetResourceAmount(itemSO.UniqueId)}) to Inventory. Was capped at max stack {itemSO.maxItemStack}");
             }
             else
             {
@@ -1075,7 +1070,7 @@ public partial class PlayerConsoleCheats
                 }
                 else
                 {
-                    Terminal.LogError($"Failed to add {itemSO.name} to Inventory. {(inventory.GetFreeSlotIndex(itemSO) == -1 ? $"There is no available slot for {itemSO.name} type" : $"Unable to add {leftOver} more for unknown reason")}");
+                    Terminal.LogError($"Failed to add {itemSO.name} to Inventory. {(inventory.GetFreeSlotIndex(itemSO.UniqueId) == -1 ? $"There is no available slot for {itemSO.name} type" : $"Unable to add {leftOver} more for unknown reason")}");
                 }
             }
         }
@@ -1083,7 +1078,7 @@ public partial class PlayerConsoleCheats
         CloseTerminal();
     }
 
-    public static void Add_AutoComplete(string term, List<string> results) => results.AddRange(from resource in ((ProgressionManager)ProgressionManager.Instance).GameData.resources.AllContainedSOs where resource.isCategoryInventory where string.IsNullOrWhiteSpace(term) || CompareObjectName(resource.name, term, true) || CompareObjectName(resource.GetText().LocalizationKey, term, true) || CompareObjectName(resource.GetText().GetText(), term, true) select resource.name);
+    public static void Add_AutoComplete(string term, List<string> results) => results.AddRange(from resource in GameData.instance.resources.AllContainedSOs where resource.isCategoryInventory where string.IsNullOrWhiteSpace(term) || CompareObjectName(resource.name, term, true) || CompareObjectName(resource.GetText().LocalizationKey, term, true) || CompareObjectName(resource.GetText().GetText(), term, true) select resource.name);
     
     public static bool CompareObjectName(string name, string searchQuery, bool searchSubstring = false)
     {
@@ -1098,10 +1093,7 @@ public partial class PlayerConsoleCheats
     [RegisterCommand("clear_inventory|ic", Help = "Clear the player inventory entirely")]
     public static void ClearInventory(CommandArg[] a)
     {
-        // RemoveAll is called twice, once with each value of the first flag, so both kinds of slot
-        // are emptied.
-        Inventory.Instance.RemoveAll(true, true);
-        Inventory.Instance.RemoveAll(false, true);
+        Player.instance.networkedPlayer.serverInventory.RemoveAll();
         
         CloseTerminal();
     }
@@ -1112,8 +1104,7 @@ public partial class PlayerConsoleCheats
         // Turn on No Encumbrance
         Inventory.Instance._disableResourceBulk = true;
         
-        var inventory = Inventory.Instance;
-        var progMan = (ProgressionManager)ProgressionManager.Instance;
+        var inventory = Player.instance.networkedPlayer.serverInventory;
 
         var addedTotal = 0;
 
@@ -1122,16 +1113,10 @@ public partial class PlayerConsoleCheats
         inventory.ResourceBarSlotHolder.ResourceSlots.SetActive(false);
         inventory.ResourceBarSlotHolder.ResourceSlots.SetActive(true);
         
-        var gameResources = GameResources.Instance;
-        // The dictionary is populated before the handmade index table below is read.
-        gameResources.PopulateAllResourceInfoDictionary();
-
-        var handmadeIndexTable = gameResources.ResourceInfoHolder._handmadeItemsIndexTable;
-        var gameResourcesSO = progMan.GameData.resources;
+        var gameResourcesSO = GameData.instance.resources;
         for (int i = 0; i < gameResourcesSO.AllContainedSOs.Count; i++)
         {
-            // If the current item has indexed in playservices then that item, else use SO index
-            var resourceInfo = handmadeIndexTable[i] ?? gameResourcesSO.AllContainedSOs[i];
+            var resourceInfo = gameResourcesSO.AllContainedSOs[i];
 
             if (!resourceInfo.isCategoryInventory || !resourceInfo.isPackable)
             {
@@ -1141,7 +1126,7 @@ public partial class PlayerConsoleCheats
             
             int addAmount = resourceInfo.maxItemStack;
 
-            var (added, _) = inventory.AddResource(resourceInfo, addAmount);
+            int added = inventory.TryAddResourceOrQuantity(resourceInfo.UniqueId, addAmount, out _);
 
             if (added > 0)
             {
@@ -1160,18 +1145,12 @@ public partial class PlayerConsoleCheats
     {
         int resourceItemAmount = args.Length == 1 ? args[0].Int : 1000;
 
-        var progMan = (ProgressionManager)ProgressionManager.Instance;
         var addedTotal = 0;
 
-        var gameResources = GameResources.Instance;
-        gameResources.PopulateAllResourceInfoDictionary();
-
-        var handmadeIndexTable = gameResources.ResourceInfoHolder._handmadeItemsIndexTable;
-        var gameResourcesSO = progMan.GameData.resources;
+        var gameResourcesSO = GameData.instance.resources;
         for (int i = 0; i < gameResourcesSO.AllContainedSOs.Count; i++)
         {
-            // If the current item has indexed in playservices then that item, else use SO index
-            var resourceInfo = handmadeIndexTable[i] ?? gameResourcesSO.AllContainedSOs[i];
+            var resourceInfo = gameResourcesSO.AllContainedSOs[i];
 
             // Only inventory-category refined resources, plus the two named cores, count as data
             // cores.
@@ -1199,17 +1178,10 @@ public partial class PlayerConsoleCheats
     [RegisterCommand("takecores|ct", Help = "Reset debug cores of every type")]
     public static void TakeCores(CommandArg[] a)
     {
-        var progMan = (ProgressionManager)ProgressionManager.Instance;
-
-        var gameResources = GameResources.Instance;
-        gameResources.PopulateAllResourceInfoDictionary();
-
-        var handmadeIndexTable = gameResources.ResourceInfoHolder._handmadeItemsIndexTable;
-        var gameResourcesSO = progMan.GameData.resources;
+        var gameResourcesSO = GameData.instance.resources;
         for (int i = 0; i < gameResourcesSO.AllContainedSOs.Count; i++)
         {
-            // If the current item has indexed in playservices then that item, else use SO index
-            var resourceInfo = handmadeIndexTable[i] ?? gameResourcesSO.AllContainedSOs[i];
+            var resourceInfo = gameResourcesSO.AllContainedSOs[i];
 
             if (!resourceInfo.isCategoryInventory || !(resourceInfo.isRefinedResource || CompareObjectName(resourceInfo.name, "Unbounded_Core") || CompareObjectName(resourceInfo.name, "Medieval_Core")))
             {
@@ -1218,7 +1190,7 @@ public partial class PlayerConsoleCheats
             }
 
             // Incrementing by the negative of the current amount brings each core type to zero.
-            int inventoryAmount = Inventory.Instance.GetResourceAmount(resourceInfo);
+            int inventoryAmount = Player.instance.networkedPlayer.serverInventory.GetResourceAmount(resourceInfo.UniqueId);
 
             (ProgressionManager.Instance as ProgressionManager)
                 .IncrementResource(resourceInfo, -inventoryAmount);
@@ -1646,39 +1618,38 @@ public partial class PlayerConsoleCheats
     [RegisterCommand("list_resources|lr", Help = "List all Resources in the game")]
     public static void ListResources(CommandArg[] a)
     {
-        ListObjects(((ProgressionManager)ProgressionManager.Instance).GameData.resources.AllContainedSOs, item => $"{item.logNameOverride} - {item.name} (ID: {item.index})");
+        ListObjects(GameData.instance.resources.AllContainedSOs, item => $"{item.logNameOverride} - {item.name} (ID: {item.UniqueId})");
     }
     
     [RegisterCommand("list_unlocks|lun", Help = "List all Unlocks in the game")]
     public static void ListUnlocks(CommandArg[] a)
     {
-        ListObjects(((ProgressionManager)ProgressionManager.Instance).GameData.unlocks.AllContainedSOs, item => $"{item.GetText().GetText()} - {item.name}");
+        ListObjects(GameData.instance.unlocks.AllContainedSOs, item => $"{item.GetText().GetText()} - {item.name}");
     }    
     
     [RegisterCommand("list_upgrades|lup", Help = "List all Upgrades in the game")]
     public static void ListUpgrades(CommandArg[] a)
     {
-        ListObjects(((ProgressionManager)ProgressionManager.Instance).GameData.upgrades.GetAllContainedSOs(), item => $"{item.name}, Default Value: {(int)item.DefaultValue} (Core), {(float)item.DefaultValue} (Float)  [Level Increment: {(int)item.LevelIncrement} (Core), {(float)item.LevelIncrement} (Float)]");
+        ListObjects(GameData.instance.upgrades.AllContainedSOs, item => $"{item.name}, Default Value: {(int)item.DefaultValue} (Core), {(float)item.DefaultValue} (Float)  [Level Increment: {(int)item.LevelIncrement} (Core), {(float)item.LevelIncrement} (Float)]");
     }
     
     [RegisterCommand("list_databank|ld", Help = "List all Data Bank Entries in the game")]
     public static void ListDataBankEntries(CommandArg[] a)
     {
-        var databankManager = ScriptableObjectSingletonResource<DatabankManager>.Instance;
-        ListObjects(databankManager.getAllDatabankEntrySO().ToList(), item => $"{item.LocalizeTitle.GetText()} - {item.name}");
+        ListObjects(GameData.instance.databankEntries.AllContainedSOs, item => $"{item.LocalizeTitle.GetText()} - {item.name}");
     }
     
     [RegisterCommand("list_keyitems|lk", Help = "List all Key Items in the game")]
     public static void ListKeyItems(CommandArg[] a)
     {
-        ListObjects(ScriptableObjectSingletonResource<KeyItemDataHolder>.Instance.GetAllKeyItemSO().ToList(), item => $"{item.index}: {item.name}");
+        ListObjects(GameData.instance.keyItems.AllContainedSOs, item => $"{item.index}: {item.name}");
     }
     
     [RegisterCommand("list_narrative|ln", Help = "List all Narrative Entries in the game")]
     public static void ListNarrativeEntries(CommandArg[] a)
     {
         var holder = ((NarrativeManager)NarrativeManager.Instance).holder;
-        ListObjects(holder.GetAllNarrativeEntrySO().ToList(), item => $"{holder.GetNarrationClipForNarrativeData(item)} - {item.LinkedNarrativeTags}");
+        ListObjects(GameData.instance.narrativeEntries.AllContainedSOs, item => $"{holder.GetNarrationClipForNarrativeData(item)} - {item.LinkedNarrativeTags}");
     }
     
     public static void ListObjects<T>(IList<T> objects, Func<T, string> getLogCallback, int columns = 2) where T : UniqueIdScriptableObject

@@ -69,13 +69,13 @@ public class PlayerInspector : MonoBehaviour
         /// </summary>
         public bool TryGetTargetIconResourceId(out int targetResourceId)
         {
-            targetResourceId = ResourceInfo.UNDEFINED.resourceId;
+            targetResourceId = ResourceInfo.nullInfo.UniqueId;
 
             if (machineHit != null)
             {
                 if (machineHit.GetMachineLogic() is Machine_Container)
                 {
-                    targetResourceId = ((Machine_Container)machineHit.GetMachineLogic()).resourceType.resourceId;
+                    targetResourceId = ((Machine_Container)machineHit.GetMachineLogic()).resourceType.UniqueId;
                     return true;
                 }
                 else
@@ -86,17 +86,17 @@ public class PlayerInspector : MonoBehaviour
             }
             else if (destructibleHit != null)
             {
-                targetResourceId = destructibleHit.resourceType.resourceId;
+                targetResourceId = destructibleHit.resourceType.UniqueId;
                 return true;
             }
             else if (scannableHit != null)
             {
-                targetResourceId = scannableHit.resourceType.resourceId;
+                targetResourceId = scannableHit.resourceType.UniqueId;
                 return true;
             }
             else if (voxelHit != VoxelMaterial.Air)
             {
-                targetResourceId = voxelHit.resourceType.resourceId;
+                targetResourceId = voxelHit.resourceType.UniqueId;
                 return true;
             }
 

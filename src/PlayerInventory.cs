@@ -33,7 +33,7 @@ public class PlayerInventory : InventoryWrapper
         if (onHost)
             return; // if this is host, then this is our own data, so no need to change anything
 
-        int index = this.inventory.FindIndex((NetworkInventorySlot s) => s.resourceData.resourceId == slot.resourceData.resourceId);
+        int index = this.inventory.FindIndex((NetworkInventorySlot s) => s.resID == slot.resID);
 
         // A new slot is added even when its amount is zero or below, because the removal check
         // applies only to slots already present.
@@ -42,7 +42,7 @@ public class PlayerInventory : InventoryWrapper
             this.inventory.Add(slot);
             index = this.inventory.Count - 1;
         }
-        else if (slot.amount <= 0) // if count is 0, remove resoruce stack
+        else if (slot.quantity <= 0) // if count is 0, remove resoruce stack
         {
             RemoveSlot(index);
             return;
@@ -51,8 +51,8 @@ public class PlayerInventory : InventoryWrapper
         this.inventory[index] = slot;
 
         // sanity
-        if (inventory[index].amount != slot.amount)
-            Debug.LogError($"SetFromNetwork: {inventory[index].amount} != {slot.amount}");
+        if (inventory[index].quantity != slot.quantity)
+            Debug.LogError($"SetFromNetwork: {inventory[index].quantity} != {slot.quantity}");
     }
 
     public void SetFromNetwork(Mirror.SyncIDictionary<int, NetworkInventorySlot>.Operation op, int key, NetworkInventorySlot slot)
@@ -70,7 +70,7 @@ public class PlayerInventory : InventoryWrapper
             case Mirror.SyncIDictionary<int, NetworkInventorySlot>.Operation.OP_REMOVE: 
                 // Finds the slot by resourceId rather than key; if no slot matches, FindIndex
                 // returns -1 and RemoveAt throws.
-                inventory.RemoveAt(inventory.FindIndex((NetworkInventorySlot s) => s.resourceData.resourceId == slot.resourceData.resourceId));
+                inventory.RemoveAt(inventory.FindIndex((NetworkInventorySlot s) => s.resID == slot.resID));
                 InventoryUIHotbarController.ins.SetFromPlayer();
                 break;
         }
@@ -78,7 +78,7 @@ public class PlayerInventory : InventoryWrapper
 
     public override void OnAddedResource(int resId)
     {
-        InventoryUI.ins?.OnAddResource(inventory.Find(obj => obj.resourceData.resourceId == resId));
+        InventoryUI.ins?.OnAddResource(inventory.Find(obj => obj.resID == resId));
     }
 
     public override void OnRemovedResource(int resId)

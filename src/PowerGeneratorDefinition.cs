@@ -233,7 +233,7 @@ public class PowerGeneratorDefinition : MachineDefinition<PowerGeneratorInstance
     public override void SaveStateData(ref PowerGeneratorInstance inst, ref SaveState.BuildableSaveData saveData)
     {
         var extraData = new ExtraGeneratorSaveData();
-        extraData.fuelType = inst.currentFuelInfo.id;
+        extraData.fuelType = inst.currentFuelInfo.UniqueId;
 
         // Stores remaining fuel as a ratio of maxPowerDuration after subtracting the duration
         // already spent. It is never below 0.
@@ -255,7 +255,7 @@ public class PowerGeneratorDefinition : MachineDefinition<PowerGeneratorInstance
         if (saveExtra.fuelLeft <= 0 || saveExtra.powerDuration <= 0)
             return;
 
-        inst.currentFuelInfo = new ResourceInfo(saveExtra.fuelType);
+        inst.currentFuelInfo = ResourceInfo.GetInfo(saveExtra.fuelType);
         inst.hasFuel = true;
         inst.fuelLeft = saveExtra.fuelLeft;
         inst.curPowerDuration = saveExtra.powerDuration;

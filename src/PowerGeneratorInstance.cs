@@ -147,7 +147,7 @@ public partial struct PowerGeneratorInstance : IMachineInstance<PowerGeneratorIn
 
         // With no fuel left, the fuel type is cleared as well, so saves record the default id.
         if (!hasFuel)
-            currentFuelInfo = default;
+            currentFuelInfo = ResourceInfo.nullInfo;
     }
 
     public static bool AddResources(ref PowerGeneratorInstance me, int resId, out int remainder, int count = 1)

@@ -39,7 +39,7 @@ public class TechTreeCategoryContainer : MonoBehaviour
 		for (int i = 0; i < allNodes.Length; i++)
 		{
 			var node = allNodes[i];
-			if (!categoryMapping.Contains(node.nodeUnlock.unlockID))
+			if (!categoryMapping.Contains(node.nodeUnlock.UniqueId))
 				continue;
 			
 			filteredNodes.Add(node);
@@ -49,7 +49,7 @@ public class TechTreeCategoryContainer : MonoBehaviour
         {
             var node = allNodes[i];
             
-            if (!categoryMapping.Contains(node.nodeUnlock.unlockID)) 
+            if (!categoryMapping.Contains(node.nodeUnlock.UniqueId)) 
                 continue;
 
             #if UNITY_EDITOR
@@ -75,7 +75,7 @@ public class TechTreeCategoryContainer : MonoBehaviour
 
             allDepLines.Add(newLine);
 
-            var requiredNode = filteredNodes.Find(n => node.nodeUnlock.prerequisiteIDs.Contains(n.nodeUnlock.unlockID));
+            var requiredNode = filteredNodes.Find(n => node.nodeUnlock.prerequisiteIDs.Contains(n.nodeUnlock.UniqueId));
 
             if (requiredNode == null)
             {

@@ -280,7 +280,7 @@ public struct ThresherInstance : IMachineInstance<ThresherInstance, ThresherDefi
             return 0;
         // With no fuel type chosen, plant type 0 is used as the fuel type; if that lookup fails
         // nothing burns.
-        if (currentFuelInfo == ResourceInfo.none)
+        if (currentFuelInfo == ResourceInfo.nullInfo)
         {
             if (ResourceInfo.TryGetResourceInfo(ResType.Plants, 0, out var fallBack))
             {
@@ -290,7 +290,7 @@ public struct ThresherInstance : IMachineInstance<ThresherInstance, ThresherDefi
         }
         // Rate scales with the fuel stack size, the schematic count and efficiency; e.g. 5 fuel,
         // numberToCraft 2, efficiency 0.5 gives 5*2*2*0.5 = 10 per second.
-        float consumptionRate = GetFuelInventory().resources[0].numVal * 2 * curSchematic.numberToCraft * craftingEfficiency;
+        float consumptionRate = GetFuelInventory().resources[0].amount * 2 * curSchematic.numberToCraft * craftingEfficiency;
         float baseFuel = GetFuelInventory().resources[0].resourceInfo.fuelWeight;
         // Capped at fuelLeft, so fuelLeft never drops below zero here; e.g. rate 10, dt 0.1 with
         // 0.4 left burns 0.4.
@@ -301,7 +301,7 @@ public struct ThresherInstance : IMachineInstance<ThresherInstance, ThresherDefi
         // when both fail and no plants remain is progress reset.
         if (fuelLeft <= 0)
         {
-            if (!GetFuelInventory().TrySpendResource(currentFuelInfo, 1, out _))
+            if (!GetFuelInventory().TryRemoveResourceOrQuantity(currentFuelInfo.UniqueId, 1, out _))
             {
                 if (!TakePlantsToThresh())
                 {
@@ -311,7 +311,7 @@ public struct ThresherInstance : IMachineInstance<ThresherInstance, ThresherDefi
                 }
             }
             // Refilled from the stack size times fuel weight, even when no new fuel was taken.
-            fuelLeft = GetFuelInventory().resources[0].numVal * baseFuel;
+            fuelLeft = GetFuelInventory().resources[0].amount * baseFuel;
         }
         
         return consumed;
@@ -414,7 +414,7 @@ public struct ThresherInstance : IMachineInstance<ThresherInstance, ThresherDefi
             powerInfo.machineInstanceStat = myCraftingStat;
             powerInfo.kinePowerDelta = energyConsumption;
             
-            GetOutputInventory().TryAddResource(curSchematic.resultResourceInfo, plantsSpent * craftingEfficiency);
+            GetOutputInventory().TryAddResourceOrQuantity(curSchematic.resultResourceInfo.UniqueId, (int)(plantsSpent * craftingEfficiency), out _);
         }
         else
         {
@@ -433,7 +433,7 @@ public struct ThresherInstance : IMachineInstance<ThresherInstance, ThresherDefi
     [MethodImpl(MethodImplOptions.NoInlining)]
     public bool CanAddResources(SchematicsRecipeData plantType)
     {
-        var fuelResult = ResourceInfo.GetResourceInfoFromResType(ResType.Plants, plantType.plantType, 1);
+        ResourceInfo.TryGetResourceInfo(ResType.Plants, plantType.plantType, out var fuelResult);
         if (plantType.plantType != 0)
         {
             if (commonInfo.inventories[2].resources[0].Equals(ResourceStack.emptyStack))
@@ -477,13 +477,13 @@ public struct ThresherInstance : IMachineInstance<ThresherInstance, ThresherDefi
         ResourceStack resource = GetInputInventory().resources[0];
         // Indexes relevantSchematics by the stack's plantType; it must hold an entry for every
         // plant type that can reach the input.
-        curSchematic = resource.resourceInfo.relevantSchematics[resource.plantType];
+        curSchematic = resource.resourceInfo.relevantSchematics[resource.resourceInfo.plantType];
 
-        GetInputInventory().TrySpendResource(resource, 1, out ResourceStack result);
+        GetInputInventory().TryRemoveResourceOrQuantity(resource.resourceId, 1, out ResourceStack result);
         CraftingMachine.InitCraftingResources(ref this, in GetOutputInventory());
         CanAddResources(curSchematic);
         
-        return result.IsNotEmpty;
+        return !result.isEmpty;
         
     }
 

@@ -1,0 +1,8 @@
+using System;
+using System.Collections.Generic;
+
+[Serializable]
+public class GameDataGroup<T> where T : UniqueIdScriptableObject
+{
+	public List<T> AllContainedSOs = new List<T>();
+}

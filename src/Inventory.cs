@@ -1,0 +1,134 @@
+using System;
+
+[Serializable]
+public class Inventory
+{
+    public ResourceStack[] resources;
+    public int targetResourceId = -1;
+
+    public Inventory(int slotCount)
+    {
+        resources = new ResourceStack[slotCount];
+        for (int i = 0; i < slotCount; i++)
+            resources[i] = ResourceStack.emptyStack;
+    }
+
+    public int slotMax => resources.Length;
+
+    public int Count
+    {
+        get
+        {
+            int total = 0;
+            foreach (ResourceStack stack in resources)
+            {
+                if (!stack.isEmpty)
+                    total += stack.amount;
+            }
+            return total;
+        }
+    }
+
+    public void SetTargetResourceType(int resId)
+    {
+        targetResourceId = resId;
+    }
+
+    public bool Contains(int resId, int amount = 1)
+    {
+        int total = 0;
+        foreach (ResourceStack stack in resources)
+        {
+            if (!stack.isEmpty && stack.resourceId == resId)
+                total += stack.amount;
+        }
+        return total >= amount;
+    }
+
+    public bool Contains(int resId, out int slot, int startSlot = 0, int slotLimit = -1)
+    {
+        int end = slotLimit < 0 ? resources.Length : Math.Min(slotLimit, resources.Length);
+        for (slot = Math.Max(startSlot, 0); slot < end; slot++)
+        {
+            if (!resources[slot].isEmpty && resources[slot].resourceId == resId)
+                return true;
+        }
+        slot = -1;
+        return false;
+    }
+
+    public int CanAddResourceOrQuantity(int resId, int count, int startSlot = -1)
+    {
+        int cap = ResourceInfo.GetInfo(resId).maxItemStack;
+        int room = 0;
+        for (int i = Math.Max(startSlot, 0); i < resources.Length && cap > 0; i++)
+        {
+            if (resources[i].isEmpty)
+            {
+                if (CanHold(i, resId))
+                    room += cap;
+            }
+            else if (resources[i].resourceId == resId)
+            {
+                room += cap - resources[i].amount;
+            }
+        }
+        int fits = Math.Min(count, room);
+        return fits > 0 ? fits : -1;
+    }
+
+    public int TryAddResourceOrQuantity(int resId, int count, out int remainder, int startSlot = -1)
+    {
+        int cap = ResourceInfo.GetInfo(resId).maxItemStack;
+        int left = Math.Max(count, 0);
+        int first = Math.Max(startSlot, 0);
+        for (int i = first; i < resources.Length && left > 0; i++)
+        {
+            if (!resources[i].isEmpty && resources[i].resourceId == resId && resources[i].amount < cap)
+            {
+                int put = Math.Min(left, cap - resources[i].amount);
+                resources[i].amount += put;
+                left -= put;
+            }
+        }
+        for (int i = first; i < resources.Length && left > 0 && cap > 0; i++)
+        {
+            if (resources[i].isEmpty && CanHold(i, resId))
+            {
+                int put = Math.Min(left, cap);
+                resources[i] = new ResourceStack(resId, put);
+                left -= put;
+            }
+        }
+        remainder = left;
+        return Math.Max(count, 0) - left;
+    }
+
+    public bool TryRemoveResourceOrQuantity(int resId, int count, out ResourceStack removed)
+    {
+        if (count <= 0 || !Contains(resId, count))
+        {
+            removed = ResourceStack.emptyStack;
+            return false;
+        }
+        int left = count;
+        for (int i = resources.Length - 1; i >= 0 && left > 0; i--)
+        {
+            if (!resources[i].isEmpty && resources[i].resourceId == resId)
+            {
+                int take = Math.Min(left, resources[i].amount);
+                resources[i].amount -= take;
+                left -= take;
+                if (resources[i].amount == 0)
+                    resources[i] = ResourceStack.emptyStack;
+            }
+        }
+        removed = new ResourceStack(resId, count);
+        return true;
+    }
+
+    private bool CanHold(int slot, int resId)
+    {
+        return slot != 0 || targetResourceId < 0 || targetResourceId == resId;
+    }
+}

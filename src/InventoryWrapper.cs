@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+
+[Serializable]
+public class InventoryWrapper
+{
+    public enum Category
+    {
+        None,
+        PlayerInventory,
+        PlayerCrafting,
+        BaseCrafting,
+        PlayerExternalCrafting,
+        ExternalMachine
+    }
+
+    public List<NetworkInventorySlot> inventory = new List<NetworkInventorySlot>();
+    public Category category = Category.PlayerInventory;
+    public Category craftingCategory;
+    public Action<Category, int, int> push;
+    public string loadSaveBuffer = string.Empty;
+
+    public InventoryWrapper()
+    {
+    }
+
+    public InventoryWrapper(List<NetworkInventorySlot> slots)
+    {
+        inventory = slots;
+    }
+
+    public InventoryWrapper(Category category, Action<Category, int, int> push = null)
+    {
+        this.category = category;
+        craftingCategory = category;
+        this.push = push;
+    }
+
+    public int inventoryCount => inventory.Count;
+
+    public virtual void OnAddedResource(int resId)
+    {
+    }
+
+    public virtual void OnRemovedResource(int resId)
+    {
+    }
+
+    public virtual void RefreshUI()
+    {
+    }
+
+    public int GetResourceAmount(int resId)
+    {
+        int index = inventory.FindIndex(s => s.resID == resId);
+        return index == -1 ? 0 : inventory[index].quantity;
+    }
+
+    public int GetFreeSlotIndex(int resId)
+    {
+        int index = inventory.FindIndex(s => s.resID == resId);
+        if (index == -1)
+            return ResourceInfo.GetInfo(resId).maxItemStack > 0 ? inventory.Count : -1;
+        return inventory[index].quantity < ResourceInfo.GetInfo(resId).maxItemStack ? index : -1;
+    }
+
+    public int TryAddResourceOrQuantity(int resId, int count, out int remainder)
+    {
+        int index = GetFreeSlotIndex(resId);
+        if (index == -1 || count <= 0)
+        {
+            remainder = Math.Max(count, 0);
+            return 0;
+        }
+        if (index == inventory.Count)
+            inventory.Add(new NetworkInventorySlot(resId, 0) { slotIndex = index });
+        NetworkInventorySlot slot = inventory[index];
+        int added = Math.Min(count, ResourceInfo.GetInfo(resId).maxItemStack - slot.quantity);
+        slot.quantity += added;
+        inventory[index] = slot;
+        remainder = count - added;
+        OnAddedResource(resId);
+        push?.Invoke(category, added, resId);
+        RefreshUI();
+        return added;
+    }
+
+    public void RemoveSlot(int index)
+    {
+        int resId = inventory[index].resID;
+        inventory.RemoveAt(index);
+        for (int i = index; i < inventory.Count; i++)
+        {
+            NetworkInventorySlot slot = inventory[i];
+            slot.slotIndex = i;
+            inventory[i] = slot;
+        }
+        OnRemovedResource(resId);
+        RefreshUI();
+    }
+
+    public void RemoveAll()
+    {
+        while (inventory.Count > 0)
+            RemoveSlot(inventory.Count - 1);
+    }
+}

@@ -1,0 +1,5 @@
+public enum ResType
+{
+	None,
+	Plants
+}

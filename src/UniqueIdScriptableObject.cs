@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UniqueIdScriptableObject : ScriptableObject
+{
+	public int UniqueId;
+}
