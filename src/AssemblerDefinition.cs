@@ -9,7 +9,7 @@ using UnityEngine;
 /// Definition shared by every assembler: holds tuning values and drives streamed visuals, audio and
 /// save/load for AssemblerInstance structs.
 /// </summary>
-public class AssemblerDefinition : MachineDefinition<AssemblerInstance, AssemblerDefinition>
+public partial class AssemblerDefinition : MachineDefinition<AssemblerInstance, AssemblerDefinition>
 {
     public float craftingEfficiency = 0.25f;
     public int outputEfficiency = 2;
@@ -241,7 +241,7 @@ public class AssemblerDefinition : MachineDefinition<AssemblerInstance, Assemble
                     }
 
                     if (streamedData.definition.runtimeVisuals.armRetractAudio != null
-                        && lastAnimFrame < 155 && Mathf.RoundToInt(235 * inst.progress) >= 155)
+                        && lastAnimFrame < 166 && Mathf.RoundToInt(235 * inst.progress) >= 166)
                     {
                         streamedData.definition.runtimeVisuals.armRetractAudio.PlayOneShot();
                     }
@@ -328,7 +328,7 @@ public class AssemblerDefinition : MachineDefinition<AssemblerInstance, Assemble
         // SetRecipe also retargets both inventories, so it runs before progress is turned back
         // into time.
         if (extraData.targetRecipeId != -1)
-            inst.SetRecipe(Schematics.GetRecipe(extraData.targetRecipeId));
+            inst.SetRecipe(GameData.instance.GetRecipe(extraData.targetRecipeId));
         if (inst.targetRecipe != null)
             inst.timeCrafting = extraData.progress * inst.curCraftingDuration;
         inst.isCrafting = extraData.isCrafting;

@@ -46,7 +46,7 @@ public struct AssemblerInstance : IMachineInstance<AssemblerInstance, AssemblerD
         [MethodImpl(MethodImplOptions.NoInlining)]
         get
         {
-            return myDef.ThisResFunc();
+            return myDef.funcContainer;
         }
     }
 
@@ -104,7 +104,7 @@ public struct AssemblerInstance : IMachineInstance<AssemblerInstance, AssemblerD
     public void SetGameObjReference(GameObject obj)
     {
         //NOTING I don't like that this is stateful information...not what a struct is meant for
-        InputManager_Base.Instance.BarCheck();
+        InputHandler.instance?.BarCheck();
         _myDef.currentMachine = obj;
     }
 
@@ -179,19 +179,16 @@ public struct AssemblerInstance : IMachineInstance<AssemblerInstance, AssemblerD
             }
             else if (isCrafting)
             {
-                // Crafting also needs a full ingredient set still present while running.
-                if (!hasResources)
-                {
-                    isCrafting = false;
-                    return;
-                }
-
+                // The ingredients were taken when the cycle started, so a running craft needs no
+                // second set in the input.
                 timeCrafting += dt;
                 if (timeCrafting >= curCraftingDuration)
                 {
                     // Time resets before output is added, so the result of the add does not change
                     // the cycle.
                     timeCrafting = 0;
+                    // The finished cycle ends here so the next one takes its ingredients again.
+                    isCrafting = false;
                     int outputId = targetRecipe.resultId;
                     Inventory outInventory = GetOutputInventory();
 
@@ -256,8 +253,8 @@ public struct AssemblerInstance : IMachineInstance<AssemblerInstance, AssemblerD
     {
         List<ResourceStack> resList = new List<ResourceStack>();
         Inventory inv;
-        // The loop count comes from Decomposer_Base.resourceSaveStack, not from numInventories.
-        for(int j = 0; j < Decomposer_Base.resourceSaveStack.Length; j++)
+        // The loop count comes from numInventories.
+        for(int j = 0; j < me.numInventories; j++)
         {
             inv = me.commonInfo.resourceInventories[j];
             for (int i = 0; i < inv.slotMax; i++)
@@ -267,9 +264,8 @@ public struct AssemblerInstance : IMachineInstance<AssemblerInstance, AssemblerD
             }
         }
 
-        // Adds one recipe's worth of ingredients for an in-progress craft, only when the input
-        // still holds a full set.
-        if(me.isCrafting && me.HasResourcesToCraft())
+        // Adds back the recipe's worth of ingredients an in-progress craft took when it started.
+        if(me.isCrafting)
         {
             for (int i = 0; i < me.targetRecipe.resIds.Length; i++)
                 resList.Add(new ResourceStack(me.targetRecipe.resIds[i], (int)me.targetRecipe.resAmounts[i]));
@@ -288,7 +284,7 @@ public struct AssemblerInstance : IMachineInstance<AssemblerInstance, AssemblerD
     static AssemblerInstance()
     {
         // Runs once per type, before first use of any static member.
-        assemblerSpeedMultiplier = Def.assemblerSpeedMultiplier;
+        assemblerSpeedMultiplier = GameData.instance.assemblerSpeedMultiplier;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

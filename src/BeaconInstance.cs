@@ -32,7 +32,7 @@ public struct BeaconInstance : IMachineInstance<BeaconInstance, BeaconDefinition
         [MethodImpl(MethodImplOptions.NoInlining)]
         get
         {
-            return myDef.ThisResFunc();
+            return myDef.funcContainer;
         }
     }
 

@@ -8,7 +8,7 @@ using UnityEngine;
 /// Definition for blast smelters, which fire a timed blast each cooldown using fuel and a large
 /// input chunk.
 /// </summary>
-public class BlastSmelterDefinition : MachineDefinition<BlastSmelterInstance, BlastSmelterDefinition>
+public partial class BlastSmelterDefinition : MachineDefinition<BlastSmelterInstance, BlastSmelterDefinition>
 {
     public float craftingEfficiency = 0.25f;
     public float cooldown = 10;
@@ -142,9 +142,9 @@ public class BlastSmelterDefinition : MachineDefinition<BlastSmelterInstance, Bl
             }
         }
         // Cooldown maps onto 60 animator frames; the animator updates only when the frame changes.
-        if(state.lastFrame != Mathf.RoundToInt(60 * inst.cooldown / inst._myDef.cooldown))
+        if(state.lastFrame != Mathf.RoundToInt(60 * inst.cooldown / inst._myDef.runtimeSettings.cooldown))
         {
-            state.lastFrame = Mathf.RoundToInt(60 * inst.cooldown / inst._myDef.cooldown);
+            state.lastFrame = Mathf.RoundToInt(60 * inst.cooldown / inst._myDef.runtimeSettings.cooldown);
             SetAnimatorState(streamedData.rigGO.GetComponentInChildren<Animator>(), streamedData.propBlock, "Loops",
                 state.lastFrame / 60f);
         }
@@ -184,7 +184,7 @@ public class BlastSmelterDefinition : MachineDefinition<BlastSmelterInstance, Bl
         ExtraBlastSmelterSaveData extraData = (ExtraBlastSmelterSaveData)saveData.extraData;
 
         if (extraData.targetRecipeId != -1)
-            inst.targetRecipe = Schematics.GetRecipe(extraData.targetRecipeId);
+            inst.targetRecipe = GameData.instance.GetRecipe(extraData.targetRecipeId);
         // Clamps a saved cooldown to the current runtime maximum so a lowered setting fires at
         // once.
         inst.cooldown = Mathf.Min(extraData.cooldown, inst._myDef.runtimeSettings.cooldown);

@@ -51,7 +51,7 @@ public struct BlastSmelterInstance : IMachineInstance<BlastSmelterInstance, Blas
         [MethodImpl(MethodImplOptions.NoInlining)]
         get
         {
-            return myDef.ThisResFunc();
+            return myDef.funcContainer;
         }
     }
 
@@ -268,7 +268,7 @@ public struct BlastSmelterInstance : IMachineInstance<BlastSmelterInstance, Blas
         {
             hasFuel = false;
         }
-        InputManager_Base.Instance.RefreshBarAmount(currentFuelInfo);
+        InputHandler.instance?.RefreshBarAmount(currentFuelInfo);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -336,7 +336,7 @@ public struct BlastSmelterInstance : IMachineInstance<BlastSmelterInstance, Blas
     static BlastSmelterInstance()
     {
         // Runs once per type, before first use of any static member.
-        smelterSpeedMultiplier = Def.smelterSpeedMultiplier;
+        smelterSpeedMultiplier = GameData.instance.smelterSpeedMultiplier;
     }
 
 

@@ -8,7 +8,7 @@ using UnityEngine;
 /// Base data for anything the player can place. Holds sizes, ports, snapping, variants, power and
 /// audio settings, and the calls that build, rotate and swap variants on placed instances.
 /// </summary>
-public abstract class BuilderInfo : ResourceInfo
+public abstract partial class BuilderInfo : ResourceInfo
 {
 	/// <summary>
 	/// Power state copied onto a runtime instance, so it can differ from the authored isPowered and
@@ -293,7 +293,7 @@ public abstract class BuilderInfo : ResourceInfo
 		{
 			return true;
 		}
-		return UnlockablesManager.ownedUnlocksMirror.GetOwnedItemDataCount(variationData[index].requiredUnlock.unlockItemData) > 0 || MPTutorialManager.IsOn;
+		return UnlockablesManager.ownedUnlocksMirror.GetOwnedItemDataCount(variationData[index].requiredUnlock.UniqueId) > 0 || MPTutorialManager.IsOn;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -373,7 +373,7 @@ public abstract class BuilderInfo : ResourceInfo
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public Vector3 GetRotatedOffsetFromBottomCenter(ref GridInfo curGridInfo)
 	{
-		return curGridInfo.rotationRef.rotation * offsetFromBottomCenter;
+		return curGridInfo.rotation * offsetFromBottomCenter;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]

@@ -11,19 +11,13 @@ using Object = UnityEngine.Object;
 using Logging = Logs.Logging;
 using ASSERT = Logs.ASSERT;
 
-using Pipes;
-using static V_Unified_Controller;
-using HV_Unified_Controller;
-using HV_UnifiedController;
 using Machine = Eco.Shared.Machine;
 using GPUInstancer;
 using System.Linq;
-using static Save.Serialization.ResourceSerializer;
 using MessagePack;
 using System.Text.RegularExpressions;
 
 using System.Runtime.CompilerServices;
-using UI.Map;
 using Utilities.Profiling;
 using System.Diagnostics.CodeAnalysis;
 
@@ -799,7 +793,7 @@ public class GPUI_Manager
     {
         if (convResGpuiList == null)
         {
-            convResGpuiList = new DataForGPUI[Enum.GetNames(typeof(Resources.ResourceType)).Length];
+            convResGpuiList = new DataForGPUI[Enum.GetNames(typeof(ResType)).Length];
             TryInitPrototype(mainPrefabManager, ObjectReferences.instance.convResMapMarker, "MAIN" + nameof(InitConveyorResData));
             TryInitPrototype(mapPrefabManager,  ObjectReferences.instance.convResMapMarker, "MAIN" + nameof(InitConveyorResData));
             if (CreateGroupHelper(ObjectReferences.instance.convResMapMarker, out var retGroup))

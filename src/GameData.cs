@@ -26,6 +26,9 @@ public class GameData : ScriptableObject
 	public GameDataGroup<KeyItemData> keyItems = new GameDataGroup<KeyItemData>();
 	public GameDataGroup<DatabankEntryData> databankEntries = new GameDataGroup<DatabankEntryData>();
 	public GameDataGroup<NarrativeEntryData> narrativeEntries = new GameDataGroup<NarrativeEntryData>();
+	public List<SchematicsRecipeData> schematicsRecipes = new List<SchematicsRecipeData>();
+	public float assemblerSpeedMultiplier = 1f;
+	public float smelterSpeedMultiplier = 1f;
 
 	private Dictionary<int, ResourceInfo> _resourcesById;
 
@@ -40,8 +43,21 @@ public class GameData : ScriptableObject
 		return _resourcesById.TryGetValue(resId, out info);
 	}
 
+	public SchematicsRecipeData GetRecipe(int recipeId)
+	{
+		return schematicsRecipes.Find(recipe => recipe.recipeId == recipeId);
+	}
+
 	private void LinkReferences()
 	{
+		foreach (SchematicsRecipeData recipe in schematicsRecipes)
+		{
+			foreach (int resId in recipe.resIds)
+			{
+				if (TryGetResource(resId, out ResourceInfo info))
+					info.relevantSchematics.Add(recipe);
+			}
+		}
 		foreach (Unlock unlock in unlocks.AllContainedSOs)
 			unlock.resourceType = LinkResource(unlock.resourceType);
 		foreach (UpgradeInfo upgrade in upgrades.AllContainedSOs)

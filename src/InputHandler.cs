@@ -4,8 +4,21 @@ public class InputHandler : MonoBehaviour
 {
 	public static InputHandler instance;
 
+	public ResourceInfo barResource;
+
 	public void Initialize()
 	{
 		instance = this;
+	}
+
+	public void BarCheck()
+	{
+		if (barResource == ResourceInfo.nullInfo)
+			barResource = null;
+	}
+
+	public void RefreshBarAmount(ResourceInfo resource)
+	{
+		barResource = resource;
 	}
 }

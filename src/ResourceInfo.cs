@@ -7,6 +7,7 @@ public class ResourceInfo : UniqueIdScriptableObject
 	public static readonly ResourceInfo nullInfo = new ResourceInfo { UniqueId = -1, name = "None" };
 
 	public string displayName;
+	public Sprite icon;
 	public string logNameOverride;
 	public ResType type;
 	public int plantType;
@@ -18,9 +19,17 @@ public class ResourceInfo : UniqueIdScriptableObject
 	public bool isRefinedResource;
 	public float structureHealth;
 
+	[NonSerialized]
+	public List<SchematicsRecipeData> relevantSchematics = new List<SchematicsRecipeData>();
+
 	public bool allowStacking => maxItemStack > 1;
 
 	public virtual bool buildable => false;
+
+	public string GetDisplayName()
+	{
+		return string.IsNullOrEmpty(displayName) ? name : displayName;
+	}
 
 	public static ResourceInfo GetInfo(int resId)
 	{

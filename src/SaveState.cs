@@ -10,6 +10,7 @@ public class SaveState
 	public string name;
 	public int day;
 	public List<WorldSettingSaveInfo> worldSettings = new List<WorldSettingSaveInfo>();
+	public List<BuildableSaveData> machines = new List<BuildableSaveData>();
 
 	[NonSerialized]
 	public bool inRAM;
@@ -23,6 +24,20 @@ public class SaveState
 	public class WorldSettingSaveInfo
 	{
 		public int value;
+	}
+
+	[Serializable]
+	public class BuildableSaveData
+	{
+		public uint machineId;
+		public int resId;
+		public Vector3Int originGridCoord;
+		public int yawRotation;
+		public int variationIndex;
+		public bool isOn;
+		public NetworkInventorySlot[][] itemSlots;
+		public dynamic extraData;
+		public object customMachineSaveData;
 	}
 
 	public static string SerializeObject<T>(T obj)

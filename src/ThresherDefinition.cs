@@ -66,6 +66,8 @@ public class ThresherDefinition : MachineDefinition<ThresherInstance, ThresherDe
     public override void InitInstance(ref ThresherInstance newInstance)
     {
         base.InitInstance(ref newInstance);
+        // ConsumeFuel reads the null entry, not null, as no fuel chosen yet.
+        newInstance.currentFuelInfo = ResourceInfo.nullInfo;
     }
 
     /// <summary>
@@ -185,7 +187,7 @@ public struct ThresherInstance : IMachineInstance<ThresherInstance, ThresherDefi
     public int numInventories
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        get => commonInfo.inventories.Count;
+        get => commonInfo.resourceInventories.Length;
     }
 
     public float curEfficiency
@@ -237,19 +239,19 @@ public struct ThresherInstance : IMachineInstance<ThresherInstance, ThresherDefi
     [MethodImpl(MethodImplOptions.NoInlining)]
     public ref Inventory GetOutputInventory()
     {
-        return ref commonInfo.inventories[0];
+        return ref commonInfo.resourceInventories[0];
     }
     
     [MethodImpl(MethodImplOptions.NoInlining)]
     public ref Inventory GetInputInventory()
     {
-        return ref commonInfo.inventories[1];
+        return ref commonInfo.resourceInventories[1];
     }
     
     [MethodImpl(MethodImplOptions.NoInlining)]
     public ref Inventory GetFuelInventory()
     {
-        return ref commonInfo.inventories[2];
+        return ref commonInfo.resourceInventories[2];
     }
 
     /// <summary>
@@ -276,7 +278,7 @@ public struct ThresherInstance : IMachineInstance<ThresherInstance, ThresherDefi
         // the caller report WaitingForFuel.
         if (!hasFuel)
             return 0;
-        if (curSchematic.Equals(default(SchematicsRecipeData)))
+        if (Equals(curSchematic, default(SchematicsRecipeData)))
             return 0;
         // With no fuel type chosen, plant type 0 is used as the fuel type; if that lookup fails
         // nothing burns.
@@ -337,7 +339,7 @@ public struct ThresherInstance : IMachineInstance<ThresherInstance, ThresherDefi
         if (!TakePlantsToThresh())
             curSchematic = default;
         // Crafting is on only if a non-default schematic is left after the plant take.
-        isCrafting = !curSchematic.Equals(default(SchematicsRecipeData));
+        isCrafting = !Equals(curSchematic, default(SchematicsRecipeData));
         if (!isCrafting)
         {
             progress = 0;
@@ -366,7 +368,7 @@ public struct ThresherInstance : IMachineInstance<ThresherInstance, ThresherDefi
         if (!isCrafting)
         {
             myCraftingStat = MachineInstanceStatus.Nominal;
-            if (curSchematic.Equals(default(SchematicsRecipeData)))
+            if (Equals(curSchematic, default(SchematicsRecipeData)))
             {
                 if (TakePlantsToThresh())
                 {
@@ -393,7 +395,7 @@ public struct ThresherInstance : IMachineInstance<ThresherInstance, ThresherDefi
                 powerInfo.kinePowerDelta = 0;
             }
 
-            if (curSchematic.Equals(default))
+            if (Equals(curSchematic, default(SchematicsRecipeData)))
             {
                 ClearCrafting();
                 return;
@@ -414,7 +416,7 @@ public struct ThresherInstance : IMachineInstance<ThresherInstance, ThresherDefi
             powerInfo.machineInstanceStat = myCraftingStat;
             powerInfo.kinePowerDelta = energyConsumption;
             
-            GetOutputInventory().TryAddResourceOrQuantity(curSchematic.resultResourceInfo.UniqueId, (int)(plantsSpent * craftingEfficiency), out _);
+            GetOutputInventory().TryAddResourceOrQuantity(curSchematic.resultId, (int)(plantsSpent * craftingEfficiency), out _);
         }
         else
         {
@@ -436,7 +438,7 @@ public struct ThresherInstance : IMachineInstance<ThresherInstance, ThresherDefi
         ResourceInfo.TryGetResourceInfo(ResType.Plants, plantType.plantType, out var fuelResult);
         if (plantType.plantType != 0)
         {
-            if (commonInfo.inventories[2].resources[0].Equals(ResourceStack.emptyStack))
+            if (commonInfo.resourceInventories[2].resources[0].Equals(ResourceStack.emptyStack))
             {
                 fuelLeft = fuelResult.fuelWeight;
                 hasFuel = true;

@@ -98,7 +98,7 @@ public struct VoltageStepperInstance : IMachineInstance<VoltageStepperInstance, 
     public int numInventories
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        get => commonInfo.inventories.Count;
+        get => commonInfo.resourceInventories.Length;
     }
 
     public float curEfficiency

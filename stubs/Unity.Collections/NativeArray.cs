@@ -10,6 +10,20 @@ namespace Unity.Collections
             items = new T[length];
         }
 
+        public NativeArray(T[] array, Allocator allocator)
+        {
+            items = (T[])array.Clone();
+        }
+
+        public bool IsCreated => items != null;
+
+        public int Length => items == null ? 0 : items.Length;
+
+        public void Dispose()
+        {
+            items = null;
+        }
+
         public T this[int index]
         {
             get => items[index];

@@ -16,9 +16,25 @@ namespace Unity.Collections
 
         public int Length => items.Count;
 
+        public T this[int index]
+        {
+            get => items[index];
+            set => items[index] = value;
+        }
+
         public void Add(in T value)
         {
             items.Add(value);
+        }
+
+        public void Clear()
+        {
+            items.Clear();
+        }
+
+        public NativeArray<T> AsArray()
+        {
+            return new NativeArray<T>(items.ToArray(), Allocator.Persistent);
         }
 
         public void RemoveRange(int index, int count)

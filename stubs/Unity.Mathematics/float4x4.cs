@@ -34,5 +34,11 @@ namespace Unity.Mathematics
             c2 = new float4(m.m02, m.m12, m.m22, m.m32),
             c3 = new float4(m.m03, m.m13, m.m23, m.m33)
         };
+
+        public static implicit operator Matrix4x4(float4x4 m) => new Matrix4x4(
+            new Vector4(m.c0.x, m.c0.y, m.c0.z, m.c0.w),
+            new Vector4(m.c1.x, m.c1.y, m.c1.z, m.c1.w),
+            new Vector4(m.c2.x, m.c2.y, m.c2.z, m.c2.w),
+            new Vector4(m.c3.x, m.c3.y, m.c3.z, m.c3.w));
     }
 }

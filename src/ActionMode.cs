@@ -1,0 +1,5 @@
+public enum ActionMode
+{
+    None,
+    Build
+}

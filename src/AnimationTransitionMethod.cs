@@ -1,0 +1,5 @@
+public enum AnimationTransitionMethod
+{
+    GoToZero,
+    GoToTarget
+}

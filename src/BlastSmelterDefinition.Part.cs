@@ -1,0 +1,6 @@
+using System;
+
+public partial class BlastSmelterDefinition
+{
+    [NonSerialized] public BlastSmelterVisStateData customUpdateSavedData;
+}

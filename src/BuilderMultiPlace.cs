@@ -1,0 +1,4 @@
+public class BuilderMultiPlace : ProceduralBuilder
+{
+    public static readonly BuilderMultiPlace Singleton = new BuilderMultiPlace();
+}

@@ -1,0 +1,12 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public struct CommonMachineInfo
+{
+    public uint myMachineId;
+    public Inventory[] resourceInventories;
+    public GameObject myGameObject;
+    public bool isOn;
+    public int additionalStackSize;
+}

@@ -1,0 +1,3 @@
+public class FunctionContainerForMachineInstance<T> where T : struct
+{
+}

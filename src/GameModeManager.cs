@@ -1,0 +1,16 @@
+public static class GameModeManager
+{
+    public static bool inProceduralEditor;
+
+    public static ActionMode ActionMode { get; private set; }
+
+    public static bool IsInAnyProceduralEditor()
+    {
+        return inProceduralEditor;
+    }
+
+    public static void SwitchActionMode(ActionMode mode)
+    {
+        ActionMode = mode;
+    }
+}

@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+
+public struct GenericMachineInstanceRef : IMachineInstanceRef, IEquatable<GenericMachineInstanceRef>
+{
+    public static readonly GenericMachineInstanceRef Null = default;
+
+    public IMachineList instListRef;
+    public int instIndex;
+    public uint instanceId;
+
+    public GenericMachineInstanceRef(IMachineList instListRef, int instIndex, uint instanceId)
+    {
+        this.instListRef = instListRef;
+        this.instIndex = instIndex;
+        this.instanceId = instanceId;
+    }
+
+    public bool isValid => instListRef != null && instListRef.VerifyIndex(instIndex, instanceId);
+
+    public MachineTypeEnum machineType => instListRef == null ? MachineTypeEnum.None : instListRef.typeEnum;
+
+    public GenericMachineInstanceRef GetGenericRef()
+    {
+        return this;
+    }
+
+    public BuilderInfo GetBuilderInfo()
+    {
+        return instListRef.GetBuilderInfo(instIndex);
+    }
+
+    public ref CommonMachineInfo GetCommonInfo()
+    {
+        return ref instListRef.GetCommonInfo(instIndex);
+    }
+
+    public ref GridInfo GetGridInfo()
+    {
+        return ref instListRef.GetGridInfo(instIndex);
+    }
+
+    public ref PowerInfo GetPowerInfo()
+    {
+        return ref instListRef.GetPowerInfo(instIndex);
+    }
+
+    public ref Inventory GetInventory(int inventoryNum)
+    {
+        return ref instListRef.GetInventory(instIndex, inventoryNum);
+    }
+
+    public ref Inventory[] GetInventoriesList()
+    {
+        return ref instListRef.GetInventoriesList(instIndex);
+    }
+
+    public ref T Get<T>() where T : struct, IMachineInstance<T>
+    {
+        return ref instListRef.GetTyped<T>(instIndex);
+    }
+
+    public List<ResourceStack> GetAllResourcesOnDeconstruct()
+    {
+        return ((IMachineDefinition)GetBuilderInfo()).GetAllResourcesOnDeconstruct(this);
+    }
+
+    public bool Equals(GenericMachineInstanceRef other)
+    {
+        return instListRef == other.instListRef && instIndex == other.instIndex && instanceId == other.instanceId;
+    }
+
+    public override bool Equals(object obj)
+    {
+        return obj is GenericMachineInstanceRef other && Equals(other);
+    }
+
+    public override int GetHashCode()
+    {
+        return HashCode.Combine(instListRef, instIndex, instanceId);
+    }
+
+    public static bool operator ==(GenericMachineInstanceRef a, GenericMachineInstanceRef b)
+    {
+        return a.Equals(b);
+    }
+
+    public static bool operator !=(GenericMachineInstanceRef a, GenericMachineInstanceRef b)
+    {
+        return !a.Equals(b);
+    }
+}

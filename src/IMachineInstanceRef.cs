@@ -1,0 +1,6 @@
+public interface IMachineInstanceRef
+{
+    bool isValid { get; }
+
+    GenericMachineInstanceRef GetGenericRef();
+}

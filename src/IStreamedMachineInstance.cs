@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface IStreamedMachineInstance
+{
+    GameObject rigObject { get; }
+
+    GenericMachineInstanceRef instanceRef { get; }
+}

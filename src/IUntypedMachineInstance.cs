@@ -1,0 +1,6 @@
+public interface IUntypedMachineInstance
+{
+    int numInventories { get; }
+
+    GridInfo GetMyGridInfo();
+}

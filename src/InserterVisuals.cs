@@ -1,0 +1,3 @@
+public class InserterVisuals : MachineVisuals<InserterInstance, InserterDefinition>
+{
+}

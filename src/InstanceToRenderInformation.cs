@@ -1,0 +1,5 @@
+public struct InstanceToRenderInformation
+{
+    public bool isVisible;
+    public VariationIndex variationIndex;
+}

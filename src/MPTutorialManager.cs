@@ -1,0 +1,4 @@
+public static class MPTutorialManager
+{
+    public static bool IsOn;
+}

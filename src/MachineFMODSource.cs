@@ -1,0 +1,15 @@
+using System;
+using FMODUnity;
+using UnityEngine;
+
+[Serializable]
+public class MachineFMODSource
+{
+    public EventReference eventReference;
+    public Vector3 position;
+
+    public void PlayOneShot()
+    {
+        RuntimeManager.PlayOneShot(eventReference, position);
+    }
+}

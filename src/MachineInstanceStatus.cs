@@ -1,0 +1,7 @@
+public enum MachineInstanceStatus
+{
+    Nominal,
+    Standby,
+    WaitingForInput,
+    WaitingForFuel
+}

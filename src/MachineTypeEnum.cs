@@ -1,0 +1,22 @@
+public enum MachineTypeEnum
+{
+    None,
+    Assembler,
+    BlastSmelter,
+    Thresher,
+    Planter,
+    MemoryTree,
+    Inserter,
+    Beacon,
+    VoltageStepper,
+    Conveyor,
+    PowerGenerator,
+    WaterWheel,
+    ProductionTerminal,
+    Nexus,
+    HighVoltageCable,
+    Axle,
+    TeleporterPad,
+    Accelerator,
+    MotherBrain
+}

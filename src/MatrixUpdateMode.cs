@@ -1,0 +1,6 @@
+public enum MatrixUpdateMode
+{
+    None,
+    Offset,
+    Complex
+}

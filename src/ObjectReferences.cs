@@ -1,0 +1,16 @@
+using GPUInstancer;
+using UnityEngine;
+
+public class ObjectReferences : MonoBehaviour
+{
+    public static ObjectReferences instance;
+
+    public GPUInstancerPrefabManager gpuiPrefabManager;
+    public GPUInstancerPrefabManager gpuiMapPrefabManager;
+    public GPUInstancerPrefabPrototype convResMapMarker;
+
+    public void Awake()
+    {
+        instance = this;
+    }
+}

@@ -1,0 +1,6 @@
+public enum PortType
+{
+    Inserter,
+    HighVoltageCable,
+    Axle
+}

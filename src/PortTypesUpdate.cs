@@ -1,0 +1,5 @@
+public enum PortTypesUpdate
+{
+    None,
+    Full
+}

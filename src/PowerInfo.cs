@@ -1,0 +1,13 @@
+using System;
+
+[Serializable]
+public struct PowerInfo
+{
+    public static float processingDelay;
+
+    public bool requiresPower;
+    public bool hasValidPower;
+    public int powerConsumption;
+    public float kinePowerDelta;
+    public MachineInstanceStatus machineInstanceStat;
+}

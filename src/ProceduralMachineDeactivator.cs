@@ -1,0 +1,6 @@
+public class ProceduralMachineDeactivator
+{
+    public static readonly ProceduralMachineDeactivator Singleton = new ProceduralMachineDeactivator();
+
+    public int deactivatorID = 1;
+}

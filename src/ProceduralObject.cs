@@ -1,0 +1,9 @@
+public class ProceduralObject
+{
+    public enum MachineSizeCategory
+    {
+        Small,
+        Medium,
+        Large
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ReplaceGroup : ScriptableObject
+{
+    public BuilderInfo[] buildables;
+}

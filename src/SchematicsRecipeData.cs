@@ -1,0 +1,13 @@
+using System;
+
+[Serializable]
+public class SchematicsRecipeData
+{
+    public int recipeId;
+    public int resultId;
+    public int[] resIds = new int[0];
+    public int[] resAmounts = new int[0];
+    public float craftTimeMult = 1f;
+    public int numberToCraft = 1;
+    public int plantType;
+}

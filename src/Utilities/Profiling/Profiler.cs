@@ -1,0 +1,9 @@
+namespace Utilities.Profiling
+{
+    public static class Profiler
+    {
+        public static void MarkAllThreadsDirty()
+        {
+        }
+    }
+}

@@ -1,0 +1,4 @@
+public enum VariationIndex
+{
+    None = -1
+}
