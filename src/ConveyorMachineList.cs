@@ -111,7 +111,7 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
         // connection starts on the voxel in front of the new machine.
         var t = base.Add(ref newObj, newID);
 
-        ref var added = ref list[t.Index];
+        ref var added = ref list[t.instIndex];
 
         added.hubConns = new ConveyorConnection[added.myDef.numOutput];
         added.hubStates = new ConveyorInstance.HubConnType[added.myDef.numStates];
@@ -138,14 +138,14 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
         {
             // Writes into the slot just below the current hub range and then widens the range down
             // by one.
-            hubsToProcess[numActiveHubs + firstHubIndex - 1] = t.Index;
+            hubsToProcess[numActiveHubs + firstHubIndex - 1] = t.instIndex;
             
             firstHubIndex--;
             numActiveHubs++;
         }
         else
         {
-            beltProcessOrder[numActiveBelts] = t.Index;
+            beltProcessOrder[numActiveBelts] = t.instIndex;
             numActiveBelts++;
         }
 
@@ -1208,11 +1208,11 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
     public void ReorderBeltsHelper(MachineInstanceRef<ConveyorInstance> beltRef)
     {
         // Add returns false for a belt already seen, which stops the recursion.
-        if (!visitedBelts.Add(beltRef.Index))
+        if (!visitedBelts.Add(beltRef.instIndex))
             return;
 
         for (var i = 0; i < numActiveBelts; i++)
-            if (beltRef.Index != beltProcessOrder[i])
+            if (beltRef.instIndex != beltProcessOrder[i])
             {
                 var curRef = list[beltProcessOrder[i]].TryGetBeltThatWouldFeedIntoThisBelt();
                 if (!curRef.ShouldBreak)
@@ -1220,7 +1220,7 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
             }
 
         for (var i = 0; i < numActiveBelts; i++)
-            if (beltRef.Index == beltProcessOrder[i])
+            if (beltRef.instIndex == beltProcessOrder[i])
             {
                 var temp = beltProcessOrder[i];
                 // Moves the belt to the last active slot after its feeders have been moved.

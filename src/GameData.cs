@@ -43,6 +43,11 @@ public class GameData : ScriptableObject
 		return _resourcesById.TryGetValue(resId, out info);
 	}
 
+	public static CommandMachine.ResourceFilterType GetResourceTags(int resId)
+	{
+		return ResourceInfo.GetInfo(resId).resourceTags;
+	}
+
 	public SchematicsRecipeData GetRecipe(int recipeId)
 	{
 		return schematicsRecipes.Find(recipe => recipe.recipeId == recipeId);

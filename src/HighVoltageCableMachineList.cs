@@ -68,7 +68,7 @@ public class HighVoltageCableMachineList : MachineInstanceList<HighVoltageCableI
             // the cached cable transform.
             matrixStruct.GetMatrix(out worldMatrices[0]); // for caching later
             //cache the end matrix because other cables might need it to check if they're in range
-            var e = curInst.gridInfo.endPos + curInst.myDef.staticVisuals.localPosOffset + curInst.gridInfo.origin;
+            var e = curInst.gridInfo.endPos + curInst.myDef.staticVisuals.localPosOffset + curInst.gridInfo.originGridCoord;
             // Slot 1 of connectionSplitterList holds the end-side splitter connection.
             HighVoltageCableDefinition.HvcSplitterConnection endSplitterConns = curInst.connectionSplitterList[1];
             if (curInst.endConnectionState.isSplitter) {

@@ -23,6 +23,11 @@ public interface IMachineInstance<T> : IUntypedMachineInstance where T : struct,
     {
     }
 
+    FunctionContainerForMachineInstance<T> GetFunctionContainer()
+    {
+        return null;
+    }
+
     List<ResourceStack> GetAllResourcesOnDeconstruct()
     {
         T self = (T)this;
@@ -46,4 +51,9 @@ public interface IMachineInstance<T, V> : IMachineInstance<T> where T : struct, 
     V myDef { get; set; }
 
     FunctionContainerForMachineInstance<T> funcStruct { get; }
+
+    FunctionContainerForMachineInstance<T> IMachineInstance<T>.GetFunctionContainer()
+    {
+        return myDef == null ? null : myDef.funcContainer;
+    }
 }

@@ -5,6 +5,7 @@ public class Inventory
 {
     public ResourceStack[] resources;
     public int targetResourceId = -1;
+    public bool isCollapsed;
 
     public Inventory(int slotCount)
     {
@@ -125,6 +126,32 @@ public class Inventory
         }
         removed = new ResourceStack(resId, count);
         return true;
+    }
+
+    public void ResetCollapsedState()
+    {
+        isCollapsed = false;
+    }
+
+    public void CollapseInventory(CommandMachine.ResourceFilterType filter)
+    {
+        for (int i = 0; i < resources.Length; i++)
+        {
+            if (resources[i].isEmpty || (GameData.GetResourceTags(resources[i].resourceId) & filter) != filter)
+                continue;
+            int cap = ResourceInfo.GetInfo(resources[i].resourceId).maxItemStack;
+            for (int j = i + 1; j < resources.Length && resources[i].amount < cap; j++)
+            {
+                if (resources[j].isEmpty || resources[j].resourceId != resources[i].resourceId)
+                    continue;
+                int moved = Math.Min(cap - resources[i].amount, resources[j].amount);
+                resources[i].amount += moved;
+                resources[j].amount -= moved;
+                if (resources[j].amount == 0)
+                    resources[j] = ResourceStack.emptyStack;
+            }
+        }
+        isCollapsed = true;
     }
 
     private bool CanHold(int slot, int resId)

@@ -102,40 +102,10 @@ public abstract class MachineDefinition<TInstance, TDefinition> : BuilderInfo, I
 
     public virtual void SaveStateData(ref TInstance inst, ref SaveState.BuildableSaveData saveData)
     {
-        Inventory[] inventories = inst.GetCommonInfoRef(ref inst).resourceInventories;
-        if (inventories == null)
-            return;
-        saveData.itemSlots = new NetworkInventorySlot[inventories.Length][];
-        for (int i = 0; i < inventories.Length; i++)
-        {
-            ResourceStack[] stacks = inventories[i].resources;
-            saveData.itemSlots[i] = new NetworkInventorySlot[stacks.Length];
-            for (int j = 0; j < stacks.Length; j++)
-            {
-                saveData.itemSlots[i][j] = stacks[j].isEmpty
-                    ? new NetworkInventorySlot(-1, 0) { slotIndex = j, inventoryIndex = i }
-                    : new NetworkInventorySlot(stacks[j].resourceId, stacks[j].amount) { slotIndex = j, inventoryIndex = i };
-            }
-        }
     }
 
     public virtual void LoadStateData(ref TInstance inst, in SaveState.BuildableSaveData saveData)
     {
-        Inventory[] inventories = inst.GetCommonInfoRef(ref inst).resourceInventories;
-        if (inventories == null || saveData.itemSlots == null)
-            return;
-        for (int i = 0; i < inventories.Length && i < saveData.itemSlots.Length; i++)
-        {
-            NetworkInventorySlot[] slots = saveData.itemSlots[i];
-            if (slots == null)
-                continue;
-            for (int j = 0; j < inventories[i].resources.Length && j < slots.Length; j++)
-            {
-                inventories[i].resources[j] = slots[j].resID < 0 || slots[j].quantity <= 0
-                    ? ResourceStack.emptyStack
-                    : new ResourceStack(slots[j].resID, slots[j].quantity);
-            }
-        }
     }
 
     #endregion
@@ -185,6 +155,37 @@ public abstract class MachineDefinition<TInstance, TDefinition> : BuilderInfo, I
         return inventories;
     }
 
+    public static NetworkInventorySlot[][] SaveInventories(Inventory[] inventories)
+    {
+        if (inventories == null)
+            return null;
+        NetworkInventorySlot[][] itemSlots = new NetworkInventorySlot[inventories.Length][];
+        for (int i = 0; i < inventories.Length; i++)
+        {
+            ResourceStack[] stacks = inventories[i].resources;
+            itemSlots[i] = new NetworkInventorySlot[stacks.Length];
+            for (int j = 0; j < stacks.Length; j++)
+            {
+                itemSlots[i][j] = stacks[j].isEmpty ? new NetworkInventorySlot(-1, 0) : new NetworkInventorySlot(stacks[j].resourceId, stacks[j].amount);
+                itemSlots[i][j].slotIndex = j;
+                itemSlots[i][j].inventoryIndex = i;
+            }
+        }
+        return itemSlots;
+    }
+
+    public static void LoadInventories(Inventory[] inventories, NetworkInventorySlot[][] itemSlots)
+    {
+        if (inventories == null || itemSlots == null)
+            return;
+        for (int i = 0; i < inventories.Length && i < itemSlots.Length; i++)
+        {
+            NetworkInventorySlot[] slots = itemSlots[i];
+            for (int j = 0; slots != null && j < inventories[i].resources.Length && j < slots.Length; j++)
+                inventories[i].resources[j] = slots[j].resID < 0 || slots[j].quantity <= 0 ? ResourceStack.emptyStack : new ResourceStack(slots[j].resID, slots[j].quantity);
+        }
+    }
+
     public MachineInstanceRef<TInstance> BuildInstance(int rotation, Vector3Int gridMinInt, uint machineId, bool forceBuild = false, int variationIndex = -1)
     {
         GridInfo gridInfo = default;
@@ -229,7 +230,9 @@ public abstract class MachineDefinition<TInstance, TDefinition> : BuilderInfo, I
         if (!instRef.isValid)
             return GenericMachineInstanceRef.Null;
         ref TInstance inst = ref instRef.Get();
-        inst.GetCommonInfoRef(ref inst).isOn = saveData.isOn;
+        ref CommonMachineInfo commonInfo = ref inst.GetCommonInfoRef(ref inst);
+        commonInfo.isOn = saveData.isOn;
+        LoadInventories(commonInfo.resourceInventories, saveData.itemSlots);
         LoadStateData(ref inst, saveData);
         OnBuild(instRef, saveData);
         return instRef;

@@ -10,6 +10,23 @@ public partial class MachineInstanceList<T, V>
 
     bool IMachineList.hasBuiltOrErased => hasBuiltOrErased;
 
+    public bool UpdateGPUPerformance;
+    public GPUI_DataStructs.GPUInstancerFunctionality gpuiFunctionality;
+    public MachineVisuals<T, V> prefabResIRef;
+    public int maxNumVisualInstances = -1;
+    public float[] myDynamicConstants;
+    public static readonly float[] defaultDynamicConstants = new float[0];
+    public readonly List<VisualSubsector> visualSubsectors = new List<VisualSubsector>();
+
+    public MachineVisuals<T, V> instanceVisualRef => sourceDef == null ? null : sourceDef.visualsPrefab;
+
+    public VisualSubsector GetSubsectorOrFirst(int index)
+    {
+        if (visualSubsectors.Count == 0)
+            visualSubsectors.Add(new VisualSubsector());
+        return index >= 0 && index < visualSubsectors.Count ? visualSubsectors[index] : visualSubsectors[0];
+    }
+
     public void EnsureCapacity(int count)
     {
         if (myArray.Length >= count)

@@ -265,7 +265,8 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
             originGridCoord = gridInfo.originGridCoord,
             yawRotation = gridInfo.yawRotation,
             variationIndex = gridInfo.variationIndex,
-            isOn = commonInfo.isOn
+            isOn = commonInfo.isOn,
+            itemSlots = MachineDefinition<T, V>.SaveInventories(commonInfo.resourceInventories)
         };
         inst.myDef.SaveStateData(ref inst, ref saveData);
         return saveData;

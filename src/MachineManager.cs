@@ -20,8 +20,12 @@ public class MachineManager : MonoBehaviour
 
     public uint nextMachineId = 1;
 
+    MachineManagerInfo _info;
+
     NativeArray<bool> chunkVisibility;
     VisibilityData changedIndices;
+
+    public MachineManagerInfo info => _info ??= new MachineManagerInfo { prefab = gameObject };
 
     public void Awake()
     {

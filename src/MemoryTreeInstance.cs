@@ -36,7 +36,7 @@ public partial struct MemoryTreeInstance : IMachineInstance<MemoryTreeInstance, 
 	public int numInventories
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		get => defInventories.Length;
+		get => commonInfo.resourceInventories.Length;
 	}
 
 	public float curEfficiency
@@ -147,7 +147,7 @@ public partial struct MemoryTreeInstance : IMachineInstance<MemoryTreeInstance, 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public ref Inventory GetInputInventory()
 	{
-		return ref defInventories[0];
+		return ref commonInfo.resourceInventories[0];
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -164,7 +164,7 @@ public partial struct MemoryTreeInstance : IMachineInstance<MemoryTreeInstance, 
 	{
 		int placeHash = PlaceId;
 		ref GridInfo gridInfo = ref GetGridInfoRef(ref this);
-		Vector3Int basePlace = gridInfo.location;
+		Vector3Int basePlace = gridInfo.originGridCoord;
 		int coreId = CoreId;
 		MemoryTreeDefinition def = myDef;
 
@@ -242,7 +242,7 @@ public partial struct MemoryTreeInstance : IMachineInstance<MemoryTreeInstance, 
 		{
 			// corePlaces must be at least as long as the definition's offset array is indexed
 			// here.
-			corePlaces[i] = myDef.corePlaces[i] + gridInfo.location;
+			corePlaces[i] = myDef.corePlaces[i] + gridInfo.originGridCoord;
 		}
 
 		affectedChunks.Clear();
@@ -337,9 +337,9 @@ public partial struct MemoryTreeInstance : IMachineInstance<MemoryTreeInstance, 
 		//Inventories
 		//do not return the first core still in the inventory
 
-		for (int i = 1; i < me.defInventories.Length; i++)
+		for (int i = 1; i < me.commonInfo.resourceInventories.Length; i++)
 		{
-			ref Inventory inventory = ref me.defInventories[i];
+			ref Inventory inventory = ref me.commonInfo.resourceInventories[i];
 			ResourceStack[] slots = inventory.resources;
 
 			for (int j = 0; j < slots.Length; j++)
@@ -376,7 +376,7 @@ public partial struct MemoryTreeInstance : IMachineInstance<MemoryTreeInstance, 
 	{
 		slotNum = 0;
 		// Only slot 0 of the chosen inventory is considered, and slotNum is always 0.
-		Inventory inventory = me.defInventories[inventoryIndex];
+		Inventory inventory = me.commonInfo.resourceInventories[inventoryIndex];
 		ResourceStack slot = inventory.resources[slotNum];
 
 		if (!slot.isEmpty && slot.resourceId != resId)

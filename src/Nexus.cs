@@ -86,7 +86,7 @@ public partial struct NexusInstance : IMachineInstance<NexusInstance, NexusDefin
 	public int numInventories
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		get => defInventories.Length;
+		get => commonInfo.resourceInventories.Length;
 	}
 
 	public float curEfficiency
@@ -398,7 +398,7 @@ public partial struct NexusInstance : IMachineInstance<NexusInstance, NexusDefin
 	public void GetSpawn(out Vector3 position, out Quaternion rotation)
 	{
 		MachineManager manager = myDef.manager;
-		position = manager.mTrans.TransformPoint(gridInfo.location.x, gridInfo.location.y, gridInfo.location.z);
+		position = manager.mTrans.TransformPoint(gridInfo.originGridCoord.x, gridInfo.originGridCoord.y, gridInfo.originGridCoord.z);
 		Quaternion gridQuat = CustomPlacementPatternElement.GetBaseRotation(gridInfo.rotation, gameObjReference.transform.rotation.eulerAngles);
 		// Only the yaw is kept, so the player spawns upright.
 		rotation = Quaternion.Euler(0f, gridQuat.eulerAngles.y, 0f);

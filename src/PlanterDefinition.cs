@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Random = UnityEngine.Random;
 using System.Collections.Generic;
-using ContentManaging;
 using System.Runtime.CompilerServices;
 
 public partial class PlanterDefinition : MachineDefinition<PlanterInstance, PlanterDefinition>
@@ -48,9 +47,9 @@ public partial class PlanterDefinition : MachineDefinition<PlanterInstance, Plan
 		PlanterFunctions dm = new PlanterFunctions();
 		dm.CanGiveAnyResource = (ref PlanterInstance me) =>
 		{
-			for (int i = 0; i < me.defInventories.Length; i++)
+			for (int i = 0; i < me.commonInfo.resourceInventories.Length; i++)
 			{
-				ref Inventory inventory = ref me.defInventories[i];
+				ref Inventory inventory = ref me.commonInfo.resourceInventories[i];
 				ResourceStack[] slots = inventory.resources;
 				for (int j = 0; j < slots.Length; j++)
 				{
@@ -65,9 +64,9 @@ public partial class PlanterDefinition : MachineDefinition<PlanterInstance, Plan
 
 		dm.CanGiveResources = (ref PlanterInstance me, int resId, int count) =>
 		{
-			for (int i = 0; i < me.defInventories.Length; i++)
+			for (int i = 0; i < me.commonInfo.resourceInventories.Length; i++)
 			{
-				ref Inventory inventory = ref me.defInventories[i];
+				ref Inventory inventory = ref me.commonInfo.resourceInventories[i];
 				ResourceStack[] slots = inventory.resources;
 
 				for (int j = 0; j < slots.Length; j++)
@@ -89,9 +88,9 @@ public partial class PlanterDefinition : MachineDefinition<PlanterInstance, Plan
 		{
 			List<ResourceStack> outList = new List<ResourceStack>();
 
-			for (int i = 0; i < me.defInventories.Length; i++)
+			for (int i = 0; i < me.commonInfo.resourceInventories.Length; i++)
 			{
-				ref Inventory inventory = ref me.defInventories[i];
+				ref Inventory inventory = ref me.commonInfo.resourceInventories[i];
 				ResourceStack[] slots = inventory.resources;
 
 				for (int j = 0; j < slots.Length; j++)
@@ -108,11 +107,11 @@ public partial class PlanterDefinition : MachineDefinition<PlanterInstance, Plan
 
 		dm.RefreshInventoryState = (ref PlanterInstance me) =>
 		{
-			int numInvs = me.defInventories.Length;
+			int numInvs = me.commonInfo.resourceInventories.Length;
 
 			for (int i = 0; i < numInvs; i++)
 			{
-				ref Inventory inv = ref me.defInventories[i];
+				ref Inventory inv = ref me.commonInfo.resourceInventories[i];
 				inv.ResetCollapsedState();
 				// After collapsing, seed stacks are grouped again.
 				inv.CollapseInventory(CommandMachine.ResourceFilterType.Seed);
@@ -123,9 +122,9 @@ public partial class PlanterDefinition : MachineDefinition<PlanterInstance, Plan
 		{
 			List<ResourceStack> outList = new List<ResourceStack>();
 
-			for (int i = 0; i < me.defInventories.Length; i++)
+			for (int i = 0; i < me.commonInfo.resourceInventories.Length; i++)
 			{
-				ref Inventory inventory = ref me.defInventories[i];
+				ref Inventory inventory = ref me.commonInfo.resourceInventories[i];
 				ResourceStack[] slots = inventory.resources;
 
 				for (int j = 0; j < slots.Length; j++)
@@ -149,9 +148,9 @@ public partial class PlanterDefinition : MachineDefinition<PlanterInstance, Plan
 
 		dm.TakeAvailableRes = (ref PlanterInstance me, out ResourceStack stack, in Vector3Int takePos, int filterType, int maxCount) =>
 		{
-			for (int i = 0; i < me.defInventories.Length; i++)
+			for (int i = 0; i < me.commonInfo.resourceInventories.Length; i++)
 			{
-				ref Inventory inventory = ref me.defInventories[i];
+				ref Inventory inventory = ref me.commonInfo.resourceInventories[i];
 				ResourceStack[] slots = inventory.resources;
 
 				for (int j = 0; j < slots.Length; j++)
@@ -197,18 +196,18 @@ public partial class PlanterDefinition : MachineDefinition<PlanterInstance, Plan
 		// While the planter is off, growth timers do not advance.
 		if (inst.IsOn)
 		{
-			ref Inventory inv = ref inst.defInventories[0];
+			ref Inventory inv = ref inst.commonInfo.resourceInventories[0];
 
 			for (int i = 0; i < inv.slotMax; i++)
 			{
-				ref PlanterSlotInfo info = ref inst.slotInfos[i];
+				ref PlanterInstance.PlantSlot info = ref inst.plantSlots[i];
 
-				if (info.state == PlanterSlotInfo.SlotState.Growing)
+				if (info.state == PlanterInstance.PlantState.Growing)
 				{
-					info.growthTimer += dt;
-					if (info.growthTimer >= info.maxGrowDur)
+					info.growthProgress += dt;
+					if (info.growthProgress >= info.totalGrowthDuration)
 					{
-						info.state = PlanterSlotInfo.SlotState.ReadyToHarvest;
+						info.state = PlanterInstance.PlantState.Harvestable;
 
 						// Each slot owns two matrices: the base at its index and the plant at
 						// index + 1. A zero plant matrix hides the plant.
@@ -221,7 +220,7 @@ public partial class PlanterDefinition : MachineDefinition<PlanterInstance, Plan
 					}
 					else
 					{
-						float growthProgress = info.growthTimer / info.maxGrowDur;
+						float growthProgress = info.growthProgress / info.totalGrowthDuration;
 						// Plant scale grows from 1. For example, progress 0.5 with growthSizeMulti
 						// 2 gives scale 2.
 						float val = growthProgress * myDef.growthSizeMulti + 1f;
@@ -249,11 +248,11 @@ public partial class PlanterDefinition : MachineDefinition<PlanterInstance, Plan
 		else
 		{
 			// While off, non-empty slots show only the base at full slot size.
-			for (int i = 0; i < inst.slotInfos.Length; ++i)
+			for (int i = 0; i < inst.plantSlots.Length; ++i)
 			{
-				ref PlanterSlotInfo info = ref inst.slotInfos[i];
+				ref PlanterInstance.PlantSlot info = ref inst.plantSlots[i];
 
-				if (info.state != PlanterSlotInfo.SlotState.Empty)
+				if (info.state != PlanterInstance.PlantState.Empty)
 				{
 					dynamicLocalMatrices[streamedData.firstDynamicMatrixIndex + myDef.slotDynamicMatrixIndices[i] + 1] = Matrix4x4.zero;
 					Matrix4x4 baseMat = dynamicLocalMatrices[streamedData.firstDynamicMatrixIndex + myDef.slotDynamicMatrixIndices[i]];
@@ -281,7 +280,7 @@ public partial class PlanterDefinition : MachineDefinition<PlanterInstance, Plan
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void InitInstance(ref PlanterInstance newInstance)
 	{
-		newInstance.slotInfos = new PlanterSlotInfo[capacity];
+		newInstance.plantSlots = new PlanterInstance.PlantSlot[capacity];
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -294,7 +293,7 @@ public partial class PlanterDefinition : MachineDefinition<PlanterInstance, Plan
 		if (slotDynamicMatrixIndices == null || slotDynamicMatrixIndices.Length == 0)
 		{
 			slotDynamicMatrixIndices = new int[capacity];
-			RuntimeMachines runtimeAsset = (RuntimeMachines)machineManager.info.individualMachineAssets[machineEnum];
+			RuntimeMachines runtimeAsset = (RuntimeMachines)machineManager.info.individualMachineAssets[_MachineTypeEnum];
 			var matrices = runtimeAsset.dynamicMatricesManager.Matrices;
 
 			// Two matrices per slot. For example, capacity 4 adds 8.
@@ -325,30 +324,30 @@ public partial class PlanterDefinition : MachineDefinition<PlanterInstance, Plan
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void SaveStateData(ref PlanterInstance inst, ref SaveState.BuildableSaveData saveData)
 	{
-		if (inst.defInventories != null && inst.defInventories.Length > 0)
+		if (inst.commonInfo.resourceInventories != null && inst.commonInfo.resourceInventories.Length > 0)
 		{
 			ExtraPlanterSaveData extraAuxData = new ExtraPlanterSaveData();
-			ref PlanterSlotInfo[] infos = ref inst.slotInfos;
+			ref PlanterInstance.PlantSlot[] infos = ref inst.plantSlots;
 
 			for (int i = 0; i < infos.Length; i++)
 			{
 				// Only growing slots are saved; ready-to-harvest slots are not written here.
-				if (infos[i].state == PlanterSlotInfo.SlotState.Growing)
+				if (infos[i].state == PlanterInstance.PlantState.Growing)
 				{
 					ExtraPlanterPlantSlotSaveData plantSlotSaveData = new ExtraPlanterPlantSlotSaveData
 					{
-						seedType = infos[i].cropTypeId,
-						growthTime = infos[i].growthTimer,
+						seedType = infos[i].plantId,
+						growthTime = infos[i].growthProgress,
 					};
 
 					if (extraAuxData.slotData == null)
 						extraAuxData.slotData = new List<ExtraPlanterPlantSlotSaveData>();
 
-					ref NetworkItemSlot slotData = ref saveData.itemSlots[0][i];
+					ref NetworkInventorySlot slotData = ref saveData.itemSlots[0][i];
 					// Clears the saved item slot so the planted seed is not also restored as an
 					// inventory item.
-					slotData.Resource = 0;
-					slotData.Amount = 0;
+					slotData.resID = 0;
+					slotData.quantity = 0;
 
 					extraAuxData.slotData.Add(plantSlotSaveData);
 				}
@@ -374,7 +373,7 @@ public partial class PlanterDefinition : MachineDefinition<PlanterInstance, Plan
 				var slotDat = extraPlanterSaveData.slotData[i];
 				// Saved entries are applied by list position, so the first growing slot saved
 				// lands in slot 0.
-				ref PlanterSlotInfo slotInfo = ref inst.slotInfos[i];
+				ref PlanterInstance.PlantSlot slotInfo = ref inst.plantSlots[i];
 
 				if (delay >= 30f)
 				{
@@ -383,12 +382,12 @@ public partial class PlanterDefinition : MachineDefinition<PlanterInstance, Plan
 				}
 				else
 				{
-					slotInfo.growthTimer = slotDat.growthTime + delay;
+					slotInfo.growthProgress = slotDat.growthTime + delay;
 					delay += 0.1f;
 				}
 
-				slotInfo.state = PlanterSlotInfo.SlotState.Growing;
-				slotInfo.cropTypeId = slotDat.seedType;
+				slotInfo.state = PlanterInstance.PlantState.Growing;
+				slotInfo.plantId = slotDat.seedType;
 			}
 		}
 	}

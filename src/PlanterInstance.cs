@@ -53,7 +53,7 @@ public partial struct PlanterInstance : IMachineInstance<PlanterInstance, Plante
             if (recipeId < 0)
                 return -1;
             // The seed is the recipe's first input resource.
-            return SchematicsRecipeCacheData.GetRecipeData(recipeId).inResource1Id;
+            return GameData.instance.GetRecipe(recipeId).resIds[0];
         }
 
         /// <summary>
@@ -62,7 +62,7 @@ public partial struct PlanterInstance : IMachineInstance<PlanterInstance, Plante
         public void InitForRecipe(SchematicsRecipeData recipe)
         {
             // The recipe id is kept so the output resource can be looked up again at harvest.
-            recipeId = recipe.id;
+            recipeId = recipe.recipeId;
             plantId = recipe.planterPlantId;
             state = PlantState.Growing;
             growthProgress = 0f;
@@ -191,7 +191,7 @@ public partial struct PlanterInstance : IMachineInstance<PlanterInstance, Plante
             System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
     public ref Inventory GetOutputInventory()
     {
-        return ref commonInfo.mainInventory;
+        return ref commonInfo.resourceInventories[0];
     }
 
     [System.Runtime.CompilerServices.MethodImpl(
@@ -212,7 +212,7 @@ public partial struct PlanterInstance : IMachineInstance<PlanterInstance, Plante
         System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
     public void RefreshInventoryState()
     {
-        FuncMachineInstance.RefreshInventoryState(this, ref commonInfo.mainInventory);
+        FuncMachineInstance.RefreshInventoryState(this, ref commonInfo.resourceInventories[0]);
     }
 
     [System.Runtime.CompilerServices.MethodImpl(

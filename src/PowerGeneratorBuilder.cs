@@ -47,7 +47,7 @@ public class PowerGeneratorBuilder : MachineInstanceDefaultBuilder
         {
             // Which side of the hologram's grid-right axis the port faces. Combined with port
             // index parity, this picks the matching half.
-            var left = !connectionInfo.portIndex.localDirection.IsOnPositiveSideOfAxis(originalSnappedGridInfo.origin.GridRight());
+            var left = !connectionInfo.portIndex.localDirection.IsOnPositiveSideOfAxis(originalSnappedGridInfo.originGridCoord.GridRight());
             // Don't align unless we have 100% opposite halves of the same port
             if (!left && (int)connectionInfo.portIndex % 2 == 0 || left && (int)connectionInfo.portIndex % 2 != 0)
                 return false;

@@ -55,14 +55,14 @@ public class PowerGeneratorDefinition : MachineDefinition<PowerGeneratorInstance
 
     public static void ActivateCrank(MachineInstanceRef<PowerGeneratorInstance> instToCrank)
     {
-        ref PowerGeneratorInstance inst = ref instToCrank.GetInst();
+        ref PowerGeneratorInstance inst = ref instToCrank.Get();
 
         // A generator with no power time left gets one player crank's worth of duration. A
         // generator that is still running is extended instead.
         if (inst.curPowerDuration <= 0)
         {
             // Manual crank animation usually needs an extra frame to catch up
-            instToCrank.instListRef.myListDef.OnCranked(instToCrank.instListRef, instToCrank.instIndex);
+            instToCrank.instListRef.sourceDef.OnCranked(instToCrank.instListRef, instToCrank.instIndex);
             inst.curPowerDuration += inst.manualCrankPowerDurationForPlayer;
         }
         else
@@ -72,7 +72,7 @@ public class PowerGeneratorDefinition : MachineDefinition<PowerGeneratorInstance
             inst.curPowerDuration = Mathf.Max(float.Epsilon, inst.curPowerDuration + inst.maxPowerDuration);
 
             // Let the list know it's been connected to a crank.
-            instToCrank.instListRef.myListDef.OnCrankActivated(instToCrank.instListRef, instToCrank.instIndex);
+            instToCrank.instListRef.sourceDef.OnCrankActivated(instToCrank.instListRef, instToCrank.instIndex);
         }
     }
 

@@ -105,7 +105,7 @@ public partial struct PowerGeneratorInstance : IMachineInstance<PowerGeneratorIn
             System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
     public ref Inventory GetFuelInventory()
     {
-        return ref commonInfo.mainInventory;
+        return ref commonInfo.resourceInventories[0];
     }
 
     [System.Runtime.CompilerServices.MethodImpl(

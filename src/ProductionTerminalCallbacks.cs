@@ -68,13 +68,13 @@ public partial class ProductionTerminalCallbacks : MonoBehaviour, IInteractable
 
         if (instRef.isValid)
         {
-            cachedInstance = instRef.GetInst();
+            cachedInstance = instRef.Get();
 
             bool foundValidNearbyMachines;
             foreach (var pos in ReceiverPositionsRelative(myDef.myGridLayout))
             {
                 foundValidNearbyMachines = false;
-                Vector3Int searchPos = ((Vector3Int)cachedInstance.gridInfo.origin) + pos;
+                Vector3Int searchPos = ((Vector3Int)cachedInstance.gridInfo.originGridCoord) + pos;
                 // Searches the machine's side neighbours plus the middle cell around each receiver
                 // position. The terminal itself does not count.
                 foreach (var neighborMachine in (GridTools.DirFromSearchIndices(ref cachedInstance.gridInfo.length) as IEnumerable<GridTools.MachineGridUnitDescriptor>).Concat(GridTools.MachineGridUnitDescriptor.middleDescriptorArray))
@@ -101,7 +101,7 @@ public partial class ProductionTerminalCallbacks : MonoBehaviour, IInteractable
                     {
                         unit.ProductionTerminalCallbacksRef = this;
                         unit.limitPerResource = myDef.receiverLimitPerResource;
-                        obj.transform.SetPositionAndRotation(MathTools.FromInts(GridTools.GetTransformPosFromOriginIntsSpecified(pos + ((Vector3Int)cachedInstance.gridInfo.origin), cachedInstance.gridInfo.GridRightAxis(), cachedInstance.gridInfo.GridRotation, myDef.myGridLayout.size.x, myDef.myGridLayout.size.y) + new Vector3(0, myDef.receiverHeightOffset, 0)), MathTools.FromInts(GridTools.MakeRotationQuaternionFromOrigin(cachedInstance.gridInfo.GridRotation, cachedInstance.gridInfo.GridRightAxis(), 0)));
+                        obj.transform.SetPositionAndRotation(MathTools.FromInts(GridTools.GetTransformPosFromOriginIntsSpecified(pos + ((Vector3Int)cachedInstance.gridInfo.originGridCoord), cachedInstance.gridInfo.GridRightAxis(), cachedInstance.gridInfo.GridRotation, myDef.myGridLayout.size.x, myDef.myGridLayout.size.y) + new Vector3(0, myDef.receiverHeightOffset, 0)), MathTools.FromInts(GridTools.MakeRotationQuaternionFromOrigin(cachedInstance.gridInfo.GridRotation, cachedInstance.gridInfo.GridRightAxis(), 0)));
                         // The receiver must resolve its size before the vertical offset below uses
                         // myResSize.
                         unit.ResolveInstantiation(this);

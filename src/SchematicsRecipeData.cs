@@ -10,4 +10,6 @@ public class SchematicsRecipeData
     public float craftTimeMult = 1f;
     public int numberToCraft = 1;
     public int plantType;
+    public int planterPlantId;
+    public float growthTime;
 }

@@ -284,7 +284,7 @@ public class WaterWheelBuilder : MachineInstanceDefaultBuilder
     {
         return AlignPosition(ref placementPosition, ref GridManager.Instance.gridInfoRef,
             //We don't want to select ourself
-            ref GenericMachineInstanceRef.emptyRef);
+            ref GenericMachineInstanceRef.Null);
     }
     
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -69,7 +69,7 @@ public struct WaterWheelInstance : IMachineInstance<WaterWheelInstance, WaterWhe
     public int numInventories
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        get => commonInfo.inventories.Count;
+        get => commonInfo.resourceInventories.Length;
     }
 
     public float curEfficiency

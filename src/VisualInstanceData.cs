@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public struct VisualInstanceData
+{
+    public Vector4 position;
+}

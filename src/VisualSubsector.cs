@@ -1,0 +1,4 @@
+public class VisualSubsector
+{
+    public readonly VisualIndexData visualIndexData = new VisualIndexData();
+}
