@@ -30,17 +30,34 @@ public class GameData : ScriptableObject
 	public float assemblerSpeedMultiplier = 1f;
 	public float smelterSpeedMultiplier = 1f;
 
+	public static readonly Dictionary<Vector3Int, ushort> voxelTypes = new Dictionary<Vector3Int, ushort>();
+	public static readonly HashSet<Vector3Int> consumptionBlocks = new HashSet<Vector3Int>();
+
 	private Dictionary<int, ResourceInfo> _resourcesById;
 
 	public bool TryGetResource(int resId, out ResourceInfo info)
 	{
-		if (_resourcesById == null)
+		if (_resourcesById == null || _resourcesById.Count != resources.AllContainedSOs.Count)
 		{
 			_resourcesById = new Dictionary<int, ResourceInfo>();
 			foreach (ResourceInfo res in resources.AllContainedSOs)
 				_resourcesById[res.UniqueId] = res;
 		}
 		return _resourcesById.TryGetValue(resId, out info);
+	}
+
+	public static bool GetResource_RepFast(Vector3Int place, int lod, out ushort placeType, out ushort amount)
+	{
+		amount = 0;
+		if (!voxelTypes.TryGetValue(place, out placeType))
+			return false;
+		amount = 1;
+		return true;
+	}
+
+	public static bool CheckHasConsumption_Blocks_Fast(Vector3Int place)
+	{
+		return consumptionBlocks.Contains(place);
 	}
 
 	public static CommandMachine.ResourceFilterType GetResourceTags(int resId)

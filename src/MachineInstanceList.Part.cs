@@ -10,6 +10,8 @@ public partial class MachineInstanceList<T, V>
 
     bool IMachineList.hasBuiltOrErased => hasBuiltOrErased;
 
+    public readonly List<int> allUsedIndices = new List<int>();
+
     public bool UpdateGPUPerformance;
     public GPUI_DataStructs.GPUInstancerFunctionality gpuiFunctionality;
     public MachineVisuals<T, V> prefabResIRef;

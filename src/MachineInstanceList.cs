@@ -936,6 +936,8 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
         newList.curCount = curCount;
         newList.preBuiltCount = preBuiltCount;
         newList.unusedIndices = new HashSet<int>(unusedIndices);
+        newList.allUsedIndices.Clear();
+        newList.allUsedIndices.AddRange(allUsedIndices);
         newList.IsActive.Clear();
         newList.IndexAmongMyType.Clear();
         newList.InstancesBounds.Clear();
@@ -990,6 +992,7 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
         IsActive[index] = true;
         InstancesBounds[index] = newObj.GetMyGridInfo().GetBounds();
         IndexAmongMyType[index] = allMyResTypes.IndexOf(newObj.myDef);
+        allUsedIndices.Add(index);
         MarkCountChange();
         return new MachineInstanceRef<T>(this, index, newID);
     }
@@ -1010,6 +1013,7 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
         IndexAmongMyType[index] = -1;
         myArray[index] = default;
         unusedIndices.Add(index);
+        allUsedIndices.Remove(index);
         MarkCountChange(true);
     }
 

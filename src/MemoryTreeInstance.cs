@@ -153,9 +153,17 @@ public partial struct MemoryTreeInstance : IMachineInstance<MemoryTreeInstance, 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public bool FindCoreInInventory(out int stackIndex, out ResearchCoreDefinition info)
 	{
+		Inventory input = GetInputInventory();
+		for (stackIndex = 0; stackIndex < input.slotMax; stackIndex++)
+		{
+			ResourceStack stack = input.resources[stackIndex];
+			info = stack.isEmpty ? null : ResourceInfo.GetInfo(stack.resourceId) as ResearchCoreDefinition;
+			if (info != null)
+				return true;
+		}
+
 		stackIndex = 0;
 		info = null;
-
 		return false;
 	}
 

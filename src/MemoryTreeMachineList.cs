@@ -38,7 +38,7 @@ public partial class MemoryTreeMachineList : MachineInstanceList<MemoryTreeInsta
 		else
 			coreTypeCounts.Clear();
 
-		if (trueSize != 0)
+		if (allUsedIndices.Count != 0)
 		{
 			// Pending cores are broadcast every 5 seconds on the unreliable channel; a lost
 			// message is replaced by the next batch.
@@ -48,13 +48,13 @@ public partial class MemoryTreeMachineList : MachineInstanceList<MemoryTreeInsta
 			{
 				// Sized as ChecksPerTree entries per tree, so each tree's pendingCores must not be
 				// longer than ChecksPerTree.
-				MemoryTreeInstance.PendingCore[] allCores = new MemoryTreeInstance.PendingCore[GetNumInList() * ChecksPerTree];
+				MemoryTreeInstance.PendingCore[] allCores = new MemoryTreeInstance.PendingCore[allUsedIndices.Count * ChecksPerTree];
 				int currentIndex = 0;
 
 				for (int i = 0; i < allUsedIndices.Count; i++)
 				{
 					int index = allUsedIndices[i];
-					ref MemoryTreeInstance memoryTreeMachineRef = ref MainArray[index];
+					ref MemoryTreeInstance memoryTreeMachineRef = ref myArray[index];
 
 					Array.Copy(memoryTreeMachineRef.pendingCores, 0, allCores, currentIndex, memoryTreeMachineRef.pendingCores.Length);
 					currentIndex += memoryTreeMachineRef.pendingCores.Length;
@@ -65,13 +65,13 @@ public partial class MemoryTreeMachineList : MachineInstanceList<MemoryTreeInsta
 			}
 		}
 
-		if (Application.isPlaying && GameData.HasLoaded && trueSize > 0)
+		if (Application.isPlaying && GameData.HasLoaded && allUsedIndices.Count > 0)
 		{
 			BurstMemoryTreeIndexThenExecuteUpdateJob job = new ()
 			{
 				FrameId = Time.frameCount,
 				ForceUpdate = true,
-				Machines = MainArray,
+				Machines = myArray,
 				DT = Time.deltaTime
 			};
 
@@ -104,6 +104,8 @@ public partial class MemoryTreeMachineList : MachineInstanceList<MemoryTreeInsta
 					}
 
 					machine.Destructed = true;
+					// The copy above is not the tree in its list, so the flag is written there too.
+					def.machineList.RunFunctionOnAllActive((ref MemoryTreeInstance tree) => tree.Destructed |= tree.CoreId == machine.CoreId);
 					// After RemoveAt, i-- keeps the next machine from being skipped.
 					currentlyActiveList.RemoveAt(i);
 					i--;

@@ -1,0 +1,6 @@
+public static class GameState
+{
+    public static bool TestingEditMenu;
+
+    public static readonly ConnectionGraph ConnectionSingleton = new ConnectionGraph();
+}

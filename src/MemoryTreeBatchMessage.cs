@@ -1,0 +1,6 @@
+using Mirror;
+
+public struct MemoryTreeBatchMessage : NetworkMessage
+{
+    public MemoryTreeInstance.PendingCore[] pendingCores;
+}

@@ -1,0 +1,4 @@
+public class OffAreaPipe
+{
+    public int CoreId;
+}

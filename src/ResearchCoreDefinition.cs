@@ -1,0 +1,9 @@
+public class ResearchCoreDefinition : ResourceInfo
+{
+    public enum CoreType
+    {
+        Basic
+    }
+
+    public CoreType coreType;
+}
