@@ -19,6 +19,8 @@ namespace UnityEngine
 
         public static void LogError(object message) => Write("Error: " + message);
 
+        public static void LogFormatted(string format, params object[] args) => Log(string.Format(format, args));
+
         public static void LogException(Exception exception) => Write("Exception: " + exception);
 
         public static void Assert(bool condition)
