@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
+using System.IO;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -11,6 +12,7 @@ namespace Host
     {
         public static void Boot()
         {
+            Application.persistentDataPath = Path.Combine(AppContext.BaseDirectory, "PlayerData");
             Engine.RunStartupMethods(typeof(StartupScene).Assembly);
             Scenes.Register();
             SceneManager.LoadScene(0);
@@ -41,6 +43,7 @@ namespace Host
                     {
                         return;
                     }
+                    CommandTerminal.Terminal.Shell.RunCommand(line);
                 }
                 double now = clock.Elapsed.TotalSeconds;
                 Engine.Frame((float)(now - last));
