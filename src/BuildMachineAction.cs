@@ -21,7 +21,7 @@ public abstract class BuildMachineAction : NetworkAction
             if (destroyPropsOnBuild)
             {
                 changes.Add(
-                    ResourceCostChangeFromID(Player.singleton.inventory, resourceCostID, -GetResourceUsageForValidatedMachines(info))
+                    ResourceCostChangeFromID(Player.instance.networkedPlayer.serverInventory, resourceCostID, -GetResourceUsageForValidatedMachines(info))
                     ?? throw new InvalidOperationException("Can't build whatever this is, it doesn't cost anything or something"));
             }
         }

@@ -12,8 +12,8 @@ public class ChangeFilterAction : NetworkAction
 
     public override List<NetworkInventorySlot> GetPlayerInventoryChanges()
     {
-        var player = Player.singleton;
-        Debug.Assert(player.inventory.logistics != null);
+        var player = Player.instance;
+        Debug.Assert(player.networkedPlayer.serverInventory.logistics != null);
         var machineInstance = BrickBuildingController.singleton.machineInstanceIdManager.GetGenericMachineInstance(info.machineID);
 
         var result = new List<NetworkInventorySlot>();
@@ -83,8 +83,8 @@ public class ChangeFilterAction : NetworkAction
             }
         }
 
-        var player = Player.singleton;
-        player.inventory.logistics.RemoveResourcesFromInventory(typesToRemove, true);
+        var player = Player.instance;
+        player.networkedPlayer.serverInventory.logistics.RemoveResourcesFromInventory(typesToRemove, true);
     }
 
     public override NetworkActionInfo GetInfo() { return info; }
@@ -137,7 +137,7 @@ public class ChangeFilterInfo : NetworkActionInfo
 
     public (List<SaveState.InventorySaveInfo.ResourceStackSaveInfo> items, MachineInventoryChange inv) ClearInvalidAssemblerInventoryForReassignment(ref AssemblerInstance assembler, int newSchematicResId, bool peekOnly = false)
     {
-        var player = Player.singleton;
+        var player = Player.instance;
         var slotChanges = new List<NetworkInventorySlot>();
         var itemsRemoved = new List<SaveState.InventorySaveInfo.ResourceStackSaveInfo>();
         var result = new MachineInventoryChange
@@ -156,7 +156,7 @@ public class ChangeFilterInfo : NetworkActionInfo
             result.changes.Add(change.Key, change.Value);
         }
 
-        player.inventory.logistics.RemoveResourcesFromInventory(itemsRemoved.Select(p => p.resourceId).ToList(), peekOnly);
+        player.networkedPlayer.serverInventory.logistics.RemoveResourcesFromInventory(itemsRemoved.Select(p => p.resourceId).ToList(), peekOnly);
         return (itemsRemoved, result);
     }
 

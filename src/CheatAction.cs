@@ -12,7 +12,7 @@ public class CheatAction : NetworkAction
         switch (info.cheatCode)
         {
             case CheatInfo.ECheatCode.DiscoverAndUnlockAllTech:
-                var first = Player.singleton.techTree.GetFirstTechForMachine(MachineTypeEnum.Conveyor);
+                var first = Player.instance.techTree.GetFirstTechForMachine(MachineTypeEnum.Conveyor);
                 if (first != null)
                 {
                     first.hasBeenDiscoveredByMe = true;
@@ -21,12 +21,12 @@ public class CheatAction : NetworkAction
                 }
                 break;
             case CheatInfo.ECheatCode.GiveAllScans:
-                if (Player.singleton == null)
+                if (Player.instance == null)
                     break;
                 foreach (var item in BrickBuildingController.singleton.availableScans)
                 {
                     
-                    Player.singleton.networkedPlayer.Host_EditScanner(Player.singleton.networkedPlayer.playerID, item.objectName, 1, OperationType.COMBINE_ADD);
+                    Player.instance.networkedPlayer.Host_EditScanner(Player.instance.networkedPlayer.playerID, item.objectName, 1, OperationType.COMBINE_ADD);
                 }
                 break;
         }

@@ -20,7 +20,7 @@ public class CheatInfo : NetworkActionInfo
         switch (cheatCode)
         {
             case ECheatCode.DiscoverAndUnlockAllTech:
-                var first = Player.singleton.techTree.GetFirstTechForMachine(MachineTypeEnum.Conveyor);
+                var first = Player.instance.techTree.GetFirstTechForMachine(MachineTypeEnum.Conveyor);
                 if (first != null)
                 {
                     first.hasBeenDiscoveredByMe = true;
@@ -29,11 +29,11 @@ public class CheatInfo : NetworkActionInfo
                 }
                 break;
             case ECheatCode.GiveAllScans:
-                if (Player.singleton == null)
+                if (Player.instance == null)
                     break;
                 foreach (var item in BrickBuildingController.singleton.availableScans)
                 {
-                    Player.singleton.networkedPlayer.Host_EditScanner(Player.singleton.networkedPlayer.playerID, item.objectName, 1, OperationType.COMBINE_ADD);
+                    Player.instance.networkedPlayer.Host_EditScanner(Player.instance.networkedPlayer.playerID, item.objectName, 1, OperationType.COMBINE_ADD);
                 }
                 break;
         }

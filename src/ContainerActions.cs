@@ -121,7 +121,7 @@ public class ActivateMachineInfo : NetworkActionInfo
                                 if (checkMachine.nexusMachineInstance.isActivated)
                                 {
                                     if (container.merged && container.mergedAction != "release")
-                                        Player.singleton.containerLogic.MergedContainerPowerAction(container, "release");
+                                        Player.instance.containerLogic.MergedContainerPowerAction(container, "release");
 
                                     if (machineToActivate.machineType != MachineTypeEnum.Accelerator)
                                         container.StartProcess();

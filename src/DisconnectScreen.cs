@@ -138,7 +138,7 @@ public class DisconnectScreen : UIMenu
             GetComponent<CanvasGroup>().alpha = 1;
         base.OnOpen();
         NetworkLibrary.CurrentUIScreen = EUIScreen.Disconnect;
-        Player.singleton.FlightControl.isAvailableWhileGrounded = false;
+        Player.instance.fpcontroller.isAvailableWhileGrounded = false;
     }
 
     public override void OnClose(bool closeCarouselUI = true)
@@ -148,7 +148,7 @@ public class DisconnectScreen : UIMenu
         showWhenReconnecting.SetActive(false);
         reconnectCountdown.text = "(check Discord for the latest status!)";
         NetworkLibrary.CurrentUIScreen = EUIScreen.Closed;
-        Player.singleton.FlightControl.isAvailableWhileGrounded = true;
+        Player.instance.fpcontroller.isAvailableWhileGrounded = true;
         Cursor.lockState = CursorLockMode.Locked; // #2379
     }
 

@@ -174,7 +174,7 @@ public struct FMODAudioSource
 			eventInstance.getProperty(EVENT_PROPERTY.CHANNELPRIORITY, out var priority);
 
 			return playbackState != PLAYBACK_STATE.STOPPED && playbackState != PLAYBACK_STATE.STOPPING && playbackState != PLAYBACK_STATE.SUSTAINING 
-			                                               && playbackState != PLAYBACK_STATE.STARTING && !Player.mainPlayer._musicPlayer.IsOn && priority < 200 && volume > 0;
+			                                               && playbackState != PLAYBACK_STATE.STARTING && !Player.instance.djManager.IsOn && priority < 200 && volume > 0;
 		}
 	}
 

@@ -10,7 +10,7 @@ public class FlashlightInfo : EquippableResourceInfo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
-			return PlayerGlobalHook.Singleton.flashlight;
+			return Player.instance.equipment.flashlight;
 		}
 	}
 
@@ -33,13 +33,13 @@ public class FlashlightInfo : EquippableResourceInfo
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void OnEquip()
 	{
-		Player.mainPlayer.lightMode = Player.mainPlayer.flashlightEnabled.t;
+		Player.instance.equipment.lightMode = Player.instance.equipment.flashlightEnabled.t;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void OnUnequip()
 	{
-		Player.mainPlayer.lightMode = Player.mainPlayer.headlampEnabled.t;
+		Player.instance.equipment.lightMode = Player.instance.equipment.headlampEnabled.t;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]

@@ -170,10 +170,10 @@ public partial class FlowManager : MonoBehaviour
 
 	public static void ClearGameState()
 	{
-		if (Player.local != null)
+		if (Player.instance != null)
 		{
-			Destroy(Player.local.gameObject);
-			Player.local = null;
+			Destroy(Player.instance.gameObject);
+			Player._instance = null;
 		}
 		StateManager _stateManager = StateManager.GetStateManager();
 		if (_stateManager != null)
@@ -311,9 +311,9 @@ public partial class FlowManager : MonoBehaviour
 			}
 		}
 
-		if (shouldAutosave && Player.localID != null && SessionIsSinglePlayer())
+		if (shouldAutosave && Player.instance != null && SessionIsSinglePlayer())
 		{
-			Player.localID.SaveGame();
+			Player.instance.data.SaveGame();
 		}
 
 		if (EventSystem.current != null)

@@ -13,7 +13,7 @@ public class HCDInfo : EquippableResourceInfo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
-			return PlayerGlobalHook.Singleton.hcd;
+			return Player.instance.equipment.hcd;
 		}
 	}
 

@@ -14,7 +14,7 @@ public class HeadlampInfo : EquippableResourceInfo
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void OnPress()
 	{
-		Player.mainPlayer.ToggleHeadlamp();
+		Player.instance.equipment.ToggleHeadlamp();
 		UISoundPlayer.instance.Play(UISoundPlayer.instance.confirmClip);
 	}
 
@@ -22,15 +22,15 @@ public class HeadlampInfo : EquippableResourceInfo
 	public override void OnEquip()
 	{
 		// While the headlamp is equipped, doNotUnequipFlashlight is set. Unequipping clears it.
-		Player.mainPlayer.lightMode = Player.mainPlayer.headlampEnabled.t;
-		Player.mainPlayer.doNotUnequipFlashlight.t = true;
+		Player.instance.equipment.lightMode = Player.instance.equipment.headlampEnabled.t;
+		Player.instance.equipment.doNotUnequipFlashlight.t = true;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void OnUnequip()
 	{
-		Player.mainPlayer.lightMode = Player.mainPlayer.flashlightEnabled.t;
-		Player.mainPlayer.doNotUnequipFlashlight.t = false;
+		Player.instance.equipment.lightMode = Player.instance.equipment.flashlightEnabled.t;
+		Player.instance.equipment.doNotUnequipFlashlight.t = false;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]

@@ -49,7 +49,7 @@ public class LaserGun : Equipment
         _ => null,
     };
 
-    public LaserGunInfo laserGunInfo => (LaserGunInfo)info.itemInfo;
+    public LaserGunInfo laserGunInfo => (LaserGunInfo)info;
 
     public override void Start()
     {

@@ -276,7 +276,7 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
     
     public override bool IsRaycastOnValidTarget(MultiplayerGameState gameState, RaycastHit raycastHit, NetworkedPlayer networkedPlayerHit)
     {
-        if (networkedPlayerHit.CurrentScene != Player.singleton.currentScene)
+        if (networkedPlayerHit.CurrentScene != Player.instance.networkedPlayer.CurrentScene)
         {
             return false;
         }
@@ -284,7 +284,7 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
         var currentTime = NetworkingManager.ServerTime;
 
         var state = gameState.GetNetworkedPlayerState(networkedPlayerHit.netId);
-        if (state.teamIndex == Player.singleton.networkedPlayer.TeamIndex)
+        if (state.teamIndex == Player.instance.networkedPlayer.TeamIndex)
         {
             return false;
         }
@@ -404,7 +404,7 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
         //Host adds the points in processing loot nexus
         if (!NetworkLibrary.AmIHostForGame)
         {
-            if (info.playerId == Player.singleton.networkedPlayer.netId)
+            if (info.playerId == Player.instance.networkedPlayer.netId)
             {
                 NetworkingManager.AnalyticsEvents.AddMultiplayerLootCount();
             }

@@ -67,7 +67,7 @@ public class MultiplayerPingHUD : MonoBehaviour
 			// calc the distance from ping pos to player
 			var distance =
 				Vector3.Distance(pingVfxInstance.pingPosition,
-								 Player.Instance.transform.position);
+								 Player.instance.transform.position);
 
 			// The fraction of duration already used, so 1 - percentGone is what the bar shows.
 			// With duration 10 and lifetime 4 this gives 0.6, and the bar shows 0.4. A zero

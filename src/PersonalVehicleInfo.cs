@@ -9,7 +9,7 @@ public class PersonalVehicleInfo : EquippableResourceInfo
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void OnEquip()
 	{
-		Player.mainPlayer.PersonalVehicleEquip(enable: true);
+		Player.instance.equipment.PersonalVehicleEquip(enable: true);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -25,12 +25,12 @@ public class PersonalVehicleInfo : EquippableResourceInfo
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void OnUnequip()
 	{
-		Player.mainPlayer.PersonalVehicleEquip(enable: false);
+		Player.instance.equipment.PersonalVehicleEquip(enable: false);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void OnUpdate(bool isSelected)
 	{
-		Player.mainPlayer.PersonalVehicleUpdate(isSelected, base.isEquipped);
+		Player.instance.equipment.PersonalVehicleUpdate(isSelected, base.isEquipped);
 	}
 }

@@ -17,37 +17,37 @@ public class PickaxeInfo : EquippableResourceInfo
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void OnHold()
 	{
-		Player.mainPlayer.TryMine();
+		Player.instance.equipment.TryMine();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void OnPress()
 	{
-		Player.mainPlayer.TryMine();
+		Player.instance.equipment.TryMine();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void OnEquip()
 	{
-		Player.mainPlayer.ModifyPickaxePower();
+		Player.instance.equipment.ModifyPickaxePower();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void OnUnequip()
 	{
-		Player.mainPlayer.ResetPickaxePower();
+		Player.instance.equipment.ResetPickaxePower();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void OnSelect()
 	{
-		Player.mainPlayer.UnDimMiningOre();
+		Player.instance.equipment.UnDimMiningOre();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void OnDeselect()
 	{
-		Player.mainPlayer.DimMiningOre();
+		Player.instance.equipment.DimMiningOre();
 	}
 
 	/// <summary>
@@ -57,13 +57,13 @@ public class PickaxeInfo : EquippableResourceInfo
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void OnUpdate(bool isSelected)
 	{
-		if (Player.mainPlayer.isMiningSwinging && !isSwinging)
+		if (Player.instance.equipment.isMiningSwinging && !isSwinging)
 		{
 			isSwinging = true;
 			base.handAnimator.SetTrigger("mine");
 			base.itemAnimator.SetTrigger("mine");
 		}
-		else if (!Player.mainPlayer.isMiningSwinging && isSwinging)
+		else if (!Player.instance.equipment.isMiningSwinging && isSwinging)
 		{
 			isSwinging = false;
 			base.handAnimator.SetTrigger("mine_end");

@@ -45,7 +45,7 @@ public class QuestUI : MonoBehaviour
 	public List<QuestData> CurrentQuests
 	{
 		get {
-			return Player.Instance.GetComponent<PlayerQuestSystem>().activeQuests;
+			return Player.instance.GetComponent<PlayerQuestSystem>().activeQuests;
 		}
 	}
 
@@ -67,8 +67,8 @@ public class QuestUI : MonoBehaviour
 
 		// When there are no quests, every task row is hidden and the quest system is looked up
 		// again.
-		if (questSystem == null || questSystem.activeQuests == null || questSystem.activeQuests.Count == 0 || Player.Instance.HasQuests() == false) {
-			questSystem = Player.Instance.GetComponent<PlayerQuestSystem>();
+		if (questSystem == null || questSystem.activeQuests == null || questSystem.activeQuests.Count == 0 || Player.instance.GetComponent<PlayerQuestSystem>().HasQuests() == false) {
+			questSystem = Player.instance.GetComponent<PlayerQuestSystem>();
 
 			// clear all back to none visible
 			for (var i = 0; i < tasks.Count; i++) {

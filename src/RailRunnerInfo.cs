@@ -11,7 +11,7 @@ public class RailRunnerInfo : EquippableResourceInfo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
-			return railRunner.lockItem.isItemActive;
+			return railRunner.isEquipped;
 		}
 	}
 
@@ -20,38 +20,38 @@ public class RailRunnerInfo : EquippableResourceInfo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
-			return PlayerGlobalHook.Singleton.railRunner;
+			return Player.instance.equipment.railRunner;
 		}
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void OnEquip()
 	{
-		railRunner.lockItem.ActivateItem();
+		railRunner.OnEquip();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void OnHold()
 	{
-		railRunner.lockItem.ActivateItem();
+		railRunner.OnEquip();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void OnPress()
 	{
-		railRunner.lockItem.ActivateItem();
+		railRunner.OnEquip();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void OnUnequip()
 	{
-		railRunner.lockItem.DeactivateItem();
+		railRunner.OnUnequip();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void OnUpdate(bool isSelected)
 	{
 		// Actions run only while the item is both equipped and selected.
-		railRunner.lockItem.UpdateActions(base.isEquipped && isSelected);
+		railRunner.OnUpdate(base.isEquipped && isSelected);
 	}
 }

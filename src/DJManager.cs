@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DJManager : MonoBehaviour
+{
+    public bool IsOn;
+}

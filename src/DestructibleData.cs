@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DestructibleData : MonoBehaviour
+{
+    public ResourceInfo resourceType;
+}

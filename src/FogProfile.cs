@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "FogProfile", menuName = "Fog/Fog Profile")]
+public class FogProfile : ScriptableObject
+{
+}

@@ -1,0 +1,3 @@
+namespace Interactibles.Interactable.Specific.Altar
+{
+}

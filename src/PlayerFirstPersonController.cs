@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PlayerFirstPersonController : MonoBehaviour
+{
+    public bool isAvailableWhileGrounded = true;
+}

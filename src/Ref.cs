@@ -1,0 +1,4 @@
+public class Ref<T>
+{
+    public T t;
+}

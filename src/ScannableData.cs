@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ScannableData : MonoBehaviour
+{
+    public ResourceInfo resourceType;
+    public float scanTime;
+}

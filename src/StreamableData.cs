@@ -1,0 +1,15 @@
+using System;
+using UnityEngine;
+
+public class StreamableData
+{
+    [Serializable]
+    public struct ColliderData
+    {
+        public int type;
+        public Vector3 center;
+        public Vector3 size;
+        public float radius;
+        public float height;
+    }
+}
