@@ -3,5 +3,10 @@ public enum EVENT
 	FinishedLoadingScreen,
 	SetLoadingScreenLevelPrompt,
 	ShowMultiplayerSettingChanged,
-	SpecificScreenClosing
+	SpecificScreenClosing,
+	RefreshSettings,
+	TogglePlayerNamesChanged,
+	TerrainTextureQualityChanged,
+	AnisotropicTextureSettingChanged,
+	VoxelMeshQualitySettingsChanged
 }

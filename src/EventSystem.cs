@@ -7,6 +7,8 @@ public class EventSystem
 
 	public Dictionary<EVENT, List<Action<object, object>>> listeners = new Dictionary<EVENT, List<Action<object, object>>>();
 
+	public Dictionary<EVENT, List<Action>> plainListeners = new Dictionary<EVENT, List<Action>>();
+
 	public void AddListener(EVENT eventType, Action<object, object> listener)
 	{
 		if (!listeners.TryGetValue(eventType, out var eventListeners))
@@ -16,6 +18,23 @@ public class EventSystem
 		eventListeners.Add(listener);
 	}
 
+	public void AddListener(EVENT eventType, Action listener)
+	{
+		if (!plainListeners.TryGetValue(eventType, out var eventListeners))
+		{
+			plainListeners[eventType] = eventListeners = new List<Action>();
+		}
+		eventListeners.Add(listener);
+	}
+
+	public void RemoveListener(EVENT eventType, Action listener)
+	{
+		if (plainListeners.TryGetValue(eventType, out var eventListeners))
+		{
+			eventListeners.Remove(listener);
+		}
+	}
+
 	public void NotifyListeners(EVENT eventType, object sender, object eventParams = null)
 	{
 		if (listeners.TryGetValue(eventType, out var eventListeners))
@@ -23,6 +42,13 @@ public class EventSystem
 			foreach (var listener in eventListeners.ToArray())
 			{
 				listener(sender, eventParams);
+			}
+		}
+		if (plainListeners.TryGetValue(eventType, out var plainEventListeners))
+		{
+			foreach (var listener in plainEventListeners.ToArray())
+			{
+				listener();
 			}
 		}
 	}

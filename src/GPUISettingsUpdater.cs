@@ -9,13 +9,13 @@ public class GPUISettingsUpdater : MonoBehaviour
     {
         // Subscribe, then apply once right away, so the saved setting is in effect before any
         // refresh event arrives.
-        EventManager.StartListening(GameEvents.REFRESH_SETTINGS, OnLODDitheringSettingChanged);
+        EventSystem.current.AddListener(EVENT.RefreshSettings, OnLODDitheringSettingChanged);
         OnLODDitheringSettingChanged();
     }
 
     public void OnDestroy()
     {
-        EventManager.StopListening(GameEvents.REFRESH_SETTINGS, OnLODDitheringSettingChanged);
+        EventSystem.current.RemoveListener(EVENT.RefreshSettings, OnLODDitheringSettingChanged);
     }
 
     public void OnLODDitheringSettingChanged()

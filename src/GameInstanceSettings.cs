@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using SaveState;
+using static SaveState;
 using UnityEngine;
 
 public struct GameInstanceSettings

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Mirror;
-using SaveState;
+using static SaveState;
 using UnityEngine;
 
 public class GameModePlayerPresetManager

@@ -9,13 +9,13 @@ public class PlayerNameSettingsUpdater : MonoBehaviour
     public void Start()
     {
         // Applies the current preference at start; later changes come in through the event.
-        EventManager.StartListening(GameEvents.TOGGLE_PLAYER_NAMES_CHANGED, OnPlayerNamesChanged);
+        EventSystem.current.AddListener(EVENT.TogglePlayerNamesChanged, OnPlayerNamesChanged);
         OnPlayerNamesChanged();
     }
 
     public void OnDestroy()
     {
-        EventManager.StopListening(GameEvents.TOGGLE_PLAYER_NAMES_CHANGED, OnPlayerNamesChanged);
+        EventSystem.current.RemoveListener(EVENT.TogglePlayerNamesChanged, OnPlayerNamesChanged);
     }
 
     public void OnPlayerNamesChanged()

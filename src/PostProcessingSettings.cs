@@ -24,7 +24,7 @@ public class PostProcessingSettings : MonoBehaviour
 	public void OnBloomChanged()
 	{
 		// Any stored value other than 0 enables bloom.
-		bool enableBloom = SettingsManager.instance.GetSetting(DataPersistenceManager.GAME_SETTINGS_STRING, "Bloom") != 0;
+		bool enableBloom = PlayerPrefsUtils.SafeGetInt("Bloom") != 0;
 
 		// If the profile has no Bloom settings, settings stays null and the next line throws.
 		postProcessingVolume.profile.TryGetSettings(out Bloom settings);
@@ -37,7 +37,7 @@ public class PostProcessingSettings : MonoBehaviour
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	public void OnAmbientOcclusionChanged()
 	{
-		bool enableAmbientOcclusion = SettingsManager.instance.GetSetting(DataPersistenceManager.GAME_SETTINGS_STRING, "AmbientOcclusion") != 0;
+		bool enableAmbientOcclusion = PlayerPrefsUtils.SafeGetInt("AmbientOcclusion") != 0;
 
 		postProcessingVolume.profile.TryGetSettings(out AmbientOcclusion settings);
 		if (enableAmbientOcclusion) settings.active = true; else settings.active = false;

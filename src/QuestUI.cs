@@ -36,7 +36,7 @@ public class QuestUI : MonoBehaviour
 	{
 		get {
 			// A stored TaskSize of 0 shows 4 tasks; any other value shows 8.
-			if (SettingsManager.instance.GetSetting(DataPersistenceManager.GAME_SETTINGS_STRING, "TaskSize") == 0) return 4;
+			if (PlayerPrefsUtils.SafeGetInt("TaskSize") == 0) return 4;
 
 			return 8;
 		}

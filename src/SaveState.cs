@@ -17,6 +17,8 @@ public class SaveState
 	[Serializable]
 	public class GameModeSettingSaveInfo
 	{
+		public string definitionName;
+		public float value;
 	}
 
 	[Serializable]

@@ -1,5 +1,5 @@
 using System;
-using SaveState;
+using static SaveState;
 
 public struct SettingsRuntimeValue
 {

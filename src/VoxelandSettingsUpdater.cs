@@ -13,16 +13,16 @@ public class VoxelandSettingsUpdater : MonoBehaviour
 
     public void Start()
     {
-        GameEvents.Settings.OnTerrainTextureQualityChanged += OnTerrainTextureQualityChanged;
-        GameEvents.Settings.OnAnisotropicTextureSettingChanged += OnAnisotropicTextureSettingChanged;
-        GameEvents.Settings.OnVoxelMeshQualitySettingsChanged += OnVoxelMeshQualitySettingsChanged;
+        EventSystem.current.AddListener(EVENT.TerrainTextureQualityChanged, OnTerrainTextureQualityChanged);
+        EventSystem.current.AddListener(EVENT.AnisotropicTextureSettingChanged, OnAnisotropicTextureSettingChanged);
+        EventSystem.current.AddListener(EVENT.VoxelMeshQualitySettingsChanged, OnVoxelMeshQualitySettingsChanged);
     }
     
     public void OnDestroy()
     {
-        GameEvents.Settings.OnTerrainTextureQualityChanged -= OnTerrainTextureQualityChanged;
-        GameEvents.Settings.OnAnisotropicTextureSettingChanged -= OnAnisotropicTextureSettingChanged;
-        GameEvents.Settings.OnVoxelMeshQualitySettingsChanged -= OnVoxelMeshQualitySettingsChanged;
+        EventSystem.current.RemoveListener(EVENT.TerrainTextureQualityChanged, OnTerrainTextureQualityChanged);
+        EventSystem.current.RemoveListener(EVENT.AnisotropicTextureSettingChanged, OnAnisotropicTextureSettingChanged);
+        EventSystem.current.RemoveListener(EVENT.VoxelMeshQualitySettingsChanged, OnVoxelMeshQualitySettingsChanged);
     }
 
     /// <summary>
@@ -31,8 +31,8 @@ public class VoxelandSettingsUpdater : MonoBehaviour
     /// </summary>
     public void OnTerrainTextureQualityChanged()
     {
-        var lowQuality = SettingsMenu.Settings.GetVariantSetting<TerrainTextureQualityOptions>
-            (SettingsOptions.TerrainTextureQuality, GameManager.GetApp().settings.graphicsSettings).Value == 
+        var lowQuality = PlayerPrefsUtils.GetVariantSetting<TerrainTextureQualityOptions>
+            (SettingsOptions.TerrainTextureQuality) == 
             TerrainTextureQualityOptions.Low;
         
         // If the current material is in no lookup pair, this sets the chunk material to null.
@@ -63,8 +63,8 @@ public class VoxelandSettingsUpdater : MonoBehaviour
     /// </summary>
     public void OnAnisotropicTextureSettingChanged()
     {
-        var anisoSetting = SettingsMenu.Settings.GetVariantSetting<AnisotropicTexturesOptions>
-            (SettingsOptions.AnisotropicTextures, GameManager.GetApp().settings.graphicsSettings).Value;
+        var anisoSetting = PlayerPrefsUtils.GetVariantSetting<AnisotropicTexturesOptions>
+            (SettingsOptions.AnisotropicTextures);
 
         // The list is cleared first so the loop refills it rather than appending to the old
         // entries.
@@ -117,8 +117,8 @@ public class VoxelandSettingsUpdater : MonoBehaviour
         // family.
         var v5Tex = voxeland.settings.VOXELAND_CHUNK_MESH_TEMPLATE.name.Contains("Detailed");
 
-        var val = SettingsMenu.Settings.GetVariantSetting<VoxelTerrainMeshQualityOptions>
-            (SettingsOptions.VoxelTerrainMeshQuality, GameManager.GetApp().settings.graphicsSettings).Value;
+        var val = PlayerPrefsUtils.GetVariantSetting<VoxelTerrainMeshQualityOptions>
+            (SettingsOptions.VoxelTerrainMeshQuality);
 
         Mesh vmesh = val != VoxelTerrainMeshQualityOptions.Low ?   
             (v5Tex ? voxeland.defaultChunkMeshTemplateDetailed : voxeland.defaultChunkMeshTemplate) :

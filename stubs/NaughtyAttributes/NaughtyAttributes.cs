@@ -20,4 +20,8 @@ namespace NaughtyAttributes
         {
         }
     }
+
+    public sealed class ReadOnlyAttribute : Attribute
+    {
+    }
 }

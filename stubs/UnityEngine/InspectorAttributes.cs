@@ -22,6 +22,8 @@ namespace UnityEngine
         public string menuName { get; set; }
 
         public string fileName { get; set; }
+
+        public int order { get; set; }
     }
 
     public sealed class HeaderAttribute : Attribute

@@ -28,6 +28,10 @@ namespace UnityEngine
 
         public static float GetFloat(string key, float defaultValue) => Values.TryGetValue(key, out string value) && float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out float result) ? result : defaultValue;
 
+        public static void SetInt(string key, int value) => SetString(key, value.ToString(CultureInfo.InvariantCulture));
+
+        public static void SetFloat(string key, float value) => SetString(key, value.ToString("R", CultureInfo.InvariantCulture));
+
         public static void SetString(string key, string value)
         {
             Values[key] = value;

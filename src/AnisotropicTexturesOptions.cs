@@ -1,0 +1,6 @@
+public enum AnisotropicTexturesOptions
+{
+	Off,
+	High,
+	Forced
+}

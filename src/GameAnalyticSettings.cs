@@ -1,0 +1,4 @@
+public static class GameAnalyticSettings
+{
+	public const string GamePrefix = "Game:";
+}

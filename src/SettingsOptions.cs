@@ -1,0 +1,6 @@
+public enum SettingsOptions
+{
+	TerrainTextureQuality,
+	AnisotropicTextures,
+	VoxelTerrainMeshQuality
+}

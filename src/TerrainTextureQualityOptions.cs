@@ -1,0 +1,5 @@
+public enum TerrainTextureQualityOptions
+{
+	High,
+	Low
+}

@@ -1,0 +1,6 @@
+public enum VoxelTerrainMeshQualityOptions
+{
+	High,
+	Medium,
+	Low
+}
