@@ -4,7 +4,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 
-public class DropdownOptionUI : MouseInteraction
+public partial class DropdownOptionUI : MouseInteraction
 {
 	public TextMeshProUGUI text;
 
@@ -37,8 +37,8 @@ public class DropdownOptionUI : MouseInteraction
 		// The object name is the prefix plus the initial value. Font and mapping come from the
 		// main menu before the localisation refresh.
 		name = namePrefix + initialValue;
-		text.font = MainMenu.instance.menuFont;
-		text.horizontalMapping = MainMenu.instance.horizontalMapping;
+		text.font = MainMenuUI.instance.menuFont;
+		text.horizontalMapping = MainMenuUI.instance.horizontalMapping;
 		OnLocChanged();
 	}
 }

@@ -132,7 +132,7 @@ public partial class DropdownUI : MonoBehaviour
 
             // Update highlight for the selected option
             if (0 <= curSelection && curSelection < options.Count)
-                options[curSelection].Highlight();
+                options[curSelection].SetHighlightState(true);
         }
     }
 
@@ -185,14 +185,14 @@ public partial class DropdownUI : MonoBehaviour
             {
                 var newEntry = GameObject.Instantiate(listOptionPrefab, listParent);
                 newEntry.gameObject.name = namePrefix + "_" + index.ToString("");
-                newEntry.label.text = listLabel;
+                newEntry.text.text = listLabel;
 
                 // propagate the UI References
                 newEntry.listCanvasGroup = listCanvasGroup;
                 // Copies index per iteration so each click handler keeps its own value instead of
                 // sharing the counter.
                 int optionIndex = index;
-                newEntry.select.onClick.AddListener(() => { SelectedOption = optionIndex; SelectOption(); });
+                newEntry.clickEvent.AddListener(() => { SelectedOption = optionIndex; SelectOption(); });
                 options.Add(newEntry);
 
                 // move the entry down..
@@ -262,7 +262,7 @@ public partial class DropdownUI : MonoBehaviour
             ApplyOrdering();
 
             if (playAudio)
-                AudioManager.Instance.PlayUIEvent(UIEvent.OpenDropdown);
+                AudioManager.TryPlayOneShot(AudioDefines.instance.ui_dropdownOpen);
             OpenDropdown = this;
         }
     }
@@ -301,7 +301,7 @@ public partial class DropdownUI : MonoBehaviour
 
         // Update highlight for the selected option
         if (0 <= curSelection && curSelection < options.Count)
-            options[curSelection].Highlight();
+            options[curSelection].SetHighlightState(true);
 
         // Turn off the list
         Hide();
@@ -343,7 +343,7 @@ public partial class DropdownUI : MonoBehaviour
 
         // Update highlight for the selected option
         if (0 <= curSelection && curSelection < options.Count)
-            options[curSelection].Highlight();
+            options[curSelection].SetHighlightState(true);
 
         // Turn off the list
         Hide();
@@ -378,13 +378,13 @@ public partial class DropdownUI : MonoBehaviour
             var cur = options[i];
             if (i == curSelection)
             {
-                cur.Highlight();
+                cur.SetHighlightState(true);
             }
             else
             {
                 // Assumes options and listEntries have the same count; a longer options list would
                 // index past the end.
-                cur.label.text = listEntries[i];
+                cur.text.text = listEntries[i];
             }
         }
     }
@@ -416,7 +416,7 @@ public partial class DropdownUI : MonoBehaviour
                 curSelection = listEntries.Count - 1;
 
             if (playAudio)
-                AudioManager.Instance.PlayUIEvent(UIEvent.Click2);
+                AudioManager.TryPlayOneShot(AudioDefines.instance.mainMenu_NavigateTickFast);
         }
 
         // Update the label...

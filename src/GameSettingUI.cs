@@ -85,14 +85,14 @@ public class GameSettingUI : MonoBehaviour
         // change.
         setting = settingOption;
         onToggleChangeCB += onChangeCB;
-        toggle.onToggle += OnToggleChange;
+        toggle.OnToggle += OnToggleChange;
     }
 
     public void Register(SettingsOptions settingOption, Action<SettingsOptions, float> onChangeCB)
     {
         setting = settingOption;
         onSliderChangeCB += onChangeCB;
-        slider.onChange += OnSliderChange;
+        slider.OnChange += OnSliderChange;
     }
 
     public void Register(SettingsOptions settingOption, Action<SettingsOptions, string> onChangeCB)
@@ -148,10 +148,10 @@ public class GameSettingUI : MonoBehaviour
         {
             // if there is a mouse over this thing - force it to highlight...
             if (null != slider)
-                slider.Hover();
+                slider.slider.Select();
 
             if (null != toggle)
-                toggle.Hover();
+                toggle.toggle.Select();
 
             if (null != dropdown && dropdown.ShowingOptions)
                 dropdown.ToggleList(false);
@@ -206,7 +206,7 @@ public class GameSettingUI : MonoBehaviour
             {
                 // Only the open button's tooltip is removed on deselect; the option prefab's
                 // tooltip is left attached.
-                HintTooltip.AttachTooltip(dropdown.openButton, dropdown.listOptionPrefab.select);
+                HintTooltip.AttachTooltip(dropdown.openButton, dropdown.listOptionPrefab);
             }
             else
             {
@@ -226,11 +226,11 @@ public class GameSettingUI : MonoBehaviour
                 dropdown.SelectedOption = PlayerPrefs.GetInt(playerPrefsKey, 0);
                 break;
             case SettingType.Slider:
-                slider.value = PlayerPrefs.GetFloat(playerPrefsKey, 0f);
+                slider.Set(PlayerPrefs.GetFloat(playerPrefsKey, 0f));
                 break;
             case SettingType.Toggle:
                 // Only a stored 1 counts as on; any other value is off.
-                toggle.toggle.isOn = PlayerPrefs.GetInt(playerPrefsKey, 0) == 1;
+                toggle.Set(PlayerPrefs.GetInt(playerPrefsKey, 0) == 1);
                 break;
             default:
                 break;
@@ -241,7 +241,7 @@ public class GameSettingUI : MonoBehaviour
     {
         if (settingType == SettingType.Toggle)
         {
-            toggle.RefreshText();
+            toggle.Refresh();
         }
         else if (settingType == SettingType.Dropdown)
         {
@@ -249,7 +249,7 @@ public class GameSettingUI : MonoBehaviour
         }
         else if (settingType == SettingType.Slider)
         {
-            slider.RefreshText();
+            slider.Refresh(false);
         }
     }
 
@@ -259,7 +259,7 @@ public class GameSettingUI : MonoBehaviour
     public void Select()
     {
         // Searches the scene on each call and throws if no OptionsMenu is present.
-        GameObject.FindObjectOfType<OptionsMenu>().SelectOption(this);
+        GameObject.FindObjectOfType<SettingsMenu>().SelectOption(this);
     }
 
     #endregion

@@ -1,3 +1,4 @@
+using Rewired;
 using UnityEngine;
 
 public class InputHandler : MonoBehaviour
@@ -7,5 +8,10 @@ public class InputHandler : MonoBehaviour
 	public void Initialize()
 	{
 		instance = this;
+	}
+
+	public bool GetAltButtonPressed()
+	{
+		return ReInput.players.GetPlayer(0).GetButton("Alt");
 	}
 }

@@ -363,7 +363,7 @@ public partial class RecipePageUI : MonoBehaviour
 		Direction_4Way result;
 		// The left stick moves one row per push. Another move needs the stick to come back under
 		// the threshold, which resets lastLeftStickDirection.
-		if (Mathf.Abs(stickL.y) >= joystickThreshold && MainMenu.TryGetDirection4Way(stickL, out result) && result != lastLeftStickDirection)
+		if (Mathf.Abs(stickL.y) >= joystickThreshold && MainMenuUI.TryGetDirection4Way(stickL, out result) && result != lastLeftStickDirection)
 		{
 			lastLeftStickDirection = result;
 			switch (result)
@@ -390,7 +390,7 @@ public partial class RecipePageUI : MonoBehaviour
 		// joystickLongWait and then every joystickShortWait. With 0.4 s and 0.1 s, a hold changes
 		// tabs at 0, 0.4, 0.5, 0.6 s and so on. Unscaled time keeps this working while the game is
 		// paused.
-		if (Mathf.Abs(stickR.x) >= joystickThreshold && MainMenu.TryGetDirection4Way(stickR, out result))
+		if (Mathf.Abs(stickR.x) >= joystickThreshold && MainMenuUI.TryGetDirection4Way(stickR, out result))
 		{
 			if (result != lastRightStickDirection)
 			{
@@ -450,7 +450,7 @@ public partial class RecipePageUI : MonoBehaviour
 		{
 			return false;
 		}
-		return MainMenu.canKnowledgePanelControl;
+		return MainMenuUI.canKnowledgePanelControl;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -460,7 +460,7 @@ public partial class RecipePageUI : MonoBehaviour
 		PlayerState.instance.RemoveFromCraftQueue(selectedResourceType, 1);
 		if (FMODUnity.RuntimeManager.HasBankLoaded("FMOD"))
 		{
-			MainMenu.instance.PlaySound(MainMenu.instance.mouseSelectSound);
+			MainMenuUI.instance.PlaySound(MainMenuUI.instance.mouseSelectSound);
 		}
 	}
 

@@ -157,7 +157,7 @@ public partial class SaveDescriptionUI : MouseInteraction
 		defaultXPos = saveDateText.rectTransform.localPosition.x;
 		// Validity is an exact string match against the menu's save version. A mismatch shows the
 		// invalid mask, lets it block raycasts, and recolours the listed texts.
-		bool flag = saveData.gameVersion == MainMenu.instance.saveVersionString;
+		bool flag = saveData.gameVersion == MainMenuUI.instance.saveVersionString;
 		invalidSaveMask.interactable = !flag;
 		invalidSaveMask.blocksRaycasts = !flag;
 		invalidSaveMask.alpha = ((!flag) ? 1 : 0);
@@ -192,7 +192,7 @@ public partial class SaveDescriptionUI : MouseInteraction
 	public void OpenDeleteSavePopup()
 	{
 		xButtonCallback?.Invoke();
-		Sound onClip = MainMenu.instance.mouseSelectSound;
+		Sound onClip = MainMenuUI.instance.mouseSelectSound;
 		RuntimeManager.PlayOneShot(onClip.path);
 	}
 
@@ -224,13 +224,13 @@ public partial class SaveDescriptionUI : MouseInteraction
 	public void Update()
 	{
 		// Buttons are handled only while hovered, and only for saves whose version differs.
-		if (!isMouseOver || !(mySave.gameVersion != MainMenu.instance.saveVersionString))
+		if (!isMouseOver || !(mySave.gameVersion != MainMenuUI.instance.saveVersionString))
 		{
 			return;
 		}
 		// A or Backspace triggers the click callback and takes precedence over Y or W, which
 		// trigger the delete callback.
-		if ((!ExtInputManager.instance.GetButtonDown(ExtInputManager.X_BUTTON_YBX_A) || !MainMenu.delayedCanPressA) && !Input.GetKeyDown(KeyCode.Backspace))
+		if ((!ExtInputManager.instance.GetButtonDown(ExtInputManager.X_BUTTON_YBX_A) || !MainMenuUI.delayedCanPressA) && !Input.GetKeyDown(KeyCode.Backspace))
 		{
 			if ((ExtInputManager.instance.GetButtonDown(ExtInputManager.Y_BUTTON_YBX_X) && CanPressControllerY()) || Input.GetKeyDown(KeyCode.W))
 			{
@@ -247,6 +247,6 @@ public partial class SaveDescriptionUI : MouseInteraction
 	public SaveDescriptionUI()
 	{
 		// This is the default before Setup, which overrides it from its isMKB argument.
-		useController = !MainMenu.instance.mouse2KeyboardSupport;
+		useController = !MainMenuUI.instance.mouse2KeyboardSupport;
 	}
 }

@@ -75,7 +75,7 @@ public abstract class SelectableButton<T> : MonoBehaviour, IPointerEnterHandler
     public void OnPointerEnter(PointerEventData eventData)
     {
         if (_button.interactable && _audioMouseOver)
-            _button.PlayMouseEnterUI();
+            AudioManager.TryPlayOneShot(AudioDefines.instance.ui_buttonHover);
     }
 
     public void SetSelected(bool isSelected)
@@ -94,7 +94,7 @@ public abstract class SelectableButton<T> : MonoBehaviour, IPointerEnterHandler
     public void OnButtonClick()
     {
         if(_audioSelection)
-            _button.PlayMouseClickUI();
+            AudioManager.TryPlayOneShot(AudioDefines.instance.mainMenu_ClickOption);
         
         _onSelectedHandlers?.Invoke(Data);
     }

@@ -15,7 +15,7 @@ public class SettingsTab : MonoBehaviour
     #region INSPECTOR FIELDS
     [Header("Data")]
     [SerializeField] public string tabTitle;
-    [ReadOnly] public SettingsMenu.GameSetting[] options;
+    [ReadOnly] public GameSettingUI[] options;
 
     [Header("UI Elems")]
     [SerializeField] public CanvasGroup _mainCG;
@@ -52,7 +52,7 @@ public class SettingsTab : MonoBehaviour
     /// Throws if options is empty or _optionSelected is outside the array; nothing here clamps the
     /// index.
     /// </summary>
-    public SettingsOptions optionSelected { get { return options[_optionSelected].option; } }
+    public SettingsOptions optionSelected { get { return options[_optionSelected].setting; } }
     #endregion
 
     #region PUBLIC INTERFACE
@@ -75,7 +75,7 @@ public class SettingsTab : MonoBehaviour
     /// Content height grows linearly with the row count, e.g. 8 rows at height 40 and padding 10
     /// give 400.
     /// </summary>
-    public void RefreshLayout(SettingsMenu.GameSetting[] settings)
+    public void RefreshLayout(GameSettingUI[] settings)
     {
         options = settings;
         RefreshText();
@@ -180,9 +180,9 @@ public class SettingsTab : MonoBehaviour
         for (int i = 0; i < options.Length; i++)
         {
             if (index == i) 
-                options[i].ToggleHoverState(true);
+                options[i].SetSelected(true);
             else
-                options[i].ToggleHoverState(false);
+                options[i].SetSelected(false);
         }
     }
 

@@ -7,7 +7,7 @@ using NaughtyAttributes;
 /// <summary>
 /// Wraps a Unity Slider with a value label, step-based changes and an OnChange callback.
 /// </summary>
-public class SliderUI : MonoBehaviour
+public partial class SliderUI : MonoBehaviour
 {
     public Slider slider;
 
@@ -31,7 +31,7 @@ public class SliderUI : MonoBehaviour
     /// </summary>
     public void Refresh(bool notify)
     {   
-        slider.value = GameState.RoundToXDigits(slider.value, 12);
+        slider.value = (float)Math.Round(slider.value, 12);
 
         string s = "";
         if (customValueFormatFunc is not null)
@@ -42,10 +42,10 @@ public class SliderUI : MonoBehaviour
         {
             // Default label is a percentage, e.g. 0.456 shows as 46%; the out-of-max format then
             // replaces it with value times maxValue.
-            s = $"{GameState.RoundToXDigits(slider.value * 100f, 0)}%";  
+            s = $"{Math.Round(slider.value * 100f, 0)}%";  
 
             if (showValueOutOfMaxFormat) 
-                s = $"{GameState.RoundToXDigits(slider.value * slider.maxValue, 0)}";
+                s = $"{Math.Round(slider.value * slider.maxValue, 0)}";
         }
 
         valueText.text = s;
@@ -89,7 +89,7 @@ public class SliderUI : MonoBehaviour
 
         var val = slider.value;
         val += stepDirection * sliderStepMultiplier * 
-            (enforceStepsForMouse ? 1f : GameManager.GetInput().GetAltButtonPressed() ? 1f : 2f);
+            (enforceStepsForMouse ? 1f : InputHandler.instance.GetAltButtonPressed() ? 1f : 2f);
 
         // The clamp is 0 to 1, not slider.minValue to maxValue.
         slider.value = Mathf.Min(1f, Mathf.Max(val, 0f));

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// <summary>
 /// A button-driven on/off switch whose state is kept here and shown by enabling the active object.
 /// </summary>
-public class ToggleUI : MonoBehaviour
+public partial class ToggleUI : MonoBehaviour
 {
     public Button toggle;
     [SerializeField] public GameObject active;

@@ -1,4 +1,4 @@
-// Stand-in for Rewired.Player: action states that the host or a test sets by action id, read back per frame.
+// Stand-in for Rewired.Player: action states that the host or a test sets by action id or name, read back per frame.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -6,6 +6,8 @@ namespace Rewired
 {
     public class Player
     {
+        static readonly Dictionary<string, int> actionIds = new Dictionary<string, int>();
+
         readonly Dictionary<int, ActionState> actions = new Dictionary<int, ActionState>();
 
         public Player(int id)
@@ -39,7 +41,13 @@ namespace Rewired
             state.value = value;
         }
 
+        public void SetButton(string actionName, bool pressed, ControllerType source = ControllerType.Keyboard) => SetButton(ActionId(actionName), pressed, source);
+
         public bool GetButton(int actionId) => GetAxisRaw(actionId) != 0f;
+
+        public bool GetButton(string actionName) => GetButton(ActionId(actionName));
+
+        public bool GetButtonDown(string actionName) => GetButtonDown(ActionId(actionName));
 
         public bool GetButtonDown(int actionId) => isPlaying && actions.TryGetValue(actionId, out ActionState state) && state.IsDown();
 
@@ -57,6 +65,16 @@ namespace Rewired
 
         public void StopVibration()
         {
+        }
+
+        static int ActionId(string actionName)
+        {
+            if (!actionIds.TryGetValue(actionName, out int id))
+            {
+                id = -1 - actionIds.Count;
+                actionIds.Add(actionName, id);
+            }
+            return id;
         }
 
         public sealed class ControllerHelper

@@ -6,5 +6,7 @@ namespace UnityEngine.EventSystems
         public static EventSystem current => FindObjectOfType<EventSystem>();
 
         public GameObject currentSelectedGameObject { get; internal set; }
+
+        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
     }
 }

@@ -1,0 +1,7 @@
+public static class LocalizationExtensions
+{
+	public static string ToLocalized(this string text)
+	{
+		return text;
+	}
+}

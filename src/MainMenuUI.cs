@@ -1,0 +1,78 @@
+using System;
+using TMPro;
+using UnityEngine;
+
+public partial class MainMenuUI : MonoBehaviour
+{
+	public enum EScreen
+	{
+		MainMenu,
+		New,
+		NewCustom
+	}
+
+	public static MainMenuUI instance;
+
+	public TMP_FontAsset menuFont;
+	public TextureMappingOptions horizontalMapping;
+
+	public bool IsInTransition;
+	public float EnableInputTime;
+
+	public event Action<EScreen> OnScreenEnter;
+	public event Action<EScreen> OnScreenExit;
+
+	public EScreen _currentScreen = EScreen.MainMenu;
+
+	public EScreen CurrentScreen
+	{
+		get => _currentScreen;
+		set => ChangeScreen(value);
+	}
+
+	public void Awake()
+	{
+		instance = this;
+	}
+
+	public void ChangeScreen(EScreen screen)
+	{
+		EScreen previous = _currentScreen;
+
+		if (previous == screen)
+			return;
+
+		_currentScreen = screen;
+
+		if (GetRootScreen(previous) != GetRootScreen(screen))
+		{
+			OnScreenExit?.Invoke(previous);
+			OnScreenEnter?.Invoke(screen);
+		}
+	}
+
+	public static EScreen GetRootScreen(EScreen screen)
+	{
+		return screen == EScreen.NewCustom ? EScreen.New : screen;
+	}
+
+	public void ProcessBackButton()
+	{
+		if (_currentScreen == EScreen.MainMenu)
+			return;
+
+		PlayBackSound();
+		ChangeScreen(_currentScreen == EScreen.NewCustom ? EScreen.New : EScreen.MainMenu);
+	}
+
+	public void PlayBackSound()
+	{
+		AudioManager.TryPlayOneShot(AudioDefines.instance.mainMenu_GoBack);
+	}
+
+	public void Close()
+	{
+		ChangeScreen(EScreen.MainMenu);
+		gameObject.SetActive(false);
+	}
+}

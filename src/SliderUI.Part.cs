@@ -1,0 +1,7 @@
+using UnityEngine.UI;
+
+public partial class SliderUI
+{
+	public Button decrementButton;
+	public Button incrementButton;
+}
