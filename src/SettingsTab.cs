@@ -152,7 +152,7 @@ public class SettingsTab : MonoBehaviour
                 _contentXfm.position.z
             );
         }
-        else if (-selectedItemPos - checkPos < relativeTop)
+        else if (-selectedItemPos - checkPos < -relativeTop)
         {
             //  Scroll Up: We've gone out of Bounds Above.
             var newPos = _contentXfm.anchoredPosition.y -
@@ -171,9 +171,8 @@ public class SettingsTab : MonoBehaviour
     /// </summary>
     public void ForceLayoutUpdateFromScrollbar()
     {
-        // For 5 options the step is 0.8, so a value of 0.5 gives (int)(0.625 + 0.49) = 1.
-        float deltaOptionNorm = (numOptions - 1f) / numOptions;
-        int index = (int)(scrollbar.value / deltaOptionNorm + 0.49f);
+        // Inverse of SetSelectedCarat: for 5 options a value of 0.5 gives (1 - 0.5) * 4 = row 2.
+        int index = Mathf.RoundToInt((1f - scrollbar.value) * (numOptions - 1f));
         // The index is not clamped, so this can select a row outside the options array.
         _optionSelected = index;
 
