@@ -3,6 +3,7 @@
 /// </summary>
 public enum EGameModeSettingControlType : int
 {
+    NONE = -1,
     Checkbox = 0,
     Dropdown = 1,
     Slider = 2

@@ -103,7 +103,7 @@ public partial class FlowManager : MonoBehaviour
 	{
 		get
 		{
-			return gameModeSettings.presets[0];
+			return gameModeSettings.Presets[0];
 		}
 	}
 

@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// This is what defines a game mode setting in the UI and its gameplay representation.
 /// </summary>
-public class GameModeItem : UniqueIdScriptableObject
+public partial class GameModeItem : UniqueIdScriptableObject
 {
         [Header("Display Information")]
         [Tooltip("Localised then shown to player in the Settings menu")]

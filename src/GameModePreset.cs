@@ -4,7 +4,7 @@ using NaughtyAttributes;
 using UnityEngine;
 
 [CreateAssetMenu(menuName = "Defines/Game Modes/Preset")]
-public class GameModePreset : UniqueIdScriptableObject
+public partial class GameModePreset : UniqueIdScriptableObject
 {
         [Header("Display Information")]
         [ReadOnly] public string DisplayName;

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.InputSystem.Utilities;
 
 [CreateAssetMenu(menuName = "Defines/Game Modes/Game Mode Settings")]
-public class GameModeSetting : ScriptableObject
+public partial class GameModeSetting : ScriptableObject
 {
 	/// <summary>
 	/// Every setting item and preset used by the game mode screen is listed in this asset.

@@ -10,7 +10,7 @@ using UnityEngine.Rendering.PostProcessing;
 using TMPro;
 using GPUInstancer;
 
-public class GameSettingsUIContent : MonoBehaviour
+public partial class GameSettingsUIContent : MonoBehaviour
 {
     public List<GameSettingsUIItem> UIItems { get; set; } = new List<GameSettingsUIItem>();
     public GameSettingsUIItem SelectedItem { get; set; } = null;
@@ -40,22 +40,23 @@ public class GameSettingsUIContent : MonoBehaviour
     public void Init(NewGameUI menu, string categoryDisplayName)
     {
         _menu = menu;
+        Category = categoryDisplayName;
     }
 
     public GameSettingsUIItem AddItem(GameModeItem item)
     {
         // A header is added only when the category changes from the previous item, so items in the
         // same category must be added one after another, or a header will repeat.
-        if (item.Category != null && _lastCategoryAdded != item.Category)
+        if (item.SubCategory != null && _lastCategoryAdded != item.SubCategory)
         {
             Transform subCategoryHeader = Instantiate(subCategoryPrefab, itemsParent).transform;
             TextMeshProUGUI textMesh = subCategoryHeader.GetComponentInChildren<TextMeshProUGUI>(true);
 
-            _subCategoryHeaders.Add((textMesh, item.Category));
+            _subCategoryHeaders.Add((textMesh, item.SubCategory));
         }
 
         // A null category also resets tracking, so a later category after it gets a new header.
-        _lastCategoryAdded = item.Category;
+        _lastCategoryAdded = item.SubCategory;
 
         GameObject itemGameObject = Instantiate(itemPrefab, itemsParent);
         GameSettingsUIItem uiItem = itemGameObject.GetComponent<GameSettingsUIItem>();
@@ -151,7 +152,7 @@ public class GameSettingsUIContent : MonoBehaviour
     {
         // Single throws unless exactly one item is the EventSystem's selected object, so
         // navigation assumes focus is on an item of this tab.
-        return UIItems.IndexOf(UIItems.Single(x => x.gameObject == EventSystem.current.currentSelectedGameObject));
+        return UIItems.IndexOf(UIItems.Single(x => x.gameObject == UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject));
     }
 
     public IEnumerator SetItemOnTop()
@@ -188,7 +189,7 @@ public class GameSettingsUIContent : MonoBehaviour
 
         switch (itemUI.SettingsItem.ControlType)
         {
-            case EGameModeSettingControlType.Toggle:
+            case EGameModeSettingControlType.Checkbox:
                 // Toggles do not start overridden until map settings are unlocked.
                 if (flag2 && MenuProgressionLock.Unlocked_MapSettings.GetValueOrDefault() == false)
                 {
@@ -200,7 +201,7 @@ public class GameSettingsUIContent : MonoBehaviour
         }
 
         // These two pollution settings start overridden only on the Offline tab.
-        if (flag2 && itemUI.SettingsItem.Name == "Pollution Type" || flag2 && itemUI.SettingsItem.Name == "Pollutions Strategically")
+        if (flag2 && itemUI.SettingsItem.DisplayName == "Pollution Type" || flag2 && itemUI.SettingsItem.DisplayName == "Pollutions Strategically")
         {
             flag2 = tab == GameSettingsTab.Offline;
         }
@@ -233,7 +234,7 @@ public class GameSettingsUIContent : MonoBehaviour
             string enableText = "Enable".ToLocalized();
             string disableText = "Disable".ToLocalized();
 
-            if (itemUI.SettingsItem.ControlType == EGameModeSettingControlType.SliderUI)
+            if (itemUI.SettingsItem.ControlType == EGameModeSettingControlType.Slider)
             {
                 string value = itemUI.m_settingsSlider.GetValueAsString();
                 // Localization is turned off so the built text is not overwritten by the localized
@@ -268,7 +269,7 @@ public class GameSettingsUIContent : MonoBehaviour
                         break;
                 }
             }
-            else if (itemUI.SettingsItem.ControlType == EGameModeSettingControlType.Toggle)
+            else if (itemUI.SettingsItem.ControlType == EGameModeSettingControlType.Checkbox)
             {
                 component.GetComponent<LocalizedTextMeshProUGUI>().enabled = false;
                 component.text = text + ": " + (itemUI.SettingsItem.ToggleIsOn.GetValueOrDefault() ? enableText : disableText);

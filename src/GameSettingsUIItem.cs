@@ -24,12 +24,12 @@ public partial class GameSettingsUIItem : MonoBehaviour
     /// the toggle is on, and there is a control.
     /// </summary>
     public bool IsOverrideActive =>
-        IsInteractable && (_menu.GetBoardCustomizationAllowed() || !SettingsItem.MustBeCustomizable) && IsOverrideOn && ControlType != EGameModeSettingControlType.NONE;
+        IsInteractable && (_menu.IsInCustomMode || !SettingsItem.MustBeCustomizable) && IsOverrideOn && ControlType != EGameModeSettingControlType.NONE;
     /// <summary>
     /// Compares the preset value with the item's own default using a 0.0001 tolerance to absorb
     /// float error.
     /// </summary>
-    public bool IsDifferentFromPreset => Mathf.Abs(GetDefaultValue(out bool _) - SettingsItem.SliderDefaultValue.Value) > 0.0001f;
+    public bool IsDifferentFromPreset => Mathf.Abs(GetDefaultValue(out bool _) - SettingsItem.DefaultValue) > 0.0001f;
 
     [SerializeField] public MouseInteraction m_mouseInteraction;
     [SerializeField] public TextMeshProUGUI m_label;
@@ -96,7 +96,7 @@ public partial class GameSettingsUIItem : MonoBehaviour
 
     public float GetValue()
     {
-        float value = m_settingsSlider.GetValue();
+        float value = m_settingsSlider.slider.value;
 
         // Rounds to one decimal, for example 2.46 becomes 2.5; Float_Float rounds to three
         // decimals.
@@ -118,7 +118,7 @@ public partial class GameSettingsUIItem : MonoBehaviour
 
     public void ResetToDefault()
     {
-        m_settingsSlider.SetValue(GetDefaultValue(out bool r));
+        m_settingsSlider.Set(GetDefaultValue(out bool r));
         UpdateVisualState();
     }
 
@@ -132,9 +132,9 @@ public partial class GameSettingsUIItem : MonoBehaviour
 
     public void ControllerNavigationHorizontal(int direction)
     {
-        if (ControlType == EGameModeSettingControlType.SliderUI)
+        if (ControlType == EGameModeSettingControlType.Slider)
         {
-            m_settingsSlider.NavigateSlider(direction);
+            m_settingsSlider.StepValue(direction);
         }
     }
 
@@ -148,7 +148,7 @@ public partial class GameSettingsUIItem : MonoBehaviour
         isInPreset = false;
 
         if (_menu == null || _menu.currentGameModeTabIndex < 0)
-            return SettingsItem.SliderDefaultValue.Value;
+            return SettingsItem.DefaultValue;
 
         var board = _menu.m_gameSettingsTabsWithBoards[_menu.currentGameModeTabIndex].prefabsList.Last();
 
@@ -180,12 +180,12 @@ public partial class GameSettingsUIItem : MonoBehaviour
             }
         }
 
-        return SettingsItem.SliderDefaultValue.Value;
+        return SettingsItem.DefaultValue;
     }
 
     public void RefreshLocalization()
     {
-        m_label.text = SettingsItem.Name.ToLocalized();
+        m_label.text = SettingsItem.DisplayName.ToLocalized();
     }
 
     public void OnOverrideToggleChanged(bool a)
@@ -200,7 +200,7 @@ public partial class GameSettingsUIItem : MonoBehaviour
         // The toggle is greyed by interactability alone, but it only accepts clicks when board
         // customization also allows this setting.
         bool allowInteraction =
-            IsInteractable && (_menu.GetBoardCustomizationAllowed() || !SettingsItem.MustBeCustomizable);
+            IsInteractable && (_menu.IsInCustomMode || !SettingsItem.MustBeCustomizable);
 
         // just show a completely gray checkbox if the controls are inactive
         m_overrideToggle.m_uiComponents.ColorIsDisabled = !IsInteractable;
@@ -208,7 +208,7 @@ public partial class GameSettingsUIItem : MonoBehaviour
 
         switch (SettingsItem.ControlType)
         {
-            case EGameModeSettingControlType.Toggle:
+            case EGameModeSettingControlType.Checkbox:
                 if (!IsOverrideActive)
                 {
                     GetDefaultValue(out bool isInPreset);
@@ -218,11 +218,11 @@ public partial class GameSettingsUIItem : MonoBehaviour
 
                     // When the item is not interactable, the shown switch state is inverted.
                     b = IsInteractable ? b : !b;
-                    m_settingsSlider.SetValue(b ? 1 : 0);
+                    m_settingsSlider.Set(b ? 1 : 0);
 
                     // The preset tooltip is shown only while the switch matches the item default,
                     // where a value above 0.5 counts as on.
-                    if (isInPreset && b != (SettingsItem.SliderDefaultValue > 0.5f))
+                    if (isInPreset && b != (SettingsItem.DefaultValue > 0.5f))
                         isInPreset = false;
 
                     m_overrideToggle.GetComponent<MouseInteraction>().SetTooltipText(isInPreset ? MenuPreferences.Tooltip_UseSetupScreenSettings : MenuPreferences.Tooltip_KeepDefaultValue);
@@ -230,47 +230,47 @@ public partial class GameSettingsUIItem : MonoBehaviour
                 else
                 {
                     m_overrideToggle.GetComponent<MouseInteraction>().SetTooltipText(
-                        IsSelected ? MenuPreferences.Tooltip_KeepCustomGameSettings : MenuPreferences.GetTooltip_CustomGameSettings(_menu.GetBoardCustomizationAllowed()));
+                        IsSelected ? MenuPreferences.Tooltip_KeepCustomGameSettings : MenuPreferences.GetTooltip_CustomGameSettings(_menu.IsInCustomMode));
                 }
 
                 if (IsInteractable)
                 {
-                    m_settingsSlider.Slider.interactable = IsOverrideActive;
+                    m_settingsSlider.slider.interactable = IsOverrideActive;
                     SlicedFilledImage[] componentsInChildren = m_settingsSlider.GetComponentsInChildren<SlicedFilledImage>();
 
-                    Color color = m_settingsSlider.Slider.interactable ? new Color(1f, 1f, 1f, 1f) : Color.grey;
+                    Color color = m_settingsSlider.slider.interactable ? new Color(1f, 1f, 1f, 1f) : Color.grey;
 
                     for (int i = 0; i < componentsInChildren.Length; i++)
                     {
                         componentsInChildren[i].color = color;
                     }
 
-                    GameSettingsUIItem.SetSliderSwitchValueLabel(m_settingsSlider.ValueText, !IsOverrideActive ?
+                    GameSettingsUIItem.SetSliderSwitchValueLabel(m_settingsSlider.valueText, !IsOverrideActive ?
                         new Color(245f / 255f, 174f / 255f, 65f / 255f, 200f / 255f) :
                         MenuPreferences.Color_SettingsValueActive,
                         m_sliderValueArrows);
 
                     if (m_settingsSlider._switchOff != null)
                     {
-                        m_settingsSlider._switchOff.color = m_settingsSlider.Slider.interactable ? MenuPreferences.Color_ControllerDefaultActive : MenuPreferences.Color_ControllerDefaultInactive;
+                        m_settingsSlider._switchOff.color = m_settingsSlider.slider.interactable ? MenuPreferences.Color_ControllerDefaultActive : MenuPreferences.Color_ControllerDefaultInactive;
                     }
                 }
 
                 m_settingsSlider.IsInteractable = IsInteractable && !IsOverrideActive;
                 break;
 
-            case EGameModeSettingControlType.SliderUI:
+            case EGameModeSettingControlType.Slider:
                 // With an active override, the slider is also reset to the default here.
                 if (IsOverrideActive)
                 {
-                    m_settingsSlider.SetValue(GetDefaultValue(out bool _));
+                    m_settingsSlider.Set(GetDefaultValue(out bool _));
                     m_overrideToggle.GetComponent<MouseInteraction>().SetTooltipText(
-                        IsSelected ? MenuPreferences.Tooltip_KeepCustomGameSettings : MenuPreferences.GetTooltip_CustomGameSettings(_menu.GetBoardCustomizationAllowed()));
+                        IsSelected ? MenuPreferences.Tooltip_KeepCustomGameSettings : MenuPreferences.GetTooltip_CustomGameSettings(_menu.IsInCustomMode));
                 }
                 else
                 {
                     float defaultValue2 = GetDefaultValue(out bool isInPreset2);
-                    m_settingsSlider.SetValue(defaultValue2);
+                    m_settingsSlider.Set(defaultValue2);
 
                     // A preset that differs from the item's own default shows the keep default
                     // tooltip.
@@ -282,10 +282,10 @@ public partial class GameSettingsUIItem : MonoBehaviour
 
                 if (IsInteractable)
                 {
-                    m_settingsSlider.Slider.interactable = IsOverrideActive;
+                    m_settingsSlider.slider.interactable = IsOverrideActive;
                     SlicedFilledImage[] componentsInChildren2 = m_settingsSlider.GetComponentsInChildren<SlicedFilledImage>();
 
-                    Color val2 = m_settingsSlider.Slider.interactable ?
+                    Color val2 = m_settingsSlider.slider.interactable ?
                         Color.white : ColorLib.LightBlueWhenDisabled;
 
                     for (int j = 0; j < componentsInChildren2.Length; j++)
@@ -293,13 +293,13 @@ public partial class GameSettingsUIItem : MonoBehaviour
                         componentsInChildren2[j].color = val2;
                     }
 
-                    SetSliderSwitchValueLabel(m_settingsSlider.ValueText, IsOverrideActive ?
+                    SetSliderSwitchValueLabel(m_settingsSlider.valueText, IsOverrideActive ?
                         MenuPreferences.Color_SettingsValueActive :
                         MenuPreferences.Color_SettingsValueInActive, m_sliderValueArrows);
 
                     if (m_settingsSlider._switchOff != null)
                     {
-                        m_settingsSlider._switchOff.color = m_settingsSlider.Slider.interactable ? MenuPreferences.Color_ControllerDefaultActive : MenuPreferences.Color_ControllerDefaultInactive;
+                        m_settingsSlider._switchOff.color = m_settingsSlider.slider.interactable ? MenuPreferences.Color_ControllerDefaultActive : MenuPreferences.Color_ControllerDefaultInactive;
                     }
                 }
 
@@ -313,7 +313,7 @@ public partial class GameSettingsUIItem : MonoBehaviour
         {
             defaultTextColor = MenuPreferences.UISelectedColor;
         }
-        else if (!IsInteractable && SettingsItem.ControlType == EGameModeSettingControlType.SliderUI)
+        else if (!IsInteractable && SettingsItem.ControlType == EGameModeSettingControlType.Slider)
         {
             defaultTextColor = ColorLib.LightBlueWhenDisabled;
         }
@@ -351,7 +351,7 @@ public partial class GameSettingsUIItem : MonoBehaviour
 
         if (m_showWhenNotImplemented != null)
         {
-            m_showWhenNotImplemented.SetActive(SettingsItem.Is_NotImplemented);
+            m_showWhenNotImplemented.SetActive(!SettingsItem.isImplemented);
         }
 
         // Value arrows keep the active colour unless selected, regardless of override state.
@@ -369,7 +369,7 @@ public partial class GameSettingsUIItem : MonoBehaviour
 
     public void OnPlayerMouseEnter()
     {
-        ProgressionLockManager.MouseToolTip.Dissable_ToolTip(SettingsItem.Name, SettingsItem.ProgressionLockedByCode);
+        ProgressionLockManager.MouseToolTip.Dissable_ToolTip(SettingsItem.DisplayName, SettingsItem.ProgressionLockedByCode);
     }
 
     public void OnPlayerMouseExit()
@@ -412,22 +412,22 @@ public partial class GameSettingsUIItem : MonoBehaviour
 
         switch (ControlType)
         {
-            case EGameModeSettingControlType.SliderUI:
-            case EGameModeSettingControlType.Toggle:
+            case EGameModeSettingControlType.Slider:
+            case EGameModeSettingControlType.Checkbox:
 
                 // These optional fields must have values for slider and toggle items, or .Value
                 // throws.
-                m_settingsSlider.MinSliderValue = item.SliderMinValue.Value;
-                m_settingsSlider.MaxSliderValue = item.SliderMaxValue.Value;
-                m_settingsSlider.Slider.wholeNumbers = item.SliderValueOnlyWholeNumbers.Value;
+                m_settingsSlider.slider.minValue = item.MinValue;
+                m_settingsSlider.slider.maxValue = item.MaxValue;
+                m_settingsSlider.slider.wholeNumbers = item.SliderValueOnlyWholeNumbers.Value;
                 m_settingsSlider.MinSliderDisplayValue = item.SliderMinDisplay.Value;
                 m_settingsSlider.MaxSliderDisplayValue = item.SliderMaxDisplay.Value;
                 m_settingsSlider.SliderTickLabel.enabled = item.SliderShowTickLabel.Value;
                 m_settingsSlider.SkipNavOnOtherValuesThanMinMaxDefault = item.SkipLeftRightNavAmongOtherValuesThanMinMinMidMaxDefault.Value;
 
-                if (ControlType == EGameModeSettingControlType.SliderUI)
+                if (ControlType == EGameModeSettingControlType.Slider)
                 {
-                    m_settingsSlider.ValueText.enabled = item.SliderShowValueText[0];
+                    m_settingsSlider.valueText.enabled = item.SliderShowValueText[0];
 
                     if (item.SliderShowValueText[0])
                     {
@@ -440,17 +440,17 @@ public partial class GameSettingsUIItem : MonoBehaviour
                     // Places the default marker along the slider width by the min/max ratio around
                     // its centre; for example, with min 0 it sits at the left edge, half the width
                     // from the centre.
-                    m_settingsSliderDefaultValue.localPosition = new Vector3(m_settingsSlider.Slider.GetComponent<RectTransform>().sizeDelta.x * (m_settingsSlider.MinSliderValue / m_settingsSlider.MaxSliderValue - 0.5f), 0f, 0f);
+                    m_settingsSliderDefaultValue.localPosition = new Vector3(m_settingsSlider.slider.GetComponent<RectTransform>().sizeDelta.x * (m_settingsSlider.slider.minValue / m_settingsSlider.slider.maxValue - 0.5f), 0f, 0f);
                 }
-                else if (ControlType == EGameModeSettingControlType.Toggle)
+                else if (ControlType == EGameModeSettingControlType.Checkbox)
                 {
-                    m_settingsSlider.ValueText.enabled = true;
-                    m_settingsSlider.ValueText.transform.parent.gameObject.SetActive(true);
+                    m_settingsSlider.valueText.enabled = true;
+                    m_settingsSlider.valueText.transform.parent.gameObject.SetActive(true);
                     m_settingsSliderDefaultValue.gameObject.SetActive(false);
                     // The offset is added to the value text's own RectTransform on each call, so
                     // repeated setup moves it again.
-                    m_settingsSlider.ValueText.GetComponentInParent<RectTransform>().anchoredPosition += new Vector2(2.5f, 0);
-                    m_settingsSlider.ValueText.rectTransform.anchoredPosition = new Vector2(472, 0);
+                    m_settingsSlider.valueText.GetComponentInParent<RectTransform>().anchoredPosition += new Vector2(2.5f, 0);
+                    m_settingsSlider.valueText.rectTransform.anchoredPosition = new Vector2(472, 0);
 
                     foreach (var value2 in m_sliderValueArrows)
                     {

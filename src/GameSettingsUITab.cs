@@ -86,7 +86,7 @@ public class GameSettingsUITab : MonoBehaviour
 
     public void OnPlayerMouseEnter()
     {
-        SoundManager.Instance.PlayEventOneShot(SoundManager.Instance.buttonOverEvent);
+        AudioManager.TryPlayOneShot(AudioDefines.instance.ui_buttonHover);
         IsHighlighted = true;
     }
 
@@ -97,7 +97,7 @@ public class GameSettingsUITab : MonoBehaviour
 
     public void OnPlayerMouseClick()
     {
-        SoundManager.Instance.PlayEventOneShot(SoundManager.Instance.buttonClickEvent);
+        AudioManager.TryPlayOneShot(AudioDefines.instance.mainMenu_ClickOption);
         // SelectTab(this) deselects every other tab and calls SetIsSelected on this one, which
         // refreshes the visuals. No extra visual update is needed here.
         _newGameUI.SelectTab(this); // Also triggers visual state

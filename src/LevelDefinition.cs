@@ -1,6 +1,11 @@
 using UnityEngine;
 
-public class LevelDefinition : ScriptableObject
+public partial class LevelDefinition : ScriptableObject
 {
 	public string[] loadingScreenPrompts;
+
+	public string DisplayName;
+	public Sprite MapImageSettingsScreen;
+	public bool IsUnlocked;
+	public bool IsAlienLife;
 }

@@ -96,10 +96,10 @@ public partial class MultiplayerGamesMatchOverUI : MonoBehaviour
         // A null menu makes later calls that read the menu, such as UpdateVisualState's
         // customization check, depend on that menu being non-null.
         go.GetComponent<GameSettingsUIItem>().SetItem(null, new GameModeItem() {
-            Name = label,
-            ControlType = EGameModeSettingControlType.SliderUI,
-            SliderDefaultValue = 0,
-            SliderFormatOption = ESliderValueFormatOption.Int_WholeNumber,
+            DisplayName = label,
+            ControlType = EGameModeSettingControlType.Slider,
+            DefaultValue = 0,
+            ValueFormat = EGameModeSettingValueFormat.Number,
         });
 
         go.GetComponent<GameSettingsUIItem>().UpdateVisualState();

@@ -12,7 +12,7 @@ using UnityEngine.UI;
 /// New-game screen. Screen 1 picks a preset and map, screen 2 edits custom settings in tabs. The
 /// last preset button is always the custom one, and several methods index it as Count - 1.
 /// </summary>
-public class NewGameUI : MonoBehaviour
+public partial class NewGameUI : MonoBehaviour
 {
     public const string ACTIVE_OVERRIDES_COUNT = "[{0} settings active]";
 
@@ -175,7 +175,7 @@ public class NewGameUI : MonoBehaviour
             var uiTab = uiTabGameObject.GetComponent<GameSettingsUITab>();
             var uiContent = uiContentGameObject.GetComponent<GameSettingsUIContent>();
 
-            var displayName = SaveState.GetDifficultyCategoryDisplayName(gameDifficultyCategory);
+            var displayName = gameDifficultyCategory.ToString();
             
             uiTab.name = displayName;
             uiTab.Init(this, displayName);
@@ -204,7 +204,7 @@ public class NewGameUI : MonoBehaviour
         });
 
         // Build UI from definitions
-        SetupSettingsUI(DifficultyModifierPreset.CreateDefintions(this));
+        SetupSettingsUI(GameModeSetting.instance.Settings);
     }
 
     public void Open()
@@ -247,12 +247,12 @@ public class NewGameUI : MonoBehaviour
             if (i != tabIndex)
             {
                 _uiTabs[i].Tab.SetIsSelected(false);
-                _uiTabs[i].Content.IsActive = false;
+                _uiTabs[i].Content.SetIsVisible(false);
             }
             else
             {
                 _uiTabs[i].Tab.SetIsSelected(true);
-                _uiTabs[i].Content.IsActive = true;
+                _uiTabs[i].Content.SetIsVisible(true);
             }
         }
     }
@@ -287,24 +287,24 @@ public class NewGameUI : MonoBehaviour
     {
         // Input is frozen during menu transitions, and on the main menu until EnableInputTime has
         // passed.
-        bool frozen = (_mainMenuUI.IsInTransition || MainMenuUI._instance.currentScreen == MainMenuUI.EScreen.MainMenu && Time.time < MainMenuUI._instance.EnableInputTime);
+        bool frozen = (_mainMenuUI.IsInTransition || MainMenuUI.instance.CurrentScreen == MainMenuUI.EScreen.MainMenu && Time.time < MainMenuUI.instance.EnableInputTime);
 
         // Only acts on the entry screen (New), and never on the frame the screen was opened.
         if (!frozen && Time.frameCount != _frameChangedScreens && _mainMenuUI.CurrentScreen == MainMenuUI.EScreen.New)
         {
-            if (LinkInput.GetButtonDown("Next"))
+            if (ReInput.players.GetPlayer(0).GetButtonDown("Next"))
             {
                 NavigateRow(1);
             }
-            else if (LinkInput.GetButtonDown("Previous"))
+            else if (ReInput.players.GetPlayer(0).GetButtonDown("Previous"))
             {
                 NavigateRow(-1);
             }
-            else if (LinkInput.GetButtonDown("Accept"))
+            else if (ReInput.players.GetPlayer(0).GetButtonDown("Accept"))
             {
                 OnClickSettingsButton();
             }
-            else if (LinkInput.GetButtonDown("Start"))
+            else if (ReInput.players.GetPlayer(0).GetButtonDown("Start"))
             {
                 OnClickStartGameButton();
             }
@@ -342,7 +342,7 @@ public class NewGameUI : MonoBehaviour
 
     public void OnClickCloseMenu()
     {
-        SoundManager.Instance.PlayEventOneShot(SoundManager.Instance.buttonClickEvent);
+        AudioManager.TryPlayOneShot(AudioDefines.instance.mainMenu_ClickOption);
 
         _mainMenuUI.PlayBackSound();
 
@@ -356,7 +356,7 @@ public class NewGameUI : MonoBehaviour
 
         uiPresetButton.Init(preset);
         uiPresetButton.OnSelect += OnPresetButtonSelected;
-        uiPresetButton.name = preset.name;
+        uiPresetButton.name = uiPresetButton.Preset.name;
 
         _uiPresetButtons.Add(uiPresetButton);
     }
@@ -426,7 +426,7 @@ public class NewGameUI : MonoBehaviour
 
     public void OnClickSettingsButton()
     {
-        SoundManager.Instance.PlayEventOneShot(SoundManager.Instance.buttonSelectEvent);
+        AudioManager.TryPlayOneShot(AudioDefines.instance.newGame_presetSelect);
 
         if (IsInCustomMode)
         {
@@ -484,12 +484,12 @@ public class NewGameUI : MonoBehaviour
 
             // Pick a random description
             {
-                var possibleDescriptions = preset.PresetHints;
+                var possibleDescriptions = new[] { preset.HelpText };
                 // Spreads hints across buttons by adding the button index. Assumes PresetHints is
                 // non-empty, because a zero Length makes the modulo throw.
-                int descriptionToUse = (LinkRandom.Range(0, possibleDescriptions.Length - 1) + buttonIndex) % possibleDescriptions.Length;
+                int descriptionToUse = (UnityEngine.Random.Range(0, possibleDescriptions.Length - 1) + buttonIndex) % possibleDescriptions.Length;
 
-                m_selectedModeDescription.text = possibleDescriptions[descriptionToUse].GetLocalizedString();
+                m_selectedModeDescription.text = possibleDescriptions[descriptionToUse].ToLocalized();
             }
 
             UpdateSelectedPresetName();
@@ -519,7 +519,7 @@ public class NewGameUI : MonoBehaviour
 
     public void OnMapDropdownValueChanged(int mapIndex, string _)
     {
-        var allMaps = AllMaps;
+        var allMaps = UnlockedMaps;
 
         // Indexes AllMaps, but the dropdown lists only unlocked maps (see SetPreset). The two
         // indices agree only while every map before the chosen one is unlocked.
@@ -548,7 +548,7 @@ public class NewGameUI : MonoBehaviour
 
         LevelDefinition mapToUse = GetCurrentMap();
 
-        var newGameSettings = GameSetup.GetNewGameSettings(ReInput.players.GetPlayer(0));
+        var newGameSettings = FlowManager.instance;
         // Overrides are built only in custom mode. Otherwise null is passed, so no overrides are
         // applied.
         var settingsOverride = presetButtonSelection.IsCustom && GetCustomModePreset() ? GetCustomModePreset().ConvertToGameSettingsSaveInfo() : null;
@@ -575,85 +575,27 @@ public class NewGameUI : MonoBehaviour
 
     public void StartNewGameWithSelectedSettings(List<SaveState.GameModeSettingSaveInfo> settingsOverride, int presetId, LevelDefinition mapToUse, bool isPresetModified)
     {
-        var gameStateMgr = GameStateManager.Instance;
+        var gameStateMgr = FlowManager.instance;
 
         // Alien life is special, its not technically a "changed preset", but a global override
         bool hasNoPresetAndIsNotAlienLife = !mapToUse.IsAlienLife;
         
         // 1. Place any overides the player chose into the save
-        if (settingsOverride != null && settingsOverride.Count > 0 && hasNoPresetAndIsNotAlienLife)
-        {
-            gameStateMgr.GetSaveState().gameModeOverride = settingsOverride;
+        var gameModeOverrides = settingsOverride != null && settingsOverride.Count > 0 && hasNoPresetAndIsNotAlienLife ? settingsOverride : new List<SaveState.GameModeSettingSaveInfo>();
 
-            if (gameStateMgr.GetSaveState().gameSettings != null)
-            {
-                // WorldBounds needs special handling. Its toggle and saved entry are read before
-                // the overrides are applied.
-                if (gameStateMgr.GetSaveState().gameSettings.FindItem("WorldBounds") != null)
-                {
-                    var worldBounds = gameStateMgr.GetSaveState().gameSettings.GetItem<GameModeToggle>("WorldBounds");
-                    var worldBoundsSave = gameStateMgr.GetSaveState().gameModeOverride.Find((element) => { return element.definitionName == "WorldBounds"; });
-
-                    gameStateMgr.GetSaveState().gameSettings.ApplySettingsFromDefinitionString(settingsOverride);
-
-                    if (worldBounds != null && worldBoundsSave != null)
-                    {
-                        // With a single override, WorldBounds is forced to 1, appended to the
-                        // override list again and marked as overridden on the live toggle.
-                        if (settingsOverride.Count > 1)
-                        {
-                            // More than one setting was passed, leave as passed
-                        }
-                        else
-                        {
-                            // Meaning we have a single custom override made by player, and need to add it to the current mode as is
-                            worldBoundsSave.intValue = 1;
-                            gameStateMgr.GetSaveState().gameModeOverride.Add(worldBoundsSave);
-
-                            worldBounds.value = worldBoundsSave.intValue;
-                            worldBounds.isOverriden = true;
-                        }
-                    }
-                }
-                else
-                {
-                    gameStateMgr.GetSaveState().gameSettings.ApplySettingsFromDefinitionString(settingsOverride);
-                }
-            }
-        }
-
-        var newGameSettings = GameSetup.GetNewGameSettings(ReInput.players.GetPlayer(0));
-        // Saves after the overrides are in place, so the save holds them before the level changes
-        // or resets.
-        GameUI._instance.SaveState();
+        gameStateMgr.SetNewGameCustomSettings(gameModeOverrides, presetId, isPresetModified);
 
         // 2. LEVEL OVERRIDE
-        if (mapToUse != null && gameStateMgr.GetLevelDefinition() != mapToUse)
+        if (mapToUse != null && gameStateMgr.curLevel != mapToUse)
         {
-            if (newGameSettings != null)
-            {
-                Debug.Log($"[NewGameUI] Selected new map: {mapToUse.name}");
+            Debug.Log($"[NewGameUI] Selected new map: {mapToUse.name}");
 
-                newGameSettings.SetLevelDefinition(mapToUse);
-            }
+            gameStateMgr.SetCurrentLevel(mapToUse);
         }
 
-        // A different map quickstarts a new level and closes the main menu. Keeping the same map
-        // erases that level's save data and requests a reset instead.
-        if (mapToUse != null && gameStateMgr.GetLevelDefinition() != mapToUse && newGameSettings != null)
-        {
-            newGameSettings.QuickstartEdison(); 
+        FlowManager.StartNewGame();
 
-            MainMenuUI._instance.Close();
-        }
-        else
-        {
-            // Make sure input is reenabled, process pending load events for current level
-            ReInput.players.GetPlayer(0).isPlaying = true;
-
-            GameStateManager.Instance.EraseCurrentLevelSavedata_Full();
-            SaveStateManager._instance.RequestLevelReset(0f, 0.2f, 0);
-        }
+        MainMenuUI.instance.Close();
     }
 
     public bool IsPresetModified()
@@ -671,7 +613,7 @@ public class NewGameUI : MonoBehaviour
 
             // Custom mode counts as modified only when GameStarDensity is not at the default
             // index.
-            return resultPreset != null && resultPreset.GameStarDensity != GameDifficulty.DefaultIndex;
+            return resultPreset != null && resultPreset.Settings.Count != 0;
         }
     }
 
@@ -682,18 +624,15 @@ public class NewGameUI : MonoBehaviour
             // Throws if no tab has this setting's category.
             var gameSettingsUIContent = _uiTabs.First(e=>e.Content.Category == settingProperties.Category).Content;
             
-            var customSetting = Instantiate(settingProperties.Definition.GetUIPrefab(), gameSettingsUIContent.m_content);
-            var customGameModeSettings = customSetting.GetComponent<GameSettingsUIItem>();
-
-            customGameModeSettings.Init(this, settingProperties, gameSettingsUIContent.m_content, gameSettingsUIContent);
+            var customGameModeSettings = gameSettingsUIContent.AddItem(settingProperties);
 
             // Assign to custom mode preset
             var customModePreset = _uiPresetButtons.ElementAt(_uiPresetButtons.Count - 1);
-            settingProperties.Link.Set(customModePreset.Preset, settingProperties.DefaultValue);
+            customModePreset.Preset.SetValue(settingProperties, settingProperties.DefaultValue);
 
-            switch (settingProperties.Definition.name)
+            switch (settingProperties.Setting)
             {
-                case nameof(GameDifficulty.LockScanner): _techAllAccess = customGameModeSettings; break;
+                case EGameModeSettingType.General_NoScanRequirements: _techAllAccess = customGameModeSettings; break;
             }
         }
     }
@@ -706,6 +645,8 @@ public class NewGameUI : MonoBehaviour
         // Includes inactive children, because the settings screen's navigator may be hidden.
         var tabNavigationGameObject = m_screenSettings.GetComponentInChildren<EnableMaterialForScreen>(true).gameObject;
         int nextSelectableTab = GetSelectedTabIndex();
+        // With no tab selected the walk ends on the last tab, so every tab is tried once
+        int lastSelectableTab = nextSelectableTab < 0 ? _uiTabs.Count - 1 : nextSelectableTab;
         bool nextSelectableTabActive = false;
 
         do
@@ -715,7 +656,7 @@ public class NewGameUI : MonoBehaviour
             nextSelectableTab = (nextSelectableTab + direction + _uiTabs.Count) % _uiTabs.Count; // Ensures positive modulus
             nextSelectableTabActive = tabNavigationGameObject.GetComponent<EnableMaterialForScreen>().enableObjects[nextSelectableTab] == true;
 
-        } while (nextSelectableTab != GetSelectedTabIndex() && nextSelectableTabActive == false);
+        } while (nextSelectableTab != lastSelectableTab && nextSelectableTabActive == false);
 
         if (nextSelectableTabActive)
         {
@@ -753,7 +694,7 @@ public class NewGameUI : MonoBehaviour
     {
         _selectedUIItem = uiItem;
 
-        SetHelpText(_selectedUIItem.GameModeItem);
+        SetHelpText(_selectedUIItem.SettingsItem);
     }
 
     public void OnSettingsItemOverridden(GameSettingsUIItem uiItem)
@@ -770,44 +711,29 @@ public class NewGameUI : MonoBehaviour
 
     public void SetHelpText(GameModeItem item)
     {
-        m_helpTextIcon.gameObject.SetActive(item.Icon != null);
-        m_helpTextIcon.sprite = item.Icon;
-        m_helpTextLabel.text = item.Definition.GetDescription();
+        m_helpTextIcon.gameObject.SetActive(item.DisplayIcon != null);
+        m_helpTextIcon.sprite = item.DisplayIcon;
+        m_helpTextLabel.text = item.TooltipInfo.ToLocalized();
     }
 
     // custom mode settings
     public void OnClickResetAllSettings()
     {
-        SettingsPopup settingsUI = GameplayUI._instance.SettingsUI.GetComponent<SettingsPopup>();
-
-        // Replaces any earlier confirm callback on the shared settings popup.
-        settingsUI.onConfirmPopup = (_) => { ResetAllSettingsToDefault(); };
-
-        settingsUI.ConfirmationOverlayYesNo(RESET_POPUP_TEXT, RESET_POPUP_CONFIRM);
+        // Replaces any earlier confirm callback on the shared popup.
+        GameplayUI.OpenPopupYesNo(RESET_POPUP_CONFIRM, RESET_POPUP_TEXT, RESET_POPUP_CONFIRM, (confirm) => { if (confirm) ResetAllSettingsToDefault(); }, false);
     }
 
     public void ResetAllSettingsToDefault()
     {
-        GameSettings gameSettings = SaveStateManager._instance.gameSettings;
-        GameSettingsIndex defaultGameSettings = DataLists._instance.gameSettingsIndex;
-
-        GameSettingsSaveData saveData = new GameSettingsSaveData();
-
-        saveData.UpdateData(defaultGameSettings);
-
-        // Resets the live game settings to the index defaults, then copies those values into the
-        // custom preset's cached fields.
-        gameSettings.CloneFrom(saveData);
-
         // Set them in custom mode preset
         var customPreset = _uiPresetButtons.ElementAt(_uiPresetButtons.Count - 1).Preset;
 
-        customPreset.CachedStarterAsteroids = gameSettings.StarterAsteroids;
-        customPreset.CachedWorldBounds      = gameSettings.WorldBounds;
+        customPreset.Settings.Clear();
 
-        customPreset.CachedAllTech          = gameSettings.AllTech;
-        customPreset.CachedLockScanner      = gameSettings.LockScanner;
-        customPreset.CachedScanDetailAll    = gameSettings.ScanDetailAll;
+        foreach (var entry in _uiTabs)
+        {
+            entry.Content.ResetAllSettingsToDefault();
+        }
     }
 
     public void OnClickBackToEntryScreen()
@@ -822,7 +748,7 @@ public class NewGameUI : MonoBehaviour
 
         // Enables the override UI only when IsPresetModified holds. The count label starts at 0
         // until the loop below finishes.
-        m_helpTextTitle.text = LocalizedAssetLoader.RequestStringLoadSynchronous("Ui texts", "NG_SETTINGS_TITLE_PRESET");
+        m_helpTextTitle.text = "NG_SETTINGS_TITLE_PRESET".ToLocalized();
         m_customModeActiveOverrides.gameObject.SetActive(isInModifiedPreset);
         m_activePresetHelpText.gameObject.SetActive(isInModifiedPreset);
         m_resetAllButton.gameObject.SetActive(isInModifiedPreset);
@@ -855,8 +781,8 @@ public class NewGameUI : MonoBehaviour
                     // Each override is pushed into its matching settings item by selecting the
                     // value and then simulating a click. First throws if no item has that
                     // ConfigurationName.
-                    GameObject.FindObjectsByType<GameSettingsUIItem>(FindObjectsSortMode.None).First(elt => { return Equals(elt.ConfigurationName, item.Definition.name); }).SelectOption(saveInfo.intValue);
-                    GameObject.FindObjectsByType<GameSettingsUIItem>(FindObjectsSortMode.None).First(elt => { return Equals(elt.ConfigurationName, item.Definition.name); }).OnPlayerClick();
+                    GameObject.FindObjectsByType<GameSettingsUIItem>(FindObjectsSortMode.None).First(elt => { return Equals(elt.SettingsItem.name, item.name); }).SelectOption(saveInfo.value);
+                    GameObject.FindObjectsByType<GameSettingsUIItem>(FindObjectsSortMode.None).First(elt => { return Equals(elt.SettingsItem.name, item.name); }).OnPlayerClick();
 
                     checkOverrideCount++;
                 }
@@ -892,11 +818,11 @@ public class NewGameUI : MonoBehaviour
                 {
                     if (mapDef.IsUnlocked)
                     {
-                        mapList.Add(mapDef.DisplayName.GetLocalizedString());
+                        mapList.Add(mapDef.DisplayName.ToLocalized());
                     }
                 }
 
-                m_mapDropdown.ReplaceOptions(mapList);
+                m_mapDropdown.InitList(mapList, "Map");
 
                 int mapIndexToSet = 0;
 
@@ -906,14 +832,14 @@ public class NewGameUI : MonoBehaviour
                     {
                         // Matches the starting map by localized name. If none matches, the first
                         // unlocked map is selected.
-                        if (mapList[i] == preset.StartingMap.DisplayName.GetLocalizedString())
+                        if (mapList[i] == preset.Map.DisplayName.ToLocalized())
                         {
                             mapIndexToSet = i;
                             break;
                         }
                     }
 
-                    m_mapDropdown.SelectButtonAtIndex(mapIndexToSet);
+                    m_mapDropdown.SelectedOption = mapIndexToSet;
                 }
             }
         }
@@ -922,15 +848,15 @@ public class NewGameUI : MonoBehaviour
         {
             foreach (var entry in _uiTabs)
             {
-                foreach (var item in entry.Content.m_items)
+                foreach (var item in entry.Content.UIItems)
                 {
-                    switch(item.ConfigurationName)
+                    switch(item.SettingsItem.name)
                     {
                         // Except tech and achievements
-                        case nameof(GameDifficulty.LockScanner): break;
+                        case nameof(EGameModeSettingType.General_NoScanRequirements): break;
                         
                         default:
-                            item.SelectOption(item.GameModeItem.Link.Get(item.GameModeItem.RelevantPreset));
+                            item.SelectOption(customModePreset.Preset.GetValue(item.SettingsItem));
                             break;
                     }
                 }
@@ -946,7 +872,7 @@ public class NewGameUI : MonoBehaviour
         bool isAlienLifeActive = isInStandardPreset && _selectedPresetButton == 2;
 
         m_activeOptionsLabel.gameObject.SetActive(isAlienLifeActive);
-        m_selectedPresetName.text = SelectedPreset.DisplayName.GetLocalizedString();
+        m_selectedPresetName.text = SelectedPreset.DisplayName.ToLocalized();
 
         if(isAlienLifeActive)
         {
@@ -967,7 +893,7 @@ public class NewGameUI : MonoBehaviour
                 var defInt = item.DefaultValue;
 
                 // Only values that differ from the item default are counted.
-                if (saveInfo.intValue != defInt)
+                if (saveInfo.value != defInt)
                 {
                     count++;
                 }
@@ -982,7 +908,7 @@ public class NewGameUI : MonoBehaviour
         _selectedMap = overrideMap;
 
         // Set map dropdown selection
-        m_mapDropdown.SelectButtonAtIndex(AllMaps.IndexOf(overrideMap));
+        m_mapDropdown.SelectedOption = UnlockedMaps.IndexOf(overrideMap);
 
         // Update main menu save state so that save points are created with the selected map.
         _mainMenuUI.SetSelectedLevelDefinition(_selectedMap);
@@ -992,7 +918,7 @@ public class NewGameUI : MonoBehaviour
 
     public void UpdateSelectedSettingsMapPreview()
     {
-        m_selectedMapName.text = _selectedMap.DisplayName.GetLocalizedString();
+        m_selectedMapName.text = _selectedMap.DisplayName.ToLocalized();
         m_selectedMapImage.sprite = _selectedMap.MapImageSettingsScreen;
     }
 
@@ -1030,7 +956,7 @@ public class NewGameUI : MonoBehaviour
     /// </summary>
     public LevelDefinition GetCurrentMap() => IsInCustomMode
                                                 ? GetCustomModeMap()
-                                                : SelectedPreset.StartingMap;
+                                                : SelectedPreset.Map;
 }
 
 #pragma warning restore CS0618 // Type or member is obsolete

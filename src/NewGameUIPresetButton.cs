@@ -18,7 +18,7 @@ public class NewGameUIPresetButton : MonoBehaviour
 
     public bool _isSelected;
     public bool _isHighlighted;
-    public bool IsCustom => _preset == null;
+    public bool IsCustom => _isCustom;
 
     public GameModePreset Preset
     {
@@ -27,6 +27,7 @@ public class NewGameUIPresetButton : MonoBehaviour
     }
 
     public GameModePreset _preset;
+    public bool _isCustom;
     /// <summary>
     /// Private field behind the OnSelect event. SelectPreset invokes it without a null check, so a
     /// handler must be subscribed before the card is clicked.
@@ -57,7 +58,9 @@ public class NewGameUIPresetButton : MonoBehaviour
 
     public void Init(GameModePreset preset)
     {
-        _preset = preset;
+        // The custom card is created with a null preset and keeps its own preset for the custom settings
+        _isCustom = preset == null;
+        _preset = preset ?? GameModePreset.CreateCustomPreset();
 
         // If custom mode, use the default card art since the custom preset could have any starting map
         if (IsCustom)
@@ -105,21 +108,19 @@ public class NewGameUIPresetButton : MonoBehaviour
 		bool wasHighlighted = IsHighlighted;
 		IsHighlighted = true;
 
-		SoundManager.Instance.PlayEventOneShot(SoundManager.Instance.buttonSelectEvent);
+		AudioManager.TryPlayOneShot(AudioDefines.instance.newGame_presetSelect);
 
 		IsHighlighted = wasHighlighted;
 	}
 
     public void RefreshLocalization()
     {
-        // Reads _preset with no null check, so it throws for the custom card, whose preset is
-        // null. Init calls it, so Init on the custom card throws too.
-        nameLabel.text = _isSelected ? $"{_preset.DisplayName.GetLocalizedString()} (Selected)" : _preset.DisplayName.GetLocalizedString();
+        nameLabel.text = _isSelected ? $"{_preset.DisplayName.ToLocalized()} (Selected)" : _preset.DisplayName.ToLocalized();
     }
 
     public void OnPlayerMouseEnter()
     {
-        SoundManager.Instance.PlayEventOneShot(SoundManager.Instance.buttonOverEvent);
+        AudioManager.TryPlayOneShot(AudioDefines.instance.ui_buttonHover);
         
         IsHighlighted = true;
     }

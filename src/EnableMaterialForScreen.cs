@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class EnableMaterialForScreen : MonoBehaviour
+{
+	public bool[] enableObjects;
+}

@@ -1,0 +1,7 @@
+public enum GameDifficultyCategory
+{
+	General,
+	World,
+	Player,
+	Machines
+}

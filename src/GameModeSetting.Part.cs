@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using static SaveState;
+
+public partial class GameModeSetting
+{
+	public static GameModeSetting _instance;
+
+	public static GameModeSetting instance
+	{
+		get
+		{
+			if (_instance == null)
+			{
+				_instance = Resources.Load<GameModeSetting>("Game Mode Settings");
+				_instance?.LinkReferences();
+			}
+			return _instance;
+		}
+	}
+
+	public GameModeItem FindItem(string itemName)
+	{
+		return Settings.Find(item => item.name == itemName);
+	}
+
+	public GameInstanceSettings CreateInstanceSettings(GameModePreset preset, List<GameModeSettingSaveInfo> overrides)
+	{
+		var instanceSettings = new GameInstanceSettings
+		{
+			Values = new SettingsRuntimeValue[Enum.GetValues(typeof(EGameModeSettingType)).Cast<int>().Max() + 1],
+			machineSettingsLookup = new Dictionary<int, Dictionary<EGameModeFieldName, EGameModeSettingType>>()
+		};
+
+		foreach (var item in Settings)
+		{
+			float value = preset != null ? preset.GetValue(item) : item.DefaultValue;
+			var saved = overrides?.Find(entry => entry.definitionName == item.name);
+
+			if (saved != null)
+				value = saved.value;
+
+			instanceSettings.Values[(int)item.Setting] = item.ToRuntimeValue(value);
+
+			if (item.MachineInfo != null && item.DefaultValueFieldName != EGameModeFieldName.Empty)
+			{
+				if (!instanceSettings.machineSettingsLookup.TryGetValue(item.MachineInfo.UniqueId, out var fields))
+					instanceSettings.machineSettingsLookup[item.MachineInfo.UniqueId] = fields = new Dictionary<EGameModeFieldName, EGameModeSettingType>();
+
+				fields[item.DefaultValueFieldName] = item.Setting;
+			}
+		}
+
+		return instanceSettings;
+	}
+
+	private void LinkReferences()
+	{
+		foreach (var preset in Presets)
+		{
+			if (preset.Map != null)
+				preset.Map = MapsToSelectFrom.Find(map => map.name == preset.Map.name);
+		}
+	}
+}

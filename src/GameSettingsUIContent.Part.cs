@@ -1,0 +1,4 @@
+public partial class GameSettingsUIContent
+{
+    public string Category;
+}

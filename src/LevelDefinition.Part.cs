@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+public partial class LevelDefinition
+{
+	public static List<LevelDefinition> GetAllLevelDefinitions()
+	{
+		return GameModeSetting.instance.MapsToSelectFrom;
+	}
+}
