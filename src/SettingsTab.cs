@@ -15,7 +15,7 @@ public class SettingsTab : MonoBehaviour
     #region INSPECTOR FIELDS
     [Header("Data")]
     [SerializeField] public string tabTitle;
-    [ReadOnly] public SettingsMenu.GameSetting[] options;
+    [ReadOnly] public GameSettingUI[] options;
 
     [Header("UI Elems")]
     [SerializeField] public CanvasGroup _mainCG;
@@ -52,7 +52,7 @@ public class SettingsTab : MonoBehaviour
     /// Throws if options is empty or _optionSelected is outside the array; nothing here clamps the
     /// index.
     /// </summary>
-    public SettingsOptions optionSelected { get { return options[_optionSelected].option; } }
+    public SettingsOptions optionSelected { get { return options[_optionSelected].setting; } }
     #endregion
 
     #region PUBLIC INTERFACE
@@ -75,7 +75,7 @@ public class SettingsTab : MonoBehaviour
     /// Content height grows linearly with the row count, e.g. 8 rows at height 40 and padding 10
     /// give 400.
     /// </summary>
-    public void RefreshLayout(SettingsMenu.GameSetting[] settings)
+    public void RefreshLayout(GameSettingUI[] settings)
     {
         options = settings;
         RefreshText();
@@ -152,7 +152,7 @@ public class SettingsTab : MonoBehaviour
                 _contentXfm.position.z
             );
         }
-        else if (-selectedItemPos - checkPos < relativeTop)
+        else if (-selectedItemPos - checkPos < -relativeTop)
         {
             //  Scroll Up: We've gone out of Bounds Above.
             var newPos = _contentXfm.anchoredPosition.y -
@@ -171,18 +171,17 @@ public class SettingsTab : MonoBehaviour
     /// </summary>
     public void ForceLayoutUpdateFromScrollbar()
     {
-        // For 5 options the step is 0.8, so a value of 0.5 gives (int)(0.625 + 0.49) = 1.
-        float deltaOptionNorm = (numOptions - 1f) / numOptions;
-        int index = (int)(scrollbar.value / deltaOptionNorm + 0.49f);
+        // Inverse of SetSelectedCarat: for 5 options a value of 0.5 gives (1 - 0.5) * 4 = row 2.
+        int index = Mathf.RoundToInt((1f - scrollbar.value) * (numOptions - 1f));
         // The index is not clamped, so this can select a row outside the options array.
         _optionSelected = index;
 
         for (int i = 0; i < options.Length; i++)
         {
             if (index == i) 
-                options[i].ToggleHoverState(true);
+                options[i].SetSelected(true);
             else
-                options[i].ToggleHoverState(false);
+                options[i].SetSelected(false);
         }
     }
 
