@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Toggled headlamp that also eases its object's local rotation back toward identity every frame.
 /// </summary>
-public class Headlamp : MonoBehaviour
+public partial class Headlamp : MonoBehaviour
 {
     [SerializeField]
     public GameObject mainObj;
@@ -46,16 +46,15 @@ public class Headlamp : MonoBehaviour
 
     public void TurnOff()
     {
-        // Turning off needs the FMODAudioSource on this object; without it this line throws before
-        // the state changes.
-        gameObject.GetComponent<FMODAudioSource>().pslParams._params.Stop();
+        // Turning off stops the lamp's own FMODAudioSource before the state changes.
+        toggleSoundParams.Stop();
         _isOn = false;
         mainObj.SetActive(false);
     }
 
     public void TurnOn()
     {
-        gameObject.GetComponent<FMODAudioSource>().Play();
+        toggleSoundParams.Play();
         _isOn = true;
         mainObj.SetActive(true);
     }

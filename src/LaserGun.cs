@@ -514,7 +514,7 @@ public class LaserGunTool : LaserToolBase
                 if (_raycastHit.collider.GetComponent<DigTarget>() != null) {
                     var targetDig = _raycastHit.collider.GetComponent<DigTarget>();
 
-                    Vector3Int[] surroundingBlocks = Dig.inst.GetNearbyCoords(targetDig.coords, 3);
+                    Vector3Int[] surroundingBlocks = World.ins.GetNearbyCoords(targetDig.coords, 3);
                     foreach (Vector3Int wc in surroundingBlocks) {
                         if (DidHitWater(position, wc)) {
                             break;

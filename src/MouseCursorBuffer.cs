@@ -716,7 +716,7 @@ public class MouseCursorBuffer
 		if (GameContext.instance != null)
 		{
 			if (GameContext.instance.confirmDangerActive != null || GameContext.instance.activityLevel >= GameContext.ActivityLevel.EarlyGUI ||
-			    PauseMenu.paused || MachineGUIManager.instance.metaContext == null || !MachineGUIManager.instance.metaContext.connected)
+			    MenuSystem.openMenus.Contains(MenuType.Pause) || MachineGUIManager.instance.metaContext == null || !MachineGUIManager.instance.metaContext.connected)
 			{
 				TryCancel();
 			}

@@ -31,7 +31,7 @@ public class Pickaxe : Equipment
     {
         if (effectsXfm != null) {
             // Runs unless the pause menu is open on the server.
-            if (PauseMenu.isOn == false || InitialNetworking.is_server == false) {
+            if (MenuSystem.openMenus.Contains(MenuType.Pause) == false || Mirror.NetworkServer.active == false) {
                 var forward = Camera.main.transform.forward;
                 var stuff = forward.z*5 + rubble.main.startRotationXMultiplier;
                 // Keeps the accumulated rubble rotation multiplier from growing without bound by
@@ -67,7 +67,7 @@ public class Pickaxe : Equipment
             return;
         }
 
-        if(impactSoundParams != null){
+        if(!impactSoundParams.eventReference.IsNull){
             impactSoundParams.Play();
         }
 
@@ -75,11 +75,11 @@ public class Pickaxe : Equipment
         decal1.SetActive(false);
         decal2.SetActive(false);
 
-        var levelD = Dig.GetLevelData(item.transform.position);
+        var levelD = World.GetLevelData(item.transform.position);
         if (levelD != null) {
             // Converts the item's world position to a dig cell; the cell coordinates are passed on
             // as the rubble position.
-            var vcPos = new Vector3Int(Dig.WorldToCell(item.transform.position).x, Dig.WorldToCell(item.transform.position).y, Dig.WorldToCell(item.transform.position).z);
+            var vcPos = new Vector3Int(World.WorldToCell(item.transform.position).x, World.WorldToCell(item.transform.position).y, World.WorldToCell(item.transform.position).z);
             
 
             ShowRubbleSpawn(vcPos);

@@ -31,7 +31,7 @@ public partial class StrikeColumn
 		// Distance is measured on the horizontal plane only: the column's x/z against the landmass
 		// midpoint's x/y, so height never affects weight.
 		Vector2 bv = new Vector2(topmostCoord.x,topmostCoord.z);
-		Vector2 tv = new Vector2(World.main.voxelLandmassStaticMid.x,World.main.voxelLandmassStaticMid.y);
+		Vector2 tv = new Vector2(World.ins.voxelLandmassStaticMid.x,World.ins.voxelLandmassStaticMid.y);
 	
 		// Rounded up to whole voxels, e.g. a 12.2 distance becomes 13 before weighting.
 		_strikeDistance = Mathf.CeilToInt(Vector2.Distance(bv,tv));

@@ -7,5 +7,7 @@ namespace FMODUnity
     public struct EventReference
     {
         public string Path;
+
+        public bool IsNull => string.IsNullOrEmpty(Path);
     }
 }

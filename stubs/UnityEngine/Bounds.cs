@@ -25,6 +25,13 @@ namespace UnityEngine
 
         public Vector3 max => center + extents;
 
+        public bool Contains(Vector3 point)
+        {
+            Vector3 aMin = min;
+            Vector3 aMax = max;
+            return point.x >= aMin.x && point.x <= aMax.x && point.y >= aMin.y && point.y <= aMax.y && point.z >= aMin.z && point.z <= aMax.z;
+        }
+
         public bool Intersects(Bounds bounds)
         {
             Vector3 aMin = min;

@@ -37,7 +37,7 @@ namespace UnityEngine
 
         public struct MinMaxCurve
         {
-            readonly float constant;
+            public float constant { get; }
 
             public MinMaxCurve(float constant)
             {
@@ -49,7 +49,7 @@ namespace UnityEngine
 
         public struct MinMaxGradient
         {
-            readonly Color color;
+            public Color color { get; }
 
             public MinMaxGradient(Color color)
             {

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public partial class Headlamp
+{
+    [SerializeField]
+    public FMODAudioSource toggleSoundParams;
+}

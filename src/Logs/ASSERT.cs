@@ -1,0 +1,6 @@
+namespace Logs
+{
+    public static class ASSERT
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class NamedSprite
+{
+    public string itemName;
+    public Sprite sprite;
+}

@@ -1,0 +1,7 @@
+public class ScannerInfo : EquippableResourceInfo
+{
+    public float maxDistance;
+    public ScannableData scanned;
+    public ScannableData unscanned;
+    public ScannableData nothing;
+}

@@ -1,0 +1,6 @@
+namespace Settings
+{
+    public sealed class DarkModeToggleSetting
+    {
+    }
+}

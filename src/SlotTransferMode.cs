@@ -1,0 +1,9 @@
+public enum SlotTransferMode
+{
+    WholeStack,
+    HalfStack,
+    Single,
+    SetFromRecipe,
+    ConsumeFromMachine,
+    CancelTransfer
+}
