@@ -36,7 +36,7 @@ public class QuestUI : MonoBehaviour
 	{
 		get {
 			// A stored TaskSize of 0 shows 4 tasks; any other value shows 8.
-			if (SettingsManager.instance.GetSetting(DataPersistenceManager.GAME_SETTINGS_STRING, "TaskSize") == 0) return 4;
+			if (PlayerPrefsUtils.SafeGetInt("TaskSize") == 0) return 4;
 
 			return 8;
 		}
@@ -45,7 +45,7 @@ public class QuestUI : MonoBehaviour
 	public List<QuestData> CurrentQuests
 	{
 		get {
-			return Player.Instance.GetComponent<PlayerQuestSystem>().activeQuests;
+			return Player.instance.GetComponent<PlayerQuestSystem>().activeQuests;
 		}
 	}
 
@@ -67,8 +67,8 @@ public class QuestUI : MonoBehaviour
 
 		// When there are no quests, every task row is hidden and the quest system is looked up
 		// again.
-		if (questSystem == null || questSystem.activeQuests == null || questSystem.activeQuests.Count == 0 || Player.Instance.HasQuests() == false) {
-			questSystem = Player.Instance.GetComponent<PlayerQuestSystem>();
+		if (questSystem == null || questSystem.activeQuests == null || questSystem.activeQuests.Count == 0 || Player.instance.GetComponent<PlayerQuestSystem>().HasQuests() == false) {
+			questSystem = Player.instance.GetComponent<PlayerQuestSystem>();
 
 			// clear all back to none visible
 			for (var i = 0; i < tasks.Count; i++) {
