@@ -203,7 +203,6 @@ public abstract class MachineDefinition<TInstance, TDefinition> : BuilderInfo, I
         commonInfo.isOn = true;
         ref PowerInfo powerInfo = ref inst.GetPowerInfoRef(ref inst);
         powerInfo.requiresPower = runtimePowerSettings.isPowered;
-        powerInfo.powerConsumption = runtimePowerSettings.GetPowerConsumption();
         inst.myDef = ThisDef();
         InitInstance(ref inst);
         if (inst.myDef == null)

@@ -7,7 +7,6 @@ public struct PowerInfo
 
     public bool requiresPower;
     public bool hasValidPower;
-    public int powerConsumption;
     public float kinePowerDelta;
     public MachineInstanceStatus machineInstanceStat;
 }
