@@ -34,4 +34,29 @@ public class AudioTests
         Assert.Contains("_mainMenu_ClickOption", defines.GetAllAudioClipFieldNames());
         Assert.Contains("_ui_dropdownClose", defines.GetAllAudioClipFieldNames());
     }
+
+    [Fact]
+    public void AudioManagerMapsEveryClipByItsWholeNameAndPushesThePaladinParameterOnChange()
+    {
+        var go = new GameObject("Audio");
+        go.SetActive(false);
+        var audio = go.AddComponent<AudioManager>();
+        audio._audioDefines = AudioDefines.instance;
+        go.SetActive(true);
+
+        Assert.Same(AudioDefines.instance.mainMenu_ClickOption, audio.GetAudioClip("mainMenu_ClickOption"));
+        Assert.Same(AudioDefines.instance.mainMenu_GoBack, audio.GetAudioClip("mainMenu_GoBack"));
+        Assert.Null(audio.GetAudioClip("newGame_PresetSelect"));
+
+        AudioManager.SetGlobalAudioParameter("Intensity", 0.5f);
+        RuntimeManager.StudioSystem.getParameterByName("Intensity", out float intensity);
+        Assert.Equal(0.5f, intensity);
+
+        TechData.SaveData.didMeetPaladin = true;
+        Engine.Frame(0.02f);
+        RuntimeManager.StudioSystem.getParameterByName(AudioManager.PARAM_RESCUED_PALADIN, out float rescued);
+        Assert.Equal(0f, rescued);
+        TechData.SaveData.didMeetPaladin = false;
+        Object.DestroyImmediate(go);
+    }
 }
