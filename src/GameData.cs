@@ -26,6 +26,7 @@ public class GameData : ScriptableObject
 	public GameDataGroup<KeyItemData> keyItems = new GameDataGroup<KeyItemData>();
 	public GameDataGroup<DatabankEntryData> databankEntries = new GameDataGroup<DatabankEntryData>();
 	public GameDataGroup<NarrativeEntryData> narrativeEntries = new GameDataGroup<NarrativeEntryData>();
+	public GameDataGroup<QuestData> quests = new GameDataGroup<QuestData>();
 
 	private Dictionary<int, ResourceInfo> _resourcesById;
 

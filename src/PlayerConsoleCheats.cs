@@ -120,7 +120,7 @@ public partial class PlayerConsoleCheats
     [RegisterCommand("scanall|st", Help = "Gives all scans for all available Unlocks")]
     public static void GiveTechScans(CommandArg[] a)
     {
-        Inventory.Instance.AddScans(GameData.instance.unlocks.AllContainedSOs.Where(t => t.showInTechTree).ToList(), 1);
+        ProgressionManager.Instance.AddScans(GameData.instance.unlocks.AllContainedSOs.Where(t => t.showInTechTree).ToList(), 1);
         
         CloseTerminal();
     }
@@ -437,17 +437,17 @@ public partial class PlayerConsoleCheats
             return;
         }
 
-        bool currentStatus = KeyItemManager.Instance.IsKeyItemActivated(item);
+        bool currentStatus = ProgressionManager.Instance.IsKeyItemActivated(item);
         // With a single argument the state is toggled. A second argument sets it explicitly.
         bool targetStatus = (args.Length == 1) ? !currentStatus : args[1].Bool;
 
         if (targetStatus)
         {
-            KeyItemManager.Instance.MarkItemAsActivated(item, true);
+            ProgressionManager.Instance.MarkItemAsActivated(item, true);
         }
         else
         {
-            KeyItemManager.Instance.MarkItemAsActivated(item, false);
+            ProgressionManager.Instance.MarkItemAsActivated(item, false);
         }
 
         // For example, loc key "KI_Key" with index 3 is logged as "KI_Key_3".
@@ -1233,21 +1233,21 @@ public partial class PlayerConsoleCheats
     [RegisterCommand("quests_active|qa", Help = "Show all active quests")]
     public static void QuestsActive(CommandArg[] a)
     {
-        LogQuestListInSet("Active Quests", QuestManager.Instance.Data.ActiveQuests);
+        LogQuestListInSet("Active Quests", PlayerQuestSystem.Instance.Data.ActiveQuests);
         
         CloseTerminal();
     }
     [RegisterCommand("quests_complete|qc", Help = "Show all completed quests")]
     public static void QuestsCompleted(CommandArg[] a)
     {
-        LogQuestListInSet("Completed Quests", QuestManager.Instance.Data.CompletedQuests);
+        LogQuestListInSet("Completed Quests", PlayerQuestSystem.Instance.Data.CompletedQuests);
         
         CloseTerminal();
     }
 
     public static void LogQuestListInSet(string listHeader, HashSet<int> questChecks)
     {
-        var questDict = QuestManager.Instance.QuestDictionary;
+        var questDict = PlayerQuestSystem.Instance.QuestDictionary;
 
         var questsFailed = questChecks.ToList();
 
@@ -1285,7 +1285,7 @@ public partial class PlayerConsoleCheats
                 questsFailed.RemoveAt(i);
             }
         }
-        if (naughtyIndex >= 25)
+        if (questsFailed.Count > 0)
         {
             Terminal.Log("...And a little lost...");
         }
@@ -1300,9 +1300,9 @@ public partial class PlayerConsoleCheats
             amount = args[0].Int;
         }
 
-        QuestManager.Instance.Data.PulsesScanned += amount;
+        PlayerQuestSystem.Instance.Data.PulsesScanned += amount;
         
-        Terminal.Log("Pulse scans: " + QuestManager.Instance.Data.PulsesScanned + " / 16");
+        Terminal.Log("Pulse scans: " + PlayerQuestSystem.Instance.Data.PulsesScanned + " / 16");
 
         CloseTerminal();
     }
@@ -1324,9 +1324,9 @@ public partial class PlayerConsoleCheats
         }
 
         // Bays are numbered 1 to 4 but stored at indexes 0 to 3, and 1 marks a bay as filled.
-        QuestManager.Instance.Data.CitadelPulseInterfacesWireBaysState[bay - 1] = 1;
+        PlayerQuestSystem.Instance.Data.CitadelPulseInterfacesWireBaysState[bay - 1] = 1;
         
-        Terminal.Log("Tapwire Bays: " + QuestManager.Instance.Data.CitadelPulseInterfacesWireBaysState.Count(t => t == 1) + " / 4");
+        Terminal.Log("Tapwire Bays: " + PlayerQuestSystem.Instance.Data.CitadelPulseInterfacesWireBaysState.Count(t => t == 1) + " / 4");
 
         CloseTerminal();
     }

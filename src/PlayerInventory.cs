@@ -5,7 +5,7 @@ public class PlayerInventory : InventoryWrapper
 {
     public void HardRefreshFromNetwork()
     {
-        InventoryUI.ins?.HardRefreshFromNetwork();
+        InventoryUI.instance?.HardRefreshFromNetwork();
     }
 
     /// <summary>
@@ -78,17 +78,17 @@ public class PlayerInventory : InventoryWrapper
 
     public override void OnAddedResource(int resId)
     {
-        InventoryUI.ins?.OnAddResource(inventory.Find(obj => obj.resID == resId));
+        InventoryUI.instance?.OnAddResource(inventory.Find(obj => obj.resID == resId));
     }
 
     public override void OnRemovedResource(int resId)
     {
-        InventoryUI.ins?.OnRemoveResource(resId);
+        InventoryUI.instance?.OnRemoveResource(resId);
         InventoryUIHotbarController.ins?.OnResourceRemoved(resId);
     }
 
     public override void RefreshUI()
     {
-        InventoryUI.ins?.OnUpdateUI();
+        InventoryUI.instance?.OnUpdateUI();
     }
 }

@@ -167,8 +167,10 @@ public class QuestUI : MonoBehaviour
 			}
 
 			if (tasks[i].curQuest == data) {
-				// Only the row's reference is cleared; the row itself stays active.
+				// The row's reference is cleared and the row hidden, so it stops reading the quest
+				// and is free for the next one.
 				tasks[i].curQuest = null;
+				tasks[i].gameObject.SetActive(false);
 				break;
 			}
 

@@ -7,6 +7,7 @@ public class ResourceInfo : UniqueIdScriptableObject
 	public static readonly ResourceInfo nullInfo = new ResourceInfo { UniqueId = -1, name = "None" };
 
 	public string displayName;
+	public Sprite icon;
 	public string logNameOverride;
 	public ResType type;
 	public int plantType;

@@ -272,12 +272,12 @@ public class TechTreeDependencyLine : MonoBehaviour
         {
             upArrowImg.color = arrowsUpAndDownIsUp ?
                                 _requiredTech.isHighlighted() ? Unlock.GetCategoryColor(_requiredTech.nodeUnlock.category) :
-                                UIColors.COLOR_OPENLORE_HIGHLIGHTED
+                                ColorLib.COLOR_OPENLORE_HIGHLIGHTED
                                 :
                                 _targetTech.isHighlighted() ? Unlock.GetCategoryColor(_targetTech.nodeUnlock.category) :
-                                    UIColors.COLOR_OPENLORE_HIGHLIGHTED;
+                                    ColorLib.COLOR_OPENLORE_HIGHLIGHTED;
             downArrowImg.color = _requiredTech.isHighlighted() ? Unlock.GetCategoryColor(_requiredTech.nodeUnlock.category) :
-                                UIColors.COLOR_OPENLORE_HIGHLIGHTED;
+                                ColorLib.COLOR_OPENLORE_HIGHLIGHTED;
         }
         
         if (lineIsHighlighted)
@@ -291,7 +291,7 @@ public class TechTreeDependencyLine : MonoBehaviour
                 // This picks out the right segment by the local x it was given at build time.
                 bool lr = Mathf.Approximately(line.transform.localPosition.x, lineParent.rect.size.x * 0.25f - 0.5f);
                 line.color = lr ? Unlock.GetCategoryColor(_targetTech.outputRecipe.unlock.category) : 
-                        UIColors.COLOR_OPENLORE_HIGHLIGHTED;
+                        ColorLib.COLOR_OPENLORE_HIGHLIGHTED;
             }
             
         }

@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 /// <summary>
 /// Passes pointer clicks on a child up to its group through OnMouseClick.
 /// </summary>
-public class UIControlGroupChild : MonoBehaviour, IPointerClickHandler, IEventSystemHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler
+public partial class UIControlGroupChild : MonoBehaviour, IPointerClickHandler, IEventSystemHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler
 {
 	public delegate void ChildEvent(UIControlGroupChild child);
 

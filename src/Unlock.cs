@@ -17,6 +17,7 @@ public class Unlock : UniqueIdScriptableObject
 	public bool showInTechTree;
 	public int unlockCost;
 	public ResourceInfo resourceType;
+	public Sprite unlockSprite;
 
 	public static string GetCategoryName(TechCategory category)
 	{

@@ -3,5 +3,13 @@ namespace UnityEngine.EventSystems
 {
     public class PointerEventData
     {
+        public enum InputButton
+        {
+            Left = 0,
+            Right = 1,
+            Middle = 2
+        }
+
+        public InputButton button { get; set; }
     }
 }

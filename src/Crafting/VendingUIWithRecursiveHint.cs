@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Crafting
+{
+	public class VendingUIWithRecursiveHint : MonoBehaviour
+	{
+		public static float adjustmentRatioToShowResource = 1f;
+	}
+}

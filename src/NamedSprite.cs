@@ -1,0 +1,8 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class NamedSprite
+{
+	public Sprite sprite;
+}

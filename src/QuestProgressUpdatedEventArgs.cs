@@ -1,0 +1,11 @@
+using System;
+
+public class QuestProgressUpdatedEventArgs : EventArgs
+{
+	public float CurrentProgress;
+
+	public QuestProgressUpdatedEventArgs(float currentProgress)
+	{
+		CurrentProgress = currentProgress;
+	}
+}

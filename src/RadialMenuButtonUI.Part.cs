@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public partial class RadialMenuButtonUI
+{
+	[SerializeField] public RectTransform div;
+}

@@ -1,0 +1,49 @@
+using UnityEngine;
+
+public class UIMenu : MonoBehaviour
+{
+	public bool isVisible;
+
+	public virtual void Start()
+	{
+		SetVisible(false);
+	}
+
+	public void Update()
+	{
+		if (!isVisible)
+			return;
+		ProcessInput();
+		SoftRefresh();
+	}
+
+	public virtual void OnOpen()
+	{
+		SetVisible(true);
+	}
+
+	public virtual void OnClose(bool closeCarouselUI = true)
+	{
+		SetVisible(false);
+	}
+
+	public virtual void SoftRefresh()
+	{
+	}
+
+	public virtual void ProcessInput()
+	{
+	}
+
+	public void SetVisible(bool visible)
+	{
+		isVisible = visible;
+		CanvasGroup group = GetComponent<CanvasGroup>();
+		if (group != null)
+		{
+			group.alpha = visible ? 1f : 0f;
+			group.interactable = visible;
+			group.blocksRaycasts = visible;
+		}
+	}
+}
