@@ -14,7 +14,7 @@ public partial class MouseInteraction
 	public float _toolTipLastX;
 	public string tooltipText;
 
-	public bool isInteractable = true;
+	public bool isEnabled = true;
 	public bool isHovered;
 
 	public void Init(Action mouseEnterCallback, Action mouseExitCallback, Action mouseLeftClickCallback, Action mouseRightClickCallback = null)
@@ -27,7 +27,7 @@ public partial class MouseInteraction
 
 	public void SetEnabled(bool enabled)
 	{
-		isInteractable = enabled;
+		isEnabled = enabled;
 		if (!enabled && isHovered)
 			OnPointerExit(null);
 	}
@@ -48,7 +48,7 @@ public partial class MouseInteraction
 
 	public void OnPointerEnter(PointerEventData eventData)
 	{
-		if (!isInteractable)
+		if (!isEnabled)
 			return;
 		isHovered = true;
 		ItemTooltipUI.currentMouseInteraction = this;
@@ -67,7 +67,7 @@ public partial class MouseInteraction
 
 	public void OnPointerClick(PointerEventData eventData)
 	{
-		if (!isInteractable)
+		if (!isEnabled)
 			return;
 		if (eventData != null && eventData.button == PointerEventData.InputButton.Right)
 		{
@@ -80,13 +80,13 @@ public partial class MouseInteraction
 
 	public void OnPointerDown(PointerEventData eventData)
 	{
-		if (isInteractable)
+		if (isEnabled)
 			mouseDownCallback?.Invoke();
 	}
 
 	public void OnPointerUp(PointerEventData eventData)
 	{
-		if (isInteractable)
+		if (isEnabled)
 			mouseUpCallback?.Invoke();
 	}
 }

@@ -4,5 +4,6 @@ using UnityEngine;
 [Serializable]
 public class NamedSprite
 {
+	public string itemName;
 	public Sprite sprite;
 }

@@ -33,6 +33,8 @@ public class QuestTaskUI : MonoBehaviour
 	{
 		curQuest     = quest;
 		showProgress = false;
+		// The row is shown here: nothing else activates it, and its text coroutine needs it active.
+		gameObject.SetActive(true);
 		StopAllCoroutines();
 		textField.StartCoroutine(DelayedSetText());
 	}

@@ -285,7 +285,7 @@ public partial class RecipePageUI : MonoBehaviour
 		mkAssignToSecondarySlotPrompt.Init(Utility.GetRawCode(KeyCode.S));
 		// The prompt height is 41 for keyboard/mouse and 30 for controller. A height of 0 makes
 		// the hidden prompt take no space.
-		if (PlayerState.instance.IsResourceInCraftingQueue(selectedResourceType))
+		if (Crafting.CraftingManager.IsResourceInCraftingQueue(selectedResourceType))
 		{
 			clearQueuePrompt.consistentHeight = ((!flag) ? 30 : 41);
 		}
@@ -335,11 +335,11 @@ public partial class RecipePageUI : MonoBehaviour
 			{
 				continue;
 			}
-			List<ResourceInfo> list = RecipeManager.instance.allCraftableResources;
+			List<ResourceInfo> list = Crafting.CraftingManager.allCraftableResources;
 			// Tab index 3 compares against the power-tab list instead of all craftable resources.
-			if (filterUI != null && filterUI.tabGroup != null && filterUI.tabGroup.activeTabIndex == 3)
+			if (filterUI != null && filterUI.selectedIndex == 3)
 			{
-				list = RecipeManager.instance.allPowerTabResources;
+				list = Crafting.CraftingManager.allPowerTabResources;
 			}
 			// Matching uses position in the list, not reference. A resource missing from the list
 			// gives -1, and so does any slot whose attachedInfo is also missing.
@@ -397,13 +397,13 @@ public partial class RecipePageUI : MonoBehaviour
 				lastRightStickDirection = result;
 				if (result == Direction_4Way.Left)
 				{
-					SetTabIndex(filterUI.tabGroup.submenuSelectLeft());
+					SetTabIndex(filterUI.submenuSelectLeft());
 					leftJoystickStartTime = Time.unscaledTime;
 					leftJoystickUseShortWait = false;
 				}
 				else
 				{
-					SetTabIndex(filterUI.tabGroup.submenuSelectRight());
+					SetTabIndex(filterUI.submenuSelectRight());
 					rightJoystickStartTime = Time.unscaledTime;
 					// Both directions share leftJoystickUseShortWait, so a push in either
 					// direction restarts the long wait.
@@ -418,7 +418,7 @@ public partial class RecipePageUI : MonoBehaviour
 				}
 				leftJoystickStartTime = Time.unscaledTime;
 				leftJoystickUseShortWait = true;
-				SetTabIndex(filterUI.tabGroup.submenuSelectLeft());
+				SetTabIndex(filterUI.submenuSelectLeft());
 			}
 			else
 			{
@@ -428,7 +428,7 @@ public partial class RecipePageUI : MonoBehaviour
 				}
 				rightJoystickStartTime = Time.unscaledTime;
 				leftJoystickUseShortWait = true;
-				SetTabIndex(filterUI.tabGroup.submenuSelectRight());
+				SetTabIndex(filterUI.submenuSelectRight());
 			}
 		}
 		else if (Mathf.Abs(stickR.x) < joystickThreshold)
@@ -457,7 +457,7 @@ public partial class RecipePageUI : MonoBehaviour
 	public void ClickCancelCrafting()
 	{
 		// Only one unit is removed per click. The sound plays only when the "FMOD" bank is loaded.
-		PlayerState.instance.RemoveFromCraftQueue(selectedResourceType, 1);
+		Crafting.CraftingManager.RemoveFromCraftQueue(selectedResourceType, 1);
 		if (FMODUnity.RuntimeManager.HasBankLoaded("FMOD"))
 		{
 			MainMenu.instance.PlaySound(MainMenu.instance.mouseSelectSound);
@@ -537,7 +537,7 @@ public partial class RecipePageUI : MonoBehaviour
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void UpdateCancelCraftingButton()
 	{
-		KnowledgeDataHolder.CraftingQueueInfo craftingQueue = PlayerState.instance.GetCraftingQueue();
+		Crafting.CraftingManager.CraftingQueueInfo craftingQueue = Crafting.CraftingManager.GetCraftingQueue();
 		// A missing or empty queue hides the prompt.
 		if (craftingQueue == null || craftingQueue.currentQueue == null || craftingQueue.currentQueue.Count <= 0)
 		{
@@ -546,15 +546,15 @@ public partial class RecipePageUI : MonoBehaviour
 		}
 		clearQueuePrompt.Show(combinedMenuUI.isOpen);
 		// The label uses the active tab's name; a tab named "Tools" gives "Clear Tools Queue".
-		clearQueuePrompt.Init(String.Format("Clear {0} Queue", filterUI.tabGroup.tabs[filterUI.tabGroup.activeTabIndex].name), KeyCode.P);
+		clearQueuePrompt.Init(String.Format("Clear {0} Queue", filterUI.filterUnits[filterUI.selectedIndex].tag), KeyCode.P);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void RebuildLayout()
 	{
-		if (FilterUI.IsValid())
+		if (filterUI.IsValid())
 		{
-			FilterUI.CurrentRecipeSet = RecipeManager.instance.allRecipesByCategory;
+			filterUI.CurrentRecipeSet = Crafting.CraftingManager.allRecipesByCategory;
 		}
 		// These loops walk backwards so RemoveAt does not shift entries not yet visited. Only
 		// entries below the matching used count are released.

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 [Serializable]
-public class TabFilterUI
+public partial class TabFilterUI
 {
     [Serializable] public class FilterUnit
     {

@@ -116,7 +116,7 @@ public class TechTreeDependencyLine : MonoBehaviour
 	    // RefreshState finds this segment by its x of width*0.25 - 0.5, so the right segment has
 	    // to keep that position.
 	    newLineR.GetComponent<RectTransform>().localPosition = new Vector3(
-		    lineLength / 4 - 0.5f,
+		    lineParent.rect.size.x / 4 - 0.5f,
 		    0);
 	    _lineSegments.Add(newLineR);
 
@@ -166,7 +166,7 @@ public class TechTreeDependencyLine : MonoBehaviour
         //  but color needs to be from Required to Target (in)
 
         //Switch from requiredTech to targetTech when the "TAIL" UI is opposite
-        var discoveredOut = n2 && n2 != n2;
+        var discoveredOut = n2 && n2 != _targetTech.outputRecipe.VisibleForReveal();
         // These first toggles are overridden further down; only the colours set here remain.
         upArrowCG.ToggleActiveState(arrowsUpAndDownIsUp);
         upArrowImg.color = discoveredOut ? n2 ? 

@@ -4,6 +4,8 @@ public class UIMenu : MonoBehaviour
 {
 	public bool isVisible;
 
+	public CanvasGroup canvasGroup => GetComponent<CanvasGroup>();
+
 	public virtual void Start()
 	{
 		SetVisible(false);
@@ -38,7 +40,7 @@ public class UIMenu : MonoBehaviour
 	public void SetVisible(bool visible)
 	{
 		isVisible = visible;
-		CanvasGroup group = GetComponent<CanvasGroup>();
+		CanvasGroup group = canvasGroup;
 		if (group != null)
 		{
 			group.alpha = visible ? 1f : 0f;

@@ -9,10 +9,27 @@ namespace Crafting
 			public List<ResourceInfo> currentQueue = new List<ResourceInfo>();
 		}
 
+		public static Dictionary<int, SchematicsRecipeData> recipeDictionary = new Dictionary<int, SchematicsRecipeData>();
+		public static Dictionary<SchematicsHeader, Dictionary<SchematicsSubHeader, List<SchematicsRecipeData>>> allRecipesByCategory = new Dictionary<SchematicsHeader, Dictionary<SchematicsSubHeader, List<SchematicsRecipeData>>>();
 		public static List<ResourceInfo> allCraftableResources = new List<ResourceInfo>();
 		public static List<ResourceInfo> allPowerTabResources = new List<ResourceInfo>();
 
 		public static CraftingQueueInfo craftingQueue = new CraftingQueueInfo();
+
+		public static void AddRecipe(int resultId, SchematicsRecipeData recipe, SchematicsHeader header, SchematicsSubHeader subHeader, bool onPowerTab)
+		{
+			recipeDictionary[resultId] = recipe;
+			if (!allRecipesByCategory.TryGetValue(header, out Dictionary<SchematicsSubHeader, List<SchematicsRecipeData>> groups))
+				allRecipesByCategory[header] = groups = new Dictionary<SchematicsSubHeader, List<SchematicsRecipeData>>();
+			if (!groups.TryGetValue(subHeader, out List<SchematicsRecipeData> recipes))
+				groups[subHeader] = recipes = new List<SchematicsRecipeData>();
+			recipes.Add(recipe);
+			ResourceInfo result = ResourceInfo.GetInfo(resultId);
+			if (!allCraftableResources.Contains(result))
+				allCraftableResources.Add(result);
+			if (onPowerTab && !allPowerTabResources.Contains(result))
+				allPowerTabResources.Add(result);
+		}
 
 		public static CraftingQueueInfo GetCraftingQueue()
 		{

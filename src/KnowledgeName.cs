@@ -1,0 +1,7 @@
+public class KnowledgeName
+{
+	public enum InUIType
+	{
+		Craft
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PowerTabTargetRenderer : MonoBehaviour
+{
+	public ResourceInfo attachedInfo;
+}

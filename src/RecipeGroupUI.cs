@@ -1,0 +1,7 @@
+using TMPro;
+using UnityEngine;
+
+public class RecipeGroupUI : MonoBehaviour
+{
+	[SerializeField] public TextMeshProUGUI thisText;
+}

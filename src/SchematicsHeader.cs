@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SchematicsHeader : ScriptableObject
+{
+	public string filterName;
+}
