@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 public abstract partial class BuilderInfo
 {
@@ -13,6 +14,10 @@ public abstract partial class BuilderInfo
     public List<BuildingMaterial> buildingMaterials = new List<BuildingMaterial>();
 
     public bool cannotBuild;
+
+    public BuildableType buildableType;
+
+    public Vector3Int dir = new Vector3Int(0, 0, 1);
 
     [NonSerialized]
     public BuildMode buildMode;

@@ -217,15 +217,16 @@ public partial struct ConveyorInstance : IMachineInstance<ConveyorInstance, Conv
             if (hasStartConnection)
             {
                 var data = startConnectionOtherData;
+                // This side is cleared before the partner is told, and the partner is only told
+                // on the end that still holds this belt, so the two never call each other back.
+                hasStartConnection = false;
+                _startConnectionOtherData = null;
                 // A partner can hold this belt on either end, so check which one before
                 // disconnecting it.
                 if (data._endConnectionOtherData == this)
                     data.DisconnectEnd();
-                else
+                else if (data._startConnectionOtherData == this)
                     data.DisconnectStart();
-
-                hasStartConnection = false;
-                _startConnectionOtherData = null;
             }
         }
 
@@ -235,13 +236,12 @@ public partial struct ConveyorInstance : IMachineInstance<ConveyorInstance, Conv
             if (hasEndConnection)
             {
                 var data = endConnectionOtherData;
-                if (data._startConnectionOtherData == this)
-                    data.DisconnectStart();
-                else
-                    data.DisconnectEnd();
-
                 hasEndConnection = false;
                 _endConnectionOtherData = null;
+                if (data._startConnectionOtherData == this)
+                    data.DisconnectStart();
+                else if (data._endConnectionOtherData == this)
+                    data.DisconnectEnd();
             }
         }
 
@@ -251,9 +251,8 @@ public partial struct ConveyorInstance : IMachineInstance<ConveyorInstance, Conv
             if (!TryConnect(otherData, canConnectStart))
                 return false;
 
-            SetStartConnection(otherData);
             // If otherData already pointed its end here, it is detached and then re-pointed before
-            // its start is set as well.
+            // its start is set as well; this side links only after that, so the detach cannot undo it.
             if (otherData._endConnectionOtherData == this)
             {
                 otherData.DisconnectEnd();
@@ -263,6 +262,7 @@ public partial struct ConveyorInstance : IMachineInstance<ConveyorInstance, Conv
             else
                 otherData.DisconnectStart();
 
+            SetStartConnection(otherData);
             otherData.SetStartConnection(this);
             return true;
         }
@@ -273,7 +273,6 @@ public partial struct ConveyorInstance : IMachineInstance<ConveyorInstance, Conv
             if (!TryConnect(otherData, canConnectEnd))
                 return false;
 
-            SetEndConnection(otherData);
             if (otherData._startConnectionOtherData == this)
             {
                 otherData.DisconnectStart();
@@ -282,6 +281,7 @@ public partial struct ConveyorInstance : IMachineInstance<ConveyorInstance, Conv
             else
                 otherData.DisconnectEnd();
 
+            SetEndConnection(otherData);
             otherData.SetEndConnection(this);
             return true;
         }
@@ -292,8 +292,8 @@ public partial struct ConveyorInstance : IMachineInstance<ConveyorInstance, Conv
     {
         var trueDef = myDef;
         if (trueDef.supportsUpAndDown &&
-            commonInfo.position.y != connectionPos.y)
-            return connectionPos.y > commonInfo.position.y ? BeltShape.Up : BeltShape.Down;
+            gridInfo.originGridCoord.y != connectionPos.y)
+            return connectionPos.y > gridInfo.originGridCoord.y ? BeltShape.Up : BeltShape.Down;
 
         Vector3 diffVec = connectionPos - myInputPos;
 
@@ -310,7 +310,7 @@ public partial struct ConveyorInstance : IMachineInstance<ConveyorInstance, Conv
 
         // Within 30 degrees either side of the belt's forward counts as straight, so small
         // diagonal offsets do not make a curve.
-        if (Vector3.SignedAngle(diffVec.normalized, commonInfo.orientation * Vector3.forward, Vector3.up).Abs() <
+        if (Vector3.SignedAngle(diffVec.normalized, gridInfo.rotation * Vector3.forward, Vector3.up).Abs() <
             30f)
             return BeltShape.Straight;
 

@@ -118,8 +118,8 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
         for (var i = 0; i < added.myDef.numOutput; i++)
         {
             added.hubConns[i] = new ConveyorConnection();
-            added.hubConns[i].voxel = added.commonInfo.position +
-                                      (added.commonInfo.orientation * Vector3.forward).RoundToVoxel();
+            added.hubConns[i].voxel = added.gridInfo.originGridCoord +
+                                      (added.gridInfo.rotation * Vector3.forward).RoundToVoxel();
         }
 
         // Reads this list's definition, not the added one, to force connection 0 to be an input.
@@ -138,7 +138,7 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
         {
             // Writes into the slot just below the current hub range and then widens the range down
             // by one.
-            hubsToProcess[numActiveHubs + firstHubIndex - 1] = t.instIndex;
+            hubsToProcess[firstHubIndex - 1] = t.instIndex;
             
             firstHubIndex--;
             numActiveHubs++;
@@ -159,7 +159,7 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void Destroy(int index, uint instance, bool showEraseAnimation = true)
     {
-        ref var curletInst = ref base.list[index];
+        ref var curletInst = ref list[index];
         // Read before base.Destroy so the definition is still at hand once the slot is released.
         var mydef = curletInst._myDef.forReference;
 
@@ -206,7 +206,7 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
         {
             myDef = list[instIndex].myDef,
             curInstIndex = instIndex,
-            refVal = list[instIndex].commonInfo.refVal,
+            refVal = list[instIndex].commonInfo.myMachineId,
             gridInfo = list[instIndex].gridInfo,
             powerInfo = list[instIndex].powerInfo,
             commonInfo = list[instIndex].commonInfo,
@@ -231,8 +231,8 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
             topYawRot = list[instIndex].topYawRot,
             mainOutputRef = list[instIndex].mainOutputRef,
             mainInputRef = list[instIndex].mainInputRef,
-            rot = list[instIndex].commonInfo.orientation,
-            beltTransform = list[instIndex].commonInfo.myTransform,
+            rot = list[instIndex].gridInfo.rotation,
+            beltTransform = list[instIndex].gridInfo,
             index = instIndex,
         };
     }
@@ -291,8 +291,8 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
             ConveyorConnection conv2 = null;
             if(belt.hubConns[belt.nextGiveIndex].conv != null)
                 belt.FindConnectionBeltsUsingDirectLookup(
-                belt.commonInfo.position,
-                belt.hubConns[belt.nextGiveIndex].conv.commonInfo.position,
+                belt.gridInfo.originGridCoord,
+                belt.hubConns[belt.nextGiveIndex].conv.gridInfo.originGridCoord,
                 out _,
                 out conv2);
 
@@ -300,9 +300,9 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
             // state to None.
             if (conv2 != null && belt.hubConns[belt.nextGiveIndex].pos == 0)
             {
-                ref var belt2 = ref hubConnsToBelts[hubsToProcess[hubConnsToBelts[belt.hubConns[belt.nextGiveIndex].conv.index].firstHubIndex] + conv2.conv.index - 1];
+                ref var belt2 = ref hubConnsToBelts[conv2.conv.index];
                 for (var j = 0; j < belt2.hubConns.Length; j++)
-                    if (belt2.hubConns[j].voxel == belt.commonInfo.position)
+                    if (belt2.hubConns[j].voxel == belt.gridInfo.originGridCoord)
                     {
                         belt2.hubStates[j] = ConveyorInstance.HubConnType.None;
                         break;
@@ -323,7 +323,7 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
         var constructionAnimationData = (float4) 0;
         if (shouldDrawMachinesInConstruction)
             constructionAnimationData =
-                base.ConstructAndScheduleJobForConstructionAnimationData(ref streamedMatrixData, inputDependencies);
+                ConstructAndScheduleJobForConstructionAnimationData(ref streamedMatrixData, inputDependencies);
 
         var extraData = 0f;
         var otherJob = inputDependencies[0];
@@ -336,15 +336,15 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
                     worldMatrices = streamedMatrixData.worldMatrices,
                     colliderVisibilities = streamedMatrixData.visData
                         .colliderVisibilities //send this one instead of the other since it's dynamic
-                }.Schedule(streamedMatrixData.numToIterate, 32, inputDependencies);
+                }.Schedule(streamedMatrixData.numToIterate, 32, inputDependencies[0]);
                 break;
 
             case ConveyorDefinition.BeltNumber.Hub:
             case ConveyorDefinition.BeltNumber.FlatAndRampAndHub:
                 switch (updateMode)
                 {
-                    case GPUI_Manager.MachineGpuiUpdateType.UpdateBothDynamicAndStatic:
-                    case GPUI_Manager.MachineGpuiUpdateType.UpdateOnlyDynamic:
+                    case GPUI_Manager.MachineGpuiUpdateType.AllMeshes:
+                    case GPUI_Manager.MachineGpuiUpdateType.DynamicMeshes:
                     {
                         var dynamicUpdates = new ConveyorDynamicWorldUpdate
                         {
@@ -354,8 +354,8 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
                             worldMatrices = streamedMatrixData.worldMatrices,
                             colliderVisibilities = streamedMatrixData.visData.colliderVisibilities,
                             visData = this
-                        }.Schedule(streamedMatrixData.numToIterate, 32, inputDependencies);
-                        if (updateMode == GPUI_Manager.MachineGpuiUpdateType.UpdateOnlyDynamic)
+                        }.Schedule(streamedMatrixData.numToIterate, 32, inputDependencies[0]);
+                        if (updateMode == GPUI_Manager.MachineGpuiUpdateType.DynamicMeshes)
                         {
                             otherJob = dynamicUpdates;
                             break;
@@ -369,7 +369,7 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
                             worldMatrices = streamedMatrixData.worldMatrices,
                             colliderVisibilities = streamedMatrixData.visData
                                 .colliderVisibilities //send this one instead of the other since it's dynamic
-                        }.Schedule(streamedMatrixData.numToIterate, 32, inputDependencies);
+                        }.Schedule(streamedMatrixData.numToIterate, 32, inputDependencies[0]);
                         otherJob = dynamicUpdates;
                         break;
                     }
@@ -393,12 +393,12 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
 
         switch (updateMode)
         {
-            case GPUI_Manager.MachineGpuiUpdateType.UpdateBothDynamicAndStatic:
+            case GPUI_Manager.MachineGpuiUpdateType.AllMeshes:
                 new CopyGpuiMatrixData() //copy to the _staticMeshMatrices array.
                 {
                     worldMatrices = streamedMatrixData.worldMatrices,
                     extendoData = streamedMatrixData.extendoData,
-                }.Schedule(streamedMatrixData.num, 32, inputDependencies).Complete();
+                }.Schedule(streamedMatrixData.num, 32, inputDependencies[0]).Complete();
                 gpuiData.cachedManager.LoadLocalMatricesFromBufferOnCpu();
 
                 //don't use arrays since there are too many conveyors for that
@@ -419,7 +419,7 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
                 {
                     worldMatrices = streamedMatrixData.worldMatrices,
                     extendoData = streamedMatrixData.extendoData,
-                }.Schedule(streamedMatrixData.numToIterate, 32, inputDependencies).Complete();
+                }.Schedule(streamedMatrixData.numToIterate, 32, inputDependencies[0]).Complete();
                 gpuiData.cachedManager.LoadLocalMatricesFromBufferOnCpu();
 
                 SendGpuiWorldMatricesForMachine(streamedMatrixData.numToIterate, streamedMatrixData.worldMatrices,
@@ -429,12 +429,12 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
                     Matrix4x4.identity, extraData, gpuiData.StaticData);
 
                 break;
-            case GPUI_Manager.MachineGpuiUpdateType.UpdateOnlyDynamic:
+            case GPUI_Manager.MachineGpuiUpdateType.DynamicMeshes:
                 new CopyGpuiMatrixData() //copy to the _staticMeshMatrices array.
                 {
                     worldMatrices = streamedMatrixData.worldMatrices,
                     extendoData = streamedMatrixData.extendoData,
-                }.Schedule(streamedMatrixData.num, 32, inputDependencies).Complete();
+                }.Schedule(streamedMatrixData.num, 32, inputDependencies[0]).Complete();
                 
                 gpuiData.cachedManager.LoadLocalMatricesFromBufferOnCpu();
                 //don't use arrays since there are too many conveyors for that
@@ -445,12 +445,12 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
                     streamedMatrixData.localDynamicMatrices, constructionAnimationData,
                     Matrix4x4.identity, extraData, gpuiData.DynamicData);
                 break;
-            case GPUI_Manager.MachineGpuiUpdateType.UpdateOnlyStatic:
+            case GPUI_Manager.MachineGpuiUpdateType.StaticMeshes:
                 new CopyGpuiMatrixData() //copy to the _staticMeshMatrices array.
                 {
                     worldMatrices = streamedMatrixData.worldMatrices,
                     extendoData = streamedMatrixData.extendoData,
-                }.Schedule(streamedMatrixData.num, 32, inputDependencies).Complete();
+                }.Schedule(streamedMatrixData.num, 32, inputDependencies[0]).Complete();
                 gpuiData.cachedManager.LoadLocalMatricesFromBufferOnCpu();
                 SendGpuiWorldMatricesForMachine(streamedMatrixData.numToIterate, streamedMatrixData.worldMatrices,
                     Vector4.zero, gpuiData.StaticData);
@@ -485,15 +485,15 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
     public override GPUI_Manager.MachineGpuiUpdateType DetermineUpdateMode()
     {
         var mode = needRefreshBeltOrder
-            ? GPUI_Manager.MachineGpuiUpdateType.UpdateBothDynamicAndStatic
-            : GPUI_Manager.MachineGpuiUpdateType.UpdateOnlyDynamic;
+            ? GPUI_Manager.MachineGpuiUpdateType.AllMeshes
+            : GPUI_Manager.MachineGpuiUpdateType.DynamicMeshes;
         // Nothing to simulate means no upload, unless the next check raises it.
         if (startNumToSimulate == 0)
             mode = GPUI_Manager.MachineGpuiUpdateType.None;
         // Takes precedence over the None case above: when fewer are simulated than firstHubIndex,
         // both buffers are updated.
         if (startNumToSimulate < firstHubIndex)
-            mode = GPUI_Manager.MachineGpuiUpdateType.UpdateBothDynamicAndStatic;
+            mode = GPUI_Manager.MachineGpuiUpdateType.AllMeshes;
         return mode;
     }
 
@@ -502,9 +502,9 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
         ref StreamedMachineData<ConveyorInstance, ConveyorDefinition> visData, float dt,
         GPUI_Manager.MachineGpuiUpdateType updateMode, Span<Matrix4x4> localDynamicMatrices)
     {
-        var resourceType = visData.voxelDef;
-        var quat = (Quaternion) curInst.commonInfo.myTransform.rotation;
-        var position = (Vector3) curInst.commonInfo.myTransform.position;
+        var resourceType = visData.definition;
+        var quat = (Quaternion) curInst.gridInfo.rotation;
+        var position = (Vector3) curInst.gridInfo.originGridCoord;
 
 
         switch (resourceType.myBeltNumberType)
@@ -513,10 +513,10 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
                 // Time wraps at 360 before scaling, so the platform turns by myRotationSpeed
                 // degrees per second.
                 localDynamicMatrices[VERT_MIDDLE_PLATFORM_INDEX] = Matrix4x4.Rotate(
-                    Quaternion.Euler(Vector3.up * (Time.fixedTime % 360f) * visData.voxelDef.myRotationSpeed));
+                    Quaternion.Euler(Vector3.up * (Time.fixedTime % 360f) * visData.definition.myRotationSpeed));
                 break;
             case ConveyorDefinition.BeltNumber.FlatAndRamp:
-                var offset = Time.fixedTime * curInst.beltSpeed * visData.voxelDef.myScrollSpeed;
+                var offset = Time.fixedTime * curInst.beltSpeed * visData.definition.myScrollSpeed;
                 // Ramps scroll slower by a factor of pi / 2.
                 if (curInst.isRamp) offset /= Mathf.PI / 2f;
                 visData.localDynamicMatrices[0] = Matrix4x4.Translate(curInst.buildBackwards
@@ -532,7 +532,7 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
                 // A zero length would divide by zero below, so the update is skipped.
                 if (curInst.myLength == 0)
                     break;
-                var currPos = Time.fixedTime * curInst.beltSpeed * visData.voxelDef.myScrollSpeed;
+                var currPos = Time.fixedTime * curInst.beltSpeed * visData.definition.myScrollSpeed;
                 if (curInst.isRamp) currPos /= curInst.myLength;
                 else currPos /= ConveyorInstance.BELT_CURVED_LENGTH;
                 // Example: a time of 3.3 units over the curved length leaves 3.3 / 0.766942 =
@@ -542,7 +542,7 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
                 if (curInst.buildBackwards) currPos = 1f - currPos;
                 curInst.RunBezier(currPos, out var resposition, out var resquat);
                 localDynamicMatrices[0] = Matrix4x4.Translate(resposition);
-                if (visData.voxelDef.myBeltNumberType == ConveyorDefinition.BeltNumber.FlatAndRampAndHub)
+                if (visData.definition.myBeltNumberType == ConveyorDefinition.BeltNumber.FlatAndRampAndHub)
                     localDynamicMatrices[1] = Matrix4x4.Rotate(Quaternion.Inverse(quat) * resquat);
 
                 break;
@@ -556,7 +556,7 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
                 // Yaw of the turned belt, with a half turn added once the time is past the half
                 // point; it selects which parts are shown.
                 var currentStage =
-                    ((goalRotationQuat * curInst.commonInfo.myTransform.rotation) * Quaternion.Euler(new Vector3(
+                    ((goalRotationQuat * curInst.gridInfo.rotation) * Quaternion.Euler(new Vector3(
                         0,
                         0, Time.fixedTime % 360 * curInst.beltSpeed > ConveyorDefinition.VERTICAL_BELT_HALF_TIME ? 180f : 0f))).eulerAngles.y;
 
@@ -629,7 +629,7 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
         ref StreamedMachineData<ConveyorInstance, ConveyorDefinition> visData, GPUI_Manager gpuiMan,
         GPUI_Manager.MachineGpuiUpdateType updateMode, Span<Matrix4x4> worldMatrices)
     {
-        var resourceType = visData.voxelDef;
+        var resourceType = visData.definition;
 
         switch (resourceType.myBeltNumberType)
         {
@@ -694,9 +694,9 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
 
             ref var calculatedMatrices = ref mem.localMatrix;
 
-            ref var transform = ref curInst.commonInfo.myTransform;
+            ref var transform = ref curInst.gridInfo;
             var quat = (Quaternion) transform.rotation;
-            var position = (Vector3) transform.position;
+            var position = (Vector3) transform.originGridCoord;
             if (!t.isMultiCollider)
                 switch (resourceType.myBeltNumberType)
                 {
@@ -710,8 +710,8 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
                                              Matrix4x4.Rotate(
                                                  Quaternion
                                                      .Inverse(Quaternion.Euler(
-                                                         curInst.commonInfo
-                                                             .individualVisualRotationOffset.eulerAngles) * quat) *
+                                                         curInst.gridInfo
+                                                             .rotation.eulerAngles) * quat) *
                                                  actualDynamicMachineOffsets[0].rotation
                                              ) * localDynamicMatrices[0];
                         break;
@@ -766,7 +766,7 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
                             360f * curInst.inputBottom.ReturnIfTrue(1f, -1f),
                             Vector3.up.Rotate(goalQuat));
                         var currentStage =
-                            ((goalRotationQuat * curInst.commonInfo.myTransform.rotation) *
+                            ((goalRotationQuat * curInst.gridInfo.rotation) *
                              Quaternion.Euler(
                                  new Vector3(0, 0, Time.fixedTime % 360 * curInst.beltSpeed >
                                      ConveyorDefinition
@@ -892,14 +892,14 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
             //Populate data for BLUE connection states, knowing the current belt's details.
             belt.mainInputRef = belt.hubConns[index];
             belt.FindConnectionBeltsUsingDirectLookup(belt.hubConns[index].voxel,
-                belt.commonInfo.position + (-1 * belt.commonInfo.orientation * Vector3.forward).RoundToVoxel(),
+                belt.gridInfo.originGridCoord + (-1 * (belt.gridInfo.rotation * Vector3.forward)).RoundToVoxel(),
                 out var inputRef, out var outputRef);
             if (outputRef != null) assignHubReferences(outputRef, ref belt);
             //Populate data for RED connection states, knowing the current belt's details.
             belt.FindConnectionBeltsUsingDirectLookup
             (
-                belt.commonInfo.position,
-                belt.commonInfo.position + belt.commonInfo.orientation.normalized.RoundToVoxel(),
+                belt.gridInfo.originGridCoord,
+                belt.gridInfo.originGridCoord + (belt.gridInfo.rotation * Vector3.forward).RoundToVoxel(),
                 out var inputRef2,
                 out var outputRef2
             );
@@ -919,8 +919,8 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
                 r.conv = r.conv.Deref();
                 if (r.conv.isRamp || r.conv.isVerticalBelt) return;
 
-                var vec = r.conv.commonInfo.orientation * Vector3.forward;
-                var angle = Mathf.Atan2(hubBelt.commonInfo.orientation.y, hubBelt.commonInfo.orientation.x);
+                var vec = r.conv.gridInfo.rotation * Vector3.forward;
+                var angle = Mathf.Atan2(hubBelt.gridInfo.rotation.y, hubBelt.gridInfo.rotation.x);
                 var beginningAngle = Mathf.Atan2(vec.y, vec.x);
                 // Rounded to whole degrees so the 90 check below is an exact equality.
                 float yawDelta = (int)((angle - beginningAngle) * Mathf.Rad2Deg).Round();
@@ -931,10 +931,10 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
                         .GetMachineList().FastGetConveyorInstance(r.conv);
                     r.voxel = r.conv.GetInputPosition();
                     // Accepted if it points back into the hub or faces the same way as the hub.
-                    if ((-1 * r.conv.commonInfo.orientation * Vector3.forward).RoundToVoxel() ==
-                        hubBelt.commonInfo.position)
+                    if ((-1 * (r.conv.gridInfo.rotation * Vector3.forward)).RoundToVoxel() ==
+                        hubBelt.gridInfo.originGridCoord)
                         outputRef = r;
-                    else if (r.conv.commonInfo.orientation == hubBelt.commonInfo.orientation)
+                    else if (r.conv.gridInfo.rotation == hubBelt.gridInfo.rotation)
                         outputRef = r;
                 }
             }
@@ -996,7 +996,7 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
         // Resources are moved one by one and clamped between minPos and maxPos.
         var curResCount = belt.curResCount;
 
-        var hasNext = true;
+        var hasNext = belt.hubConns.Length > 0 && !belt.hubConns[0].conv.IsNull();
 
         var beltLength = belt.myLength;
         var maxPos = float.MaxValue;
@@ -1016,7 +1016,7 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
                 // of it.
                 minPos = minPos.Max(belt.GetSpacingAfter());
 
-                maxPos = GetMaxPos(hasNext, beltLength, belt.hubConns[1]);
+                maxPos = GetMaxPos(hasNext, beltLength, belt.hubConns[0]);
 
 
                 // Ideal position is capped by the room left on the next belt and then raised to
@@ -1025,17 +1025,29 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
 
                 if (Mathf.Abs(idealPos - curPos) > 1e-5f && belt.mainOutputRef != null &&
                     !(belt.hubConns.Length == 1))
-                    Debug.LogWarning(belt.commonInfo.position);
+                    Debug.LogWarning(belt.gridInfo.originGridCoord);
                 curResPositions[i].pos = idealPos;
             }
 
         // The && pairs bind tighter than ||, so numBelts == 0 on its own ends the tick.
         if (belt.numBelts == 0 || belt.nextGiveIndex < belt.curResCount && hasNext &&
-            belt.hubConns[1].conv != null && belt.beltSpeed * dt < maxPos)
+            belt.hubConns[0].conv != null && belt.beltSpeed * dt < maxPos)
             return;
 
         if (curResCount == 0 || belt.curResPositions[0].pos <= belt.GetSpacingAfter() || !hasNext)
             return;
+
+        // The front resource moves onto the next belt once it passes this belt's end, keeping the
+        // distance it went past; a full next belt holds it at the end.
+        if (belt.curResPositions[0].pos < beltLength)
+            return;
+        ref var nextBelt = ref list[belt.hubConns[0].conv.index];
+        var handedOff = belt.curResPositions[0];
+        handedOff.pos -= beltLength;
+        if (nextBelt.TryAddResAtStart(handedOff))
+            belt.RemoveResAt(0);
+        else
+            belt.curResPositions[0].pos = beltLength;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -1054,8 +1066,8 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
 
         try
         {
-            belt.FindConnectionBeltsUsingDirectLookup(belt.commonInfo.position,
-                belt.commonInfo.position + ((-1 * belt.commonInfo.orientation * Vector3.forward).RoundToVoxel()),
+            belt.FindConnectionBeltsUsingDirectLookup(belt.gridInfo.originGridCoord,
+                belt.gridInfo.originGridCoord + ((-1 * (belt.gridInfo.rotation * Vector3.forward)).RoundToVoxel()),
                 out var inputRef1, out var outputRef1);
             if (outputRef1 != null)
             {
@@ -1063,18 +1075,18 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
                 if (!outputRef1.conv.isRamp && !outputRef1.conv.isVerticalBelt)
                 {
                     var currPos = 0f;
-                    var targetRot = belt.commonInfo.orientation * Vector3.forward;
+                    var targetRot = belt.gridInfo.rotation * Vector3.forward;
                     var targetYaw = Mathf.Atan2(targetRot.y, targetRot.x);
 
                     // Walks the neighbour curve in steps of (0.26 + 0.1) / maxResource until
                     // maxRange.
                     for (var i = 0f; i < maxRange; i += (0.26f + 0.1f) / outputRef1.conv.myDef.maxResource)
                     {
-                        var voxel = outputRef1.conv.commonInfo.position;
-                        var rot = outputRef1.conv.commonInfo.orientation * Vector3.forward;
+                        var voxel = outputRef1.conv.gridInfo.originGridCoord;
+                        var rot = outputRef1.conv.gridInfo.rotation * Vector3.forward;
                         outputRef1.conv.RunBezier(currPos / outputRef1.conv.myLength, out var pos, out var quat);
                         var yawDelta = (int)((targetYaw - Mathf.Atan2(quat.y, quat.x)) * Mathf.Rad2Deg).Round();
-                        Vector3 cachedP = outputRef1.conv.commonInfo.position;
+                        Vector3 cachedP = outputRef1.conv.gridInfo.originGridCoord;
 
 
                         if (cachedP.x >= 1)
@@ -1085,7 +1097,7 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
                             var targPos = voxel + rot2;
                             var leftDir = Quaternion.AngleAxis(90f, Vector3.up) * rot2;
 
-                            var throughPos = belt.commonInfo.position + targetRot.RoundToVoxel();
+                            var throughPos = belt.gridInfo.originGridCoord + targetRot.RoundToVoxel();
 
                             // Returns the distance found once the walked point lines up with the
                             // voxel straight ahead of this hub.
@@ -1175,28 +1187,28 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
         {
             var i = 0;
             for (; i < list[i1].hubConns.Length; i++)
-                if (list[i1].hubConns[i].voxel == list[i2].commonInfo.position &&
+                if (list[i1].hubConns[i].voxel == list[i2].gridInfo.originGridCoord &&
                     list[i1].hubConns[i].state != ConveyorInstance.HubConnType.Output)
                 {
                     list[i2].FindConnectionBeltsUsingDirectLookup(
-                        list[i2].commonInfo.position
-                        , (-list[i2].commonInfo.orientation * Vector3.forward).RoundToVoxel()
+                        list[i2].gridInfo.originGridCoord
+                        , list[i2].gridInfo.originGridCoord + (list[i2].gridInfo.rotation * -Vector3.forward).RoundToVoxel()
                         , out var inputRef, out _);
 
-                    if ((inputRef?.conv?.index ?? -1) == i1) return 1;
+                    if ((inputRef?.conv.index ?? -1) == i1) return 1;
                     break;
                 }
 
             for (i = 0; i < list[i2].hubConns.Length; i++)
-                if (list[i2].hubConns[i].voxel == list[i1].commonInfo.position &&
+                if (list[i2].hubConns[i].voxel == list[i1].gridInfo.originGridCoord &&
                     list[i2].hubConns[i].state != ConveyorInstance.HubConnType.Output)
                 {
                     list[i1].FindConnectionBeltsUsingDirectLookup(
-                        list[i1].commonInfo.position
-                        , (-list[i1].commonInfo.orientation * Vector3.forward).RoundToVoxel()
+                        list[i1].gridInfo.originGridCoord
+                        , list[i1].gridInfo.originGridCoord + (list[i1].gridInfo.rotation * -Vector3.forward).RoundToVoxel()
                         , out var inputRef, out _);
 
-                    if ((inputRef?.conv?.index ?? -1) == i2) return -1;
+                    if ((inputRef?.conv.index ?? -1) == i2) return -1;
                     break;
                 }
 
@@ -1238,9 +1250,9 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
         if (hasNext)
         {
             var nextBelt = nextBeltRef.Deref();
-            nextBelt.FindConnectionBeltsUsingDirectLookup(nextBelt.commonInfo.position,
-                nextBelt.commonInfo.position +
-                (nextBelt.commonInfo.orientation * Vector3.forward).RoundToVoxel(), out var inputRef,
+            nextBelt.FindConnectionBeltsUsingDirectLookup(nextBelt.gridInfo.originGridCoord,
+                nextBelt.gridInfo.originGridCoord +
+                (nextBelt.gridInfo.rotation * Vector3.forward).RoundToVoxel(), out var inputRef,
                 out var _);
             // If some other belt feeds the next belt, this belt is not capped; otherwise it stops
             // at the next belt's free start.

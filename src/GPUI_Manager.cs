@@ -133,7 +133,7 @@ public class GpuiPrefabSettings
 }
 
 [Serializable]
-public class GPUI_Manager
+public partial class GPUI_Manager
 {
     public enum ClearBufferType
     {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public struct GenericMachineInstanceRef : IMachineInstanceRef, IEquatable<GenericMachineInstanceRef>
 {
-    public static readonly GenericMachineInstanceRef Null = default;
+    public static GenericMachineInstanceRef Null = default;
 
     public IMachineList instListRef;
     public int instIndex;
@@ -15,6 +15,20 @@ public struct GenericMachineInstanceRef : IMachineInstanceRef, IEquatable<Generi
         this.instIndex = instIndex;
         this.instanceId = instanceId;
     }
+
+    public GenericMachineInstanceRef(IMachineInstanceRef machineRef)
+    {
+        this = machineRef == null ? Null : machineRef.GetGenericRef();
+    }
+
+    public GenericMachineInstanceRef(IUntypedMachineInstance instance)
+    {
+        MachineManager manager = MachineManager.Instance;
+        if (manager == null || !manager.TryGetMachineAt(instance.GetMyGridInfo().originGridCoord, out this))
+            this = Null;
+    }
+
+    public MachinePowerState myMachine => MachinePowerState.For(this);
 
     public bool isValid => instListRef != null && instListRef.VerifyIndex(instIndex, instanceId);
 
@@ -58,6 +72,26 @@ public struct GenericMachineInstanceRef : IMachineInstanceRef, IEquatable<Generi
     public ref T Get<T>() where T : struct, IMachineInstance<T>
     {
         return ref instListRef.GetTyped<T>(instIndex);
+    }
+
+    public bool IsPowerGenerator()
+    {
+        return machineType == MachineTypeEnum.PowerGenerator || machineType == MachineTypeEnum.WaterWheel;
+    }
+
+    public bool IsInMachineGroups(params MachineTypeGroup[] groups)
+    {
+        foreach (MachineTypeGroup group in groups)
+        {
+            if (group.Contains(machineType))
+                return true;
+        }
+        return false;
+    }
+
+    public bool IsRefSameAs(GenericMachineInstanceRef other)
+    {
+        return isValid && other.isValid && instListRef == other.instListRef && instanceId == other.instanceId;
     }
 
     public List<ResourceStack> GetAllResourcesOnDeconstruct()

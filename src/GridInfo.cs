@@ -1,4 +1,5 @@
 using System;
+using Unity.Mathematics;
 using UnityEngine;
 
 [Serializable]
@@ -11,6 +12,41 @@ public struct GridInfo
     public bool isActive;
     public bool isConnectedToGrid;
     public float transientPowerRatio;
+    public byte currentUncheckedDir;
+    public Vector3Int currentUncheckedPos;
+    public Vector3Int length;
+    public Vector3 endPos;
+    public TransientAlignment TransientAlignmentData;
+
+    [Serializable]
+    public struct TransientAlignment
+    {
+        public bool myAlignmentType;
+        public int[] otherAlignmentIndices;
+        public GridInfo[] myAlignmentIndices;
+        public Vector3 worldSpaceOrigin;
+    }
+
+    public bool isAligned => TransientAlignmentData.myAlignmentType;
+
+    public float4 GridRotation
+    {
+        get
+        {
+            Quaternion q = rotation;
+            return new float4(q.x, q.y, q.z, q.w);
+        }
+    }
+
+    public Vector3Int GridRightAxis()
+    {
+        return Vector3Int.RoundToInt(rotation * Vector3.right);
+    }
+
+    public Matrix4x4 PeekOrientationMatrix()
+    {
+        return Matrix4x4.TRS(originGridCoord, rotation, Vector3.one);
+    }
 
     public Quaternion rotation => Quaternion.Euler(0f, yawRotation, 0f);
 

@@ -2,7 +2,7 @@ using System;
 using Unity.Collections;
 using UnityEngine;
 
-public class HighVoltageCableMachineList : MachineInstanceList<HighVoltageCableInstance, HighVoltageCableDefinition> {
+public partial class HighVoltageCableMachineList : MachineInstanceList<HighVoltageCableInstance, HighVoltageCableDefinition> {
 
     public int startConnIndex, endConnIndex;
 
@@ -49,7 +49,7 @@ public class HighVoltageCableMachineList : MachineInstanceList<HighVoltageCableI
         if (!this.isForceUpdating) {
             // Bitwise OR, so both sides are evaluated. The base push runs when no connectable
             // collider is dirty, or on a partial sim pulse even if one is dirty.
-            if (!this.isAnyConnectableCollidersDirty  | updateMode == GPUI_Manager.MachineGpuiUpdateType.PartialSimPulse)
+            if (!this.isAnyConnectableCollidersDirty  | updateMode == GPUI_Manager.MachineGpuiUpdateType.DynamicMeshes)
                 base.ScheduleJobsToPushGPUData(resourceType, updateMode, ref streamedMatrixData, inputDependencies);
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 [Serializable]
 public class Inventory
@@ -28,6 +29,20 @@ public class Inventory
             }
             return total;
         }
+    }
+
+    public List<ResourceStack> GetAllResources(bool take)
+    {
+        List<ResourceStack> all = new List<ResourceStack>();
+        for (int i = 0; i < resources.Length; i++)
+        {
+            if (resources[i].isEmpty)
+                continue;
+            all.Add(resources[i]);
+            if (take)
+                resources[i] = ResourceStack.emptyStack;
+        }
+        return all;
     }
 
     public void SetTargetResourceType(int resId)

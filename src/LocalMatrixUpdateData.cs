@@ -1,7 +1,21 @@
 using Unity.Collections;
+using UnityEngine;
 
 public struct LocalMatrixUpdateData
 {
-    public NativeList<int> collidersToUpdate;
+    public struct ColliderToUpdate
+    {
+        public int index;
+        public bool isMultiCollider;
+    }
+
+    public struct LocalMatrixMemory
+    {
+        public Matrix4x4 localMatrix;
+        public float elongationUpdate;
+    }
+
+    public NativeList<ColliderToUpdate> collidersToUpdate;
+    public LocalMatrixMemory[] localMatricesMemory;
     public int updatedCount;
 }

@@ -11,6 +11,9 @@ public abstract class MachineDefinition<TInstance, TDefinition> : BuilderInfo, I
     public delegate List<ResourceStack> ResourcesFunction(ref TInstance me);
     public delegate ref Inventory InventoryFunction(ref TInstance inst);
     public delegate void UpdateStateVisualsFunction(ref TInstance inst, Span<Matrix4x4> dynamicLocalMatrices, ref StreamedMachineData<TInstance, TDefinition> streamedData, float dt);
+    public delegate void UpdateTransformsFunction(ref TInstance inst, ref StreamedMachineData<TInstance, TDefinition> streamedData);
+    public delegate void SyncHologramTransformFunction(StreamedHologramData holo, ref GridInfo grid);
+    public delegate void TransRotScaleFunction(ref TInstance inst, ref Matrix4x4 matrix);
 
     public class DelWrapper
     {
@@ -35,6 +38,10 @@ public abstract class MachineDefinition<TInstance, TDefinition> : BuilderInfo, I
     [NonSerialized] public ResourcesFunction GetAllResourcesOnDeconstructFunc;
     [NonSerialized] public InventoryFunction GetOutputInventoryFunc;
     [NonSerialized] public UpdateAudioStateFunction<TInstance, TDefinition> UpdateAudioStateFunc;
+    [NonSerialized] public UpdateTransformsFunction UpdateTransformsFunc;
+    [NonSerialized] public SyncHologramTransformFunction SyncHologramTransform;
+    [NonSerialized] public TransRotScaleFunction TransRotScaleStreamedVisuals;
+    [NonSerialized] public int instanceIndex = -1;
 
     [NonSerialized] FunctionContainerForMachineInstance<TInstance> _funcContainer;
 
@@ -98,6 +105,12 @@ public abstract class MachineDefinition<TInstance, TDefinition> : BuilderInfo, I
     public virtual void Register(MachineManager machineManager)
     {
         machineManager.RegisterMachineDefinition(this);
+    }
+
+    public virtual void RotateBy(ref TInstance inst, int amount)
+    {
+        ref GridInfo gridInfo = ref inst.GetGridInfoRef(ref inst);
+        gridInfo.yawRotation = (((gridInfo.yawRotation + 90 * amount) % 360) + 360) % 360;
     }
 
     public virtual void SaveStateData(ref TInstance inst, ref SaveState.BuildableSaveData saveData)
@@ -269,9 +282,10 @@ public abstract class MachineDefinition<TInstance, TDefinition> : BuilderInfo, I
     {
         if (!instanceRef.isValid)
             return;
-        ref GridInfo gridInfo = ref instanceRef.GetGridInfo();
-        int newYaw = (((gridInfo.yawRotation + 90 * amount) % 360) + 360) % 360;
-        instanceRef.instListRef.MarkRotation(instanceRef, newYaw);
+        ref TInstance inst = ref instanceRef.Get<TInstance>();
+        instanceIndex = instanceRef.instIndex;
+        RotateBy(ref inst, amount);
+        instanceRef.instListRef.MarkRotation(instanceRef, inst.GetMyGridInfo().yawRotation);
     }
 
     public override bool CanChangeVariant(GenericMachineInstanceRef instanceRef)

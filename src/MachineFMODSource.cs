@@ -3,7 +3,7 @@ using FMODUnity;
 using UnityEngine;
 
 [Serializable]
-public class MachineFMODSource
+public partial class MachineFMODSource
 {
     public EventReference eventReference;
     public Vector3 position;

@@ -755,6 +755,8 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
         visData.gridInfo = curInst.GetMyGridInfo();
         if (visData.hasVisuals && def.UpdateDelWrapper != null && def.UpdateDelWrapper.UpdateStateVisualsFunc != null)
             def.UpdateDelWrapper.UpdateStateVisualsFunc(ref curInst, localDynamicMatrices, ref visData, dt);
+        if (visData.visuals != null)
+            visData.visuals.UpdateVisuals(ref curInst, dt, localDynamicMatrices);
         if (def.UpdateAudioStateFunc != null)
             visData.isPlayingAudio = def.UpdateAudioStateFunc(ref curInst, ref visData);
     }
@@ -1007,7 +1009,10 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
             return;
         ref T inst = ref myArray[index];
         if (inst.myDef != null)
+        {
+            inst.myDef.instanceIndex = index;
             inst.myDef.OnDeconstruct(ref inst);
+        }
         RemoveVisuals(index, showEraseAnimation);
         IsActive[index] = false;
         IndexAmongMyType[index] = -1;

@@ -23,6 +23,8 @@ public struct MachineInstanceRef<T> : IMachineInstanceRef, IEquatable<MachineIns
 
     public bool isValid => instListRef != null && instListRef.VerifyIndex(instIndex, instanceId);
 
+    public bool ShouldBreak => !isValid;
+
     public ref T Get()
     {
         return ref instListRef.GetIndex(instIndex);

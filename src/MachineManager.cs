@@ -61,6 +61,7 @@ public class MachineManager : MonoBehaviour
     {
         for (int i = 0; i < machineLists.Count; i++)
             machineLists[i].UpdateAll(shouldElapseTime, isRefresh);
+        SimUpdateCallTimingAction.RunDue(shouldElapseTime ? Time.deltaTime : 0f);
     }
 
     public void UpdateVisuals(float dt)
@@ -73,7 +74,7 @@ public class MachineManager : MonoBehaviour
                 chunkVisibility[i] = true;
             changedIndices = VisibilityData.Create();
         }
-        LocalMatrixUpdateData updateData = new LocalMatrixUpdateData { collidersToUpdate = new NativeList<int>(0, Allocator.Persistent) };
+        LocalMatrixUpdateData updateData = new LocalMatrixUpdateData { collidersToUpdate = new NativeList<LocalMatrixUpdateData.ColliderToUpdate>(0, Allocator.Persistent), localMatricesMemory = new LocalMatrixUpdateData.LocalMatrixMemory[0] };
         foreach (IMachineList list in machineLists)
         {
             changedIndices.Clear();
@@ -231,6 +232,29 @@ public class MachineManager : MonoBehaviour
             return TryGetMachineRef(machineId, out machineRef);
         machineRef = GenericMachineInstanceRef.Null;
         return false;
+    }
+
+    public void CollectMachinesInArea(Vector3Int origin, int rangeLeft, int rangeRight, int rangeBack, int rangeForward, HashSet<GenericMachineInstanceRef> results)
+    {
+        for (int x = -rangeLeft; x <= rangeRight; x++)
+        {
+            for (int y = -1; y <= 1; y++)
+            {
+                for (int z = -rangeBack; z <= rangeForward; z++)
+                {
+                    if (TryGetMachineAt(origin + new Vector3Int(x, y, z), out GenericMachineInstanceRef machineRef))
+                        results.Add(machineRef);
+                }
+            }
+        }
+    }
+
+    public bool TryGetMachineRefWithGridSearch(ref GenericMachineInstanceRef skippedMachine, Vector3Int origin, int rangeLeft, int rangeRight, int rangeBack, int rangeForward)
+    {
+        HashSet<GenericMachineInstanceRef> found = new HashSet<GenericMachineInstanceRef>();
+        CollectMachinesInArea(origin, rangeLeft, rangeRight, rangeBack, rangeForward, found);
+        found.Remove(skippedMachine);
+        return found.Count > 0;
     }
 
     public static Matrix4x4 GetTransformMatrix(Quaternion rotation, Vector3 position, Vector3 scale)

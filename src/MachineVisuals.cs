@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 public class MachineVisuals<T, V> : MonoBehaviour where T : struct, IMachineInstance<T, V> where V : MachineDefinition<T, V>
@@ -13,6 +14,22 @@ public class MachineVisuals<T, V> : MonoBehaviour where T : struct, IMachineInst
     public virtual void HandleCleanup()
     {
         Destroy(this);
+    }
+
+    public V myDef => instanceRef.isValid ? instanceRef.GetBuilderInfo() as V : null;
+
+    public virtual void UpdateVisuals(ref T machineInstance, float dt, Span<Matrix4x4> dynamicLocalMatrices)
+    {
+    }
+
+    public virtual StreamedHologramData GenerateHologramData(ref StreamedMachineData<T, V> visData)
+    {
+        return new StreamedHologramData { builderInfo = visData.definition, gridInfo = visData.gridInfo, machineRef = visData._instanceRef };
+    }
+
+    public bool IsInteractable(GenericMachineInstanceRef machineRef)
+    {
+        return machineRef.isValid && machineRef.GetGridInfo().isActive;
     }
 
     public GenericMachineInstanceRef GetSafeVisualInstMachineRef()

@@ -127,7 +127,7 @@ public partial class MainReceiver : MonoBehaviour, IInteractable
 		currentlyBlinking = true;
 		yield return new WaitForSeconds(blinkDelay);
 
-		lightOnAudio.Play2D(true);
+		lightOnAudio.Play();
 
 		if(hasRisks)
 			lightRenderer.material = lightOrange;
@@ -141,7 +141,7 @@ public partial class MainReceiver : MonoBehaviour, IInteractable
 		// Pattern is short on, short off, then a one-second on, then off.
 		yield return new WaitForSeconds(0.25F);
 
-		lightOffAudio.Play2D(true);
+		lightOffAudio.Play();
 		lightRenderer.material = lightOff;
 
 		foreach(Light sl in lights)
@@ -150,7 +150,7 @@ public partial class MainReceiver : MonoBehaviour, IInteractable
 		}
 		yield return new WaitForSeconds(0.25F);
 
-		lightOnAudio.Play2D(true);
+		lightOnAudio.Play();
 
 		if(hasRisks)
 			lightRenderer.material = lightOrange;
@@ -163,7 +163,7 @@ public partial class MainReceiver : MonoBehaviour, IInteractable
 		}
 		yield return new WaitForSeconds(1);
         
-		lightOffAudio.Play2D(true);
+		lightOffAudio.Play();
 		lightRenderer.material = lightOff;
 		
 		foreach(Light sl in lights)

@@ -5,6 +5,9 @@ public class NarrativeEntryData : UniqueIdScriptableObject
 	public int xpAmount;
 	public string _switchID;
 	public string LinkedNarrativeTags;
+	public bool setsHasSignal;
+	public string data;
+	public string set;
 
 	public enum Speaker
 	{

@@ -1,7 +1,7 @@
 using FMODUnity;
 using UnityEngine;
 using UnityEngine.InputSystem;
-using static ConveyorMachineDefinition;
+using static ConveyorDefinition;
 
 public class PowerGeneratorBuilder : MachineInstanceDefaultBuilder
 {
@@ -47,9 +47,9 @@ public class PowerGeneratorBuilder : MachineInstanceDefaultBuilder
         {
             // Which side of the hologram's grid-right axis the port faces. Combined with port
             // index parity, this picks the matching half.
-            var left = !connectionInfo.portIndex.localDirection.IsOnPositiveSideOfAxis(originalSnappedGridInfo.originGridCoord.GridRight());
+            var left = !connectionInfo.localDirection.IsOnPositiveSideOfAxis(originalSnappedGridInfo.GridRightAxis());
             // Don't align unless we have 100% opposite halves of the same port
-            if (!left && (int)connectionInfo.portIndex % 2 == 0 || left && (int)connectionInfo.portIndex % 2 != 0)
+            if (!left && connectionInfo.portArrayIndex % 2 == 0 || left && connectionInfo.portArrayIndex % 2 != 0)
                 return false;
 
             int length = connectionInfo.port.axlePortResource.length;
@@ -61,13 +61,13 @@ public class PowerGeneratorBuilder : MachineInstanceDefaultBuilder
             if (!CanAllowExtensionInCurrentConnection(length))
                 return false;
 
-            GetAxlePositionToAlignWithPortIndex(ref placementPosition, gridInfo, length, (int)connectionInfo.portIndex);
+            GetAxlePositionToAlignWithPortIndex(ref placementPosition, gridInfo, length, connectionInfo.portArrayIndex);
         }
         // Normal alignment
         else
         {
             // Elbow ports snap with no extension length.
-            GetAxlePositionToAlignWithPortIndex(ref placementPosition, gridInfo, 0, (int)connectionInfo.portIndex);
+            GetAxlePositionToAlignWithPortIndex(ref placementPosition, gridInfo, 0, connectionInfo.portArrayIndex);
         }
 
         return true;

@@ -3,7 +3,7 @@ using System.Linq;
 using Unity.Mathematics;
 using UnityEngine;
 
-public class PowerGeneratorDefinition : MachineDefinition<PowerGeneratorInstance, PowerGeneratorDefinition>
+public partial class PowerGeneratorDefinition : MachineDefinition<PowerGeneratorInstance, PowerGeneratorDefinition>
 {
     /// <summary>
     /// When false, power comes from cranking or other non-fuel sources.
@@ -62,7 +62,7 @@ public class PowerGeneratorDefinition : MachineDefinition<PowerGeneratorInstance
         if (inst.curPowerDuration <= 0)
         {
             // Manual crank animation usually needs an extra frame to catch up
-            instToCrank.instListRef.sourceDef.OnCranked(instToCrank.instListRef, instToCrank.instIndex);
+            inst.myDef.OnCranked(instToCrank.instListRef, instToCrank.instIndex);
             inst.curPowerDuration += inst.manualCrankPowerDurationForPlayer;
         }
         else
@@ -72,7 +72,7 @@ public class PowerGeneratorDefinition : MachineDefinition<PowerGeneratorInstance
             inst.curPowerDuration = Mathf.Max(float.Epsilon, inst.curPowerDuration + inst.maxPowerDuration);
 
             // Let the list know it's been connected to a crank.
-            instToCrank.instListRef.sourceDef.OnCrankActivated(instToCrank.instListRef, instToCrank.instIndex);
+            inst.myDef.OnCrankActivated(instToCrank.instListRef, instToCrank.instIndex);
         }
     }
 
@@ -149,8 +149,8 @@ public class PowerGeneratorDefinition : MachineDefinition<PowerGeneratorInstance
 
     public override void CacheUpdateDelegates()
     {
-        UpdateVisualDelFromMachineList = UpdateStreamedVisuals;
-        UpdateTransformsDel = UpdateTransforms;
+        UpdateDelWrapper = new DelWrapper { UpdateStateVisualsFunc = UpdateStreamedVisuals };
+        UpdateTransformsFunc = UpdateTransforms;
         SyncHologramTransform = SyncHologramTransformForCrankGenerator;
         TransRotScaleStreamedVisuals = HelperFunctions.TransRotScaleBlank<PowerGeneratorInstance>;
     }
@@ -184,8 +184,8 @@ public class PowerGeneratorDefinition : MachineDefinition<PowerGeneratorInstance
 
             // When aligned, the hologram turns toward the port direction relative to the grid
             // rotation. Otherwise it keeps the plain grid rotation.
-            if (IsCrankGeneratorAlignedWithAxlePort(ref grid, holo.buildInfo, out var portIndex, out var length, out _))
-                finalQuaternion = ConveyorMachineDefinition.MakeChildRelativeToParentRotation(grid.GridRotation, BuildDirection.North.GetWorldDirFromIndex(portIndex).ToAxlePortQuaternion());
+            if (IsCrankGeneratorAlignedWithAxlePort(ref grid, holo.builderInfo, out var portIndex, out var length, out _))
+                finalQuaternion = ConveyorDefinition.MakeChildRelativeToParentRotation(grid.GridRotation, BuildDirection.North.GetWorldDirFromIndex(portIndex).ToAxlePortQuaternion());
             else
                 finalQuaternion = grid.GridRotation;
 
@@ -217,7 +217,7 @@ public class PowerGeneratorDefinition : MachineDefinition<PowerGeneratorInstance
         if (connectionInfo.port.axlePortResource.type != AxlePortType.Direct || type.buildableType != BuildableType.NoneBuilding && connectionInfo.port.axlePortResource.length >= MAX_AXLE_LENGTH)
             return false;
 
-        machineType = connectionInfo.machine.machineTypeEnum;
+        machineType = connectionInfo.machine.machineType;
         portIndex = gridInfoPort;
         return true;
     }
@@ -233,11 +233,12 @@ public class PowerGeneratorDefinition : MachineDefinition<PowerGeneratorInstance
     public override void SaveStateData(ref PowerGeneratorInstance inst, ref SaveState.BuildableSaveData saveData)
     {
         var extraData = new ExtraGeneratorSaveData();
-        extraData.fuelType = inst.currentFuelInfo.UniqueId;
+        // A generator that never burned fuel has no fuel info yet; -1 stands for none.
+        extraData.fuelType = inst.currentFuelInfo == null ? -1 : inst.currentFuelInfo.UniqueId;
 
-        // Stores remaining fuel as a ratio of maxPowerDuration after subtracting the duration
-        // already spent. It is never below 0.
-        extraData.fuelLeft = Mathf.Max((inst.fuelLeft - (inst.maxPowerDuration - inst.curPowerDuration)) / inst.maxPowerDuration, 0); // A small amount of fuel can be lost if the ratios are off 
+        // Stores the remaining fuel as the absolute amount LoadStateData reads back. It is never
+        // below 0.
+        extraData.fuelLeft = Mathf.Max(inst.fuelLeft, 0);
         extraData.powerDuration = inst.curPowerDuration;
 
         saveData.extraData = JsonUtility.ToJson(extraData);

@@ -7,10 +7,10 @@ public class PowerGeneratorVisuals : MachineVisuals<PowerGeneratorInstance, Powe
     public GenericMachineInstanceRef myMachineRef => GetSafeVisualInstMachineRef();
     public string interactButtonPromptOverride => default;
     public bool interactable => myMachineRef.isValid && IsInteractable(myMachineRef);
-    public bool showHudPrompt => myDef.showHudPrompt;
+    public bool showHudPrompt => myDef.ShowInteractHudPrompt();
     public void Interact()
     {
-        var gmi = GetReferencedMachineInstance();
+        var gmi = GetSafeVisualInstMachineRef();
 
         // Stale or missing references are ignored, so interacting with a removed generator does
         // nothing.

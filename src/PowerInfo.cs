@@ -8,5 +8,7 @@ public struct PowerInfo
     public bool requiresPower;
     public bool hasValidPower;
     public float kinePowerDelta;
+    public float rawPowerProduction;
+    public float torqueDemand;
     public MachineInstanceStatus machineInstanceStat;
 }

@@ -69,7 +69,7 @@ public class PowerMenu : CarouselMenu
 	{
 		// Open records this index as powerNetworkIndex as well, so ValidatePowerNetwork finds both
 		// equal right after opening.
-		_lastPowerNetworkIndex = NetworkLookup.singleton.powerNetworkLookup.GetIndex(NetworkManager.singleton.referencedPowerNetwork);
+		_lastPowerNetworkIndex = NetworkLookup.singleton.powerNetworkLookup.GetIndex(NetworkLookup.singleton.referencedPowerNetwork);
 
 		Open(_lastPowerNetworkIndex);
 	}
@@ -81,7 +81,7 @@ public class PowerMenu : CarouselMenu
 
 		// Closes the menu once the referenced network is gone, after validation has had a chance
 		// to re-request it.
-		if (NetworkManager.singleton.referencedPowerNetwork == null) {
+		if (NetworkLookup.singleton.referencedPowerNetwork == null) {
 			Close();
 			return;
 		}
@@ -96,7 +96,7 @@ public class PowerMenu : CarouselMenu
 			PowerNetwork updatedPowerRef =
 				PlayerNetwork.localPlayer.receievedPowerNetworks[powerNetworkIndex];
 
-			NetworkManager.singleton.referencedPowerNetwork.AssignInfoFrom(updatedPowerRef);
+			NetworkLookup.singleton.referencedPowerNetwork.AssignInfoFrom(updatedPowerRef);
 		}
 
 		base.ProcessInput();
@@ -115,7 +115,7 @@ public class PowerMenu : CarouselMenu
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	public override void SoftRefresh()
 	{
-		PowerNetwork network = NetworkManager.singleton.referencedPowerNetwork;
+		PowerNetwork network = NetworkLookup.singleton.referencedPowerNetwork;
 
 		#region Satisfaction
 		// Satisfaction and production both show providing / maxUsable. With a maxUsable of 0 the
@@ -274,13 +274,14 @@ public class PowerMenu : CarouselMenu
 		if (_lastPowerNetworkIndex == powerNetworkIndex) return;
 
 		PlayerNetwork.localPlayer.CmdReleasePowerNetworkLookupKey();
-		powerNetworkIndex = _lastPowerNetworkIndex;
+		// The shown index becomes the last one requested; the old line copied it the other way.
+		_lastPowerNetworkIndex = powerNetworkIndex;
 		PlayerNetwork.localPlayer.CmdRequestPowerNetworkLookupKey(powerNetworkIndex);
 		PlayerNetwork.localPlayer.CmdRequestOwnPowerInfoUpdate();
 		PlayerNetwork.localPlayer.CmdStreamPowerNetworkStatistics(PlayerNetwork.localPlayer.numPowerMachineCallouts);
 
 		//init chart here
-		UpdateUsageChart(NetworkManager.singleton.referencedPowerNetwork); // nab power data from network
+		UpdateUsageChart(NetworkLookup.singleton.referencedPowerNetwork); // nab power data from network
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -1,3 +1,9 @@
 public class ProceduralBuilder
 {
+    public enum AutoOrientationDirection
+    {
+        None,
+        Horizontal,
+        Vertical
+    }
 }

@@ -24,7 +24,7 @@ public partial class ProductionTerminalCallbacks : MonoBehaviour, IInteractable
     public GenericMachineInstanceRef myMachineRef => GetSafeVisualInstMachineRef();
     public string interactButtonPromptOverride => default;
     public bool interactable => myMachineRef.isValid && IsInteractable(myMachineRef);
-    public bool showHudPrompt => myDef.showHudPrompt;
+    public bool showHudPrompt => myDef.ShowInteractHudPrompt();
     public void Interact()
     {
         // Interacting toggles charging. The cached copy is updated too, because
@@ -79,7 +79,7 @@ public partial class ProductionTerminalCallbacks : MonoBehaviour, IInteractable
                 // position. The terminal itself does not count.
                 foreach (var neighborMachine in (GridTools.DirFromSearchIndices(ref cachedInstance.gridInfo.length) as IEnumerable<GridTools.MachineGridUnitDescriptor>).Concat(GridTools.MachineGridUnitDescriptor.middleDescriptorArray))
                 {
-                    var instRef = BuildController.GetMachineInstanceRef((searchPos + neighborMachine.packedGridDir.ToVector3Int()).ToPackedPos());
+                    var instRef = BuildController.GetMachineInstanceRef(searchPos + neighborMachine.packedGridDir);
                     if (BuildController.IsValidMachine(instRef) && !instRef.IsRefSameAs(myMachineRef))
                     {
                         foundValidNearbyMachines = true;

@@ -4,7 +4,7 @@ using UnityEngine;
 using static ProductionTerminalDefinition;
 using static UnityEngine.ParticleSystem;
 
-public class ProductionTerminalDefinition : MachineDefinition<ProductionTerminalInstance, ProductionTerminalDefinition>
+public partial class ProductionTerminalDefinition : MachineDefinition<ProductionTerminalInstance, ProductionTerminalDefinition>
 {
     [Serializable]
     public struct ResourceRequirementData
@@ -115,8 +115,8 @@ public class ProductionTerminalDefinition : MachineDefinition<ProductionTerminal
         var resLogic = new FunctionContainerForMachineInstance<ProductionTerminalInstance>();
         // Taking empties the fuel inventory. Peeking lists the same resources without removing
         // them.
-        resLogic.takeAllDelegate = (ref ProductionTerminalInstance machine) => machine.GetFuelInventory().GetAllResources(true);
-        resLogic.peekResourcesDelegate = (ref ProductionTerminalInstance machine) => machine.GetFuelInventory().GetAllResources(false);
+        resLogic.TakeAll = (ref ProductionTerminalInstance machine) => machine.GetFuelInventory().GetAllResources(true);
+        resLogic.PeekResourcesToBeTaken = (ref ProductionTerminalInstance machine) => machine.GetFuelInventory().GetAllResources(false);
 
         return resLogic;
     }

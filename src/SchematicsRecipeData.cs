@@ -12,4 +12,5 @@ public class SchematicsRecipeData
     public int plantType;
     public int planterPlantId;
     public float growthTime;
+    public int powerConsumption;
 }

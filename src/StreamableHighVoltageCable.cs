@@ -9,7 +9,7 @@ using UnityEngine.Rendering;
 /// Cable object built from a Curvy spline with four control points. The spline is deformed into a
 /// mesh and has a plug at each end.
 /// </summary>
-public class StreamableHighVoltageCable : MonoBehaviour {
+public partial class StreamableHighVoltageCable : MonoBehaviour {
     public Mesh cableMesh;
     public MeshFilter meshFilter;
     public MeshRenderer deformedMeshRenderer;
@@ -181,8 +181,10 @@ public class StreamableHighVoltageCable : MonoBehaviour {
         // This parameter shadows the startPt field; the field is assigned through this. to set the
         // spline point.
         this.startPt.localPosition = rotation * (startPt - transform.position);
-        this.controlPtA.localPosition = rotation * (startOut - transform.position);
-        this.controlPtB.localPosition = rotation * (controlBIn - transform.position);
+        // The handles are offsets from their attach points, so each is added back onto its point
+        // before the cable's position is taken away.
+        this.controlPtA.localPosition = rotation * (startPt + controlAOut - transform.position);
+        this.controlPtB.localPosition = rotation * (endPt + controlBIn - transform.position);
         this.endPt.localPosition = rotation * (endPt - transform.position);
 
         curvyGenerator.Refresh();

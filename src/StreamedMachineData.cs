@@ -26,6 +26,25 @@ public struct StreamedMachineData<T, V> : ITypedStreamedMachineInstance<T, V> wh
     public object state;
     public object subsequentFrameState;
     public object replaceState;
+    public GpuiTransform curGpuiTransform;
+    public int materialIndex;
+    public MachineGroupStreamedData machineGroupStreamedData;
+    public CullRendererRef cullRendererRef;
+    public Matrix4x4[] localMatrices;
+    public MeshInstanceUse[] instanceInUse;
+    public CableVisualData visDataB;
+    public Matrix4x4[] worldMatrices;
+    public Vector3 bodyMatrix;
+    public Vector3 cableMatrix;
+    public Vector3 startPlugMatrix;
+    public Vector3 endPlugMatrix;
+
+    public int CurrentVariant => gridInfo.variationIndex;
+
+    public void SetMaterialIndex(int index)
+    {
+        materialIndex = index;
+    }
 
     public bool hasVisuals => rigGO != null;
 

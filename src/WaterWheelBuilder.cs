@@ -225,7 +225,8 @@ public class WaterWheelBuilder : MachineInstanceDefaultBuilder
                     {
                         for (var length = 0; length < myDef.maxAxleExtensionAmount; length++)
                         {
-                            if (length < myDef.maxAxleExtensionAmount)
+                            // Only a length past the reach ends the sweep; the old test here was always true.
+                            if (length >= myDef.maxAxleExtensionAmount)
                             {
                                 hasProblem = false;
                                 break;
@@ -332,7 +333,7 @@ public class WaterWheelBuilder : MachineInstanceDefaultBuilder
                     
                     var newInfo = new AxlePortConnection
                     {
-                        grid = nearbyInstance.gridInfo,
+                        grid = nearbyInstance.GetGridInfo(),
                         portArrayIndex = portArrayIndex,
                         worldPosition = portPos,
                         heightDiff = Vector3.Dot(targetPosition - portPos, Vector3.up),

@@ -44,6 +44,7 @@ public class WaterWheelDefinition : MachineDefinition<WaterWheelInstance, WaterW
     public override void InitInstance(ref WaterWheelInstance newInstance)
     {
         base.InitInstance(ref newInstance);
+        newInstance.axleConnector = AxleConnector.DefaultOpenEndedPort;
     }
         
     /// <summary>
@@ -64,10 +65,10 @@ public class WaterWheelDefinition : MachineDefinition<WaterWheelInstance, WaterW
         {
             foreach (var nearbyInstance in GameManager.Instance.tempMachineInstanceCache)
             {
-                if (nearbyInstance.IsEmptyRef() || nearbyInstance.InfoCast<WaterWheelInstance>().Equals(instData))
+                if (!nearbyInstance.isValid || nearbyInstance.Get<WaterWheelInstance>().Equals(instData))
                     continue;
                 
-                instRef.Get().axleConnector.UpdateAxlePort(nearbyInstance.InfoCast<WaterWheelInstance>().axleConnector, ref instData, ref nearbyInstance.Get<WaterWheelInstance>());
+                instRef.Get().axleConnector.UpdateAxlePort(nearbyInstance.Get<WaterWheelInstance>().axleConnector, ref instData, ref nearbyInstance.Get<WaterWheelInstance>());
             }
         }
 
@@ -87,7 +88,7 @@ public class WaterWheelDefinition : MachineDefinition<WaterWheelInstance, WaterW
         {
             foreach (var nearbyInstance in actualInstance.axleConnector.connections)
             {
-                var instance = nearbyInstance.machineRef.InfoCast<WaterWheelInstance>();
+                var instance = nearbyInstance.machineRef.Get<WaterWheelInstance>();
                 instance.axleConnector.RemoveAxlePort(ref actualInstance);
             }
         }
@@ -151,8 +152,7 @@ public class WaterWheelDefinition : MachineDefinition<WaterWheelInstance, WaterW
                 // the aimed hit height.
                 scaledDir.Scale(new Vector3Int(extension, 0, extension));
                 GameManager.outPort = AxlePort.NullPort;
-                me.currentUncheckedPos = (me.originGridCoord + scaledDir + new Vector3Int(0, (int)capturedPos.y, 0))
-                    .ToV3Int();
+                me.currentUncheckedPos = (me.originGridCoord + scaledDir + new Vector3Int(0, (int)capturedPos.y, 0));
                 if (MachineManager.Instance.DefinitionCast<AxleDefinition>()
                     .TryGetIndexOfAxlePort(ref capturedPos, me, out var portArrayIndex))
                 {

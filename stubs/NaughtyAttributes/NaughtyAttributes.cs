@@ -24,4 +24,16 @@ namespace NaughtyAttributes
     public sealed class ReadOnlyAttribute : Attribute
     {
     }
+
+    public enum EButtonEnableMode
+    {
+        Editor
+    }
+
+    public sealed class ButtonAttribute : Attribute
+    {
+        public ButtonAttribute(string text, EButtonEnableMode enabledMode)
+        {
+        }
+    }
 }

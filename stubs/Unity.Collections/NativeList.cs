@@ -46,5 +46,10 @@ namespace Unity.Collections
         {
             items = null;
         }
+
+        public List<T>.Enumerator GetEnumerator()
+        {
+            return items.GetEnumerator();
+        }
     }
 }

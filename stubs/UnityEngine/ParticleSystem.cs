@@ -9,6 +9,8 @@ namespace UnityEngine
 
         public MainModule main => new MainModule(this);
 
+        public bool isPlaying => playing;
+
         public void Play() => playing = true;
 
         public void Stop() => playing = false;

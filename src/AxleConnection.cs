@@ -1,0 +1,4 @@
+public struct AxleConnection
+{
+    public GenericMachineInstanceRef machineRef;
+}

@@ -1,0 +1,5 @@
+public enum AxlePortConnectionGroupType
+{
+    Direct,
+    Elbow
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct AxlePortResource
+{
+    public int length;
+    public AxlePortType type;
+}

@@ -1,0 +1,5 @@
+public enum AxlePortType
+{
+    Direct,
+    Closed
+}

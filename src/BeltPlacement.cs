@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public struct BeltPlacement
+{
+    public Vector3Int position;
+    public Quaternion rotation;
+}

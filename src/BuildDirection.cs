@@ -1,0 +1,7 @@
+public enum BuildDirection
+{
+    North,
+    East,
+    South,
+    West
+}

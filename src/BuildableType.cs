@@ -1,0 +1,5 @@
+public enum BuildableType
+{
+    NoneBuilding,
+    Building
+}

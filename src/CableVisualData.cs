@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public struct CableVisualData
+{
+    public Matrix4x4 endCableMatrix;
+}

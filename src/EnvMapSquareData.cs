@@ -1,0 +1,5 @@
+public class EnvMapSquareData
+{
+    public bool isPartialOrFullWater;
+    public bool beingHandled;
+}

@@ -1,0 +1,4 @@
+public static class GlobalRefCache
+{
+    public static bool isHeadless;
+}

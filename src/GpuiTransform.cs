@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public struct GpuiTransform
+{
+    public Vector3 DynamicLocalScale;
+    public Quaternion DynamicLocalRotation;
+}

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class GridMarkerView
+{
+    public GameObject isValidSpecialCubeOption;
+    public GameObject isInvalidSpecialCubeOption;
+}

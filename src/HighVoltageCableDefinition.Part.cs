@@ -1,0 +1,4 @@
+public partial class HighVoltageCableDefinition
+{
+    public new HighVoltageCableVisuals visualsPrefab => (HighVoltageCableVisuals)base.visualsPrefab;
+}

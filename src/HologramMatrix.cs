@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public struct HologramMatrix
+{
+    public Vector3 matrix;
+}

@@ -1,0 +1,3 @@
+public interface IGenericVisualMachineInstance<T, V> : IUntypedMachineInstance where T : struct where V : BuilderInfo
+{
+}

@@ -1,0 +1,10 @@
+public class MachineColliderManager
+{
+    public enum ColliderType
+    {
+        Box,
+        Sphere,
+        Capsule,
+        Mesh
+    }
+}

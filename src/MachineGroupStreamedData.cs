@@ -1,0 +1,6 @@
+using Unity.Jobs;
+
+public struct MachineGroupStreamedData
+{
+    public JobHandle jobSafetyHandle;
+}

@@ -1,0 +1,3 @@
+public class MachineMenuWithInventoryUI<T> : UIMenu where T : struct
+{
+}

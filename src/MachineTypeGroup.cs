@@ -1,0 +1,5 @@
+public enum MachineTypeGroup
+{
+    PowerConsumers,
+    Gearboxes
+}

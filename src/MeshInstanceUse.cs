@@ -1,0 +1,4 @@
+public struct MeshInstanceUse
+{
+    public int meshIndex;
+}

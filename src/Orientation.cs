@@ -1,0 +1,7 @@
+public enum Orientation
+{
+    Forward,
+    Right,
+    Back,
+    Left
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ProdTerminalConfig : ScriptableObject
+{
+    public GameObject myResourceReceiver;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace PropStreaming
+{
+    public class NestedParticleSystem : MonoBehaviour
+    {
+    }
+}

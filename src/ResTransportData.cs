@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct ResTransportData
+{
+    public int resId;
+    public float pos;
+}

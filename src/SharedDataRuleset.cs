@@ -1,0 +1,9 @@
+public static class SharedDataRuleset
+{
+    public struct PerFrameData
+    {
+        public int stepsMultiThreaded;
+    }
+
+    public static PerFrameData GlobalPerFrameData;
+}

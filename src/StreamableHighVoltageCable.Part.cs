@@ -1,0 +1,4 @@
+public partial class StreamableHighVoltageCable
+{
+    public BezierCableMesh cloneCableMesh;
+}

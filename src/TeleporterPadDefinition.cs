@@ -1,0 +1,7 @@
+public class TeleporterPadDefinition : MachineDefinition<TeleporterPadInstance, TeleporterPadDefinition>
+{
+    public override MachineTypeEnum GetInstanceType()
+    {
+        return MachineTypeEnum.TeleporterPad;
+    }
+}

@@ -1,0 +1,4 @@
+public class WaterWheelVisuals : MachineVisuals<WaterWheelInstance, WaterWheelDefinition>
+{
+    public AxleConnector[] axleConnectors;
+}
