@@ -1,5 +1,4 @@
 using UnityEngine;
-using PropStreaming;
 
 public class Frobbable : MonoBehaviour, IInteractable
 {
@@ -7,7 +6,7 @@ public class Frobbable : MonoBehaviour, IInteractable
 	public StreamableData streamData;
 
 	[System.NonSerialized]
-	public InstanceLookup lookup;
+	public GenericMachineInstanceRef lookup;
 
 	public int currentLayer;
 	public Vector3 currentCenter;
@@ -83,7 +82,7 @@ public class Frobbable : MonoBehaviour, IInteractable
 	/// <summary>
 	/// Null until stream data is assigned.
 	/// </summary>
-	public GenericMachineInstanceRef myMachineRef => streamData?._instanceRef;
+	public GenericMachineInstanceRef myMachineRef => streamData?._instanceRef ?? GenericMachineInstanceRef.Null;
 
 	public string interactButtonPromptOverride => "";
 	public bool interactable => true;

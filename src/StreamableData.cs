@@ -3,6 +3,8 @@ using UnityEngine;
 
 public class StreamableData
 {
+    public GenericMachineInstanceRef _instanceRef;
+
     [Serializable]
     public struct ColliderData
     {
