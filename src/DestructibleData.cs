@@ -3,4 +3,5 @@ using UnityEngine;
 public class DestructibleData : MonoBehaviour
 {
     public ResourceInfo resourceType;
+    public bool checkNearbyTerrain;
 }

@@ -17,6 +17,11 @@ public class InputHandler : MonoBehaviour
 		return ReInput.players.GetPlayer(0).GetButton("Alt");
 	}
 
+	public bool GetInteractBindInUse()
+	{
+		return ReInput.players.GetPlayer(0).GetButton("Interact");
+	}
+
 	public void BarCheck()
 	{
 		if (barResource == ResourceInfo.nullInfo)

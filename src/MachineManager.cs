@@ -20,6 +20,8 @@ public class MachineManager : MonoBehaviour
 
     public uint nextMachineId = 1;
 
+    public int machineLayer => LayerMask.NameToLayer("Machine");
+
     MachineManagerInfo _info;
 
     NativeArray<bool> chunkVisibility;

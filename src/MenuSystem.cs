@@ -4,6 +4,8 @@ public static class MenuSystem
 {
 	public static readonly List<MenuType> openMenus = new List<MenuType>();
 
+	public static bool isPlayerContext => openMenus.Count == 0;
+
 	public static void OpenMenu(MenuType menu, object data, bool closeOthers)
 	{
 		if (closeOthers)

@@ -47,7 +47,7 @@ public class PlayerInspector : MonoBehaviour
             hitFrobbable = false;
 
             frobbableHit = null;
-            machineHit = null;
+            machineHit = GenericMachineInstanceRef.Null;
             scannableHit = null;
             voxelHit = VoxelMaterial.Air;
             // (-1,-1,-1) marks "no voxel coordinate"; code reading voxelCoord should check
@@ -71,16 +71,16 @@ public class PlayerInspector : MonoBehaviour
         {
             targetResourceId = ResourceInfo.nullInfo.UniqueId;
 
-            if (machineHit != null)
+            if (machineHit != GenericMachineInstanceRef.Null)
             {
-                if (machineHit.GetMachineLogic() is Machine_Container)
+                if (machineHit.GetInventoriesList().Length > 0 && machineHit.GetInventory(0).targetResourceId >= 0)
                 {
-                    targetResourceId = ((Machine_Container)machineHit.GetMachineLogic()).resourceType.UniqueId;
+                    targetResourceId = machineHit.GetInventory(0).targetResourceId;
                     return true;
                 }
                 else
                 {
-                    targetResourceId = machineHit.coord.ResourceId;
+                    targetResourceId = machineHit.GetBuilderInfo().UniqueId;
                     return true;
                 }
             }
@@ -116,9 +116,9 @@ public class PlayerInspector : MonoBehaviour
                 targetName = frobbableHit.gameObject.name;
                 return true;
             }
-            else if (machineHit != null)
+            else if (machineHit != GenericMachineInstanceRef.Null)
             {
-                targetName = machineHit.machineType.DisplayName;
+                targetName = machineHit.GetBuilderInfo().GetDisplayName();
                 return true;
             }
             else if (destructibleHit != null)
@@ -152,7 +152,7 @@ public class PlayerInspector : MonoBehaviour
 
     public void LateUpdate()
     {
-        if (!Main.ins.currentInputContext.isPlayerContext) // prevent player inspection while in the menu
+        if (!MenuSystem.isPlayerContext) // prevent player inspection while in the menu
         {
             ui.TrySetIcon(null);
             return;
@@ -160,7 +160,7 @@ public class PlayerInspector : MonoBehaviour
         
         // Inspection only runs while the interact bind or the alternate mouse listener is active;
         // otherwise the context is cleared so stale hits are not reused.
-        if (InputManager.GetInteractBindInUse() || InputManager.IsUsingAlternateMouseListener)
+        if (InputHandler.instance.GetInteractBindInUse() || InputHandler.instance.GetAltButtonPressed())
         {
             bool hasHit = GetInspectorContext(ref inspectorHitContext);
             ui.TrySetIcon(inspectorHitContext.currentInspected);
@@ -189,8 +189,8 @@ public class PlayerInspector : MonoBehaviour
         // below, which hit all layers.
         int layerMask =
             collisionLayers.value |
-            UnitySingleton<Microgame_Vox_Destructibles>.ins.destructibleLayer |
-            UnitySingleton<Microgame_Machines>.ins.machineLayer
+            World.ins.destructibleLayer |
+            MachineManager.Instance.machineLayer
             ;
 
         bool hitNothing = true;
@@ -211,7 +211,7 @@ public class PlayerInspector : MonoBehaviour
 
                 if (World.ins.GetVoxelGlobalCoordinate(ray, out Vector3Int coord, voxelandMaxDistance))
                 {
-                    context.voxelHit = GameController.ins.GetVoxelByGlobalCoordinate(coord);
+                    context.voxelHit = World.ins.GetVoxelByGlobalCoordinate(coord);
                     context.voxelCoord = coord;
 
                     // check for ore
@@ -222,11 +222,11 @@ public class PlayerInspector : MonoBehaviour
                         // oreMaxDistance.
                         if (Physics.Raycast(ray, out hit, oreMaxDistance))
                         {
-                            Ore ore = hit.collider.GetComponent<Ore>();
+                            DestructibleData ore = hit.collider.GetComponent<DestructibleData>();
                             if (ore != null && ore.checkNearbyTerrain && (hit.point - ray.origin).magnitude <= oreMaxDistance)
                             {
                                 context.hitDestructible = true;
-                                context.destructibleHit = ore.data;
+                                context.destructibleHit = ore;
                             }
                         }
                     }
@@ -297,17 +297,17 @@ public class PlayerInspector : MonoBehaviour
             if (context.hitVoxels == false && context.hitScannable == false &&
                 (collisionLayers.value & (1 << hitCollider.gameObject.layer)) > 0)
             {
-                Ore oreOnHit = hitCollider.GetComponent<Ore>();
+                DestructibleData oreOnHit = hitCollider.GetComponent<DestructibleData>();
 
                 if (oreOnHit != null)
                 {
                     context.hitDestructible = true;
-                    context.destructibleHit = oreOnHit.data;
+                    context.destructibleHit = oreOnHit;
                 }
             }
 
             // Check for hittable terrain/destructible
-            if (hitCollider.gameObject.layer == UnitySingleton<Microgame_Vox_Destructibles>.ins.destructibleLayer &&
+            if (hitCollider.gameObject.layer == World.ins.destructibleLayer &&
                 (collisionLayers.value & (1 << hitCollider.gameObject.layer)) > 0)
             {
                 context.hitDestructible = true;
@@ -315,11 +315,11 @@ public class PlayerInspector : MonoBehaviour
                 // Ore or destructble terrain
                 if (hitCollider.name == "Ore")
                 {
-                    Ore oreOnHit = hitCollider.GetComponent<Ore>();
+                    DestructibleData oreOnHit = hitCollider.GetComponent<DestructibleData>();
 
                     if (oreOnHit != null)
                     {
-                        context.destructibleHit = oreOnHit.data;
+                        context.destructibleHit = oreOnHit;
                     }
                     else
                     {
@@ -329,27 +329,27 @@ public class PlayerInspector : MonoBehaviour
                     // raycast for terrain in front of ore
                     if (Physics.Raycast(ray, out hit, oreMaxDistance))
                     {
-                        Ore ore = hit.collider.GetComponent<Ore>();
+                        DestructibleData ore = hit.collider.GetComponent<DestructibleData>();
                         if (ore != null && ore.checkNearbyTerrain && (hit.point - ray.origin).magnitude <= oreMaxDistance)
                         {
                             context.hitDestructible = true;
-                            context.destructibleHit = ore.data;
+                            context.destructibleHit = ore;
                         }
                     }
                 }
             }
 
             // Check for hittable machines
-            if (hitCollider.gameObject.layer == UnitySingleton<Microgame_Machines>.ins.machineLayer &&
+            if (hitCollider.gameObject.layer == MachineManager.Instance.machineLayer &&
                 (collisionLayers.value & (1 << hitCollider.gameObject.layer)) > 0)
             {
                 context.hitVoxels = false;
                 context.hitDestructible = false;
 
-                MachineInstanceRef mir = hitCollider.GetComponentInParent<MachineInstanceRef>();
+                Frobbable mir = hitCollider.GetComponentInParent<Frobbable>();
                 if (mir != null)
                 {
-                    context.machineHit = mir;
+                    context.machineHit = mir.myMachineRef;
                 }
             }
 
@@ -378,16 +378,16 @@ public class PlayerInspector : MonoBehaviour
             // clear destructible info if anything is in the way
             if (context.hitDestructible)
             {
-                if ((context.hitVoxels && !(context.destructibleHit is OreData)) ||
-                    context.machineHit != null)
+                if ((context.hitVoxels && !(context.destructibleHit is DestructibleData)) ||
+                    context.machineHit != GenericMachineInstanceRef.Null)
                 {
                     hitDestructibleFrontWall = true;
                 }
-                else if (context.hitVoxels && (context.destructibleHit is OreData))
+                else if (context.hitVoxels && (context.destructibleHit is DestructibleData))
                 {
                     hitDestructibleFrontWall = true;
 
-                    if (context.hitVoxels == false && context.machineHit == null)
+                    if (context.hitVoxels == false && context.machineHit == GenericMachineInstanceRef.Null)
                     {
                         hitDestructibleFrontWall = false;
                     }
@@ -395,7 +395,7 @@ public class PlayerInspector : MonoBehaviour
 
                 if (hitDestructibleFrontWall)
                 {
-                    if (context.machineHit == null)
+                    if (context.machineHit == GenericMachineInstanceRef.Null)
                     {
                         context.hitDestructible = false;
                     }
@@ -407,12 +407,12 @@ public class PlayerInspector : MonoBehaviour
             if (!hitDestructibleFrontWall && context.destructibleHit != null)
             {
                 if ((context.destructibleHit.transform.position - playerCamera.position).magnitude > scannerInfo.maxDistance &&
-                    !(context.destructibleHit is OreData))
+                    !(context.destructibleHit is DestructibleData))
                 {
                     context.hitDestructible = false;
                 }
                 else if ((context.destructibleHit.transform.position - playerCamera.position).magnitude > oreMaxDistance &&
-                    (context.destructibleHit is OreData))
+                    (context.destructibleHit is DestructibleData))
                 {
                     context.hitDestructible = false;
                 }
@@ -452,7 +452,7 @@ public class PlayerInspector : MonoBehaviour
                 }
                 else if (context.destructibleHit != null)
                 {
-                    if ((context.destructibleHit.transform.position - playerCamera.position).magnitude <= (context.scannableHit is ScannableGlowMushroom ? glowMushroomMaxDistance : scannerInfo.maxDistance))
+                    if ((context.destructibleHit.transform.position - playerCamera.position).magnitude <= (context.scannableHit == scannerInfo.unscanned ? glowMushroomMaxDistance : scannerInfo.maxDistance))
                     {
                         context.hitScannable = !didClearIfPunt;
                         context.destructibleHit = null;

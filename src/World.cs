@@ -10,6 +10,9 @@ public class World : MonoBehaviour
     public Voxeland currentTerrainEx;
     public Bounds bounds;
     public float cellSize = 1f;
+    public readonly Dictionary<Vector3Int, VoxelMaterial> voxels = new Dictionary<Vector3Int, VoxelMaterial>();
+
+    public int destructibleLayer => LayerMask.NameToLayer("Destructible");
 
     public Vector2 voxelLandmassStaticMid => new Vector2(bounds.center.x, bounds.center.z);
 
@@ -38,6 +41,11 @@ public class World : MonoBehaviour
         }
         coord = new Vector3Int(-1, -1, -1);
         return false;
+    }
+
+    public VoxelMaterial GetVoxelByGlobalCoordinate(Vector3Int coord)
+    {
+        return voxels.TryGetValue(coord, out VoxelMaterial voxel) ? voxel : VoxelMaterial.Air;
     }
 
     public Vector3Int[] GetNearbyCoords(Vector3Int center, int radius)
