@@ -2,4 +2,6 @@ using UnityEngine;
 
 public class PlayerBuilder : MonoBehaviour
 {
+    public BuilderInfo machineBeingPlaced;
+    public BuilderInfo blueprintBeingPlaced;
 }

@@ -91,7 +91,7 @@ public partial class PlayerInteraction : MonoBehaviour
     public GenericMachineInstanceRef GetLastInspectedPowerableMachine()
     {
         // dun' have any machines in hand!
-        if (stateMachineContext.machineBeingPlaced == null && stateMachineContext.blueprintBeingPlaced == null) return lastInspectedPowerableMachineRef;
+        if (Player.instance.builder.machineBeingPlaced == null && Player.instance.builder.blueprintBeingPlaced == null) return lastInspectedPowerableMachineRef;
 
         // use case: we're building a power supply, and we want to treat the last power consuming machine seen as the one this power supply would supply.
         return lastInspectedPowerableMachineRef;
@@ -104,25 +104,25 @@ public partial class PlayerInteraction : MonoBehaviour
     public void OnEnable()
     {
         // this way, we always have an updated values
-        lastInspectedMachineRef = null;
-        lastInspectedPowerableMachineRef = null;
+        lastInspectedMachineRef = GenericMachineInstanceRef.Null;
+        lastInspectedPowerableMachineRef = GenericMachineInstanceRef.Null;
     }
 
     public void Start()
     {
-        playerInteraction = this;
+        Player.instance.interaction = this;
     }
 
     public void LateUpdate()
     {
-        if (!Main.ins.currentInputContext.isPlayerContext) // prevent player inspection while in the menu
+        if (!MenuSystem.isPlayerContext) // prevent player inspection while in the menu
             return;
 
         UpdateUI();
 
         // Outlines are only turned off in a networked session, and only once the cursor is locked
         // again.
-        if (MainServer.isRunning || MainClient.isRunning)
+        if (Mirror.NetworkServer.active || Mirror.NetworkClient.active)
         {
             if (hasOutlineOn)
             {
