@@ -5,7 +5,7 @@ public class PlayerInventory : InventoryWrapper
 {
     public void HardRefreshFromNetwork()
     {
-        InventoryUI.ins?.HardRefreshFromNetwork();
+        InventoryUI.instance?.HardRefreshFromNetwork();
     }
 
     /// <summary>
@@ -63,7 +63,7 @@ public class PlayerInventory : InventoryWrapper
             case Mirror.SyncIDictionary<int, NetworkInventorySlot>.Operation.OP_SET:
             // don't do anything special here, it is like ADD
             case Mirror.SyncIDictionary<int, NetworkInventorySlot>.Operation.OP_ADD:
-                SetFromNetwork(slot, MainServer.isRunning); break;
+                SetFromNetwork(slot, Mirror.NetworkServer.active); break;
             case Mirror.SyncIDictionary<int, NetworkInventorySlot>.Operation.OP_CLEAR: 
                 this.inventory.Clear();
                 break;
@@ -71,24 +71,24 @@ public class PlayerInventory : InventoryWrapper
                 // Finds the slot by resourceId rather than key; if no slot matches, FindIndex
                 // returns -1 and RemoveAt throws.
                 inventory.RemoveAt(inventory.FindIndex((NetworkInventorySlot s) => s.resID == slot.resID));
-                InventoryUIHotbarController.ins.SetFromPlayer();
+                Player.instance.toolbar.SetFromPlayer();
                 break;
         }
     }
 
     public override void OnAddedResource(int resId)
     {
-        InventoryUI.ins?.OnAddResource(inventory.Find(obj => obj.resID == resId));
+        InventoryUI.instance?.OnAddResource(inventory.Find(obj => obj.resID == resId));
     }
 
     public override void OnRemovedResource(int resId)
     {
-        InventoryUI.ins?.OnRemoveResource(resId);
-        InventoryUIHotbarController.ins?.OnResourceRemoved(resId);
+        InventoryUI.instance?.OnRemoveResource(resId);
+        Player.instance?.toolbar?.OnResourceRemoved(resId);
     }
 
     public override void RefreshUI()
     {
-        InventoryUI.ins?.OnUpdateUI();
+        InventoryUI.instance?.OnUpdateUI();
     }
 }

@@ -1,5 +1,19 @@
+using System.Collections.Generic;
 using UnityEngine;
 
-public class PlayerToolbar : MonoBehaviour
+public partial class PlayerToolbar : MonoBehaviour
 {
+    public int currentHotbarSelection;
+    public List<int> slotResIds = new List<int>();
+
+    public void OnResourceRemoved(int resId)
+    {
+        for (int i = 0; i < slotResIds.Count; i++)
+        {
+            if (slotResIds[i] == resId)
+            {
+                slotResIds[i] = -1;
+            }
+        }
+    }
 }
