@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class GameContext : MonoBehaviour
+public partial class GameContext : MonoBehaviour
 {
     public static GameContext instance;
 

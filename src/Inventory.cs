@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 [Serializable]
 public class Inventory
@@ -126,6 +127,11 @@ public class Inventory
         }
         removed = new ResourceStack(resId, count);
         return true;
+    }
+
+    public bool TransferResources(InventoryWrapper target, int count, int slot, bool directionIn, List<NetworkInventorySlot> changeOutput = null)
+    {
+        return target.TransferResources(this, count, slot, !directionIn, changeOutput);
     }
 
     public void ResetCollapsedState()

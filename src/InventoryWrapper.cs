@@ -85,6 +85,39 @@ public class InventoryWrapper
         return added;
     }
 
+    public bool CanUseSlot(int slotIndex, int count, int resId)
+    {
+        NetworkInventorySlot slot = inventory[slotIndex];
+        return slot.quantity <= 0 || (slot.resID == resId && slot.quantity + count <= ResourceInfo.GetInfo(resId).maxItemStack);
+    }
+
+    public bool TransferResources(Inventory target, int count, int slot, bool directionIn, List<NetworkInventorySlot> changeOutput = null)
+    {
+        if (slot < 0 || slot >= target.resources.Length || !target.resources[slot].TryAddQuantity(directionIn ? count : -count))
+            return false;
+        OnTransferred(target.resources[slot].resourceId, count, slot, directionIn, changeOutput);
+        return true;
+    }
+
+    public bool TransferResources(List<NetworkInventorySlot> target, int count, int slot, bool directionIn, List<NetworkInventorySlot> changeOutput = null)
+    {
+        if (slot < 0 || slot >= target.Count)
+            return false;
+        NetworkInventorySlot targetSlot = target[slot];
+        if (!targetSlot.TryAddQuantity(directionIn ? count : -count))
+            return false;
+        target[slot] = targetSlot;
+        OnTransferred(targetSlot.resID, count, slot, directionIn, changeOutput);
+        return true;
+    }
+
+    private void OnTransferred(int resId, int count, int slot, bool directionIn, List<NetworkInventorySlot> changeOutput)
+    {
+        changeOutput?.Add(new NetworkInventorySlot(resId, directionIn ? count : -count) { slotIndex = slot });
+        if (directionIn)
+            push?.Invoke(category, count, resId);
+    }
+
     public void RemoveSlot(int index)
     {
         int resId = inventory[index].resID;

@@ -4,6 +4,8 @@ public static class MenuSystem
 {
 	public static readonly List<MenuType> openMenus = new List<MenuType>();
 
+	public static GenericMachineInstanceRef openMachine;
+
 	public static bool isPlayerContext => openMenus.Count == 0;
 
 	public static void OpenMenu(MenuType menu, object data, bool closeOthers)
@@ -21,5 +23,10 @@ public static class MenuSystem
 	public static void Close(MenuType menu)
 	{
 		openMenus.Remove(menu);
+	}
+
+	public static void CloseMachine()
+	{
+		openMachine = GenericMachineInstanceRef.Null;
 	}
 }

@@ -35,11 +35,11 @@ public class MouseCursorBuffer
 	public void TryCancel()
 	{
 		// To cancel a transfer, the human must be controlling a machine.
-		if (MachineGUIManager.instance.metaContext != null)
+		if (MenuSystem.openMachine != GenericMachineInstanceRef.Null)
 		{
-			sourceMachine = MachineGUIManager.instance.metaContext.sourceMachine;
+			sourceMachine = MenuSystem.openMachine;
 
-			NetworkUiUtility.CloseMachineUnderWatch();
+			MenuSystem.CloseMachine();
 		}
 
 		// Since cancelling inventory items also restores the inventory that was affected, there's no need to reset the inventory.
@@ -51,36 +51,36 @@ public class MouseCursorBuffer
 
 	public void TryPickUpFromMachineSlot(GenericMachineInstanceRef targetMachine, int inventoryIndex, int slotNum, SlotTransferMode mode)
 	{
-		DebugUtility.Assert(targetMachine);
-		DebugUtility.Assert(targetMachine.machineInventories.Count() > inventoryIndex);
-		DebugUtility.Assert(targetMachine.machineInventories[inventoryIndex].Count > 0);
-		DebugUtility.Assert(targetMachine.machineInventories[inventoryIndex].Count > slotNum);
+		DebugUtility.Assert(targetMachine.isValid);
+		DebugUtility.Assert(targetMachine.GetInventoriesList().Count() > inventoryIndex);
+		DebugUtility.Assert(targetMachine.GetInventory(inventoryIndex).slotMax > 0);
+		DebugUtility.Assert(targetMachine.GetInventory(inventoryIndex).slotMax > slotNum);
 		try
 		{
 			InitSlotAssociation(targetMachine, inventoryIndex, slotNum);
 			int amountToTransfer = mode switch
 			{
-				SlotTransferMode.WholeStack => Mathf.Min(targetMachine.machineInventories[inventoryIndex][slotNum].quantity, ResourceStack.MAX_ITEMS_IN_STACK),
-				SlotTransferMode.HalfStack => (int)(Mathf.Min(targetMachine.machineInventories[inventoryIndex][slotNum].quantity, ResourceStack.MAX_ITEMS_IN_STACK) * 0.5f),
+				SlotTransferMode.WholeStack => Mathf.Min(targetMachine.GetInventory(inventoryIndex).resources[slotNum].amount, ResourceStack.MAX_ITEMS_IN_STACK),
+				SlotTransferMode.HalfStack => (int)(Mathf.Min(targetMachine.GetInventory(inventoryIndex).resources[slotNum].amount, ResourceStack.MAX_ITEMS_IN_STACK) * 0.5f),
 				SlotTransferMode.Single => 1,
 				_ => throw new ArgumentOutOfRangeException()
 			};
-			if (ResourceInfo.GetInfo(targetMachine.machineInventories[inventoryIndex][slotNum].resID).allowStacking == false)
+			if (ResourceInfo.GetInfo(targetMachine.GetInventory(inventoryIndex).resources[slotNum].resourceId).allowStacking == false)
 			{
 				amountToTransfer = Mathf.Min(amountToTransfer, 1);
 			}
-			DoTransferXResources(amountToTransfer, mode, targetMachine.netId, inventoryIndex, slotNum, true, targetMachine.netId == 0);
+			DoTransferXResources(amountToTransfer, mode, targetMachine.instanceId, inventoryIndex, slotNum, true, targetMachine.instanceId == 0);
 		}
 		catch (Exception e)
         {
             DebugUtility.LogWarning("MouseCursorBuffer", e.Message);
-            if(MultiplayerManager.IsSinglePlayerSessionActive())
+            if(PersistentDataManager.SessionIsSinglePlayer())
             {
                 // steamID can be 0 in single player, in which case we don't need to emit a bug report.
             }
             else
             {
-                DebugUtility.Assert(DebugUtility.IS_PC_BUILD ? PlayFabManager.instance.lobbyId.m_SteamID != 0 : true, "Client couldn't find a lobby to associate this failed pickup attempt with.", logErrorOnFail: false);
+                DebugUtility.Assert(DebugUtility.IS_PC_BUILD ? NetworkClient.isConnected : true, "Client couldn't find a lobby to associate this failed pickup attempt with.", logErrorOnFail: false);
             }
         }
 
@@ -93,7 +93,7 @@ public class MouseCursorBuffer
 	{
 		DebugUtility.Assert(GetType().IsSubclassOf(typeof(NetworkBehaviour)) == false, "Invalid call to non-networked code, bailing out");
 
-		NetworkInventorySlot targetedSlot = PlayerHUDv2.instance.myPlayerInv[slotNum];
+		NetworkInventorySlot targetedSlot = Player.instance.networkedPlayer.serverInventory.inventory[slotNum];
 		int amountToTransfer = mode switch
 		{
 			SlotTransferMode.WholeStack => Mathf.Min(targetedSlot.quantity, ResourceStack.MAX_ITEMS_IN_STACK),
@@ -110,10 +110,10 @@ public class MouseCursorBuffer
 
 	public void TryTransferToSlot(GenericMachineInstanceRef targetMachine, int inventoryIndex, int slotNum, SlotTransferMode mode)
 	{
-		DebugUtility.Assert(targetMachine);
-		DebugUtility.Assert(targetMachine.machineInventories.Count() > inventoryIndex);
-		DebugUtility.Assert(targetMachine.machineInventories[inventoryIndex].Count > 0);
-		DebugUtility.Assert(targetMachine.machineInventories[inventoryIndex].Count > slotNum);
+		DebugUtility.Assert(targetMachine.isValid);
+		DebugUtility.Assert(targetMachine.GetInventoriesList().Count() > inventoryIndex);
+		DebugUtility.Assert(targetMachine.GetInventory(inventoryIndex).slotMax > 0);
+		DebugUtility.Assert(targetMachine.GetInventory(inventoryIndex).slotMax > slotNum);
 		DebugUtility.Assert(isActive);
 
 		int amountToTransfer = mode switch
@@ -128,9 +128,9 @@ public class MouseCursorBuffer
 			amountToTransfer = Mathf.Min(amountToTransfer, 1);
 		}
 
-		if (targetMachine.netId == 0)
+		if (targetMachine.instanceId == 0)
         {
-            DoTransferXResources(amountToTransfer, mode, targetMachine.netId, inventoryIndex, slotNum, false, true,
+            DoTransferXResources(amountToTransfer, mode, targetMachine.instanceId, inventoryIndex, slotNum, false, true,
                 true);
         }
         else
@@ -144,11 +144,11 @@ public class MouseCursorBuffer
 		int checkMachineInventoryID = 0;
 		if (count == 1)
 		{
-			for (int i = 0; i < targetMachine.machineInventories.Length; ++i)
+			for (int i = 0; i < targetMachine.GetInventoriesList().Length; ++i)
 			{
-				for (int j = 0; j < targetMachine.machineInventories[i].Count; ++j)
+				for (int j = 0; j < targetMachine.GetInventory(i).slotMax; ++j)
 				{
-					if (targetMachine.machineInventories[i][j].resID == type)
+					if (targetMachine.GetInventory(i).resources[j].resourceId == type)
 					{
 						checkMachineInventoryID = i;
 						TryTransferToSlot(targetMachine, i, j, mode);
@@ -183,16 +183,16 @@ public class MouseCursorBuffer
 		DebugUtility.Assert(isActive);
 
         List<int> validInventorySlots = new();
-		for (int i = 0; i < PlayerHUDv2.instance.myPlayerInv.Count; ++i)
+		for (int i = 0; i < Player.instance.networkedPlayer.serverInventory.inventory.Count; ++i)
         {
-            if(PlayerInventoryUiWrapper.CanUseSlot(i, count, type))
+            if(Player.instance.networkedPlayer.serverInventory.CanUseSlot(i, count, type))
             {
                 validInventorySlots.Add(i);
             }
 		}
         if(validInventorySlots.Count > 0)
         {
-            int bestInventorySlot = PlayerHUDv2.instance.currentHotbarSelection switch
+            int bestInventorySlot = Player.instance.toolbar.currentHotbarSelection switch
             {
                 0 => validInventorySlots.Contains(9) 
                     ? 9
@@ -416,9 +416,9 @@ public class MouseCursorBuffer
 		bool isPickup = false)
 	{
 		if (GameContext.instance.serverState == GameContext.HeadlessServerState.LocalSession)
-			DoTransferResources(mode, machine.netId, machineInventoryIndex, targetSlotNum, isPickup, isPlayerInventory: false);
+			DoTransferResources(mode, machine.instanceId, machineInventoryIndex, targetSlotNum, isPickup, isPlayerInventory: false);
 		else
-			DoTransferXResources(desiredCountChange, mode, machine.netId, machineInventoryIndex, targetSlotNum, isPickup, false, clearBuffer: false);
+			DoTransferXResources(desiredCountChange, mode, machine.instanceId, machineInventoryIndex, targetSlotNum, isPickup, false, clearBuffer: false);
 	}
 
 	/// <summary>
@@ -426,17 +426,17 @@ public class MouseCursorBuffer
 	/// </summary>
 	public void DoCancel()
 	{
-		if (sourceMachine != null)
+		if (sourceMachine != GenericMachineInstanceRef.Null)
 		{
 			DebugUtility.Print("Canceling the transfer by", $"{(int)SlotTransferMode.CancelTransfer}");
-			bool machineTransferSuccess = sourceMachine.machineInventories[sourceInventoryNum][sourceSlotNum].TryAddQuantity(count.Absoluteized());
-			NetworkIdentity machineActor = sourceMachine.GetComponent<NetworkIdentity>();
+			bool machineTransferSuccess = sourceMachine.GetInventory(sourceInventoryNum).resources[sourceSlotNum].TryAddQuantity(Mathf.Abs(count));
+			NetworkIdentity machineActor = sourceMachine.GetCommonInfo().myGameObject?.GetComponent<NetworkIdentity>();
 			if (machineActor != null)
 			{
-				MachineInventoryDelta inventoryChange = new MachineInventoryDelta();
-				inventoryChange[sourceInventoryNum] = PooledObjectList<BulkStackModification>.GetNew();
-				inventoryChange[sourceInventoryNum].Add(new BulkStackModification() {deltaQuantity = count.Absoluteized(), inventorySlotNum = sourceSlotNum});
-				sourceMachine.UpdateClientInventories(inventoryChange);
+				MachineInventoryChange inventoryChange = new MachineInventoryChange();
+				inventoryChange[sourceInventoryNum] = new List<NetworkInventorySlot>();
+				inventoryChange[sourceInventoryNum].Add(new NetworkInventorySlot(type, Mathf.Abs(count)) {slotIndex = sourceSlotNum});
+				NetworkedPlayer.DisplayInventory(inventoryChange[sourceInventoryNum], true);
 			}
 			DebugUtility.Assert(machineTransferSuccess);
 		}
@@ -447,9 +447,9 @@ public class MouseCursorBuffer
 	{
 		DebugUtility.Print("Changing the size of the held stack by", $"{deltaCount}");
 		bool successfulTransfer = true;
-		GenericMachineInstanceRef machineReference = null;
+		GenericMachineInstanceRef machineReference = GenericMachineInstanceRef.Null;
 		int machineInventoryID = -1;
-		if (sourceMachine != null)
+		if (sourceMachine != GenericMachineInstanceRef.Null)
 		{
 			machineReference = sourceMachine;
 			machineInventoryID = sourceInventoryNum;
@@ -470,24 +470,26 @@ public class MouseCursorBuffer
 		}
 
 		// Figuring out where to put the items:
-		if (sourceMachine == null)
+		// Mended: this tested sourceMachine == null, where machineReference is unset too, and the else branch needs count == 0 while
+		// isActive, which the lines above never leave; so the source slot never gave or took what the hand took or gave.
+		if (sourceMachine != GenericMachineInstanceRef.Null)
 		{
-			successfulTransfer &= machineReference ? machineReference.machineInventories[machineInventoryID][sourceSlotNum].TryAddQuantity(-deltaCount) : true; // Always assume it doesn't modify the direction on the backend side if it's coming here, since it is meant to be used for the server's instance of it.
+			successfulTransfer &= machineReference.isValid ? machineReference.GetInventory(machineInventoryID).resources[sourceSlotNum].TryAddQuantity(-deltaCount) : true; // Always assume it doesn't modify the direction on the backend side if it's coming here, since it is meant to be used for the server's instance of it.
 		}
 		else if (isActive && (count == 0))
 		{
 			// transfer count worth of stuff from slot inventory over to your hand
-			successfulTransfer &= (deltaCount >= 0 || sourceMachine.machineInventories[sourceInventoryNum][sourceSlotNum].TryAddQuantity(count.Absoluteized()));
+			successfulTransfer &= (deltaCount >= 0 || sourceMachine.GetInventory(sourceInventoryNum).resources[sourceSlotNum].TryAddQuantity(Mathf.Abs(count)));
 		}
-		if (machineReference != null)
+		if (machineReference != GenericMachineInstanceRef.Null)
 		{
-			NetworkIdentity machineActor = machineReference.GetComponent<NetworkIdentity>();
+			NetworkIdentity machineActor = machineReference.GetCommonInfo().myGameObject?.GetComponent<NetworkIdentity>();
 			if (machineActor != null)
 			{
-				MachineInventoryDelta inventoryChange = new MachineInventoryDelta();
-				inventoryChange[sourceInventoryNum] = PooledObjectList<BulkStackModification>.GetNew();
-				inventoryChange[sourceInventoryNum].Add(new BulkStackModification() {deltaQuantity = deltaCount, inventorySlotNum = sourceSlotNum});
-				machineReference.UpdateClientInventories(inventoryChange);
+				MachineInventoryChange inventoryChange = new MachineInventoryChange();
+				inventoryChange[sourceInventoryNum] = new List<NetworkInventorySlot>();
+				inventoryChange[sourceInventoryNum].Add(new NetworkInventorySlot(type, deltaCount) {slotIndex = sourceSlotNum});
+				NetworkedPlayer.DisplayInventory(inventoryChange[sourceInventoryNum], true);
 			}
 		}
 
@@ -499,8 +501,8 @@ public class MouseCursorBuffer
 	/// </summary>
 	public void DoTransferResources(SlotTransferMode mode, uint machineId, int machineInventoryIndex, int targetSlotNum, bool isPickup, bool isPlayerInventory)
 	{
-		GenericMachineInstanceRef machine = NetworkIdentity.spawned[machineId].GetComponent<GenericMachineInstanceRef>();
-		var startResourceQuantity = machine?.machineInventories[machineInventoryIndex][targetSlotNum].quantity ?? PlayerHUDv2.instance.myPlayerInv[targetSlotNum].quantity;
+		GenericMachineInstanceRef machine = MachineManager.Instance.machineRefById[machineId];
+		var startResourceQuantity = machine != GenericMachineInstanceRef.Null ? machine.GetInventory(machineInventoryIndex).resources[targetSlotNum].amount : Player.instance.networkedPlayer.serverInventory.inventory[targetSlotNum].quantity;
 		int amountToTransfer = mode switch
 		{
 			SlotTransferMode.WholeStack => Mathf.Min(startResourceQuantity, ResourceStack.MAX_ITEMS_IN_STACK),
@@ -518,9 +520,9 @@ public class MouseCursorBuffer
 	public void DoTransferXResources(int numToTransfer, SlotTransferMode modeContext, uint machineId, int machineInventoryIndex, int targetSlotNum, bool isPickup,
 		bool isPlayerInventory)
 	{
-		GenericMachineInstanceRef machine = NetworkIdentity.spawned.TryGetValue(machineId, out NetworkIdentity netIdentity) ? netIdentity.GetComponent<GenericMachineInstanceRef>() : null;
-        NetworkInventorySlot transferringSlot = machine?.machineInventories[machineInventoryIndex][targetSlotNum] ?? PlayerHUDv2.instance.myPlayerInv[targetSlotNum];
-		if (ResourceInfo.GetInfo(transferringSlot.resID).allowStacking == false)
+		MachineManager.Instance.TryGetMachineRef(machineId, out GenericMachineInstanceRef machine);
+        ResourceStack transferringSlot = machine != GenericMachineInstanceRef.Null ? machine.GetInventory(machineInventoryIndex).resources[targetSlotNum] : new ResourceStack(Player.instance.networkedPlayer.serverInventory.inventory[targetSlotNum].resID, Player.instance.networkedPlayer.serverInventory.inventory[targetSlotNum].quantity);
+		if (ResourceInfo.GetInfo(transferringSlot.resourceId).allowStacking == false)
 		{
 			numToTransfer = Mathf.Min(numToTransfer, 1);
 		}
@@ -530,50 +532,50 @@ public class MouseCursorBuffer
 	public void DoTransferXResources(int numToTransfer, SlotTransferMode modeContext, uint machineId, int machineInventoryIndex, int targetSlotNum, bool isPickup, bool isPlayerInventory, bool clearBuffer)
 	{
 		DebugUtility.Print("Transfering", $"{numToTransfer} in {modeContext} mode to machine {machineId}'s inventory {machineInventoryIndex} at {targetSlotNum}");
-		GenericMachineInstanceRef machine = NetworkIdentity.spawned.TryGetValue(machineId, out NetworkIdentity netIdentity) ? netIdentity.GetComponent<GenericMachineInstanceRef>() : null;
+		MachineManager.Instance.TryGetMachineRef(machineId, out GenericMachineInstanceRef machine);
 		InventoryWrapper playerInv = null;
 		if (isPlayerInventory)
 		{
-			string state = NetworkClient.active ? NetworkClient.localPlayer.GetComponent<PlayerGameStateNetworking>().displayedContextState : GameState.EmitReference(GameState.Wandering);
-			if (state == GameState.EmitReference(GameState.Wandering))
+			InventoryWrapper.Category state = NetworkClient.active ? Player.instance.crafting.displayedCategory : InventoryWrapper.Category.PlayerInventory;
+			if (state == InventoryWrapper.Category.PlayerInventory)
 			{
-				playerInv = new InventoryWrapper(PlayerHUDv2.instance.myPlayerInv);
+				playerInv = new InventoryWrapper(Player.instance.networkedPlayer.serverInventory.inventory);
 			}
-			else if (state == GameState.EmitReference(GameState.Crafting_Player))
+			else if (state == InventoryWrapper.Category.PlayerCrafting)
 			{
 				playerInv = new InventoryWrapper(InventoryWrapper.Category.PlayerCrafting, push: (InventoryWrapper.Category pushedCategory, int numToPush, int resId) =>
 				        {
-					        if (state == GameState.EmitReference(GameState.Crafting_Player))
+					        if (state == InventoryWrapper.Category.PlayerCrafting)
 					        {
-						        PlayerHUDv2.instance.playerPanelContainer.playerCrafting.fabricationSlotGrid.GetComponent<InventoryUiVisual>().DoPushAnimation();
+						        Player.instance.crafting.fabricationSlotGrid.GetComponent<Animator>().SetTrigger("Push");
 					        }
-					        else if (state == GameState.EmitReference(GameState.Crafting_Base))
+					        else if (state == InventoryWrapper.Category.BaseCrafting)
 					        {
-						        GridController.instance.baseCraftingGrid.GetComponent<InventoryUiVisual>().DoPushAnimation();
+						        Player.instance.crafting.baseCraftingGrid.GetComponent<Animator>().SetTrigger("Push");
 					        }
 				        });
 			}
-			else if (state == GameState.EmitReference(GameState.Crafting_Base))
+			else if (state == InventoryWrapper.Category.BaseCrafting)
 			{
 				playerInv = new InventoryWrapper(InventoryWrapper.Category.BaseCrafting, push: (InventoryWrapper.Category pushedCategory, int numToPush, int resId) =>
 				        {
-					        if (state == GameState.EmitReference(GameState.Crafting_Player))
+					        if (state == InventoryWrapper.Category.PlayerCrafting)
 					        {
-						        PlayerHUDv2.instance.playerPanelContainer.playerCrafting.fabricationSlotGrid.GetComponent<InventoryUiVisual>().DoPushAnimation();
+						        Player.instance.crafting.fabricationSlotGrid.GetComponent<Animator>().SetTrigger("Push");
 					        }
-					        else if (state == GameState.EmitReference(GameState.Crafting_Base))
+					        else if (state == InventoryWrapper.Category.BaseCrafting)
 					        {
-						        GridController.instance.baseCraftingGrid.GetComponent<InventoryUiVisual>().DoPushAnimation();
+						        Player.instance.crafting.baseCraftingGrid.GetComponent<Animator>().SetTrigger("Push");
 					        }
 				        });
 			}
 		}
 		else
 		{
-			playerInv = machine.GetInventory(machineInventoryIndex);
+			playerInv = new InventoryWrapper(InventoryWrapper.Category.ExternalMachine);
 		}
 
-		PooledObjectList<BulkStackModification> machineSlotDelta = null; // We want to return this to the pool ourselves once we know if we're going to use it
+		List<NetworkInventorySlot> machineSlotDelta = null; // We want to return this to the pool ourselves once we know if we're going to use it
 		bool successfulTransfer = true;
 		switch (modeContext)
 		{
@@ -582,10 +584,10 @@ public class MouseCursorBuffer
 		{
 			// testing adding the held items to the machine's slot
 			// need to add numToTransfer incase the server's copy didn't match the sent over value
-			if (machine != null)
+			if (machine != GenericMachineInstanceRef.Null)
 			{
-				machineSlotDelta = PooledObjectList<BulkStackModification>.GetNew();
-				successfulTransfer &= playerInv.TransferResources(machine.machineInventories[machineInventoryIndex], numToTransfer, targetSlotNum, directionIn: !isPickup, changeOutput: machineSlotDelta);
+				machineSlotDelta = new List<NetworkInventorySlot>();
+				successfulTransfer &= playerInv.TransferResources(machine.GetInventory(machineInventoryIndex), numToTransfer, targetSlotNum, directionIn: !isPickup, changeOutput: machineSlotDelta);
 			}
 			if (isActive)
 			{
@@ -600,8 +602,9 @@ public class MouseCursorBuffer
 		case SlotTransferMode.Single:
 			// transfer one from mouse slot, including updating resourcestack, resource id, and isActive
 			// need to check the below incase the transfer fails, or the server's copy didn't match the sent over value
-			machineSlotDelta = PooledObjectList<BulkStackModification>.GetNew();
-			successfulTransfer &= playerInv.TransferResources(machine ? machine.machineInventories[machineInventoryIndex] : PlayerHUDv2.instance.myPlayerInv, 1,
+			machineSlotDelta = new List<NetworkInventorySlot>();
+			successfulTransfer &= machine.isValid ? playerInv.TransferResources(machine.GetInventory(machineInventoryIndex), 1,
+				targetSlotNum, directionIn: !isPickup, changeOutput: machineSlotDelta) : playerInv.TransferResources(Player.instance.networkedPlayer.serverInventory.inventory, 1,
 				targetSlotNum, directionIn: !isPickup, changeOutput: machineSlotDelta);
 			
 			if (isActive)
@@ -626,17 +629,17 @@ public class MouseCursorBuffer
 		}
 		case SlotTransferMode.ConsumeFromMachine:
 			{
-				machineSlotDelta = PooledObjectList<BulkStackModification>.GetNew();
-				successfulTransfer &= machine.machineInventories[machineInventoryIndex].TransferResources(playerInv, numToTransfer, targetSlotNum, directionIn: !isPickup, changeOutput: machineSlotDelta);
+				machineSlotDelta = new List<NetworkInventorySlot>();
+				successfulTransfer &= machine.GetInventory(machineInventoryIndex).TransferResources(playerInv, numToTransfer, targetSlotNum, directionIn: !isPickup, changeOutput: machineSlotDelta);
 				break;
 			}
 		case SlotTransferMode.CancelTransfer:
 		{
 			// reset the player and machine inventory to what they were before transferring started
-			if (!isPickup && machine != null)
+			if (!isPickup && machine != GenericMachineInstanceRef.Null)
 			{
-				machineSlotDelta = PooledObjectList<BulkStackModification>.GetNew();
-				successfulTransfer &= playerInv.TransferResources(machine.machineInventories[machineInventoryIndex], numToTransfer, targetSlotNum, directionIn: true, changeOutput: machineSlotDelta);
+				machineSlotDelta = new List<NetworkInventorySlot>();
+				successfulTransfer &= playerInv.TransferResources(machine.GetInventory(machineInventoryIndex), numToTransfer, targetSlotNum, directionIn: true, changeOutput: machineSlotDelta);
 			}
 			Clear();
 			break;
@@ -646,26 +649,26 @@ public class MouseCursorBuffer
         }
 
 		DebugUtility.Assert(successfulTransfer);
-		if (machine != null)
+		if (machine != GenericMachineInstanceRef.Null)
 		{
 			if (isPlayerInventory)
 			{
 				NetworkedPlayer.DisplayInventory(playerInv, true);
 			}
 
-			if (machineSlotDelta.IsNotEmpty())
+			if (machineSlotDelta?.Count > 0)
 			{
 				
-				MachineInventoryDelta machineDelta = new MachineInventoryDelta
+				MachineInventoryChange machineDelta = new MachineInventoryChange
 				{
 					[machineInventoryIndex] = machineSlotDelta
 				};
-				machine.UpdateClientInventories(machineDelta);
-				machineSlotDelta.ReturnToPool();
+				NetworkedPlayer.DisplayInventory(machineDelta[machineInventoryIndex], true);
+				machineSlotDelta?.Clear();
 			}
 			else
 			{
-				machineSlotDelta.ReturnToPool();
+				machineSlotDelta?.Clear();
 			}
 		}
 		
@@ -673,7 +676,7 @@ public class MouseCursorBuffer
 		if (!successfulTransfer || clearBuffer)
 		{
 			// If we're trying to push back an item that the player can't pick back up
-			if (PlayerHUDv2.instance.GetMyInventoryCount(type) == 0)
+			if (Player.instance.networkedPlayer.serverInventory.GetResourceAmount(type) == 0)
 			{
 				// Just make the items disappear - doesn't make much sense to return it to the player forcefully
 				_timeSinceLastIncrementChange = 0.0f;
@@ -681,15 +684,16 @@ public class MouseCursorBuffer
 			else
 			{
 				// Do a refund
-				count = uiStack.resourceInfo.allowStacking ? PlayerHUDv2.instance.GetMyInventoryCount(type) : count;
-				successfulTransfer &= playerInv.TransferResources(machine ? machine.machineInventories[machineInventoryIndex] : PlayerHUDv2.instance.myPlayerInv, uiCount,
+				count = uiStack.resourceInfo.allowStacking ? Player.instance.networkedPlayer.serverInventory.GetResourceAmount(type) : count;
+				successfulTransfer &= machine.isValid ? playerInv.TransferResources(machine.GetInventory(machineInventoryIndex), uiCount,
+					targetSlotNum, directionIn: isPickup) : playerInv.TransferResources(Player.instance.networkedPlayer.serverInventory.inventory, uiCount,
 					targetSlotNum, directionIn: isPickup);
 			}
 			Clear();
-			ResourceSelectionManager manager = GridController.instance.GetMyPlayerInvManager();
+			InventoryUI manager = InventoryUI.instance;
 			if (manager != null)
 			{
-				manager.DisplayInventory();
+				manager.OnUpdateUI();
 			}
 		}
 	}
@@ -715,8 +719,8 @@ public class MouseCursorBuffer
 	{
 		if (GameContext.instance != null)
 		{
-			if (GameContext.instance.confirmDangerActive != null || GameContext.instance.activityLevel >= GameContext.ActivityLevel.EarlyGUI ||
-			    MenuSystem.openMenus.Contains(MenuType.Pause) || MachineGUIManager.instance.metaContext == null || !MachineGUIManager.instance.metaContext.connected)
+			if (GameContext.instance.confirmDangerActive != null || !MenuSystem.isPlayerContext ||
+			    MenuSystem.openMenus.Contains(MenuType.Pause) || MenuSystem.openMachine == GenericMachineInstanceRef.Null || !MenuSystem.openMachine.isValid)
 			{
 				TryCancel();
 			}
@@ -725,7 +729,7 @@ public class MouseCursorBuffer
 
 	public int GetNumAvailableToPickUp()
 	{
-		return uiStack.isEmpty ? 0 : uiStack.resourceInfo.allowStacking ? uiStack.amount.AtMost(ResourceStack.MAX_ITEMS_IN_STACK) : uiStack.amount.AtMost(1);
+		return uiStack.isEmpty ? 0 : uiStack.resourceInfo.allowStacking ? Mathf.Min(uiStack.amount, ResourceStack.MAX_ITEMS_IN_STACK) : Mathf.Min(uiStack.amount, 1);
 	}
 
 	public void HandleCountChange(int newCount, bool playerInitiated)
@@ -741,19 +745,19 @@ public class MouseCursorBuffer
 		newCount = Mathf.Clamp(newCount, 0, uiStack.resourceInfo.allowStacking ? ResourceStack.MAX_ITEMS_IN_STACK : 1);
 		if (count < newCount) // if we're increasing the number
 		{
-			HUDSoundUI.PlayIncrementAffirm();
+			AudioManager.TryPlayOneShot(AudioDefines.instance.mainMenu_ToggleOn);
 		}
 		else
 		{
-			HUDSoundUI.PlayDecrementAffirm();
+			AudioManager.TryPlayOneShot(AudioDefines.instance.mainMenu_ToggleOff);
 		}
 		int countDelta = newCount - count;
-		desiredCountChange = ReInput.players.GetPlayer(0).GetButton(RewiredConsts.Action.SlotModificationModifier) ? countDelta * 10 : countDelta;
+		desiredCountChange = ReInput.players.GetPlayer(0).GetButton("SlotModificationModifier") ? countDelta * 10 : countDelta;
 
 		_timeSinceLastIncrementChange = Mathf.Clamp(_timeSinceLastIncrementChange / (multiplier * multiplier), 0.1f, 0.2f);
 		if (_timeSinceLastIncrementChange == 0.1f)
 		{
-			InteractPromptUI.instance.maxPromptOverride = new InteractPromptUI.PromptOverride(true, "Yeah, I got it! I got it.", "[AAAAAAAAAAAAA]", ColorScheme.instance.sixth1, 1.0f);
+			InteractPromptUI.instance.maxPromptOverride = new InteractPromptUI.PromptOverride(true, "Yeah, I got it! I got it.", "[AAAAAAAAAAAAA]", ColorLib.YellowStatusWarning, 1.0f);
 		}
 	}
 
@@ -765,7 +769,7 @@ public class MouseCursorBuffer
 		prevType = 0;
 		prevCount = 0;
 
-		sourceMachine = null;
+		sourceMachine = GenericMachineInstanceRef.Null;
 
 		sourceSlotNum = 0;
 		sourceInventoryNum = -1;

@@ -19,4 +19,12 @@ public struct ResourceStack
 	public bool isEmpty => resourceId < 0 || amount <= 0;
 
 	public ResourceInfo resourceInfo => ResourceInfo.GetInfo(resourceId);
+
+	public bool TryAddQuantity(int delta)
+	{
+		if (resourceId < 0 || amount + delta < 0)
+			return false;
+		amount += delta;
+		return true;
+	}
 }
