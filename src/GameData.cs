@@ -32,6 +32,7 @@ public class GameData : ScriptableObject
 
 	public static readonly Dictionary<Vector3Int, ushort> voxelTypes = new Dictionary<Vector3Int, ushort>();
 	public static readonly HashSet<Vector3Int> consumptionBlocks = new HashSet<Vector3Int>();
+	public GameDataGroup<QuestData> quests = new GameDataGroup<QuestData>();
 
 	private Dictionary<int, ResourceInfo> _resourcesById;
 

@@ -116,7 +116,7 @@ public class TechTreeDependencyLine : MonoBehaviour
 	    // RefreshState finds this segment by its x of width*0.25 - 0.5, so the right segment has
 	    // to keep that position.
 	    newLineR.GetComponent<RectTransform>().localPosition = new Vector3(
-		    lineLength / 4 - 0.5f,
+		    lineParent.rect.size.x / 4 - 0.5f,
 		    0);
 	    _lineSegments.Add(newLineR);
 
@@ -166,7 +166,7 @@ public class TechTreeDependencyLine : MonoBehaviour
         //  but color needs to be from Required to Target (in)
 
         //Switch from requiredTech to targetTech when the "TAIL" UI is opposite
-        var discoveredOut = n2 && n2 != n2;
+        var discoveredOut = n2 && n2 != _targetTech.outputRecipe.VisibleForReveal();
         // These first toggles are overridden further down; only the colours set here remain.
         upArrowCG.ToggleActiveState(arrowsUpAndDownIsUp);
         upArrowImg.color = discoveredOut ? n2 ? 
@@ -272,12 +272,12 @@ public class TechTreeDependencyLine : MonoBehaviour
         {
             upArrowImg.color = arrowsUpAndDownIsUp ?
                                 _requiredTech.isHighlighted() ? Unlock.GetCategoryColor(_requiredTech.nodeUnlock.category) :
-                                UIColors.COLOR_OPENLORE_HIGHLIGHTED
+                                ColorLib.COLOR_OPENLORE_HIGHLIGHTED
                                 :
                                 _targetTech.isHighlighted() ? Unlock.GetCategoryColor(_targetTech.nodeUnlock.category) :
-                                    UIColors.COLOR_OPENLORE_HIGHLIGHTED;
+                                    ColorLib.COLOR_OPENLORE_HIGHLIGHTED;
             downArrowImg.color = _requiredTech.isHighlighted() ? Unlock.GetCategoryColor(_requiredTech.nodeUnlock.category) :
-                                UIColors.COLOR_OPENLORE_HIGHLIGHTED;
+                                ColorLib.COLOR_OPENLORE_HIGHLIGHTED;
         }
         
         if (lineIsHighlighted)
@@ -291,7 +291,7 @@ public class TechTreeDependencyLine : MonoBehaviour
                 // This picks out the right segment by the local x it was given at build time.
                 bool lr = Mathf.Approximately(line.transform.localPosition.x, lineParent.rect.size.x * 0.25f - 0.5f);
                 line.color = lr ? Unlock.GetCategoryColor(_targetTech.outputRecipe.unlock.category) : 
-                        UIColors.COLOR_OPENLORE_HIGHLIGHTED;
+                        ColorLib.COLOR_OPENLORE_HIGHLIGHTED;
             }
             
         }
