@@ -192,7 +192,7 @@ public class MouseCursorBuffer
 		}
         if(validInventorySlots.Count > 0)
         {
-            int bestInventorySlot = Player.instance.toolbar.currentHotbarSelection switch
+            int bestInventorySlot = ToolbarUI.instance.currentHotbarSelection switch
             {
                 0 => validInventorySlots.Contains(9) 
                     ? 9

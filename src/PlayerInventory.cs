@@ -71,7 +71,7 @@ public class PlayerInventory : InventoryWrapper
                 // Finds the slot by resourceId rather than key; if no slot matches, FindIndex
                 // returns -1 and RemoveAt throws.
                 inventory.RemoveAt(inventory.FindIndex((NetworkInventorySlot s) => s.resID == slot.resID));
-                Player.instance.toolbar.SetFromPlayer();
+                ToolbarUI.instance.SetFromPlayer();
                 break;
         }
     }
@@ -84,7 +84,7 @@ public class PlayerInventory : InventoryWrapper
     public override void OnRemovedResource(int resId)
     {
         InventoryUI.instance?.OnRemoveResource(resId);
-        Player.instance?.toolbar?.OnResourceRemoved(resId);
+        ToolbarUI.instance?.OnResourceRemoved(resId);
     }
 
     public override void RefreshUI()

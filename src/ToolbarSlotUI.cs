@@ -3,7 +3,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class ToolbarSlotUI : MouseInteraction
+public partial class ToolbarSlotUI : MouseInteraction
 {
 	[SerializeField] private Image resourceImage;
 	/// <summary>

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Holds the primary and secondary shortcut rows, their locks, row numbers and edit-mode prompts.
 /// </summary>
-public class ToolbarUI : MonoBehaviour
+public partial class ToolbarUI : MonoBehaviour
 {
 	[SerializeField] private CanvasGroup mainCG;
 
