@@ -547,11 +547,11 @@ public class MouseCursorBuffer
 				        {
 					        if (state == InventoryWrapper.Category.PlayerCrafting)
 					        {
-						        Player.instance.crafting.fabricationSlotGrid.GetComponent<Animator>().SetTrigger("Push");
+						        Player.instance.crafting.fabricationSlotGrid.GetComponent<InventoryGridUI>().DoPushAnimation();
 					        }
 					        else if (state == InventoryWrapper.Category.BaseCrafting)
 					        {
-						        Player.instance.crafting.baseCraftingGrid.GetComponent<Animator>().SetTrigger("Push");
+						        Player.instance.crafting.baseCraftingGrid.GetComponent<InventoryGridUI>().DoPushAnimation();
 					        }
 				        });
 			}
@@ -561,11 +561,11 @@ public class MouseCursorBuffer
 				        {
 					        if (state == InventoryWrapper.Category.PlayerCrafting)
 					        {
-						        Player.instance.crafting.fabricationSlotGrid.GetComponent<Animator>().SetTrigger("Push");
+						        Player.instance.crafting.fabricationSlotGrid.GetComponent<InventoryGridUI>().DoPushAnimation();
 					        }
 					        else if (state == InventoryWrapper.Category.BaseCrafting)
 					        {
-						        Player.instance.crafting.baseCraftingGrid.GetComponent<Animator>().SetTrigger("Push");
+						        Player.instance.crafting.baseCraftingGrid.GetComponent<InventoryGridUI>().DoPushAnimation();
 					        }
 				        });
 			}
