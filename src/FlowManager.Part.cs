@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 public partial class FlowManager
@@ -9,4 +10,15 @@ public partial class FlowManager
 
 	public GameObject CatSounds;
 	public GameObject VoiceSounds;
+	public FMODAudioSource[] CatSoundSources = new FMODAudioSource[2];
+	public FMODAudioSource[] VoiceSoundSources = new FMODAudioSource[2];
+
+	public IEnumerator InitializeInventoryAndPrebuiltMachines(bool hasSaveFile)
+	{
+		while (MachineManager.Instance == null)
+			yield return null;
+
+		if (hasSaveFile)
+			MachineManager.Instance.LoadAll(_saveToLoad);
+	}
 }

@@ -117,7 +117,7 @@ public partial class FlowManager : MonoBehaviour
 
 		descriptio.getParameterDescriptionByName("GameLoadStatus", out var desc);
 		gameLoadingStatusAudioParamId = desc.id;
-		MoodManager.INSTANCE.any.environmentEvent.setParameterByName("GameLoadStatus", 0f, true);
+		MoodManager.INSTANCE.any.environmentEvent.eventInstance.setParameterByName("GameLoadStatus", 0f, true);
 		
 		_multiplayerManager ??= FindObjectOfType<MultiplayerManager>();
 		_multiplayerManager._inputHandler = _inputHandler;
@@ -436,7 +436,7 @@ public partial class FlowManager : MonoBehaviour
 	public static void SetCatSoundsMode(bool isOn)
 	{
 		instance.CatSounds.SetActive(isOn);
-		var catSounds = instance.CatSounds.GetComponentsInChildren<FMODAudioSource>();
+		var catSounds = instance.CatSoundSources;
 
 		if (isOn)
 		{
@@ -458,7 +458,7 @@ public partial class FlowManager : MonoBehaviour
 	public static void SetVoiceSoundsMode(bool isOn)
 	{
 		instance.VoiceSounds.SetActive(isOn);
-		var voiceSounds = instance.VoiceSounds.GetComponentsInChildren<FMODAudioSource>();
+		var voiceSounds = instance.VoiceSoundSources;
 
 		if (isOn)
 		{

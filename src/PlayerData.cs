@@ -9,6 +9,8 @@ public class PlayerData : MonoBehaviour
 
     public void SaveGame()
     {
+        if (MachineManager.Instance != null)
+            MachineManager.Instance.SaveAll(saveState);
         File.WriteAllText(saveFilePath, SaveState.SerializeObject(saveState));
     }
 }
