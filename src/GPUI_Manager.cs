@@ -448,7 +448,7 @@ public class GPUI_Manager
 
                 // ripped from BiomeDefinition.ofType, but altered to work with subsets which is weird
                 var hierarchyName = split[2];
-                var patternMatch = Regex.Match(hierarchyName, @"(\S+)(?:_v\d+)?(_LOD0-(\d+))?$");
+                var patternMatch = Regex.Match(hierarchyName, @"(\S+?)(?:_v\d+)?(_LOD0-(\d+))?$");
                 if (!patternMatch.Success)
                 {
                     Logging.LogError($"failed to massage hierarchy name {hierarchyName} for plant {i}");
@@ -586,7 +586,7 @@ public class GPUI_Manager
                 return dataForGPUI.groupId;
             }
             int num2 = (int)dataForGPUI.updateType & 7;
-            bool flag2 = dataForGPUI.updateType == ClearBufferType.StaticMachineMesh || dataForGPUI.updateType == ClearBufferType.StaticMapMarker;
+            bool flag2 = updateTypeOverride == ClearBufferType.StaticMachineMesh || updateTypeOverride == ClearBufferType.StaticMapMarker;
             if (updateTypeOverride == ClearBufferType.MultiMachine)
             {
                 num2 = 4;
@@ -793,7 +793,7 @@ public class GPUI_Manager
     {
         if (convResGpuiList == null)
         {
-            convResGpuiList = new DataForGPUI[Enum.GetNames(typeof(ResType)).Length];
+            convResGpuiList = new DataForGPUI[GameData.instance.resources.AllContainedSOs.Max(r => r.UniqueId) + 1];
             TryInitPrototype(mainPrefabManager, ObjectReferences.instance.convResMapMarker, "MAIN" + nameof(InitConveyorResData));
             TryInitPrototype(mapPrefabManager,  ObjectReferences.instance.convResMapMarker, "MAIN" + nameof(InitConveyorResData));
             if (CreateGroupHelper(ObjectReferences.instance.convResMapMarker, out var retGroup))

@@ -36,6 +36,10 @@ namespace UnityEngine
 
         public void SetMatrix(string name, Matrix4x4 value) => values[Shader.PropertyToID(name)] = value;
 
+        public Vector4 GetVector(string name) => values.TryGetValue(Shader.PropertyToID(name), out object value) ? (Vector4)value : Vector4.zero;
+
+        public Matrix4x4 GetMatrix(string name) => values.TryGetValue(Shader.PropertyToID(name), out object value) ? (Matrix4x4)value : Matrix4x4.identity;
+
         public bool HasColor(string name) => values.TryGetValue(Shader.PropertyToID(name), out object value) && value is Color;
 
         public void EnableKeyword(string keyword)
