@@ -19,6 +19,7 @@ public class InventoryWrapper
     public Category craftingCategory;
     public Action<Category, int, int> push;
     public string loadSaveBuffer = string.Empty;
+    public bool _disableResourceBulk;
 
     public InventoryWrapper()
     {
@@ -103,5 +104,29 @@ public class InventoryWrapper
     {
         while (inventory.Count > 0)
             RemoveSlot(inventory.Count - 1);
+    }
+
+    public bool IsStackInsideSlot(ResourceInfo info)
+    {
+        return !inventory.Exists(s => s.resID == info.UniqueId) && GetFreeSlotIndex(info.UniqueId) == -1;
+    }
+
+    public bool IncrementResource(ResourceInfo info, int amount)
+    {
+        if (amount > 0)
+            return TryAddResourceOrQuantity(info.UniqueId, amount, out _) > 0;
+        int index = inventory.FindIndex(s => s.resID == info.UniqueId);
+        if (amount == 0 || index == -1 || inventory[index].quantity < -amount)
+            return false;
+        if (inventory[index].quantity == -amount)
+        {
+            RemoveSlot(index);
+            return true;
+        }
+        NetworkInventorySlot slot = inventory[index];
+        slot.quantity += amount;
+        inventory[index] = slot;
+        RefreshUI();
+        return true;
     }
 }

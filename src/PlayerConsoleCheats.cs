@@ -8,9 +8,7 @@ using System.Text.RegularExpressions;
 using CommandTerminal;
 using FMODUnity;
 using Mirror;
-using MirrorNetworking;
 using Rewired;
-using Types;
 using UnityEngine;
 
 public partial class PlayerConsoleCheats
@@ -591,13 +589,13 @@ public partial class PlayerConsoleCheats
         List<string> searchTerms = args.Select(a => a.String.Replace(" ", "_")).ToList();
         string       output      = "";
         
-        FindTermInAssets(gameData.resources.AllContainedSOs, "Resource", TELEPORT_COLOUR_TERMINAL, ref output, searchTerms, item => $"Harvest Layer: {((HarvestableInfo)item).harvestLayer}, Structure Health: {item.structureHealth}");
+        FindTermInAssets(gameData.resources.AllContainedSOs, "Resource", TELEPORT_COLOUR_TERMINAL, ref output, searchTerms, item => $"Harvest Layer: {((ResourceInfo)item).harvestLayer}, Structure Health: {item.structureHealth}");
         FindTermInAssets(gameData.unlocks.AllContainedSOs, "Unlock", TELEPORT_COLOUR_PLAYER, ref output, searchTerms, item => $"Costs {item.unlockCost} {item.resourceType.name}");
         FindTermInAssets(gameData.upgrades.AllContainedSOs, "Upgrade", TELEPORT_COLOUR_DEBUG, ref output, searchTerms, item => $"Cost Increment {item.CostIncrement} {item.ResourceType.name}, Max Level {item.MaxLevelValue}, Level Increment {item.LevelIncrement}");
 
         FindTermInAssets(gameData.keyItems.AllContainedSOs, "Key Item", TELEPORT_COLOUR_PLAYER, ref output, searchTerms, item => $"Index: {item.index}");
 
-        FindTermInAssets(gameData.databankEntries.AllContainedSOs, "Databank Entry", TELEPORT_COLOUR_PLAYER, ref output, searchTerms, item => $"Text: {item.LocalizeTitle.GetText()}");
+        FindTermInAssets(gameData.databankEntries.AllContainedSOs, "Databank Entry", TELEPORT_COLOUR_PLAYER, ref output, searchTerms, item => $"Text: {ItemLocalizationData.GetNameFor(item.name).GetLocalizedString()}");
 
         NarrativeEntryData[] allNarratives = gameData.narrativeEntries.AllContainedSOs.ToArray();
         
@@ -646,7 +644,7 @@ public partial class PlayerConsoleCheats
                 continue;
             }
             
-            if (searchTerms.All(term => CompareObjectName(obj.GetText().LocalizationKey, term, true)))
+            if (searchTerms.All(term => CompareObjectName(ItemLocalizationData.GetNameFor(obj.name).key, term, true)))
             {
                 matches.Add(obj);
                 continue;
@@ -673,7 +671,7 @@ public partial class PlayerConsoleCheats
             string type = match switch
             {
                 Unlock   _ => "Unlock",
-                DropData _ => "Resource",
+                ResourceInfo _ => "Resource",
                 _          => label
             };
 
@@ -703,7 +701,7 @@ public partial class PlayerConsoleCheats
         if (args[0].String.Equals("XRAY", IC_COMPARE))
         {
             // Try find an XRay by the shortname
-            ToolPipTeleporterAddon[] toolPipTeleporters = UnityEngine.Object.FindObjectsOfType<ToolPipTeleporterAddon>();
+            TeleporterPadVisuals[] toolPipTeleporters = UnityEngine.Object.FindObjectsOfType<TeleporterPadVisuals>();
 
             string search = args[0].String.Replace(" ", "_");
 
@@ -713,7 +711,7 @@ public partial class PlayerConsoleCheats
                 search = "Production_Terminal";
             }
             
-            foreach (ToolPipTeleporterAddon toolPipTeleporter in toolPipTeleporters)
+            foreach (TeleporterPadVisuals toolPipTeleporter in toolPipTeleporters)
             {
                 if (CompareObjectName(toolPipTeleporter.gameObject.name, search))
                 {
@@ -727,7 +725,7 @@ public partial class PlayerConsoleCheats
             Vector3 point = args[0].Vector3;
             
             // Attempt to get a raycast from the point they want to teleport to
-            Ray ray = new Ray(new Vector3(point.x, MapGenerator.WORLD_SIZE_Y, point.z), Vector3.down);
+            Ray ray = new Ray(new Vector3(point.x, World.ins.bounds.max.y, point.z), Vector3.down);
             var doesHit = Physics.Raycast(ray, out RaycastHit hit, 1200f, ~(1 << LayerMask.NameToLayer("ConnectIgnoreRaycast")), QueryTriggerInteraction.Ignore);
             
             if (doesHit)
@@ -753,7 +751,7 @@ public partial class PlayerConsoleCheats
         }
         else
         {
-            bool isMultiplayerGame = GameStateController.Instance.IsMultiplayerGame;
+            bool isMultiplayerGame = !PersistentDataManager.SessionIsSinglePlayer();
 
             // Possibly handle the "TP {PLAYER NAME}" in multiplayer games
             if (isMultiplayerGame)
@@ -841,7 +839,7 @@ public partial class PlayerConsoleCheats
             }
         }
         
-        if (GameStateController.Instance.IsMultiplayerGame)
+        if (!PersistentDataManager.SessionIsSinglePlayer())
         {
             // "HOST" is only offered when at least one network player also matched the term.
             bool hasHostMatch = string.IsNullOrWhiteSpace(term) || "HOST".IndexOf(term, IC_COMPARE) >= 0; 
@@ -1078,7 +1076,7 @@ public partial class PlayerConsoleCheats
         CloseTerminal();
     }
 
-    public static void Add_AutoComplete(string term, List<string> results) => results.AddRange(from resource in GameData.instance.resources.AllContainedSOs where resource.isCategoryInventory where string.IsNullOrWhiteSpace(term) || CompareObjectName(resource.name, term, true) || CompareObjectName(resource.GetText().LocalizationKey, term, true) || CompareObjectName(resource.GetText().GetText(), term, true) select resource.name);
+    public static void Add_AutoComplete(string term, List<string> results) => results.AddRange(from resource in GameData.instance.resources.AllContainedSOs where resource.isCategoryInventory where string.IsNullOrWhiteSpace(term) || CompareObjectName(resource.name, term, true) || CompareObjectName(ItemLocalizationData.GetNameFor(resource.name).key, term, true) || CompareObjectName(ItemLocalizationData.GetNameFor(resource.name).GetLocalizedString(), term, true) select resource.name);
     
     public static bool CompareObjectName(string name, string searchQuery, bool searchSubstring = false)
     {
@@ -1102,7 +1100,7 @@ public partial class PlayerConsoleCheats
     public static void FillInventory(CommandArg[] a)
     {
         // Turn on No Encumbrance
-        Inventory.Instance._disableResourceBulk = true;
+        Player.instance.networkedPlayer.serverInventory._disableResourceBulk = true;
         
         var inventory = Player.instance.networkedPlayer.serverInventory;
 
@@ -1110,8 +1108,8 @@ public partial class PlayerConsoleCheats
 
         //Turn it off and on again so that it adds them in the order you want/expect because
         // the Core device toolbar slots stack on top of the main inventory due to numbers/spacing
-        inventory.ResourceBarSlotHolder.ResourceSlots.SetActive(false);
-        inventory.ResourceBarSlotHolder.ResourceSlots.SetActive(true);
+        InventoryUI.instance?.gameObject.SetActive(false);
+        InventoryUI.instance?.gameObject.SetActive(true);
         
         var gameResourcesSO = GameData.instance.resources;
         for (int i = 0; i < gameResourcesSO.AllContainedSOs.Count; i++)
@@ -1160,7 +1158,7 @@ public partial class PlayerConsoleCheats
                 continue;
             }
 
-            bool succeeded = (ProgressionManager.Instance as ProgressionManager).IncrementResource(resourceInfo, resourceItemAmount);
+            bool succeeded = Player.instance.networkedPlayer.serverInventory.IncrementResource(resourceInfo, resourceItemAmount);
 
             if (succeeded)
             {
@@ -1192,7 +1190,7 @@ public partial class PlayerConsoleCheats
             // Incrementing by the negative of the current amount brings each core type to zero.
             int inventoryAmount = Player.instance.networkedPlayer.serverInventory.GetResourceAmount(resourceInfo.UniqueId);
 
-            (ProgressionManager.Instance as ProgressionManager)
+            Player.instance.networkedPlayer.serverInventory
                 .IncrementResource(resourceInfo, -inventoryAmount);
         }
         
@@ -1624,7 +1622,7 @@ public partial class PlayerConsoleCheats
     [RegisterCommand("list_unlocks|lun", Help = "List all Unlocks in the game")]
     public static void ListUnlocks(CommandArg[] a)
     {
-        ListObjects(GameData.instance.unlocks.AllContainedSOs, item => $"{item.GetText().GetText()} - {item.name}");
+        ListObjects(GameData.instance.unlocks.AllContainedSOs, item => $"{ItemLocalizationData.GetNameFor(item.name).GetLocalizedString()} - {item.name}");
     }    
     
     [RegisterCommand("list_upgrades|lup", Help = "List all Upgrades in the game")]
@@ -1636,7 +1634,7 @@ public partial class PlayerConsoleCheats
     [RegisterCommand("list_databank|ld", Help = "List all Data Bank Entries in the game")]
     public static void ListDataBankEntries(CommandArg[] a)
     {
-        ListObjects(GameData.instance.databankEntries.AllContainedSOs, item => $"{item.LocalizeTitle.GetText()} - {item.name}");
+        ListObjects(GameData.instance.databankEntries.AllContainedSOs, item => $"{ItemLocalizationData.GetNameFor(item.name).GetLocalizedString()} - {item.name}");
     }
     
     [RegisterCommand("list_keyitems|lk", Help = "List all Key Items in the game")]

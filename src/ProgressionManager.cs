@@ -94,4 +94,13 @@ public class ProgressionManager : MonoBehaviour
 		else
 			Data.ActivatedKeyItems.Remove(item.UniqueId);
 	}
+
+	public void Respawn()
+	{
+		PlayerSpawnLocationData spawnLocation = FindObjectOfType<PlayerSpawnLocationData>();
+		if (spawnLocation == null)
+			return;
+		foreach (PlayerFirstPersonController body in FindObjectsOfType<PlayerFirstPersonController>())
+			body.transform.position = spawnLocation.transform.position;
+	}
 }

@@ -18,6 +18,7 @@ public class ResourceInfo : UniqueIdScriptableObject
 	public bool isPackable;
 	public bool isRefinedResource;
 	public float structureHealth;
+	public int harvestLayer;
 	public CommandMachine.ResourceFilterType resourceTags;
 
 	[NonSerialized]

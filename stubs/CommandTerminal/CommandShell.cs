@@ -20,6 +20,8 @@ namespace CommandTerminal
 
         public CommandTable Commands { get; } = new CommandTable();
 
+        public string CurrentCommand { get; private set; }
+
         public void RunCommand(string line)
         {
             foreach (string command in Split(line ?? "", ';', false))
@@ -44,6 +46,7 @@ namespace CommandTerminal
                     Terminal.LogError($"{name} takes {expected} arguments, {args.Length} given");
                     continue;
                 }
+                CurrentCommand = command;
                 try
                 {
                     info.proc(args);

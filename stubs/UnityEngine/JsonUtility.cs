@@ -10,5 +10,7 @@ namespace UnityEngine
         public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), options);
 
         public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
+
+        public static object FromJson(string json, System.Type type) => JsonSerializer.Deserialize(json, type, options);
     }
 }

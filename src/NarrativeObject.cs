@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class NarrativeObject : MonoBehaviour
+{
+	public NarrativeEntryData _narrativeEntryData;
+}
