@@ -496,57 +496,56 @@ public partial class PlayerConsoleCheats
 
         string locale = args[0].String.Replace(" ", "_");
 
-        // The substring check looks for the typed text inside each alias, and branches are tried
-        // in order. For example, "e" matches "de" before "en" is reached, so it selects German.
-        if (CompareObjectName("fr", locale, true) || CompareObjectName("french", locale, true))
+        // Mended: aliases are compared whole; a substring check made "en" select French ("french").
+        if (CompareObjectName("fr", locale) || CompareObjectName("french", locale))
         {
             LocalizationManager.Instance.LanguageSetting = "fr";
             LocalizationManager.Instance.GetTranslation(); // Hack to refresh the localisation rendering
             Terminal.Log($"Language has been set to [color={TELEPORT_COLOUR_TERMINAL}]French[/color]");
         }
-        else if (CompareObjectName("sv", locale, true) || CompareObjectName("swedish", locale, true))
+        else if (CompareObjectName("sv", locale) || CompareObjectName("swedish", locale))
         {
             LocalizationManager.Instance.LanguageSetting = "sv";
             LocalizationManager.Instance.GetTranslation(); // Hack to refresh the localisation rendering
             Terminal.Log($"Language has been set to [color={TELEPORT_COLOUR_TERMINAL}]Swedish[/color]");
         }
-        else if (CompareObjectName("de", locale, true) || CompareObjectName("german", locale, true) || CompareObjectName("deutsch", locale, true))
+        else if (CompareObjectName("de", locale) || CompareObjectName("german", locale) || CompareObjectName("deutsch", locale))
         {
             LocalizationManager.Instance.LanguageSetting = "de";
             LocalizationManager.Instance.GetTranslation(); // Hack to refresh the localisation rendering
             Terminal.Log($"Language has been set to [color={TELEPORT_COLOUR_TERMINAL}]German[/color]");
         }
-        else if (CompareObjectName("ja", locale, true) || CompareObjectName("japanese", locale, true))
+        else if (CompareObjectName("ja", locale) || CompareObjectName("japanese", locale))
         {
             LocalizationManager.Instance.LanguageSetting = "ja";
             LocalizationManager.Instance.GetTranslation(); // Hack to refresh the localisation rendering
             Terminal.Log($"Language has been set to [color={TELEPORT_COLOUR_TERMINAL}]Japanese[/color]");
         }
-        else if (CompareObjectName("zh_CN", locale, true) || CompareObjectName("zh-CN", locale, true) || CompareObjectName("sc", locale, true) || CompareObjectName("chinese_simplified", locale, true) || CompareObjectName("chinese simplified", locale, true) || CompareObjectName("simplified chinese", locale, true))
+        else if (CompareObjectName("zh_CN", locale) || CompareObjectName("zh-CN", locale) || CompareObjectName("sc", locale) || CompareObjectName("chinese_simplified", locale) || CompareObjectName("chinese simplified", locale) || CompareObjectName("simplified chinese", locale))
         {
             LocalizationManager.Instance.LanguageSetting = "zh-CN";
             LocalizationManager.Instance.GetTranslation(); // Hack to refresh the localisation rendering
             Terminal.Log($"Language has been set to [color={TELEPORT_COLOUR_TERMINAL}]Simplified Chinese[/color]");
         }
-        else if (CompareObjectName("zh_TW", locale, true) || CompareObjectName("zh-TW", locale, true) || CompareObjectName("tc", locale, true) || CompareObjectName("chinese_traditional", locale, true) || CompareObjectName("chinese traditional", locale, true) || CompareObjectName("traditional chinese", locale, true))
+        else if (CompareObjectName("zh_TW", locale) || CompareObjectName("zh-TW", locale) || CompareObjectName("tc", locale) || CompareObjectName("chinese_traditional", locale) || CompareObjectName("chinese traditional", locale) || CompareObjectName("traditional chinese", locale))
         {
             LocalizationManager.Instance.LanguageSetting = "zh-TW";
             LocalizationManager.Instance.GetTranslation(); // Hack to refresh the localisation rendering
             Terminal.Log($"Language has been set to [color={TELEPORT_COLOUR_TERMINAL}]Traditional Chinese[/color]");
         }    
-        else if (CompareObjectName("it", locale, true) || CompareObjectName("italian", locale, true))
+        else if (CompareObjectName("it", locale) || CompareObjectName("italian", locale))
         {
             LocalizationManager.Instance.LanguageSetting = "it";
             LocalizationManager.Instance.GetTranslation(); // Hack to refresh the localisation rendering
             Terminal.Log($"Language has been set to [color={TELEPORT_COLOUR_TERMINAL}]Italian[/color]");
         }
-        else if (CompareObjectName("es", locale, true) || CompareObjectName("spanish", locale, true) || CompareObjectName("espanol", locale, true) || CompareObjectName("español", locale, true))
+        else if (CompareObjectName("es", locale) || CompareObjectName("spanish", locale) || CompareObjectName("espanol", locale) || CompareObjectName("español", locale))
         {
             LocalizationManager.Instance.LanguageSetting = "es";
             LocalizationManager.Instance.GetTranslation(); // Hack to refresh the localisation rendering
             Terminal.Log($"Language has been set to [color={TELEPORT_COLOUR_TERMINAL}]Spanish[/color]");
         }
-        else if (CompareObjectName("en", locale, true) || CompareObjectName("english", locale, true))
+        else if (CompareObjectName("en", locale) || CompareObjectName("english", locale))
         {
             LocalizationManager.Instance.LanguageSetting = "en";
             LocalizationManager.Instance.GetTranslation(); // Hack to refresh the localisation rendering
@@ -772,7 +771,7 @@ public partial class PlayerConsoleCheats
 
                     // Note: We're comparing to the controller element identifier to determine the joystickID
                     bool isMatchingName  = CompareObjectName(core.controllerElementIdentifier, args[0].String, true);
-                    bool isMatchingIndex = core.Id == args[0].Int;
+                    bool isMatchingIndex = args[0].IsInt && core.Id == args[0].Int;
 
                     if (isMatchingName || isMatchingIndex || (isHostSearch && core.Id == 0))
                     {
@@ -785,9 +784,10 @@ public partial class PlayerConsoleCheats
                 }
             }
 
-            // A spawn position of Vector3.zero is treated as "nothing found yet", so named spawn
-            // locations are only searched when no multiplayer player matched.
-            if (!(isMultiplayerGame && spawnData.transform.position == Vector3.zero))
+            // Mended: the label stays "?" until a target matched; the spawn location's own position
+            // was never reset, so testing it for zero searched after a player matched and let an
+            // unknown name respawn at "?".
+            if (!(isMultiplayerGame && label != "?"))
             {
                 PlayerSpawnLocationData[] allData = UnityEngine.Object.FindObjectsOfType<PlayerSpawnLocationData>();
 
@@ -804,9 +804,7 @@ public partial class PlayerConsoleCheats
                     }
                 }
 
-                // If the position is still at the origin, no target matched and the command stops
-                // without respawning.
-                if (spawnData.transform.position == Vector3.zero)
+                if (label == "?")
                 {
                     Terminal.Log($"<color=#ffd420>Unable to find a Teleport point that matches \"{string.Join(" ", args.Select(c => c.String))}\" </color>");
 
@@ -1051,7 +1049,8 @@ public partial class PlayerConsoleCheats
             }
             
             // Set the amount if provided, otherwise just use the max stack
-            CommandArg intArg = args.FirstOrDefault(e => e.IsInt);
+            // Mended: the first argument is the id, so only the ones after it give the amount.
+            CommandArg intArg = args.Skip(1).FirstOrDefault(e => e.IsInt);
             int        resourceItemAmount = intArg is not null ? intArg.Int : itemSO.maxItemStack;
 
             int added = inventory.TryAddResourceOrQuantity(itemSO.UniqueId, resourceItemAmount, out int leftOver);
@@ -1199,7 +1198,7 @@ public partial class PlayerConsoleCheats
         CloseTerminal();
     }
     
-    [RegisterCommand("toolbars_clear|tc", Help = "Reset debug cores of every type")]
+    [RegisterCommand("toolbars_clear|tc", Help = "Remove every tool from the toolbars")]
     public static void ClearToolbars(CommandArg[] a)
     {
         // The loop runs 10 slots past MaximumSlotsPerArea.
