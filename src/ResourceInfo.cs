@@ -19,6 +19,7 @@ public class ResourceInfo : UniqueIdScriptableObject
 	public bool isRefinedResource;
 	public float structureHealth;
 	public DestructibleData destructible;
+	public int harvestLayer;
 	public CommandMachine.ResourceFilterType resourceTags;
 
 	[NonSerialized]
