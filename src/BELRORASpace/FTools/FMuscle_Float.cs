@@ -8,8 +8,8 @@ namespace BELRORASpace.FTools
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override float GetDiff(float current, float desired)
         {
-            // Plain signed difference; positive when current is above desired.
-            return current - desired;
+            // Desired minus current, as FMuscle_Angle, so the motor pushes toward the target (was current - desired).
+            return desired - current;
         }
     }
 }

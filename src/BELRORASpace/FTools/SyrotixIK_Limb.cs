@@ -7,7 +7,7 @@ namespace BELRORASpace.FTools
     /// Core IK processor for simple 3-Bone limb system
     /// </summary>
     [System.Serializable]
-    public partial class SyrotixIK_Limb : FIK_ProcessorBase
+    public partial class SyrotixIK_Limb : FIK_ProcessorBase<SyrotixIK_Limb.IKBone>
     {
         #region General settings
 
@@ -311,7 +311,7 @@ namespace BELRORASpace.FTools
             {
                 FeetStretchWeight = Mathf.Clamp01((stretchValue * FeetStretchSensitivity) - FeetFadeQuicker);
 
-                if (FeetStretchLimit < 1f) // Running in fixed way
+                if (FeetStretchLimit <= 1f) // Running in fixed way (was < 1f, which GetStretchValue never lets through here)
                 {
                     if (CompiledWeight > 0f)
                     {
@@ -354,7 +354,7 @@ namespace BELRORASpace.FTools
 
             ankleIKBone.Transform.rotation = preRot;
             if (FeetIKBone.ParentRotation != Quaternion.identity)
-                ankleIKBone.Transform.localRotation = IKBone.RotationToLocal(ankleIKBone.Transform.parent.rotation, ankleIKBone.Transform.localRotation);
+                ankleIKBone.Transform.localRotation = IKBone.RotationToLocal(ankleIKBone.Transform.parent.rotation, ankleIKBone.Transform.rotation); // World rotation, as RotationToLocal expects (was localRotation)
 
             ankleIKBone.Transform.position = Vector3.Lerp(ankleIKBone.Transform.position, anklePosition, Mathf.Clamp01(heelRot));
         }
@@ -519,23 +519,24 @@ namespace BELRORASpace.FTools
 
                 Vector3 directionVector = end.Transform.position - middle.Transform.position;
 
-                IKBones[3].Init(Root, directionVector, AutoHintMode == FIK_HintMode.EndForward ? end.Transform.forward : Vector3.zero);
+                // Init takes the child's position, not a direction (directions were passed here)
+                IKBones[3].Init(Root, end.Transform.position + directionVector, AutoHintMode == FIK_HintMode.EndForward ? end.Transform.forward : Vector3.zero);
 
                 if (AutoHintMode == FIK_HintMode.OnGoal)
                 {
-                    IKBones[2].Init(Root, directionVector, directionVector);
-                    IKBones[1].Init(Root, IKBones[2].position - IKBones[1].position, directionVector);
+                    IKBones[2].Init(Root, IKBones[3].position, directionVector);
+                    IKBones[1].Init(Root, IKBones[2].position, directionVector);
                 }
                 else
                 if (AutoHintMode == FIK_HintMode.Leg)
                 {
-                    IKBones[2].Init(Root, ankleIKBone.srcPosition - IKBones[2].position, defaultFlexNormal);
-                    IKBones[1].Init(Root, IKBones[2].position - IKBones[1].position, defaultFlexNormal);
+                    IKBones[2].Init(Root, ankleIKBone.srcPosition, defaultFlexNormal);
+                    IKBones[1].Init(Root, IKBones[2].position, defaultFlexNormal);
                 }
                 else
                 {
-                    IKBones[2].Init(Root, directionVector, defaultFlexNormal);
-                    IKBones[1].Init(Root, IKBones[2].position - IKBones[1].position,
+                    IKBones[2].Init(Root, IKBones[3].position, defaultFlexNormal);
+                    IKBones[1].Init(Root, IKBones[2].position,
                         AutoHintMode == FIK_HintMode.MiddleForward ? middle.Transform.forward :
                         AutoHintMode == FIK_HintMode.MiddleBack ? -middle.Transform.forward : defaultFlexNormal);
                 }

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace BELRORASpace.FTools
 {
-    public partial class SyrotixIK_Limb : FIK_ProcessorBase
+    public partial class SyrotixIK_Limb : FIK_ProcessorBase<SyrotixIK_Limb.IKBone>
     {
         /// <summary>
         /// Single bone container for IK processing

@@ -1,4 +1,4 @@
-// Stand-in for the package's LegsAnimator: holds legs, animator layer status and modules, and runs the module hooks each frame.
+// Stand-in for the package's LegsAnimator: the animator, its current clip and layer weights that the leg modules read through their helper.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,9 +10,7 @@ namespace BELRORASpace.FProceduralAnimation
     {
         public Animator Mecanim;
         public string AnimationClipName = "";
-        public List<Leg> Legs = new List<Leg>();
         public List<AnimatorLayer> AnimatorLayers = new List<AnimatorLayer>();
-        public List<LegsAnimatorCustomModuleHelper> CustomModules = new List<LegsAnimatorCustomModuleHelper>();
 
         public Animator GetAnimator() => Mecanim;
 
@@ -36,31 +34,6 @@ namespace BELRORASpace.FProceduralAnimation
             return 0f;
         }
 
-        void Start()
-        {
-            foreach (LegsAnimatorCustomModuleHelper helper in CustomModules)
-            {
-                helper.LegAnimator = this;
-                helper.ModuleReference?.OnInit(helper);
-            }
-        }
-
-        void LateUpdate()
-        {
-            foreach (LegsAnimatorCustomModuleHelper helper in CustomModules)
-            {
-                if (helper.ModuleReference == null)
-                {
-                    continue;
-                }
-                helper.ModuleReference.OnAfterAnimatorCaptureUpdate(helper);
-                foreach (Leg leg in Legs)
-                {
-                    helper.ModuleReference.Leg_LateUpdate(helper, leg);
-                }
-            }
-        }
-
         [Serializable]
         public class Leg
         {
@@ -80,7 +53,6 @@ namespace BELRORASpace.FProceduralAnimation
         [Serializable]
         public class LegsAnimatorCustomModuleHelper
         {
-            public LegsAnimatorControlModuleBase ModuleReference;
             public LegsAnimator LegAnimator;
             public bool AreDebugLogsAllowed = true;
             public Dictionary<string, object> IndividualPelvisData = new Dictionary<string, object>();

@@ -1,16 +1,16 @@
-// Stand-in for the package's FIK_ProcessorBase: an IK processor's root, goal, hint and the start, middle and end bones of its limb.
+// Stand-in for the package's FIK_ProcessorBase: an IK processor over a limb's start, middle and end bones that bends the limb toward its target on each update.
 using System;
-using System.Reflection;
 using UnityEngine;
 
 namespace BELRORASpace.FTools
 {
     [Serializable]
-    public abstract class FIK_ProcessorBase
+    public abstract class FIK_ProcessorBase<TBone> where TBone : FIK_IKBoneBase
     {
+        Vector3 initialWorldPosition;
+
         public bool doNotUpdate;
-        public float IKWeight = 1f;
-        public float CompiledWeight;
+        public float CompiledWeight = 1f;
         public bool hasHintTransform;
         public Vector3 targetPosition;
         public Vector3 targetFlexNormal;
@@ -26,13 +26,12 @@ namespace BELRORASpace.FTools
         public Transform _root;
         public Transform _pelvis;
         public Transform tempParent;
-        public Vector3 initialWorldPosition;
 
-        public dynamic start { get => LimbBone(0); set => SetLimbBone(0, value); }
+        public abstract TBone start { get; }
 
-        public dynamic middle { get => LimbBone(1); set => SetLimbBone(1, value); }
+        public abstract TBone middle { get; }
 
-        public dynamic end { get => LimbBone(2); set => SetLimbBone(2, value); }
+        public abstract TBone end { get; set; }
 
         public Quaternion OrientHint => _root != null ? _root.rotation : Quaternion.identity;
 
@@ -44,16 +43,31 @@ namespace BELRORASpace.FTools
 
         public virtual void Update()
         {
-            CompiledWeight = doNotUpdate ? 0f : Mathf.Clamp01(IKWeight);
-            abcIKPositionWeight = CompiledWeight;
             handler.GoalPos = targetPosition;
-            FIK_IKBoneBase first = start;
-            FIK_IKBoneBase mid = middle;
-            FIK_IKBoneBase last = end;
-            if (first != null && mid != null && last != null)
+            Vector3 origin = start.position;
+            float upper = Vector3.Distance(origin, middle.position);
+            float lower = Vector3.Distance(middle.position, end.position);
+            totalBonesLength = upper + lower;
+            abcIKPositionWeight = doNotUpdate ? 0f : Mathf.Clamp01(CompiledWeight);
+            if (abcIKPositionWeight <= 0f || upper <= 0f || lower <= 0f)
             {
-                totalBonesLength = (mid.position - first.position).magnitude + (last.position - mid.position).magnitude;
+                return;
             }
+            Vector3 toGoal = Vector3.Lerp(end.position, targetPosition, abcIKPositionWeight) - origin;
+            Vector3 axis = (toGoal == Vector3.zero ? end.position - origin : toGoal).normalized;
+            float reach = Mathf.Clamp(toGoal.magnitude, Mathf.Max(Mathf.Abs(upper - lower), 0.0001f), totalBonesLength);
+            Vector3 bend = Across(targetFlexNormal - origin, axis);
+            if (bend == Vector3.zero)
+            {
+                bend = Across(middle.position - origin, axis);
+            }
+            if (bend == Vector3.zero)
+            {
+                bend = Across(Mathf.Abs(axis.y) < 0.9f ? Vector3.up : Vector3.forward, axis);
+            }
+            float along = (upper * upper - lower * lower + reach * reach) / (2f * reach);
+            Aim(start, middle.position, origin + axis * along + bend.normalized * Mathf.Sqrt(Mathf.Max(0f, upper * upper - along * along)));
+            Aim(middle, end.position, origin + axis * reach);
         }
 
         public Transform ParentReference() => _pelvis != null ? _pelvis : _root;
@@ -63,22 +77,14 @@ namespace BELRORASpace.FTools
             initialWorldPosition = position;
         }
 
-        Array LimbBones => GetType().GetField("IKBones", BindingFlags.Instance | BindingFlags.Public)?.GetValue(this) as Array;
+        static Vector3 Across(Vector3 direction, Vector3 axis) => direction - axis * Vector3.Dot(direction, axis);
 
-        object LimbBone(int slot)
+        static void Aim(TBone bone, Vector3 from, Vector3 to)
         {
-            Array bones = LimbBones;
-            int at = bones == null ? -1 : slot + (bones.Length > 3 ? 1 : 0);
-            return at >= 0 && at < bones.Length ? bones.GetValue(at) : null;
-        }
-
-        void SetLimbBone(int slot, object bone)
-        {
-            Array bones = LimbBones;
-            int at = bones == null ? -1 : slot + (bones.Length > 3 ? 1 : 0);
-            if (at >= 0 && at < bones.Length)
+            Vector3 turn = Vector3.Cross(from - bone.position, to - bone.position);
+            if (turn.sqrMagnitude > 1e-12f)
             {
-                bones.SetValue(bone, at);
+                bone.Transform.rotation = Quaternion.AngleAxis(Vector3.Angle(from - bone.position, to - bone.position), turn) * bone.Transform.rotation;
             }
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for the package's FMuscle_Motor: a damped spring that moves a value toward a target by the subclass's difference.
+// Stand-in for the package's FMuscle_Motor: a damped spring that pushes a value along the subclass's desired-minus-current difference.
 using System;
 
 namespace BELRORASpace.FTools
@@ -12,7 +12,7 @@ namespace BELRORASpace.FTools
 
         public float Update(float deltaTime, float current, float desired, float stiffness, float damping)
         {
-            Velocity += (-GetDiff(current, desired) * stiffness - Velocity * damping) * deltaTime;
+            Velocity += (GetDiff(current, desired) * stiffness - Velocity * damping) * deltaTime;
             return current + Velocity * deltaTime;
         }
     }

@@ -16,7 +16,6 @@ namespace BELRORASpace.Generating.Checker
 
         public bool this[int x, int y, int z]
         {
-            get => flags.TryGetValue(new Vector3Int(x, y, z), out bool on) && on;
             set => flags[new Vector3Int(x, y, z)] = value;
         }
 

@@ -31,6 +31,8 @@ namespace BELRORASpace.Generating.Planning.GeneratingLogics
                 // array.
                 BoolArray arr = new BoolArray(width * levels * depth);
 
+                // Seeded before the scale is drawn, so the same seed gives the same grid
+                UnityEngine.Random.InitState(planner.CurrentSeed);
                 // Per-cell sampling step is 1/size times a random factor in [1,6), e.g. Width 4
                 // with factor 2 gives an x step of 0.5.
                 Vector3 scaling = new Vector3(1f / width, 1f / levels, 1f / depth) * UnityEngine.Random.Range(1f, 6f);

@@ -101,8 +101,9 @@ namespace BELRORASpace.Generating.Planning.GeneratingLogics
             }
 
             // Vertical centering at the end
+            // Counts -dir.y steps down (i < dir.y never ran for a negative dir.y)
             if (dir.x != 0 && dir.y < 0)
-                for (int i = 0; i < dir.y; i++) { sizeDirectrions.Add(FindDifferentDirections.VertVector); endYMove--; }
+                for (int i = 0; i < -dir.y; i++) { sizeDirectrions.Add(FindDifferentDirections.VertVector); endYMove--; }
             else if (dir.x != 0 && dir.y > 0)
                 for (int i = 0; i < dir.y; i++) { sizeDirectrions.Add(FindDifferentDirections.VertVector); endYMove++; }
 
@@ -278,8 +279,9 @@ namespace BELRORASpace.Generating.Planning.GeneratingLogics
                                             UnityEngine.Random.InitState(UnityEngine.Random.Range(0, 999) + branches);
 
                                             {
+                                                // Counts -dir.y steps down (i < dir.y never ran for a negative dir.y)
                                                 if (dir.x != 0 && dir.y < 0)
-                                                    for (int i = 0; i < dir.y; i++) sizeDirectrions.Add(FindDifferentDirections.VertVector);
+                                                    for (int i = 0; i < -dir.y; i++) sizeDirectrions.Add(FindDifferentDirections.VertVector);
                                                 else
                                                     if (dir.x != 0 && dir.y > 0)
                                                     for (int i = 0; i < dir.y; i++) sizeDirectrions.Add(FindDifferentDirections.VertVector);

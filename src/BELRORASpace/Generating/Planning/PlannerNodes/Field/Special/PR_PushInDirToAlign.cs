@@ -1,6 +1,7 @@
 using BELRORASpace.Generating.Planner;
 using BELRORASpace.Generating.Planner.Nodes;
 using BELRORASpace.Graph;
+using System.Linq;
 using UnityEngine;
 
 namespace BELRORASpace.Generating.Planning.PlannerNodes.Field.Special
@@ -39,6 +40,25 @@ namespace BELRORASpace.Generating.Planning.PlannerNodes.Field.Special
 
         public override void Execute( PlanGenerationPrint print, PlannerResult newResult )
         {
+            FieldModification mod = GeneratorParent as FieldModification;
+            var all = mod.FieldsMatrix.GetAllFields();
+
+            int pushIndex = (int)ToPush.IGetValue( 1 );
+            PlannerResult pushed = pushIndex >= 0 && pushIndex < all.Count ? all[pushIndex].d : newResult;
+            int withIndex = (int)CollisionWith.IGetValue( 1 );
+            var with = all.FindAll( f => f.d != pushed && ( withIndex < 0 || withIndex >= all.Count || f == all[withIndex] ) );
+            Vector3 step = (Vector3)PushDirection.IGetValue( 1 );
+            if ( step == Vector3.zero || with.Count == 0 ) return;
+
+            Vector3 startPos = pushed.localPos.value;
+            for ( int i = 0; i < 1000; i++ )
+            {
+                Vector3 next = pushed.localPos.value + step;
+                if ( with.Any( f => pushed.Checker.Any( c => f.d.Checker.Any( o => (Vector3)c + next == (Vector3)o + f.d.localPos.value ) ) ) ) return;
+                pushed.localPos.value = next;
+            }
+
+            pushed.localPos.value = startPos;
         }
     }
 }
