@@ -1,5 +1,4 @@
 using MessagePack;
-using PropStreaming;
 using Rewired.Integration.UnityUI;
 using UnityEngine;
 

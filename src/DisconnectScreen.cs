@@ -37,7 +37,7 @@ public class DisconnectScreen : UIMenu
         NetworkManager.singleton.networkAddress = ClientPrefs.GetActiveLibraryData().lastConnectedServerIP;
 
         // NetworkServer.active doesn't work when host pause.
-        if (NetworkingManager.AmIHost)
+        if (NetworkConnector.wasHost)
         {
             NetworkManager.singleton.StartHost();
         }
@@ -75,7 +75,7 @@ public class DisconnectScreen : UIMenu
             {
                 isReconnectingVisible = true;
                 OnOpen();
-                showWhenReconnecting.SetActive(false);
+                showWhenReconnecting.SetActive(true);
                 mainMenuButton.gameObject.SetActive(true);
                 retryButton.gameObject.SetActive(false);
                 NetworkLibrary.ReconnectToggle = false;

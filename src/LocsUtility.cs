@@ -5,12 +5,8 @@ using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
-using DataModel;
-using Save.Variables;
-using Save.Variables.Types;
 using Shapes;
 using Static_Variables;
-using UI.VFX.HUD;
 using UnityEngine;
 using Utilities;
 

@@ -13,6 +13,14 @@ public partial class MainMenuUI : MonoBehaviour
 
 	public static MainMenuUI instance;
 
+	public static bool delayedCanPressA = true;
+
+	public Sound mouseSelectSound;
+
+	public bool mouse2KeyboardSupport = true;
+
+	public string saveVersionString => Application.version;
+
 	public TMP_FontAsset menuFont;
 	public TextureMappingOptions horizontalMapping;
 

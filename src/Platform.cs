@@ -31,10 +31,40 @@ public static partial class Platform
 
     public static void Init()
     {
+        if (mgr == null)
+        {
+            PreInit();
+        }
+        try
+        {
+            mgr.FinishInit();
+        }
+        catch (Exception e)
+        {
+            UnityEngine.Debug.LogException(e);
+            if (mgr is SteamPlatform steamPlatform)
+            {
+                UnityEngine.Object.Destroy(steamPlatform.gameObject);
+            }
+            mgr = new GenericPlatform();
+        }
+        currentMgr = mgr;
     }
 
     public static void PreInit()
     {
+        if (Steamworks.SteamAPI.InitSafe())
+        {
+            var platformObject = new UnityEngine.GameObject("SteamPlatform");
+            UnityEngine.Object.DontDestroyOnLoad(platformObject);
+            mgr = platformObject.AddComponent<SteamPlatform>();
+        }
+        else
+        {
+            mgr = new GenericPlatform();
+        }
+        currentMgr = mgr;
+        cloudSaves ??= new FileCloudSaveMgr();
     }
 
     /// <summary>

@@ -3,7 +3,7 @@ using Steamworks.Data;
 /// <summary>
 /// Wraps a Steam lobby; matching compares lobby ids only.
 /// </summary>
-public class PlatformLobby
+public partial class PlatformLobby
 {
     public Steamworks.Data.Lobby steamLobby;
 

@@ -144,15 +144,15 @@ public partial class SaveDescriptionUI : MouseInteraction
 			xfm.GetComponent<Image>().color = detailHighlightBackgroundColor;
 		}
 		mySave = saveData;
-		EnterCall = mouseEnterCallback;
-		mouseExitCallback = mouseExitCallback;
-		mouseClickCallback = onClickCallback;
+		this.mouseEnterCallback = mouseEnterCallback;
+		this.mouseExitCallback = mouseExitCallback;
+		mouseLeftClickCallback = onClickCallback;
 		playtimeText.text = saveData.GetPlaytimeText();
 		saveDateText.text = saveData.created.ToLongDateString();
 		version.text = saveData.gameVersion;
 		fileName.text = System.IO.Path.GetFileNameWithoutExtension(saveData.filePath);
 		customIndicator.enabled = saveData.isCustomGame;
-		RightClickCall = rightClickCB;
+		mouseRightClickCallback = rightClickCB;
 		useController = !isMKB;
 		defaultXPos = saveDateText.rectTransform.localPosition.x;
 		// Validity is an exact string match against the menu's save version. A mismatch shows the
@@ -224,7 +224,7 @@ public partial class SaveDescriptionUI : MouseInteraction
 	public void Update()
 	{
 		// Buttons are handled only while hovered, and only for saves whose version differs.
-		if (!isMouseOver || !(mySave.gameVersion != MainMenuUI.instance.saveVersionString))
+		if (!isHovered || !(mySave.gameVersion != MainMenuUI.instance.saveVersionString))
 		{
 			return;
 		}
@@ -239,7 +239,7 @@ public partial class SaveDescriptionUI : MouseInteraction
 		}
 		else
 		{
-			mouseClickCallback?.Invoke();
+			mouseLeftClickCallback?.Invoke();
 		}
 	}
 

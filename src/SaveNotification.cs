@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// Animated save notice: it cycles sprite frames at frameRate, holds at least minimumHoldTime, then
 /// fades.
 /// </summary>
-public class SaveNotification : MonoBehaviour
+public partial class SaveNotification : MonoBehaviour
 {
 	public Canvas myCanvas;
 

@@ -15,6 +15,12 @@ public class SaveState
 	[NonSerialized]
 	public bool inRAM;
 
+	public static SaveState instance = new SaveState();
+
+	public List<GameModeSettingSaveInfo> gameModeSettings = new List<GameModeSettingSaveInfo>();
+
+	public bool HasCustomGameSettings => gameModeSettings.Count > 0;
+
 	[Serializable]
 	public class GameModeSettingSaveInfo
 	{
@@ -26,6 +32,22 @@ public class SaveState
 	public class WorldSettingSaveInfo
 	{
 		public int value;
+	}
+
+	[Serializable]
+	public class SaveMetadata
+	{
+		public string filePath;
+		public string gameVersion;
+		public bool isCustomGame;
+		public float playtime;
+		public DateTime created;
+
+		public string GetPlaytimeText()
+		{
+			TimeSpan time = TimeSpan.FromSeconds(playtime);
+			return $"{(int)time.TotalHours}h {time.Minutes:00}m";
+		}
 	}
 
 	[Serializable]

@@ -103,7 +103,7 @@ public class SteamLobbyConnector : LobbyConnector {
 		// and anyone else joining refreshes an open friends list.
 		if (friend.IsMe) {
 			hostSteamID = lobby.Owner.Id;
-			player.isHost = false;
+			Game.main_player.isHost = false;
 			print("JOINED");
 		} else {
 			if(lastFriendsMenu != null) {
@@ -117,7 +117,7 @@ public class SteamLobbyConnector : LobbyConnector {
 
 	public void UpdateSteamDisplayName(SteamId id, string name) {
 		PlayerSetProps t = PlayerSetProps.all.Find(
-			(PlayerSetProps p) => (p.steamId.value == id.Value)
+			(PlayerSetProps p) => (p.steamId.steamId == id)
 		);
 
 		if (t != null) {
@@ -247,7 +247,7 @@ public class SteamLobbyConnector : LobbyConnector {
 
 			TechFriend friend = new TechFriend {
 
-				owner = x.Owner.Name
+				friendName = x.Owner.Name
 
 			};
 
@@ -268,7 +268,7 @@ public class SteamLobbyConnector : LobbyConnector {
 
 		foreach (Friend steamFriend in Steamworks.SteamFriends.GetFriends()) if (steamFriend.IsOnline) 
 				onlineFriends.Add(new TechFriend {
-					owner = steamFriend.Name
+					friendName = steamFriend.Name
 				});
 		
 
@@ -299,7 +299,7 @@ public class SteamLobbyConnector : LobbyConnector {
 
 		SteamLobby = null;
 
-		player.isHost = false;
+		Game.main_player.isHost = false;
 		
 	}
 
@@ -324,7 +324,7 @@ public class SteamLobbyConnector : LobbyConnector {
 		FSteamworks.client.Disconnect();
 		FSteamworks.networkManager.StopClient();
 
-		DevConsole.instance.ExecuteDirect("attribute Disconnect True");
+		CommandTerminal.Terminal.Shell.RunCommand("attribute Disconnect True");
 
 		Steamworks.SteamFriends.SetRichPresence("state", "At main menu");
 		Steamworks.SteamFriends.SetRichPresence("connect", "null");
@@ -433,7 +433,7 @@ public class SteamLobbyConnector : LobbyConnector {
 		if (Time.frameCount % 60 == 0) {
 			if (joinedLobby != null) {
 				Lobby lobby = joinedLobby.Value;
-				print("player name: " + Team.players[0].playerName);
+				print("player name: " + PlayerSetProps.all[0].playerName);
 				print("lobby data: " + lobby.Data.First((KeyValuePair<string, string> kvp) => { return kvp.Key == ("name:" + SteamClient.SteamId); }).Value);
 				foreach(Friend x in lobby.Members) {
 					print("name: " + x.IsMe);
@@ -442,7 +442,7 @@ public class SteamLobbyConnector : LobbyConnector {
 					print(kvp);
 				}
 				print("states: ");
-				print("playerid: " + Game.main_player.platformRef);
+				print("playerid: " + Game.main_player.steamId);
 				print("myid: " + SteamClient.SteamId);
 				print("owner: " + SteamLobby.Value.Owner.Id);
 				print("id: " + string.Concat(

@@ -12,7 +12,7 @@ using NetworkManager = Mirror.NetworkManager;
 /// Steam implementation of the platform layer: client id strings, P2P save transfer, achievements
 /// and init.
 /// </summary>
-public class SteamPlatform : PlatformMgr {
+public partial class SteamPlatform : PlatformMgr {
 
     public LobbyConnector CreateLobbyConnector() {
         SteamLobbyConnector steamLobbyConnector = gameObject.AddComponent<SteamLobbyConnector>();
@@ -49,20 +49,20 @@ public class SteamPlatform : PlatformMgr {
 
     public PlatformUserId ClientIdFromString(string s) {
         if(s == "_INVALIDSTEAMID") {
-            return null;
+            return default;
         }
 
-        return PlatformUserId.FromSteam(
+        return new PlatformUserId(
             new SteamId { Value = ulong.Parse(s) }
         );
     }
 
     public PlatformUserId LocalPlayerId() {
         if (!IsClientValid()) {
-            return null;
+            return default;
         }
 
-        return PlatformUserId.FromSteam(SteamClient.SteamId);
+        return new PlatformUserId(SteamClient.SteamId);
     }
 
     public void HandleMessageFromSteam(SteamId sender, byte[] data) {

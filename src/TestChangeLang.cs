@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Serialized language names, an index into them, and a main menu reference.
 /// </summary>
-public class TestChangeLang : MonoBehaviour
+public partial class TestChangeLang : MonoBehaviour
 {
     public List<string> langs;
     public int idx;

@@ -1,4 +1,4 @@
-// Stand-in for Mirror.NetworkManager: starts the in-process host or client, runs the authenticator beside it and adds the host's player.
+// Stand-in for Mirror.NetworkManager: starts and stops the in-process host or client, runs the authenticator beside it, adds the host's player and can restart the host on its next stop.
 using UnityEngine;
 
 namespace Mirror
@@ -10,6 +10,10 @@ namespace Mirror
         public string networkAddress = "localhost";
 
         public GameObject playerPrefab;
+
+        public bool _startHostNextStop;
+
+        public DiscordLobbyManager DiscordLobbyManager => GetComponent<DiscordLobbyManager>();
 
         public virtual void Awake()
         {
@@ -61,6 +65,27 @@ namespace Mirror
         public void StopClient()
         {
             NetworkClient.DisconnectLocalPlayer();
+        }
+
+        public void StopHost()
+        {
+            StopClient();
+            NetworkServer.Shutdown();
+            if (_startHostNextStop)
+            {
+                _startHostNextStop = false;
+                StartHost();
+            }
+        }
+
+        public void StopGameAtHost()
+        {
+            NetworkServer.DisconnectRemoteClients();
+        }
+
+        public void StopGameAtClient()
+        {
+            StopClient();
         }
 
         public virtual void OnServerAddPlayer(NetworkConnection conn)

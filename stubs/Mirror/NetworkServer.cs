@@ -1,4 +1,4 @@
-// Stand-in for Mirror.NetworkServer: the in-process server; spawns objects, hands messages from the local client to its handlers and broadcasts to the local client.
+// Stand-in for Mirror.NetworkServer: the in-process server; spawns objects, hands messages from the local client to its handlers, broadcasts to the local client and drops connections when it stops.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -90,6 +90,29 @@ namespace Mirror
         internal static void Listen()
         {
             active = true;
+        }
+
+        internal static void DisconnectRemoteClients()
+        {
+            foreach (NetworkConnectionToClient conn in connections.ToArray())
+            {
+                if (conn != localConnection)
+                {
+                    conn.isReady = false;
+                    conn.isAuthenticated = false;
+                    Disconnect(conn);
+                }
+            }
+        }
+
+        internal static void Shutdown()
+        {
+            DisconnectRemoteClients();
+            if (localConnection != null)
+            {
+                Disconnect(localConnection);
+            }
+            active = false;
         }
 
         internal static NetworkConnectionToClient ConnectLocalClient()

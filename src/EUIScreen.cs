@@ -1,0 +1,5 @@
+public enum EUIScreen
+{
+	Closed,
+	Disconnect
+}

@@ -1,0 +1,9 @@
+public class EventsDispatcher
+{
+	public static EventsDispatcher Instance = new EventsDispatcher();
+
+	public static void ClearInstance()
+	{
+		Instance = null;
+	}
+}

@@ -1,0 +1,37 @@
+using System;
+using Rewired;
+using UnityEngine;
+
+public class ExtInputManager : MonoBehaviour
+{
+	public const string X_BUTTON_YBX_A = nameof(X_BUTTON_YBX_A);
+	public const string Y_BUTTON_YBX_X = nameof(Y_BUTTON_YBX_X);
+
+	public static ExtInputManager instance;
+
+	public static event Action<bool> OnKeyOrButtonAction;
+
+	public int JoystickCount;
+
+	public bool lastInputWasController;
+
+	public void Awake()
+	{
+		instance = this;
+	}
+
+	public bool GetButtonDown(string actionName)
+	{
+		return ReInput.players.GetPlayer(0).GetButtonDown(actionName);
+	}
+
+	public void Update()
+	{
+		bool isController = ReInput.controllers.GetLastActiveControllerType() == ControllerType.Joystick;
+		if (isController != lastInputWasController)
+		{
+			lastInputWasController = isController;
+			OnKeyOrButtonAction?.Invoke(isController);
+		}
+	}
+}

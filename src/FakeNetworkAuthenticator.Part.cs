@@ -1,0 +1,8 @@
+using Mirror;
+
+public partial class FakeNetworkAuthenticator
+{
+    public struct AuthResponseMessage : NetworkMessage
+    {
+    }
+}

@@ -1,0 +1,4 @@
+public struct RemainingSaveMessage
+{
+	public int remaining;
+}

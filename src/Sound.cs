@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class Sound
+{
+	public string path;
+}

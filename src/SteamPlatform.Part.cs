@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public partial class SteamPlatform : MonoBehaviour
+{
+    public static SteamPlatform instance;
+
+    public void Awake()
+    {
+        instance = this;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class TechServerBrowserEntry : MonoBehaviour
+{
+	public Button JoinButton;
+
+	public TechFriend friend;
+}
