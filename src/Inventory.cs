@@ -143,6 +143,11 @@ public class Inventory
         return true;
     }
 
+    public bool TransferResources(InventoryWrapper target, int count, int slot, bool directionIn, List<NetworkInventorySlot> changeOutput = null)
+    {
+        return target.TransferResources(this, count, slot, !directionIn, changeOutput);
+    }
+
     public void ResetCollapsedState()
     {
         isCollapsed = false;

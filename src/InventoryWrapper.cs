@@ -19,6 +19,7 @@ public class InventoryWrapper
     public Category craftingCategory;
     public Action<Category, int, int> push;
     public string loadSaveBuffer = string.Empty;
+    public bool _disableResourceBulk;
 
     public InventoryWrapper()
     {
@@ -85,6 +86,39 @@ public class InventoryWrapper
         return added;
     }
 
+    public bool CanUseSlot(int slotIndex, int count, int resId)
+    {
+        NetworkInventorySlot slot = inventory[slotIndex];
+        return slot.quantity <= 0 || (slot.resID == resId && slot.quantity + count <= ResourceInfo.GetInfo(resId).maxItemStack);
+    }
+
+    public bool TransferResources(Inventory target, int count, int slot, bool directionIn, List<NetworkInventorySlot> changeOutput = null)
+    {
+        if (slot < 0 || slot >= target.resources.Length || !target.resources[slot].TryAddQuantity(directionIn ? count : -count))
+            return false;
+        OnTransferred(target.resources[slot].resourceId, count, slot, directionIn, changeOutput);
+        return true;
+    }
+
+    public bool TransferResources(List<NetworkInventorySlot> target, int count, int slot, bool directionIn, List<NetworkInventorySlot> changeOutput = null)
+    {
+        if (slot < 0 || slot >= target.Count)
+            return false;
+        NetworkInventorySlot targetSlot = target[slot];
+        if (!targetSlot.TryAddQuantity(directionIn ? count : -count))
+            return false;
+        target[slot] = targetSlot;
+        OnTransferred(targetSlot.resID, count, slot, directionIn, changeOutput);
+        return true;
+    }
+
+    private void OnTransferred(int resId, int count, int slot, bool directionIn, List<NetworkInventorySlot> changeOutput)
+    {
+        changeOutput?.Add(new NetworkInventorySlot(resId, directionIn ? count : -count) { slotIndex = slot });
+        if (directionIn)
+            push?.Invoke(category, count, resId);
+    }
+
     public void RemoveSlot(int index)
     {
         int resId = inventory[index].resID;
@@ -103,5 +137,29 @@ public class InventoryWrapper
     {
         while (inventory.Count > 0)
             RemoveSlot(inventory.Count - 1);
+    }
+
+    public bool IsStackInsideSlot(ResourceInfo info)
+    {
+        return !inventory.Exists(s => s.resID == info.UniqueId) && GetFreeSlotIndex(info.UniqueId) == -1;
+    }
+
+    public bool IncrementResource(ResourceInfo info, int amount)
+    {
+        if (amount > 0)
+            return TryAddResourceOrQuantity(info.UniqueId, amount, out _) > 0;
+        int index = inventory.FindIndex(s => s.resID == info.UniqueId);
+        if (amount == 0 || index == -1 || inventory[index].quantity < -amount)
+            return false;
+        if (inventory[index].quantity == -amount)
+        {
+            RemoveSlot(index);
+            return true;
+        }
+        NetworkInventorySlot slot = inventory[index];
+        slot.quantity += amount;
+        inventory[index] = slot;
+        RefreshUI();
+        return true;
     }
 }

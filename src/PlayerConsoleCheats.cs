@@ -8,9 +8,7 @@ using System.Text.RegularExpressions;
 using CommandTerminal;
 using FMODUnity;
 using Mirror;
-using MirrorNetworking;
 using Rewired;
-using Types;
 using UnityEngine;
 
 public partial class PlayerConsoleCheats
@@ -498,57 +496,56 @@ public partial class PlayerConsoleCheats
 
         string locale = args[0].String.Replace(" ", "_");
 
-        // The substring check looks for the typed text inside each alias, and branches are tried
-        // in order. For example, "e" matches "de" before "en" is reached, so it selects German.
-        if (CompareObjectName("fr", locale, true) || CompareObjectName("french", locale, true))
+        // Mended: aliases are compared whole; a substring check made "en" select French ("french").
+        if (CompareObjectName("fr", locale) || CompareObjectName("french", locale))
         {
             LocalizationManager.Instance.LanguageSetting = "fr";
             LocalizationManager.Instance.GetTranslation(); // Hack to refresh the localisation rendering
             Terminal.Log($"Language has been set to [color={TELEPORT_COLOUR_TERMINAL}]French[/color]");
         }
-        else if (CompareObjectName("sv", locale, true) || CompareObjectName("swedish", locale, true))
+        else if (CompareObjectName("sv", locale) || CompareObjectName("swedish", locale))
         {
             LocalizationManager.Instance.LanguageSetting = "sv";
             LocalizationManager.Instance.GetTranslation(); // Hack to refresh the localisation rendering
             Terminal.Log($"Language has been set to [color={TELEPORT_COLOUR_TERMINAL}]Swedish[/color]");
         }
-        else if (CompareObjectName("de", locale, true) || CompareObjectName("german", locale, true) || CompareObjectName("deutsch", locale, true))
+        else if (CompareObjectName("de", locale) || CompareObjectName("german", locale) || CompareObjectName("deutsch", locale))
         {
             LocalizationManager.Instance.LanguageSetting = "de";
             LocalizationManager.Instance.GetTranslation(); // Hack to refresh the localisation rendering
             Terminal.Log($"Language has been set to [color={TELEPORT_COLOUR_TERMINAL}]German[/color]");
         }
-        else if (CompareObjectName("ja", locale, true) || CompareObjectName("japanese", locale, true))
+        else if (CompareObjectName("ja", locale) || CompareObjectName("japanese", locale))
         {
             LocalizationManager.Instance.LanguageSetting = "ja";
             LocalizationManager.Instance.GetTranslation(); // Hack to refresh the localisation rendering
             Terminal.Log($"Language has been set to [color={TELEPORT_COLOUR_TERMINAL}]Japanese[/color]");
         }
-        else if (CompareObjectName("zh_CN", locale, true) || CompareObjectName("zh-CN", locale, true) || CompareObjectName("sc", locale, true) || CompareObjectName("chinese_simplified", locale, true) || CompareObjectName("chinese simplified", locale, true) || CompareObjectName("simplified chinese", locale, true))
+        else if (CompareObjectName("zh_CN", locale) || CompareObjectName("zh-CN", locale) || CompareObjectName("sc", locale) || CompareObjectName("chinese_simplified", locale) || CompareObjectName("chinese simplified", locale) || CompareObjectName("simplified chinese", locale))
         {
             LocalizationManager.Instance.LanguageSetting = "zh-CN";
             LocalizationManager.Instance.GetTranslation(); // Hack to refresh the localisation rendering
             Terminal.Log($"Language has been set to [color={TELEPORT_COLOUR_TERMINAL}]Simplified Chinese[/color]");
         }
-        else if (CompareObjectName("zh_TW", locale, true) || CompareObjectName("zh-TW", locale, true) || CompareObjectName("tc", locale, true) || CompareObjectName("chinese_traditional", locale, true) || CompareObjectName("chinese traditional", locale, true) || CompareObjectName("traditional chinese", locale, true))
+        else if (CompareObjectName("zh_TW", locale) || CompareObjectName("zh-TW", locale) || CompareObjectName("tc", locale) || CompareObjectName("chinese_traditional", locale) || CompareObjectName("chinese traditional", locale) || CompareObjectName("traditional chinese", locale))
         {
             LocalizationManager.Instance.LanguageSetting = "zh-TW";
             LocalizationManager.Instance.GetTranslation(); // Hack to refresh the localisation rendering
             Terminal.Log($"Language has been set to [color={TELEPORT_COLOUR_TERMINAL}]Traditional Chinese[/color]");
         }    
-        else if (CompareObjectName("it", locale, true) || CompareObjectName("italian", locale, true))
+        else if (CompareObjectName("it", locale) || CompareObjectName("italian", locale))
         {
             LocalizationManager.Instance.LanguageSetting = "it";
             LocalizationManager.Instance.GetTranslation(); // Hack to refresh the localisation rendering
             Terminal.Log($"Language has been set to [color={TELEPORT_COLOUR_TERMINAL}]Italian[/color]");
         }
-        else if (CompareObjectName("es", locale, true) || CompareObjectName("spanish", locale, true) || CompareObjectName("espanol", locale, true) || CompareObjectName("español", locale, true))
+        else if (CompareObjectName("es", locale) || CompareObjectName("spanish", locale) || CompareObjectName("espanol", locale) || CompareObjectName("español", locale))
         {
             LocalizationManager.Instance.LanguageSetting = "es";
             LocalizationManager.Instance.GetTranslation(); // Hack to refresh the localisation rendering
             Terminal.Log($"Language has been set to [color={TELEPORT_COLOUR_TERMINAL}]Spanish[/color]");
         }
-        else if (CompareObjectName("en", locale, true) || CompareObjectName("english", locale, true))
+        else if (CompareObjectName("en", locale) || CompareObjectName("english", locale))
         {
             LocalizationManager.Instance.LanguageSetting = "en";
             LocalizationManager.Instance.GetTranslation(); // Hack to refresh the localisation rendering
@@ -591,13 +588,13 @@ public partial class PlayerConsoleCheats
         List<string> searchTerms = args.Select(a => a.String.Replace(" ", "_")).ToList();
         string       output      = "";
         
-        FindTermInAssets(gameData.resources.AllContainedSOs, "Resource", TELEPORT_COLOUR_TERMINAL, ref output, searchTerms, item => $"Harvest Layer: {((HarvestableInfo)item).harvestLayer}, Structure Health: {item.structureHealth}");
+        FindTermInAssets(gameData.resources.AllContainedSOs, "Resource", TELEPORT_COLOUR_TERMINAL, ref output, searchTerms, item => $"Harvest Layer: {((ResourceInfo)item).harvestLayer}, Structure Health: {item.structureHealth}");
         FindTermInAssets(gameData.unlocks.AllContainedSOs, "Unlock", TELEPORT_COLOUR_PLAYER, ref output, searchTerms, item => $"Costs {item.unlockCost} {item.resourceType.name}");
         FindTermInAssets(gameData.upgrades.AllContainedSOs, "Upgrade", TELEPORT_COLOUR_DEBUG, ref output, searchTerms, item => $"Cost Increment {item.CostIncrement} {item.ResourceType.name}, Max Level {item.MaxLevelValue}, Level Increment {item.LevelIncrement}");
 
         FindTermInAssets(gameData.keyItems.AllContainedSOs, "Key Item", TELEPORT_COLOUR_PLAYER, ref output, searchTerms, item => $"Index: {item.index}");
 
-        FindTermInAssets(gameData.databankEntries.AllContainedSOs, "Databank Entry", TELEPORT_COLOUR_PLAYER, ref output, searchTerms, item => $"Text: {item.LocalizeTitle.GetText()}");
+        FindTermInAssets(gameData.databankEntries.AllContainedSOs, "Databank Entry", TELEPORT_COLOUR_PLAYER, ref output, searchTerms, item => $"Text: {ItemLocalizationData.GetNameFor(item.name).GetLocalizedString()}");
 
         NarrativeEntryData[] allNarratives = gameData.narrativeEntries.AllContainedSOs.ToArray();
         
@@ -646,7 +643,7 @@ public partial class PlayerConsoleCheats
                 continue;
             }
             
-            if (searchTerms.All(term => CompareObjectName(obj.GetText().LocalizationKey, term, true)))
+            if (searchTerms.All(term => CompareObjectName(ItemLocalizationData.GetNameFor(obj.name).key, term, true)))
             {
                 matches.Add(obj);
                 continue;
@@ -673,7 +670,7 @@ public partial class PlayerConsoleCheats
             string type = match switch
             {
                 Unlock   _ => "Unlock",
-                DropData _ => "Resource",
+                ResourceInfo _ => "Resource",
                 _          => label
             };
 
@@ -703,7 +700,7 @@ public partial class PlayerConsoleCheats
         if (args[0].String.Equals("XRAY", IC_COMPARE))
         {
             // Try find an XRay by the shortname
-            ToolPipTeleporterAddon[] toolPipTeleporters = UnityEngine.Object.FindObjectsOfType<ToolPipTeleporterAddon>();
+            TeleporterPadVisuals[] toolPipTeleporters = UnityEngine.Object.FindObjectsOfType<TeleporterPadVisuals>();
 
             string search = args[0].String.Replace(" ", "_");
 
@@ -713,7 +710,7 @@ public partial class PlayerConsoleCheats
                 search = "Production_Terminal";
             }
             
-            foreach (ToolPipTeleporterAddon toolPipTeleporter in toolPipTeleporters)
+            foreach (TeleporterPadVisuals toolPipTeleporter in toolPipTeleporters)
             {
                 if (CompareObjectName(toolPipTeleporter.gameObject.name, search))
                 {
@@ -727,7 +724,7 @@ public partial class PlayerConsoleCheats
             Vector3 point = args[0].Vector3;
             
             // Attempt to get a raycast from the point they want to teleport to
-            Ray ray = new Ray(new Vector3(point.x, MapGenerator.WORLD_SIZE_Y, point.z), Vector3.down);
+            Ray ray = new Ray(new Vector3(point.x, World.ins.bounds.max.y, point.z), Vector3.down);
             var doesHit = Physics.Raycast(ray, out RaycastHit hit, 1200f, ~(1 << LayerMask.NameToLayer("ConnectIgnoreRaycast")), QueryTriggerInteraction.Ignore);
             
             if (doesHit)
@@ -753,7 +750,7 @@ public partial class PlayerConsoleCheats
         }
         else
         {
-            bool isMultiplayerGame = GameStateController.Instance.IsMultiplayerGame;
+            bool isMultiplayerGame = !PersistentDataManager.SessionIsSinglePlayer();
 
             // Possibly handle the "TP {PLAYER NAME}" in multiplayer games
             if (isMultiplayerGame)
@@ -774,7 +771,7 @@ public partial class PlayerConsoleCheats
 
                     // Note: We're comparing to the controller element identifier to determine the joystickID
                     bool isMatchingName  = CompareObjectName(core.controllerElementIdentifier, args[0].String, true);
-                    bool isMatchingIndex = core.Id == args[0].Int;
+                    bool isMatchingIndex = args[0].IsInt && core.Id == args[0].Int;
 
                     if (isMatchingName || isMatchingIndex || (isHostSearch && core.Id == 0))
                     {
@@ -787,9 +784,10 @@ public partial class PlayerConsoleCheats
                 }
             }
 
-            // A spawn position of Vector3.zero is treated as "nothing found yet", so named spawn
-            // locations are only searched when no multiplayer player matched.
-            if (!(isMultiplayerGame && spawnData.transform.position == Vector3.zero))
+            // Mended: the label stays "?" until a target matched; the spawn location's own position
+            // was never reset, so testing it for zero searched after a player matched and let an
+            // unknown name respawn at "?".
+            if (!(isMultiplayerGame && label != "?"))
             {
                 PlayerSpawnLocationData[] allData = UnityEngine.Object.FindObjectsOfType<PlayerSpawnLocationData>();
 
@@ -806,9 +804,7 @@ public partial class PlayerConsoleCheats
                     }
                 }
 
-                // If the position is still at the origin, no target matched and the command stops
-                // without respawning.
-                if (spawnData.transform.position == Vector3.zero)
+                if (label == "?")
                 {
                     Terminal.Log($"<color=#ffd420>Unable to find a Teleport point that matches \"{string.Join(" ", args.Select(c => c.String))}\" </color>");
 
@@ -841,7 +837,7 @@ public partial class PlayerConsoleCheats
             }
         }
         
-        if (GameStateController.Instance.IsMultiplayerGame)
+        if (!PersistentDataManager.SessionIsSinglePlayer())
         {
             // "HOST" is only offered when at least one network player also matched the term.
             bool hasHostMatch = string.IsNullOrWhiteSpace(term) || "HOST".IndexOf(term, IC_COMPARE) >= 0; 
@@ -1053,7 +1049,8 @@ public partial class PlayerConsoleCheats
             }
             
             // Set the amount if provided, otherwise just use the max stack
-            CommandArg intArg = args.FirstOrDefault(e => e.IsInt);
+            // Mended: the first argument is the id, so only the ones after it give the amount.
+            CommandArg intArg = args.Skip(1).FirstOrDefault(e => e.IsInt);
             int        resourceItemAmount = intArg is not null ? intArg.Int : itemSO.maxItemStack;
 
             int added = inventory.TryAddResourceOrQuantity(itemSO.UniqueId, resourceItemAmount, out int leftOver);
@@ -1078,7 +1075,7 @@ public partial class PlayerConsoleCheats
         CloseTerminal();
     }
 
-    public static void Add_AutoComplete(string term, List<string> results) => results.AddRange(from resource in GameData.instance.resources.AllContainedSOs where resource.isCategoryInventory where string.IsNullOrWhiteSpace(term) || CompareObjectName(resource.name, term, true) || CompareObjectName(resource.GetText().LocalizationKey, term, true) || CompareObjectName(resource.GetText().GetText(), term, true) select resource.name);
+    public static void Add_AutoComplete(string term, List<string> results) => results.AddRange(from resource in GameData.instance.resources.AllContainedSOs where resource.isCategoryInventory where string.IsNullOrWhiteSpace(term) || CompareObjectName(resource.name, term, true) || CompareObjectName(ItemLocalizationData.GetNameFor(resource.name).key, term, true) || CompareObjectName(ItemLocalizationData.GetNameFor(resource.name).GetLocalizedString(), term, true) select resource.name);
     
     public static bool CompareObjectName(string name, string searchQuery, bool searchSubstring = false)
     {
@@ -1102,7 +1099,7 @@ public partial class PlayerConsoleCheats
     public static void FillInventory(CommandArg[] a)
     {
         // Turn on No Encumbrance
-        Inventory.Instance._disableResourceBulk = true;
+        Player.instance.networkedPlayer.serverInventory._disableResourceBulk = true;
         
         var inventory = Player.instance.networkedPlayer.serverInventory;
 
@@ -1110,8 +1107,8 @@ public partial class PlayerConsoleCheats
 
         //Turn it off and on again so that it adds them in the order you want/expect because
         // the Core device toolbar slots stack on top of the main inventory due to numbers/spacing
-        inventory.ResourceBarSlotHolder.ResourceSlots.SetActive(false);
-        inventory.ResourceBarSlotHolder.ResourceSlots.SetActive(true);
+        InventoryUI.instance?.gameObject.SetActive(false);
+        InventoryUI.instance?.gameObject.SetActive(true);
         
         var gameResourcesSO = GameData.instance.resources;
         for (int i = 0; i < gameResourcesSO.AllContainedSOs.Count; i++)
@@ -1160,7 +1157,7 @@ public partial class PlayerConsoleCheats
                 continue;
             }
 
-            bool succeeded = (ProgressionManager.Instance as ProgressionManager).IncrementResource(resourceInfo, resourceItemAmount);
+            bool succeeded = Player.instance.networkedPlayer.serverInventory.IncrementResource(resourceInfo, resourceItemAmount);
 
             if (succeeded)
             {
@@ -1192,7 +1189,7 @@ public partial class PlayerConsoleCheats
             // Incrementing by the negative of the current amount brings each core type to zero.
             int inventoryAmount = Player.instance.networkedPlayer.serverInventory.GetResourceAmount(resourceInfo.UniqueId);
 
-            (ProgressionManager.Instance as ProgressionManager)
+            Player.instance.networkedPlayer.serverInventory
                 .IncrementResource(resourceInfo, -inventoryAmount);
         }
         
@@ -1201,7 +1198,7 @@ public partial class PlayerConsoleCheats
         CloseTerminal();
     }
     
-    [RegisterCommand("toolbars_clear|tc", Help = "Reset debug cores of every type")]
+    [RegisterCommand("toolbars_clear|tc", Help = "Remove every tool from the toolbars")]
     public static void ClearToolbars(CommandArg[] a)
     {
         // The loop runs 10 slots past MaximumSlotsPerArea.
@@ -1624,7 +1621,7 @@ public partial class PlayerConsoleCheats
     [RegisterCommand("list_unlocks|lun", Help = "List all Unlocks in the game")]
     public static void ListUnlocks(CommandArg[] a)
     {
-        ListObjects(GameData.instance.unlocks.AllContainedSOs, item => $"{item.GetText().GetText()} - {item.name}");
+        ListObjects(GameData.instance.unlocks.AllContainedSOs, item => $"{ItemLocalizationData.GetNameFor(item.name).GetLocalizedString()} - {item.name}");
     }    
     
     [RegisterCommand("list_upgrades|lup", Help = "List all Upgrades in the game")]
@@ -1636,7 +1633,7 @@ public partial class PlayerConsoleCheats
     [RegisterCommand("list_databank|ld", Help = "List all Data Bank Entries in the game")]
     public static void ListDataBankEntries(CommandArg[] a)
     {
-        ListObjects(GameData.instance.databankEntries.AllContainedSOs, item => $"{item.LocalizeTitle.GetText()} - {item.name}");
+        ListObjects(GameData.instance.databankEntries.AllContainedSOs, item => $"{ItemLocalizationData.GetNameFor(item.name).GetLocalizedString()} - {item.name}");
     }
     
     [RegisterCommand("list_keyitems|lk", Help = "List all Key Items in the game")]

@@ -63,7 +63,7 @@ public class PlayerInventory : InventoryWrapper
             case Mirror.SyncIDictionary<int, NetworkInventorySlot>.Operation.OP_SET:
             // don't do anything special here, it is like ADD
             case Mirror.SyncIDictionary<int, NetworkInventorySlot>.Operation.OP_ADD:
-                SetFromNetwork(slot, MainServer.isRunning); break;
+                SetFromNetwork(slot, Mirror.NetworkServer.active); break;
             case Mirror.SyncIDictionary<int, NetworkInventorySlot>.Operation.OP_CLEAR: 
                 this.inventory.Clear();
                 break;
@@ -71,7 +71,7 @@ public class PlayerInventory : InventoryWrapper
                 // Finds the slot by resourceId rather than key; if no slot matches, FindIndex
                 // returns -1 and RemoveAt throws.
                 inventory.RemoveAt(inventory.FindIndex((NetworkInventorySlot s) => s.resID == slot.resID));
-                InventoryUIHotbarController.ins.SetFromPlayer();
+                ToolbarUI.instance.SetFromPlayer();
                 break;
         }
     }
@@ -84,7 +84,7 @@ public class PlayerInventory : InventoryWrapper
     public override void OnRemovedResource(int resId)
     {
         InventoryUI.instance?.OnRemoveResource(resId);
-        InventoryUIHotbarController.ins?.OnResourceRemoved(resId);
+        ToolbarUI.instance?.OnResourceRemoved(resId);
     }
 
     public override void RefreshUI()

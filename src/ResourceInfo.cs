@@ -18,6 +18,8 @@ public class ResourceInfo : UniqueIdScriptableObject
 	public bool isPackable;
 	public bool isRefinedResource;
 	public float structureHealth;
+	public DestructibleData destructible;
+	public int harvestLayer;
 	public CommandMachine.ResourceFilterType resourceTags;
 
 	[NonSerialized]
