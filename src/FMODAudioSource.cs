@@ -180,7 +180,7 @@ public struct FMODAudioSource
 
 	public bool Init(ref EventInstance newInstance)
 	{
-		if (IsNull)
+		if (!newInstance.isValid())
 		{
 			try
 			{
@@ -192,7 +192,7 @@ public struct FMODAudioSource
 			}
 		}
 
-		return !IsNull;
+		return newInstance.isValid();
 	}
 
 	public bool Init()

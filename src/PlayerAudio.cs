@@ -141,12 +141,12 @@ public class PlayerAudio : MonoBehaviour
     /// <summary>
     /// Write-only. Forwards the value to the "Progress" parameter on the buildSmall event.
     /// </summary>
-    public float buildsmallProgress { [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] set => buildSmall.SetParameter("Progress", value, nameof(buildsmallProgress)); }
+    public float buildsmallProgress { [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] set => buildSmall.eventInstance.setParameterByName("Progress", value); }
     /// <summary>
     /// Write-only. Forwards the value to the "ActivationLerp" parameter on the techTreeBuildUp
     /// event.
     /// </summary>
-    public float techTreeProgress { [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] set => techTreeBuildUp.SetParameter("ActivationLerp", value, nameof(techTreeProgress)); }
+    public float techTreeProgress { [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] set => techTreeBuildUp.eventInstance.setParameterByName("ActivationLerp", value); }
 
     [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void Start()
@@ -160,9 +160,9 @@ public class PlayerAudio : MonoBehaviour
         actionSoundTypeLookup = new Dictionary<PlayerAction, Dictionary<SoundType, FMODAudioSource>>(new EnumComparerPlayerAction());
         foreach (var info in actionSoundTypeInfo)
         {
-            if (!actionSoundTypeLookup.ContainsKey(info.action))
-                actionSoundTypeLookup.Add(info.action, new Dictionary<SoundType, FMODAudioSource>(new EnumComparerSoundType()));
-            actionSoundTypeLookup[info.action].Add(info.soundType, info.sound);
+            if (!actionSoundTypeLookup.ContainsKey(info._action))
+                actionSoundTypeLookup.Add(info._action, new Dictionary<SoundType, FMODAudioSource>(new EnumComparerSoundType()));
+            actionSoundTypeLookup[info._action].Add(info._soundType, info._event);
         }
     }
 
@@ -174,6 +174,6 @@ public class PlayerAudio : MonoBehaviour
             && sounds.TryGetValue(soundType, out var sound))
             return sound;
 
-        return null;
+        return default;
     }
 }
