@@ -18,6 +18,8 @@ namespace UnityEngine.SceneManagement
 
         public int buildIndex { get; }
 
+        public bool isLoaded => SceneManager.IsLoaded(this);
+
         public GameObject[] GetRootGameObjects()
         {
             var roots = new List<GameObject>();

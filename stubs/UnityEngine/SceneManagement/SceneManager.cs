@@ -20,6 +20,10 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => active;
 
+        public static Scene GetSceneByName(string name) => loaded.Find(scene => scene.name == name);
+
+        internal static bool IsLoaded(Scene scene) => loaded.Contains(scene);
+
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Load(sceneBuildIndex, mode);
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Engine.Queue(new AsyncOperation(() => Load(sceneBuildIndex, mode)));
