@@ -5,7 +5,7 @@ using Mirror;
 using UnityEngine;
 
 [Serializable]
-public abstract class BuildMachineAction : NetworkAction
+public abstract partial class BuildMachineAction : NetworkAction
 {
     public int resourceCostID;
     public int resourceCostAmount;
@@ -43,7 +43,7 @@ public abstract class BuildMachineAction : NetworkAction
 
             if (isHost || actuallyTake)
             {
-                Host_EditInventory(player.playerID, actuallyTake, ResourceCostChangeFromID(player.Inventory, resourceCostID, -resourceCostAmount)!.Value);
+                Host_EditInventory(player.playerID, actuallyTake, ResourceCostChangeFromID(player.serverInventory, resourceCostID, -resourceCostAmount)!.Value);
             }
         }
 
@@ -52,9 +52,9 @@ public abstract class BuildMachineAction : NetworkAction
     
     public bool ProcessOnHost(NetworkBuildInfo info, NetworkConnectionToClient sender)
     {
-        if (NetworkGameServer.CurrentState == GameServerState.Lobby)
+        if (!NetworkLibrary.IsMainGameLoaded)
         {
-            NetworkLogger.Log($"Processing build action before game loaded. {info.GetType()}");
+            Debug.Log($"Processing build action before game loaded. {info.GetType()}");
             return false;
         }
 
@@ -88,8 +88,8 @@ public abstract class BuildMachineAction : NetworkAction
                         }
                     }
 
-                    if (BrickBuildingController.singleton.ContainsBuildingWithProfileType(info.saveBlockProfileType)
-                        && BrickBuildingController.singleton.buildings[info.saveBlockProfileType].furthestPlacementDistance >
+                    if (MachineManager.Instance.ContainsBuildingWithProfileType(info.saveBlockProfileType)
+                        && MachineManager.Instance.buildings[info.saveBlockProfileType].furthestPlacementDistance >
                         (info.center - info.saveOrigin).magnitude)
                     {
                         player.PlacingMachinesNearBase += info.machines.Length;
@@ -100,7 +100,8 @@ public abstract class BuildMachineAction : NetworkAction
         }
         catch (Exception e)
         {
-            NetworkLogger.LogError($"Fucking machine! MachineID: {info.machines.ToArray().ElementAt(0).machineId} Error {e.Message}");
+            // Mended: the message read the first machine with ElementAt(0), which throws again inside this catch when the list is empty.
+            Debug.LogError($"Fucking machine! MachineID: {info.machines?.FirstOrDefault().machineId} Error {e.Message}");
             return false;
         }
     }

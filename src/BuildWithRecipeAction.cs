@@ -25,7 +25,7 @@ public class BuildWithRecipeAction : BuildMachineAction
 [System.Serializable]
 public class BuildWithRecipeInfo : SimpleBuildInfo
 {
-    public override BuilderInfo.BuilderType builderType => BuilderInfo.BuilderType.Dual;
+    public override BuilderInfo.BuilderType builderType => BuilderInfo.BuilderType.MachineInstanceDefaultBuilder;
 
     public int recipe;
 
@@ -55,7 +55,7 @@ public class BuildWithRecipeInfo : SimpleBuildInfo
         bool builtSomething = NetworkLibrary.ClientBuild_TryBuildingWithRecipe(this);
         if (builtSomething)
         {
-            BrickBuildingController.singleton.machineInstanceIdManager.currentInstanceId = NextID;
+            MachineManager.Instance.nextMachineId = NextID;
         }
 
         ActionProcessed = true;

@@ -19,6 +19,12 @@ public abstract partial class BuilderInfo
 
     public Vector3Int dir = new Vector3Int(0, 0, 1);
 
+    public float maxPowerLevel = 1f;
+
+    public float powerBuildupRate = 0.1f;
+
+    public float optimalPower = 0.8f;
+
     [NonSerialized]
     public BuildMode buildMode;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mirror;
-using SaveState;
+using static SaveState;
 using UnityEngine;
 
 [Serializable]
@@ -14,7 +14,7 @@ public class ChangeFilterAction : NetworkAction
     {
         var player = Player.instance;
         Debug.Assert(player.networkedPlayer.serverInventory.logistics != null);
-        var machineInstance = BrickBuildingController.singleton.machineInstanceIdManager.GetGenericMachineInstance(info.machineID);
+        var machineInstance = NetworkLibrary.GetGenericMachineInstance(info.machineID);
 
         var result = new List<NetworkInventorySlot>();
         foreach (var item in _state.metaData.items)
@@ -42,7 +42,7 @@ public class ChangeFilterAction : NetworkAction
 
     public void GetAssemblerChanges(IMachineInstanceRef machine)
     {
-        var assembler = (AssemblerInstance)machine;
+        var assembler = machine.GetGenericRef().Get<AssemblerInstance>();
 
         List<int> typesToRemove = new List<int>();
 
@@ -68,7 +68,8 @@ public class ChangeFilterAction : NetworkAction
                 }
             }
 
-            if (info.filterID != -1)
+            // Mended: an empty slot has resourceHeldIndex -1, which this block used as an index; it now adds only for a held slot.
+            if (info.filterID != -1 && resSlot.resourceHeldIndex >= 0)
             {
                 var adding = new _ResourceStackSave()
                 {
@@ -91,7 +92,7 @@ public class ChangeFilterAction : NetworkAction
 
     public override bool ProcessOnHost(NetworkConnectionToClient sender)
     {
-        var assembler = (AssemblerInstance)BrickBuildingController.singleton.machineInstanceIdManager.GetGenericMachineInstance(info.machineID).GetMachineInstance();
+        var assembler = NetworkLibrary.GetGenericMachineInstance(info.machineID).Get<AssemblerInstance>();
         info.ClearInvalidAssemblerInventoryForReassignment(ref assembler, info.filterID);
 
         Host_AddDelta(info);
@@ -102,16 +103,16 @@ public class ChangeFilterAction : NetworkAction
 
     public static void SendSetFilterNetworkAction(GenericMachineInstanceRef machineInstanceRef, int filterId)
     {
-        if (machineInstanceRef == null)
+        if (!machineInstanceRef.isValid)
         {
-            NetworkLogger.LogError("machineInstanceRef cannot be null.");
+            Debug.LogError("machineInstanceRef cannot be null.");
             return;
         }
 
         var info = new ChangeFilterInfo
         {
-            machineID = machineInstanceRef.GetMachineInstance().instanceId,
-            machineType = machineInstanceRef.GetMachineInstance().machineType,
+            machineID = machineInstanceRef.instanceId,
+            machineType = machineInstanceRef.machineType,
             filterID = filterId,
         };
 
@@ -128,10 +129,10 @@ public class ChangeFilterInfo : NetworkActionInfo
 
     public override void ProcessOnClient()
     {
-        var assembler = (AssemblerInstance)BrickBuildingController.singleton.machineInstanceIdManager.GetGenericMachineInstance(machineID).GetMachineInstance();
+        var assembler = NetworkLibrary.GetGenericMachineInstance(machineID).Get<AssemblerInstance>();
         ClearInvalidAssemblerInventoryForReassignment(ref assembler, filterID);
 
-        BrickBuildingController.singleton.machineInstanceIdManager.currentInstanceId = NextID;
+        MachineManager.Instance.nextMachineId = NextID;
         ActionProcessed = true;
     }
 
@@ -145,7 +146,7 @@ public class ChangeFilterInfo : NetworkActionInfo
             changes = new Dictionary<byte, NetworkInventorySlot>()
         };
 
-        var newSchematic = BrickBuildingController.singleton.GetSchematicByID(newSchematicResId);
+        var newSchematic = GameData.instance.GetRecipe(newSchematicResId);
         for (int i = 0; i < assembler.slots.Length; i++)
         {
             CheckAssemblerInventorySlot(i, newSchematic, ref assembler, ref itemsRemoved, peekOnly, slotChanges);
@@ -168,7 +169,7 @@ public class ChangeFilterInfo : NetworkActionInfo
         var isForProduction = newSchematic != null && newSchematic.resourceList?.Length > Mathf.Abs(index) && index >= 0;
         if (isForProduction)
         {
-            int resourceId = newSchematic.resourceList[index].resource.idInList;
+            int resourceId = newSchematic.resourceList[index].resource.UniqueId;
             // The new schematic uses this slot, but
             // The old slot hasn't processed the required amounts.
             var neededAmount = newSchematic.resourceList[index].amount;
@@ -185,7 +186,7 @@ public class ChangeFilterInfo : NetworkActionInfo
                     var removing = new _ResourceStackSave()
                     {
                         amount = slotAmount,
-                        resourceId = slot.stack.resource.idInList,
+                        resourceId = slot.stack.resource.UniqueId,
                     };
                     if (removing.amount > 0)
                     {
@@ -205,7 +206,7 @@ public class ChangeFilterInfo : NetworkActionInfo
                 {
                     itemsRemoved.Add(new SaveState.InventorySaveInfo.ResourceStackSaveInfo
                     {
-                        resourceId = slot != null ? slot.stack.resource.idInList : AssemblerResourceSlot.NO_RESOURCE,
+                        resourceId = slot != null ? slot.stack.resource.UniqueId : AssemblerResourceSlot.NO_RESOURCE,
                         amount = slot != null ? slotAmount : 0
                     });
 
@@ -213,7 +214,7 @@ public class ChangeFilterInfo : NetworkActionInfo
                     {
                         assembler.slots[index] = new AssemblerResourceSlot(
                             assembler,
-                            new ResourceAmount { resource = ResourceReferenceList.resourceList[resourceId].resource, amount = slotAmount },
+                            new ResourceAmount { resource = ResourceInfo.GetInfo(resourceId), amount = slotAmount },
                             roomLeft,
                             peekOnly?0: assemblerRecipeAmounts.limitCur
                         );
@@ -224,7 +225,7 @@ public class ChangeFilterInfo : NetworkActionInfo
                 { // Not enough room left for the new schematic
                     itemsRemoved.Add(new SaveState.InventorySaveInfo.ResourceStackSaveInfo
                     {
-                        resourceId = slot.stack.resource.idInList,
+                        resourceId = slot.stack.resource.UniqueId,
                         amount = 0
                     });
                 }
@@ -233,7 +234,7 @@ public class ChangeFilterInfo : NetworkActionInfo
             { // Our current filter is for a schematic and we have progress on it, we need to destroy the whole assembler
                 itemsRemoved.Add(new SaveState.InventorySaveInfo.ResourceStackSaveInfo
                 {
-                    resourceId = slot != null ? slot.stack.resource.idInList : AssemblerResourceSlot.NO_RESOURCE,
+                    resourceId = slot != null ? slot.stack.resource.UniqueId : AssemblerResourceSlot.NO_RESOURCE,
                     amount = slot != null ? slot.amount : 0
                 });
 
@@ -242,7 +243,7 @@ public class ChangeFilterInfo : NetworkActionInfo
                     var removing = new _ResourceStackSave()
                     {
                         amount = slot.amount,
-                        resourceId = slot.stack.resource.idInList,
+                        resourceId = slot.stack.resource.UniqueId,
                     };
                     _state.metaData.items.Add(removing);
                 }
@@ -252,7 +253,7 @@ public class ChangeFilterInfo : NetworkActionInfo
                     // Always create a blank inventory for the schematic one.
                     assembler.slots[index] = new AssemblerResourceSlot(
                         assembler,
-                        new ResourceAmount { resource = ResourceReferenceList.resourceList[resourceId].resource, amount = 0 },
+                        new ResourceAmount { resource = ResourceInfo.GetInfo(resourceId), amount = 0 },
                         AssemblerResourceSlot.MAX_ROOM_LEFT,
                         assemblerRecipeAmounts.limitCur
                     );
@@ -264,7 +265,7 @@ public class ChangeFilterInfo : NetworkActionInfo
         { // Not for production, such as not having a schematic or being higher than the amounts needed...
             itemsRemoved.Add(new SaveState.InventorySaveInfo.ResourceStackSaveInfo
             {
-                resourceId = slot != null ? slot.stack.resource.idInList : AssemblerResourceSlot.NO_RESOURCE,
+                resourceId = slot != null ? slot.stack.resource.UniqueId : AssemblerResourceSlot.NO_RESOURCE,
                 amount = slot != null ? slot.amount : 0
             });
 
@@ -273,7 +274,7 @@ public class ChangeFilterInfo : NetworkActionInfo
                 _state.metaData.items.Add(new _ResourceStackSave
                 {
                     amount = slot.amount,
-                    resourceId =  slot.stack.resource.idInList
+                    resourceId =  slot.stack.resource.UniqueId
                 });
 
                 // Always create a blank inventory for the schematic one.

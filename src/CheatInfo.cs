@@ -20,20 +20,20 @@ public class CheatInfo : NetworkActionInfo
         switch (cheatCode)
         {
             case ECheatCode.DiscoverAndUnlockAllTech:
-                var first = Player.instance.techTree.GetFirstTechForMachine(MachineTypeEnum.Conveyor);
+                var first = MachineTech.GetFirstTechForMachine(MachineTypeEnum.Conveyor);
                 if (first != null)
                 {
                     first.hasBeenDiscoveredByMe = true;
                     first.unlockableMachines[0].hasBeenUnlockedByMe = true;
-                    UI_Tooltips.singleton.NewTooltip("Unlocked " + first.unlockableMachines[0].machineDefinition.Name + " in Tech Tree", 7f, 0.5f);
+                    UI_Tooltips.singleton.NewTooltip("Unlocked " + first.unlockableMachines[0].machineDefinition.name + " in Tech Tree", 7f, 0.5f);
                 }
                 break;
             case ECheatCode.GiveAllScans:
                 if (Player.instance == null)
                     break;
-                foreach (var item in BrickBuildingController.singleton.availableScans)
+                foreach (var item in GameData.instance.unlocks.AllContainedSOs)
                 {
-                    Player.instance.networkedPlayer.Host_EditScanner(Player.instance.networkedPlayer.playerID, item.objectName, 1, OperationType.COMBINE_ADD);
+                    Player.instance.networkedPlayer.Host_EditScanner(Player.instance.networkedPlayer.playerID, item.name, 1, OperationType.COMBINE_ADD);
                 }
                 break;
         }

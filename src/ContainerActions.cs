@@ -37,7 +37,7 @@ public class ActivateMachineInfo : NetworkActionInfo
     {
         var machineToActivate = NetworkLibrary.GetGenericMachineInstance(machineId);
 
-        if (machineToActivate == null)
+        if (!machineToActivate.isValid)
             return false;
 
         var machineGameObject = machineToActivate.GetInstance();
@@ -47,7 +47,7 @@ public class ActivateMachineInfo : NetworkActionInfo
             animate = machineGameObject.GetComponentInChildren<Animator>();
 
 
-        machineToActivate.isActivated = true;
+        machineToActivate.GetCommonInfo().isOn = true;
 
         if (animate)
         {
@@ -61,20 +61,20 @@ public class ActivateMachineInfo : NetworkActionInfo
         {
             for (int i = 0; i < numRuns; i++)
             {
-                if (machineToActivate.nexusMachineInstance.nexusPower > 0f &&
-                    machineToActivate.nexusMachineInstance.nexusPower <
-                    machineToActivate.machineDefinition.maxPowerLevel)
+                if (machineToActivate.GetGridInfo().transientPowerRatio > 0f &&
+                    machineToActivate.GetGridInfo().transientPowerRatio <
+                    machineToActivate.GetBuilderInfo().maxPowerLevel)
                 {
                     if (NetworkLibrary.AmIHostForGame)
                     {
-                        machineToActivate.nexusMachineInstance.nexusPower = Mathf.MoveTowards(
-                            machineToActivate.nexusMachineInstance.nexusPower,
-                            machineToActivate.machineDefinition.maxPowerLevel,
-                            machineToActivate.machineDefinition.powerBuildupRate);
+                        machineToActivate.GetGridInfo().transientPowerRatio = Mathf.MoveTowards(
+                            machineToActivate.GetGridInfo().transientPowerRatio,
+                            machineToActivate.GetBuilderInfo().maxPowerLevel,
+                            machineToActivate.GetBuilderInfo().powerBuildupRate);
                     }
 
 
-                    var motherBrain = BrickBuildingController.singleton.GetMotherBrainForMachineRef(machineToActivate);
+                    var motherBrain = MotherBrain.GetMotherBrainForMachineRef(machineToActivate);
                     float norm = -1f;
                     motherBrain?.UpdatePowerDataForMotherBrain(ref norm, MotherBrainConfig.MotherBrainSortType.Normalized);
                     if (motherBrain && norm < 1 && motherBrain.motherBrainConfig != null)
@@ -86,12 +86,12 @@ public class ActivateMachineInfo : NetworkActionInfo
                             var machine = motherBrain.machineBuildables[m];
                             for (var l = 0; l < machine.GetActiveMachineCount(); l++)
                             {
-                                if (machine.machineInstances[l].nexusMachineInstance.isActivated)
+                                if (machine.machineInstances[l].GetCommonInfo().isOn)
                                 {
-                                    if (machine.machineDefinition.maxPowerLevel >= machine.machineInstances[l].nexusMachineInstance.nexusPower)
+                                    if (machine.machineDefinition.maxPowerLevel >= machine.machineInstances[l].GetGridInfo().transientPowerRatio)
                                     {
                                         normalCount++;
-                                        if (machine.machineDefinition.optimalPower >= machine.machineInstances[l].nexusMachineInstance.nexusPower)
+                                        if (machine.machineDefinition.optimalPower >= machine.machineInstances[l].GetGridInfo().transientPowerRatio)
                                         {
                                             optimalCount++;
                                         }
@@ -116,12 +116,12 @@ public class ActivateMachineInfo : NetworkActionInfo
 
                             foreach (var container in motherBrain.mainConveyor.seats)
                             {
-                                var instanceEntry = BrickBuildingController.singleton.machineInstanceIdManager.stateDeltas.TryGetInstanceState(container.data.localInstanceID);
-                                var checkMachine = BrickBuildingController.singleton.GetMachineRefFromInstanceID(instanceEntry.instanceId);
-                                if (checkMachine.nexusMachineInstance.isActivated)
+                                var instanceEntry = NetworkLibrary.GetGenericMachineInstance(container.data.localInstanceID);
+                                var checkMachine = NetworkLibrary.GetGenericMachineInstance(instanceEntry.instanceId);
+                                if (checkMachine.GetCommonInfo().isOn)
                                 {
                                     if (container.merged && container.mergedAction != "release")
-                                        Player.instance.containerLogic.MergedContainerPowerAction(container, "release");
+                                        SlottedContainer.MergedContainerPowerAction(container, "release");
 
                                     if (machineToActivate.machineType != MachineTypeEnum.Accelerator)
                                         container.StartProcess();
@@ -155,7 +155,7 @@ public class ActivateMachineInfo : NetworkActionInfo
                     }
 
                     //Secondary Mother Brains Checking to see if the machine is not under a Mother Brain but still is influencing power and then updates the power of the machines
-                    var resultsID_Ignore = BrickBuildingController.singleton.GetMotherBrains(1, machineToActivate, out MotherBrain results, out MotherBrain ignoreResults, out MotherBrain SearchedColls);
+                    var resultsID_Ignore = MotherBrain.GetMotherBrains(1, machineToActivate, out MotherBrain results, out MotherBrain ignoreResults, out MotherBrain SearchedColls);
                     if (!(ignoreResults is null) && !(motherBrain == ignoreResults))
                     {
                         ignoreResults.UpdatePowerDataForMotherBrain(ref norm, MotherBrainConfig.MotherBrainSortType.Normalized);
@@ -171,12 +171,12 @@ public class ActivateMachineInfo : NetworkActionInfo
         {
             if (machineToActivate.machineType == MachineTypeEnum.Assembler)
             {
-                var assembler = (AssemblerInstance)machineToActivate;
-                foreach (var i in assembler.slots)
+                var assembler = machineToActivate.Get<AssemblerInstance>();
+                foreach (var i in assembler.GetInputInventory().resources)
                 {
-                    if (i != null)
+                    if (!i.isEmpty)
                     {
-                        if (i.stack.resource.itemState == ItemState.Gas)
+                        if (i.resourceInfo.type == ResType.Gas)
                         {
                             var eyeParticles =
                                 ParticleSpawner.SpawnParticles("EnergyPulseEmissionTrail", machineGameObject.transform.position);

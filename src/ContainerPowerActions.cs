@@ -44,42 +44,39 @@ public class ActivatePowerInfo : NetworkActionInfo
         
         foreach (var machineId in machineIDs)
         {
-            Machine machineToActivate = NetworkLibrary.GetGenericMachineInstance(machineId).GetMachineInstance();
-            Animate animate = machineToActivate.propTransform.GetComponent<Animate>();
+            GenericMachineInstanceRef machineToActivate = NetworkLibrary.GetGenericMachineInstance(machineId);
+            Animator animate = machineToActivate.GetInstance().GetComponent<Animator>();
             
             if (animate)
             {
-                animate.SetRange("Active State");
+                animate.Play("Active State");
             }
             var numRuns = machineToActivate.machineType == MachineTypeEnum.Accelerator ? 3 : 1;
             if (!IgnoreProcessing)
             {
                 for (int i = 0; i < numRuns; i++)
                 {
-                    if ((double) machineToActivate.nexusMachineInstance.nexusPower > 0.0 &&
-                        (double) machineToActivate.nexusMachineInstance.nexusPower <
-                        BrickBuildingController.singleton.machineInstanceIdManager
-                            .GetMachineDefinitionByLocalInstanceId(machineToActivate.instanceId).maxPowerLevel)
-                        machineToActivate.nexusMachineInstance.nexusPower = Mathf.MoveTowards(
-                            machineToActivate.nexusMachineInstance.nexusPower,
-                            BrickBuildingController.singleton.machineInstanceIdManager
-                                .GetMachineDefinitionByLocalInstanceId(machineToActivate.instanceId).maxPowerLevel,
-                            BrickBuildingController.singleton.machineInstanceIdManager
-                                .GetMachineDefinitionByLocalInstanceId(machineToActivate.instanceId)
+                    if ((double) machineToActivate.GetGridInfo().transientPowerRatio > 0.0 &&
+                        (double) machineToActivate.GetGridInfo().transientPowerRatio <
+                        machineToActivate.GetBuilderInfo().maxPowerLevel)
+                        machineToActivate.GetGridInfo().transientPowerRatio = Mathf.MoveTowards(
+                            machineToActivate.GetGridInfo().transientPowerRatio,
+                            machineToActivate.GetBuilderInfo().maxPowerLevel,
+                            machineToActivate.GetBuilderInfo()
                                 .powerBuildupRate);
-                    if (BrickBuildingController.singleton.GetMotherBrainForMachineRef(machineToActivate) != null)
+                    if (MotherBrain.GetMotherBrainForMachineRef(machineToActivate) != null)
                     {
                         float norm = -1f;
-                        BrickBuildingController.singleton.GetMotherBrainForMachineRef(machineToActivate)
+                        MotherBrain.GetMotherBrainForMachineRef(machineToActivate)
                             .UpdatePowerDataForMotherBrain(ref norm,
                                 MotherBrainConfig.MotherBrainSortType.Normalized);
                         if ((double) norm < 1.0 &&
-                            BrickBuildingController.singleton.GetMotherBrainForMachineRef(machineToActivate)
+                            MotherBrain.GetMotherBrainForMachineRef(machineToActivate)
                                 .motherBrainConfig != null)
                         {
                             var motherBrain =
-                                BrickBuildingController.singleton.GetMotherBrainForMachineRef(machineToActivate);
-                            var node = BrickBuildingController.singleton.machineInstanceIdManager
+                                MotherBrain.GetMotherBrainForMachineRef(machineToActivate);
+                            var node = MotherBrain
                                 .FindAndAddPowerLinkedNodeToNetwork(machineToActivate.instanceId);
                             if (!node.machineInstances.Contains(machineToActivate))
                                 node.machineInstances.Add(machineToActivate);
@@ -91,14 +88,14 @@ public class ActivatePowerInfo : NetworkActionInfo
                                 {
                                     var machine = motherBrain.machineBuildables[m];
                                     for (var l = 0; l < machine.GetActiveMachineCount(); l++)
-                                        if (machine.machineInstances[l].nexusMachineInstance.isActivated)
+                                        if (machine.machineInstances[l].GetCommonInfo().isOn)
                                         {
                                             if (machine.machineDefinition.maxPowerLevel >=
-                                                machine.machineInstances[l].nexusMachineInstance.nexusPower)
+                                                machine.machineInstances[l].GetGridInfo().transientPowerRatio)
                                             {
                                                 normalCount++;
                                                 if (machine.machineDefinition.optimalPower >=
-                                                    machine.machineInstances[l].nexusMachineInstance.nexusPower)
+                                                    machine.machineInstances[l].GetGridInfo().transientPowerRatio)
                                                 {
                                                     optimalCount++;
                                                 }
@@ -122,9 +119,9 @@ public class ActivatePowerInfo : NetworkActionInfo
                                         if (!container.data.isEmpty)
                                         {
                                             var spawnInfo =
-                                                BrickBuildingController.singleton.GetMachineRefFromInstanceID(
+                                                NetworkLibrary.GetGenericMachineInstance(
                                                     container.data.localInstanceID);
-                                            if (spawnInfo.nexusMachineInstance.isActivated)
+                                            if (spawnInfo.GetCommonInfo().isOn)
                                             {
                                                 if (machineToActivate.machineType !=
                                                     MachineTypeEnum.Accelerator)
@@ -159,7 +156,7 @@ public class ActivatePowerInfo : NetworkActionInfo
 
                                 //Secondary Mother Brains Checking to see if the machine is not under a Mother Brain but still is influencing power and then updates the power of the machines
                                 var resultsID_Ignore =
-                                    BrickBuildingController.singleton.GetMotherBrains(node.networkID,
+                                    MotherBrain.GetMotherBrains(node.networkID,
                                         out MotherBrain _R, out MotherBrain ignoreResults, out MotherBrain _SC);
                                 if (!(ignoreResults is null) && !(motherBrain == ignoreResults))
                                 {
@@ -171,7 +168,7 @@ public class ActivatePowerInfo : NetworkActionInfo
                             }
                         }
 
-                        BrickBuildingController.singleton.GetMotherBrainForMachineRef(machineToActivate)
+                        MotherBrain.GetMotherBrainForMachineRef(machineToActivate)
                             .UpdatePowerDataForMotherBrain(ref norm,
                                 MotherBrainConfig.MotherBrainSortType.Normalized);
                     }

@@ -11,6 +11,11 @@ public static class DebugUtility
         Debug.Log(label + " " + value);
     }
 
+    public static string GetDebugName(this GameObject gameObject)
+    {
+        return gameObject == null ? "<null>" : gameObject.name + " (" + gameObject.GetInstanceID() + ")";
+    }
+
     public static void LogVerbose(string message)
     {
         Debug.Log(message);

@@ -8,5 +8,9 @@ public enum EVENT
 	TogglePlayerNamesChanged,
 	TerrainTextureQualityChanged,
 	AnisotropicTextureSettingChanged,
-	VoxelMeshQualitySettingsChanged
+	VoxelMeshQualitySettingsChanged,
+	PlayerDisplayNameChanged,
+	FragmentFound,
+	FragmentScanned,
+	CipherScanned
 }

@@ -29,6 +29,8 @@ public class GameData : ScriptableObject
 	public List<SchematicsRecipeData> schematicsRecipes = new List<SchematicsRecipeData>();
 	public float assemblerSpeedMultiplier = 1f;
 	public float smelterSpeedMultiplier = 1f;
+	public int fabricationJarFleshVariant;
+	public CreatureLibrary rfLibraryAccess = new CreatureLibrary();
 
 	public static readonly Dictionary<Vector3Int, ushort> voxelTypes = new Dictionary<Vector3Int, ushort>();
 	public static readonly HashSet<Vector3Int> consumptionBlocks = new HashSet<Vector3Int>();

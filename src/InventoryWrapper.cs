@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 [Serializable]
-public class InventoryWrapper
+public partial class InventoryWrapper
 {
     public enum Category
     {

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 public static class ListExtensions
@@ -20,5 +21,11 @@ public static class ListExtensions
     public static bool HasIndex<T>(this IList<T> list, int index)
     {
         return list != null && index >= 0 && index < list.Count;
+    }
+
+    public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
+    {
+        foreach (T item in items)
+            action(item);
     }
 }

@@ -31,7 +31,7 @@ public class MOLEActionInfo : NetworkActionInfo
     public override void ProcessOnClient()
     {
         bool madeChanges = false;
-        PlayerDigger.DigResultInfo digResultInfo = default;
+        TerrainManipulator.DigResultInfo digResultInfo = default;
         ManipulateTerrain(out madeChanges, ref digResultInfo);
 
         if (madeChanges)
@@ -40,27 +40,27 @@ public class MOLEActionInfo : NetworkActionInfo
             if (digResultInfo.HasFinalResult)
             {
                 int minimumPrimaryResourceMinedWithChangeset = TerrainManipulator.GetMinimumPrimaryResourcesInGroundFromChangeset(intMin, intMax);
-                StaticData.UpdateLocalMineChunkDiscoveredQuantity(minimumPrimaryResourceMinedWithChangeset);
+                TerrainManipulator.UpdateLocalMineChunkDiscoveredQuantity(minimumPrimaryResourceMinedWithChangeset);
 
                 foreach(string fragId in digResultInfo.FragmentIDs)
                 {
-                    GameManager.UI.Scanner.FragmentFoundDig(fragId);
+                    EventSystem.current.NotifyListeners(EVENT.FragmentFound, this, fragId);
                 }
             }
 
             // Notifies machines to check if that cache is still valid
-            GameManager.Grid.Notify_StructureChangedAtPosition(centerPt);
+            MachineManager.Instance?.Notify_StructureChangedAtPosition(centerPt);
         }
     }
     #endregion
 
     //=================================================================================
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    public void ManipulateTerrain(out bool madeChanges, ref PlayerDigger.DigResultInfo digResultInfo)
+    public void ManipulateTerrain(out bool madeChanges, ref TerrainManipulator.DigResultInfo digResultInfo)
     {
         madeChanges = false;
 
-        if (StaticData.IsLocalTerrainMutable == false)
+        if (TerrainManipulator.IsLocalTerrainMutable == false)
         {
             return;
         }
@@ -70,13 +70,13 @@ public class MOLEActionInfo : NetworkActionInfo
             return;
         }
 
-        if (ServerManager.IsUsingOffsetAdjustedCoordinateSystem)
+        if (World.IsUsingOffsetAdjustedCoordinateSystem)
         {
-            GameManager.Terrain.AdjustForChunkCoordOffset(new Vector3Int(
-                    ServerManager.ChunkCoordOffset.x,
-                    ServerManager.ChunkCoordOffset.y,
-                    ServerManager.ChunkCoordOffset.z)
-                * Chunk.ChunkVoxel);
+            World.AdjustForChunkCoordOffset(new Vector3Int(
+                    World.ChunkCoordOffset.x,
+                    World.ChunkCoordOffset.y,
+                    World.ChunkCoordOffset.z)
+                * MachineManager.CHUNK_SIZE);
         }
 
         bool onlyModifySingleVoxel = shape == MOLEActionInfo.Shape.Cube && currentSize == 2;
@@ -84,7 +84,7 @@ public class MOLEActionInfo : NetworkActionInfo
         
         if (madeChanges && type == TerrainManipulator.Mode.Remove)
         {
-            GameManager.Grid.Notify_TerrainChanged(intMin, intMax, instigatingPlayerNetworkID);
+            MachineManager.Instance?.Notify_TerrainChanged(intMin, intMax, instigatingPlayerNetworkID);
         }
     }
 

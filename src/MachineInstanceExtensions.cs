@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 public static class MachineInstanceExtensions
 {
@@ -20,5 +21,17 @@ public static class MachineInstanceExtensions
     public static bool IsMachineRunning<T>(this T inst) where T : struct, IUntypedMachineInstance
     {
         return inst.GetMyGridInfo().isActive;
+    }
+
+    public static GameObject GetInstance(this GenericMachineInstanceRef machine)
+    {
+        ref CommonMachineInfo commonInfo = ref machine.GetCommonInfo();
+        if (commonInfo.myGameObject == null)
+        {
+            commonInfo.myGameObject = new GameObject(machine.GetBuilderInfo().name + " " + machine.instanceId);
+            commonInfo.myGameObject.transform.position = machine.GetGridInfo().originGridCoord;
+            commonInfo.myGameObject.transform.rotation = machine.GetGridInfo().rotation;
+        }
+        return commonInfo.myGameObject;
     }
 }

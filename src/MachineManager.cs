@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Unity.Collections;
 using UnityEngine;
 
-public class MachineManager : MonoBehaviour
+public partial class MachineManager : MonoBehaviour
 {
     public const int CHUNK_SIZE = 16;
 

@@ -11,9 +11,9 @@ public class MultiPlaceBuildAction : BuildMachineAction
     {
         List<NetworkInventorySlot> changes = new List<NetworkInventorySlot>();
 
-        foreach (KeyValuePair<InventorySlot, ItemInstance> item in info.allCosts)
+        foreach (KeyValuePair<InventorySlot, ResourceStack> item in info.allCosts)
         {
-            changes.Add(new NetworkInventorySlot(item.Key, -item.Value.Count));
+            changes.Add(new NetworkInventorySlot(item.Key, -item.Value.amount));
         }
 
         return changes;
@@ -32,35 +32,35 @@ public class MultiPlaceBuildAction : BuildMachineAction
         info.builderNetId = sender.identity.netId;
 
         // Extra safety due to gamerules being archived / removed
-        if (isClient == false && ResourceReference.IsWallOrFloor((ResourceType)info.buildResourceID) == false && GameManager.RuleSystem.ActiveRules.GetGameRuleEnabled(RuleSystem.KeyToGameRule[GameRuleType.IncreasedLogistics]) == false)
+        if (isClient == false && MachineManager.IsWallOrFloor(info.buildResourceID) == false && RuleSystem.instance.ActiveRules.GetGameRuleEnabled(RuleSystem.KeyToGameRule[GameRuleType.IncreasedLogistics]) == false)
         {
-            Debug.LogFormatted("Invalid multi-place build action {0} on server, building machine type is not wall or floor {1} and player does not have the increased logistics rule {2}.", actionID, (ResourceType)info.buildResourceID, player);
+            Debug.LogFormatted("Invalid multi-place build action {0} on server, building machine type is not wall or floor {1} and player does not have the increased logistics rule {2}.", actionID, info.buildResourceID, player);
             return false;
         }
 
-        BuildMode buildMode = (isClient ? GameManager.Building.ClientBuildMode : GameManager.Building.BuildMode);
+        BuilderInfo.BuildMode buildMode = (isClient ? MachineManager.Instance.ClientBuildMode : MachineManager.Instance.BuildMode);
         if (isClient == false && info.buildParentId != 0)
         {
-            Debug.LogFormatted("Invalid multi-place build action {0} on server, multi placing wouldn't make sense when building on a machine? {1} and player does not have the increased logistics rule {2}.", actionID, (ResourceType)info.buildResourceID, player);
+            Debug.LogFormatted("Invalid multi-place build action {0} on server, multi placing wouldn't make sense when building on a machine? {1} and player does not have the increased logistics rule {2}.", actionID, info.buildResourceID, player);
             return false;
         }
 
         for (int i = 0; i < info.allPositions.Count; i++)
         {
             Vector3Int pos = info.allPositions[i];
-            PartitionKey key = new PartitionKey(player, pos, (Direction)info.buildFacing, buildMode, (ColorID)info.buildColorID);
+            PartitionKey key = new PartitionKey(player, pos, (Direction_6Way)info.buildFacing, buildMode, (ColorID)info.buildColorID);
 
             // Validate placement (registry)
-            if (!GameManager.Grid.ValidatePlacementNew(key, out PartitionKey replaced))
+            if (!MachineManager.Instance.ValidatePlacementNew(key, out PartitionKey replaced))
             {
-                Debug.LogFormatted("Invalid multi-place build action {0} on server, {1} at {2} is not valid.", actionID, (ResourceType)info.buildResourceID, pos.ToString());
+                Debug.LogFormatted("Invalid multi-place build action {0} on server, {1} at {2} is not valid.", actionID, info.buildResourceID, pos.ToString());
                 continue;
             }
 
             // Point where we want it to be world position
             Vector3 buildPos = info.buildWorldPos + info.allPositions[i] - info.allPositions[0];
 
-            if (!GameManager.Grid.TryBuildMachineAtPositionServer(sender, info.buildResourceID, replaced.UID, key, info.variationId, pos, buildPos, info.buildFacing, info.buildParentId, info.buildColorID, out uint machineId))
+            if (!MachineManager.Instance.TryBuildMachineAtPositionServer(sender, info.buildResourceID, replaced.UID, key, info.variationId, pos, buildPos, info.buildFacing, info.buildParentId, info.buildColorID, out uint machineId))
             {
                 Debug.LogFormatted("Invalid multi-place build action {0} on server, failed to build.", actionID);
                 continue;
@@ -74,13 +74,13 @@ public class MultiPlaceBuildAction : BuildMachineAction
 
                 if (isClient == false && info.putInInventory)
                 {
-                    Machine machine;
-                    GameManager.Grid.TryGetMachineWithInstanceID(machineId, sender, out machine);
-                    ItemInstance instance;
-                    bool success = GameManager.Inventory.TryRemoveItemsFromInventory(info.allCosts[i], true, out instance); // remove the extra item from the player's inv
+                    GenericMachineInstanceRef machine;
+                    MachineManager.Instance.TryGetMachineWithInstanceID(machineId, sender, out machine);
+                    ResourceStack instance;
+                    bool success = sender.Inventory().TryRemoveItemsFromInventory(info.allCosts[i], true, out instance); // remove the extra item from the player's inv
                     if (success)
                     {
-                        GameManager.Inventory.AddItem(new MachineRemovalInfo(machine.GetMachineInstanceWithoutTerrainChange(), machine.data), out int remainder);
+                        sender.Inventory().AddItem(new ResourceStack(machine.GetBuilderInfo().UniqueId, 1), out int remainder);
                     }
                     else
                     {

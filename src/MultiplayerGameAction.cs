@@ -61,9 +61,11 @@ public class MultiplayerGameAction : NetworkAction
                 for (int i = 0; i < ServerManager.CurrConn.Count; ++i)
                 {
                     NetworkConnection conn = ServerManager.CurrConn.ElementAt(i).Value;
-                    NetworkPlayer p = conn.identity.GetComponent<NetworkPlayer>();
+                    // Mended: the relay sent info.ToString(), which carries neither the Ended state nor the tick, as an end request that
+                    // clients do not apply; the info itself now goes through the dispatcher as a runtime-state update.
+                    info.multiplayerActionType = EMultiplayerActionType.UpdateRuntimeState;
                     info.SerializeForClient(ServerManager.CurrentTick);
-                    p.RpcPerformNetworkActionInfo(Compression.CompressString(info.ToString()));
+                    NetworkLibrary.Host_SendInfoTo(conn, info);
                 }
 
                 ServerManager.GameState = null;

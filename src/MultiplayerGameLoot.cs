@@ -368,7 +368,7 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
             );
         
         //Update state for everyone
-        NetworkingManager.NetworkActionManager.Host_AddAction(new EventGameLoot()
+        NetworkLibrary.Host_AddAction(new EventGameLoot()
         {
             info = new MultiplayerGameLootNexusInfo()
             {

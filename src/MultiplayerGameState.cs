@@ -1106,7 +1106,7 @@ public partial class MultiplayerGameState
 			ADebug.Log($"SendActionToServer: Send action to server... {actionType}");
         
 		// Every action goes through the manager's command, even when called on the host.
-		MultiplayerGameManager.Instance.CmdSendMultiplayerGameAction(gameAction, null);
+		NetworkLibrary.NetworkAction(gameAction);
 	}
 
 	public void Client_UpdateStateFromHost(GameRuntimeState runtimeState)

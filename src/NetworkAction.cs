@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 
 [System.Serializable]
-public abstract class NetworkAction : IEquatable<NetworkAction>
+public abstract partial class NetworkAction : IEquatable<NetworkAction>
 {
     public enum NetworkActionType
     {

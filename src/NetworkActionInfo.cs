@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public abstract class NetworkActionInfo
+public abstract partial class NetworkActionInfo
 {
     public int tick;
     public string actionID;

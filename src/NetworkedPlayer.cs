@@ -94,7 +94,7 @@ public class MouseBufferChange
     }
 }
 
-public class NetworkedPlayer : NetworkBehaviour
+public partial class NetworkedPlayer : NetworkBehaviour
 {
     // __INIT__
 
@@ -179,7 +179,7 @@ public class NetworkedPlayer : NetworkBehaviour
             _toolUsageStatus = toolUsageStatus;
             _toolTargetPos = toolTargetPos;
             _toolID = toolID;
-            VFXController.instance.Trigger("generic_item_pickup", transform.position);
+            ParticleSpawner.SpawnParticles("generic_item_pickup", transform.position);
         }
     }
 
@@ -188,38 +188,38 @@ public class NetworkedPlayer : NetworkBehaviour
         base.OnStartLocalPlayer();
 
         DebugUtility.Print("Local Player Singleton Created", $"{netId}");
-        LocalPlayer.instance = this;
+        Player.instance.networkedPlayer = this;
         RequestInitialSaveData();
-        UpdateToolbarIndex(PlayerHUDv2.instance.currentHotbarSelection);
-        UpdateToolbarSettings(GameContext.instance.fileData.playerSaveInfo.toolbarData);
+        UpdateToolbarIndex(ToolbarUI.instance.currentHotbarSelection);
+        UpdateToolbarSettings(Player.instance.data.saveState.playerSaveInfo.toolbarData);
         if (GameContext.instance.serverState == GameContext.HeadlessServerState.Dedicated)
         {
             if (ReInput.players.GetPlayer(0).GetButton(RewiredConsts.Action.Sprint))
             {
-                ArchipelagoMultiplayerModule.instance.AddPlayerAsTeam(EMultiplayerTeam.RED, netId, true);
+                MultiplayerPlayerList.AddPlayerAsTeam(EMultiplayerTeam.Team_1, netId, true);
             }
             else if (ReInput.players.GetPlayer(0).GetButton(RewiredConsts.Action.SprintModifier))
             {
-                ArchipelagoMultiplayerModule.instance.AddPlayerAsTeam(EMultiplayerTeam.GREEN, netId, true);
+                MultiplayerPlayerList.AddPlayerAsTeam(EMultiplayerTeam.Team_2, netId, true);
             }
             SetPreferredMultiplayerTeamOnHost(preferredMultiplayerTeam);
         }
 
         if (GameContext.instance.serverState == GameContext.HeadlessServerState.PublishedDedicated)
         {
-            SetPreferredMultiplayerTeamOnHost(ArchipelagoMultiplayerModule.GetPreferredMultiplayerTeam());
+            SetPreferredMultiplayerTeamOnHost(MultiplayerPlayerList.GetPreferredMultiplayerTeam);
         }
         else
         {
-            SetPreferredMultiplayerTeam(ArchipelagoMultiplayerModule.GetPreferredMultiplayerTeam());
+            SetPreferredMultiplayerTeam(MultiplayerPlayerList.GetPreferredMultiplayerTeam);
         }
 
-        if (GameContext.instance.localServer != null)
+        if (MachineManager.Instance != null)
         {
             try
             {
-                GameContext.instance.localServer.originTransform.position =
-                    GameContext.instance.localPlayerInstigator.transform.position;
+                MachineManager.Instance.transform.position =
+                    Player.instance.transform.position;
             }
             catch (Exception)
             {
@@ -263,13 +263,13 @@ public class NetworkedPlayer : NetworkBehaviour
     [Command(requiresAuthority = false)]
     public void UpdateToolbarSelection(int selectedIndex)
     {
-        PlayerHUDv2.instance.currentHotbarSelection = selectedIndex;
+        toolbarSettings.selectedIndex = selectedIndex;
     }
 
     [Command(requiresAuthority = false)]
     public void UpdateToolbarIndex(int selectedIndex)
     {
-        PlayerHUDv2.instance.currentHotbarSelection = selectedIndex;
+        toolbarSettings.selectedIndex = selectedIndex;
     }
 
     [Command(requiresAuthority = false)]
@@ -295,7 +295,7 @@ public class NetworkedPlayer : NetworkBehaviour
     [Command]
     public void SetPreferredMultiplayerTeamOnHost(EMultiplayerTeam team)
     {
-        ArchipelagoMultiplayerModule.instance.AddPlayerAsTeam(team, netId);
+        MultiplayerPlayerList.AddPlayerAsTeam(team, netId);
     }
 
     public IEnumerator SendSaveString(NetworkConnectionToClient sender)
@@ -349,7 +349,7 @@ public class NetworkedPlayer : NetworkBehaviour
 			var machineInstance = inv.machineInstance;
 			if (category == InventoryWrapper.Category.ExternalMachine)
 			{
-				craftingCategory = machineInstance.structureReference.representedStructure.craftingCategory.type switch
+				craftingCategory = RecipeLocationCategory.ForMachine(machineInstance).type switch
 				{
 					RecipeLocationCategory.Type.BaseCrafting => InventoryWrapper.Category.BaseCrafting,
 					RecipeLocationCategory.Type.WristCrafting => InventoryWrapper.Category.PlayerExternalCrafting,
@@ -358,11 +358,11 @@ public class NetworkedPlayer : NetworkBehaviour
 				};
 			}
 
-            ResourceSelectionManager manager = GameContext.instance.localPlayerInstigator.localPlayerClient.GetCraftingSelectionMenu(InventoryWrapper.CategoryToContextState(category), craftingCategory, callUpdate: delta);
+            InventoryUI manager = InventoryUI.instance;
 			if (manager)
 			{
-				manager.DisplayInventory();
-				machineInstance.metaContext.transform.GetComponent<CanvasGroup>().alpha = 1;
+				manager.shownInventory = inv;
+				manager.OnUpdateUI();
 			}
 			
 			DisplayInventory(inv.inventory, delta);
@@ -373,27 +373,27 @@ public class NetworkedPlayer : NetworkBehaviour
 	{
 		foreach (NetworkInventorySlot slot in slots)
 		{
-			GridController.instance.baseLibraryGrid.pendingMerge |= PlayerHUDv2.instance.playerPanelContainer.playerInventoryGrid.pendingMerge |= (slot is {quantity: > 0});
+			Player.instance.networkedPlayer.serverInventory.flagForRefresh |= (slot is {quantity: > 0});
 		}
 	}
 
 	public void AddPendingAction(NetworkAction action)
     {
-        pendingActions[action.uuid] = action;
+        pendingActions[action.actionID] = action;
         switch (action.inventoryType)
         {
             case NetworkAction.TargetInventory.Machine:
                 {
                     NetworkAction.MachineAction machineAction = (NetworkAction.MachineAction)action;
                     IEnumerable<NetworkInventorySlot> affectedSlots = action.GetAffectedSlots();
-                    if (GameContext.instance.localServer.machineRefById.TryGetValue(machineAction.machineId, out GenericMachineInstanceRef machine))
+                    if (MachineManager.Instance.machineRefById.TryGetValue(machineAction.machineId, out GenericMachineInstanceRef machine))
                     {
-                        if (transform == GameContext.instance.localPlayerInstigator.transform.root)
+                        if (transform == Player.instance.transform.root)
                         {
                             DisplayInventory(new InventoryWrapper(machine), true);
                         }
                         
-                        var affectedMachineSlots = affectedSlots.Where((slot) => machine.machineInventories[machineAction.machineInventoryNum].Contains(slot)).ToList();
+                        var affectedMachineSlots = affectedSlots.Where((slot) => machine.GetInventory(machineAction.machineInventoryNum).slotMax > slot.slotIndex).ToList();
 
                         if (affectedMachineSlots.Any())
                         {
@@ -428,11 +428,11 @@ public class NetworkedPlayer : NetworkBehaviour
                                         machineDelta[machineAction.machineInventoryNum] = new List<NetworkInventorySlot>();
                                     }
 
-                                    machine.machineInventories[machineAction.machineInventoryNum][affectedSlot.slotIndex].quantity =
+                                    machine.GetInventory(machineAction.machineInventoryNum).resources[affectedSlot.slotIndex].amount =
                                         affectedSlot.quantity;
                                     machineDelta[machineAction.machineInventoryNum].Add(affectedSlot);
 
-                                    if (transform == GameContext.instance.localPlayerInstigator.transform.root)
+                                    if (transform == Player.instance.transform.root)
                                     {
                                         DisplayInventory(new InventoryWrapper(machine), true);
                                     }
@@ -451,7 +451,7 @@ public class NetworkedPlayer : NetworkBehaviour
                 }
             case NetworkAction.TargetInventory.MouseBuffer:
             {
-                if (transform == GameContext.instance.localPlayerInstigator.transform.root)
+                if (transform == Player.instance.transform.root)
                 {
                     if (pendingMouseBuffer != null)
                     {
@@ -492,15 +492,20 @@ public class NetworkedPlayer : NetworkBehaviour
                 pendingPlayerInventory = action.GetAffectedSlots().ToList();
                 foreach (NetworkInventorySlot affectedSlot in pendingPlayerInventory)
                 {
-                    serverInventory.inventory[affectedSlot.slotIndex] = affectedSlot;
+                    // Mended: every affected slot was written into the player's inventory, so a crafting-grid slot (inventoryIndex other
+                    // than 0) overwrote the inventory slot with the same index; grid slots now go to the grid only.
+                    if (affectedSlot.inventoryIndex == 0)
+                    {
+                        serverInventory.inventory[affectedSlot.slotIndex] = affectedSlot;
+                    }
                     DisplayInventory(new InventoryWrapper(serverInventory.inventory), true);
                     if (affectedSlot.inventoryIndex != 0)
                     {
                         serverCrafting.fabricationGrid[affectedSlot.slotIndex] = affectedSlot;
                     }
-                    DebugUtility.Print("CRAFT_PLAYER:", $"CraftingCategory: {RecipeLocationCategory.Type.WristCrafting}. Updating Tables for {(transform == GameContext.instance.localPlayerInstigator.transform.root ? "Local Player" : "Remote")}");
-                    PlayerHUDv2.instance.playerPanelContainer.playerCrafting.UpdateTables(RecipeLocationCategory.Type.WristCrafting, clearResponses: true);
-                    PlayerHUDv2.instance.playerPanelContainer.playerCrafting.UpdateTables(RecipeLocationCategory.Type.BaseCrafting, clearResponses: true);
+                    DebugUtility.Print("CRAFT_PLAYER:", $"CraftingCategory: {RecipeLocationCategory.Type.WristCrafting}. Updating Tables for {(transform == Player.instance.transform.root ? "Local Player" : "Remote")}");
+                    Player.instance.crafting.UpdateTables(RecipeLocationCategory.Type.WristCrafting, clearResponses: true);
+                    Player.instance.crafting.UpdateTables(RecipeLocationCategory.Type.BaseCrafting, clearResponses: true);
                 }
             }
                 break;
@@ -522,13 +527,13 @@ public class NetworkedPlayer : NetworkBehaviour
                             MachineInventoryChange inventoryChange = new MachineInventoryChange();
                             NetworkAction.MachineAction machineAction = (NetworkAction.MachineAction)targetedAction;
                             IEnumerable<NetworkInventorySlot> affectedSlots = targetedAction.GetAffectedSlots();
-                            if (GameContext.instance.localServer.machineRefById.TryGetValue(machineAction.machineId, out GenericMachineInstanceRef machine))
+                            if (MachineManager.Instance.machineRefById.TryGetValue(machineAction.machineId, out GenericMachineInstanceRef machine))
                             {
-                                if (transform == GameContext.instance.localPlayerInstigator.transform.root)
+                                if (transform == Player.instance.transform.root)
                                 {
                                     DisplayInventory(new InventoryWrapper(machine), true);
                                 }
-                                var affectedMachineSlots = affectedSlots.Where((slot) => machine.machineInventories[machineAction.machineInventoryNum].Contains(slot));
+                                var affectedMachineSlots = affectedSlots.Where((slot) => machine.GetInventory(machineAction.machineInventoryNum).slotMax > slot.slotIndex);
                                 affectedMachineSlots.ForEach((affectedSlot) =>
                                 {
                                     // Has this slot been affected by another action? Don't overwrite those
@@ -543,7 +548,7 @@ public class NetworkedPlayer : NetworkBehaviour
                                                 affectedSlot.resID));
                                     if (collidesWithPendingAction == false)
                                     {
-                                        _ = machine.machineInventories[machineAction.machineInventoryNum][
+                                        _ = machine.GetInventory(machineAction.machineInventoryNum).resources[
                                                 affectedSlot.slotIndex].TryAddQuantity(
                                                 affectedSlot.quantity).ToFalse(() =>
                                                 Debug.LogError(
@@ -566,7 +571,7 @@ public class NetworkedPlayer : NetworkBehaviour
 
                                 if (inventoryChange.IsEmpty() == false)
                                 {
-                                    if (transform == GameContext.instance.localPlayerInstigator.transform.root)
+                                    if (transform == Player.instance.transform.root)
                                     {
                                         DisplayInventory(new InventoryWrapper(machine), true);
                                     }
@@ -613,24 +618,24 @@ public class NetworkedPlayer : NetworkBehaviour
                             if (collidesWithPendingAction == false)
                             {
                                 mouseAction.PopulateInventory(serverInventory.inventory);
-                                var stateFP = gameObject.GetComponent<PlayerGameStateNetworking>().inMemoryGameStateFingerprint;
-                                var invType = stateFP.visibleInventory;
-                                if (GameContext.instance.localPlayerInstigator.transform.root == stateFP.transform.root &&
-                                    stateFP.crafting.category != RecipeLocationCategory.Type.NotCraftable)
+                                var stateFP = Player.instance.crafting;
+                                var invType = stateFP.displayedCategory;
+                                if (Player.instance.transform.root == stateFP.transform.root &&
+                                    RecipeLocationCategory.Of(stateFP.displayedCategory).type != RecipeLocationCategory.Type.NotCraftable)
                                 {
-                                    GridController.instance.currentManager.DisplayInventory();
+                                    InventoryUI.instance?.OnUpdateUI();
                                 }
 
                                 switch (invType)
                                 {
-                                    case GameState.InventoryType.Player:
+                                    case InventoryWrapper.Category.PlayerInventory:
                                     {
                                         DisplayInventory(new InventoryWrapper(serverInventory.inventory), true);
                                         break;
                                     } 
-                                    case GameState.InventoryType.Machine:
+                                    case InventoryWrapper.Category.ExternalMachine:
                                     {
-                                        DisplayInventory(new InventoryWrapper(GridController.instance.openMachine), true);
+                                        DisplayInventory(new InventoryWrapper(MenuSystem.openMachine), true);
 
                                         break;
                                     }
@@ -653,9 +658,9 @@ public class NetworkedPlayer : NetworkBehaviour
             {
                 case NetworkAction.TargetInventory.Machine:
                 {
-                    if (transform == GameContext.instance.localPlayerInstigator.transform.root)
+                    if (transform == Player.instance.transform.root)
                     {
-                        GameContext.instance.localServer.machineRefById.TryGetValue(((NetworkAction.MachineAction) targetedAction).machineId, out GenericMachineInstanceRef machine);
+                        MachineManager.Instance.machineRefById.TryGetValue(((NetworkAction.MachineAction) targetedAction).machineId, out GenericMachineInstanceRef machine);
                         DisplayInventory(new InventoryWrapper(machine), false);
                     }
 
@@ -663,7 +668,7 @@ public class NetworkedPlayer : NetworkBehaviour
                 }
                 case NetworkAction.TargetInventory.MouseBuffer:
                 {
-                    if (transform == GameContext.instance.localPlayerInstigator.transform.root)
+                    if (transform == Player.instance.transform.root)
                     {
                         pendingMouseBuffer.Remove(((NetworkAction.MouseBufferAction) targetedAction).buffer);
                     }
@@ -671,8 +676,8 @@ public class NetworkedPlayer : NetworkBehaviour
                 }
                 case NetworkAction.TargetInventory.Player:
                 {
-                    GridController.instance.GetMyPlayerInvManager()?.DisplayInventory();
-                    if (transform == GameContext.instance.localPlayerInstigator.transform.root)
+                    InventoryUI.instance?.OnUpdateUI();
+                    if (transform == Player.instance.transform.root)
                     {
                         pendingPlayerInventory.Clear();
                     }
@@ -691,10 +696,10 @@ public class NetworkedPlayer : NetworkBehaviour
         if (toolUsageStatus != _toolUsageStatus)
         {
             toolUsageStatus = _toolUsageStatus;
-            EquipVisualController display = this.display.GetComponentInChildren<EquipVisualController>();
+            ThirdPersonDisplayAnimator display = this.display.GetComponentInChildren<ThirdPersonDisplayAnimator>();
             if (display)
             {
-                display._isUsing = (EquipVisualController.UsageState)toolUsageStatus;
+                display.SetEquippedTool(ResourceInfo.GetInfo(toolID) as EquippableResourceInfo, toolTargetPos, toolUsageStatus);
             }
 
             if (isLocalPlayer)
@@ -706,10 +711,10 @@ public class NetworkedPlayer : NetworkBehaviour
         if (toolTargetPos != _toolTargetPos)
         {
             toolTargetPos = _toolTargetPos;
-            EquipVisualController display = this.display.GetComponentInChildren<EquipVisualController>();
+            ThirdPersonDisplayAnimator display = this.display.GetComponentInChildren<ThirdPersonDisplayAnimator>();
             if (display)
             {
-                display._targetPos = toolTargetPos;
+                display.SetEquippedTool(ResourceInfo.GetInfo(toolID) as EquippableResourceInfo, toolTargetPos, toolUsageStatus);
             }
             else
                 Debug.LogWarning("");
@@ -724,11 +729,11 @@ public class NetworkedPlayer : NetworkBehaviour
         {
             int oldToolId = toolID;
             toolID = _toolID;
-            EquipVisualController display = this.display.GetComponentInChildren<EquipVisualController>();
+            ThirdPersonDisplayAnimator display = this.display.GetComponentInChildren<ThirdPersonDisplayAnimator>();
             if (display)
             {
                 DebugUtility.Print("Updating Visual Controller For Networked Player to", $"{toolID}");
-                display.desiredVisual = toolID;
+                display.SetEquippedTool(ResourceInfo.GetInfo(toolID) as EquippableResourceInfo, toolTargetPos, toolUsageStatus);
                 if (isLocalPlayer)
                 {
                     UpdateToolbarItem(oldToolId, _toolID);
@@ -757,8 +762,8 @@ public class NetworkedPlayer : NetworkBehaviour
                 }
                 else
                 {
-                    UpdateToolbarIndex(PlayerHUDv2.instance.currentHotbarSelection);
-                    UpdateToolbarSelection(PlayerHUDv2.instance.currentHotbarSelection); // Called periodically to keep the toolbar selection up-to-date even after interact requests, as the toolbar selection is altered client-side again even after the server changes it.
+                    UpdateToolbarIndex(ToolbarUI.instance.currentHotbarSelection);
+                    UpdateToolbarSelection(ToolbarUI.instance.currentHotbarSelection); // Called periodically to keep the toolbar selection up-to-date even after interact requests, as the toolbar selection is altered client-side again even after the server changes it.
                 }
             }
         }
@@ -781,7 +786,7 @@ public class NetworkedPlayer : NetworkBehaviour
         saveData.SetRotation(transform.rotation);
         saveData.SetRotation(display.transform.rotation);
 
-        saveData.lastUsedUsername = PlatformIdentityProvider.instance.platformActiveUser.userDisplayName;
+        saveData.lastUsedUsername = Game.main_player.playerName;
         try
         {
             if (saveData.myProgress == null)
@@ -798,14 +803,14 @@ public class NetworkedPlayer : NetworkBehaviour
     public SaveState.PlayerSaveInfo LoadOrCreateSaveFile()
     {
         DebugUtility.LogVerbose(nameof(LoadOrCreateSaveFile));
-        GameContext.PlayerFileData currentFileData = GameContext.instance.fileData;
+        SaveState currentFileData = Player.instance.data.saveState;
         SaveState.PlayerSaveInfo playerSaveState = currentFileData.playerSaveInfo;
 
         WriteToSaveFile(ref playerSaveState);
         DebugUtility.AssertNotNull(playerSaveState);
 
         if (StartupSettings.servingFile && StartupSettings.usedArchipelago)
-            PlatformSetupParameters.instance.onConfigurationComplete.AddListener(ArchipelagoMultiplayerModule.instance
+            StartupSettings.onConfigurationComplete.AddListener(MultiplayerPlayerList
                 .PopulatePlayerDataFromArchipelago);
 
         return playerSaveState;
@@ -815,7 +820,7 @@ public class NetworkedPlayer : NetworkBehaviour
     {
         serverInventory.LoadSave(saveData);
         DisplayInventory(new InventoryWrapper(serverInventory.inventory), true);
-        PlayerHUDv2.instance.ClearAllSlotDisplays();
+        ToolbarUI.instance?.SetFromPlayer();
         transform.root.position =
             saveData.desiredPosition + Vector3.up * 0.5f;
         display.transform.rotation = saveData.rotation;
@@ -826,8 +831,8 @@ public class NetworkedPlayer : NetworkBehaviour
             {
                 if (saveData.myProgress.BioprintsByVariant.Count == 0)
                 {
-                    saveData.myProgress.BioprintsByVariant[VoxelyticGameInformation.instance.fabricationJarFleshVariant] = 0;
-                    foreach (var xenofauna in VoxelyticGameInformation.instance.rfLibraryAccess.xenofauna)
+                    saveData.myProgress.BioprintsByVariant[GameData.instance.fabricationJarFleshVariant] = 0;
+                    foreach (var xenofauna in GameData.instance.rfLibraryAccess.xenofauna)
                     {
                         saveData.myProgress.BioprintsByVariant[xenofauna.core.id] = 0;
                     }

@@ -14,7 +14,7 @@ public partial class NetworkedThirdPerson : NetworkBehaviour
     public ThirdPersonDisplayAnimator animator;
     public NetworkedPlayer networkedPlayer;
     public Transform laserGunShotOrigin;
-    public List<PlayerColorPalette> colors;
+    public List<PlayerColorPaletteData> colors;
     
     /// <summary>
     /// Mirror runs this hook on clients when the value changes. NULL is ignored by the hook, so the
@@ -71,7 +71,7 @@ public partial class NetworkedThirdPerson : NetworkBehaviour
             {
                 previousPlayerPosition = currentPlayerPosition;
                 _playerVoxels = new HashSet<Vector3Int>(
-                    VoxelUtilities.GetVoxelsWithinSphere(currentPlayerPosition, playerVoxelRadius));
+                    World.GetVoxelsWithinSphere(currentPlayerPosition, playerVoxelRadius));
             }
 
             return _playerVoxels;
@@ -116,7 +116,7 @@ public partial class NetworkedThirdPerson : NetworkBehaviour
     {
         // Billboards the name tag. Facing the camera's forward direction, rather than the camera
         // position, keeps every tag parallel to the screen.
-        if (nameDisplay) nameDisplay.transform.LookAt(nameDisplay.transform.position + StateController.GetCamPosition().forward);
+        if (nameDisplay) nameDisplay.transform.LookAt(nameDisplay.transform.position + Camera.main.transform.forward);
     }
     
     [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -124,12 +124,14 @@ public partial class NetworkedThirdPerson : NetworkBehaviour
     {
         // The animator gets the collider here, before any tool or position update can run.
         if (animator)
-            animator.playerBodyCollider = bodyCollider;
+            animator.capsuleCollider = bodyCollider;
 
         // Registration is skipped if the network manager does not exist yet. OnDestroy still
         // deregisters, through a deferred callback.
-        if (NetworkedManagerBase<GameNetworkManager>.instance)
-            NetworkedManagerBase<GameNetworkManager>.instance.RegisterPlayerVisual(netId, this);
+        // Mended: this registered with netId 0, since Awake runs before the object is spawned; the id is known from OnStartClient on,
+        // which registers it there.
+        if (netId != 0)
+            NetworkLibrary.RegisterPlayerVisual(netId, this);
     }
 
     [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -154,14 +156,14 @@ public partial class NetworkedThirdPerson : NetworkBehaviour
     public void UpdateEquippedTool(int resourceID, int usageStatus, Vector3 targetPos)
     {
         // If the tool is active but no items are being held, disable it.
-        if (resourceID == GameManager.instance.resourceDatabase.GetOrdinalFromID("nothing").id)
+        if (resourceID == ResourceInfo.nullInfo.UniqueId)
         {
             animator.gameObject.SetActive(true);
             animator.pickaxe.gameObject.SetActive(false);
-            animator.radar.gameObject.SetActive(false);
-            animator.replacerGun.gameObject.SetActive(false);
-            animator.laserGun.gameObject.SetActive(false);
-            animator.btGun.gameObject.SetActive(false);
+            animator.scanner.gameObject.SetActive(false);
+            animator.omniseeker.gameObject.SetActive(false);
+            animator.lasergun.gameObject.SetActive(false);
+            animator.sparks.gameObject.SetActive(false);
         }
         else
         {
@@ -169,13 +171,13 @@ public partial class NetworkedThirdPerson : NetworkBehaviour
             // selectedLaserTarget, and that lookup throws if the id is not spawned on this client.
             var target = targetPos == Vector3.zero ? null : NetworkClient.spawned[networkedPlayer.selectedLaserTarget];
 
-            animator.UpdateTool(resourceID, usageStatus, target);
+            animator.SetEquippedTool(ResourceInfo.GetInfo(resourceID) as EquippableResourceInfo, targetPos, usageStatus);
         }
 
         // Shields are cleared on every tool update, and then the count is read from the player
         // chosen as the shield target.
         animator.DisableShields();
-        animator.shieldCount = NetworkedManagerBase<GameManager>.instance.GetPlayer(networkedPlayer.selectedShieldTarget).stats.stats.shieldCount;
+        animator.shieldCount = NetworkLibrary.GetPlayer(networkedPlayer.selectedShieldTarget).shieldCount;
     }
 
     [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -256,16 +258,16 @@ public partial class NetworkedThirdPerson : NetworkBehaviour
         nameDisplay.transform.parent.GetChild(2).GetComponent<TextMeshPro>().text = displayNameRaw;
         nameDisplay.text = displayNameRichText;
         
-        Interactibles.UI.UIBase.RefreshAllUIElements();
+        EventSystem.current.NotifyListeners(EVENT.PlayerDisplayNameChanged, this);
 
         // Runs once GameManager exists. The local player's record is skipped, so only remote
         // players' names are copied into it.
-        NetworkedManagerBase<GameManager>.CallWhenInstanceReady(delegate(GameManager __instance)
+        NetworkLibrary.CallWhenPlayerReady(netId, delegate(NetworkedPlayer __instance)
         {
             if (isLocalPlayer)
                 return;
             
-            var data = __instance.GetPlayer(netId);
+            var data = __instance;
             data.name = displayNameRaw;
         });
     }
@@ -305,7 +307,8 @@ public partial class NetworkedThirdPerson : NetworkBehaviour
             flashlight.SetActive(true);
         
         
-        networkedPlayer.thirdPerson = this;
+        networkedPlayer.display = this;
+        NetworkLibrary.RegisterPlayerVisual(netId, this);
         
         if (mapIndicator) mapIndicator.SetActive(true);
         
@@ -316,7 +319,6 @@ public partial class NetworkedThirdPerson : NetworkBehaviour
     [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void OnDestroy()
     {
-        NetworkedManagerBase<GameNetworkManager>.CallWhenInstanceReady(__instance =>
-            __instance.DeregisterPlayerVisual(netId, this));
+        NetworkLibrary.DeregisterPlayerVisual(netId, this);
     }
 }

@@ -54,6 +54,16 @@ public class PlayerQuestSystem : MonoBehaviour
 		Data.ActiveQuests.Add(quest.index);
 	}
 
+	public void AddQuestsRange(int[] questIds, int startIndex, int count)
+	{
+		Dictionary<int, QuestData> quests = QuestDictionary;
+		for (int i = Math.Max(startIndex, 0); i < questIds.Length && i < startIndex + count; i++)
+		{
+			if (quests.TryGetValue(questIds[i], out QuestData quest))
+				StartQuest(quest);
+		}
+	}
+
 	public void AddProgress(QuestData quest, int amount)
 	{
 		if (!activeQuests.Contains(quest))

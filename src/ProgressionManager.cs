@@ -9,6 +9,7 @@ public class ProgressionManager : MonoBehaviour
 	{
 		public List<UpgradeInstance> UpgradeData = new List<UpgradeInstance>();
 		public HashSet<int> ActivatedKeyItems = new HashSet<int>();
+		public HashSet<int> UnlockedDatabankEntries = new HashSet<int>();
 		public TechTreeState TechTree = new TechTreeState();
 
 		public void ResetDataButKeepTechTree()

@@ -34,18 +34,18 @@ public class QuestStatusAction : NetworkAction
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public override bool ProcessOnHost(Mirror.NetworkConnectionToClient sender)
     {
-        if(!GameManager.RuleSystem.TryGetCategory("PlayerAbilities", out GameRule playerAbilities) || (playerAbilities.Value & (int)GameRuleUtils.AbilityKeyToValue(GameRuleType.IncrementalTech)) == 0)
+        if(!RuleSystem.instance.TryGetCategory("PlayerAbilities", out GameRule playerAbilities) || (playerAbilities.Value & (int)GameRuleUtils.AbilityKeyToValue(GameRuleType.IncrementalTech)) == 0)
         {
             return false;
         }
-        else if (GameManager.RuleSystem.TryGetRuleFromValue(questCompleted.GetKeyFromQuest(), playerAbilities.Value, out GameRuleType rule))
+        else if (RuleSystem.instance.TryGetRuleFromValue(questCompleted.GetKeyFromQuest(), playerAbilities.Value, out GameRuleType rule))
         {
             if(rule == GameRuleType.IncrementalTech)
             {
                 return true;
             }
 
-            if(!GameManager.RuleSystem.TryGetRule(rule, out bool ruleAvailable) || !ruleAvailable)
+            if(!RuleSystem.instance.TryGetRule(rule, out bool ruleAvailable) || !ruleAvailable)
             {
                 return false;
             }
@@ -73,6 +73,6 @@ public class QuestStatusInfo : NetworkActionInfo
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public override void ProcessOnClient()
     {
-        QuestLogHandler.AddQuestsRange(questIDs, questIDs.Length - numStarted, numStarted);
+        PlayerQuestSystem.Instance.AddQuestsRange(questIDs, questIDs.Length - numStarted, numStarted);
     }
 }

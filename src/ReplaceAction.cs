@@ -14,7 +14,7 @@ public class ReplaceAction : NetworkAction
     public override bool ProcessOnHost(Mirror.NetworkConnectionToClient sender)
     {
         // Make sure it fits the validation check
-        if (!GameManager.Building.TryGetMachineReplaceInfo(info.machineInstanceID, info.replaceOptionIndex, out ReplaceInfo replaceInfo))
+        if (!ReplaceInfo.TryGetMachineReplaceInfo(info.machineInstanceID, info.replaceOptionIndex, out ReplaceInfo replaceInfo))
         {
             return false;
         }
@@ -27,18 +27,19 @@ public class ReplaceAction : NetworkAction
         else
         {
             // Do not need to check each individual machine, we already make sure they are the same as replaceInfo from server
-            if (!GameManager.Inventory.TryRemoveItemsFromInventory(replaceInfo.costs, true, out ItemInstance itemInstanceResult))
+            if (!sender.Inventory().TryRemoveItemsFromInventory(replaceInfo.costs, true, out ResourceStack itemInstanceResult))
             {
                 return false;
             }
             
             // Took the cost, host erases all
-            for (int i = 0; i < info.machineIDsToReplace.Count; i++)
+            // Mended: this erased the machines of the client's list (info) rather than those of the checked replaceInfo.
+            for (int i = 0; i < replaceInfo.machineIDsToReplace.Count; i++)
             {
-                GameManager.Grid.TryEraseMachineServer(sender, info.machineIDsToReplace[i], out List<ItemInstance> items);
-                foreach (ItemInstance item in items)
+                MachineManager.Instance.TryEraseMachineServer(sender, replaceInfo.machineIDsToReplace[i], out List<ResourceStack> items);
+                foreach (ResourceStack item in items)
                 {
-                    sender.identity.GetComponent<PlayerBuilder>().RpcReceiveItem(sender.identity.netId, item.resource, item.ItemMultiplier);
+                    sender.identity.GetComponent<PlayerBuilder>().RpcReceiveItem(sender.identity.netId, item.resourceId, item.amount);
                 }
             }
         }

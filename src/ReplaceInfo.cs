@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 [System.Serializable]
-public class ReplaceInfo : NetworkActionInfo
+public partial class ReplaceInfo : NetworkActionInfo
 {
     [System.Serializable]
     public struct ClientChangeInfo
@@ -25,19 +25,19 @@ public class ReplaceInfo : NetworkActionInfo
         {
             for (int i = 0; i < machinesToBuildOnClient.Length; ++i)
             {
-                if (!GameManager.Building.TryGetMachineTransform(machinesToBuildOnClient[i].machineIDToReplace, out Transform machineTransform) ||
-                    GameManager.Grid.HasCoreMachineAtPosition(machineTransform.position))
+                if (!MachineManager.Instance.TryGetMachineTransform(machinesToBuildOnClient[i].machineIDToReplace, out Transform machineTransform) ||
+                    MachineManager.Instance.HasCoreMachineAtPosition(machineTransform.position))
                 {
                     return;
                 }
 
-                if (!GameManager.Grid.TryFakeBuildNetworkAction(
+                if (!MachineManager.Instance.TryFakeBuildNetworkAction(
                     actionID,
                     machinesToBuildOnClient[i].newMachineResourceID,
                     machineTransform.position,
-                    (Direction)GameManager.Building.get_grid_forward_yaw_for_3x3(machineTransform),
+                    (Direction_6Way)MachineManager.Instance.get_grid_forward_yaw_for_3x3(machineTransform),
                     machinesToBuildOnClient[i].newMachineVariationIndex,
-                    out Machine machine,
+                    out GenericMachineInstanceRef machine,
                     machinesToBuildOnClient[i].machineIDToReplace))
                 {
                     Debug.LogFormatted("Host - we did not build {0} at position {1} predicted for client", actionID, machineTransform.position);
@@ -49,7 +49,7 @@ public class ReplaceInfo : NetworkActionInfo
             {
                 foreach (uint currMachineId in machineIDsToReplace)
                 {
-                    GameManager.Grid.TryDestroyClientMachine(actionID, currMachineId);
+                    MachineManager.Instance.TryDestroyClientMachine(actionID, currMachineId);
                 }
             }
         }

@@ -1,5 +1,6 @@
 public enum ResType
 {
 	None,
-	Plants
+	Plants,
+	Gas
 }

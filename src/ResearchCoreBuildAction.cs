@@ -24,21 +24,21 @@ public class ResearchCoreBuildAction : BuildMachineAction
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public override bool ProcessOnHost(Mirror.NetworkConnectionToClient sender)
     {
-        BuildMode buildMode = (isClient ? GameManager.Building.ClientBuildMode : GameManager.Building.BuildMode);
+        BuilderInfo.BuildMode buildMode = (isClient ? MachineManager.Instance.ClientBuildMode : MachineManager.Instance.BuildMode);
         // Validate placement
-        if(!GameManager.Building.CanPlaceMachineAtPosition(sender, (int)ResourceType.ResearchCore, PartitionKey.ZeroKey(sender.GetDisplayName()), sender.GetDisplayName(), info.buildPosition, (Direction)info.buildFacing, buildMode, ColorID.Grey))
+        if(!MachineManager.Instance.CanPlaceMachineAtPosition(sender, ResearchCoreConfig.BuildableId, PartitionKey.ZeroKey(sender.GetDisplayName()), sender.GetDisplayName(), info.buildPosition, (Direction_6Way)info.buildFacing, buildMode, ColorID.Grey))
         {
             return false;
         }
 
-        PartitionKey key = new PartitionKey(sender.GetDisplayName(), info.buildPosition, (Direction)info.buildFacing, buildMode, ColorID.Grey);
+        PartitionKey key = new PartitionKey(sender.GetDisplayName(), info.buildPosition, (Direction_6Way)info.buildFacing, buildMode, ColorID.Grey);
 
-        if(GameManager.Grid.CheckPlacementOverlap(key, out PartitionKey replaced))
+        if(MachineManager.Instance.CheckPlacementOverlap(key, out PartitionKey replaced))
         {
             return false;
         }
 
         // Tell the machine to build
-        return GameManager.Grid.TryBuildMachineAtPositionServer(sender, (int)ResourceType.ResearchCore, replaced.UID, key, 0, 0, info.buildPosition, (Direction)info.buildFacing, 0, ColorID.Grey, out uint machineId);
+        return MachineManager.Instance.TryBuildMachineAtPositionServer(sender, ResearchCoreConfig.BuildableId, replaced.UID, key, 0, 0, info.buildPosition, (Direction_6Way)info.buildFacing, 0, ColorID.Grey, out uint machineId);
     }
 }

@@ -11,20 +11,22 @@ public class ResizeStorageLimitAction : NetworkAction
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public override bool ProcessOnHost(Mirror.NetworkConnectionToClient sender)
     {
-        if(!GameManager.Grid.FindReservedMachineWithInstanceID(
-            info.machineID, returnNullIfServer: !Mirror.NetworkClient.active, out Machine m)
+        if(!MachineManager.Instance.FindReservedMachineWithInstanceID(
+            info.machineID, returnNullIfServer: !isClient, out GenericMachineInstanceRef m)
                 || !sender.identity.Server_HasPermissionsToInteractWith(m))
         {
             return false;
         }
 
-        if(m.resourceId != (int)ResourceType.MemoryCell)
+        if(m.machineType != MemoryCell.machineType)
         {
             return false;
         }
 
         MemoryCell cell = (MemoryCell)m;
-        if (Mirror.NetworkClient.active)
+        // Mended: the host's own checks ran only where no client was active, which the host of this game always has; the client branch
+        // is for a client's own run (isClient), so the host checks the limit and the cost.
+        if (isClient)
         {
             cell.storage.Client_SetMemory(info.targetLimit, cell);
             return true;
@@ -32,20 +34,21 @@ public class ResizeStorageLimitAction : NetworkAction
         else
         {
             // Storage can't be reduced below the starting limit
-            if (info.targetLimit <= Machine.START_STORAGE_LIMIT)
+            // Mended: `<=` refused the starting limit itself, which is allowed.
+            if (info.targetLimit < MemoryCell.START_STORAGE_LIMIT)
             {
                 return false;
             }
 
-            ItemInstance cost = cell.CalculateStorage(info.targetLimit);
+            ResourceStack cost = cell.CalculateStorage(info.targetLimit);
 
             // Player can't afford it
-            if (!GameManager.Inventory.CanRemoveItemCountFromPlayerInventory_ClientApproximation(sender.GetDisplayName(), cost.Count, out int _, out List<string> slotIdsInvolved))
+            if (!sender.Inventory().CanRemoveItemCountFromPlayerInventory_ClientApproximation(sender.GetDisplayName(), cost, out int _, out List<string> slotIdsInvolved))
             {
                 return false;
             }
 
-            if (!GameManager.Inventory.TryRemoveItemsFromInventory(cost, limitToPopulatedInventorySlots: slotIdsInvolved, out ItemInstance _))
+            if (!sender.Inventory().TryRemoveItemsFromInventory(cost, limitToPopulatedInventorySlots: slotIdsInvolved, out ResourceStack _))
             {
                 return false;
             }

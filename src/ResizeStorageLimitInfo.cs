@@ -9,8 +9,8 @@ public class ResizeStorageLimitInfo : NetworkActionInfo
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public override void ProcessOnClient()
     {
-        GameManager.Grid.FindReservedMachineWithInstanceID(
-            machineID, out Machine m);
+        MachineManager.Instance.FindReservedMachineWithInstanceID(
+            machineID, out GenericMachineInstanceRef m);
         ((MemoryCell)m).storage.Client_SetMemory(targetLimit, (MemoryCell)m);
     }
 

@@ -26,10 +26,12 @@ public class RotateMachineAction : NetworkAction
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public override bool ProcessOnHost(Mirror.NetworkConnectionToClient sender)
     {
-        if(!Mirror.NetworkClient.active)
+        // Mended: the check ran only where no client was active, which the host of this game always has; it runs on the host's own
+        // processing (isClient false) instead.
+        if(!isClient)
         {
-            if (!GameManager.Grid.FindReservedMachineWithInstanceID(
-            info.machineID, returnNullIfServer: !Mirror.NetworkClient.active, out Machine m)
+            if (!MachineManager.Instance.FindReservedMachineWithInstanceID(
+            info.machineID, returnNullIfServer: !isClient, out GenericMachineInstanceRef m)
                 || !sender.identity.Server_HasPermissionsToInteractWith(m))
             {
                 return false;

@@ -19,12 +19,12 @@ public class RotateMachineInfo : NetworkActionInfo
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public override void ProcessOnClient()
     {
-        GameManager.Grid.FindReservedMachineWithInstanceID(
-            machineID, out Machine machine);
+        MachineManager.Instance.FindReservedMachineWithInstanceID(
+            machineID, out GenericMachineInstanceRef machine);
 
         if (behaviorType == SpecialBehavior.Rotate)
         {
-            GameManager.Building.RotateMachineToDirection(machine, Direction.None, targetYaw);
+            MachineManager.Instance.RotateMachineToDirection(machine, Direction_6Way.None, targetYaw);
         }
         else
         {
@@ -38,16 +38,16 @@ public class RotateMachineInfo : NetworkActionInfo
         switch(behaviorType)
         {
             case SpecialBehavior.RotateVerticalBeltTop:
-                GameManager.Grid.FindReservedMachineWithInstanceID(
-                    machineID, out Machine machine);
-                GameManager.Building.RotateMachineVerticalBelt(machine);
+                MachineManager.Instance.FindReservedMachineWithInstanceID(
+                    machineID, out GenericMachineInstanceRef machine);
+                MachineManager.Instance.RotateMachineVerticalBelt(machine);
 
                 break;
 
             case SpecialBehavior.FlipDirection:
-                GameManager.Grid.FindReservedMachineWithInstanceID(
-                    machineID, out Machine machine2);
-                GameManager.Building.FlipMachineDirection(machine2);
+                MachineManager.Instance.FindReservedMachineWithInstanceID(
+                    machineID, out GenericMachineInstanceRef machine2);
+                MachineManager.Instance.FlipMachineDirection(machine2);
 
                 break;
         }

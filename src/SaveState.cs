@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 [Serializable]
-public class SaveState
+public partial class SaveState
 {
 	public const int SaveStateVersion = 1;
 

@@ -20,16 +20,16 @@ public class ScanInfo : NetworkActionInfo
 
         foreach(FragmentReward reward in rewards)
         {
-            GameManager.UI.Scanner.FragmentFound(reward.fragmentID);
+            EventSystem.current.NotifyListeners(EVENT.FragmentFound, this, reward.fragmentID);
 
-            GameManager.Jukebox.ScannedFragment(reward.fragmentID);
+            EventSystem.current.NotifyListeners(EVENT.FragmentScanned, this, reward.fragmentID);
         }
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public bool ScanFragment(out List<FragmentReward> rewards, string instigatingPlayer)
     {
-        Asteroid asteroid = GameManager.Terrain.GetLocalAsteroid(lookup.asteroidIndex);
+        Asteroid asteroid = World.GetLocalAsteroid(lookup.asteroidIndex);
         rewards = new List<FragmentReward>();
 
         bool isGameRunning = Mirror.NetworkClient.active && GameManager.Multiplayer.GameState != null && GameManager.Multiplayer.IsGameRunning;
@@ -41,9 +41,9 @@ public class ScanInfo : NetworkActionInfo
             if (contains)
             {
                 // Sets fragment unlocked for that player
-                GameManager.Players.CachePlayerFragment(instigatingPlayer, asteroid.uid, frag);
+                World.CachePlayerFragment(instigatingPlayer, asteroid.uid, frag);
 
-                bool hasBeenUnlocked = GameManager.Persistence.GetLocalAsteroid(lookup.asteroidIndex).SetFragmentRevealed(frag, true);
+                bool hasBeenUnlocked = World.GetLocalAsteroid(lookup.asteroidIndex).SetFragmentRevealed(frag, true);
 
                 if (hasBeenUnlocked)
                 {
@@ -67,16 +67,16 @@ public class ScanInfo : NetworkActionInfo
                 }
                 else
                 {
-                    GameManager.MemTree.Player.Unlock_fragment(asteroid.uid, lookup.asteroidIndex, frag);
+                    ProgressionManager.Instance?.Data.TechTree.Unlock_fragment(asteroid.uid, lookup.asteroidIndex, frag);
                 }
             }
         }
 
         Starting.watch.Reset();
 
-        GameManager.Persistence.Save(false, true).Forget();
+        Player.instance?.data?.SaveGame();
 
-        GameManager.Sound.PlayCipherScan(rewards.Count > 0);
+        EventSystem.current.NotifyListeners(EVENT.CipherScanned, this, rewards.Count > 0);
         asteroid.fragmentScanned();
         return rewards.Count > 0;
     }

@@ -2,7 +2,7 @@
 /// Inventory kept on the server side for one networked player; the add and remove hooks do nothing
 /// here.
 /// </summary>
-public class ServerInventory : InventoryWrapper
+public partial class ServerInventory : InventoryWrapper
 {
     public NetworkedPlayer player;
     public bool flagForRefresh = false;

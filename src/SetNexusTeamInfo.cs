@@ -21,4 +21,30 @@ public class SetNexusTeamInfo : NetworkActionInfo
 	public bool isGameStart;
 
 	public bool isUsedForGames;
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override void ProcessOnClient()
+	{
+		GenericMachineInstanceRef machine = NetworkLibrary.GetGenericMachineInstance(machineID);
+		if (!machine.isValid || machine.machineType != MachineTypeEnum.Nexus)
+		{
+			return;
+		}
+		ref NexusInstance nexus = ref machine.Get<NexusInstance>();
+		switch (nexusActionType)
+		{
+			case ENexusActionType.SetTeam:
+				nexus.SetTeam(team);
+				break;
+			case ENexusActionType.SetDisplayName:
+				nexus.SetDisplayName(displayName);
+				break;
+			case ENexusActionType.SpawnPoints:
+				nexus.SpawnPointsNow(isGameStart);
+				break;
+			case ENexusActionType.SetIsUsedForGames:
+				nexus.SetIsUsedForGames(isUsedForGames);
+				break;
+		}
+	}
 }

@@ -8,4 +8,17 @@ using UnityEngine;
 public class ShootAction : NetworkAction
 {
 	public ShootInfo info;
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override NetworkActionInfo GetInfo()
+	{
+		return info;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override bool ProcessOnHost(NetworkConnectionToClient sender)
+	{
+		info.shooterNetId = sender.identity.netId;
+		return true;
+	}
 }

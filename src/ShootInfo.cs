@@ -29,6 +29,20 @@ public class ShootInfo : NetworkActionInfo
 	/// </summary>
 	public MultiplayerGameState.GameRuntimeState updatedRuntimeState;
 
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override void ProcessOnClient()
+	{
+		if (hitType != EHitType.Player || !uint.TryParse(hitData, out uint hitNetId))
+		{
+			return;
+		}
+		NetworkedPlayer hitPlayer = NetworkLibrary.GetPlayer(hitNetId);
+		if (hitPlayer != null && hitPlayer.display != null)
+		{
+			hitPlayer.display.OnHitByAShot(this);
+		}
+	}
+
 	/// <summary>
 	/// Backed by ushort to keep the hit kind to two bytes on the wire.
 	/// </summary>

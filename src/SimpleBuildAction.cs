@@ -9,4 +9,16 @@ using UnityEngine.Serialization;
 public class SimpleBuildAction : BuildMachineAction
 {
 	public SimpleBuildInfo info;
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override NetworkActionInfo GetInfo()
+	{
+		return info;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override bool ProcessOnHost(NetworkConnectionToClient sender)
+	{
+		return Host_BuildAndCharge(info, sender);
+	}
 }

@@ -11,4 +11,21 @@ using UnityEngine.Serialization;
 public class SortInventoryAction : NetworkAction
 {
 	public SortInventoryInfo info;
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override NetworkActionInfo GetInfo()
+	{
+		return info;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override bool ProcessOnHost(NetworkConnectionToClient sender)
+	{
+		GenericMachineInstanceRef machine = NetworkLibrary.GetGenericMachineInstance(info.machineID);
+		if (!machine.isValid || !sender.identity.Server_HasPermissionsToInteractWith(machine))
+		{
+			return false;
+		}
+		return info.inventoryIndex >= 0 && info.inventoryIndex < machine.GetInventoriesList().Length;
+	}
 }

@@ -12,4 +12,14 @@ public class SwapVariantInfo : NetworkActionInfo
 	public uint machineID;
 
 	public int variantIndex;
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override void ProcessOnClient()
+	{
+		GenericMachineInstanceRef machine = NetworkLibrary.GetGenericMachineInstance(machineID);
+		if (machine.isValid)
+		{
+			machine.GetBuilderInfo().ChangeVariant(machine, variantIndex);
+		}
+	}
 }

@@ -11,4 +11,31 @@ using UnityEngine.Serialization;
 public class TakeAllAction : NetworkAction
 {
 	public TakeAllInfo info;
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override NetworkActionInfo GetInfo()
+	{
+		return info;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override bool ProcessOnHost(NetworkConnectionToClient sender)
+	{
+		NetworkedPlayer player = sender.identity != null ? sender.identity.GetComponent<NetworkedPlayer>() : null;
+		if (player == null || info.machineIDs == null || info.machineIDs.Length == 0)
+		{
+			return false;
+		}
+		foreach (uint machineID in info.machineIDs)
+		{
+			GenericMachineInstanceRef machine = NetworkLibrary.GetGenericMachineInstance(machineID);
+			if (!machine.isValid || !sender.identity.Server_HasPermissionsToInteractWith(machine))
+			{
+				return false;
+			}
+		}
+		info.TakeAll(player);
+		ActionProcessed = true;
+		return true;
+	}
 }

@@ -11,6 +11,7 @@ public class TechTreeState
 
 	public HashSet<int> unlockedIds = new HashSet<int>();
 	public Dictionary<int, int> scansById = new Dictionary<int, int>();
+	public HashSet<string> unlockedFragments = new HashSet<string>();
 
 	public bool IsUnlocked(Unlock unlock)
 	{
@@ -37,5 +38,10 @@ public class TechTreeState
 	{
 		foreach (Unlock unlock in unlocks)
 			scansById[unlock.UniqueId] = GetScans(unlock) + count;
+	}
+
+	public bool Unlock_fragment(int asteroidUid, int asteroidIndex, string fragment)
+	{
+		return unlockedFragments.Add(asteroidUid + ":" + fragment);
 	}
 }

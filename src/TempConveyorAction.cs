@@ -10,4 +10,17 @@ using UnityEngine;
 public class TempConveyorAction : NetworkAction
 {
 	public TempConveyorInfo info;
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override NetworkActionInfo GetInfo()
+	{
+		return info;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override bool ProcessOnHost(NetworkConnectionToClient sender)
+	{
+		info.ownerID = sender.GetDisplayName();
+		return true;
+	}
 }

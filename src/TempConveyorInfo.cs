@@ -20,4 +20,14 @@ public class TempConveyorInfo : NetworkActionInfo
 	public bool canBuildHere;
 
 	public string ownerID;
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override void ProcessOnClient()
+	{
+		if (NetworkClient.localPlayer != null && NetworkClient.localPlayer.netId == senderNetId)
+		{
+			return;
+		}
+		ConveyorBuilder.Singleton.SetTempBelts(ownerID, beltDatas, canBuildHere);
+	}
 }

@@ -9,7 +9,7 @@ using UnityEngine;
 /// Drives a remote player's third-person body: tools, look and lean IK, grounding and collider
 /// scaling.
 /// </summary>
-public class ThirdPersonDisplayAnimator : MonoBehaviour
+public partial class ThirdPersonDisplayAnimator : MonoBehaviour
 {
     public Animator anim;
     public CapsuleCollider capsuleCollider;

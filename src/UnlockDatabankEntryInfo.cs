@@ -10,4 +10,13 @@ public class UnlockDatabankEntryInfo : NetworkActionInfo
 	/// Integer id of the entry to unlock.
 	/// </summary>
 	public int databankEntryID;
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override void ProcessOnClient()
+	{
+		if (ProgressionManager.Instance != null)
+		{
+			ProgressionManager.Instance.Data.UnlockedDatabankEntries.Add(databankEntryID);
+		}
+	}
 }

@@ -13,4 +13,13 @@ public class UnlockTechInfo : NetworkActionInfo
 	/// Whether the unlock should draw power.
 	/// </summary>
 	public bool drawPower;
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override void ProcessOnClient()
+	{
+		if (ProgressionManager.Instance != null)
+		{
+			ProgressionManager.Instance.Data.TechTree.UnlockTech(GameData.instance?.unlocks.AllContainedSOs.Find(u => u.UniqueId == unlockID));
+		}
+	}
 }

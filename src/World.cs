@@ -5,6 +5,11 @@ using Voxeland5;
 public class World : MonoBehaviour
 {
     public static World ins;
+    public static bool IsUsingOffsetAdjustedCoordinateSystem;
+    public static Vector3Int ChunkCoordOffset;
+    public static Vector3Int appliedCoordOffset;
+    public static readonly List<Asteroid> asteroids = new List<Asteroid>();
+    public static readonly Dictionary<string, HashSet<string>> playerFragments = new Dictionary<string, HashSet<string>>();
 
     public Voxeland currentTerrain;
     public Voxeland currentTerrainEx;
@@ -26,10 +31,48 @@ public class World : MonoBehaviour
         return ins != null && ins.bounds.Contains(position) ? ins : null;
     }
 
+    public static void AdjustForChunkCoordOffset(Vector3Int offset)
+    {
+        appliedCoordOffset = offset;
+    }
+
+    public static Asteroid GetLocalAsteroid(int index)
+    {
+        while (asteroids.Count <= index)
+            asteroids.Add(new Asteroid { uid = asteroids.Count });
+        return asteroids[index];
+    }
+
+    public static void CachePlayerFragment(string player, int asteroidUid, string fragment)
+    {
+        if (!playerFragments.TryGetValue(player ?? string.Empty, out HashSet<string> fragments))
+            playerFragments[player ?? string.Empty] = fragments = new HashSet<string>();
+        fragments.Add(asteroidUid + ":" + fragment);
+    }
+
     public static Vector3Int WorldToCell(Vector3 position)
     {
         float size = ins != null ? ins.cellSize : 1f;
         return new Vector3Int(Mathf.FloorToInt(position.x / size), Mathf.FloorToInt(position.y / size), Mathf.FloorToInt(position.z / size));
+    }
+
+    public static IEnumerable<Vector3Int> GetVoxelsWithinSphere(Vector3 center, float radius)
+    {
+        float size = ins != null ? ins.cellSize : 1f;
+        Vector3Int min = WorldToCell(center - Vector3.one * radius);
+        Vector3Int max = WorldToCell(center + Vector3.one * radius);
+        for (int x = min.x; x <= max.x; x++)
+        {
+            for (int y = min.y; y <= max.y; y++)
+            {
+                for (int z = min.z; z <= max.z; z++)
+                {
+                    Vector3 cellCenter = new Vector3((x + 0.5f) * size, (y + 0.5f) * size, (z + 0.5f) * size);
+                    if ((cellCenter - center).sqrMagnitude <= radius * radius)
+                        yield return new Vector3Int(x, y, z);
+                }
+            }
+        }
     }
 
     public bool GetVoxelGlobalCoordinate(Ray ray, out Vector3Int coord, float maxDistance)

@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+
+[Serializable]
+public class Asteroid
+{
+    [Serializable]
+    public class RewardGroup
+    {
+        public List<FragmentReward> rewards = new List<FragmentReward>();
+    }
+
+    [Serializable]
+    public class AsteroidData
+    {
+        public Dictionary<string, int> fragmentDataCipher = new Dictionary<string, int>();
+        public List<RewardGroup> cipherFragmentReward = new List<RewardGroup>();
+    }
+
+    public int uid;
+    public AsteroidData data = new AsteroidData();
+    public HashSet<string> revealedFragments = new HashSet<string>();
+    public int fragmentsScanned;
+
+    public bool SetFragmentRevealed(string fragment, bool revealed)
+    {
+        return revealed ? revealedFragments.Add(fragment) : revealedFragments.Remove(fragment);
+    }
+
+    public void fragmentScanned()
+    {
+        fragmentsScanned++;
+    }
+}

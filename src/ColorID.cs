@@ -1,0 +1,9 @@
+public enum ColorID
+{
+    Grey,
+    White,
+    Red,
+    Blue,
+    Green,
+    Orange
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct FragmentReward
+{
+    public string fragmentID;
+    public int unlockID;
+}

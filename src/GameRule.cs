@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class GameRule
+{
+    public string key;
+    public int Value;
+}

@@ -1,0 +1,11 @@
+public enum GameRuleType
+{
+    IncrementalTech,
+    IncreasedLogistics,
+    Walk,
+    Sprint,
+    Jump,
+    Look,
+    UseTool,
+    OpenMenu
+}

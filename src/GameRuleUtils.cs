@@ -1,0 +1,7 @@
+public static class GameRuleUtils
+{
+    public static int AbilityKeyToValue(GameRuleType rule)
+    {
+        return 1 << (int)rule;
+    }
+}

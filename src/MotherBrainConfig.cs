@@ -1,0 +1,14 @@
+using System;
+
+[Serializable]
+public class MotherBrainConfig
+{
+    public enum MotherBrainSortType
+    {
+        Normalized
+    }
+
+    public int priority;
+
+    public int GetPrio => priority;
+}

@@ -1,0 +1,28 @@
+public partial class NetworkedPlayer
+{
+    public uint selectedLaserTarget;
+    public uint selectedShieldTarget;
+    public int shieldCount;
+
+    public int MotherBrainsAdded;
+    public int ConveyorsAdded;
+    public int MachinesAdded;
+    public int PlacingMachinesNearBase;
+    public CarouselUIController CarouselUIController = new CarouselUIController();
+
+    public void SetUpgradeLevel(int upgradeType, float upgradeLevel)
+    {
+        UpgradeInfo upgrade = GameData.instance?.upgrades.AllContainedSOs.Find(u => u.Type == upgradeType);
+        if (upgrade != null && ProgressionManager.Instance != null)
+            ProgressionManager.Instance.SetUpgradeMaxLevelValue(upgrade, upgradeLevel);
+    }
+
+    public void Host_EditScanner(PlatformUserId playerID, string objectName, int amount, OperationType operation)
+    {
+        Unlock unlock = GameData.instance?.unlocks.AllContainedSOs.Find(u => u.name == objectName);
+        if (unlock == null || ProgressionManager.Instance == null)
+            return;
+        TechTreeState techTree = ProgressionManager.Instance.Data.TechTree;
+        techTree.scansById[unlock.UniqueId] = operation == OperationType.COMBINE_ADD ? techTree.GetScans(unlock) + amount : amount;
+    }
+}

@@ -1,0 +1,5 @@
+public enum OperationType
+{
+    SET,
+    COMBINE_ADD
+}

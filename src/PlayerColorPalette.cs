@@ -1,0 +1,8 @@
+public enum PlayerColorPalette
+{
+    NULL,
+    Red,
+    Blue,
+    Green,
+    Orange
+}

@@ -1,0 +1,9 @@
+public partial class RepairAction
+{
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public override bool ProcessOnHost(Mirror.NetworkConnectionToClient sender)
+    {
+        GenericMachineInstanceRef machine = NetworkLibrary.GetGenericMachineInstance(info.machineID);
+        return machine.isValid && sender.identity.Server_HasPermissionsToInteractWith(machine);
+    }
+}

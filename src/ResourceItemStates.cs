@@ -1,0 +1,5 @@
+public enum ResourceItemStates
+{
+    Active,
+    Inactive
+}

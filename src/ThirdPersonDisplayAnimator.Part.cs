@@ -1,0 +1,9 @@
+public partial class ThirdPersonDisplayAnimator
+{
+    public int shieldCount;
+
+    public void DisableShields()
+    {
+        shieldCount = 0;
+    }
+}
