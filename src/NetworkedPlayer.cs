@@ -189,6 +189,7 @@ public partial class NetworkedPlayer : NetworkBehaviour
 
         DebugUtility.Print("Local Player Singleton Created", $"{netId}");
         Player.instance.networkedPlayer = this;
+        NetworkLibrary.RunStateChange();
         RequestInitialSaveData();
         UpdateToolbarIndex(ToolbarUI.instance.currentHotbarSelection);
         UpdateToolbarSettings(Player.instance.data.saveState.playerSaveInfo.toolbarData);
