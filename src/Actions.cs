@@ -24,7 +24,10 @@ public class AsteroidsAction : NetworkAction
                 target = asteroid.TargetId,
                 linearSpeed = asteroid.LinearSpeed,
                 orbitalSpeed = asteroid.OrbitalSpeed,
-                isWaveAsteroid = false,
+                // Mended: the host kept every asteroid as a non-wave one with HP 0, where the clients take the wave flag from the spawn
+                // info and start at full HP; both sides now agree.
+                isWaveAsteroid = asteroid.IsWaveAsteroid,
+                HP = byte.MaxValue,
             };
         }
 
