@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mirror;
-using static SaveState;
 using UnityEngine;
 
 [Serializable]
@@ -13,21 +12,17 @@ public class ChangeFilterAction : NetworkAction
     public override List<NetworkInventorySlot> GetPlayerInventoryChanges()
     {
         var player = Player.instance;
-        Debug.Assert(player.networkedPlayer.serverInventory.logistics != null);
+        Debug.Assert(player.networkedPlayer.serverInventory != null);
         var machineInstance = NetworkLibrary.GetGenericMachineInstance(info.machineID);
 
         var result = new List<NetworkInventorySlot>();
-        foreach (var item in _state.metaData.items)
+        foreach (var item in info.items)
         {
-            var difference = item.quantity * (item.isAdded ? 1 : -1);
+            var difference = item.amount;
             var row = new NetworkInventorySlot
             {
-                slotIndex = machineInstance.machineType == MachineTypeEnum.Assembler
-                    ? AssemblerResourceSlot.TO_BE_BUILT_SLOT
-                    : item.resId,
-                resID = machineInstance.machineType == MachineTypeEnum.Assembler
-                    ? AssemblerResourceSlot.TO_BE_BUILT_SLOT
-                    : item.resId,
+                slotIndex = item.resourceId,
+                resID = item.resourceId,
                 quantity = difference
             };
             result.Add(row);
@@ -46,53 +41,56 @@ public class ChangeFilterAction : NetworkAction
 
         List<int> typesToRemove = new List<int>();
 
-        if (!HasResSlot(machine))
+        if (assembler.commonInfo.resourceInventories == null)
             return;
-        ref var resSlot = ref GetResSlot(machine);
+        ref var resSlot = ref assembler.GetInputInventory();
 
-        var oldResourceID = resSlot.resourceHeldIndex < 0 ? -1 : assembler.validatedAssemblerRecipeAmounts[resSlot.resourceHeldIndex].resourceId;
+        var oldResourceID = assembler.targetRecipe == null ? -1 : assembler.targetRecipe.recipeId;
 
         if (oldResourceID != info.filterID)
         {
             if (oldResourceID != -1)
             {
-                var removing = new _ResourceStackSave()
+                var removing = new SaveState.InventorySaveInfo.ResourceStackSaveInfo()
                 {
-                    amount = assembler.validatedAssemblerRecipeAmounts[resSlot.resourceHeldIndex].amount - (assembler.slots[resSlot.resourceHeldIndex] != null ? assembler.slots[resSlot.resourceHeldIndex].amount : 0),
-                    resourceId = oldResourceID,
+                    amount = assembler.targetRecipe.resAmounts[0] - (!resSlot.resources[0].isEmpty ? resSlot.resources[0].amount : 0),
+                    resourceId = assembler.targetRecipe.resIds[0],
                 };
                 if (removing.amount > 0)
                 {
-                    _state.metaData.items.Add(removing);
-                    typesToRemove.Add(oldResourceID);
+                    info.items.Add(removing);
+                    typesToRemove.Add(removing.resourceId);
                 }
             }
 
-            // Mended: an empty slot has resourceHeldIndex -1, which this block used as an index; it now adds only for a held slot.
-            if (info.filterID != -1 && resSlot.resourceHeldIndex >= 0)
+            // Mended: an empty slot (no recipe held, index -1) was used as an index; it now adds only for a held recipe.
+            if (info.filterID != -1 && assembler.targetRecipe != null && GameData.instance.GetRecipe(info.filterID)?.resIds.Length > 0)
             {
-                var adding = new _ResourceStackSave()
+                var adding = new SaveState.InventorySaveInfo.ResourceStackSaveInfo()
                 {
-                    amount = assembler.validatedAssemblerRecipeAmounts[resSlot.resourceHeldIndex].amount - (assembler.slots[resSlot.resourceHeldIndex] != null ? assembler.slots[resSlot.resourceHeldIndex].amount : 0),
-                    resourceId = info.filterID,
+                    amount = assembler.targetRecipe.resAmounts[0] - (!resSlot.resources[0].isEmpty ? resSlot.resources[0].amount : 0),
+                    resourceId = GameData.instance.GetRecipe(info.filterID).resIds[0],
                 };
                 if (adding.amount > 0)
                 {
-                    _state.metaData.items.Add(adding);
-                    typesToRemove.Add(info.filterID);
+                    info.items.Add(adding);
+                    typesToRemove.Add(adding.resourceId);
                 }
             }
         }
 
         var player = Player.instance;
-        player.networkedPlayer.serverInventory.logistics.RemoveResourcesFromInventory(typesToRemove, true);
+        info.RemoveResourcesFromInventory(typesToRemove, player.networkedPlayer.serverInventory, new List<SaveState.InventorySaveInfo.ResourceStackSaveInfo>(), true, null);
     }
 
     public override NetworkActionInfo GetInfo() { return info; }
 
     public override bool ProcessOnHost(NetworkConnectionToClient sender)
     {
-        var assembler = NetworkLibrary.GetGenericMachineInstance(info.machineID).Get<AssemblerInstance>();
+        var machine = NetworkLibrary.GetGenericMachineInstance(info.machineID);
+        if (!machine.isValid || machine.machineType != MachineTypeEnum.Assembler || !sender.identity.Server_HasPermissionsToInteractWith(machine))
+            return false;
+        ref var assembler = ref machine.Get<AssemblerInstance>();
         info.ClearInvalidAssemblerInventoryForReassignment(ref assembler, info.filterID);
 
         Host_AddDelta(info);
@@ -126,10 +124,15 @@ public class ChangeFilterInfo : NetworkActionInfo
     public uint machineID;
     public MachineTypeEnum machineType;
     public int filterID;
+    [NonSerialized]
+    public List<SaveState.InventorySaveInfo.ResourceStackSaveInfo> items = new List<SaveState.InventorySaveInfo.ResourceStackSaveInfo>();
 
     public override void ProcessOnClient()
     {
-        var assembler = NetworkLibrary.GetGenericMachineInstance(machineID).Get<AssemblerInstance>();
+        var machine = NetworkLibrary.GetGenericMachineInstance(machineID);
+        if (!machine.isValid || machine.machineType != MachineTypeEnum.Assembler)
+            return;
+        ref var assembler = ref machine.Get<AssemblerInstance>();
         ClearInvalidAssemblerInventoryForReassignment(ref assembler, filterID);
 
         MachineManager.Instance.nextMachineId = NextID;
@@ -138,26 +141,26 @@ public class ChangeFilterInfo : NetworkActionInfo
 
     public (List<SaveState.InventorySaveInfo.ResourceStackSaveInfo> items, MachineInventoryChange inv) ClearInvalidAssemblerInventoryForReassignment(ref AssemblerInstance assembler, int newSchematicResId, bool peekOnly = false)
     {
-        var player = Player.instance;
         var slotChanges = new List<NetworkInventorySlot>();
         var itemsRemoved = new List<SaveState.InventorySaveInfo.ResourceStackSaveInfo>();
-        var result = new MachineInventoryChange
-        {
-            changes = new Dictionary<byte, NetworkInventorySlot>()
-        };
+        var result = new MachineInventoryChange();
 
         var newSchematic = GameData.instance.GetRecipe(newSchematicResId);
-        for (int i = 0; i < assembler.slots.Length; i++)
+        for (int i = 0; i < assembler.GetInputInventory().slotMax; i++)
         {
             CheckAssemblerInventorySlot(i, newSchematic, ref assembler, ref itemsRemoved, peekOnly, slotChanges);
         }
 
         foreach (var change in NetworkLibrary.ConvertNetworkInventoryChangesToMachineInventoryChange(slotChanges))
         {
-            result.changes.Add(change.Key, change.Value);
+            result.Add(change.Key, change.Value);
         }
 
-        player.networkedPlayer.serverInventory.logistics.RemoveResourcesFromInventory(itemsRemoved.Select(p => p.resourceId).ToList(), peekOnly);
+        if (!peekOnly)
+        {
+            assembler.SetRecipe(newSchematic);
+        }
+
         return (itemsRemoved, result);
     }
 
@@ -165,38 +168,37 @@ public class ChangeFilterInfo : NetworkActionInfo
         ref AssemblerInstance assembler, ref List<SaveState.InventorySaveInfo.ResourceStackSaveInfo> itemsRemoved,
         bool peekOnly, List<NetworkInventorySlot> deltas)
     {
-        var slot = assembler.slots[index];
-        var isForProduction = newSchematic != null && newSchematic.resourceList?.Length > Mathf.Abs(index) && index >= 0;
+        var slot = assembler.GetInputInventory().resources[index];
+        var isForProduction = newSchematic != null && newSchematic.resIds?.Length > Mathf.Abs(index) && index >= 0;
         if (isForProduction)
         {
-            int resourceId = newSchematic.resourceList[index].resource.UniqueId;
+            int resourceId = newSchematic.resIds[index];
             // The new schematic uses this slot, but
             // The old slot hasn't processed the required amounts.
-            var neededAmount = newSchematic.resourceList[index].amount;
-            var roomLeft = slot != null ? slot.roomLeft + neededAmount : 4;
-            var assemblerRecipeAmounts = assembler.validatedAssemblerRecipeAmounts[index];
-            if (assemblerRecipeAmounts.resourceInProgress + assemblerRecipeAmounts.resourceProcessed <= 0
-                || assemblerRecipeAmounts.resourceId == resourceId)
+            var neededAmount = newSchematic.resAmounts[index];
+            var roomLeft = !slot.isEmpty ? ResourceStack.MAX_ITEMS_IN_STACK - slot.amount + neededAmount : 4;
+            var assemblerRecipeAmounts = assembler.targetRecipe != null && index < assembler.targetRecipe.resIds.Length ? assembler.targetRecipe.resIds[index] : -1;
+            if (!assembler.isCrafting
+                || assemblerRecipeAmounts == resourceId)
             { // If we haven't processed anything, just swap out the filter
                 int slotAmount = 0;
-                if (slot != null)
+                if (!slot.isEmpty)
                 {
                     slotAmount = peekOnly && slot.amount > neededAmount ? neededAmount : slot.amount;
 
-                    var removing = new _ResourceStackSave()
+                    var removing = new SaveState.InventorySaveInfo.ResourceStackSaveInfo()
                     {
                         amount = slotAmount,
-                        resourceId = slot.stack.resource.UniqueId,
+                        resourceId = slot.resourceId,
                     };
                     if (removing.amount > 0)
                     {
-                        _state.metaData.items.Add(removing);
+                        items.Add(removing);
                     }
 
                     // Return early and do not attempt to send needless network changes.
-                    if (slotAmount <= 0 && assemblerRecipeAmounts.resourceProcessed == 0
-                        && slot.stack.processingAmount == 0 && slot.stack.curAmount == 0
-                        && slot.stack.amount == slotAmount && slot.roomLeft == AssemblerResourceSlot.MAX_ROOM_LEFT)
+                    if (slotAmount <= 0 && !assembler.isCrafting
+                        && slot.amount == slotAmount)
                     {
                         return;
                     }
@@ -206,26 +208,21 @@ public class ChangeFilterInfo : NetworkActionInfo
                 {
                     itemsRemoved.Add(new SaveState.InventorySaveInfo.ResourceStackSaveInfo
                     {
-                        resourceId = slot != null ? slot.stack.resource.UniqueId : AssemblerResourceSlot.NO_RESOURCE,
-                        amount = slot != null ? slotAmount : 0
+                        resourceId = !slot.isEmpty ? slot.resourceId : ResourceStack.emptyStack.resourceId,
+                        amount = !slot.isEmpty ? slotAmount : 0
                     });
 
                     if (!peekOnly)
                     {
-                        assembler.slots[index] = new AssemblerResourceSlot(
-                            assembler,
-                            new ResourceAmount { resource = ResourceInfo.GetInfo(resourceId), amount = slotAmount },
-                            roomLeft,
-                            peekOnly?0: assemblerRecipeAmounts.limitCur
-                        );
-                        assemblerRecipeAmounts.resourceId = resourceId;
+                        assembler.GetInputInventory().resources[index] = new ResourceStack(resourceId, slotAmount);
+                        assemblerRecipeAmounts = resourceId;
                     }
                 }
                 else
                 { // Not enough room left for the new schematic
                     itemsRemoved.Add(new SaveState.InventorySaveInfo.ResourceStackSaveInfo
                     {
-                        resourceId = slot.stack.resource.UniqueId,
+                        resourceId = slot.resourceId,
                         amount = 0
                     });
                 }
@@ -234,30 +231,25 @@ public class ChangeFilterInfo : NetworkActionInfo
             { // Our current filter is for a schematic and we have progress on it, we need to destroy the whole assembler
                 itemsRemoved.Add(new SaveState.InventorySaveInfo.ResourceStackSaveInfo
                 {
-                    resourceId = slot != null ? slot.stack.resource.UniqueId : AssemblerResourceSlot.NO_RESOURCE,
-                    amount = slot != null ? slot.amount : 0
+                    resourceId = !slot.isEmpty ? slot.resourceId : ResourceStack.emptyStack.resourceId,
+                    amount = !slot.isEmpty ? slot.amount : 0
                 });
 
-                if (slot != null)
+                if (!slot.isEmpty)
                 {
-                    var removing = new _ResourceStackSave()
+                    var removing = new SaveState.InventorySaveInfo.ResourceStackSaveInfo()
                     {
                         amount = slot.amount,
-                        resourceId = slot.stack.resource.UniqueId,
+                        resourceId = slot.resourceId,
                     };
-                    _state.metaData.items.Add(removing);
+                    items.Add(removing);
                 }
 
                 if (!peekOnly)
                 {
                     // Always create a blank inventory for the schematic one.
-                    assembler.slots[index] = new AssemblerResourceSlot(
-                        assembler,
-                        new ResourceAmount { resource = ResourceInfo.GetInfo(resourceId), amount = 0 },
-                        AssemblerResourceSlot.MAX_ROOM_LEFT,
-                        assemblerRecipeAmounts.limitCur
-                    );
-                    assemblerRecipeAmounts.resourceId = resourceId;
+                    assembler.GetInputInventory().resources[index] = new ResourceStack(resourceId, 0);
+                    assemblerRecipeAmounts = resourceId;
                 }
             }
         }
@@ -265,57 +257,49 @@ public class ChangeFilterInfo : NetworkActionInfo
         { // Not for production, such as not having a schematic or being higher than the amounts needed...
             itemsRemoved.Add(new SaveState.InventorySaveInfo.ResourceStackSaveInfo
             {
-                resourceId = slot != null ? slot.stack.resource.UniqueId : AssemblerResourceSlot.NO_RESOURCE,
-                amount = slot != null ? slot.amount : 0
+                resourceId = !slot.isEmpty ? slot.resourceId : ResourceStack.emptyStack.resourceId,
+                amount = !slot.isEmpty ? slot.amount : 0
             });
 
-            if (slot != null && !peekOnly)
+            if (!slot.isEmpty && !peekOnly)
             {
-                _state.metaData.items.Add(new _ResourceStackSave
+                items.Add(new SaveState.InventorySaveInfo.ResourceStackSaveInfo
                 {
                     amount = slot.amount,
-                    resourceId =  slot.stack.resource.UniqueId
+                    resourceId =  slot.resourceId
                 });
 
                 // Always create a blank inventory for the schematic one.
-                assembler.slots[index] = new AssemblerResourceSlot(
-                    assembler,
-                    default,
-                    AssemblerResourceSlot.MAX_ROOM_LEFT,
-                    0
-                );
-
-                assembler.validatedAssemblerRecipeAmounts[index].resourceId = AssemblerResourceSlot.NO_RESOURCE;
+                assembler.GetInputInventory().resources[index] = ResourceStack.emptyStack;
             }
         }
     }
 
-    public void RemoveResourcesFromInventory(List<int> typesToRemove, ref Inventory inventory, List<SaveState.InventorySaveInfo.ResourceStackSaveInfo> itemsRemoved,
+    public void RemoveResourcesFromInventory(List<int> typesToRemove, InventoryWrapper inventory, List<SaveState.InventorySaveInfo.ResourceStackSaveInfo> itemsRemoved,
         bool peekOnly, List<NetworkInventorySlot> deltas)
     {
-        int width = inventory.itemSlotRowsByComponent[ItemType.logistics][0].slots.Length;
-        int height = inventory.itemSlotRowsByComponent[ItemType.logistics].Count;
-        for (int y = 0; y < height; y++)
+        if (inventory == null)
+            return;
+        int width = inventory.inventory.Count;
+        for (int x = 0; x < width; x++)
         {
-            var row = inventory.itemSlotRowsByComponent[ItemType.logistics][y];
-            for (int x = 0; x < width; x++)
             {
-                if (row.itemDisplaySlots[x].HasItemLeft() && typesToRemove.Contains(row.itemDisplaySlots[x].info.resId))
+                if (inventory.inventory[x].quantity > 0 && typesToRemove.Contains(inventory.inventory[x].resID))
                 {
-                    int removeAmount = Mathf.CeilToInt(row.itemDisplaySlots[x].display.amount);
+                    int removeAmount = Mathf.CeilToInt(inventory.inventory[x].quantity);
 
                     itemsRemoved.Add(new SaveState.InventorySaveInfo.ResourceStackSaveInfo
                     {
-                        resourceId = row.itemDisplaySlots[x].info.resId,
+                        resourceId = inventory.inventory[x].resID,
                         amount = removeAmount,
                     });
 
                     if (!peekOnly)
                     {
-                        _state.metaData.items.Add(new _ResourceStackSave
+                        items.Add(new SaveState.InventorySaveInfo.ResourceStackSaveInfo
                         {
                             amount = removeAmount,
-                            resourceId = row.itemDisplaySlots[x].info.resId
+                            resourceId = inventory.inventory[x].resID
                         });
                     }
                 }
