@@ -30,7 +30,7 @@ public class CameraRig : MonoBehaviour {
 		get {
 			// Keeps the current viewing direction but fixes the distance at 24. The height is
 			// pulled 70% toward the target's.
-			Vector3 pos = followXfm.position - ((transform.position - followXfm.position).normalized * 24);
+			Vector3 pos = followXfm.position + ((transform.position - followXfm.position).normalized * 24);
 
 			pos.y = Mathf.Lerp(pos.y, followXfm.position.y, 0.7f);
 

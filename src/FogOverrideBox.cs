@@ -17,7 +17,7 @@ public class FogOverrideBox : MonoBehaviour
         Transform transform = base.transform;
         // Box space runs from 0 to lossyScale on each axis, measured from the transform's
         // position.
-        Vector3 vector = transform.rotation * (playerPosn - transform.position);
+        Vector3 vector = Quaternion.Inverse(transform.rotation) * (playerPosn - transform.position);
         if (vector.x > 0f && vector.x < transform.lossyScale.x && vector.y > 0f && vector.y < transform.lossyScale.y && vector.z > 0f && vector.z < transform.lossyScale.z)
         {
             // Weight is the smallest inside depth, capped per axis by its fade distance and

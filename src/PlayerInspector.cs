@@ -185,18 +185,18 @@ public class PlayerInspector : MonoBehaviour
         Ray ray = new Ray(playerCamera.position, playerCamera.forward);
         RaycastHit hit;
 
-        // Built from the collision, destructible and machine layers but not passed to the raycasts
-        // below, which hit all layers.
+        // Built from the collision, destructible and machine layers (as bits) and passed to the two
+        // raycasts below, so colliders on other layers do not block them.
         int layerMask =
             collisionLayers.value |
-            World.ins.destructibleLayer |
-            MachineManager.Instance.machineLayer
+            (1 << World.ins.destructibleLayer) |
+            (1 << MachineManager.Instance.machineLayer)
             ;
 
         bool hitNothing = true;
 
         // Shoot voxels
-        if (Physics.Raycast(ray, out hit, voxelandMaxDistance))
+        if (Physics.Raycast(ray, out hit, voxelandMaxDistance, layerMask))
         {
             context.raycastHit = hit;
             context.hasRaycast = true;
@@ -242,7 +242,7 @@ public class PlayerInspector : MonoBehaviour
         }
 
         // raycast to gameobjects
-        if (Physics.Raycast(ray, out hit, raycastRange))
+        if (Physics.Raycast(ray, out hit, raycastRange, layerMask))
         {
             context.raycastHit = hit;
             context.hasRaycast = true;

@@ -1,0 +1,279 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class PlayerToolTests
+{
+    class DigMode : TerrainManipulatorMode
+    {
+        public override int numTargetVoxels => _currentDimensions.x * _currentDimensions.y * _currentDimensions.z;
+        public override void OnUse(bool isShooting, TerrainManipulator parentObj) { }
+        public override void OnStopUsing() { }
+        public override void OnTurnOff() { }
+        public override void OnTurnOn() { }
+        public override TerrainManipulator.Mode type => default;
+        public override void Refresh(bool isUsing, bool isOn) { }
+    }
+
+    static TerrainManipulatorMode.DimensionOption Option(string name, int x, int y, int z)
+    {
+        return new TerrainManipulatorMode.DimensionOption { dimensions = new Vector3Int(x, y, z), namedSprite = new NamedSprite { itemName = name } };
+    }
+
+    [Fact]
+    public void InspectorLooksPastLayersOutsideItsMaskAndNamesTheOre()
+    {
+        var worldObj = new GameObject("World");
+        var world = worldObj.AddComponent<World>();
+        var manager = new GameObject("Machines").AddComponent<MachineManager>();
+        var ui = new GameObject("InspectorUI").AddComponent<InspectorUI>();
+        Engine.Frame(0.02f);
+
+        var camera = new GameObject("Camera");
+        camera.transform.position = Vector3.zero;
+        var inspector = camera.AddComponent<PlayerInspector>();
+        inspector.playerCamera = camera.transform;
+        inspector.collisionLayers = 1 << 0;
+        inspector.oreMaxDistance = 50f;
+        inspector.scannerInfo = new ScannerInfo();
+
+        var copper = new ResourceInfo { UniqueId = 77, displayName = "Copper Ore" };
+        var ore = new GameObject("Ore");
+        ore.transform.position = new Vector3(0f, 0f, 10f);
+        ore.AddComponent<BoxCollider>().size = Vector3.one;
+        ore.AddComponent<DestructibleData>().resourceType = copper;
+
+        var body = new GameObject("Body");
+        body.layer = LayerMask.NameToLayer("PlayerBody");
+        body.transform.position = new Vector3(0f, 0f, 3f);
+        body.AddComponent<BoxCollider>().size = Vector3.one;
+
+        var context = new PlayerInspector.InspectorContext();
+        try
+        {
+            Assert.True(inspector.GetInspectorContext(ref context));
+            Assert.True(context.hitDestructible);
+            Assert.Same(ore.GetComponent<DestructibleData>(), context.destructibleHit);
+            Assert.True(context.TryGetTargetName(out string name));
+            Assert.Equal("Copper Ore", name);
+            Assert.True(context.TryGetTargetIconResourceId(out int id));
+            Assert.Equal(77, id);
+
+            ore.SetActive(false);
+            body.SetActive(false);
+            Assert.False(inspector.GetInspectorContext(ref context));
+            Assert.False(context.TryGetTargetName(out _));
+        }
+        finally
+        {
+            Object.Destroy(camera);
+            Object.Destroy(ore);
+            Object.Destroy(body);
+            Object.Destroy(ui.gameObject);
+            Object.Destroy(manager.gameObject);
+            Object.Destroy(worldObj);
+            Engine.Frame(0.02f);
+        }
+    }
+
+    [Fact]
+    public void FrobbableTakesItsLayerAndReusesOneTriggerCollider()
+    {
+        var obj = new GameObject("Crank");
+        var frob = obj.AddComponent<Frobbable>();
+        frob.SetLayer(5);
+        frob.SetSettings(Vector3.up, Vector3.one * 2f);
+        frob.SetSettings(Vector3.zero, Vector3.one);
+        IInteractable interactable = frob;
+
+        Assert.Equal(5, obj.layer);
+        Assert.True(frob.boxCollider.isTrigger);
+        Assert.Equal(Vector3.one, frob.boxCollider.size);
+        Assert.True(interactable.interactable);
+        Assert.Same(obj.transform, interactable.transform);
+        Assert.Equal(GenericMachineInstanceRef.Null, frob.myMachineRef);
+        Object.Destroy(obj);
+    }
+
+    [Fact]
+    public void FogBoxWeightIsMeasuredInTheBoxsOwnRotatedSpace()
+    {
+        var obj = new GameObject("FogBox");
+        var box = obj.AddComponent<FogOverrideBox>();
+        obj.transform.position = new Vector3(10f, 0f, 0f);
+        obj.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        obj.transform.localScale = new Vector3(4f, 4f, 4f);
+        box.fadeDistances = Vector3.one;
+
+        Vector3 inside = obj.transform.position + obj.transform.rotation * new Vector3(0.5f, 3f, 2f);
+        Assert.Equal(0.5f, box.Evaluate(inside), 3);
+        Assert.Equal(0f, box.Evaluate(obj.transform.position + obj.transform.rotation * new Vector3(-0.5f, 1f, 1f)));
+        Object.Destroy(obj);
+    }
+
+    [Fact]
+    public void DarkModeShowsTheDarkVolumeOnlyWhileSet()
+    {
+        var fog = new GameObject("Fog").AddComponent<PlayerFog>();
+        var volume = new GameObject("DarkVolume").AddComponent<UnityEngine.Rendering.PostProcessing.PostProcessVolume>();
+        fog.darkModePostProcessVolume = volume;
+        fog.SetDarkMode(true);
+        Assert.True(volume.gameObject.activeSelf);
+        fog.SetDarkMode(false);
+        Assert.False(volume.gameObject.activeSelf);
+        Assert.False(fog._isInDarkMode);
+        Object.Destroy(fog.gameObject);
+        Object.Destroy(volume.gameObject);
+    }
+
+    [Fact]
+    public void LampEasesTowardFullAndBackWithIntensityAndRange()
+    {
+        var obj = new GameObject("Headlamp(Clone)");
+        var lamp = obj.AddComponent<HCD>();
+        lamp.dynamicLight = obj.AddComponent<Light>();
+        lamp.minIntensity = 0f;
+        lamp.maxIntensity = 2f;
+        lamp.minRange = 1f;
+        lamp.maxRange = 21f;
+        lamp.volumeSmoother = 10f;
+        Engine.Frame(0.02f);
+        Assert.False(lamp.dynamicLight.enabled);
+        Assert.Equal(1f, lamp.dynamicLight.range);
+
+        lamp.TurnOn();
+        Assert.True(lamp.isActive);
+        for (int i = 0; i < 20; i++)
+        {
+            Engine.Frame(0.05f);
+            lamp.OnUpdate(true);
+        }
+        Assert.True(lamp.dynamicLight.enabled);
+        Assert.True(lamp.dynamicLight.intensity > 1.9f && lamp.dynamicLight.intensity <= 2f);
+        Assert.True(lamp.dynamicLight.range > 20f && lamp.dynamicLight.range <= 21f);
+
+        lamp.TurnOff();
+        for (int i = 0; i < 20; i++)
+        {
+            Engine.Frame(0.05f);
+            lamp.OnUpdate(true);
+        }
+        Assert.False(lamp.dynamicLight.enabled);
+        Assert.False(lamp.isActive);
+        Assert.True(lamp.dynamicLight.intensity < 0.1f);
+        Object.Destroy(obj);
+    }
+
+    [Fact]
+    public void RailRunnerAndVehicleAreActiveOnlyWhileEquippedAndSelected()
+    {
+        var obj = new GameObject("Gear");
+        var runner = obj.AddComponent<RailRunner>();
+        var vehicle = obj.AddComponent<PersonalVehicle>();
+        Assert.False(runner.hasInInventory);
+
+        runner.OnEquip();
+        vehicle.OnEquip();
+        runner.OnUpdate(true);
+        vehicle.OnUpdate(false);
+        Assert.True(runner.isActive);
+        Assert.False(vehicle.isActive);
+
+        runner.OnUnequip();
+        Assert.False(runner.isActive);
+        Assert.False(runner.isSelected);
+        Object.Destroy(obj);
+    }
+
+    [Fact]
+    public void MoleDimensionsGoByNameAndDigDurationFallsWithHardness()
+    {
+        var contextObj = new GameObject("Context");
+        GameContext previous = GameContext.instance;
+        var context = contextObj.AddComponent<GameContext>();
+        var mode = new DigMode();
+        mode.dimensionsOptions = new List<TerrainManipulatorMode.DimensionOption> { Option("Small", 1, 1, 1), Option("Wide", 3, 1, 3) };
+        try
+        {
+            mode._currentProgress = 0.5f;
+            mode.Setup();
+            Assert.Equal(0f, mode.currentProgress);
+            Assert.Equal(2, mode.GetValidSizeOptions().Count);
+
+            mode.SetCurrentDimensions("Wide");
+            Assert.Equal(new Vector3Int(3, 1, 3), mode.currentDimensions);
+            Assert.Equal("Wide", mode.GetCurrentDimensionsByName());
+            Assert.Equal(0.01f * 3f / Mathf.Log(250f, 2.5f), mode.perVoxelActionDuration, 5);
+            Assert.Equal(mode.perVoxelActionDuration * 9f, mode.currentDigDuration, 5);
+
+            mode.SetCurrentDimensions("Huge");
+            Assert.Equal(new Vector3Int(3, 1, 3), mode.currentDimensions);
+
+            mode.SetCurrentDimensions(new Vector3Int(1, 1, 1));
+            Assert.Equal("Small", mode.GetCurrentDimensionsByName());
+
+            mode.totalVoxelHardness = 0;
+            Assert.Equal(0.01f, mode.perVoxelActionDuration, 5);
+            mode.logarithmicReductionBase = 1f;
+            mode.totalVoxelHardness = 250;
+            mode.SetCurrentDimensions("Wide");
+            Assert.Equal(new Vector3Int(1, 1, 1), mode.currentDimensions);
+        }
+        finally
+        {
+            Object.Destroy(contextObj);
+            Engine.Frame(0.02f);
+            GameContext.instance = previous;
+        }
+    }
+
+    [Fact]
+    public void CameraFollowsAtDistance24KeepingItsSide()
+    {
+        var target = new GameObject("Target");
+        var rigObj = new GameObject("Rig");
+        rigObj.transform.position = new Vector3(0f, 0f, 10f);
+        var rig = rigObj.AddComponent<CameraRig>();
+        rig.followXfm = target.transform;
+        rig.smoothTime = 0.01f;
+        Engine.Frame(0.02f);
+
+        for (int i = 0; i < 5; i++)
+        {
+            Engine.Frame(0.02f);
+            rig.FixedUpdatePos();
+            rig.SnapToPos();
+            Assert.True(rig.nextFixedUpdatePosition.z > 0f);
+            Assert.Equal(24f, rig.nextFixedUpdatePosition.magnitude, 3);
+        }
+        Object.Destroy(rigObj);
+        Object.Destroy(target);
+    }
+
+    [Fact]
+    public void IKEffectorCountsAsUsedOnlyForItsTargetWithWeight()
+    {
+        var obj = new GameObject("Body");
+        var ik = obj.AddComponent<PlayerIK>();
+        ik.ikSystem = obj.AddComponent<RootMotion.FinalIK.FullBodyBipedIK>();
+        ik.ikSystem.solver.leftHandEffector.positionWeight = 1f;
+        Engine.Frame(0.02f);
+        Assert.Equal(0f, ik.leftHand.positionWeight);
+
+        var grip = new GameObject("Grip").transform;
+        ik.SetEffector(grip, PlayerIK.Effector.LeftHand, 1f, 0.5f);
+        ik.SetEffector(null, PlayerIK.Effector.RightFoot, 0f, 0f);
+        Assert.True(ik.EffectorInUse(PlayerIK.Effector.LeftHand, grip));
+        Assert.False(ik.EffectorInUse(PlayerIK.Effector.LeftHand));
+        Assert.False(ik.EffectorInUse(PlayerIK.Effector.RightFoot));
+        Assert.Same(grip, ik.leftHand.target);
+        Assert.Equal(0.5f, ik.leftHand.rotationWeight);
+
+        var tool = obj.AddComponent<ThirdPersonTool>();
+        Assert.False(tool.IsActive());
+        tool.isVisible = true;
+        Assert.True(tool.IsActive());
+        Object.Destroy(obj);
+        Object.Destroy(grip.gameObject);
+    }
+}
