@@ -57,7 +57,8 @@ public class QuestTaskUI : MonoBehaviour
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	public void LateUpdate()
 	{
-		if (showProgress) {
+		// QuestUI clears curQuest on a finished row without stopping the progress display.
+		if (showProgress && curQuest != null) {
 			float progress01 = curQuest.GetProgress();
 
 			progressFill.fillAmount = progress01;
