@@ -13,4 +13,10 @@ public class SchematicsRecipeData
     public int planterPlantId;
     public float growthTime;
     public int powerConsumption;
+    [NonSerialized] public Unlock unlock;
+
+    public bool VisibleForReveal()
+    {
+        return unlock != null && unlock.showInTechTree;
+    }
 }

@@ -33,6 +33,11 @@ public class TechTreeNode : MonoBehaviour
 		myContainer = container;
 		depth = nodeDepth;
 		name = unlock.unlockName;
+		SchematicsRecipeData output = unlock.resourceType == null ? null : GameData.instance.schematicsRecipes.Find(r => r.resultId == unlock.resourceType.UniqueId);
+		if (output != null)
+			recipe.recipe = output;
+		recipe.recipe.unlock = unlock;
+		recipe.resultName = unlock.unlockName;
 	}
 
 	public void RefreshState(TechTreeState state, Unlock selectedUnlock)

@@ -206,4 +206,88 @@ public class HudTests
             slots.ForEach(s => Object.DestroyImmediate(s.gameObject));
         }
     }
+
+    static T Prefab<T>(Transform prefabs, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.AddComponent<RectTransform>().SetParent(prefabs);
+        return go.AddComponent<T>();
+    }
+
+    static Unlock NewUnlock(int id, string name, Unlock.TechCategory category, params int[] prerequisites)
+    {
+        return new Unlock { UniqueId = id, unlockName = name, category = category, showInTechTree = true, prerequisiteIDs = new List<int>(prerequisites) };
+    }
+
+    [Fact]
+    public void TheTechTreeLabelsItsCategoriesDrawsLinesToTheFirstPrerequisiteAndColoursNodesByState()
+    {
+        var unlocks = GameData.instance.unlocks.AllContainedSOs;
+        GameData.instance.unlocks.AllContainedSOs = new List<Unlock>
+        {
+            NewUnlock(901, "Generator", Unlock.TechCategory.Power),
+            NewUnlock(902, "Battery", Unlock.TechCategory.Power, 901),
+            NewUnlock(903, "Turbine", Unlock.TechCategory.Power, 902, 901),
+            new Unlock { UniqueId = 904, unlockName = "Hidden", category = Unlock.TechCategory.Misc }
+        };
+        var progression = new GameObject("Progression").AddComponent<ProgressionManager>();
+        progression.Data.TechTree.UnlockTech(GameData.instance.unlocks.AllContainedSOs[0]);
+        var prefabs = new GameObject("Prefabs").transform;
+        prefabs.gameObject.SetActive(false);
+        var line = Prefab<TechTreeDependencyLine>(prefabs, "Line");
+        line.lineSegmentPrefab = Prefab<Image>(prefabs, "Segment");
+        var container = Prefab<TechTreeCategoryContainer>(prefabs, "Container");
+        container.dependencyLinePrefab = line;
+        var node = Prefab<TechTreeNode>(prefabs, "Node");
+        node.recipe = node.gameObject.AddComponent<RecipeSlotUI>();
+        var button = Prefab<TechTreeCategoryButton>(prefabs, "Button");
+        button.categoryNames = new[] { new GameObject("Label").AddComponent<TMPro.TextMeshProUGUI>() };
+        button.categoryNames[0].transform.SetParent(button.transform);
+        var grid = new GameObject("Tech Tree").AddComponent<TechTreeGrid>();
+        grid.containerPrefab = container;
+        grid.nodePrefab = node;
+        grid.categoryButtonPrefab = button;
+        grid.shownCategory = Unlock.TechCategory.Power;
+        try
+        {
+            Engine.Frame(0.1f);
+
+            Assert.Equal(new[] { "MISC", "LOGISTICS", "PRODUCTION", "POWER" }, grid.categoryButtons.ConvertAll(b => b.categoryNames[0].text));
+            Assert.True(grid.categoryButtons[0].grayedOut);
+            Assert.False(grid.categoryButtons[3].grayedOut);
+            Assert.True(grid.categoryButtons[3].selectedCategory);
+            Assert.Equal(3, grid.allNodes.Length);
+            Assert.Equal(new[] { 1, 2, 3 }, System.Array.ConvertAll(grid.allNodes, n => n.depth));
+            Assert.All(grid.allNodes, n => Assert.Same(n.nodeUnlock, n.outputRecipe.unlock));
+
+            var lines = grid.containers[3].allDepLines;
+            Assert.Equal(3, lines.Count);
+            Assert.Same(lines[0]._targetTech, lines[0]._requiredTech);
+            Assert.False(lines[0].myCanvas.gameObject.activeSelf);
+            Assert.Same(grid.allNodes[0], lines[1]._requiredTech);
+            Assert.Same(grid.allNodes[0], lines[2]._requiredTech);
+            Assert.True(lines[1].myCanvas.gameObject.activeSelf);
+            Assert.NotEmpty(lines[1]._lineSegments);
+            Assert.All(lines[1]._lineSegments, s => Assert.Equal(Unlock.GetCategoryColor(Unlock.TechCategory.Power), s.color));
+
+            Assert.Equal(TechTreeNode.TechState.Researched, grid.allNodes[0].currentState);
+            Assert.Equal(Unlock.GetCategoryColor(Unlock.TechCategory.Power), grid.allNodes[0].background.color);
+            Assert.Equal(TechTreeNode.TechState.NotResearched, grid.allNodes[1].currentState);
+            Assert.Equal(Color.grey, grid.allNodes[1].background.color);
+            Assert.Equal(TechTreeNode.TechState.NotResearchedWithTechTreeBlockers, grid.allNodes[2].currentState);
+            Assert.Equal(Color.black, grid.allNodes[2].background.color);
+
+            grid.categoryButtons[0].OnPointerClick(null);
+            Assert.Equal(Unlock.TechCategory.Power, grid.shownCategory);
+            grid.categoryButtons[1].OnPointerClick(null);
+            Assert.Equal(Unlock.TechCategory.Power, grid.shownCategory);
+        }
+        finally
+        {
+            GameData.instance.unlocks.AllContainedSOs = unlocks;
+            Object.DestroyImmediate(grid.gameObject);
+            Object.DestroyImmediate(progression.gameObject);
+            Object.DestroyImmediate(prefabs.gameObject);
+        }
+    }
 }
