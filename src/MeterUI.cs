@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 
-public class MeterUI : MonoBehaviour
+public partial class MeterUI : MonoBehaviour
 {
 	[SerializeField]
 	public Image fillBar;
