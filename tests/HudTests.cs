@@ -1,0 +1,321 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class HudTests
+{
+    static QuestData NewQuest(string description, int required)
+    {
+        var quest = new QuestData();
+        quest.description = description;
+        quest.requiredAmount = required;
+        return quest;
+    }
+
+    [Fact]
+    public void AStartedQuestShowsItsTextAndProgressBarAndTheBarTurnsCompleteWhenFinished()
+    {
+        var task = new GameObject("Task").AddComponent<QuestTaskUI>();
+        task.gameObject.SetActive(false);
+        task.fillColor = Color.white;
+        task.completeFillColor = Color.green;
+        var quest = NewQuest("Build 4 drills", 4);
+
+        task.SetQuest(quest);
+        Engine.Frame(0.1f);
+        Assert.True(task.gameObject.activeSelf);
+        Assert.Equal("Build 4 drills", task.textField.text);
+        Assert.True(task.progressBarGroup.activeSelf);
+
+        quest.SetProgress(1);
+        Engine.Frame(0.1f);
+        Assert.Equal(0.25f, task.progressFill.fillAmount);
+        Assert.Equal(Color.white, task.progressFill.color);
+
+        quest.SetProgress(4);
+        Engine.Frame(0.1f);
+        Assert.Equal(1f, task.progressFill.fillAmount);
+        Assert.Equal(Color.green, task.progressFill.color);
+        Object.DestroyImmediate(task.gameObject);
+    }
+
+    [Fact]
+    public void AFinishedRowWhoseQuestTheTrackerClearedNoLongerReadsIt()
+    {
+        var task = new GameObject("Task").AddComponent<QuestTaskUI>();
+        task.SetQuest(NewQuest("Scan a plant", 1));
+        Engine.Frame(0.1f);
+        task.progressFill.fillAmount = 0.5f;
+
+        task.curQuest = null;
+        task.LateUpdate();
+
+        Assert.Equal(0.5f, task.progressFill.fillAmount);
+        Object.DestroyImmediate(task.gameObject);
+    }
+
+    [Fact]
+    public void RadialButtonsTurnTheirIconPivotAroundTheCircleAndPlaceTheDividerInTheMatchingArc()
+    {
+        var button = new GameObject("Radial").AddComponent<RadialMenuButtonUI>();
+        button.arcSpacing = 45f;
+
+        button.SetPositionInCircle(0, 8);
+        Assert.Equal(0f, Mathf.DeltaAngle(button.iconPivot.localEulerAngles.z, -135f), 3);
+
+        button.SetPositionInCircle(3, 8);
+        Assert.Equal(0f, Mathf.DeltaAngle(button.iconPivot.localEulerAngles.z, 0f), 3);
+        Assert.Equal(0f, Mathf.DeltaAngle(button.div.localEulerAngles.z, 2 * Mathf.PI / 8 - 22.5f), 3);
+        Object.DestroyImmediate(button.gameObject);
+    }
+
+    [Fact]
+    public void HighlightShowsTheHoverRingWhileSelectMarksHighlightedAndDeselectKeepsIt()
+    {
+        var button = new GameObject("Radial").AddComponent<RadialMenuButtonUI>();
+
+        button.Highlight();
+        Assert.True(button.isHighlighted);
+        Assert.Equal(1f, button.hoveringGroup.alpha);
+        button.UnHighlight();
+        Assert.False(button.isHighlighted);
+        Assert.Equal(0f, button.hoveringGroup.alpha);
+
+        button.Select();
+        Assert.True(button.isHighlighted);
+        Assert.Equal(1f, button.selectedGroup.alpha);
+        Assert.Equal(0f, button.hoveringGroup.alpha);
+        button.Deselect();
+        Assert.True(button.isHighlighted);
+        Assert.Equal(0f, button.selectedGroup.alpha);
+        Object.DestroyImmediate(button.gameObject);
+    }
+
+    static NameInputField NewNameField(int limit)
+    {
+        var go = new GameObject("Name");
+        go.SetActive(false);
+        var field = go.AddComponent<NameInputField>();
+        field.characterLimit = limit;
+        go.SetActive(true);
+        return field;
+    }
+
+    [Fact]
+    public void TheNameFieldStripsControlCharactersCapsAtTheLimitAndFallsBackToPlayerWhenLeftBlank()
+    {
+        var field = NewNameField(12);
+        string finished = null;
+        field.OnFinishedEditing += name => finished = name;
+        Engine.Frame(0.1f);
+        Assert.Equal("0 / 12", field.characterLimitText.text);
+
+        field.inputField.text = "Ri\tp\nley\u0007";
+        Assert.Equal("Ripley", field.Name);
+
+        field.inputField.text = "ABCDEFGHIJKLMNOP";
+        Assert.Equal("ABCDEFGHIJKL", field.Name);
+        Assert.Equal("12 / 12", field.characterLimitText.text);
+
+        field.Focus();
+        Engine.Frame(0.1f);
+        field.inputField.text = "  Dallas  ";
+        field.OnUnfocus();
+        Engine.Frame(0.1f);
+        Assert.Equal("Dallas", finished);
+
+        field.Focus();
+        Engine.Frame(0.1f);
+        field.inputField.text = "   ";
+        field.OnUnfocus();
+        Engine.Frame(0.1f);
+        Assert.Equal("Player", finished);
+        Assert.Null(NameInputField.FocusedInputField);
+        Object.DestroyImmediate(field.gameObject);
+    }
+
+    [Fact]
+    public void TheLimitColourIsPlainBelowWarnsAtAndBlocksPastTheLimit()
+    {
+        var field = NewNameField(3);
+
+        Assert.Equal('a', field.ValidateInputCallback("ab", 2, 'a'));
+        Assert.Equal(ColorLib.TextColor, field.characterLimitText.color);
+        Assert.Equal('a', field.ValidateInputCallback("abc", 3, 'a'));
+        Assert.Equal(ColorLib.YellowStatusWarning, field.characterLimitText.color);
+        Assert.Equal('\0', field.ValidateInputCallback("abcd", 4, 'a'));
+        Assert.Equal(ColorLib.RedStatus, field.characterLimitText.color);
+        Object.DestroyImmediate(field.gameObject);
+    }
+
+    [Fact]
+    public void TheTakeResourcesMaskCoversTheGridOverTheLimitUnlessThePointerIsWithinTheHoveredPiles()
+    {
+        var inventory = new GameObject("Inventory").AddComponent<InventoryUI>();
+        var oldInstance = InventoryUI.instance;
+        InventoryUI.instance = inventory;
+        inventory.mainMenuActive = true;
+        var item = new GameObject("Ore");
+        var slots = new List<InventoryResourceSlotUI>();
+        for (int i = 0; i < 3; i++)
+        {
+            var slot = new GameObject("Slot" + i).AddComponent<InventoryResourceSlotUI>();
+            slot.resId = 1;
+            slot.quantity = 5;
+            slot.itemObj = item;
+            slots.Add(slot);
+        }
+        var ui = new GameObject("Take").AddComponent<TakeResourcesUI>();
+        ui.resourceSlots = slots;
+        var hover = new GameObject("Hover").AddComponent<MouseInteraction>();
+        hover.actionType = ItemTooltipUI.MouseActionType.TakeFromPile;
+        hover.item = slots[0];
+        try
+        {
+            InventoryUI.overWeightLimit = false;
+            ui.LateUpdate();
+            Assert.Equal(0f, ui.mask.alpha);
+
+            InventoryUI.overWeightLimit = true;
+            ItemTooltipUI.currentMouseInteraction = hover;
+            ItemTooltipUI.currentTooltipActive = false;
+            ui.LateUpdate();
+            Assert.Equal(1f, ui.mask.alpha);
+
+            ItemTooltipUI.currentTooltipActive = true;
+            hover.item = item.AddComponent<InventoryResourceSlotUI>();
+            hover._toolTipLastX = 3.5f;
+            ui.LateUpdate();
+            Assert.Equal(0f, ui.mask.alpha);
+
+            hover._toolTipLastX = 6f;
+            ui.LateUpdate();
+            Assert.Equal(1f, ui.mask.alpha);
+        }
+        finally
+        {
+            InventoryUI.overWeightLimit = false;
+            InventoryUI.instance = oldInstance;
+            ItemTooltipUI.currentMouseInteraction = null;
+            ItemTooltipUI.currentTooltipActive = false;
+            Object.DestroyImmediate(ui.gameObject);
+            Object.DestroyImmediate(inventory.gameObject);
+            Object.DestroyImmediate(hover.gameObject);
+            Object.DestroyImmediate(item);
+            slots.ForEach(s => Object.DestroyImmediate(s.gameObject));
+        }
+    }
+
+    static T Prefab<T>(Transform prefabs, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.AddComponent<RectTransform>().SetParent(prefabs);
+        return go.AddComponent<T>();
+    }
+
+    static Unlock NewUnlock(int id, string name, Unlock.TechCategory category, params int[] prerequisites)
+    {
+        return new Unlock { UniqueId = id, unlockName = name, category = category, showInTechTree = true, prerequisiteIDs = new List<int>(prerequisites) };
+    }
+
+    [Fact]
+    public void TheTechTreeLabelsItsCategoriesDrawsLinesToTheFirstPrerequisiteAndColoursNodesByState()
+    {
+        var unlocks = GameData.instance.unlocks.AllContainedSOs;
+        GameData.instance.unlocks.AllContainedSOs = new List<Unlock>
+        {
+            NewUnlock(901, "Generator", Unlock.TechCategory.Power),
+            NewUnlock(902, "Battery", Unlock.TechCategory.Power, 901),
+            NewUnlock(903, "Turbine", Unlock.TechCategory.Power, 902, 901),
+            new Unlock { UniqueId = 904, unlockName = "Hidden", category = Unlock.TechCategory.Misc }
+        };
+        var progression = new GameObject("Progression").AddComponent<ProgressionManager>();
+        progression.Data.TechTree.UnlockTech(GameData.instance.unlocks.AllContainedSOs[0]);
+        var prefabs = new GameObject("Prefabs").transform;
+        prefabs.gameObject.SetActive(false);
+        var line = Prefab<TechTreeDependencyLine>(prefabs, "Line");
+        line.lineSegmentPrefab = Prefab<Image>(prefabs, "Segment");
+        var container = Prefab<TechTreeCategoryContainer>(prefabs, "Container");
+        container.dependencyLinePrefab = line;
+        var node = Prefab<TechTreeNode>(prefabs, "Node");
+        node.recipe = node.gameObject.AddComponent<RecipeSlotUI>();
+        var button = Prefab<TechTreeCategoryButton>(prefabs, "Button");
+        button.categoryNames = new[] { new GameObject("Label").AddComponent<TMPro.TextMeshProUGUI>() };
+        button.categoryNames[0].transform.SetParent(button.transform);
+        var grid = new GameObject("Tech Tree").AddComponent<TechTreeGrid>();
+        grid.containerPrefab = container;
+        grid.nodePrefab = node;
+        grid.categoryButtonPrefab = button;
+        grid.shownCategory = Unlock.TechCategory.Power;
+        try
+        {
+            Engine.Frame(0.1f);
+
+            Assert.Equal(new[] { "MISC", "LOGISTICS", "PRODUCTION", "POWER" }, grid.categoryButtons.ConvertAll(b => b.categoryNames[0].text));
+            Assert.True(grid.categoryButtons[0].grayedOut);
+            Assert.False(grid.categoryButtons[3].grayedOut);
+            Assert.True(grid.categoryButtons[3].selectedCategory);
+            Assert.Equal(3, grid.allNodes.Length);
+            Assert.Equal(new[] { 1, 2, 3 }, System.Array.ConvertAll(grid.allNodes, n => n.depth));
+            Assert.All(grid.allNodes, n => Assert.Same(n.nodeUnlock, n.outputRecipe.unlock));
+
+            var lines = grid.containers[3].allDepLines;
+            Assert.Equal(3, lines.Count);
+            Assert.Same(lines[0]._targetTech, lines[0]._requiredTech);
+            Assert.False(lines[0].myCanvas.gameObject.activeSelf);
+            Assert.Same(grid.allNodes[0], lines[1]._requiredTech);
+            Assert.Same(grid.allNodes[0], lines[2]._requiredTech);
+            Assert.True(lines[1].myCanvas.gameObject.activeSelf);
+            Assert.NotEmpty(lines[1]._lineSegments);
+            Assert.All(lines[1]._lineSegments, s => Assert.Equal(Unlock.GetCategoryColor(Unlock.TechCategory.Power), s.color));
+
+            Assert.Equal(TechTreeNode.TechState.Researched, grid.allNodes[0].currentState);
+            Assert.Equal(Unlock.GetCategoryColor(Unlock.TechCategory.Power), grid.allNodes[0].background.color);
+            Assert.Equal(TechTreeNode.TechState.NotResearched, grid.allNodes[1].currentState);
+            Assert.Equal(Color.grey, grid.allNodes[1].background.color);
+            Assert.Equal(TechTreeNode.TechState.NotResearchedWithTechTreeBlockers, grid.allNodes[2].currentState);
+            Assert.Equal(Color.black, grid.allNodes[2].background.color);
+
+            grid.categoryButtons[0].OnPointerClick(null);
+            Assert.Equal(Unlock.TechCategory.Power, grid.shownCategory);
+            grid.categoryButtons[1].OnPointerClick(null);
+            Assert.Equal(Unlock.TechCategory.Power, grid.shownCategory);
+        }
+        finally
+        {
+            GameData.instance.unlocks.AllContainedSOs = unlocks;
+            Object.DestroyImmediate(grid.gameObject);
+            Object.DestroyImmediate(progression.gameObject);
+            Object.DestroyImmediate(prefabs.gameObject);
+        }
+    }
+
+    [Fact]
+    public void TheEnergyMeterFillsWithThePlayersEnergyAndStartsFlashingOnceBelowTheDangerThreshold()
+    {
+        var meter = new GameObject("Meter").AddComponent<PlayerMeter>();
+        meter.ui = new GameObject("Meter UI").AddComponent<MeterUI>();
+        meter.ui.barColor = Color.green;
+        meter.ui.dangerFlashThreshold = 0.2f;
+        int flashes = 0;
+        meter.ui.onStartFlashing = () => flashes++;
+        Engine.Frame(0.1f);
+        meter.currentAmount = 0f;
+
+        Engine.Frame(1f);
+        Assert.Equal(0.05f, meter.ui.fillBar.fillAmount, 3);
+        Assert.Equal(Color.green, meter.ui.fillBar.color);
+        Assert.True(meter.ui.flashingDanger);
+        Engine.Frame(1f);
+        Assert.Equal(0.1f, meter.ui.fillBar.fillAmount, 3);
+        Assert.Equal(1, flashes);
+
+        meter.Refill();
+        Engine.Frame(1f);
+        Assert.Equal(1f, meter.ui.fillBar.fillAmount);
+        Assert.False(meter.ui.flashingDanger);
+        Object.DestroyImmediate(meter.ui.gameObject);
+        Object.DestroyImmediate(meter.gameObject);
+    }
+}
