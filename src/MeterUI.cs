@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 
-public partial class MeterUI : MonoBehaviour
+public class MeterUI : MonoBehaviour
 {
 	[SerializeField]
 	public Image fillBar;

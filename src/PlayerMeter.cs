@@ -35,9 +35,6 @@ public class PlayerMeter : MonoBehaviour
             // 0.02 s frame adds 0.1.
             Refill(Time.deltaTime * depreciationSpeed);
         }
-
-        if (ui != null)
-            ui.SetFill(fillAmount);
     }
 
     public void Refill()

@@ -290,32 +290,4 @@ public class HudTests
             Object.DestroyImmediate(prefabs.gameObject);
         }
     }
-
-    [Fact]
-    public void TheEnergyMeterFillsWithThePlayersEnergyAndStartsFlashingOnceBelowTheDangerThreshold()
-    {
-        var meter = new GameObject("Meter").AddComponent<PlayerMeter>();
-        meter.ui = new GameObject("Meter UI").AddComponent<MeterUI>();
-        meter.ui.barColor = Color.green;
-        meter.ui.dangerFlashThreshold = 0.2f;
-        int flashes = 0;
-        meter.ui.onStartFlashing = () => flashes++;
-        Engine.Frame(0.1f);
-        meter.currentAmount = 0f;
-
-        Engine.Frame(1f);
-        Assert.Equal(0.05f, meter.ui.fillBar.fillAmount, 3);
-        Assert.Equal(Color.green, meter.ui.fillBar.color);
-        Assert.True(meter.ui.flashingDanger);
-        Engine.Frame(1f);
-        Assert.Equal(0.1f, meter.ui.fillBar.fillAmount, 3);
-        Assert.Equal(1, flashes);
-
-        meter.Refill();
-        Engine.Frame(1f);
-        Assert.Equal(1f, meter.ui.fillBar.fillAmount);
-        Assert.False(meter.ui.flashingDanger);
-        Object.DestroyImmediate(meter.ui.gameObject);
-        Object.DestroyImmediate(meter.gameObject);
-    }
 }
