@@ -153,8 +153,8 @@ public class AsteroidDefinition : ScriptableObject
             // logic (nexus hit, player hit, shot, explosion) satisfies OnlyDamage. Always matches
             // every kill type, including Timer.
             return EffectTrigger == EKillEffectTrigger.Always ||
-                   (EffectTrigger == EKillEffectTrigger.OnlyDamage && asteroidKillType != MultiplayerGameLogicAsteroids.EAsteroidKillType.Timer) ||
-                   (EffectTrigger == EKillEffectTrigger.OnlyTimer && asteroidKillType == MultiplayerGameLogicAsteroids.EAsteroidKillType.Timer);
+                   (EffectTrigger == EKillEffectTrigger.OnlyDamage && asteroidKillType != MultiplayerGameLogicAsteroids.EAsteroidKillType.Expired) ||
+                   (EffectTrigger == EKillEffectTrigger.OnlyTimer && asteroidKillType == MultiplayerGameLogicAsteroids.EAsteroidKillType.Expired);
         }
     }
     

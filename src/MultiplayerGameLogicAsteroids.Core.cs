@@ -39,7 +39,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
     _gameStartTick = (int)(double)NetworkTime.localTime;
     _gameEndTick = Settings.MaxGameDuration == 0 ? 0 : (int)((float)NetworkTime.localTime + Settings.MaxGameDuration);
 
-    MultiplayerGame.instance.gameState.customGameState = JsonUtility.ToJson(_runtimeState);
+    MultiplayerGameState.instance.customGameState = JsonUtility.ToJson(_runtimeState);
 
     _asteroidsPerTypeCountInWave = new();
     _waveDefinitionsPlayedThisLoop = new();

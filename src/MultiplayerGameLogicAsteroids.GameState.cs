@@ -94,8 +94,8 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
         _runtimeState.stateEndTick = 0;
       }
 
-      MultiplayerGame.instance.gameState.customGameState = JsonUtility.ToJson(_runtimeState);
-      MultiplayerGame.instance.gameState.SetDirty();
+      MultiplayerGameState.instance.customGameState = JsonUtility.ToJson(_runtimeState);
+      MultiplayerGameState.instance.SetDirty();
     }
 
     /// <summary>
@@ -120,7 +120,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
 
       _currentAsteroidsCount = 0;
 
-      foreach (MultiplayerPlayer multiplayerPlayer in MultiplayerGame.instance.gameState.players)
+      foreach (MultiplayerPlayer multiplayerPlayer in MultiplayerGameState.instance.players)
       {
         if (multiplayerPlayer.PlayerState != MultiplayerGameState.EPlayerState.Died)
         {
@@ -139,7 +139,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
 
     public void StartNextWave()
     {
-      foreach (MultiplayerPlayer multiplayerPlayer in MultiplayerGame.instance.gameState.players)
+      foreach (MultiplayerPlayer multiplayerPlayer in MultiplayerGameState.instance.players)
       {
         if (multiplayerPlayer.normalisedHealth <= 0)
         {
@@ -150,7 +150,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
         NixMultiplayerServer.instance.SetMaxHealth(null, multiplayerPlayer.networkPlayer, 1);
         NixMultiplayerServer.instance.ChangeHealth(null, multiplayerPlayer.networkPlayer, 1);
 
-        MultiplayerGame.instance.gameState.SetDirty();
+        MultiplayerGameState.instance.SetDirty();
       }
 
       _gameStartTick = (int)(double)NetworkTime.localTime;

@@ -116,8 +116,8 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
         Position = asteroidPositionWhenDestroyed,
       });
 
-      MultiplayerGame.instance.gameState.customGameState = JsonUtility.ToJson(_runtimeState);
-      MultiplayerGame.instance.gameState.SetDirty();
+      MultiplayerGameState.instance.customGameState = JsonUtility.ToJson(_runtimeState);
+      MultiplayerGameState.instance.SetDirty();
 
       UnityEngine.Object.Destroy(_asteroids[asteroidIndex].Instance);
 
@@ -198,7 +198,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
         // Draws from nexus ids just above the service base id, up to half the maximum player
         // count. This loops forever until it finds a nexus with a claimed pad whose player has a
         // nexus and which is not empty.
-        uint nexusId = (uint)_random.Next((int)NexusesService.nexusId + 1, (int)(NexusesService.nexusId + MultiplayerGame.instance.gameState.MaximumPlayersCount / 2));
+        uint nexusId = (uint)_random.Next((int)NexusesService.nexusId + 1, (int)(NexusesService.nexusId + MultiplayerGameState.instance.MaximumPlayersCount / 2));
 
         if (!NexusesService.TryGetNexus(nexusId, out uint _))
         {
@@ -212,7 +212,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
           continue;
         }
 
-        if (!MultiplayerGame.instance.gameState.TryFindPlayer(nexusInstance.PlayerHarborPosition.guid, out MultiplayerPlayerDivingPad match))
+        if (!MultiplayerGameState.instance.TryFindPlayer(nexusInstance.PlayerHarborPosition.guid, out MultiplayerPlayerDivingPad match))
         {
           continue;
         }

@@ -83,7 +83,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
     {
       // The interval is divided by the player count minus one, so more players means faster
       // spawning. With exactly one player this divides by zero.
-      return CurrentWave.TimeBetweenAsteroids * SpawnRateMultiplier / (MultiplayerGame.instance.gameState.players.Count - 1);
+      return CurrentWave.TimeBetweenAsteroids * SpawnRateMultiplier / (MultiplayerGameState.instance.players.Count - 1);
     }
 
     public int GetCurrentMaxAliveAsteroids()
@@ -141,7 +141,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
         
         GameObject instance = null;
         
-        if (NetworkServer.active || MultiplayerGame.instance.gameState.ClientAsteroidsSpawned)
+        if (NetworkServer.active || MultiplayerGameState.instance.ClientAsteroidsSpawned)
         {
           instance = UnityEngine.Object.Instantiate(asteroidToSpawn.Prefab, asteroidToSpawn.Prefab.transform.parent, true);
           // Picks the layer from the array capacity rather than from the live count.
@@ -178,7 +178,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
       {
         Debug.Log("MAX ASTEROIDS LIMIT!!!" + Asteroids.Length);
       }
-      MultiplayerGame.instance.gameState.ClientAsteroidsSpawned = NetworkServer.active || _asteroids.Length >= 4;
+      MultiplayerGameState.instance.ClientAsteroidsSpawned = NetworkServer.active || _asteroids.Length >= 4;
     }
     
     public bool TryGetAsteroidDefinition(int uniqueId, out AsteroidDefinition asteroidDefinition)
@@ -217,7 +217,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
         {
           // The player count is worked out lazily, once for each entry, and bounded by the number
           // of players.
-          count ??= Math.Min(_asteroidsPerTypeCountInWave.Count((pair) => _asteroidUniqueIdsToDefinitions[pair.Key].RuntimeData.IsSpawnedInWave), MultiplayerGame.instance.gameState.players.Count);
+          count ??= Math.Min(_asteroidsPerTypeCountInWave.Count((pair) => _asteroidUniqueIdsToDefinitions[pair.Key].RuntimeData.IsSpawnedInWave), MultiplayerGameState.instance.players.Count);
           
           if (asteroids[i].LimitToMinPlayers > count)
           {
@@ -227,7 +227,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
         
         if (asteroids[i].LimitToMaxPlayers > 0)
         {
-          count ??= Math.Min(_asteroidsPerTypeCountInWave.Count((pair) => _asteroidUniqueIdsToDefinitions[pair.Key].RuntimeData.IsSpawnedInWave), MultiplayerGame.instance.gameState.players.Count);
+          count ??= Math.Min(_asteroidsPerTypeCountInWave.Count((pair) => _asteroidUniqueIdsToDefinitions[pair.Key].RuntimeData.IsSpawnedInWave), MultiplayerGameState.instance.players.Count);
           
           if (asteroids[i].LimitToMaxPlayers <= count)
           {

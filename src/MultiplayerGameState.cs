@@ -96,7 +96,7 @@ public partial class MultiplayerGameState
 		public bool IsInvulnerable => InvulnerableTickEnd > (NetworkServer.active ? NetworkServer.localTimestamp : NetworkClient.localTimestamp);
 		public bool IsShieldRegenerating => ShieldRegenerateStartTick > (NetworkServer.active ? NetworkServer.localTimestamp : NetworkClient.localTimestamp);
 		
-		public bool IsLocalPlayer => PlayerNetId == MyNetworkedPlayer.localNetId;
+		public bool IsLocalPlayer => PlayerNetId == NetworkLibrary.LocalPlayer.netId;
 
 		public void SetShield(byte shield)
 		{
@@ -230,7 +230,7 @@ public partial class MultiplayerGameState
 	{
 		// Only the player at index 0 is compared with the local player, so any other slot reads as
 		// not in game.
-		get => _state != EGameState.ActiveForOtherPlayers && IsInGame && GetPlayerState(0).PlayerNetId == MyNetworkedPlayer.localNetId;
+		get => _state != EGameState.ActiveForOtherPlayers && IsInGame && GetPlayerState(0).PlayerNetId == NetworkLibrary.LocalPlayer.netId;
 		set
 		{
 			// Setting true puts the state in ReadyingUp and false puts it in
@@ -241,7 +241,7 @@ public partial class MultiplayerGameState
 
 	public bool WasLocalPlayerInGame
 	{
-		get => _gameRuntimeState.Players.Any(p => p.PlayerNetId == MyNetworkedPlayer.localNetId);
+		get => _gameRuntimeState.Players.Any(p => p.PlayerNetId == NetworkLibrary.LocalPlayer.netId);
 		// Setter does nothing; the value always comes from the player list.
 		set { }
 	}
@@ -474,14 +474,14 @@ public partial class MultiplayerGameState
 		{
 			// Only winners are recorded; a loss leaves _localPlayerWon unchanged from earlier
 			// games.
-			bool isWinner = MyNetworkedPlayer.local.TeamAssignment == _lastGameResult.WinningTeam;
+			bool isWinner = NetworkLibrary.LocalPlayer.TeamAssignment == _lastGameResult.WinningTeam;
 
 			if (isWinner)
 			{
 				instance._localPlayerWon = true;
 				if (ActiveLogic != null)
 				{
-					ActiveLogic.Host_IsPlayerGoingToWin(MyNetworkedPlayer.localNetId);
+					ActiveLogic.Host_IsPlayerGoingToWin(NetworkLibrary.LocalPlayer.netId);
 				}
 			}
 		}
@@ -766,7 +766,7 @@ public partial class MultiplayerGameState
 	}
 
 	public PlayerState GetLocalPlayerState() {
-		var playerIndex = Array.FindIndex(_gameRuntimeState.Players, ps => ps.PlayerNetId == MyNetworkedPlayer.localNetId);
+		var playerIndex = Array.FindIndex(_gameRuntimeState.Players, ps => ps.PlayerNetId == NetworkLibrary.LocalPlayer.netId);
 		return playerIndex >= 0 ? _gameRuntimeState.Players[playerIndex] : new PlayerState { PlayerNetId = 0 };
 	}
 	public int GetNumberOfPlayersInMatch()
@@ -784,7 +784,7 @@ public partial class MultiplayerGameState
 
 		if (RuntimeLogic != null)
 		{
-			if (RuntimeLogic.GetPlayerSession(MyNetworkedPlayer.localNetId, out var session))
+			if (RuntimeLogic.GetPlayerSession(NetworkLibrary.LocalPlayer.netId, out var session))
 			{
 				Type type = session.Type;
 
@@ -857,7 +857,7 @@ public partial class MultiplayerGameState
 
 	public void SpawnLocalPlayerInHomeNexus()
 	{
-		var myNetworkPlayer = MyNetworkedPlayer.local;
+		var myNetworkPlayer = NetworkLibrary.LocalPlayer;
 
 		//Local player is going to spawn in home nexus if not spawned yet
 		if (myNetworkPlayer.insideHomebase && myNetworkPlayer.TeamAssignment != EMultiplayerTeam.Loot ||
@@ -915,10 +915,10 @@ public partial class MultiplayerGameState
 
 	public bool IsEnemyOfLocalPlayer(NetworkBehaviour otherPlayer)
 	{
-		var ownTeam = MyNetworkedPlayer.local.TeamAssignment;
-		return (otherPlayer.netIdentity.netId != MyNetworkedPlayer.localNetId)
+		var ownTeam = NetworkLibrary.LocalPlayer.TeamAssignment;
+		return (otherPlayer.netIdentity.netId != NetworkLibrary.LocalPlayer.netId)
 			   && (ownTeam == EMultiplayerTeam.None || ownTeam != EMultiplayerTeam.Loot) && 
-			   ArePlayersInTheSameTeam(MyNetworkedPlayer.localNetId, otherPlayer.netIdentity.netId) == false;
+			   ArePlayersInTheSameTeam(NetworkLibrary.LocalPlayer.netId, otherPlayer.netIdentity.netId) == false;
 	}
 	
 	public bool ArePlayersInTheSameTeam(NetworkBehaviour playerA, NetworkBehaviour playerB)
@@ -1151,7 +1151,7 @@ public partial class MultiplayerGameState
 
 	public static void TryPlayShotSuccessAudio(ShootInfo shotInfo)
 	{
-		if (MyNetworkedPlayer.localNetId == shotInfo.ShooterPlayer)
+		if (NetworkLibrary.LocalPlayer.netId == shotInfo.ShooterPlayer)
 		{
 			if (shotInfo.HitPlayerHit)
 			{
@@ -1168,7 +1168,7 @@ public partial class MultiplayerGameState
 	public static void TryPlayHitByEnemyAudio(ShootInfo shotInfo)
 	{
 		//Don't fire for self friendly shot...
-		if (MyNetworkedPlayer.localNetId == shotInfo.HitPlayerNetId)
+		if (NetworkLibrary.LocalPlayer.netId == shotInfo.HitPlayerNetId)
 		{
 			// A shielded hit and an unshielded hit use different clips.
 			string hitClipName = shotInfo.HitPlayerShield > 0 ? "(1f4cc7)216531__audiocreator__bhav_boink": "(e31717)478116__fxrecordist__halcyon-medium-metalic-impact"; 
@@ -1204,7 +1204,7 @@ public partial class MultiplayerGameState
 		return _gameRuntimeState.Players.All(p =>
 		{
 			//Is this non-local player still in the game and running?
-			if (p.PlayerNetId != MyNetworkedPlayer.localNetId &&
+			if (p.PlayerNetId != NetworkLibrary.LocalPlayer.netId &&
 			    NetworkClient.spawned.TryGetValue(p.PlayerNetId, out var playerIdentity) &&
 			    playerIdentity.gameObject.TryGetComponent(out NetworkedPlayer networkedPlayer) &&
 			    !networkedPlayer.inGame)

@@ -1,0 +1,10 @@
+using System;
+using UnityEngine;
+
+public class PerlinScreenShake : MonoBehaviour
+{
+    [Serializable]
+    public class ScreenShakeSettings
+    {
+    }
+}
