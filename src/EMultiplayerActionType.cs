@@ -9,5 +9,6 @@ public enum EMultiplayerActionType : int
     StartRunningGame = 3,
     EndGame = 4,
     CancelGame = 5,
-    UpdateGameState = 6
+    UpdateGameState = 6,
+    RequestEndGame = 7
 }

@@ -318,7 +318,7 @@ public class LaserGunTool : LaserToolBase
 
     public bool ShouldShowCursorHit => _shouldShowCursorHit;
 
-    public ref LaserGunInfo.LaserGunSettings Settings { get { return ref info.settings; } }
+    public ref LaserGunInfo.LaserGunSettings Settings { get { return ref info.gunModeSettings; } }
 
     public override void Setup(LaserGun laserTool, LaserGunInfo laserGunInfo)
     {
@@ -373,11 +373,11 @@ public class LaserGunTool : LaserToolBase
             if (_state != EState.Locked) {
                 _lockTimer += Time.deltaTime;
 
-                if (_lockTimer >= Settings._lockDuration) {
+                if (_lockTimer >= Settings.lockDuration) {
                     State = EState.Locked;
                     LockGun();
                 } else {
-                    _lockCountdownLabel.text = $"LOADING: {Mathf.FloorToInt(Settings._lockDuration - _lockTimer)}";
+                    _lockCountdownLabel.text = $"LOADING: {Mathf.FloorToInt(Settings.lockDuration - _lockTimer)}";
                 }
 
             // Gun is locked, maintain the lock.
@@ -432,7 +432,7 @@ public class LaserGunTool : LaserToolBase
 
         } else {
 
-            _lockFill.fillAmount = 1.0f - Mathf.InverseLerp(0, Settings._lockDuration, _lockDuration);
+            _lockFill.fillAmount = 1.0f - Mathf.InverseLerp(0, Settings.lockDuration, _lockDuration);
             _lockDuration -= Time.deltaTime * 2.8f;
             State = EState.Locked;
 
@@ -461,12 +461,12 @@ public class LaserGunTool : LaserToolBase
 
     public void LockGun()
     {
-        LockGun(Settings._lockDuration);
+        LockGun(Settings.lockDuration);
     }
 
     public void LockGun(float duration)
     {
-        _lockDuration = Mathf.Clamp(_lockDuration + duration, 0.0f, Settings._lockDuration);
+        _lockDuration = Mathf.Clamp(_lockDuration + duration, 0.0f, Settings.lockDuration);
     }
 
     public void ResetState()
@@ -537,7 +537,7 @@ public class LaserGunTool : LaserToolBase
 
         // Gun Fired!
         var shootInfo = new ShootInfo() {
-            shooterNetID = EntityRef.ToGlobal(tool.player.entity).netId,
+            shooterNetId = EntityRef.ToGlobal(tool.player.entity).netId,
             origin = position,
             targets = null,
             hitCount = 0,
@@ -554,7 +554,7 @@ public class LaserGunTool : LaserToolBase
         PlayShotAudio(shootInfo, tool.laserGunInfo);
 
         // Unlock the other team's hatch.
-        var operative = Player.FindByNetID(shootInfo.shooterNetID)?.GetComponent<HumanEntity>();
+        var operative = Player.FindByNetID(shootInfo.shooterNetId)?.GetComponent<HumanEntity>();
 
         if (null != operative) {
             var team = EMultiplayerTeam.Red;
@@ -585,7 +585,7 @@ public class LaserGunTool : LaserToolBase
             TimeSpawned = Time.time,
             lineRenderer = _shotVFXInstances[index].lineRenderer,
             hitParticleSystem = _shotVFXInstances[index].hitParticleSystem,
-            shooterNetID = info.shooterNetID,
+            shooterNetID = info.shooterNetId,
             hitPlayer = false,
         };
 
@@ -641,7 +641,7 @@ public class LaserGunTool : LaserToolBase
             return;
         }
 
-        _lockFill.fillAmount = 1.0f - Mathf.InverseLerp(0, Settings._lockDuration, _lockDuration);
+        _lockFill.fillAmount = 1.0f - Mathf.InverseLerp(0, Settings.lockDuration, _lockDuration);
     }
 }
 

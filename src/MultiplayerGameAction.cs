@@ -40,7 +40,7 @@ public class MultiplayerGameAction : NetworkAction
                     return false;
                 }
 
-                if (info.TryGetEndGameResult(out MultiplayerGameState.GameResult clientEndGameRequestResult))
+                if (info.TryGetEndGameResult(out MultiplayerGameState.EGameResult clientEndGameRequestResult))
                 {
                     if (ServerManager.GameState.CalculateTieBreakerScore(sender.identity.netId) < ServerManager.GameState.CalculateTieBreakerScore(ServerManager.GameState.TieBreakWinner))
                     {
@@ -63,7 +63,7 @@ public class MultiplayerGameAction : NetworkAction
                     NetworkConnection conn = ServerManager.CurrConn.ElementAt(i).Value;
                     // Mended: the relay sent info.ToString(), which carries neither the Ended state nor the tick, as an end request that
                     // clients do not apply; the info itself now goes through the dispatcher as a runtime-state update.
-                    info.multiplayerActionType = EMultiplayerActionType.UpdateRuntimeState;
+                    info.multiplayerActionType = EMultiplayerActionType.UpdateGameState;
                     info.SerializeForClient(ServerManager.CurrentTick);
                     NetworkLibrary.Host_SendInfoTo(conn, info);
                 }

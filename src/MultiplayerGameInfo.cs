@@ -15,7 +15,7 @@ public class MultiplayerGameInfo : NetworkActionInfo
     {
         switch (multiplayerActionType)
         {
-            case EMultiplayerActionType.Start:
+            case EMultiplayerActionType.StartNewGame:
                 GameManager.Multiplayer.InputActionsQueuedFromTick = ServerManager.CurrentTick + GameManager.Multiplayer.MinimumTickActionsMayBeRunAt;
                 if (!string.IsNullOrEmpty(data))
                 {
@@ -28,7 +28,7 @@ public class MultiplayerGameInfo : NetworkActionInfo
                     GameManager.UI.UpdateUIScreenState(Multiplayer.UI.UIScreenState.Hide);
                 }
                 break;
-            case EMultiplayerActionType.UpdateRuntimeState:
+            case EMultiplayerActionType.UpdateGameState:
                 ClientCache.UpdateRuntimeState(updatedRuntimeState);
                 break;
             default:
@@ -73,9 +73,9 @@ public class MultiplayerGameInfo : NetworkActionInfo
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    public bool TryGetEndGameResult(out MultiplayerGameState.GameResult gameResult)
+    public bool TryGetEndGameResult(out MultiplayerGameState.EGameResult gameResult)
     {
-        gameResult = MultiplayerGameState.GameResult.None;
+        gameResult = MultiplayerGameState.EGameResult.None;
 
         string[] info_d = data.Split(Networker.SPLIT_V);
         if (info_d.Length != 1)
@@ -88,7 +88,7 @@ public class MultiplayerGameInfo : NetworkActionInfo
             return false;
         }
 
-        if (gameResult == MultiplayerGameState.GameResult.None)
+        if (gameResult == MultiplayerGameState.EGameResult.None)
         {
             return false;
         }

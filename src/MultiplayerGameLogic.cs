@@ -10,13 +10,13 @@ public abstract class MultiplayerGameLogic
     if (!CanEnd_Implementation(gameState, out var winningTeamTemp))
     {
       // In case another game logic controls determining the end time, interrupt results
-      gameState.gameResult = MultiplayerGameState.EGameResult.None;
+      gameState._lastGameResult.Result = MultiplayerGameState.EGameResult.None;
       return false;
     }
 
     // Any ending reached with exactly one player counts as a defeat; with any other count it is a
     // victory.
-    gameResult = gameState.PlayersCount == 1 ? MultiplayerGameState.EGameResult.Defeat : MultiplayerGameState.EGameResult.Victory;
+    gameResult = gameState.GetNumberOfPlayersInMatch() == 1 ? MultiplayerGameState.EGameResult.Defeat : MultiplayerGameState.EGameResult.Victory;
     winningTeam = winningTeamTemp;
 
     return true;

@@ -16,7 +16,9 @@ public partial class MultiplayerGameState
 		TimeOut,
 		PlayerDisconnected,
 		GameOver,
-		PlayerCancelledMatch
+		PlayerCancelledMatch,
+		Victory,
+		Defeat
 	}
 
 	[Serializable]
@@ -390,7 +392,7 @@ public partial class MultiplayerGameState
 		ActiveLogic.OnGameStarted();
 
 		//Inform other players in this game that the host has started, and to set up game log etc.
-		SendNetworkAction(EMultiplayerActionType.StartGame);
+		SendNetworkAction(EMultiplayerActionType.StartRunningGame);
 	}
 
 	public void Client_StartRunningGame(MultiplayerGameInfo info)
@@ -404,7 +406,7 @@ public partial class MultiplayerGameState
 
 		ActiveLogic.OnGameStarted();
 
-		AudioManager.main.PlayClipWorldPitched(MultiplayerDataHolder.Instance.DataHolder.reusableData.GameStartSounds[0], Vector3.zero, UnityEngine.Random.Range(0.85f,1.15f), 1f, 0f);
+		AudioManager.instance.PlayClipWorldPitched(MultiplayerDataHolder.Instance.DataHolder.reusableData.GameStartSounds[0], Vector3.zero, UnityEngine.Random.Range(0.85f,1.15f), 1f, 0f);
 	}
 
 	/// <summary>
@@ -576,7 +578,7 @@ public partial class MultiplayerGameState
 				// Server spawned table: this method must run on the host.
 				NetworkIdentity identity = NetworkServer.spawned[existingPlayerData.Value.PlayerNetId];
 				NetworkedPlayer networkedPlayer = identity.GetComponent<NetworkedPlayer>();
-				MyNetworkedPlayer myNetworkedPlayer = (MyNetworkedPlayer)networkedPlayer;
+				NetworkedPlayer myNetworkedPlayer = (NetworkedPlayer)networkedPlayer;
 
 				stateArray[i].PlayerNetId = existingPlayerData.Value.PlayerNetId;
 				stateArray[i].NexusInstanceId = networkedPlayer.GetOwnerNexus().myID;
@@ -843,7 +845,7 @@ public partial class MultiplayerGameState
 		
 		readyPlayers = currentPlayersInGame.Count(kvp =>
 		{
-			if (!kvp.Value.TryGetComponent(out MyNetworkedPlayer player) || player.currentGameId != currentGameData.UniqueId)
+			if (!kvp.Value.TryGetComponent(out NetworkedPlayer player) || player.currentGameId != currentGameData.UniqueId)
 				return false;
 
 			//Find the state of this player corresponding that was downloaded on this host's machine...
@@ -852,7 +854,7 @@ public partial class MultiplayerGameState
 		
 		// Total is at least 1, so later ready/total ratios never divide by zero.
 		totalPlayers = Mathf.Max(currentPlayersInGame.Count(
-			kvp => kvp.Value.TryGetComponent(out MyNetworkedPlayer player) && player.currentGameId == currentGameData.UniqueId),1);
+			kvp => kvp.Value.TryGetComponent(out NetworkedPlayer player) && player.currentGameId == currentGameData.UniqueId),1);
 	}
 
 	public void SpawnLocalPlayerInHomeNexus()
@@ -873,7 +875,7 @@ public partial class MultiplayerGameState
 			playerId = MyNetworkedPlayer.pid       
 		};
 
-		MyNetworkedPlayer localPlayer = myNetworkPlayer;
+		NetworkedPlayer localPlayer = myNetworkPlayer;
 		// Starting jet energy is random, from 1800 up to but not including 3600.
 		localPlayer.jetBootEnergy = UnityEngine.Random.Range(1800, 3600);
                 
@@ -939,7 +941,7 @@ public partial class MultiplayerGameState
 	public bool IsRaycastOnValidTarget(RaycastHit raycastHit, NetworkedPlayer networkedPlayerHit)
 	{
 		return raycastHit.transform
-			      .TryGetComponent(out MyNetworkedPlayer myNetworkedPlayerOtherPlayer) &&
+			      .TryGetComponent(out NetworkedPlayer myNetworkedPlayerOtherPlayer) &&
 		       //Verify their NexusId is not the same as ours, otherwise we're shooting at self/own base...
 		       //In addition, make sure the Nexus instance id is not zero...
 		       networkedPlayerHit.inGame &&
@@ -976,7 +978,7 @@ public partial class MultiplayerGameState
 			if (!nnp.Value.TryGetComponent(out NetworkedPlayer networkedPlayer) || networkedPlayer.currentNexusId == 0)
 				continue;
 
-			var team = ((MyNetworkedPlayer)networkedPlayer).TeamAssignment;
+			var team = ((NetworkedPlayer)networkedPlayer).TeamAssignment;
 
 			// The first player found per team decides that team's nexus.
 			if (teamNexuses.TryGetValue(team, out _)) continue;
@@ -1144,7 +1146,7 @@ public partial class MultiplayerGameState
 					player.SetShield(player.Shield);
 					players[i] = player;
 				}
-				((MyNetworkedPlayer)networkedPlayer).TeamAssignment = player.Team;
+				((NetworkedPlayer)networkedPlayer).TeamAssignment = player.Team;
 			}
 		}
 	}
@@ -1155,7 +1157,7 @@ public partial class MultiplayerGameState
 		{
 			if (shotInfo.HitPlayerHit)
 			{
-				AudioManager.main.PlayClip2D(
+				AudioManager.instance.PlayClip2D(
 					Resources.Load<AudioClip>(
 						"Audio/Sounds/Weapons/LaserGun/48595__soundcontributor__hitmarker"
 					),
@@ -1172,7 +1174,7 @@ public partial class MultiplayerGameState
 		{
 			// A shielded hit and an unshielded hit use different clips.
 			string hitClipName = shotInfo.HitPlayerShield > 0 ? "(1f4cc7)216531__audiocreator__bhav_boink": "(e31717)478116__fxrecordist__halcyon-medium-metalic-impact"; 
-			AudioManager.main.PlayClip2D(
+			AudioManager.instance.PlayClip2D(
 				Resources.Load<AudioClip>(
 					$"Audio/Sounds/Weapons/LaserGun/{hitClipName}"
 				),

@@ -4,6 +4,11 @@ public partial class NetworkedPlayer
     public uint selectedShieldTarget;
     public int shieldCount;
 
+    public EMultiplayerTeam TeamAssignment;
+    public bool inGame;
+    public int currentGameId;
+    public uint currentNexusId;
+
     public int MotherBrainsAdded;
     public int ConveyorsAdded;
     public int MachinesAdded;
