@@ -32,7 +32,7 @@ public class ScanInfo : NetworkActionInfo
         Asteroid asteroid = World.GetLocalAsteroid(lookup.asteroidIndex);
         rewards = new List<FragmentReward>();
 
-        bool isGameRunning = Mirror.NetworkClient.active && GameManager.Multiplayer.GameState != null && GameManager.Multiplayer.IsGameRunning;
+        bool isGameRunning = Mirror.NetworkClient.active && MultiplayerGameState.instance != null && MultiplayerGameState.instance.IsGameRunning;
 
         foreach (var frag in lookup.fragments)
         {
