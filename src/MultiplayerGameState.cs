@@ -16,7 +16,9 @@ public partial class MultiplayerGameState
 		TimeOut,
 		PlayerDisconnected,
 		GameOver,
-		PlayerCancelledMatch
+		PlayerCancelledMatch,
+		Victory,
+		Defeat
 	}
 
 	[Serializable]
@@ -96,7 +98,7 @@ public partial class MultiplayerGameState
 		public bool IsInvulnerable => InvulnerableTickEnd > (NetworkServer.active ? NetworkServer.localTimestamp : NetworkClient.localTimestamp);
 		public bool IsShieldRegenerating => ShieldRegenerateStartTick > (NetworkServer.active ? NetworkServer.localTimestamp : NetworkClient.localTimestamp);
 		
-		public bool IsLocalPlayer => PlayerNetId == MyNetworkedPlayer.localNetId;
+		public bool IsLocalPlayer => PlayerNetId == NetworkLibrary.LocalPlayer.netId;
 
 		public void SetShield(byte shield)
 		{
@@ -230,7 +232,7 @@ public partial class MultiplayerGameState
 	{
 		// Only the player at index 0 is compared with the local player, so any other slot reads as
 		// not in game.
-		get => _state != EGameState.ActiveForOtherPlayers && IsInGame && GetPlayerState(0).PlayerNetId == MyNetworkedPlayer.localNetId;
+		get => _state != EGameState.ActiveForOtherPlayers && IsInGame && GetPlayerState(0).PlayerNetId == NetworkLibrary.LocalPlayer.netId;
 		set
 		{
 			// Setting true puts the state in ReadyingUp and false puts it in
@@ -241,7 +243,7 @@ public partial class MultiplayerGameState
 
 	public bool WasLocalPlayerInGame
 	{
-		get => _gameRuntimeState.Players.Any(p => p.PlayerNetId == MyNetworkedPlayer.localNetId);
+		get => _gameRuntimeState.Players.Any(p => p.PlayerNetId == NetworkLibrary.LocalPlayer.netId);
 		// Setter does nothing; the value always comes from the player list.
 		set { }
 	}
@@ -390,7 +392,7 @@ public partial class MultiplayerGameState
 		ActiveLogic.OnGameStarted();
 
 		//Inform other players in this game that the host has started, and to set up game log etc.
-		SendNetworkAction(EMultiplayerActionType.StartGame);
+		SendNetworkAction(EMultiplayerActionType.StartRunningGame);
 	}
 
 	public void Client_StartRunningGame(MultiplayerGameInfo info)
@@ -404,7 +406,7 @@ public partial class MultiplayerGameState
 
 		ActiveLogic.OnGameStarted();
 
-		AudioManager.main.PlayClipWorldPitched(MultiplayerDataHolder.Instance.DataHolder.reusableData.GameStartSounds[0], Vector3.zero, UnityEngine.Random.Range(0.85f,1.15f), 1f, 0f);
+		AudioManager.instance.PlayClipWorldPitched(MultiplayerDataHolder.Instance.DataHolder.reusableData.GameStartSounds[0], Vector3.zero, UnityEngine.Random.Range(0.85f,1.15f), 1f, 0f);
 	}
 
 	/// <summary>
@@ -474,14 +476,14 @@ public partial class MultiplayerGameState
 		{
 			// Only winners are recorded; a loss leaves _localPlayerWon unchanged from earlier
 			// games.
-			bool isWinner = MyNetworkedPlayer.local.TeamAssignment == _lastGameResult.WinningTeam;
+			bool isWinner = NetworkLibrary.LocalPlayer.TeamAssignment == _lastGameResult.WinningTeam;
 
 			if (isWinner)
 			{
 				instance._localPlayerWon = true;
 				if (ActiveLogic != null)
 				{
-					ActiveLogic.Host_IsPlayerGoingToWin(MyNetworkedPlayer.localNetId);
+					ActiveLogic.Host_IsPlayerGoingToWin(NetworkLibrary.LocalPlayer.netId);
 				}
 			}
 		}
@@ -576,7 +578,7 @@ public partial class MultiplayerGameState
 				// Server spawned table: this method must run on the host.
 				NetworkIdentity identity = NetworkServer.spawned[existingPlayerData.Value.PlayerNetId];
 				NetworkedPlayer networkedPlayer = identity.GetComponent<NetworkedPlayer>();
-				MyNetworkedPlayer myNetworkedPlayer = (MyNetworkedPlayer)networkedPlayer;
+				NetworkedPlayer myNetworkedPlayer = (NetworkedPlayer)networkedPlayer;
 
 				stateArray[i].PlayerNetId = existingPlayerData.Value.PlayerNetId;
 				stateArray[i].NexusInstanceId = networkedPlayer.GetOwnerNexus().myID;
@@ -766,7 +768,7 @@ public partial class MultiplayerGameState
 	}
 
 	public PlayerState GetLocalPlayerState() {
-		var playerIndex = Array.FindIndex(_gameRuntimeState.Players, ps => ps.PlayerNetId == MyNetworkedPlayer.localNetId);
+		var playerIndex = Array.FindIndex(_gameRuntimeState.Players, ps => ps.PlayerNetId == NetworkLibrary.LocalPlayer.netId);
 		return playerIndex >= 0 ? _gameRuntimeState.Players[playerIndex] : new PlayerState { PlayerNetId = 0 };
 	}
 	public int GetNumberOfPlayersInMatch()
@@ -784,7 +786,7 @@ public partial class MultiplayerGameState
 
 		if (RuntimeLogic != null)
 		{
-			if (RuntimeLogic.GetPlayerSession(MyNetworkedPlayer.localNetId, out var session))
+			if (RuntimeLogic.GetPlayerSession(NetworkLibrary.LocalPlayer.netId, out var session))
 			{
 				Type type = session.Type;
 
@@ -843,7 +845,7 @@ public partial class MultiplayerGameState
 		
 		readyPlayers = currentPlayersInGame.Count(kvp =>
 		{
-			if (!kvp.Value.TryGetComponent(out MyNetworkedPlayer player) || player.currentGameId != currentGameData.UniqueId)
+			if (!kvp.Value.TryGetComponent(out NetworkedPlayer player) || player.currentGameId != currentGameData.UniqueId)
 				return false;
 
 			//Find the state of this player corresponding that was downloaded on this host's machine...
@@ -852,12 +854,12 @@ public partial class MultiplayerGameState
 		
 		// Total is at least 1, so later ready/total ratios never divide by zero.
 		totalPlayers = Mathf.Max(currentPlayersInGame.Count(
-			kvp => kvp.Value.TryGetComponent(out MyNetworkedPlayer player) && player.currentGameId == currentGameData.UniqueId),1);
+			kvp => kvp.Value.TryGetComponent(out NetworkedPlayer player) && player.currentGameId == currentGameData.UniqueId),1);
 	}
 
 	public void SpawnLocalPlayerInHomeNexus()
 	{
-		var myNetworkPlayer = MyNetworkedPlayer.local;
+		var myNetworkPlayer = NetworkLibrary.LocalPlayer;
 
 		//Local player is going to spawn in home nexus if not spawned yet
 		if (myNetworkPlayer.insideHomebase && myNetworkPlayer.TeamAssignment != EMultiplayerTeam.Loot ||
@@ -873,7 +875,7 @@ public partial class MultiplayerGameState
 			playerId = MyNetworkedPlayer.pid       
 		};
 
-		MyNetworkedPlayer localPlayer = myNetworkPlayer;
+		NetworkedPlayer localPlayer = myNetworkPlayer;
 		// Starting jet energy is random, from 1800 up to but not including 3600.
 		localPlayer.jetBootEnergy = UnityEngine.Random.Range(1800, 3600);
                 
@@ -915,10 +917,10 @@ public partial class MultiplayerGameState
 
 	public bool IsEnemyOfLocalPlayer(NetworkBehaviour otherPlayer)
 	{
-		var ownTeam = MyNetworkedPlayer.local.TeamAssignment;
-		return (otherPlayer.netIdentity.netId != MyNetworkedPlayer.localNetId)
+		var ownTeam = NetworkLibrary.LocalPlayer.TeamAssignment;
+		return (otherPlayer.netIdentity.netId != NetworkLibrary.LocalPlayer.netId)
 			   && (ownTeam == EMultiplayerTeam.None || ownTeam != EMultiplayerTeam.Loot) && 
-			   ArePlayersInTheSameTeam(MyNetworkedPlayer.localNetId, otherPlayer.netIdentity.netId) == false;
+			   ArePlayersInTheSameTeam(NetworkLibrary.LocalPlayer.netId, otherPlayer.netIdentity.netId) == false;
 	}
 	
 	public bool ArePlayersInTheSameTeam(NetworkBehaviour playerA, NetworkBehaviour playerB)
@@ -939,7 +941,7 @@ public partial class MultiplayerGameState
 	public bool IsRaycastOnValidTarget(RaycastHit raycastHit, NetworkedPlayer networkedPlayerHit)
 	{
 		return raycastHit.transform
-			      .TryGetComponent(out MyNetworkedPlayer myNetworkedPlayerOtherPlayer) &&
+			      .TryGetComponent(out NetworkedPlayer myNetworkedPlayerOtherPlayer) &&
 		       //Verify their NexusId is not the same as ours, otherwise we're shooting at self/own base...
 		       //In addition, make sure the Nexus instance id is not zero...
 		       networkedPlayerHit.inGame &&
@@ -976,7 +978,7 @@ public partial class MultiplayerGameState
 			if (!nnp.Value.TryGetComponent(out NetworkedPlayer networkedPlayer) || networkedPlayer.currentNexusId == 0)
 				continue;
 
-			var team = ((MyNetworkedPlayer)networkedPlayer).TeamAssignment;
+			var team = ((NetworkedPlayer)networkedPlayer).TeamAssignment;
 
 			// The first player found per team decides that team's nexus.
 			if (teamNexuses.TryGetValue(team, out _)) continue;
@@ -1144,18 +1146,18 @@ public partial class MultiplayerGameState
 					player.SetShield(player.Shield);
 					players[i] = player;
 				}
-				((MyNetworkedPlayer)networkedPlayer).TeamAssignment = player.Team;
+				((NetworkedPlayer)networkedPlayer).TeamAssignment = player.Team;
 			}
 		}
 	}
 
 	public static void TryPlayShotSuccessAudio(ShootInfo shotInfo)
 	{
-		if (MyNetworkedPlayer.localNetId == shotInfo.ShooterPlayer)
+		if (NetworkLibrary.LocalPlayer.netId == shotInfo.ShooterPlayer)
 		{
 			if (shotInfo.HitPlayerHit)
 			{
-				AudioManager.main.PlayClip2D(
+				AudioManager.instance.PlayClip2D(
 					Resources.Load<AudioClip>(
 						"Audio/Sounds/Weapons/LaserGun/48595__soundcontributor__hitmarker"
 					),
@@ -1168,11 +1170,11 @@ public partial class MultiplayerGameState
 	public static void TryPlayHitByEnemyAudio(ShootInfo shotInfo)
 	{
 		//Don't fire for self friendly shot...
-		if (MyNetworkedPlayer.localNetId == shotInfo.HitPlayerNetId)
+		if (NetworkLibrary.LocalPlayer.netId == shotInfo.HitPlayerNetId)
 		{
 			// A shielded hit and an unshielded hit use different clips.
 			string hitClipName = shotInfo.HitPlayerShield > 0 ? "(1f4cc7)216531__audiocreator__bhav_boink": "(e31717)478116__fxrecordist__halcyon-medium-metalic-impact"; 
-			AudioManager.main.PlayClip2D(
+			AudioManager.instance.PlayClip2D(
 				Resources.Load<AudioClip>(
 					$"Audio/Sounds/Weapons/LaserGun/{hitClipName}"
 				),
@@ -1204,7 +1206,7 @@ public partial class MultiplayerGameState
 		return _gameRuntimeState.Players.All(p =>
 		{
 			//Is this non-local player still in the game and running?
-			if (p.PlayerNetId != MyNetworkedPlayer.localNetId &&
+			if (p.PlayerNetId != NetworkLibrary.LocalPlayer.netId &&
 			    NetworkClient.spawned.TryGetValue(p.PlayerNetId, out var playerIdentity) &&
 			    playerIdentity.gameObject.TryGetComponent(out NetworkedPlayer networkedPlayer) &&
 			    !networkedPlayer.inGame)
