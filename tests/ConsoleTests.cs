@@ -1,0 +1,270 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using CommandTerminal;
+using UnityEngine;
+using Xunit;
+
+public class ConsoleTests
+{
+    sealed class GameScene : IDisposable
+    {
+        readonly List<GameObject> objects = new List<GameObject>();
+        readonly bool wasSinglePlayer = FlowManager.isSinglePlayerGame;
+
+        public GameScene()
+        {
+            FlowManager.isSinglePlayerGame = true;
+            Add("Console").AddComponent<SOAPI>();
+            Add("Progression").AddComponent<ProgressionManager>();
+            World world = Add("World").AddComponent<World>();
+            world.bounds = new Bounds(Vector3.zero, new Vector3(2000f, 2000f, 2000f));
+
+            GameObject playerObject = Add("Player");
+            Body = playerObject.AddComponent<PlayerFirstPersonController>();
+            NetworkedPlayer networked = playerObject.AddComponent<NetworkedPlayer>();
+            networked.serverInventory = new ServerInventory(networked);
+            Player player = playerObject.AddComponent<Player>();
+            player.networkedPlayer = networked;
+            player.fpcontroller = Body;
+            Inventory = networked.serverInventory;
+
+            Home = Spawn("Home", new Vector3(5f, 10f, 5f));
+            Lima = Spawn("Lima", new Vector3(100f, 20f, -40f));
+            GameObject pad = new GameObject("Pad");
+            pad.transform.SetParent(Lima.transform, false);
+            pad.AddComponent<BoxCollider>().size = new Vector3(4f, 1f, 4f);
+        }
+
+        public PlayerFirstPersonController Body { get; }
+
+        public ServerInventory Inventory { get; }
+
+        public PlayerSpawnLocationData Home { get; }
+
+        public PlayerSpawnLocationData Lima { get; }
+
+        public GameObject Add(string name)
+        {
+            var go = new GameObject(name);
+            objects.Add(go);
+            return go;
+        }
+
+        PlayerSpawnLocationData Spawn(string name, Vector3 position)
+        {
+            PlayerSpawnLocationData spawn = Add(name).AddComponent<PlayerSpawnLocationData>();
+            spawn.transform.position = position;
+            return spawn;
+        }
+
+        public void Dispose()
+        {
+            objects.ForEach(UnityEngine.Object.DestroyImmediate);
+            Player._instance = null;
+            World.ins = null;
+            FlowManager.isSinglePlayerGame = wasSinglePlayer;
+            Terminal.IsClosed = true;
+        }
+    }
+
+    static List<string> Run(string line)
+    {
+        Terminal.Buffer.Clear();
+        Terminal.Shell.RunCommand(line);
+        return Terminal.Buffer.Logs.Select(l => (l.type == LogType.Error ? "Error: " : "") + l.message).ToList();
+    }
+
+    [Fact]
+    public void HelpSearchListsAndChangesetRunFromOneTypedLine()
+    {
+        using var scene = new GameScene();
+
+        List<string> log = Run("help; help add; search iron ore; list_resources; cs");
+
+        Assert.Equal(PlayerConsoleCheats.HELP_TEXT, log[0]);
+        Assert.Contains("<b>add|addres|add_resource</b> - \"Add resources by ID, Name, or Bundle Name ('bb' etc.). Pass 'true' to also add to toolbar.\"", log);
+        Assert.Contains("<b>teleport|tp</b> - \"Respawn or Teleport to a specific point\"", log);
+        Assert.Contains("<b>Name</b>           : add|addres|add_resource", log);
+        Assert.Contains("<b>Min # Arguments</b>: 1", log);
+        Assert.Contains("<b>Max # Arguments</b>: 3", log);
+        Assert.Contains("<b>Search results for:\niron ore</b>\n", log);
+        Assert.Contains("\n<b>Resources (1):</b>\n[color=#FBBE15]Resource 'Iron_Ore' (ID: 1)[/color]\nProbably displayed the first few results, console has a max limit of displayable characters.", log);
+
+        int listStart = log.IndexOf(log.First(l => l.StartsWith("<b>List of 5 objects</b>\n")));
+        Assert.Equal("<b>List of 5 objects</b>\n1. [ - Iron_Ore (ID: 1)]               2. [ - Copper_Ore (ID: 2)]               ", log[listStart]);
+        Assert.Equal("3. [ - Iron_Ingot (ID: 3)]               4. [ - Plantmatter (ID: 4)]               ", log[listStart + 1]);
+        Assert.Equal("5. [Core - Research_Core (ID: 5)]               ", log[listStart + 2]);
+        Assert.Equal($"Changeset #: {Application.version}", log[listStart + 3]);
+    }
+
+    [Fact]
+    public void SearchNeedsEveryTermInOneFieldAndHelpOfAnUnknownNameSearches()
+    {
+        using var scene = new GameScene();
+        NarrativeEntryData welcome = GameData.instance.narrativeEntries.AllContainedSOs.First(n => n.name == "01_Intro_Welcome");
+        scene.Add("Radio").AddComponent<NarrativeObject>()._narrativeEntryData = welcome;
+        scene.Add("Radio").AddComponent<NarrativeObject>()._narrativeEntryData = welcome;
+
+        Assert.Contains("\n<b>Resources (1):</b>\n[color=#FBBE15]Resource 'Copper_Ore' (ID: 2)[/color]\nProbably displayed the first few results, console has a max limit of displayable characters.", Run("help copper"));
+        Assert.Contains("\n<b>Narrative Entrys (1):</b>\n[color=#81C4DE]Narrative Entry '01_Intro_Welcome' (ID: 501)[/color]\nProbably displayed the first few results, console has a max limit of displayable characters.", Run("find used 2"));
+        Assert.Contains("<i>No results found</i>", Run("find iron drill"));
+
+        Terminal.IsClosed = false;
+        List<string> open = Run("find copper");
+        Assert.Equal("> find copper", open[0]);
+        Assert.StartsWith("\n<b>Resources (1):</b>\n[color=#FBBE15]Resource 'Copper_Ore'", open[2]);
+    }
+
+    [Fact]
+    public void AddClearFillAndCoresChangeThePlayersInventory()
+    {
+        using var scene = new GameScene();
+
+        Assert.Equal(new List<string> { "Added 250 of Iron_Ore (Total: 250) to Inventory. Was capped at max stack 250" }, Run("add 1"));
+        Run("add 3 1; add \"copper ore\" 40");
+        Assert.Equal(1, scene.Inventory.GetResourceAmount(3));
+        Assert.Equal(40, scene.Inventory.GetResourceAmount(2));
+
+        Run("clear_inventory");
+        Assert.Empty(scene.Inventory.inventory);
+
+        Assert.Equal(new List<string> { "Added 650 items to Inventory" }, Run("fill_inventory"));
+        Assert.True(scene.Inventory._disableResourceBulk);
+        Assert.Equal(new[] { 250, 250, 100, 50 }, scene.Inventory.inventory.Select(s => s.quantity));
+
+        Assert.Equal(new List<string> { "Added total of 1000 of pure data cores" }, Run("givecores"));
+        Assert.Equal(1, scene.Inventory.GetResourceAmount(5));
+        Assert.Equal(new List<string> { "All data core types cleared from inventory" }, Run("takecores"));
+        Assert.Equal(0, scene.Inventory.GetResourceAmount(5));
+        Assert.Equal(4, scene.Inventory.inventory.Count);
+    }
+
+    [Fact]
+    public void AddReportsUnknownNamesFullStacksAndTooManyArguments()
+    {
+        using var scene = new GameScene();
+
+        Assert.Equal(new List<string> { "Error: Unable to find resource(s) for search value unobtainium" }, Run("add unobtainium"));
+        Assert.Equal(new List<string> { "Error: add takes between 1 and 3 arguments, 4 given" }, Run("add 1 2 3 4"));
+        Run("add iron_ore");
+        Assert.Equal(new List<string> { "Error: Failed to add Iron_Ore to Inventory. There is no available slot for Iron_Ore type" }, Run("add iron_ore 5"));
+        Assert.Empty(Run("add research_core"));
+
+        Run("clear_inventory");
+        Assert.Equal(new List<string> { "All data core types cleared from inventory" }, Run("takecores"));
+        Assert.Equal(new List<string> { "Added total of 0 of pure data cores" }, Run("givecores 0"));
+        Assert.Empty(scene.Inventory.inventory);
+    }
+
+    [Fact]
+    public void TeleportToCoordinatesANamedSpawnAndListTargets()
+    {
+        using var scene = new GameScene();
+
+        Assert.Equal(new List<string> { "<b>Teleported rocketeer(s) to \"[color=yellow]Lima[/color]\"</b>" }, Run("tp 100,0,-40"));
+        Assert.Equal(new Vector3(100f, 22f, -40f), scene.Body.transform.position);
+
+        Assert.Equal(new List<string> { "<b>Teleported rocketeer(s) to \"[color=yellow]point[/color]\"</b>" }, Run("tp 7,3,9"));
+        Assert.Equal(new Vector3(7f, 7f, 9f), scene.Body.transform.position);
+
+        Run("tp home");
+        Assert.Equal(new Vector3(7f, 9f, 9f), scene.Body.transform.position);
+
+        Run("tp LIMA");
+        Assert.Equal(new Vector3(100f, 22f, -40f), scene.Body.transform.position);
+
+        scene.Body.transform.position = Vector3.zero;
+        Run("tp");
+        Assert.Equal(new Vector3(100f, 22f, -40f), scene.Body.transform.position);
+
+        List<string> targets = Run("tplist");
+        Assert.Equal(new[] { "Home", "Lima", "mining start" }, targets.Take(3));
+        Assert.Equal(new[] { "XRAY", "Production_Terminal" }, targets.Skip(targets.Count - 2));
+    }
+
+    [Fact]
+    public void TeleportToAnUnknownNameStaysPut()
+    {
+        using var scene = new GameScene();
+        scene.Body.transform.position = new Vector3(1f, 2f, 3f);
+
+        Assert.Equal(new List<string> { "<color=#ffd420>Unable to find a Teleport point that matches \"nowhere\" </color>" }, Run("tp nowhere"));
+        Assert.Equal(new Vector3(1f, 2f, 3f), scene.Body.transform.position);
+        Assert.Equal(new Vector3(5f, 10f, 5f), scene.Home.transform.position);
+    }
+
+    [Fact]
+    public void TeleportInAMultiplayerGameFindsPlayersByNameOrIndexBeforeSpawnLocations()
+    {
+        using var scene = new GameScene();
+        FlowManager.isSinglePlayerGame = false;
+        var players = GameplayMainManager.Instance.players;
+        PlayerCore host = scene.Add("Host").AddComponent<PlayerCore>();
+        host.controllerElementIdentifier = "Ada";
+        host.transform.position = new Vector3(-30f, 0f, 30f);
+        PlayerCore guest = scene.Add("Lima").AddComponent<PlayerCore>();
+        guest.controllerElementIdentifier = "Lima";
+        guest.Id = 1;
+        guest.transform.position = new Vector3(60f, 0f, 60f);
+        players.Add(new NetworkGamePlayer { PlayerCore = host });
+        players.Add(new NetworkGamePlayer { PlayerCore = guest });
+        try
+        {
+            Run("tp home");
+            Assert.Equal(new Vector3(5f, 12f, 5f), scene.Body.transform.position);
+
+            Assert.Equal(new List<string> { "<b>Teleported rocketeer(s) to \"[color=yellow]Lima[/color]\"</b>" }, Run("tp lima"));
+            Assert.Equal(new Vector3(60f, 1f, 60f), scene.Body.transform.position);
+
+            Run("tp 0");
+            Assert.Equal(new Vector3(-30f, 1f, 30f), scene.Body.transform.position);
+        }
+        finally
+        {
+            players.Clear();
+        }
+    }
+
+    [Fact]
+    public void SetLanguageMatchesWholeNamesOnly()
+    {
+        using var scene = new GameScene();
+        try
+        {
+            Assert.Equal(new List<string> { "Language has been set to [color=#FBBE15]French[/color]" }, Run("setlang fr"));
+            Assert.Equal(new List<string> { "Language has been set to [color=#FBBE15]English[/color]" }, Run("setlang en"));
+            Assert.Equal("en", LocalizationManager.Instance.LanguageSetting);
+            Run("setlang \"traditional chinese\"");
+            Assert.Equal("zh-TW", LocalizationManager.Instance.LanguageSetting);
+            Run("setlang e");
+            Assert.Equal("zh-TW", LocalizationManager.Instance.LanguageSetting);
+        }
+        finally
+        {
+            LocalizationManager.Instance.LanguageSetting = "en";
+        }
+    }
+
+    [Fact]
+    public void ToolbarsClearHasItsOwnHelp()
+    {
+        string takeCores = Run("help takecores").First(l => l.StartsWith("<b>Description</b>"));
+        string clearToolbars = Run("help tc").First(l => l.StartsWith("<b>Description</b>"));
+        Assert.NotEqual(takeCores, clearToolbars);
+    }
+
+    [Fact]
+    public void CopyLogCopiesThePlayerLogBesideIt()
+    {
+        using var scene = new GameScene();
+        string marker = "console copylog " + Guid.NewGuid();
+        Debug.Log(marker);
+        string copy = Path.Combine(Application.persistentDataPath, "Player-copy.log");
+
+        Assert.Equal(new List<string> { $"Folder: {Application.persistentDataPath}" }, Run("copylog"));
+        Assert.Contains(marker, File.ReadAllText(copy));
+        Assert.Equal(new List<string> { $"Folder: {Application.persistentDataPath}", $"Folder: {Application.persistentDataPath}" }, Run("openlog; opensave"));
+    }
+}
