@@ -14,4 +14,5 @@ public enum EMultiplayerTeam : byte
     Team_4                        = 4,
     ProductionTerminal            = 6,
     RandomTeam                    = 7,
+    None                          = 8,
 }

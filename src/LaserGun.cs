@@ -302,7 +302,7 @@ public class LaserGunTool : LaserToolBase
     }
 
     public float NormalisedCooldown => 0 == CurrentCooldownDuration ? 0.0f : (_cooldownTimer / CurrentCooldownDuration);
-    public float CurrentCooldownDuration => EMultiplayerTeam.Red == EMultiplayerTeam.Red ? 0.65f : 0.3f;
+    public float CurrentCooldownDuration => EMultiplayerTeam.Team_1 == EMultiplayerTeam.Team_1 ? 0.65f : 0.3f;
     public bool CanFire => 0.0f >= _cooldownTimer;
     public bool IsLocked => _lockTimer > 0;
     public bool IsSightTrainedOnEnemy
@@ -557,7 +557,7 @@ public class LaserGunTool : LaserToolBase
         var operative = Player.FindByNetID(shootInfo.shooterNetId)?.GetComponent<HumanEntity>();
 
         if (null != operative) {
-            var team = EMultiplayerTeam.Red;
+            var team = EMultiplayerTeam.Team_1;
 
             if (0 == team) {
                 var securityHatch = MultiplayerHatch.GetServerHatch();

@@ -72,7 +72,7 @@ public class MultiplayerGameLoot : MultiplayerGameData
             return false;
         }
 
-        if(NexusDefinition == null || NexusDefinition.teamNexuses == null || NexusDefinition.teamNexuses.Length < 2 || NexusDefinition.teamNexuses.Count(p => p.Team == EMultiplayerTeam.Blue) == 0 || NexusDefinition.teamNexuses.Count(p => p.Team == EMultiplayerTeam.Orange) == 0)
+        if(NexusDefinition == null || NexusDefinition.teamNexuses == null || NexusDefinition.teamNexuses.Length < 2 || NexusDefinition.teamNexuses.Count(p => p.Team == EMultiplayerTeam.Team_2) == 0 || NexusDefinition.teamNexuses.Count(p => p.Team == EMultiplayerTeam.Team_4) == 0)
         {
             errorMessage = NotEnoughTeamNexuses;
             return false;
@@ -340,9 +340,9 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
 
             EMultiplayerTeam selectedTeam;
             if (teamName == "Blue")
-                selectedTeam = EMultiplayerTeam.Blue;
+                selectedTeam = EMultiplayerTeam.Team_2;
             else if (teamName == "Orange")
-                selectedTeam = EMultiplayerTeam.Orange;
+                selectedTeam = EMultiplayerTeam.Team_4;
             else
                 continue;
 

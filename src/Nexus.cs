@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Runtime.CompilerServices;
-using ContentManaging;
 using FMODUnity;
 using UnityEngine.Rendering;
 
@@ -235,7 +234,7 @@ public partial struct NexusInstance : IMachineInstance<NexusInstance, NexusDefin
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public bool IsTeamNexus()
 	{
-		return team != EMultiplayerTeam.RandomInDoor;
+		return team != EMultiplayerTeam.RandomTeam;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -465,8 +464,8 @@ public partial struct NexusInstance : IMachineInstance<NexusInstance, NexusDefin
 		// relies on the enum values being contiguous.
 		switch (team)
 		{
-			case EMultiplayerTeam.RandomInDoor:
-				return EMultiplayerTeam.Team4;
+			case EMultiplayerTeam.RandomTeam:
+				return EMultiplayerTeam.Team_4;
 			default:
 				return team - 1;
 		}
@@ -477,8 +476,8 @@ public partial struct NexusInstance : IMachineInstance<NexusInstance, NexusDefin
 	{
 		switch (team)
 		{
-			case EMultiplayerTeam.Team4:
-				return EMultiplayerTeam.RandomInDoor;
+			case EMultiplayerTeam.Team_4:
+				return EMultiplayerTeam.RandomTeam;
 			default:
 				return team + 1;
 		}
@@ -628,15 +627,15 @@ public class NexusDefinition : MachineDefinition<NexusInstance, NexusDefinition>
 	{
 		switch (team)
 		{
-			case EMultiplayerTeam.Team1:
+			case EMultiplayerTeam.Team_1:
 				return team1;
-			case EMultiplayerTeam.Team2:
+			case EMultiplayerTeam.Team_2:
 				return team2;
-			case EMultiplayerTeam.Team3:
+			case EMultiplayerTeam.Team_3:
 				return team3;
-			case EMultiplayerTeam.Team4:
+			case EMultiplayerTeam.Team_4:
 				return team4;
-			case EMultiplayerTeam.RandomInDoor:
+			case EMultiplayerTeam.RandomTeam:
 				return randomTeam;
 			case EMultiplayerTeam.ProductionTerminal:
 				return productionTerminal;

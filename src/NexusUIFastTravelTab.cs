@@ -378,15 +378,15 @@ public class NexusUIFastTravelTab : NexusUITab
         int priority = 0; // Uninitialised value should be automatically set, treat as 0 position in sorting
         switch (team)
         {
-            case EMultiplayerTeam.Green:
+            case EMultiplayerTeam.Team_3:
                 priority = 1;
                 break;
             
-            case EMultiplayerTeam.Blue:
+            case EMultiplayerTeam.Team_2:
                 priority = 2;
                 break;
             
-            case EMultiplayerTeam.Red:
+            case EMultiplayerTeam.Team_1:
                 priority = 3;
                 break;
             

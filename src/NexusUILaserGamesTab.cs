@@ -180,9 +180,9 @@ public class NexusUILaserGamesTab : NexusUITab
         // Create the player team buttons once
         if (_playerTeamButtons.Count == 0)
         {
-            CreatePlayerTeamButton(EMultiplayerTeam.Blue);
-            CreatePlayerTeamButton(EMultiplayerTeam.Red);
-            CreatePlayerTeamButton(EMultiplayerTeam.Green);
+            CreatePlayerTeamButton(EMultiplayerTeam.Team_2);
+            CreatePlayerTeamButton(EMultiplayerTeam.Team_1);
+            CreatePlayerTeamButton(EMultiplayerTeam.Team_3);
         }
 
         SelectPlayerTeam(_playerTeamButtons.Last().Data);

@@ -1583,7 +1583,7 @@ public partial class PlayerConsoleCheats
                 {
                     Terminal.Log($"[color={TELEPORT_COLOUR_DEBUG}]Guardian Nexuses (Yellow)[/color]");
                 }
-                else if (team == EMultiplayerTeam.Blue)
+                else if (team == EMultiplayerTeam.Team_2)
                 {
                     Terminal.Log($"[color={TELEPORT_COLOUR_DEBUG}]Defender Team A - BLUE (Cyan)[/color]");
                 }
