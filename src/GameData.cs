@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class GameData : ScriptableObject
+public partial class GameData : ScriptableObject
 {
 	public static GameData _instance;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public abstract class MultiplayerGameData : UniqueIdScriptableObject
+public abstract partial class MultiplayerGameData : UniqueIdScriptableObject
 {
 	[Header("General Settings")]
 	

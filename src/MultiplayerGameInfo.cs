@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class MultiplayerGameInfo : NetworkActionInfo
+public partial class MultiplayerGameInfo : NetworkActionInfo
 {
     public EMultiplayerActionType multiplayerActionType;
     public string data;

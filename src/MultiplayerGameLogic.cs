@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public abstract class MultiplayerGameLogic
+public abstract partial class MultiplayerGameLogic
 {
   public bool CanEndGame(MultiplayerGameState gameState, float timer, out MultiplayerGameState.EGameResult gameResult, out EMultiplayerTeam winningTeam)
   {

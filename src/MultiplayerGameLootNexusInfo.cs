@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class MultiplayerGameLootNexusInfo : NetworkActionInfo
+public partial class MultiplayerGameLootNexusInfo : NetworkActionInfo
 {
     public uint playerID;
     public uint nexusID;

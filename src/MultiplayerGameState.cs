@@ -135,7 +135,7 @@ public partial class MultiplayerGameState
 
 				if (networkedPlayer != null) {
 
-					return $"{networkedPlayer.myName}";
+					return $"{networkedPlayer.display?.displayNameRaw}";
 
 				}
 			}
@@ -211,7 +211,7 @@ public partial class MultiplayerGameState
 		// Null when no game manager exists, so callers must check before use.
 		get
 		{
-			var gameManager = MultiplayerGameManager.Instance;
+			var gameManager = NetworkingManager.Singleton;
 			if (gameManager != null)
 			{
 				return gameManager._gameState;
@@ -253,17 +253,17 @@ public partial class MultiplayerGameState
 	public MultiplayerGameData ActiveGameData
 	{
 		// Id 0 means no active game, so the getter returns null instead of looking it up.
-		get => _activeGameId != 0 ? MultiplayerDataHolder.Instance.DataHolder.GetGameInfo(_activeGameId) : null;
+		get => _activeGameId != 0 ? GameData.instance.GetGameInfo(_activeGameId) : null;
 		// Setting null throws, because the id is read from the value.
-		set => _activeGameId = value.GetDataID();
+		set => _activeGameId = value.UniqueId;
 	}
 
 	public GameRuntimeState RuntimeState => _gameRuntimeState;
 
 	public MultiplayerGameData LastGameData
 	{
-		get => _lastGameResult.GameDataId != 0 ? MultiplayerDataHolder.Instance.DataHolder.GetGameInfo(_lastGameResult.GameDataId) : null;
-		set => _lastGameResult.GameDataId = value.GetDataID();
+		get => _lastGameResult.GameDataId != 0 ? GameData.instance.GetGameInfo(_lastGameResult.GameDataId) : null;
+		set => _lastGameResult.GameDataId = value.UniqueId;
 	}
 
 	public GameResult LastGameResult => _lastGameResult;
@@ -281,7 +281,7 @@ public partial class MultiplayerGameState
 			return false;
 		}
 
-		var dataHolder = MultiplayerDataHolder.Instance.DataHolder;
+		var dataHolder = GameData.instance;
 
 		// Id 0 is rejected before the data holder lookup.
 		if (gameId == 0)
@@ -336,14 +336,14 @@ public partial class MultiplayerGameState
 		_activeGameId = gameId;
 		
 		// ActiveGameData stores only the id, so it overwrites the gameId set just above.
-		ActiveGameData = MultiplayerDataHolder.Instance.DataHolder.GetGameInfoFromNetwork(info, out bool fromNetworkData);
+		ActiveGameData = GameData.instance.GetGameInfoFromNetwork(info, out bool fromNetworkData);
 
 		_state = EGameState.ReadyingUp;
 
 		//Local player needs to reset this ready state in the case they host multiple matches in one session
 		SpawnLocalPlayerInHomeNexus();
 		
-		MyNetworkedPlayer.TrySetInGame(Steamworks.SteamClient.SteamId.Value, false);
+		NetworkLibrary.LocalPlayer.TrySetInGame(Steamworks.SteamClient.SteamId.Value, false);
 	}
 	
 	public void Host_StartCountdown()
@@ -389,7 +389,7 @@ public partial class MultiplayerGameState
 		//Give everyone a starting point
 		GivePointsToAllPlayers(1);
 
-		ActiveLogic.OnGameStarted();
+		ActiveLogic.OnGameStart(ActiveGameData, null);
 
 		//Inform other players in this game that the host has started, and to set up game log etc.
 		SendNetworkAction(EMultiplayerActionType.StartRunningGame);
@@ -397,16 +397,16 @@ public partial class MultiplayerGameState
 
 	public void Client_StartRunningGame(MultiplayerGameInfo info)
 	{
-		ActiveGameData = MultiplayerDataHolder.Instance.DataHolder.GetGameInfoFromNetwork(info, out bool fromNetworkData);
+		ActiveGameData = GameData.instance.GetGameInfoFromNetwork(info, out bool fromNetworkData);
 
 		// Logic is replaced only when the game info came from network data; otherwise the existing
 		// ActiveLogic must already be set.
 		if (fromNetworkData)
 			ActiveLogic = RuntimeLogic;
 
-		ActiveLogic.OnGameStarted();
+		ActiveLogic.OnGameStart(ActiveGameData, info);
 
-		AudioManager.instance.PlayClipWorldPitched(MultiplayerDataHolder.Instance.DataHolder.reusableData.GameStartSounds[0], Vector3.zero, UnityEngine.Random.Range(0.85f,1.15f), 1f, 0f);
+		AudioManager.instance.PlayClipWorldPitched(GameData.instance.GameStartSounds[0], Vector3.zero, UnityEngine.Random.Range(0.85f,1.15f), 1f, 0f);
 	}
 
 	/// <summary>
@@ -441,7 +441,7 @@ public partial class MultiplayerGameState
 			GameDataId = _activeGameId,
 			Result = gameResult,
 			WinningTeam = winningTeam,
-			Duration = MultiplayerInit.delay
+			Duration = _timer
 		};
 
 		return result;
@@ -581,9 +581,9 @@ public partial class MultiplayerGameState
 				NetworkedPlayer myNetworkedPlayer = (NetworkedPlayer)networkedPlayer;
 
 				stateArray[i].PlayerNetId = existingPlayerData.Value.PlayerNetId;
-				stateArray[i].NexusInstanceId = networkedPlayer.GetOwnerNexus().myID;
+				stateArray[i].NexusInstanceId = networkedPlayer.currentNexusId;
 
-				if (ActiveLogic.GameType != EMultiplayerGameType.Survivor)
+				if (!(ActiveLogic is MultiplayerGameLogicAsteroids))
 				{
 					stateArray[i].Team = myNetworkedPlayer.TeamAssignment;
 				}
@@ -629,7 +629,7 @@ public partial class MultiplayerGameState
 			}
 		}
 
-		RuntimeLogic.OnLogicUpdate(0);
+		RuntimeLogic.Update(this, 0);
 		
 		var nexuses = RuntimeLogic.RuntimeData;
 
@@ -653,7 +653,7 @@ public partial class MultiplayerGameState
 		_gameRuntimeState.Players = stateArray;
 		// Players and game data are written before the snapshot so clients receive this update's
 		// values.
-		_gameRuntimeState.GameData = ActiveLogic.Serialize();
+		_gameRuntimeState.GameData = ActiveLogic.GetCustomGameStateData();
 
 		var state = GetRuntimeStateToSendOverNetwork();
 		NetworkServer.SendToAll(state);
@@ -775,7 +775,7 @@ public partial class MultiplayerGameState
 	{
 		var runtimeLogic = RuntimeLogic;
 		// Zero when there is no runtime logic.
-		int count = runtimeLogic != null ? runtimeLogic.Sessions.Count : 0;
+		int count = runtimeLogic != null ? runtimeLogic.GetPlayerSessions().Count : 0;
 
 		return count;
 	}
@@ -863,16 +863,16 @@ public partial class MultiplayerGameState
 
 		//Local player is going to spawn in home nexus if not spawned yet
 		if (myNetworkPlayer.insideHomebase && myNetworkPlayer.TeamAssignment != EMultiplayerTeam.Loot ||
-		    myNetworkPlayer.Resume(Steamworks.SteamClient.SteamId.Value, out Nexus existingNexus))
+		    myNetworkPlayer.Resume(Steamworks.SteamClient.SteamId.Value, out NexusInstance existingNexus))
 		{
 			return;
 		}
 		
 		PlayerHoverSystem playerHoverSystem = PlayerHoverSystem.main;
-		Nexus.TargetPlayer source = new Nexus.TargetPlayer
+		NexusDefinition.TargetPlayer source = new NexusDefinition.TargetPlayer
 		{
 			ownerNetId = myNetworkPlayer.netId,
-			playerId = MyNetworkedPlayer.pid       
+			playerId = myNetworkPlayer.playerID       
 		};
 
 		NetworkedPlayer localPlayer = myNetworkPlayer;
@@ -881,12 +881,12 @@ public partial class MultiplayerGameState
                 
 		playerHoverSystem.JoinGame(source, false);
                 
-		Inventory.Instance.Setup();
+		InventoryUI.instance?.HardRefreshFromNetwork();
                 
-		Nexus.main.SpawnPlayer(new Nexus.TargetPlayer
+		NexusDefinition.main.SpawnPlayer(new NexusDefinition.TargetPlayer
 		{
 			ownerNetId = myNetworkPlayer.netId,
-			playerId = MyNetworkedPlayer.pid
+			playerId = myNetworkPlayer.playerID
 		});
 		
 		// Nexus id is reset to 0 after spawning; other code treats 0 as not in a match nexus.
@@ -946,7 +946,7 @@ public partial class MultiplayerGameState
 		       //In addition, make sure the Nexus instance id is not zero...
 		       networkedPlayerHit.inGame &&
 		       networkedPlayerHit.currentNexusId != 0 &&
-		       networkedPlayerHit.netId != (Nexus.main != null ? Nexus.main.GetNetworkIdentity().netId : 0) &&
+		       networkedPlayerHit.currentNexusId != (NetworkLibrary.LocalPlayer != null ? NetworkLibrary.LocalPlayer.currentNexusId : 0) &&
 		       //Make sure this nexus is in the players in match list
 		       IsNexusInGame(ref myNetworkedPlayerOtherPlayer.currentNexusInstance);
 	}
@@ -962,7 +962,7 @@ public partial class MultiplayerGameState
 		{
 			var player = players[i];
 
-			if (player.NexusInstanceId == nexusInstance.NexusInstanceId)
+			if (player.NexusInstanceId == nexusInstance.commonInfo.myMachineId)
 				return true;
 		}
 
@@ -1099,8 +1099,8 @@ public partial class MultiplayerGameState
 	{
 		var gameAction = new MultiplayerGameAction
 		{
-			GameActionId = (byte)actionType,
-			GameActionData = data
+			info = new MultiplayerGameInfo { multiplayerActionType = actionType,
+			data = data }
 		};
 		
 		
@@ -1122,7 +1122,7 @@ public partial class MultiplayerGameState
 		MultiplayerInstantiation.Instance.InstantiateAllActors();
 		
 		//Apply newly received updates
-		ActiveLogic.DeserializeStateUpdatesOnly(runtimeState.GameData);
+		ActiveLogic.FromCustomGameStateData(runtimeState.GameData);
 
 		var players = _gameRuntimeState.Players;
 		
@@ -1228,7 +1228,7 @@ public partial class MultiplayerGameState
 		else
 		{
 			ActiveLogic = RuntimeLogic;
-			ActiveLogic.DeserializeStateUpdatesOnly(_gameRuntimeState.GameData);
+			ActiveLogic.FromCustomGameStateData(_gameRuntimeState.GameData);
 		}
 		
 		MultiplayerInstantiation.Instance.InstantiateAllActors();
@@ -1270,24 +1270,24 @@ public partial class MultiplayerGameState
 		_gameRuntimeState.Players = playerStates.ToArray();
 		// Nexus ids start empty and are filled by the host's next state update.
 		_gameRuntimeState.NexusInstancIDs = Array.Empty<uint>();
-		_gameRuntimeState.GameData = ActiveLogic.Serialize();
+		_gameRuntimeState.GameData = ActiveLogic.GetCustomGameStateData();
 	}
 
 	public void LootNexusFromNetworkAction(MultiplayerGameLootNexusInfo info)
 	{
-		var netId = info.nexusNetworkIdentityId;
+		var netId = info.playerID;
 		var signature = info.Signature;
 
 		if (NetworkClient.spawned.TryGetValue(netId, out NetworkIdentity networkIdentity))
 		{
-			MultiplayerNexusSystem system;
+			MultiplayerGameLogicLoot system;
 			
 			//Only the client and the authority server of this nexus instance can apply it...
 			switch (signature)
 			{
 				// Only signature 0 is handled; any other value is logged and dropped.
 				case 0: 
-					system = networkIdentity.GetComponentInParent<MultiplayerNexusSystem>();
+					system = ActiveLogic as MultiplayerGameLogicLoot;
 					break;
 				default:
 					ADebug.Log($"LootNexusFromNetworkAction: signature {signature} not handled");
@@ -1297,7 +1297,7 @@ public partial class MultiplayerGameState
 			if (ADebug.IsOnOrAboveAlert(ADebug.DebugLevel.Verbose))
 				ADebug.Log($"LootNexusFromNetworkAction: Send Loot Action");
 
-			system.Client_ReceiveLootActions(info);
+			system.PlayerLootNexus(info);
 		}
 	}
 
@@ -1353,7 +1353,7 @@ public partial class MultiplayerGameState
 				if (!networkIdentity.TryGetComponent(out NetworkedPlayer networkedPlayer))
 					continue;
 
-				var username = networkedPlayer.myName;
+				var username = networkedPlayer.display?.displayNameRaw;
 
 				if (username == default)
 					username = $"User {networkId}";

@@ -30,4 +30,33 @@ public partial class NetworkedPlayer
         TechTreeState techTree = ProgressionManager.Instance.Data.TechTree;
         techTree.scansById[unlock.UniqueId] = operation == OperationType.COMBINE_ADD ? techTree.GetScans(unlock) + amount : amount;
     }
+
+    public bool insideHomebase;
+    public float jetBootEnergy;
+    public NexusInstance currentNexusInstance;
+
+    public bool TrySetInGame(ulong steamId, bool isInGame)
+    {
+        if (playerID.steamId.Value != steamId)
+            return false;
+        inGame = isInGame;
+        return true;
+    }
+
+    public bool Resume(ulong steamId, out NexusInstance existingNexus)
+    {
+        existingNexus = default;
+        if (playerID.steamId.Value != steamId || currentNexusId == 0 || MachineManager.Instance == null
+            || !MachineManager.Instance.TryGetMachineRef(currentNexusId, out GenericMachineInstanceRef machine) || !(machine.instListRef is ITypedMachineList<NexusInstance>))
+            return false;
+        existingNexus = machine.Get<NexusInstance>();
+        currentNexusInstance = existingNexus;
+        return true;
+    }
+
+    public void SetMyName()
+    {
+        if (display != null && string.IsNullOrEmpty(display.displayNameRaw))
+            display.displayNameRaw = Steamworks.SteamClient.Name;
+    }
 }

@@ -18,4 +18,6 @@ public partial class NetworkingManager
 		NetworkLibrary.DisconnectFromServers();
 		IsConnecting = false;
 	}
+
+	public MultiplayerGameState _gameState = new MultiplayerGameState();
 }

@@ -1,0 +1,6 @@
+public enum EMultiplayerExitResult
+{
+	None,
+	HomeNow,
+	HomeNowAndEndGame
+}

@@ -1,0 +1,23 @@
+using Mirror;
+
+public abstract partial class MultiplayerGameData
+{
+	public int GameWeaponUsed;
+
+	public void ReturnHome(int gameId, EMultiplayerExitResult exitResult)
+	{
+		if (exitResult == EMultiplayerExitResult.None)
+			return;
+
+		NetworkedPlayer localPlayer = NetworkLibrary.LocalPlayer;
+		if (localPlayer != null && localPlayer.currentGameId == gameId)
+		{
+			localPlayer.inGame = false;
+			localPlayer.currentGameId = 0;
+			localPlayer.insideHomebase = true;
+		}
+
+		if (exitResult == EMultiplayerExitResult.HomeNowAndEndGame && NetworkServer.active)
+			MultiplayerGameState.ActiveLogic?.OnGameEnded(this);
+	}
+}

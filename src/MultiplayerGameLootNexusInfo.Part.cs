@@ -1,0 +1,4 @@
+public partial class MultiplayerGameLootNexusInfo
+{
+    public int Signature;
+}

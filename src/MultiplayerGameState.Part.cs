@@ -1,0 +1,9 @@
+using Mirror;
+
+public partial class MultiplayerGameState
+{
+	public bool NetworkApplyHostAuthorityWorkaround(int index, float delay)
+	{
+		return NetworkServer.active;
+	}
+}
