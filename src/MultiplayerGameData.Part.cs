@@ -2,8 +2,6 @@ using Mirror;
 
 public abstract partial class MultiplayerGameData
 {
-	public int GameWeaponUsed;
-
 	public void ReturnHome(int gameId, EMultiplayerExitResult exitResult)
 	{
 		if (exitResult == EMultiplayerExitResult.None)

@@ -18,6 +18,6 @@ public class NexusUIMatchTypeButton : SelectableButton<MultiplayerGameData>
     {
         _matchNameLabel.text = Data.DisplayName;
         // GameWeaponUsed is used as an index into allWeapons, so it must fall inside that array.
-        _matchImage.sprite = WeaponManager.Inst.allWeapons[Data.GameWeaponUsed].Thumb;
+        _matchImage.sprite = Data.UIImage;
     }
 }
