@@ -7,6 +7,18 @@ public class MultiplayerGameAction : NetworkAction
 {
     public MultiplayerGameInfo info;
 
+    public byte GameActionId
+    {
+        get => (byte)info.multiplayerActionType;
+        set => (info ??= new MultiplayerGameInfo()).multiplayerActionType = (EMultiplayerActionType)value;
+    }
+
+    public string GameActionData
+    {
+        get => info.data;
+        set => (info ??= new MultiplayerGameInfo()).data = value;
+    }
+
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public override NetworkActionInfo GetInfo()
     {
@@ -16,33 +28,33 @@ public class MultiplayerGameAction : NetworkAction
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public override bool ProcessOnHost(Mirror.NetworkConnectionToClient sender)
     {
-        if (ServerManager.GameIsRunning)
+        if (NetworkingManager.GameIsRunning)
         {
             bool isEndGamePlayerRequest = info.IsGameEndPlayerRequest;
             if (isEndGamePlayerRequest)
             {
                 // Can't end the game within 10 seconds of it starting
-                if (Mathf.Abs(Time.realtimeSinceStartup - ServerManager.GameLaunchInitializedRealTime) < 10)
+                if (Mathf.Abs(Time.realtimeSinceStartup - NetworkingManager.GameLaunchInitializedRealTime) < 10)
                 {
                     return false;
                 }
 
                 // Only players can request game ending, and only for their own game
-                if (ServerManager.PerPlayerGameState.TryGetValue(sender.identity.netId, out MultiplayerGameState playerGameState) == false ||
-                    playerGameState != ServerManager.GameState)
+                if (NetworkingManager.PerPlayerGameState.TryGetValue(sender.identity.netId, out MultiplayerGameState playerGameState) == false ||
+                    playerGameState != MultiplayerGameState.instance)
                 {
                     return false;
                 }
 
                 // Defensive check to ensure clients can't send this right after game end to restart their game
-                if (ServerManager.GameState.RuntimeState != MultiplayerGameState.GameRuntimeState.Running)
+                if (MultiplayerGameState.instance.CurrentState != MultiplayerGameState.EGameState.Active)
                 {
                     return false;
                 }
 
                 if (info.TryGetEndGameResult(out MultiplayerGameState.EGameResult clientEndGameRequestResult))
                 {
-                    if (ServerManager.GameState.CalculateTieBreakerScore(sender.identity.netId) < ServerManager.GameState.CalculateTieBreakerScore(ServerManager.GameState.TieBreakWinner))
+                    if (MultiplayerGameState.instance.CalculateTieBreakerScore(sender.identity.netId) < MultiplayerGameState.instance.CalculateTieBreakerScore(MultiplayerGameState.instance.TieBreakWinner))
                     {
                         // Client sent late 'game end request' - they already lost
                         return false;
@@ -55,20 +67,20 @@ public class MultiplayerGameAction : NetworkAction
                 }
 
                 // End game request has been sanitized
-                ServerManager.GameState.RuntimeState = MultiplayerGameState.GameRuntimeState.Ended;
-                ServerManager.GameLaunchInitializedRealTime = -1;
-                info.updatedRuntimeState = MultiplayerGameState.GameRuntimeState.Ended;
-                for (int i = 0; i < ServerManager.CurrConn.Count; ++i)
+                MultiplayerGameState.instance.SetState(MultiplayerGameState.EGameState.Ended);
+                NetworkingManager.GameLaunchInitializedRealTime = -1;
+                info.updatedRuntimeState = MultiplayerGameState.EGameState.Ended;
+                for (int i = 0; i < NetworkServer.connections.Count; ++i)
                 {
-                    NetworkConnection conn = ServerManager.CurrConn.ElementAt(i).Value;
+                    NetworkConnection conn = NetworkServer.connections.ElementAt(i).Value;
                     // Mended: the relay sent info.ToString(), which carries neither the Ended state nor the tick, as an end request that
                     // clients do not apply; the info itself now goes through the dispatcher as a runtime-state update.
                     info.multiplayerActionType = EMultiplayerActionType.UpdateGameState;
-                    info.SerializeForClient(ServerManager.CurrentTick);
+                    info.SerializeForClient(NetworkLibrary.CurrentTick);
                     NetworkLibrary.Host_SendInfoTo(conn, info);
                 }
 
-                ServerManager.GameState = null;
+                NetworkingManager.Singleton._gameState = null;
                 return true;
             }
 
@@ -78,31 +90,31 @@ public class MultiplayerGameAction : NetworkAction
 
         if (NetworkClient.active)
         {
-            if (ServerManager.GameState != null && ServerManager.GameState.CreationClientCache.ContainsKey(sender.identity.netId))
+            if (MultiplayerGameState.instance != null && MultiplayerGameState.instance.CreationClientCache.ContainsKey(sender.identity.netId))
             {
                 return true;
             }
 
             if (info.TryGetNewGameID(out int gameId))
             {
-                if (ServerManager.PerPlayerGameState.ContainsKey(sender.identity.netId) && !ServerManager.Games.ContainsKey(gameId + 1))
+                if (NetworkingManager.PerPlayerGameState.ContainsKey(sender.identity.netId) && !NetworkingManager.Games.ContainsKey(gameId + 1))
                 {
-                    ServerManager.PerPlayerGameState.Remove(sender.identity.netId);
+                    NetworkingManager.PerPlayerGameState.Remove(sender.identity.netId);
                 }
 
-                if (ServerManager.PerPlayerGameState.TryAdd(sender.identity.netId, ServerManager.GetGameStateInstance(gameId, sender.identity.netId)))
+                if (NetworkingManager.PerPlayerGameState.TryAdd(sender.identity.netId, NetworkingManager.GetGameStateInstance(gameId, sender.identity.netId)))
                 {
-                    if (ServerManager.Games.ContainsKey(gameId + 1))
+                    if (NetworkingManager.Games.ContainsKey(gameId + 1))
                     {
-                        ServerManager.Games[gameId + 1].CreationClientCache.Add(sender.identity.netId, ServerManager.PerPlayerGameState[sender.identity.netId]);
+                        NetworkingManager.Games[gameId + 1].CreationClientCache.Add(sender.identity.netId, NetworkingManager.PerPlayerGameState[sender.identity.netId]);
                     }
                 }
             }
             else
             {
-                if (ServerManager.PerPlayerGameState.ContainsKey(sender.identity.netId))
+                if (NetworkingManager.PerPlayerGameState.ContainsKey(sender.identity.netId))
                 {
-                    ServerManager.PerPlayerGameState.Remove(sender.identity.netId);
+                    NetworkingManager.PerPlayerGameState.Remove(sender.identity.netId);
                 }
             }
                 
@@ -112,7 +124,7 @@ public class MultiplayerGameAction : NetworkAction
         if (info.TryGetNewGameID(out int newGameId))
         {
             // Overrides server's inner shared state
-            ServerManager.PerPlayerGameState[sender.identity.netId] = ServerManager.GetGameStateInstance(newGameId, sender.identity.netId);
+            NetworkingManager.PerPlayerGameState[sender.identity.netId] = NetworkingManager.GetGameStateInstance(newGameId, sender.identity.netId);
         }
 
         return true;

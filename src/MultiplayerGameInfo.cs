@@ -1,3 +1,4 @@
+using Mirror;
 using UnityEngine;
 
 [System.Serializable]
@@ -6,7 +7,7 @@ public class MultiplayerGameInfo : NetworkActionInfo
     public EMultiplayerActionType multiplayerActionType;
     public string data;
 
-    public MultiplayerGameState.GameRuntimeState updatedRuntimeState;
+    public MultiplayerGameState.EGameState updatedRuntimeState;
 
     public bool IsGameEndPlayerRequest => multiplayerActionType == EMultiplayerActionType.RequestEndGame;
 
@@ -16,20 +17,20 @@ public class MultiplayerGameInfo : NetworkActionInfo
         switch (multiplayerActionType)
         {
             case EMultiplayerActionType.StartNewGame:
-                GameManager.Multiplayer.InputActionsQueuedFromTick = ServerManager.CurrentTick + GameManager.Multiplayer.MinimumTickActionsMayBeRunAt;
+                NetworkingManager.Singleton.InputActionsQueuedFromTick = NetworkLibrary.CurrentTick + NetworkingManager.Singleton.MinimumTickActionsMayBeRunAt;
                 if (!string.IsNullOrEmpty(data))
                 {
-                    ServerManager.TryReceiveRuleSetFromServer(data);
+                    NetworkingManager.TryReceiveRuleSetFromServer(data);
 
-                    TerrainSeedManager.UpdateSeedForGameRules(GameManager.RuleSystem.ActiveRules);
+                    TerrainSeedManager.UpdateSeedForGameRules(RuleSystem.instance.ActiveRules);
                     TerrainSeedManager.UpdateClientProceduralWorldSeed();
                     TerrainSeedManager.RandomizeClientWorld();
-                    GameManager.MemTree.Machine.RevealWorld(recipes: true);
-                    GameManager.UI.UpdateUIScreenState(Multiplayer.UI.UIScreenState.Hide);
+                    World.RevealWorld(recipes: true);
+                    NetworkLibrary.CurrentUIScreen = EUIScreen.Closed;
                 }
                 break;
             case EMultiplayerActionType.UpdateGameState:
-                ClientCache.UpdateRuntimeState(updatedRuntimeState);
+                MultiplayerGameState.instance.SetState(updatedRuntimeState);
                 break;
             default:
                 break;
@@ -39,7 +40,7 @@ public class MultiplayerGameInfo : NetworkActionInfo
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public bool TryGetNewGameID(out int gameId)
     {
-        string[] arr = data.Split(Networker.SPLIT_V);
+        string[] arr = data.Split(NetworkingManager.SPLIT_V);
         gameId = System.Convert.ToInt32(arr[0]);
         if (gameId < 0)
         {
@@ -48,13 +49,13 @@ public class MultiplayerGameInfo : NetworkActionInfo
 
         for (int i = 0; i < int.MaxValue; ++i)
         {
-            if (!ServerManager.Games.ContainsKey(gameId + 1))
+            if (!NetworkingManager.Games.ContainsKey(gameId + 1))
             {
                 gameId++;     // Part of Matchmaking ID
 
-                if (ServerManager.PerPlayerGameState.ContainsKey(NetworkClient.connection.identity.netId))
+                if (NetworkingManager.PerPlayerGameState.ContainsKey(NetworkClient.connection.identity.netId))
                 {
-                    gameId = new MultiplayerGameState(MultiplayerGameState.GameStateType.Server, gameId, NetworkClient.connection.identity.netId, ServerManager.PerPlayerGameState[NetworkClient.connection.identity.netId].PlayerNetIds).Key;
+                    gameId = new MultiplayerGameState(MultiplayerGameState.GameStateType.Server, gameId, NetworkClient.connection.identity.netId, NetworkingManager.PerPlayerGameState[NetworkClient.connection.identity.netId].PlayerNetIds).Key;
                 }
                 else
                 {
@@ -77,7 +78,7 @@ public class MultiplayerGameInfo : NetworkActionInfo
     {
         gameResult = MultiplayerGameState.EGameResult.None;
 
-        string[] info_d = data.Split(Networker.SPLIT_V);
+        string[] info_d = data.Split(NetworkingManager.SPLIT_V);
         if (info_d.Length != 1)
         {
             return false;
@@ -93,6 +94,22 @@ public class MultiplayerGameInfo : NetworkActionInfo
             return false;
         }
 
+        return true;
+    }
+
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public static bool Local_CreateGameNetworkObject(int gameId)
+    {
+        if (!NetworkClient.active)
+        {
+            return false;
+        }
+
+        NetworkLibrary.NetworkAction(new MultiplayerGameAction
+        {
+            GameActionId = (byte)EMultiplayerActionType.StartNewGame,
+            GameActionData = gameId.ToString()
+        });
         return true;
     }
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Voxeland5;
 
-public class World : MonoBehaviour
+public partial class World : MonoBehaviour
 {
     public static World ins;
     public static bool IsUsingOffsetAdjustedCoordinateSystem;

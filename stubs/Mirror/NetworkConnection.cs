@@ -3,6 +3,10 @@ namespace Mirror
 {
     public abstract class NetworkConnection
     {
+        static int lastConnectionId;
+
+        public readonly int connectionId = lastConnectionId++;
+
         public NetworkIdentity identity { get; internal set; }
 
         public bool isReady { get; internal set; }

@@ -8,7 +8,7 @@ namespace Mirror
     public static class NetworkServer
     {
         static readonly Dictionary<Type, Action<NetworkConnectionToClient, object>> handlers = new Dictionary<Type, Action<NetworkConnectionToClient, object>>();
-        static readonly List<NetworkConnectionToClient> connections = new List<NetworkConnectionToClient>();
+        public static Dictionary<int, NetworkConnectionToClient> connections { get; } = new Dictionary<int, NetworkConnectionToClient>();
         static uint lastNetId;
 
         public static bool active { get; private set; }
@@ -32,7 +32,7 @@ namespace Mirror
 
         public static void SendToAll<T>(T message, int channelId = Channels.Reliable)
         {
-            foreach (NetworkConnectionToClient conn in connections.ToArray())
+            foreach (NetworkConnectionToClient conn in new List<NetworkConnectionToClient>(connections.Values))
             {
                 conn.Send(message, channelId);
             }
@@ -40,7 +40,7 @@ namespace Mirror
 
         public static void SendToReady<T>(T message, int channelId = Channels.Reliable)
         {
-            foreach (NetworkConnectionToClient conn in connections.ToArray())
+            foreach (NetworkConnectionToClient conn in new List<NetworkConnectionToClient>(connections.Values))
             {
                 if (conn.isReady)
                 {
@@ -55,10 +55,7 @@ namespace Mirror
             {
                 return false;
             }
-            if (!connections.Contains(conn))
-            {
-                connections.Add(conn);
-            }
+            connections[conn.connectionId] = conn;
             conn.isReady = true;
             conn.identity = player.GetComponent<NetworkIdentity>() ?? player.AddComponent<NetworkIdentity>();
             Spawn(player, conn);
@@ -94,7 +91,7 @@ namespace Mirror
 
         internal static void DisconnectRemoteClients()
         {
-            foreach (NetworkConnectionToClient conn in connections.ToArray())
+            foreach (NetworkConnectionToClient conn in new List<NetworkConnectionToClient>(connections.Values))
             {
                 if (conn != localConnection)
                 {
@@ -118,13 +115,13 @@ namespace Mirror
         internal static NetworkConnectionToClient ConnectLocalClient()
         {
             localConnection = new NetworkConnectionToClient();
-            connections.Add(localConnection);
+            connections[localConnection.connectionId] = localConnection;
             return localConnection;
         }
 
         internal static void Disconnect(NetworkConnectionToClient conn)
         {
-            connections.Remove(conn);
+            connections.Remove(conn.connectionId);
             if (conn == localConnection)
             {
                 localConnection = null;
