@@ -19,6 +19,8 @@ public class MultiplayerGameLoot : MultiplayerGameData
     public string NotEnoughTeamNexuses;
 
     [Header("Nexuses")]
+    public NexusDefinition NexusDefinition;
+
     [Tooltip("How many points do players get from Nexuses after standing in them for long enough")]
     public int PointsGainedFromNexus = 200;
 
@@ -47,6 +49,8 @@ public class MultiplayerGameLoot : MultiplayerGameData
     [Tooltip("How long does it take for the player's shield to regenerate.\nThis regenerates ALL shield points, not one by one.")]
     public float ShieldRegenerateDuration = 1f;
 
+    public float ShootCooldownMultiplier = 1f;
+
     [Header("HUD")]
     [Tooltip("Shown when a player shoots another player and earns points.\nParameters: {SHOOTER}, {TARGET}, {SHOOTER_TEAM}, {POINTS}")]
     public string PlayerShotPlayerMessage;
@@ -72,7 +76,7 @@ public class MultiplayerGameLoot : MultiplayerGameData
             return false;
         }
 
-        if(NexusDefinition == null || NexusDefinition.teamNexuses == null || NexusDefinition.teamNexuses.Length < 2 || NexusDefinition.teamNexuses.Count(p => p.Team == EMultiplayerTeam.Team_2) == 0 || NexusDefinition.teamNexuses.Count(p => p.Team == EMultiplayerTeam.Team_4) == 0)
+        if(NexusDefinition == null || NexusDefinition.teamNexuses == null || NexusDefinition.teamNexuses.Length < 2 || NexusDefinition.teamNexuses.Count(p => p.team == EMultiplayerTeam.Team_2) == 0 || NexusDefinition.teamNexuses.Count(p => p.team == EMultiplayerTeam.Team_4) == 0)
         {
             errorMessage = NotEnoughTeamNexuses;
             return false;
@@ -82,7 +86,7 @@ public class MultiplayerGameLoot : MultiplayerGameData
     }
     
     public override bool IsNexusValidForGame(ref NexusInstance nexusInstance) 
-        => nexusInstance.Definitions.Any(def => def.type == NexusDefinition.NexusLootType);
+        => nexusInstance.team == EMultiplayerTeam.Loot;
 }
 
 public class MultiplayerGameLogicLoot : MultiplayerGameLogic
@@ -103,6 +107,8 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
 
     public Dictionary<uint, PlayerInNexusTimer> _playerData = new Dictionary<uint, PlayerInNexusTimer>();
     public Dictionary<uint, PlayerInNexusTimer> PlayerData => _playerData;
+
+    public Dictionary<string, int> LootNexusPointsData = new Dictionary<string, int>();
    
     public float lootRespawnSpeedMultiplier = 1f;
     public float LootRespawnSpeedMultiplier
@@ -137,17 +143,17 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
         if (!NetworkLibrary.AmIHostForGame)
             return;
         
-        NexusDefinition nexusDefinition = NetworkingManager.NexusLibrary.GetNexusDefinitions(gameState.CurrentGameDefinition.LocationID);
+        NexusDefinition nexusDefinition = Settings.NexusDefinition;
         if (nexusDefinition == null)
         {
-            NetworkLogger.LogError("Nexus definition not in the library!");
+            Debug.LogError("Nexus definition not in the library!");
 
-            NetworkingManager.Singleton.LeaveGame();
+            gameState.RequestEndGameEarly();
             return;
         }
 
         bool aNexusIsActive = false;
-        foreach (var teamNexus in gameState.activeTeamNexuses)
+        foreach (var teamNexus in nexusDefinition.teamNexuses)
         {
             if (gameState.IsNexusOwnedByATeam(teamNexus, out byte teamIndex))
             {
@@ -163,8 +169,8 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
                     if (!playedGameNearEndSound && Settings.PointsToWin - GetUIPointString(gameState.GetTeamPoints(t)) <= Settings.PointsGainedFromNexus * 4)
                     {
                         playedGameNearEndSound = true;
-                        ClientPrefs.SetActiveLibraryData(NetworkingManager.AudioLibrary.MultiplayerGameNearComplete, 
-                            NetworkingManager.AudioLibrary.MultiplayerGameNearCompleteParameters);
+                        AudioManager.TryPlayOneShot(nexusDefinition.Audio.GameNearEnd);
+                        AudioManager.SetGlobalAudioParameter(nexusDefinition.Audio.GameCapturedParameter, GetUIPointString(gameState.GetTeamPoints(t)));
                     }
                     
                     gameState.ChangeTeamPoints(t, Settings.PointsGainedFromNexus * (float)dt);
@@ -177,14 +183,14 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
         //If all loot nexuses are gone, make sure we drop them as quick as possible after our lootRespawnSpeedMultiplier
         LootRespawnSpeedMultiplier = aNexusIsActive ? 1 : Settings.NoLootRespawnMultiplier;
 
-        var aliveLoot = gameState.ActiveLootNexuses.Where(p => p.wasLooted == false);
+        var aliveLoot = nexusDefinition.lootNexuses.Where(p => p._hasPoints);
         foreach (var lootNexus in aliveLoot)
         {
             gameState.UpdateLootNexus(lootNexus, dt * LootRespawnSpeedMultiplier, Settings.TimeToRespawnNexusLoot);
         }
 
         //Everyone must be on one team
-        if (gameState.players.Values.GroupBy(p => (EMultiplayerTeam) p.teamIndex).Count() == 1)
+        if (gameState.RuntimeState.Players.GroupBy(p => p.Team).Count() == 1)
         {
             //Not crushingly needed, but we should only run this at the end
             if(_playerData.Count > 0)
@@ -226,7 +232,7 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
             return;
 
         //If the person we hit has possible points to steal
-        var teamPoints = gameState.GetTeamPoints((EMultiplayerTeam) target.teamIndex);
+        var teamPoints = gameState.GetTeamPoints(target.Team);
         if (teamPoints > 0)
         {
             //What's the maximum we can steal from them
@@ -235,22 +241,22 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
             if (NetworkLibrary.AmIHostForGame)
             {
                 //Simulate the points changes for my team (not predictive, just straight away, it's guaranteed)
-                gameState.ChangeTeamPoints((EMultiplayerTeam) target.teamIndex, -pointsToSteal);
-                gameState.ChangeTeamPoints((EMultiplayerTeam) shooter.teamIndex, pointsToSteal);
+                gameState.ChangeTeamPoints(target.Team, -pointsToSteal);
+                gameState.ChangeTeamPoints(shooter.Team, pointsToSteal);
             }
             
             ShowHUDMessage(
-                gameState.ReplaceActionParameters(Settings.PlayerShotPlayerMessage, shooter.playerID, target.playerID)
+                gameState.ReplaceActionParameters(Settings.PlayerShotPlayerMessage, shooter.PlayerNetId, target.PlayerNetId)
                     .Replace("{POINTS}", $"{GetUIPointString(pointsToSteal)}")
                 );
 
             //Point Thief score!
-            NetworkingManager.AnalyticsEvents.AddMultiplayerPointsStealCount();
+            GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Multiplayer:PointsStealCount", 1f);
         }
         else
         {
             ShowHUDMessage(
-                gameState.ReplaceActionParameters(Settings.PlayerShotPlayerMessageNoPoints, shooter.playerID, target.playerID)
+                gameState.ReplaceActionParameters(Settings.PlayerShotPlayerMessageNoPoints, shooter.PlayerNetId, target.PlayerNetId)
             );
         }
     }
@@ -262,41 +268,41 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
 
     public override bool DoesShotCount(MultiplayerGameState gameState, ShootInfo shotInfo)
     {
-        var target = gameState.players[shotInfo.targetPlayerID];
+        gameState.TryGetPlayerStateById(shotInfo.HitPlayerNetId, out var target);
 
-        bool targetHasSharesLeft = gameState.GetSharedHealthHP(target.currentState) > 0;
-        return shotInfo.authoritativeHit && targetHasSharesLeft;
+        bool targetHasSharesLeft = target.Health > 0;
+        return shotInfo.hitType == ShootInfo.EHitType.Player && targetHasSharesLeft;
     }
 
     public override bool DoesShotCountAsHit(MultiplayerGameState gameState, ShootInfo shotInfo)
     {
-        var target = gameState.players[shotInfo.targetPlayerID];
-        return DoesShotCount(gameState, shotInfo) && GetPlayerShield(target) > 0f;
+        gameState.TryGetPlayerStateById(shotInfo.HitPlayerNetId, out var target);
+        return DoesShotCount(gameState, shotInfo) && target.Shield > 0f;
     }
     
     public override bool IsRaycastOnValidTarget(MultiplayerGameState gameState, RaycastHit raycastHit, NetworkedPlayer networkedPlayerHit)
     {
-        if (networkedPlayerHit.CurrentScene != Player.instance.networkedPlayer.CurrentScene)
+        if (networkedPlayerHit.gameObject.scene != Player.instance.networkedPlayer.gameObject.scene)
         {
             return false;
         }
 
-        var currentTime = NetworkingManager.ServerTime;
+        var currentTime = Mirror.NetworkTime.localTime;
 
-        var state = gameState.GetNetworkedPlayerState(networkedPlayerHit.netId);
-        if (state.teamIndex == Player.instance.networkedPlayer.TeamIndex)
+        gameState.TryGetPlayerStateById(networkedPlayerHit.netId, out var state);
+        if (state.Team == Player.instance.networkedPlayer.TeamAssignment)
         {
             return false;
         }
 
         //Check to see if they're spawning
-        if ((currentTime - state.timeOfSpawning) < Settings.SpawnInvulnerabilityDuration)
+        if (currentTime < state.InvulnerableTickEnd)
         {
             return false;
         }  
         
         //Dead players can't be shot
-        if (gameState.GetSharedHealthHP(state) <= 0)
+        if (state.Health <= 0)
         {
             return false;
         }
@@ -313,11 +319,11 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
         string[] teamScores = new string[2];
         foreach (var team in NexusDefinition.teamNexuses)
         {
-            if (team.type == NexusDefinition.NexusTeamType.Blue)
-                teamScores[0] = "Blue,"+ BrickBuildingController.singleton.mainGridBlue.loadedSaveState.playerAndTeamInfo.teamPoints.ToStringCool();
+            if (team.team == EMultiplayerTeam.Team_2)
+                teamScores[0] = "Blue,"+ GetUIPointString(MultiplayerGameState.instance.GetTeamPoints(EMultiplayerTeam.Team_2));
 
-            if (team.type == NexusDefinition.NexusTeamType.Orange)
-                teamScores[1] = "Orange,"+ BrickBuildingController.singleton.mainGridOrange.loadedSaveState.playerAndTeamInfo.teamPoints.ToStringCool();
+            if (team.team == EMultiplayerTeam.Team_4)
+                teamScores[1] = "Orange,"+ GetUIPointString(MultiplayerGameState.instance.GetTeamPoints(EMultiplayerTeam.Team_4));
         }
 
         return string.Join(";", teamScores);
@@ -333,10 +339,12 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
 
             if (!int.TryParse(teamPoints, out int points))
             {
-                if (NetworkingManager.IsOffline)
-                    points = _stateSinceDeliveryFailure.LootNexusPointsData.TryGetValue(teamName, out int val) ? val : 0;
+                if (!Mirror.NetworkClient.isConnected)
+                    points = LootNexusPointsData.TryGetValue(teamName, out int val) ? val : 0;
                 else continue;
             }
+
+            LootNexusPointsData[teamName] = points;
 
             EMultiplayerTeam selectedTeam;
             if (teamName == "Blue")
@@ -346,7 +354,7 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
             else
                 continue;
 
-            ChangeTeamPoints(selectedTeam, points, SetMaxPoints: false);
+            MultiplayerGameState.instance.SetTeamPoints(selectedTeam, points);
         }
     }
 
@@ -358,22 +366,24 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
 
     public void Host_PlayerLootNexus(MultiplayerGameLoot data, uint playerID, ref NexusInstance nexusInstance)
     {
-        var nexusId = nexusInstance.InstanceId;
+        var nexusId = nexusInstance.commonInfo.myMachineId;
         
         //Tell everyone someone opened their footlocker
         ShowHUDMessage(
-            nexusInstance.ReplaceActionParameters(
-                    data.PlayerLootedNexus.Replace("{POINTS}", $"{data.PointsGainedFromNexus}"), playerID
+            MultiplayerGameState.instance.ReplaceActionParameters(
+                    data.PlayerLootedNexus.Replace("{POINTS}", $"{data.PointsGainedFromNexus}").Replace("{TARGET}", nexusInstance.displayName), playerID
                 )
             );
         
         //Update state for everyone
-        NetworkLibrary.Host_AddAction(new EventGameLoot()
+        NetworkLibrary.Host_AddAction(new MultiplayerGameLootNexusAction()
         {
             info = new MultiplayerGameLootNexusInfo()
             {
-                playerId = playerID,
-                nexusId = nexusId
+                playerID = playerID,
+                nexusID = nexusId,
+                points = data.PointsGainedFromNexus,
+                pointsRespawnDelay = data.TimeToRespawnNexusLoot
             }
         });
     }
@@ -381,18 +391,14 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
     private GenericMachineInstanceRef[] ConvertNexusInstanceIdsToGenericInstanceRef(uint[] nexuses)
     {
         List<GenericMachineInstanceRef> nexusesAvailable = new List<GenericMachineInstanceRef>(nexuses.Length);
-        foreach (var nexusPair in NetworkingManager.ActiveNexusInstances.instances)
+        foreach (var nexusPair in NexusDefinition.instances)
         {
             NexusInstance nexusInstance = nexusPair.Value;
 
             //If this nexus can loot
-            if (nexusInstance.Definitions.Any(p => p.type == NexusDefinition.NexusLootType))
+            if (nexusInstance.team == EMultiplayerTeam.Loot)
             {
-                nexusesAvailable.Add(new GenericMachineInstanceRef()
-                {
-                    networkID = nexusInstance.InstanceId,
-                    propID = nexusInstance.propID
-                });
+                nexusesAvailable.Add(MachineManager.Instance.machineRefById[nexusPair.Key]);
             }
         }
 
@@ -404,20 +410,20 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
         //Host adds the points in processing loot nexus
         if (!NetworkLibrary.AmIHostForGame)
         {
-            if (info.playerId == Player.instance.networkedPlayer.netId)
+            if (info.playerID == Player.instance.networkedPlayer.netId)
             {
-                NetworkingManager.AnalyticsEvents.AddMultiplayerLootCount();
+                GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Multiplayer:LootCount", 1f);
             }
 
-            ShowHUDMessage(GameState.ReplaceActionParameters(
+            ShowHUDMessage(MultiplayerGameState.instance.ReplaceActionParameters(
                 Settings.PlayerLootedNexus
                     .Replace("{POINTS}", $"{Settings.PointsGainedFromNexus}"),
-                info.playerId
+                info.playerID
             ));
         }
 
         //Play sound effect and VFX for loot nexus
-        NetworkLibrary.ActiveNexusInstances.instances[info.nexusId].PlayInteractSound();
+        NexusDefinition.instances[info.nexusID].PlayInteractSound();
     }
     #endregion
 
@@ -432,7 +438,7 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
         PlayerData[playerNetId] = new PlayerInNexusTimer()
         {
             IsInNexus = true,
-            NexusInstanceId = nexusInstance.InstanceId,
+            NexusInstanceId = nexusInstance.commonInfo.myMachineId,
             Timer = Time.time,
         };
     }
@@ -446,7 +452,7 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
         PlayerData[playerNetId] = new PlayerInNexusTimer()
         {
             IsInNexus = false,
-            NexusInstanceId = nexusInstance.InstanceId,
+            NexusInstanceId = nexusInstance.commonInfo.myMachineId,
             Timer = Time.time,
         };
     }
@@ -458,8 +464,8 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
         nexusGenericInstanceRef = default;
         foreach (var nexusInstanceRef in nexusInstanceRefs)
         {
-            var nexusBounds = NetworkingManager.ActiveNexusInstances.instances[nexusInstanceRef.networkID]
-                .nexusMachineInstance.ToBounds().AdjustedBoundsAroundLocalSpace(Settings.NexusLootAreaMultiplier);
+            var nexusBounds = NexusDefinition.instances[nexusInstanceRef.instanceId]
+                .ToBounds().AdjustedBoundsAroundLocalSpace(Settings.NexusLootAreaMultiplier);
             
             if (nexusBounds.Intersects(playerBounds))
             {
@@ -477,7 +483,12 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
 
     public void ShowHUDMessage(string message)
     {
-        HUDMessageManager.QueueMessage(message);
+        Debug.Log(message);
+    }
+
+    public int GetUIPointString(float points)
+    {
+        return Mathf.FloorToInt(points);
     }
     
     #endregion

@@ -11,18 +11,18 @@ public class MultiplayerGameLootNexusInfo : NetworkActionInfo
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public override void ProcessOnClient()
     {
-        MultiplayerMachineLootNexus nexus = GameManager.Grid.FindMachineWithInstanceID(nexusID, out Machine m) as MultiplayerMachineLootNexus;
+        MultiplayerGameLogicLoot nexus = MultiplayerGameState.ActiveLogic as MultiplayerGameLogicLoot;
         if (nexus == null)
         {
             return;
         }
 
-        nexus.Client_ReceiveCommand(playerID, out var playerMR);
-        playerMR.Client_ApplyLootNexusCommand(nexus, points);
+        nexus.PlayerLootNexus(this);
+        MultiplayerGameState.instance.GivePointsToPlayer(playerID, points);
 
         if (pointsRespawnDelay >= 0)
         {
-            nexus.Client_BoardPointDepositedFx(pointsRespawnDelay);
+            MachineManager.Instance.machineRefById[nexusID].Get<NexusInstance>().RemovePoints(pointsRespawnDelay);
         }
     }
 

@@ -76,7 +76,7 @@ public partial class MultiplayerGameState
 	}
 
 	[Serializable]
-	public struct PlayerState
+	public partial struct PlayerState
 	{
 		public uint PlayerNetId;
 		public int Points;

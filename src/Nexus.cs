@@ -484,7 +484,7 @@ public partial struct NexusInstance : IMachineInstance<NexusInstance, NexusDefin
 	}
 }
 
-public class NexusDefinition : MachineDefinition<NexusInstance, NexusDefinition>
+public partial class NexusDefinition : MachineDefinition<NexusInstance, NexusDefinition>
 {
 	[System.Serializable]
 	public struct AudioSettings

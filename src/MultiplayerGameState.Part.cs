@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public partial class MultiplayerGameState
+{
+	public partial struct PlayerState
+	{
+		public bool SubtractTeamSharedHealth()
+		{
+			if (Shield > 0)
+			{
+				SetShield((byte)(Shield - 1));
+				return false;
+			}
+
+			if (Health > 0)
+				Health--;
+
+			return Health == 0;
+		}
+	}
+
+	public Dictionary<EMultiplayerTeam, float> teamPoints = new Dictionary<EMultiplayerTeam, float>();
+
+	public float GetTeamPoints(EMultiplayerTeam team)
+	{
+		return teamPoints.TryGetValue(team, out float points) ? points : 0f;
+	}
+
+	public void ChangeTeamPoints(EMultiplayerTeam team, float change)
+	{
+		SetTeamPoints(team, GetTeamPoints(team) + change);
+	}
+
+	public void SetTeamPoints(EMultiplayerTeam team, float points)
+	{
+		teamPoints[team] = Mathf.Max(0f, points);
+	}
+
+	public IEnumerable<EMultiplayerTeam> GetTeamsThatArentMine(EMultiplayerTeam team)
+	{
+		return (RuntimeState.Players ?? Array.Empty<PlayerState>()).Select(p => p.Team).Where(t => t != team).Distinct();
+	}
+
+	public bool IsNexusOwnedByATeam(NexusInstance nexus, out byte teamIndex)
+	{
+		teamIndex = (byte)nexus.team;
+		return nexus.team >= EMultiplayerTeam.Team_1 && nexus.team <= EMultiplayerTeam.Team_4;
+	}
+
+	public void UpdateLootNexus(NexusInstance lootNexus, float dt, float respawnDuration)
+	{
+		if (MachineManager.Instance == null || !MachineManager.Instance.TryGetMachineRef(lootNexus.commonInfo.myMachineId, out GenericMachineInstanceRef machineRef))
+			return;
+
+		ref NexusInstance nexus = ref machineRef.Get<NexusInstance>();
+		if (nexus._hasPoints)
+			return;
+
+		nexus._pointsRefillDuration = respawnDuration;
+		nexus._pointsTimer -= dt;
+		if (nexus._pointsTimer <= 0f)
+			nexus.SpawnPointsNow(false);
+	}
+
+	public string ReplaceActionParameters(string message, uint playerNetId, uint targetNetId = 0)
+	{
+		var players = RuntimeState.Players ?? Array.Empty<PlayerState>();
+		PlayerState player = players.FirstOrDefault(p => p.PlayerNetId == playerNetId);
+		string playerName = player.GetPlayerName() ?? $"User {playerNetId}";
+		string teamName = player.Team.ToString();
+
+		message = message
+			.Replace("{SHOOTER}", playerName)
+			.Replace("{PLAYER}", playerName)
+			.Replace("{SHOOTER_TEAM}", teamName)
+			.Replace("{PLAYER_TEAM}", teamName);
+
+		if (targetNetId != 0)
+		{
+			PlayerState target = players.FirstOrDefault(p => p.PlayerNetId == targetNetId);
+			message = message.Replace("{TARGET}", target.GetPlayerName() ?? $"User {targetNetId}");
+		}
+
+		return message;
+	}
+}
