@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 [Serializable]
-public struct CommonMachineInfo
+public partial struct CommonMachineInfo
 {
     public uint myMachineId;
     public Inventory[] resourceInventories;

@@ -1,4 +1,4 @@
-public static class GameState
+public static partial class GameState
 {
     public static bool TestingEditMenu;
 

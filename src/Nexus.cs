@@ -49,7 +49,7 @@ public partial struct NexusInstance : IMachineInstance<NexusInstance, NexusDefin
 	public FunctionContainerForMachineInstance<NexusInstance> funcStruct
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		get => new NexusDefinition.NexusFunctions();
+		get => myDef.funcContainer;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -125,11 +125,9 @@ public partial struct NexusInstance : IMachineInstance<NexusInstance, NexusDefin
 		queuedCaptureEffect = src.queuedCaptureEffect;
 		_currentlyLootingTeam = src._currentlyLootingTeam;
 		_lootProgress = src._lootProgress;
-		CoreId = src.CoreId;
-		PlaceId = src.PlaceId;
-		gameObjReference = src.gameObjReference;
-		Destructed = src.Destructed;
-		_machineIndex = src._machineIndex;
+		commonInfo.myMachineId = src.commonInfo.myMachineId;
+		commonInfo.myGameObject = src.commonInfo.myGameObject;
+		gridInfo.isActive = src.gridInfo.isActive;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -146,7 +144,7 @@ public partial struct NexusInstance : IMachineInstance<NexusInstance, NexusDefin
 			// Only the step from positive to zero or below spawns points, so a timer resting at
 			// zero does not respawn every tick.
 			bool wasntZero = _pointsTimer > 0f;
-			_pointsTimer -= Time.deltaTime;
+			_pointsTimer -= dt;
 
 			// Only the server spawns points and notifies clients.
 			if (NetworkServer.active)
@@ -154,7 +152,7 @@ public partial struct NexusInstance : IMachineInstance<NexusInstance, NexusDefin
 				if (wasntZero && _pointsTimer <= 0f)
 				{
 					SpawnPointsNow(true);
-					RpcSendLootableBackToArena(PlaceId);
+					RpcSendLootableBackToArena(commonInfo.myMachineId);
 				}
 			}
 		}
@@ -167,7 +165,7 @@ public partial struct NexusInstance : IMachineInstance<NexusInstance, NexusDefin
 		// quest does not hide it.
 		if (questIdToHide > 0)
 		{
-			QuestData questData = GameState.QuestSingleton.GetQuestWithId(questIdToHide);
+			PlayerQuestSystem.Instance.QuestDictionary.TryGetValue(questIdToHide, out QuestData questData);
 
 			if (questData != null)
 			{
@@ -202,7 +200,7 @@ public partial struct NexusInstance : IMachineInstance<NexusInstance, NexusDefin
 	public void SetQuestToHide(QuestData questData)
 	{
 		// Null clears the hide with -1, which fails the greater-than-zero check.
-		questIdToHide = questData != null ? questData.Id : -1;
+		questIdToHide = questData != null ? questData.UniqueId : -1;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -218,7 +216,7 @@ public partial struct NexusInstance : IMachineInstance<NexusInstance, NexusDefin
 		if (this.isUsedForGames == isUsedForGames)
 			return;
 
-		CLog.DevLog("Nexus in use");
+		Debug.Log("Nexus in use");
 		this.isUsedForGames = isUsedForGames;
 		ValidateTeam();
 		myDef.ScheduleUpdate();
@@ -242,15 +240,15 @@ public partial struct NexusInstance : IMachineInstance<NexusInstance, NexusDefin
 	{
 		// Protected nexuses are refused before the game-in-progress check; both refusals notify
 		// the owner and leave the team unchanged.
-		if (GameState.IsFastTravelProtected(GetGridInfoRef(ref this)))
+		if (commonInfo.IsProtected)
 		{
-			NotificationManager.ServerSingleton.PlayerDoesntHavePermssionNotification(Owner, ERROR_CHANGE_PROTECTED);
+			Logs.Logging.LogWarning(ERROR_CHANGE_PROTECTED);
 			return;
 		}
 
-		if (GameState.GameCurrentlyInProgress)
+		if (MultiplayerGameState.instance?.IsInGame == true)
 		{
-			NotificationManager.ServerSingleton.PlayerDoesntHavePermssionNotification(Owner, ERROR_SET_TEAM_DURING_GAME);
+			Logs.Logging.LogWarning(ERROR_SET_TEAM_DURING_GAME);
 			return;
 		}
 
@@ -271,7 +269,7 @@ public partial struct NexusInstance : IMachineInstance<NexusInstance, NexusDefin
 				LogicMachineInstance logicMachineAll = LogicMachineList.currentlyActiveList[i];
 
 				if (logicMachineAll is IconPostMachineInstance iconMachine &&
-				    iconMachine.LogicTarget.PlaceId == PlaceId)
+				    iconMachine.LogicTarget.instanceId == commonInfo.myMachineId)
 				{
 					iconMachine.CommandTargetToToggle();
 				}
@@ -306,7 +304,7 @@ public partial struct NexusInstance : IMachineInstance<NexusInstance, NexusDefin
 			myDef.ScheduleUpdate();
 			// _currentlyLooting is used for lootable nexuses in the practice arena - we don't need to instantiate the particles etc when loot is present
 			if (!_currentlyLooting)
-				NetworkServer.SendToAll(new InstantiateParticleEffectMessage(ParticleEffectType.TeamCapture_Game, PlaceId, gridInfo.rotation));
+				NetworkServer.SendToAll(new InstantiateParticleEffectMessage(ParticleEffectType.TeamCapture_Game, commonInfo.myMachineId, gridInfo.rotation));
 			RpcPlayNexusCaptureEffects(team, false);
 		}
 		else
@@ -397,8 +395,8 @@ public partial struct NexusInstance : IMachineInstance<NexusInstance, NexusDefin
 	public void GetSpawn(out Vector3 position, out Quaternion rotation)
 	{
 		MachineManager manager = myDef.manager;
-		position = manager.mTrans.TransformPoint(gridInfo.originGridCoord.x, gridInfo.originGridCoord.y, gridInfo.originGridCoord.z);
-		Quaternion gridQuat = CustomPlacementPatternElement.GetBaseRotation(gridInfo.rotation, gameObjReference.transform.rotation.eulerAngles);
+		position = manager.transform.TransformPoint(gridInfo.originGridCoord.x, gridInfo.originGridCoord.y, gridInfo.originGridCoord.z);
+		Quaternion gridQuat = CustomPlacementPatternElement.GetBaseRotation(gridInfo.rotation, commonInfo.myGameObject.transform.rotation.eulerAngles);
 		// Only the yaw is kept, so the player spawns upright.
 		rotation = Quaternion.Euler(0f, gridQuat.eulerAngles.y, 0f);
 	}
@@ -406,39 +404,39 @@ public partial struct NexusInstance : IMachineInstance<NexusInstance, NexusDefin
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public SetNexusTeamInfo GetInfo(ENexusActionType nexusActionType)
 	{
-		return new SetNexusTeamInfo(PlaceId, nexusActionType);
+		return new SetNexusTeamInfo { machineID = commonInfo.myMachineId, nexusActionType = nexusActionType };
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void NetworkAction_SetIsUsedForGames(bool isUsedForGames)
 	{
 		SetNexusTeamInfo info = GetInfo(ENexusActionType.SetIsUsedForGames);
-		info.IsUsedForGames = isUsedForGames;
-		QueueActionToBeSentToServer(info);
+		info.isUsedForGames = isUsedForGames;
+		NetworkLibrary.NetworkAction(new SetNexusTeamAction { info = info });
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void NetworkAction_SetTeam(EMultiplayerTeam team)
 	{
 		SetNexusTeamInfo info = GetInfo(ENexusActionType.SetTeam);
-		info.Team = team;
-		QueueActionToBeSentToServer(info);
+		info.team = team;
+		NetworkLibrary.NetworkAction(new SetNexusTeamAction { info = info });
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void NetworkAction_SetName(string name)
 	{
-		SetNexusTeamInfo info = GetInfo(ENexusActionType.SetName);
-		info.DisplayName = name;
-		QueueActionToBeSentToServer(info);
+		SetNexusTeamInfo info = GetInfo(ENexusActionType.SetDisplayName);
+		info.displayName = name;
+		NetworkLibrary.NetworkAction(new SetNexusTeamAction { info = info });
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void NetworkAction_SpawnPoints(bool isGameStart)
 	{
 		SetNexusTeamInfo info = GetInfo(ENexusActionType.SpawnPoints);
-		info.IsGameStart = isGameStart;
-		QueueActionToBeSentToServer(info);
+		info.isGameStart = isGameStart;
+		NetworkLibrary.NetworkAction(new SetNexusTeamAction { info = info });
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -453,7 +451,7 @@ public partial struct NexusInstance : IMachineInstance<NexusInstance, NexusDefin
 	{
 		if (NetworkServer.active)
 		{
-			ServerMachineMessenger.SendToAll(new RemoveNexusInWorldMarkersMessage());
+			NetworkServer.SendToAll(new RemoveNexusInWorldMarkersMessage());
 		}
 	}
 
@@ -484,7 +482,7 @@ public partial struct NexusInstance : IMachineInstance<NexusInstance, NexusDefin
 	}
 }
 
-public class NexusDefinition : MachineDefinition<NexusInstance, NexusDefinition>
+public partial class NexusDefinition : MachineDefinition<NexusInstance, NexusDefinition>
 {
 	[System.Serializable]
 	public struct AudioSettings
@@ -560,8 +558,8 @@ public class NexusDefinition : MachineDefinition<NexusInstance, NexusDefinition>
 			// default visuals.
 			if (NetworkClient.spawned.TryGetValue(netId, out var networkIdentity))
 			{
-				PlaceableMachineComponent machine = networkIdentity.GetComponent<PlaceableMachineComponent>();
-				return machine.myDef.GetTeamVisuals(((NexusInstance)machine.MyInstanceRef.GetInstance()).team);
+				MachineVisuals<NexusInstance, NexusDefinition> machine = networkIdentity.GetComponent<MachineVisuals<NexusInstance, NexusDefinition>>();
+				return machine.myDef.GetTeamVisuals(machine.instanceRef.Get<NexusInstance>().team);
 			}
 
 			Debug.LogError("Unknown NetID: " + netId);
@@ -706,8 +704,8 @@ public class NexusDefinition : MachineDefinition<NexusInstance, NexusDefinition>
 	{
 		// The team is validated before points are spawned; spawning on build sends the
 		// points-spawned RPC, not the game-start effects.
-		instRef.Item1.ValidateTeam();
-		instRef.Item1.SpawnPointsNow(false);
+		instRef.Get().ValidateTeam();
+		instRef.Get().SpawnPointsNow(false);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -719,7 +717,7 @@ public class NexusDefinition : MachineDefinition<NexusInstance, NexusDefinition>
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override MachineInstanceList<NexusInstance, NexusDefinition> GenerateMachineList()
 	{
-		return new NexusMachineList();
+		return new MachineInstanceList<NexusInstance, NexusDefinition>();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-public class QuestData : UniqueIdScriptableObject
+public partial class QuestData : UniqueIdScriptableObject
 {
 	[Serializable]
 	public struct QuestReference

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class ResourceInfo : UniqueIdScriptableObject
+public partial class ResourceInfo : UniqueIdScriptableObject
 {
 	public static readonly ResourceInfo nullInfo = new ResourceInfo { UniqueId = -1, name = "None" };
 

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-public struct StreamedMachineData<T, V> : ITypedStreamedMachineInstance<T, V> where T : struct, IMachineInstance<T, V> where V : MachineDefinition<T, V>
+public partial struct StreamedMachineData<T, V> : ITypedStreamedMachineInstance<T, V> where T : struct, IMachineInstance<T, V> where V : MachineDefinition<T, V>
 {
     public struct FrameSavedData
     {

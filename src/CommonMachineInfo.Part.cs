@@ -1,0 +1,6 @@
+public partial struct CommonMachineInfo
+{
+    public bool IsProtected;
+
+    public bool Owned => myMachineId != 0;
+}

@@ -1,0 +1,6 @@
+public enum EQuestStatus
+{
+	NOT_STARTED,
+	PROGRESS,
+	COMPLETED
+}

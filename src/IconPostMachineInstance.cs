@@ -1,0 +1,9 @@
+public class IconPostMachineInstance : LogicMachineInstance
+{
+	public bool targetToggled;
+
+	public void CommandTargetToToggle()
+	{
+		targetToggled = !targetToggled;
+	}
+}

@@ -1,0 +1,4 @@
+public enum ParticleEffectType
+{
+	TeamCapture_Game
+}

@@ -1,0 +1,5 @@
+using Mirror;
+
+public struct RemoveNexusInWorldMarkersMessage : NetworkMessage
+{
+}

@@ -1,0 +1,4 @@
+public static class ResourceProps
+{
+	public const string ENERGY_CHARGE = "ENERGY_CHARGE";
+}

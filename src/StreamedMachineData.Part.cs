@@ -1,0 +1,9 @@
+public partial struct StreamedMachineData<T, V>
+{
+    public int audioState;
+
+    public void SetAudioState(int state)
+    {
+        audioState = state;
+    }
+}
