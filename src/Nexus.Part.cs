@@ -5,8 +5,8 @@ public partial struct NexusInstance
 	public void GetInventories(out Inventory input, out Inventory output)
 	{
 		Inventory[] inventories = commonInfo.resourceInventories;
-		input = inventories[0];
-		output = inventories[inventories.Length - 1];
+		input = inventories.Length > 0 ? inventories[0] : new Inventory(0);
+		output = inventories.Length > 1 ? inventories[inventories.Length - 1] : input;
 	}
 
 	public void RpcPointsSpawned()

@@ -396,7 +396,7 @@ public partial struct NexusInstance : IMachineInstance<NexusInstance, NexusDefin
 	{
 		MachineManager manager = myDef.manager;
 		position = manager.transform.TransformPoint(gridInfo.originGridCoord.x, gridInfo.originGridCoord.y, gridInfo.originGridCoord.z);
-		Quaternion gridQuat = CustomPlacementPatternElement.GetBaseRotation(gridInfo.rotation, commonInfo.myGameObject.transform.rotation.eulerAngles);
+		Quaternion gridQuat = CustomPlacementPatternElement.GetBaseRotation(gridInfo.rotation, new GenericMachineInstanceRef(this).GetInstance().transform.rotation.eulerAngles);
 		// Only the yaw is kept, so the player spawns upright.
 		rotation = Quaternion.Euler(0f, gridQuat.eulerAngles.y, 0f);
 	}
