@@ -134,7 +134,33 @@ public class LaserGun : Equipment
     {
         if (ToolState != state) {
             ToolState = state;
-            Sound(iInfo.equip, gameObject);
+            AudioManager.TryPlayOneShot(laserGunInfo.audio.Equip, transform.position);
+        }
+    }
+
+    public bool gunModeEnabled
+    {
+        get
+        {
+            return ToolState == EToolState.Laser;
+        }
+        set
+        {
+            SetMode(value ? EToolState.Laser : EToolState.Ping);
+        }
+    }
+
+    public void TryShoot()
+    {
+        if (gun != null && gun.State != LaserGunTool.EState.Locked) {
+            gun.ShootNow();
+        }
+    }
+
+    public void TryPing()
+    {
+        if (ping != null) {
+            ping.FirePing();
         }
     }
 }
@@ -511,10 +537,10 @@ public class LaserGunTool : LaserToolBase
         if (_raycastHit.collider != null) {
             if (10.0f > Vector3.Distance(position, target)) // Shorter than 10m
             {
-                if (_raycastHit.collider.GetComponent<DigTarget>() != null) {
-                    var targetDig = _raycastHit.collider.GetComponent<DigTarget>();
+                if (_raycastHit.collider.gameObject.layer == World.ins.destructibleLayer) {
+                    var targetDig = World.WorldToCell(target);
 
-                    Vector3Int[] surroundingBlocks = World.ins.GetNearbyCoords(targetDig.coords, 3);
+                    Vector3Int[] surroundingBlocks = World.ins.GetNearbyCoords(targetDig, 3);
                     foreach (Vector3Int wc in surroundingBlocks) {
                         if (DidHitWater(position, wc)) {
                             break;
@@ -537,7 +563,7 @@ public class LaserGunTool : LaserToolBase
 
         // Gun Fired!
         var shootInfo = new ShootInfo() {
-            shooterNetId = EntityRef.ToGlobal(tool.player.entity).netId,
+            shooterNetId = NetworkLibrary.LocalPlayer.netId,
             origin = position,
             targets = null,
             hitCount = 0,
@@ -548,13 +574,13 @@ public class LaserGunTool : LaserToolBase
         ShowShot(shootInfo);
 
         // Send cross-network shot info.
-        CurrentGame.inst.LaserGunShoot(shootInfo);
+        MultiplayerGameState.instance.OnPlayerShoot(shootInfo);
 
         // Play shot audio.
         PlayShotAudio(shootInfo, tool.laserGunInfo);
 
         // Unlock the other team's hatch.
-        var operative = Player.FindByNetID(shootInfo.shooterNetId)?.GetComponent<HumanEntity>();
+        var operative = NetworkLibrary.GetPlayer(shootInfo.shooterNetId);
 
         if (null != operative) {
             var team = EMultiplayerTeam.Team_1;
@@ -593,7 +619,7 @@ public class LaserGunTool : LaserToolBase
         _shotVFXInstances[index].lineRenderer.SetPosition(1, info.target);
         _shotVFXInstances[index].hitParticleSystem.transform.position = info.target;
         _shotVFXInstances[index].hitParticleSystem.transform.SetParent(null);
-        _shotVFXInstances[index].lineRenderer.SetVisble(true);
+        _shotVFXInstances[index].lineRenderer.enabled = true;
         _shotVFXInstances[index].hitParticleSystem.Play();
     }
 
@@ -691,6 +717,8 @@ public class LaserPingTool : LaserToolBase
         public string targetName;
         public float normalizedTimeOnScreen;
         public Color uiColor;
+        public float duration;
+        public float lifetime;
     }
 
     public static Dictionary<uint, List<PingVFXInstance>> _pingVFXInstances;
@@ -723,7 +751,7 @@ public class LaserPingTool : LaserToolBase
     {
         get
         {
-            return $"{tool.player.position.Distance(_raycastHit.point)}m";
+            return $"{Vector3.Distance(Player.instance.transform.position, _raycastHit.point)}m";
         }
     }
 
@@ -746,13 +774,13 @@ public class LaserPingTool : LaserToolBase
 
     public override void OnActivate()
     {
-        CameraRender.inst._onPostRender += OnPostCameraRefresh;
+        Camera.main.GetComponent<CameraEventHandler>().OnPreRenderEvent += OnPostCameraRefresh;
         UpdateLaser();
     }
 
     public override void OnDeactivate()
     {
-        CameraRender.inst._onPostRender -= OnPostCameraRefresh;
+        Camera.main.GetComponent<CameraEventHandler>().OnPreRenderEvent -= OnPostCameraRefresh;
     }
 
     public override void OnUpdate()
@@ -763,7 +791,7 @@ public class LaserPingTool : LaserToolBase
 
     public void OnPostCameraRefresh()
     {
-        var _camera = CameraMain.inst.mainCam;
+        var _camera = Camera.main;
         var _cameraTS = _camera.transform;
 
         foreach (var kvp in _pingVFXInstances) {
@@ -804,52 +832,52 @@ public class LaserPingTool : LaserToolBase
     public static void ShowPing(PingInfo pingInfo)
     {
         ref var instance = ref GetNextAvailablePingVFXInstance();
-        instance.targetPosition = pingInfo.target.point;
+        instance.targetPosition = pingInfo.target;
 
-        var line = GameObject.Instantiate(Primitives.inst.bezierLaser);
+        var line = GameObject.Instantiate(LaserGunInfo.LaserGun.laserGunInfo.pingModeSettings.pingLaserVFX);
         line.transform.SetParent(null);
         var data = line.GetComponent<BakedBezierCurvePingSimulator>();
 
-        var dir = (pingInfo.target.point - pingInfo.origin).normalized;
+        var dir = (pingInfo.target - pingInfo.origin).normalized;
 
         Vector3 rotVec = new Vector3(dir.y, dir.x, 0);
-        Vector3 rotVecMag = (pingInfo.target.point - pingInfo.origin) / 2.0f;
+        Vector3 rotVecMag = (pingInfo.target - pingInfo.origin) / 2.0f;
 
-        var mag = (pingInfo.target.point - pingInfo.origin).magnitude;
+        var mag = (pingInfo.target - pingInfo.origin).magnitude;
         mag /= 4.0f;
 
         data.points = new Vector3[]
         {
             pingInfo.origin,
-            Vector3.Lerp(pingInfo.origin, pingInfo.target.point, .25f) + dir * mag,
-            Vector3.Lerp(pingInfo.origin, pingInfo.target.point, .5f) + dir * mag * 1.5f + rotVec * rotVecMag.magnitude * 0.25f,
-            Vector3.Lerp(pingInfo.origin, pingInfo.target.point, .75f) + dir * mag + rotVec,
-            pingInfo.target.point,
+            Vector3.Lerp(pingInfo.origin, pingInfo.target, .25f) + dir * mag,
+            Vector3.Lerp(pingInfo.origin, pingInfo.target, .5f) + dir * mag * 1.5f + rotVec * rotVecMag.magnitude * 0.25f,
+            Vector3.Lerp(pingInfo.origin, pingInfo.target, .75f) + dir * mag + rotVec,
+            pingInfo.target,
         };
 
         data.ResetLine();
 
-        if (pingInfo.target.vehicle != null) {
+        if (pingInfo.vehicle != null) {
             instance.pingObject.VehicleRoot.position = pingInfo.origin;
-            instance.pingObject.SetupToBeTracking(pingInfo.target.vehicle);
+            instance.pingObject.SetupToBeTracking(pingInfo.vehicle);
 
             instance.pingObject.SetTargetInfo(
-                pingInfo.target.icon,
-                pingInfo.target.targetName,
-                pingInfo.target.distance,
-                pingInfo.target.normalizedTimeOnScreen,
-                pingInfo.target.uiColor
+                pingInfo.icon,
+                pingInfo.targetName,
+                pingInfo.distance,
+                pingInfo.normalizedTimeOnScreen,
+                pingInfo.uiColor
             );
         } else {
             //no cached pos data
-            pingInfo.target.vehicle = instance.pingObject.VehicleRoot;
-            instance.pingObject.VehicleRoot.position = pingInfo.target.point;
+            pingInfo.vehicle = instance.pingObject.VehicleRoot;
+            instance.pingObject.VehicleRoot.position = pingInfo.target;
 
             instance.pingObject.SetupToBeTrackingObject(instance.pingObject.VehicleRoot);
         }
 
-        instance.pingObject.nameText.text = pingInfo.target.targetName;
-        instance.pingObject.itemRoot.SetActive(pingInfo.target.isInteractibleEntity);
+        instance.pingObject.nameText.text = pingInfo.targetName;
+        instance.pingObject.itemRoot.SetActive(pingInfo.isInteractibleEntity);
 
         instance.TimeSpawned = Time.time;
         instance.pingObject.gameObject.SetActive(true);
@@ -866,7 +894,7 @@ public class LaserPingTool : LaserToolBase
                 var p = kvp.Value[a];
 
                 if (!p.active) {
-                    p.pingObject = GameObject.Instantiate<GameObject>(Primitives.inst.pingPrefab).GetComponent<InWorldPing>();
+                    p.pingObject = GameObject.Instantiate<GameObject>(LaserGunInfo.LaserGun.laserGunInfo.pingModeSettings.pingIndicatorVFX.gameObject).GetComponent<InWorldPing>();
                     p.index = a;
                     p.active = true;
 
@@ -890,10 +918,19 @@ public class LaserPingTool : LaserToolBase
         {
             active = true,
             index = oldestPing.index,
-            pingObject = GameObject.Instantiate<GameObject>(Primitives.inst.pingPrefab).GetComponent<InWorldPing>()
+            pingObject = GameObject.Instantiate<GameObject>(LaserGunInfo.LaserGun.laserGunInfo.pingModeSettings.pingIndicatorVFX.gameObject).GetComponent<InWorldPing>()
         };
         _pingVFXInstances[oldestPing.ownerNetId][oldestPing.index] = _pingInstances[index];
 
         return ref _pingInstances[index];
+    }
+
+    public event Action onStartOrResumeCommitPing;
+    public event Action onFinishOrPauseCommitPing;
+    public event Action<int> onPingVFXAmountUpdated;
+
+    public void CommitPingPauseUpdate()
+    {
+        onFinishOrPauseCommitPing?.Invoke();
     }
 }

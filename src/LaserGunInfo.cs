@@ -184,6 +184,8 @@ public class LaserGunInfo : EquippableResourceInfo
 		[Tooltip("Ping VFX prefab")]
 		public InWorldPing pingIndicatorVFX;
 
+		public BakedBezierCurvePingSimulator pingLaserVFX;
+
 		[Tooltip("Max Number of pings allowed in world at a time per player")]
 		public int maxNumberOfPingsPerPlayer;
 
@@ -207,7 +209,7 @@ public class LaserGunInfo : EquippableResourceInfo
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		get
 		{
-			return Singleton<LaserGun>.Singleton;
+			return Player.instance.equipment.laserGun;
 		}
 	}
 
@@ -240,7 +242,7 @@ public class LaserGunInfo : EquippableResourceInfo
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void OnRelease()
 	{
-		LaserGun.HoldRelease();
+		LaserGun.OnRelease();
 	}
 
 	/// <summary>
@@ -268,13 +270,13 @@ public class LaserGunInfo : EquippableResourceInfo
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void OnUpdate(bool isSelected)
 	{
-		if (!IsInMenus)
+		if (MenuSystem.isPlayerContext)
 		{
 			if (Input.GetMouseButtonDown(0) && ReInput.players.GetPlayer(0).GetAnyButtonDown())
 			{
 				ReInput.players.GetPlayer(0).StopVibration();
 			}
-			if (ControlsManager.Singleton.menu.GetButtonDown("CycleInventory"))
+			if (ReInput.players.GetPlayer(0).GetButtonDown("CycleInventory"))
 			{
 				LaserGun.gunModeEnabled = !LaserGun.gunModeEnabled;
 				EventReference modeToggle = audio.ModeToggle;
@@ -293,9 +295,9 @@ public class LaserGunInfo : EquippableResourceInfo
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override bool ProcessSpecialInput()
 	{
-		if (ControlsManager.Singleton.menu.GetButtonDown("Reload") && GameModeManager.ActionMode != ActionMode.Build)
+		if (ReInput.players.GetPlayer(0).GetButtonDown("Reload") && GameModeManager.ActionMode != ActionMode.Build)
 		{
-			LaserGun.CycleTools(GameModeManager.PEditorScrollDirection.GetValueOrDefault());
+			LaserGun.SwitchModes();
 			return true;
 		}
 		return false;

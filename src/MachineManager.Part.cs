@@ -216,3 +216,51 @@ public partial class MachineManager
 
     #endregion
 }
+
+public partial class MachineManager
+{
+    public void GetVoxelNodesInRangeSqr(Vector3Int center, float distSqr, int maxCount, out List<Vector3Int> nodesInRange)
+    {
+        nodesInRange = new List<Vector3Int>();
+        foreach (Vector3Int cell in occupiedCells.Keys)
+        {
+            if (((Vector3)(cell - center)).sqrMagnitude <= distSqr)
+                nodesInRange.Add(cell);
+        }
+        nodesInRange.Sort((a, b) => ((Vector3)(a - center)).sqrMagnitude.CompareTo(((Vector3)(b - center)).sqrMagnitude));
+        if (nodesInRange.Count > maxCount)
+            nodesInRange.RemoveRange(maxCount, nodesInRange.Count - maxCount);
+    }
+
+    public VoxelNode GetVoxelNode(Vector3Int cell)
+    {
+        if (!TryGetMachineAt(cell, out GenericMachineInstanceRef machineRef))
+            return new VoxelNode { coord = cell, machine = GenericMachineInstanceRef.Null };
+        return new VoxelNode { coord = cell, machine = machineRef, indicatorRef = machineRef.GetInstance() };
+    }
+
+    public List<GenericMachineInstanceRef> GetMachinesDownwards(Vector3Int top, Vector3Int bottom, float width)
+    {
+        var machines = new List<GenericMachineInstanceRef>();
+        int minY = Mathf.Min(top.y, bottom.y);
+        int maxY = Mathf.Max(top.y, bottom.y);
+        int reach = Mathf.CeilToInt(width);
+        for (int y = maxY; y >= minY; y--)
+        {
+            float t = maxY == minY ? 0f : (float)(maxY - y) / (maxY - minY);
+            Vector3 axis = Vector3.Lerp(top.y >= bottom.y ? top : bottom, top.y >= bottom.y ? bottom : top, t);
+            for (int x = -reach; x <= reach; x++)
+            {
+                for (int z = -reach; z <= reach; z++)
+                {
+                    var cell = new Vector3Int(Mathf.RoundToInt(axis.x) + x, y, Mathf.RoundToInt(axis.z) + z);
+                    if (new Vector2(cell.x - axis.x, cell.z - axis.z).magnitude > width)
+                        continue;
+                    if (TryGetMachineAt(cell, out GenericMachineInstanceRef machineRef) && !machines.Contains(machineRef))
+                        machines.Add(machineRef);
+                }
+            }
+        }
+        return machines;
+    }
+}

@@ -41,17 +41,17 @@ public class MultiplayerPingHUD : MonoBehaviour
 
 		// The canvas shows only while a ping is being committed and hides again when committing
 		// finishes or pauses.
-		LaserPingTool.Instance.onStartOrResumeCommitPing += ()     => _pingHUDCanvas.enabled = true;
-		LaserPingTool.Instance.onFinishOrPauseCommitPing += ()     => _pingHUDCanvas.enabled = false;
+		LaserGunInfo.LaserGun.ping.onStartOrResumeCommitPing += ()     => _pingHUDCanvas.enabled = true;
+		LaserGunInfo.LaserGun.ping.onFinishOrPauseCommitPing += ()     => _pingHUDCanvas.enabled = false;
 		// The amount passed by the event is ignored; every update redraws from the full
 		// LaserPingTool.PingVFXInstances array.
-		LaserPingTool.Instance.onPingVFXAmountUpdated    += _ => UpdateVisuals(LaserPingTool.PingVFXInstances);
+		LaserGunInfo.LaserGun.ping.onPingVFXAmountUpdated    += _ => UpdateVisuals(LaserPingTool._pingInstances);
 
 		// Waits for the server to reach StartReady before pausing ping commits, so that call never
 		// runs against a server that is not ready.
-		yield return new WaitUntil(() => ServerNetworkHandler.instance.serverState == ServerState.StartReady);
+		yield return new WaitUntil(() => NetworkLibrary.IsMainGameLoaded);
 
-		LaserPingTool.Instance.CommitPingPauseUpdate();
+		LaserGunInfo.LaserGun.ping.CommitPingPauseUpdate();
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -60,13 +60,13 @@ public class MultiplayerPingHUD : MonoBehaviour
 		for (var index = 0; index < pingInstances.Length; index++) {
 			var pingVfxInstance = pingInstances[index];
 
-			if (!_pingIndicatorLookup.ContainsKey(pingVfxInstance.pingID)) continue;
+			if (!_pingIndicatorLookup.ContainsKey(pingVfxInstance.index)) continue;
 
-			PingIndicatorUI indicator = _pingIndicatorLookup[pingVfxInstance.pingID];
+			PingIndicatorUI indicator = _pingIndicatorLookup[pingVfxInstance.index];
 
 			// calc the distance from ping pos to player
 			var distance =
-				Vector3.Distance(pingVfxInstance.pingPosition,
+				Vector3.Distance(pingVfxInstance.targetPosition,
 								 Player.instance.transform.position);
 
 			// The fraction of duration already used, so 1 - percentGone is what the bar shows.
@@ -74,10 +74,10 @@ public class MultiplayerPingHUD : MonoBehaviour
 			// duration divides by zero.
 			var percentGone = (pingVfxInstance.duration - pingVfxInstance.lifetime) / pingVfxInstance.duration;
 
-			indicator.Set(pingVfxInstance.pingName, pingVfxInstance.targetName,
+			indicator.Set(pingVfxInstance.ownerDisplayName, pingVfxInstance.targetName,
 						  pingVfxInstance.targetIcon, distance, 1 - percentGone, pingVfxInstance.uiColor);
 
-			var   pingPosParentPos = _indicatorContainer.InverseTransformPoint(pingVfxInstance.pingPosition);
+			var   pingPosParentPos = _indicatorContainer.InverseTransformPoint(pingVfxInstance.targetPosition);
 			Vector2 scaledPos       = pingPosParentPos;
 
 			// Usable radius is half the container height less the y offset. With height 400 and

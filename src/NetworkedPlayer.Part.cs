@@ -31,3 +31,17 @@ public partial class NetworkedPlayer
         techTree.scansById[unlock.UniqueId] = operation == OperationType.COMBINE_ADD ? techTree.GetScans(unlock) + amount : amount;
     }
 }
+
+public partial class NetworkedPlayer
+{
+    public UnityEngine.LineRenderer m_ScanLineRenderer;
+    public UnityEngine.ParticleSystem m_ScanImpactClientFx;
+    public UnityEngine.Color m_ScanFxColor = UnityEngine.Color.white;
+    public float m_ScanImpactFxScale = 1f;
+    public ScanImpact CachedScan;
+
+    public bool Unlock_fragment(int asteroidUid, int asteroidIndex, string fragment)
+    {
+        return ProgressionManager.Instance != null && ProgressionManager.Instance.Data.TechTree.Unlock_fragment(asteroidUid, asteroidIndex, fragment);
+    }
+}

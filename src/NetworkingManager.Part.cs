@@ -19,3 +19,23 @@ public partial class NetworkingManager
 		IsConnecting = false;
 	}
 }
+
+public partial class NetworkingManager
+{
+	public System.Collections.Generic.Dictionary<string, NetworkedPlayer> PlayerCache
+	{
+		get
+		{
+			var cache = new System.Collections.Generic.Dictionary<string, NetworkedPlayer>();
+			foreach (NetworkIdentity identity in NetworkServer.spawned.Values)
+			{
+				NetworkedPlayer player = identity.GetComponent<NetworkedPlayer>();
+				if (player != null && player.display != null && !string.IsNullOrEmpty(player.display.displayNameRaw))
+				{
+					cache[player.display.displayNameRaw] = player;
+				}
+			}
+			return cache;
+		}
+	}
+}

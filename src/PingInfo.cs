@@ -12,6 +12,13 @@ public class PingInfo : NetworkActionInfo
     public string targetName;
     public int targetResourceId;
 
+    public Transform vehicle;
+    public Sprite icon;
+    public int distance;
+    public float normalizedTimeOnScreen;
+    public Color uiColor;
+    public bool isInteractibleEntity;
+
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public override void ProcessOnClient()
     {
@@ -20,7 +27,7 @@ public class PingInfo : NetworkActionInfo
             return;
         }
 
-        PlayerShooter other = NetworkClient.localPlayer.gameObject.scene.FindObjectWithNetId<PlayerShooter>(shooterNetId);
+        NetworkedPlayer other = NetworkLibrary.GetPlayer(shooterNetId);
         LineRenderer renderer = other.m_ScanLineRenderer;
 
         ParticleSystem ps = other.m_ScanImpactClientFx;
@@ -30,7 +37,7 @@ public class PingInfo : NetworkActionInfo
         ps.transform.localScale = Vector3.one * other.m_ScanImpactFxScale;
 
         ScanImpact otherScanImpact = other.CachedScan.GetComponent<ScanImpact>();
-        ScanImpact ourScanImpact = GameManager.Inventory.CachedScan;
+        ScanImpact ourScanImpact = NetworkLibrary.LocalPlayer.CachedScan;
         
         if(otherScanImpact.VFX.Trail != null)
         {
@@ -45,7 +52,7 @@ public class PingInfo : NetworkActionInfo
         renderer.gameObject.SetActive(false);
         otherScanImpact.VFX.Last_Impact.gameObject.SetActive(false);
 
-        GameManager.UI.Ping.LocationIndicator(targetName.ToUpper(), targetResourceId, target, hitNormal, otherScanImpact.col);
+        LocationIndicator(targetName.ToUpper(), targetResourceId, target, hitNormal, otherScanImpact.col);
 
         ps.Stop();
 
@@ -56,6 +63,25 @@ public class PingInfo : NetworkActionInfo
         }
 
         ScanImpact.DisplayResource(ourScanImpact, targetResourceId);
+    }
+
+    public void LocationIndicator(string targetName, int targetResourceId, Vector3 target, Vector3 hitNormal, Color uiColor)
+    {
+        LaserPingTool.ShowPing(new PingInfo
+        {
+            origin = origin,
+            target = target,
+            hitNormal = hitNormal,
+            shooterNetId = shooterNetId,
+            targetName = targetName,
+            targetResourceId = targetResourceId,
+            vehicle = vehicle,
+            icon = icon,
+            distance = distance,
+            normalizedTimeOnScreen = normalizedTimeOnScreen,
+            uiColor = uiColor,
+            isInteractibleEntity = isInteractibleEntity
+        });
     }
 
     #region Utils

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class PlayerEquipment : MonoBehaviour
+public partial class PlayerEquipment : MonoBehaviour
 {
     public HCD hcd;
     public RailRunner railRunner;

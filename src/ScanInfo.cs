@@ -61,7 +61,7 @@ public class ScanInfo : NetworkActionInfo
                 }
 
                 // Upload to client memtree via player memtree, not global memtree
-                if (isGameRunning && GameManager.Multiplayer.PlayerCache.TryGetValue(instigatingPlayer, out PlayerMemTree mr) && mr.isOwned)
+                if (isGameRunning && NetworkingManager.Singleton.PlayerCache.TryGetValue(instigatingPlayer, out NetworkedPlayer mr) && mr.isOwned)
                 {
                     mr.Unlock_fragment(asteroid.uid, lookup.asteroidIndex, frag);
                 }

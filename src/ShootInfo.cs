@@ -4,7 +4,7 @@ using Rewired;
 using UnityEngine;
 
 [Serializable]
-public class ShootInfo : NetworkActionInfo
+public partial class ShootInfo : NetworkActionInfo
 {
 	/// <summary>
 	/// Decides which of the other fields describe what was struck; NoHit means the shot struck

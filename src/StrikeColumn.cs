@@ -73,7 +73,7 @@ public partial class StrikeColumn
 				if(Vector3.Distance(center, new Vector3(x,center.y,z)) > radius) continue;
 
 				//hit this indicator
-				if(IndicatorHelper.main.TryGetIndicatorRefAt( new Vector3Int(x,center.y,z), out IndicatorRef indicatorRef) && indicatorRef.indicatorData.TryGetComponent(out ILightningConductive iLightConductive))
+				if(MachineManager.Instance.TryGetMachineAt( new Vector3Int(x,center.y,z), out GenericMachineInstanceRef indicatorRef) && indicatorRef.GetInstance().TryGetComponent(out ILightningConductive iLightConductive))
 				{
 					conductiveVoxelWasHit = true;
 					hitPosn = new Vector3Int(x,center.y,z);
@@ -94,20 +94,20 @@ public partial class StrikeColumn
 		// passed through as the query's other limit.
 		float distSqr = radius * radius;
 		
-		Landmass.main.GetVoxelNodesInRangeSqr(center, distSqr, 40, out List<Vector3Int> nodesInRange);
+		MachineManager.Instance.GetVoxelNodesInRangeSqr(center, distSqr, 40, out List<Vector3Int> nodesInRange);
 			
 		var hitMachines = new List<GenericMachineInstanceRef>();
 			
 		foreach(var box in nodesInRange)
 		{
-			var n = Landmass.main.GetVoxelNode(box);
+			var n = MachineManager.Instance.GetVoxelNode(box);
 
 			// Nodes without an indicator are skipped before the machine is read.
 			if(n.indicatorRef == null) continue;
 
 			//hit a rod, summon our lightning immediately
 			var machineRef = n.machine;
-			if(machineRef.hasValue)
+			if(machineRef.isValid)
 			{
 				hitMachines.Add(machineRef);
 				hitRod = true;
@@ -130,7 +130,7 @@ public partial class StrikeColumn
 
 		hitPosn = Vector3Int.zero;
 		
-		Landmass.main.GetVoxelNodesInRangeSqr(center, distSqr, 40, out List<Vector3Int> nodesInRange);
+		MachineManager.Instance.GetVoxelNodesInRangeSqr(center, distSqr, 40, out List<Vector3Int> nodesInRange);
 
 		float dist = Mathf.Infinity;
 
@@ -140,18 +140,18 @@ public partial class StrikeColumn
 			
 		foreach(var box in nodesInRange)
 		{
-			var n = Landmass.main.GetVoxelNode(box);
+			var n = MachineManager.Instance.GetVoxelNode(box);
 
 			if(n.indicatorRef == null) continue;
 
 			//hit a rod, summon our lightning immediately
 			var machineRef = n.machine;
-			if(machineRef.hasValue)
+			if(machineRef.isValid)
 			{
 				// Strict less-than keeps the first machine found when two are equally close.
-				if(Vector3.Distance(machineRef.coord, center) < dist)
+				if(Vector3.Distance(machineRef.GetGridInfo().originGridCoord, center) < dist)
 				{
-					dist = Vector3.Distance(machineRef.coord, center);
+					dist = Vector3.Distance(machineRef.GetGridInfo().originGridCoord, center);
 					hitLO = machineRef;
 					hitPosn = box;
 				}
@@ -182,12 +182,12 @@ public partial class StrikeColumn
 
 		// When the struck machine sits above the bottom height, the bottom end is replaced with
 		// the top coordinate; this only has effect when hitMachinesBottom is true.
-		if(startObj.coord.y > bottommostCoordHeight)
+		if(startObj.GetGridInfo().originGridCoord.y > bottommostCoordHeight)
 			bottom = topmostCoord;
 
 		// Without hits, the top falls back to the column top and the bottom to the origin column
 		// at bottom height; 6.0 is passed as the search width.
-		var machinesToDamage = GetMachinesDownwards(hitMachines ? posn : topmostCoord, hitMachinesBottom ? bottom : (Vector3Int.up*bottommostCoordHeight), 6.0f);
+		var machinesToDamage = MachineManager.Instance.GetMachinesDownwards(hitMachines ? posn : topmostCoord, hitMachinesBottom ? bottom : (Vector3Int.up*bottommostCoordHeight), 6.0f);
 
 
 
@@ -197,17 +197,17 @@ public partial class StrikeColumn
 			// processed.
 			try
 			{
-				if(machineToDamage.TryGetComponent(out IHittable iHittable))
+				if(machineToDamage.GetInstance().TryGetComponent(out IHittable iHittable))
 				{
 					HitStruct hit;
 					// Damage scales with strike weight: 25 at full weight, 12 at 0.5, and the int
 					// cast truncates toward zero.
-					hit = new HitStruct{coord = machineToDamage.myMachine.transform.position.FloorToInt(), damage = (int)(25.0f*strikeWeight), hitForce = Vector3.zero, hitSurface = -Vector3.up};
+					hit = new HitStruct{coord = machineToDamage.GetGridInfo().originGridCoord, damage = (int)(25.0f*strikeWeight), hitForce = Vector3.zero, hitSurface = -Vector3.up};
 					iHittable.Hit(hit);
-					Debug.Log($"Damaging: {machineToDamage.gameObject.name}");
+					Debug.Log($"Damaging: {machineToDamage.GetInstance().name}");
 					// A blowout is triggered on the starting machine's column for each machine
 					// damaged, not once per strike.
-					startObj.myMachine.GetComponentInParent<ColumnManager>().ColumnBlowout();
+					startObj.myMachine.SetOccludedPower(true);
 				}
 			}
 			catch(Exception e)

@@ -1,0 +1,4 @@
+public interface IHittable
+{
+    void Hit(HitStruct hit);
+}

@@ -1,0 +1,4 @@
+public partial class PlayerEquipment
+{
+    public LaserGun laserGun;
+}
