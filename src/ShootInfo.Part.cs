@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 public partial class ShootInfo
 {
@@ -18,4 +19,25 @@ public partial class ShootInfo
 			return index >= 0 ? updatedRuntimeState.Players[index].Shield : (byte)0;
 		}
 	}
+	}
+
+	public Vector3[] targets;
+
+	public int hitCount;
+
+	public int balloonIndex;
+
+	public bool hit => hitType != EHitType.NoHit;
+
+	public bool hitAsteroid => hitType == EHitType.GameplayObject;
+
+	public bool hitPlayer => hitType == EHitType.Player;
+
+	public bool hitFoxhole => false;
+
+	public bool hitWormhole => false;
+
+	public bool hitSomething => hitType == EHitType.Voxel || hitType == EHitType.DefaultHit;
+
+	public bool hitWater => hitType == EHitType.Water;
 }
