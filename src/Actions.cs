@@ -9,27 +9,11 @@ public class AsteroidsAction : NetworkAction
 
     public override bool ProcessOnHost(NetworkConnectionToClient sender)
     {
-        var gameMode = Player.CurrentGamemode as GamemodeNexus;
-        var gameData = gameMode.NetworkGameInformation;
+        var gameMode = MultiplayerGameState.ActiveLogic as MultiplayerGameLogicAsteroids;
         
-        gameData.state.ApplyDelta(ref info.runtimeState);
+        gameMode.ApplyDelta(ref info.runtimeState);
         
-        foreach (var asteroid in info.asteroids)
-        {
-            gameData.state.currentAsteroids[asteroid.Id] = new MultiplayerGameLogicAsteroids.AsteroidEntity()
-            {
-                Id = asteroid.Id,
-                definitionId = asteroid.DefinitionId,
-                position = asteroid.Position,
-                target = asteroid.TargetId,
-                linearSpeed = asteroid.LinearSpeed,
-                orbitalSpeed = asteroid.OrbitalSpeed,
-                // Mended: the host kept every asteroid as a non-wave one with HP 0, where the clients take the wave flag from the spawn
-                // info and start at full HP; both sides now agree.
-                isWaveAsteroid = asteroid.IsWaveAsteroid,
-                HP = byte.MaxValue,
-            };
-        }
+        gameMode.SpawnAsteroidsFromNetworkInfo(info);
 
         ForwardToClients = !info.IgnoreProcessing;
         ActionProcessed = true;
@@ -51,6 +35,9 @@ public class AsteroidsInfo : NetworkActionInfo
         public float LinearSpeed;
         public float OrbitalSpeed;
         public bool IsWaveAsteroid;
+        public int Health;
+        public float StartTime;
+        public Quaternion RotationDirection;
     }
     
     public AsteroidSpawnInfo[] asteroids;
@@ -58,34 +45,11 @@ public class AsteroidsInfo : NetworkActionInfo
     
     public override void ProcessOnClient()
     {
-        var gameMode = Player.CurrentGamemode as GamemodeNexus;
-        var gameData = gameMode.NetworkGameInformation;
+        var gameMode = MultiplayerGameState.ActiveLogic as MultiplayerGameLogicAsteroids;
 
-        gameData.state.ApplyDelta(ref runtimeState);
+        gameMode.ApplyDelta(ref runtimeState);
         
-        foreach (var asteroid in asteroids)
-        {
-            gameData.state.currentAsteroids[asteroid.Id] = new MultiplayerGameLogicAsteroids.AsteroidEntity()
-            {
-                Id = asteroid.Id,
-                definitionId = asteroid.DefinitionId,
-                position = asteroid.Position,
-                target = asteroid.TargetId,
-                linearSpeed = asteroid.LinearSpeed,
-                orbitalSpeed = asteroid.OrbitalSpeed,
-                isWaveAsteroid = asteroid.IsWaveAsteroid,
-                nextFireTime = 0,
-                isGravityPaused = false,
-                Processed = false,
-                HP = byte.MaxValue,
-                inPlayerParentSpace = false,
-                lastFireTime = 0,
-                Position = asteroid.Position,
-                playerParent = null,
-                timePausedGravity = 0,
-                wakeTime = 0
-            }; 
-        }
+        gameMode.SpawnAsteroidsFromNetworkInfo(this);
 
         ActionProcessed = true;
     }

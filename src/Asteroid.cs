@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 [Serializable]
-public class Asteroid
+public class Asteroid : MonoBehaviour
 {
     [Serializable]
     public class RewardGroup
@@ -17,6 +18,7 @@ public class Asteroid
         public List<RewardGroup> cipherFragmentReward = new List<RewardGroup>();
     }
 
+    public Renderer Renderer;
     public int uid;
     public AsteroidData data = new AsteroidData();
     public HashSet<string> revealedFragments = new HashSet<string>();

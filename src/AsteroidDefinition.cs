@@ -69,6 +69,8 @@ public class AsteroidDefinition : ScriptableObject
     [Tooltip("[Spatial] Played when the asteroid is destroyed by a shot.\nNOTE if the asteroid has more than one health, it'll only play on the last one.")]
     public EventReference AudioDestroyed;
 
+    public bool IsSpawnedInWave;
+
     /// <summary>
     /// Stored as int in serialized assets, so renumbering these values changes what existing assets
     /// mean.
@@ -167,6 +169,11 @@ public class AsteroidDefinition : ScriptableObject
         public float Interval;
         [Tooltip("Speed multiplier to apply to the spawned asteroid")]
         public float SpeedMultiplier;
+
+        public int AutoSpawnNumberMin;
+        public Vector2 HorizontalRange;
+        public Vector2 VerticalRange;
+        public Vector2 LinearSpeed;
     }
     
     [System.Serializable]
@@ -197,5 +204,27 @@ public class AsteroidDefinition : ScriptableObject
         {
             return GetInstanceID();
         }
+    }
+
+    public AsteroidsInfo.AsteroidSpawnInfo GetRandomNetworkSpawnInfo(System.Random random)
+    {
+        Vector3 position = new Vector3((float)random.NextDouble() * 2 - 1, (float)random.NextDouble() * 2 - 1, (float)random.NextDouble() * 2 - 1).normalized * Mathf.Lerp(SpawnDistance.x, SpawnDistance.y, (float)random.NextDouble());
+
+        if (SpawnHeight.x != 0 || SpawnHeight.y != 0)
+            position.y = Mathf.Lerp(SpawnHeight.x, SpawnHeight.y, (float)random.NextDouble());
+
+        EOrbitDirection orbitDirection = OrbitDirection == EOrbitDirection.Random ? (random.Next(2) == 0 ? EOrbitDirection.Clockwise : EOrbitDirection.AntiClockwise) : OrbitDirection;
+
+        return new AsteroidsInfo.AsteroidSpawnInfo
+        {
+            Id = random.Next(1, int.MaxValue),
+            DefinitionId = uniqueId,
+            Health = Health,
+            StartTime = Time.unscaledTime,
+            Position = position,
+            LinearSpeed = Mathf.Lerp(Speed.x, Speed.y, (float)random.NextDouble()),
+            OrbitalSpeed = orbitDirection == EOrbitDirection.None ? 0 : Mathf.Lerp(OrbitalSpeed.x, OrbitalSpeed.y, (float)random.NextDouble()),
+            RotationDirection = orbitDirection == EOrbitDirection.None ? Quaternion.identity : Quaternion.Euler(0, orbitDirection == EOrbitDirection.Clockwise ? 90 : -90, 0),
+        };
     }
 }

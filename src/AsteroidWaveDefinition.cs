@@ -31,6 +31,10 @@ public class AsteroidWaveDefinition : ScriptableObject
     [Tooltip("Asteroids to select from during this wave")]
     public WaveAsteroids[] Asteroids;
 
+    public bool FinalWave;
+    public float TimeBetweenAsteroids;
+    public MultiplayerGameAsteroids.WaveDefinition[] Waves;
+
     [System.Serializable]
     public struct WaveAsteroids
     {
@@ -44,6 +48,9 @@ public class AsteroidWaveDefinition : ScriptableObject
         
         [Tooltip("Addition to Max Alive per player beyond the first.\nSo for two players this will be added once.")]
         public int CoopMaxAlivePerPlayer;
+
+        public int LimitToMinPlayers;
+        public int LimitToMaxPlayers;
 
         /// <summary>
         /// Adds CoopMaxAlivePerPlayer exactly once, whatever the player count, so any per-player

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using FMODUnity;
 using UnityEngine;
 
@@ -50,6 +51,20 @@ public class MultiplayerGameAsteroids : MultiplayerGameData
 
     [Header("Audio")] 
     public AudioSettings Audio;
+
+    public AsteroidWaveDefinition[] Waves;
+    public List<AsteroidDefinition> Asteroids;
+    public int MaximumAsteroidsOnScreenAndInWaves;
+    public bool SpawnAsteroidsInsideWaves;
+    public bool UseRandomSeeds;
+    public int randomSeed;
+    public int wavesRandomSeed;
+    public bool DoUnlockPickups;
+    public string FastReelPickup;
+    public bool KillPlayerOnEnemyShotHit;
+    public int FriendlyFireChangeScore;
+    public AnimationCurve PointsMultiplierPerLoop;
+    public float MaxAsteroidCountPerLoopChange;
     
     [System.Serializable]
     public struct AudioSettings
@@ -92,12 +107,14 @@ public class MultiplayerGameAsteroids : MultiplayerGameData
 
     public override bool CanCreateGame(out string errorMessage)
     {
-        return base.CanCreateGame(out errorMessage);
+        int nexusesSelected = MachineManager.Instance.machineRefById.Values.Count(machine => machine.machineType == MachineTypeEnum.Nexus && machine.Get<NexusInstance>().isUsedForGames);
+        errorMessage = nexusesSelected < NexusesRequired ? string.Format(ErrorNotEnoughNexuses, NexusesRequired) : null;
+        return errorMessage == null;
     }
     
     public override bool IsNexusValidForGame(ref NexusInstance nexusInstance)
     {
         // A nexus whose spaceship is already an AsteroidNexusSpaceship is rejected.
-        return (nexusInstance.PlayerSpaceship is not AsteroidNexusSpaceship);
+        return !MultiplayerGameState.instance.IsNexusInGame(ref nexusInstance);
     }
 }

@@ -51,7 +51,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
       public void FromNetworkInfo(AsteroidSpawnInfo networkData, AsteroidDefinition asteroidDefinition, GameObject instance)
       {
         Id = networkData.Id;
-        TypeId = networkData.TypeId;
+        TypeId = networkData.DefinitionId;
         Health = networkData.Health;
         Position = networkData.Position;
         LinearSpeed = networkData.LinearSpeed;
@@ -132,7 +132,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
     /// Every loop shortens the spawn interval by LoopSpawnRateChange, down to a floor of 0.2. For
     /// example, a change of 0.1 on loop 3 gives 0.7.
     /// </summary>
-    public float LoopSpawnRateMultiplier => Mathf.Max(0.2f, 1 - CurrentLoop * Settings.LoopSpawnRateChange);
+    public float LoopSpawnRateMultiplier => Mathf.Max(0.2f, 1 - CurrentLoop * Settings.LoopSpawnRateMultiplier);
     public float LoopPointsMultiplier => Mathf.Max(0.1f, Settings.PointsMultiplierPerLoop.Evaluate(_runtimeState.loopNumber));
     public float AsteroidsCurrentSpeedMultiplier => Time.unscaledTime < _runtimeState.slowdownEndTick ? _runtimeState.slowdownMultiplier : 1;
     /// <summary>

@@ -9,12 +9,17 @@ using Random = System.Random;
 
 public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
 {
+  public MultiplayerGameLogicAsteroids(MultiplayerGameAsteroids settings)
+  {
+    Settings = settings;
+  }
+
   public override void OnGameCreate(MultiplayerGameData abstractData, MultiplayerGameInfo info)
   {
     Settings = (MultiplayerGameAsteroids) abstractData;
     _asteroids = new AsteroidInstance[Settings.MaximumAsteroidsOnScreenAndInWaves];
     _asteroidIdsToIndexes = new(_asteroids.Length);
-    _asteroidUniqueIdsToDefinitions = SOData.instance.Asteroids.ToDictionary((asteroid) => asteroid.RuntimeData.UniqueId, (asteroid) => asteroid);
+    _asteroidUniqueIdsToDefinitions = Settings.Asteroids.ToDictionary((asteroid) => asteroid.uniqueId, (asteroid) => asteroid);
     _nexusBoundsToInstanceId = new();
     _waveNexuseIds = new();
     _runtimeState.removedAsteroids = new();
@@ -39,7 +44,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
     _gameStartTick = (int)(double)NetworkTime.localTime;
     _gameEndTick = Settings.MaxGameDuration == 0 ? 0 : (int)((float)NetworkTime.localTime + Settings.MaxGameDuration);
 
-    MultiplayerGameState.instance.customGameState = JsonUtility.ToJson(_runtimeState);
+    MultiplayerGameState.instance._gameRuntimeState.GameData = JsonUtility.ToJson(_runtimeState);
 
     _asteroidsPerTypeCountInWave = new();
     _waveDefinitionsPlayedThisLoop = new();
@@ -167,7 +172,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
   {
     if (Settings.KillPlayerOnEnemyShotHit)
     {
-      target.UpdatePlayerState(MultiplayerGameState.EPlayerState.Died);
+      target.Health = 0;
     }
     else
     {
@@ -185,7 +190,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
       if (!_asteroids[i].Active)
         break;
 
-      if ((_asteroids[i].Instance.transform.position - shotInfo.HitPosition).sqrMagnitude < 400)
+      if ((_asteroids[i].Instance.transform.position - shotInfo.target).sqrMagnitude < 400)
       {
         OnAsteroidDestroyedByShot(gameState, shotInfo, i);
         break;
@@ -217,6 +222,6 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
 
   public override float GetLaserGunCooldownMultiplier()
   {
-    return Settings.GunCooldownMultiplier;
+    return CurrentWave.GunCooldownMultiplier;
   }
 }

@@ -1,3 +1,4 @@
+using System;
 using Mirror;
 using System.Collections.Generic;
 using System.Linq;
@@ -63,6 +64,16 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
       _runtimeState = runtimeStateNew;
     }
 
+    public void ApplyDelta(ref RuntimeState runtimeStateNew)
+    {
+      if (runtimeStateNew.state != _runtimeState.state)
+      {
+        SetState(runtimeStateNew.state);
+      }
+
+      _runtimeState = runtimeStateNew;
+    }
+
     /// <summary>
     /// Stamps the start tick and derives the end tick from the current wave definition. The wave
     /// index must already point at the intended wave when this runs.
@@ -83,18 +94,18 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
         // Resetting the last spawn second here makes the first wave asteroid wait one full spawn
         // interval.
         _runtimeState.lastWaveAsteroidSpawnTick = _runtimeState.stateStartTick;
-        _runtimeState.stateEndTick = (int)((double) NetworkTime.localTime + CurrentWave.Duration);
+        _runtimeState.stateEndTick = (int)((double) NetworkTime.localTime + CurrentWave.WaveDuration);
       }
       else if (state == EState.BetweenWaves)
       {
-        _runtimeState.stateEndTick = (int)((double)NetworkTime.localTime + CurrentWave.TimeBetween);
+        _runtimeState.stateEndTick = (int)((double)NetworkTime.localTime + Settings.TimeBetweenWaves);
       }
       else if (state == EState.GameOver)
       {
         _runtimeState.stateEndTick = 0;
       }
 
-      MultiplayerGameState.instance.customGameState = JsonUtility.ToJson(_runtimeState);
+      MultiplayerGameState.instance._gameRuntimeState.GameData = JsonUtility.ToJson(_runtimeState);
       MultiplayerGameState.instance.SetDirty();
     }
 
@@ -120,17 +131,16 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
 
       _currentAsteroidsCount = 0;
 
-      foreach (MultiplayerPlayer multiplayerPlayer in MultiplayerGameState.instance.players)
+      foreach (ref MultiplayerGameState.PlayerState multiplayerPlayer in MultiplayerGameState.instance.RuntimeState.Players.AsSpan())
       {
-        if (multiplayerPlayer.PlayerState != MultiplayerGameState.EPlayerState.Died)
+        if (multiplayerPlayer.Health > 0)
         {
-          if (multiplayerPlayer.normalisedHealth <= 0)
+          if (multiplayerPlayer.Health <= 0)
           {
-            multiplayerPlayer.normalisedHealth = 1;
+            multiplayerPlayer.Health = 1;
           }
 
-          NixMultiplayerServer.instance.SetMaxHealth(null, multiplayerPlayer.networkPlayer, 1);
-          NixMultiplayerServer.instance.ChangeHealth(null, multiplayerPlayer.networkPlayer, 1);
+          multiplayerPlayer.Health = 1;
         }
       }
 
@@ -139,16 +149,15 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
 
     public void StartNextWave()
     {
-      foreach (MultiplayerPlayer multiplayerPlayer in MultiplayerGameState.instance.players)
+      foreach (ref MultiplayerGameState.PlayerState multiplayerPlayer in MultiplayerGameState.instance.RuntimeState.Players.AsSpan())
       {
-        if (multiplayerPlayer.normalisedHealth <= 0)
+        if (multiplayerPlayer.Health <= 0)
         {
           // Reset only the fully dead players
-          multiplayerPlayer.normalisedHealth = 1;
+          multiplayerPlayer.Health = 1;
         }
 
-        NixMultiplayerServer.instance.SetMaxHealth(null, multiplayerPlayer.networkPlayer, 1);
-        NixMultiplayerServer.instance.ChangeHealth(null, multiplayerPlayer.networkPlayer, 1);
+        multiplayerPlayer.Health = 1;
 
         MultiplayerGameState.instance.SetDirty();
       }

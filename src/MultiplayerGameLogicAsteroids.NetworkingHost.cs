@@ -26,7 +26,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
     {
       // A hit destroys every asteroid within 20 units of the hit asteroid, and that includes the
       // hit asteroid itself.
-      DestroyAllAsteroidsAround(_asteroids[asteroidIndex].Instance.transform.position, 20, shotInfo.ShootingPlayer.PlayerNetId);
+      DestroyAllAsteroidsAround(_asteroids[asteroidIndex].Instance.transform.position, 20, shotInfo.shooterNetId);
     }
 
     public void DestroyAllAsteroidsAround(Vector3 position, float radius, uint playerToAttributeTo)
@@ -54,7 +54,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
       if (!_asteroids[asteroidIndex].Active)
         return;
 
-      if (_asteroids[asteroidIndex].AsteroidDefinition.SpawnAfterDeath.Count > 0)
+      if (_asteroids[asteroidIndex].AsteroidDefinition.SubAsteroids.Length > 0)
       {
         List<Vector3> randomSpawnSpread = new()
         {
@@ -63,16 +63,16 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
 
         // Builds one offset per asteroid spawned at a minimum, with the first at the death point.
         // The delegate indexes this list by the running asteroid count, not by its own place here.
-        for (int i = 1; i < _asteroids[asteroidIndex].AsteroidDefinition.SpawnAfterDeath.Sum((setting) => setting.AutoSpawnNumberMin); ++i)
+        for (int i = 1; i < _asteroids[asteroidIndex].AsteroidDefinition.SubAsteroids.Sum((setting) => setting.AutoSpawnNumberMin); ++i)
         {
           randomSpawnSpread.Add(UnityEngine.Random.insideUnitSphere * 50);
         }
 
-        foreach (AsteroidDefinition.AutoSpawnSetting subAsteroidSettings in _asteroids[asteroidIndex].AsteroidDefinition.SpawnAfterDeath)
+        foreach (AsteroidDefinition.AutoSpawnSetting subAsteroidSettings in _asteroids[asteroidIndex].AsteroidDefinition.SubAsteroids)
         {
-          Host_SendSpawnAsteroidNetworkAction(subAsteroidSettings.TypesToSpawn, (int index, ref AsteroidSpawnInfo spawnInfo) =>
+          Host_SendSpawnAsteroidNetworkAction(subAsteroidSettings.Asteroid, (int index, ref AsteroidSpawnInfo spawnInfo) =>
           {
-            spawnInfo.StartTime = Settings.Time;
+            spawnInfo.StartTime = Time.unscaledTime;
             spawnInfo.Position = asteroidPositionWhenDestroyed + randomSpawnSpread[index];
           });
 
@@ -80,11 +80,11 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
 
           while (i < subAsteroidSettings.AutoSpawnNumberMin)
           {
-            Host_SendSpawnAsteroidNetworkAction(subAsteroidSettings.TypesToSpawn, (int index, ref AsteroidSpawnInfo spawnInfo) =>
+            Host_SendSpawnAsteroidNetworkAction(subAsteroidSettings.Asteroid, (int index, ref AsteroidSpawnInfo spawnInfo) =>
             {
-              spawnInfo.StartTime = Settings.Time;
-              spawnInfo.RotationDirection = Quaternion.Euler(new(subAsteroidSettings.HorizontalRange.RandomRange(_random), subAsteroidSettings.VerticalRange.RandomRange(_random), 0));
-              spawnInfo.LinearSpeed = subAsteroidSettings.LinearSpeed.RandomRange(_random);
+              spawnInfo.StartTime = Time.unscaledTime;
+              spawnInfo.RotationDirection = Quaternion.Euler(new(RandomRange(subAsteroidSettings.HorizontalRange), RandomRange(subAsteroidSettings.VerticalRange), 0));
+              spawnInfo.LinearSpeed = RandomRange(subAsteroidSettings.LinearSpeed);
             });
 
             ++i;
@@ -116,7 +116,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
         Position = asteroidPositionWhenDestroyed,
       });
 
-      MultiplayerGameState.instance.customGameState = JsonUtility.ToJson(_runtimeState);
+      MultiplayerGameState.instance._gameRuntimeState.GameData = JsonUtility.ToJson(_runtimeState);
       MultiplayerGameState.instance.SetDirty();
 
       UnityEngine.Object.Destroy(_asteroids[asteroidIndex].Instance);
@@ -156,7 +156,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
     {
       // Health is kept between 0 and MaximumNexusHealth; the game ends in Update when it reaches
       // 0.
-      _runtimeState.nexusHealth = Mathf.Clamp(_runtimeState.nexusHealth + change, 0, Settings.MaximumNexusHealth);
+      _runtimeState.nexusHealth = Mathf.Clamp(_runtimeState.nexusHealth + change, 0, Settings.StartingNexusHealth);
     }
 
     public int GetPointsScaledToLoop(int points)
@@ -176,18 +176,18 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
       Random random = new(randomSeed);
 
       // 1. Pick N Nexuses
-      for (int i = 0; i < CurrentWave.NexusesToSpawnCount; ++i)
+      for (int i = 0; i < CurrentWave.NexusesToUse.x; ++i)
       {
         ref NexusInstance nexusInstance = ref GetRandomNexusInstanceRef();
 
         // 2. Collect their renderer/collider bounds for future bound check
-        Bounds bounds = nexusInstance.NexusInfo.NexusRenderer.localBounds;
+        Bounds bounds = new(nexusInstance.gridInfo.GetBounds().center, nexusInstance.gridInfo.GetBounds().max - nexusInstance.gridInfo.GetBounds().min);
         // The bounds are grown by 10% so that intersection checks catch near misses.
         bounds.size *= 1.1f;
-        _nexusBoundsToInstanceId[nexusInstance.Id] = bounds;
+        _nexusBoundsToInstanceId[nexusInstance.commonInfo.myMachineId] = bounds;
 
         // 3. Register all nexuses to an array, that will be used by the method below
-        _waveNexuseIds.Add(nexusInstance.Id);
+        _waveNexuseIds.Add(nexusInstance.commonInfo.myMachineId);
       }
     }
 
@@ -198,31 +198,31 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
         // Draws from nexus ids just above the service base id, up to half the maximum player
         // count. This loops forever until it finds a nexus with a claimed pad whose player has a
         // nexus and which is not empty.
-        uint nexusId = (uint)_random.Next((int)NexusesService.nexusId + 1, (int)(NexusesService.nexusId + MultiplayerGameState.instance.MaximumPlayersCount / 2));
+        uint nexusId = MultiplayerGameState.instance.RuntimeState.Players[_random.Next(MultiplayerGameState.instance.RuntimeState.Players.Length)].NexusInstanceId;
 
-        if (!NexusesService.TryGetNexus(nexusId, out uint _))
+        if (!MachineManager.Instance.machineRefById.TryGetValue(nexusId, out GenericMachineInstanceRef nexusMachine) || nexusMachine.machineType != MachineTypeEnum.Nexus)
         {
           continue;
         }
 
-        ref NexusInstance nexusInstance = ref NexusesService.GetNexusRef(nexusId);
+        ref NexusInstance nexusInstance = ref nexusMachine.Get<NexusInstance>();
 
-        if (nexusInstance.PlayerHarborPosition.guid.Equals(default))
+        if (nexusInstance.commonInfo.myMachineId == 0)
         {
           continue;
         }
 
-        if (!MultiplayerGameState.instance.TryFindPlayer(nexusInstance.PlayerHarborPosition.guid, out MultiplayerPlayerDivingPad match))
+        if (!MultiplayerGameState.instance.TryFindPlayer(nexusInstance.commonInfo.myMachineId, out MultiplayerGameState.PlayerState match))
         {
           continue;
         }
 
-        if (match.networkPlayer.nexusInstanceRef.IsUnset)
+        if (match.NexusInstanceId == 0)
         {
           continue;
         }
 
-        if (nexusInstance.IsEmpty)
+        if (!nexusMachine.isValid)
         {
           continue;
         }
@@ -233,9 +233,9 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
 
     public void RegisterAsteroid(AsteroidDefinition asteroidDefinition)
     {
-      if (_asteroidsPerTypeCountInWave.TryAdd(asteroidDefinition.RuntimeData.UniqueId, 1))
+      if (_asteroidsPerTypeCountInWave.TryAdd(asteroidDefinition.uniqueId, 1))
         return;
 
-      _asteroidsPerTypeCountInWave[asteroidDefinition.RuntimeData.UniqueId]++;
+      _asteroidsPerTypeCountInWave[asteroidDefinition.uniqueId]++;
     }
   }

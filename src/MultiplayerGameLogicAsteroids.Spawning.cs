@@ -32,18 +32,18 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
 
             foreach (Collider collider in colliders)
             {
-              MultiplayerPlayer multiplayerPlayer = collider.GetComponentInParent<MultiplayerPlayer>();
+              NetworkedPlayer multiplayerPlayer = collider.GetComponentInParent<NetworkedPlayer>();
 
               if (!multiplayerPlayer)
                 continue;
 
-              if (multiplayerPlayer.normalisedHealth <= 0)
+              if (!MultiplayerGameState.instance.TryGetPlayerStateById(multiplayerPlayer.netId, out MultiplayerGameState.PlayerState playerState))
                 continue;
 
-              if (multiplayerPlayer.PlayerState == MultiplayerGameState.EPlayerState.Died)
+              if (playerState.Health <= 0)
                 continue;
 
-              OnAsteroidHitPlayer(i, multiplayerPlayer.networkPlayer.netId);
+              OnAsteroidHitPlayer(i, multiplayerPlayer.netId);
 
               // At most one asteroid hits a player per tick, because removal shifts the array and
               // stops the scan.
@@ -83,19 +83,19 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
     {
       // The interval is divided by the player count minus one, so more players means faster
       // spawning. With exactly one player this divides by zero.
-      return CurrentWave.TimeBetweenAsteroids * SpawnRateMultiplier / (MultiplayerGameState.instance.players.Count - 1);
+      return CurrentWave.TimeBetweenAsteroids * SpawnRateMultiplier / (MultiplayerGameState.instance.RuntimeState.Players.Length - 1);
     }
 
     public int GetCurrentMaxAliveAsteroids()
     {
       // The alive cap is always at least 1, even after scaling down over many loops.
-      return (int)Mathf.Max(1, CurrentWave.MaxAliveAsteroids * MaxAsteroidCountMultiplier);
+      return (int)Mathf.Max(1, CurrentWave.MaxAsteroids * MaxAsteroidCountMultiplier);
     }
 
     public void Host_SendSpawnWaveAsteroidNetworkAction()
     {
       Host_SendSpawnAsteroidNetworkAction(
-        GetAsteroidToSpawn(CurrentWave.AsteroidPerWave, (float)_wavesRandom.NextDouble() * CurrentWave.AsteroidPerWave.Sum((asteroid) => asteroid.Chance)), 
+        GetAsteroidToSpawn(CurrentWave.Asteroids, (float)_wavesRandom.NextDouble() * CurrentWave.Asteroids.Sum((asteroid) => asteroid.Chance)), 
         (int spawnAsteroidIndex, ref AsteroidSpawnInfo spawnInfo) => spawnInfo.IsWaveAsteroid = true);
     }
 
@@ -109,12 +109,12 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
       // Receives the running wave asteroid count as its index argument, not the asteroid's slot.
       spawnModifier?.Invoke(_currentAsteroidsCount, ref asteroidSpawnInfo);
 
-      SpawnAsteroidNetworkAction asteroidSpawnInfoAction = new()
+      AsteroidsAction asteroidSpawnInfoAction = new()
       {
-        asteroidSpawnInfo = asteroidSpawnInfo
+        info = new() { asteroids = new[] { asteroidSpawnInfo }, runtimeState = _runtimeState }
       };
 
-      asteroidSpawnInfoAction.Send();
+      NetworkLibrary.Host_AddAction(asteroidSpawnInfoAction);
     }
 
     public void Host_SendSpawnAsteroidNetworkAction(List<AsteroidDefinition> asteroidDefinitions, AsteroidInfoDelegate spawnModifier = null)
@@ -130,14 +130,14 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
     
     public void SpawnAsteroidsFromNetworkInfo(AsteroidsInfo info)
     {
-      for (int i = 0; i < info.Asteroids.Count; i++)
+      for (int i = 0; i < info.asteroids.Length; i++)
       {
         // Check if we already have this asteroid
-        if (_asteroidIdsToIndexes.TryGetValue(info.Asteroids[i].Id, out _))
+        if (_asteroidIdsToIndexes.TryGetValue(info.asteroids[i].Id, out _))
           continue;
         
-        if (!TryGetAsteroidDefinition(info.Asteroids[i].TypeId, out AsteroidDefinition asteroidToSpawn))
-          throw new Exception($"Can't find asteroid with unique id {info.Asteroids[i].TypeId} asset file.");
+        if (!TryGetAsteroidDefinition(info.asteroids[i].DefinitionId, out AsteroidDefinition asteroidToSpawn))
+          throw new Exception($"Can't find asteroid with unique id {info.asteroids[i].DefinitionId} asset file.");
         
         GameObject instance = null;
         
@@ -162,7 +162,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
           continue;
         }
 
-        _asteroids[newIndex].FromNetworkInfo(info.Asteroids[i], asteroidToSpawn, instance);
+        _asteroids[newIndex].FromNetworkInfo(info.asteroids[i], asteroidToSpawn, instance);
         _asteroids[newIndex].Collider = instance != null ? instance.GetComponent<Collider>() : null;
 
         // The asteroid takes 3,000,000 divided by its linear speed seconds. For example, speed
@@ -188,15 +188,15 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
 
     public int GetNumberOfAsteroidsAlivePerType(AsteroidDefinition asteroidDefinition)
     {
-      return _asteroidsPerTypeCountInWave.TryGetValue(asteroidDefinition.RuntimeData.UniqueId, out int count) ? count : 0;
+      return _asteroidsPerTypeCountInWave.TryGetValue(asteroidDefinition.uniqueId, out int count) ? count : 0;
     }
 
     public void RegisterAsteroidSpawn(AsteroidDefinition asteroidDefinition)
     {
-      if (_asteroidsPerTypeCountInWave.TryAdd(asteroidDefinition.RuntimeData.UniqueId, 1))
+      if (_asteroidsPerTypeCountInWave.TryAdd(asteroidDefinition.uniqueId, 1))
         return;
 
-      ++_asteroidsPerTypeCountInWave[asteroidDefinition.RuntimeData.UniqueId];
+      ++_asteroidsPerTypeCountInWave[asteroidDefinition.uniqueId];
     }
 
     /// <summary>
@@ -217,7 +217,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
         {
           // The player count is worked out lazily, once for each entry, and bounded by the number
           // of players.
-          count ??= Math.Min(_asteroidsPerTypeCountInWave.Count((pair) => _asteroidUniqueIdsToDefinitions[pair.Key].RuntimeData.IsSpawnedInWave), MultiplayerGameState.instance.players.Count);
+          count ??= Math.Min(_asteroidsPerTypeCountInWave.Count((pair) => _asteroidUniqueIdsToDefinitions[pair.Key].IsSpawnedInWave), MultiplayerGameState.instance.RuntimeState.Players.Length);
           
           if (asteroids[i].LimitToMinPlayers > count)
           {
@@ -227,7 +227,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
         
         if (asteroids[i].LimitToMaxPlayers > 0)
         {
-          count ??= Math.Min(_asteroidsPerTypeCountInWave.Count((pair) => _asteroidUniqueIdsToDefinitions[pair.Key].RuntimeData.IsSpawnedInWave), MultiplayerGameState.instance.players.Count);
+          count ??= Math.Min(_asteroidsPerTypeCountInWave.Count((pair) => _asteroidUniqueIdsToDefinitions[pair.Key].IsSpawnedInWave), MultiplayerGameState.instance.RuntimeState.Players.Length);
           
           if (asteroids[i].LimitToMaxPlayers <= count)
           {
@@ -235,11 +235,11 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
           }
         }
         
-        if (asteroids[i].MaxNumberAliveInWave > 0)
+        if (asteroids[i].MaxAlive > 0)
         {
-          int numberOfAsteroidsAlive = GetNumberOfAsteroidsAlivePerType(asteroids[i].AsteroidDefinition);
+          int numberOfAsteroidsAlive = GetNumberOfAsteroidsAlivePerType(asteroids[i].Asteroid);
 
-          if (numberOfAsteroidsAlive >= asteroids[i].MaxNumberAliveInWave)
+          if (numberOfAsteroidsAlive >= asteroids[i].MaxAlive)
           {
             continue;
           }
@@ -247,10 +247,10 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
 
         if (randomValue <= currentChance)
         {
-          return asteroids[i].AsteroidDefinition;
+          return asteroids[i].Asteroid;
         }
       }
 
-      return asteroids[^1].AsteroidDefinition;
+      return asteroids[^1].Asteroid;
     }    
   }
