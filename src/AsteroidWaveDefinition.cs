@@ -32,7 +32,6 @@ public class AsteroidWaveDefinition : ScriptableObject
     public WaveAsteroids[] Asteroids;
 
     public bool FinalWave;
-    public float TimeBetweenAsteroids;
     public MultiplayerGameAsteroids.WaveDefinition[] Waves;
 
     [System.Serializable]

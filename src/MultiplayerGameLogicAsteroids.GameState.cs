@@ -66,6 +66,9 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
 
     public void ApplyDelta(ref RuntimeState runtimeStateNew)
     {
+      if (NetworkServer.active)
+        return;
+
       if (runtimeStateNew.state != _runtimeState.state)
       {
         SetState(runtimeStateNew.state);

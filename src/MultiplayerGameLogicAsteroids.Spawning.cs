@@ -83,7 +83,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
     {
       // The interval is divided by the player count minus one, so more players means faster
       // spawning. With exactly one player this divides by zero.
-      return CurrentWave.TimeBetweenAsteroids * SpawnRateMultiplier / (MultiplayerGameState.instance.RuntimeState.Players.Length - 1);
+      return Mathf.Lerp(CurrentWave.TimeBetweenAsteroidsSpawn.x, CurrentWave.TimeBetweenAsteroidsSpawn.y, CurrentWave.SpawnFrequencyOverTime.Evaluate(NormalisedWaveTime)) * SpawnRateMultiplier / (MultiplayerGameState.instance.RuntimeState.Players.Length - 1);
     }
 
     public int GetCurrentMaxAliveAsteroids()
