@@ -1,6 +1,6 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
-using System;
 using Mirror;
 using UnityEngine;
 
@@ -162,5 +162,22 @@ public partial class MultiplayerGameState
 		}
 
 		return message;
+	}
+
+	public bool ClientAsteroidsSpawned;
+
+	public void SetDirty()
+	{
+		if (NetworkServer.active)
+		{
+			NetworkServer.SendToAll(GetRuntimeStateToSendOverNetwork());
+		}
+	}
+
+	public bool TryFindPlayer(uint nexusInstanceId, out PlayerState playerState)
+	{
+		int index = Array.FindIndex(_gameRuntimeState.Players, ps => ps.NexusInstanceId == nexusInstanceId);
+		playerState = index >= 0 ? _gameRuntimeState.Players[index] : default;
+		return index >= 0;
 	}
 }

@@ -19,7 +19,6 @@ public partial class ShootInfo
 			return index >= 0 ? updatedRuntimeState.Players[index].Shield : (byte)0;
 		}
 	}
-	}
 
 	public Vector3[] targets;
 
