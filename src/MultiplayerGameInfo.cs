@@ -2,7 +2,7 @@ using Mirror;
 using UnityEngine;
 
 [System.Serializable]
-public partial class MultiplayerGameInfo : NetworkActionInfo
+public class MultiplayerGameInfo : NetworkActionInfo
 {
     public EMultiplayerActionType multiplayerActionType;
     public string data;
