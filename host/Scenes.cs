@@ -1,3 +1,4 @@
+using FMODUnity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -8,7 +9,9 @@ namespace Host
         public static void Register()
         {
             SceneManager.Register("Startup", BuildStartup);
-            SceneManager.Register("Main Menu", () => { });
+            SceneManager.Register(FlowManager.MAIN_MENU_SCENE_NAME, BuildMainMenu);
+            SceneManager.Register(FlowManager.UI_SCENE_NAME, () => { });
+            SceneManager.Register(FlowManager.GAME_SCENE_NAME, BuildPlayerScene);
         }
 
         static void BuildStartup()
@@ -19,6 +22,47 @@ namespace Host
             startupScene.gamePreviewDisclaimer = Child(startupScene.transform, "Game Preview Disclaimer");
             startupScene.throbber = Child(startupScene.transform, "Throbber");
         }
+
+        static void BuildMainMenu()
+        {
+            if (FlowManager.instance != null)
+            {
+                return;
+            }
+
+            var managers = new GameObject("Managers");
+            Object.DontDestroyOnLoad(managers);
+            managers.AddComponent<MoodManager>().any = new MoodManager.Mood { environmentEvent = { eventReference = Event("event:/Ambience/Environment") } };
+            var flowManager = managers.AddComponent<FlowManager>();
+            flowManager._audioManager = managers.AddComponent<AudioManager>();
+            flowManager._inputHandler = managers.AddComponent<InputHandler>();
+            managers.AddComponent<MultiplayerManager>();
+            flowManager.titleMusic.eventReference = Event("event:/Music/Title");
+            flowManager.gameModeSettings = GameModeSetting.instance;
+            flowManager.defaultLevel = flowManager.gameModeSettings.MapsToSelectFrom[0];
+            flowManager.CatSounds = Child(managers.transform, "Cat Sounds").gameObject;
+            flowManager.VoiceSounds = Child(managers.transform, "Voice Sounds").gameObject;
+            for (int i = 0; i < 2; i++)
+            {
+                flowManager.CatSoundSources[i].eventReference = Event("event:/Ambience/Cat " + i);
+                flowManager.VoiceSoundSources[i].eventReference = Event("event:/Ambience/Voices " + i);
+            }
+        }
+
+        static void BuildPlayerScene()
+        {
+            new GameObject("State Manager").AddComponent<StateManager>();
+            new GameObject("Machine Manager").AddComponent<MachineManager>();
+            new GameObject("VO Playback Manager").AddComponent<VOPlaybackManager>();
+            var player = new GameObject("Player").AddComponent<Player>();
+            player.data = player.gameObject.AddComponent<PlayerData>();
+            player.audio = player.gameObject.AddComponent<PlayerAudio>();
+            player.interaction = player.gameObject.AddComponent<PlayerInteraction>();
+            player.equipment = player.gameObject.AddComponent<PlayerEquipment>();
+            player.djManager = player.gameObject.AddComponent<DJManager>();
+        }
+
+        static EventReference Event(string path) => new EventReference { Path = path };
 
         static Transform Child(Transform parent, string name)
         {

@@ -198,7 +198,7 @@ public partial class FlowManager : MonoBehaviour
 
 		if (sceneToLoad != UI_SCENE_NAME)
 		{
-			yield return SceneManager.UnloadSceneAsync(sceneToLoad);
+			yield return SceneManager.UnloadSceneAsync(previousScreenType == ScreenType.MainMenu ? MAIN_MENU_SCENE_NAME : GAME_SCENE_NAME);
 			yield return SceneManager.LoadSceneAsync(sceneToLoad, LoadSceneMode.Additive);
 			if (callback != null)
 				callback();
@@ -484,7 +484,7 @@ public partial class FlowManager : MonoBehaviour
 			voxelFreezer = Camera.main.gameObject.AddComponent<VoxHiddenSimple>();
 			freezeVoxelsCameraIndex = 0;
 		}
-		else if (Voxeland.activeCameras.BinarySearch(Camera.main) is int index && index >= 0)
+		else if (Voxeland.activeCameras.IndexOf(Camera.main) is int index && index >= 0)
 		{
 			freezeVoxelsCameraIndex = index;
 		}

@@ -1,0 +1,238 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Voxeland5;
+using Xunit;
+
+public class FlowTests
+{
+    static FlowManager BootToMenu()
+    {
+        Host.Program.Boot();
+        for (int frame = 0; frame < 2000 && !SceneManager.GetSceneByName(FlowManager.MAIN_MENU_SCENE_NAME).isLoaded; frame++)
+        {
+            Engine.Frame(0.02f);
+        }
+        Engine.Frame(0.02f);
+        return FlowManager.instance;
+    }
+
+    static void LoadScreen(FlowManager.ScreenType screen, Action callback = null)
+    {
+        if (FlowManager.instance.currentScreen != screen)
+        {
+            FlowManager.LoadScreen(screen, callback);
+        }
+        for (int frame = 0; frame < 10; frame++)
+        {
+            Engine.Frame(0.02f);
+        }
+    }
+
+    static List<object> Listen(EVENT eventType)
+    {
+        var raised = new List<object>();
+        EventSystem.current.AddListener(eventType, (sender, args) => raised.Add(args));
+        return raised;
+    }
+
+    static bool Loaded(string sceneName) => SceneManager.GetSceneByName(sceneName).isLoaded;
+
+    [Fact]
+    public void FlowManagerComesUpWithTheMenuAndLoadScreenGoesToTheGameSceneAndBack()
+    {
+        FlowManager flow = BootToMenu();
+        Assert.Equal(FlowManager.ScreenType.MainMenu, flow.currentScreen);
+        Assert.Same(flow._audioManager, AudioManager.instance);
+        Assert.Same(flow._inputHandler, InputHandler.instance);
+        Assert.False(flow.titleMusic.IsNull);
+        MoodManager.INSTANCE.any.environmentEvent.eventInstance.getParameterByName("GameLoadStatus", out float loadStatus);
+        Assert.Equal(0f, loadStatus);
+
+        var finished = Listen(EVENT.FinishedLoadingScreen);
+        bool calledBack = false;
+        LoadScreen(FlowManager.ScreenType.Game, () => calledBack = true);
+        Assert.True(calledBack);
+        Assert.True(Loaded(FlowManager.GAME_SCENE_NAME));
+        Assert.False(Loaded(FlowManager.MAIN_MENU_SCENE_NAME));
+        Assert.NotNull(Player.instance);
+        Assert.Equal(FlowManager.ScreenType.Game, ((IEventParams<FlowManager.ScreenType>)finished[0]).value);
+
+        flow.titleMusic.Stop();
+        LoadScreen(FlowManager.ScreenType.MainMenu);
+        Assert.True(Loaded(FlowManager.MAIN_MENU_SCENE_NAME));
+        Assert.False(Loaded(FlowManager.GAME_SCENE_NAME));
+        Assert.Same(flow, FlowManager.instance);
+        Assert.True(flow.titleMusic.IsPlaying);
+        EventSystem.current.listeners[EVENT.FinishedLoadingScreen].Clear();
+    }
+
+    [Fact]
+    public void QuitToMainMenuSavesOnlyASinglePlayerGameWhenAskedAndAnnouncesTheClosingScreen()
+    {
+        BootToMenu();
+        var closing = new List<object>();
+        EventSystem.current.AddListener(EVENT.SpecificScreenClosing, (sender, args) => closing.Add(sender));
+        foreach (bool singlePlayer in new[] { false, true })
+        {
+            LoadScreen(FlowManager.ScreenType.Game, () => FlowManager.StartNewGame());
+            Assert.True(FlowManager.isSinglePlayerGame);
+            PlayerData data = Player.instance.data;
+            data.saveState.name = "quit test";
+            File.Delete(data.saveFilePath);
+            FlowManager.isSinglePlayerGame = singlePlayer;
+
+            FlowManager.QuitToMainMenu(true);
+            Assert.Equal(singlePlayer, File.Exists(data.saveFilePath));
+            LoadScreen(FlowManager.ScreenType.MainMenu);
+            Assert.Equal(FlowManager.ScreenType.MainMenu, FlowManager.instance.currentScreen);
+            Assert.True(Loaded(FlowManager.MAIN_MENU_SCENE_NAME) && !Loaded(FlowManager.GAME_SCENE_NAME));
+            File.Delete(data.saveFilePath);
+        }
+        Assert.Equal(new object[] { FlowManager.ScreenType.Game, FlowManager.ScreenType.Game }, closing);
+        EventSystem.current.listeners[EVENT.SpecificScreenClosing].Clear();
+    }
+
+    [Fact]
+    public void LoadSaveGameAppliesTheWorldSettingsAndJoiningLoadsNoSave()
+    {
+        FlowManager flow = BootToMenu();
+        var state = new SaveState { name = "world", inRAM = true };
+        state.worldSettings.Add(new SaveState.WorldSettingSaveInfo { value = 3 });
+
+        LoadScreen(FlowManager.ScreenType.Game, () => FlowManager.LoadSaveGame(state));
+        Assert.Same(state, flow._saveToLoad);
+        Assert.True(FlowManager.isSinglePlayerGame);
+        Assert.Equal(3, SettingsMap.instance.GetSettingOfType<WeatherSetting>().value);
+
+        FlowManager.JoinGameAsClient();
+        Assert.Null(flow._saveToLoad);
+        Assert.False(FlowManager.isSinglePlayerGame);
+        LoadScreen(FlowManager.ScreenType.MainMenu);
+        SettingsMap.instance.GetSettingOfType<WeatherSetting>().value = 0;
+    }
+
+    [Fact]
+    public void TheHostsSaveArrivesInChunksAndLoadsOnTheLastOneWhileALaterCopyIsRefused()
+    {
+        FlowManager flow = BootToMenu();
+        string whole = SaveState.SerializeObject(new SaveState { name = "hosted", day = 4 });
+        int third = whole.Length / 3;
+        string[] chunks = { whole.Substring(0, third), whole.Substring(third, third), whole.Substring(2 * third) };
+
+        Assert.False(flow.LoadInitialSaveDataFromServer(chunks[0], 0, 3));
+        Assert.False(flow.LoadInitialSaveDataFromServer(chunks[1], 1, 3));
+        Assert.Null(flow._saveToLoad);
+        Assert.True(flow.LoadInitialSaveDataFromServer(chunks[2], 2, 3));
+        Assert.Equal(4, flow._saveToLoad.day);
+        Assert.True(flow._saveToLoad.inRAM);
+        Assert.Empty(flow.partialMessages);
+        Assert.False(flow.LoadInitialSaveDataFromServer(chunks[0], 0, 3));
+
+        for (int frame = 0; frame < 10; frame++)
+        {
+            Engine.Frame(0.02f);
+        }
+        Assert.True(Loaded(FlowManager.GAME_SCENE_NAME));
+        Assert.False(FlowManager.isSinglePlayerGame);
+        LoadScreen(FlowManager.ScreenType.MainMenu);
+        flow._saveToLoad = null;
+    }
+
+    [Fact]
+    public void ADemoBuildFolderHidesMultiplayer()
+    {
+        FlowManager flow = BootToMenu();
+        var changed = Listen(EVENT.ShowMultiplayerSettingChanged);
+        flow.ToggleShowMultiplayer();
+        Assert.True(flow._showMultiplayerMenus);
+
+        Directory.CreateDirectory("Build");
+        File.WriteAllLines(Path.Combine("Build", ReplayIO.TITLE_FILE), new[] { "Demo" });
+        File.WriteAllLines(Path.Combine("Build", ReplayIO.TITLE_GUID_FILE), new[] { EncryptionUtility.SHAHash("Game") });
+        flow.ToggleShowMultiplayer();
+        Directory.Delete("Build", true);
+        Assert.False(flow._showMultiplayerMenus);
+        Assert.Equal(2, changed.Count);
+        EventSystem.current.listeners[EVENT.ShowMultiplayerSettingChanged].Clear();
+    }
+
+    [Fact]
+    public void LevelsAreFoundByNameAndTheLoadingScreenGetsOneOfTheLevelsPrompts()
+    {
+        FlowManager flow = BootToMenu();
+        var alt = new LevelDefinition { name = "Alt", loadingScreenPrompts = new[] { "only prompt" } };
+        flow.altLevels = new List<LevelDefinition> { alt };
+        var prompts = Listen(EVENT.SetLoadingScreenLevelPrompt);
+
+        flow.curLevel = null;
+        flow.ShowLoadingScreenLevelInfo();
+        Assert.Empty(prompts);
+        Assert.False(flow.SetCurrentLevelByName("Missing"));
+        Assert.True(flow.SetCurrentLevelByName("Alt"));
+        flow.ShowLoadingScreenLevelInfo();
+        Assert.Equal("only prompt", ((IEventParams<string>)prompts[0]).value);
+        Assert.True(flow.SetCurrentLevelByName(flow.defaultLevel.name));
+        Assert.Same(flow.defaultLevel, flow.curLevel);
+
+        var overrides = new List<SaveState.GameModeSettingSaveInfo>();
+        flow.SetNewGameCustomSettings(overrides, 2, true);
+        Assert.Same(overrides, flow._newGameSettingsOverride);
+        Assert.Equal(2, flow._presetId);
+        Assert.True(flow._isPresetModified);
+        flow.SetNewGameCustomSettings(new List<SaveState.GameModeSettingSaveInfo>(), -1, false);
+        flow.altLevels = new List<LevelDefinition>();
+        EventSystem.current.listeners[EVENT.SetLoadingScreenLevelPrompt].Clear();
+    }
+
+    [Fact]
+    public void CatAndVoiceAmbienceTurnOnAndOff()
+    {
+        FlowManager flow = BootToMenu();
+        FMODUnity.EventReference cat = flow.CatSoundSources[1].eventReference;
+        FMODUnity.EventReference voice = flow.VoiceSoundSources[0].eventReference;
+
+        FlowManager.SetCatSoundsMode(true);
+        FlowManager.SetVoiceSoundsMode(true);
+        Assert.True(flow.CatSounds.activeSelf && flow.VoiceSounds.activeSelf);
+        Assert.True(flow.CatSoundSources[0].IsPlaying && flow.CatSoundSources[1].IsPlaying && flow.VoiceSoundSources[1].IsPlaying);
+
+        FlowManager.SetCatSoundsMode(false);
+        FlowManager.SetVoiceSoundsMode(false);
+        Assert.False(flow.CatSounds.activeSelf || flow.VoiceSounds.activeSelf);
+        Assert.True(flow.CatSoundSources[1].IsNull && flow.VoiceSoundSources[0].IsNull);
+        flow.CatSoundSources[1].eventReference = cat;
+        flow.VoiceSoundSources[0].eventReference = voice;
+    }
+
+    [Fact]
+    public void EmergencyVoxelRefreshFreezesTheMainCameraOrTheActiveCameraItIs()
+    {
+        FlowManager flow = BootToMenu();
+        var cameras = new[] { new GameObject("Camera A").AddComponent<Camera>(), new GameObject("Camera B").AddComponent<Camera>() };
+        Camera main = Camera.main;
+        int overrides = OneTimeChunkShaderOverride.overridesStarted;
+
+        Run(flow.EmergencyRefreshVoxels());
+        var freezer = Camera.main.GetComponent<VoxHiddenSimple>();
+        Assert.True(freezer.isFreezing && freezer.enabled);
+        Assert.Equal(overrides + 1, OneTimeChunkShaderOverride.overridesStarted);
+
+        Voxeland.activeCameras.AddRange(new[] { cameras[0] == main ? cameras[1] : cameras[0], main });
+        Run(flow.EmergencyRefreshVoxels());
+        Assert.False(freezer.enabled);
+
+        Voxeland.activeCameras.Clear();
+        UnityEngine.Object.DestroyImmediate(cameras[0].gameObject);
+        UnityEngine.Object.DestroyImmediate(cameras[1].gameObject);
+    }
+
+    static void Run(System.Collections.IEnumerator routine)
+    {
+        while (routine.MoveNext())
+        {
+        }
+    }
+}
