@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using FMOD.Studio;
 using FMODUnity;
 using UnityEngine;
@@ -58,5 +59,65 @@ public class AudioTests
         Assert.Equal(0f, rescued);
         TechData.SaveData.didMeetPaladin = false;
         Object.DestroyImmediate(go);
+    }
+
+    [Fact]
+    public void EventSourcePlaysStopsAndDestroysItsInstanceAndStartsANewOneAtAPosition()
+    {
+        var managers = new GameObject("Audio Manager");
+        managers.SetActive(false);
+        managers.AddComponent<AudioManager>()._audioDefines = AudioDefines.instance;
+        managers.SetActive(true);
+        var source = new FMODAudioSource { eventReference = new EventReference { Path = "event:/SFX/Test" } };
+        Assert.False(source.IsPlaying);
+        source.Pitch = 2f;
+        source.Volume = 0.5f;
+        Assert.Equal(0f, source.Volume);
+
+        source.PlayAtPosition(new Vector3(1, 2, 3));
+        Assert.True(source.IsPlaying && source.hasPosition);
+        source.Pitch = 2f;
+        source.Mute = true;
+        Assert.Equal(2f, source.Pitch);
+        Assert.True(source.Mute);
+
+        var other = new EventInstance();
+        source.PlayNewInstanceAtPosition(ref other, Vector3.one);
+        other.getPlaybackState(out PLAYBACK_STATE otherState);
+        Assert.Equal(PLAYBACK_STATE.PLAYING, otherState);
+        Assert.NotEqual(source.eventInstance, other);
+
+        source.Stop();
+        Assert.False(source.IsPlaying);
+        source.PlayRandomClip();
+        source.eventInstance.getParameterByName("RandomClip", out float clip);
+        Assert.InRange(clip, 0f, 99f);
+        Assert.True(source.IsPlaying);
+
+        source.Destroy();
+        Assert.True(source.IsNull && source.eventReference.IsNull);
+        Assert.False(source.IsPlaying);
+        Object.DestroyImmediate(managers);
+    }
+
+    [Fact]
+    public void PlayerAudioFindsTheSoundForAnActionOnAContextualSoundsType()
+    {
+        var go = new GameObject("Player Audio");
+        go.SetActive(false);
+        var audio = go.AddComponent<PlayerAudio>();
+        var dig = new FMODAudioSource { eventReference = new EventReference { Path = "event:/SFX/Dig Stone" } };
+        audio.actionSoundTypeInfo = new List<ActionSoundTypeInfo> { new ActionSoundTypeInfo { _action = (PlayerAction)1, _soundType = (SoundType)2, _event = dig } };
+        Assert.True(audio.GetActionSoundType((PlayerAction)1, (SoundType)2).IsNull);
+        go.SetActive(true);
+        Engine.Frame(0.02f);
+
+        var rock = new GameObject("Rock").AddComponent<ContextualSound>();
+        rock.soundType = (SoundType)2;
+        Assert.Equal("event:/SFX/Dig Stone", audio.GetActionSoundType((PlayerAction)1, rock.soundType).eventReference.Path);
+        Assert.True(audio.GetActionSoundType((PlayerAction)1, (SoundType)3).eventReference.IsNull);
+        Assert.True(audio.GetActionSoundType((PlayerAction)2, rock.soundType).eventReference.IsNull);
+        Object.DestroyImmediate(go);
+        Object.DestroyImmediate(rock.gameObject);
     }
 }
