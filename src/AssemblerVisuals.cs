@@ -41,11 +41,11 @@ public class AssemblerVisuals : MachineVisuals<AssemblerInstance, AssemblerDefin
     public override void HandleCleanup()
     {
         // Every source is disposed before the component is destroyed.
-        pressAudio.Dispose();
-        idleAudio.Dispose();
-        armExtendAudio.Dispose();
-        armRetractAudio.Dispose();
-        laserAudio.Dispose();
+        pressAudio.Destroy();
+        idleAudio.Destroy();
+        armExtendAudio.Destroy();
+        armRetractAudio.Destroy();
+        laserAudio.Destroy();
         Destroy(this);
     }
 }

@@ -60,6 +60,7 @@ public class AudioDefines : ScriptableObject {
 	[SerializeField] public EventReference _ui_buttonExit;
 	[SerializeField] public EventReference _ui_dropdownOpen;
 	[SerializeField] public EventReference _ui_dropdownClose;
+	[SerializeField] public EventReference _ui_filterTabChange;
 
 	public PlayableAudioClip enterBuildMode => _enterBuildMode;
 	public PlayableAudioClip exitBuildMode => _exitBuildMode;
@@ -97,6 +98,7 @@ public class AudioDefines : ScriptableObject {
 	public EventReference ui_buttonExit => _ui_buttonExit;
 	public EventReference ui_dropdownOpen => _ui_dropdownOpen;
 	public EventReference ui_dropdownClose => _ui_dropdownClose;
+	public EventReference ui_filterTabChange => _ui_filterTabChange;
 
 	/// <summary>
 	/// Lazily loaded once. It stays null if the asset is missing, and a null result is retried on

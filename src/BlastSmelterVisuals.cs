@@ -7,7 +7,7 @@ public class BlastSmelterVisuals : MachineVisuals<BlastSmelterInstance, BlastSme
     public override void HandleCleanup()
     {
         // Only the idle source is disposed before destroying the component.
-        idleAudio.Dispose();
+        idleAudio.Destroy();
         Destroy(this);
     }
 }

@@ -25,6 +25,18 @@ public class ExtInputManager : MonoBehaviour
 		return ReInput.players.GetPlayer(0).GetButtonDown(actionName);
 	}
 
+	public Vector2 GetStickL()
+	{
+		Rewired.Player player = ReInput.players.GetPlayer(0);
+		return new Vector2(player.GetAxisRaw("Move Horizontal"), player.GetAxisRaw("Move Vertical"));
+	}
+
+	public Vector2 GetStickR()
+	{
+		Rewired.Player player = ReInput.players.GetPlayer(0);
+		return new Vector2(player.GetAxisRaw("Look Horizontal"), player.GetAxisRaw("Look Vertical"));
+	}
+
 	public void Update()
 	{
 		bool isController = ReInput.controllers.GetLastActiveControllerType() == ControllerType.Joystick;

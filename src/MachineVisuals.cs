@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public class MachineVisuals<T, V> : MonoBehaviour where T : struct, IMachineInstance<T, V> where V : MachineDefinition<T, V>
 {
     public MachineFMODSource[] audioSources;
+    public FMODAudioSource idleAudio;
+    public List<FMODAudioSource> loopingAudioSources;
     public GenericMachineInstanceRef instanceRef;
 
     public virtual void CopyAudio(ref MachineFMODSource[] audioSources)

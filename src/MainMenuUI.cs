@@ -15,6 +15,8 @@ public partial class MainMenuUI : MonoBehaviour
 
 	public static bool delayedCanPressA = true;
 
+	public static bool canKnowledgePanelControl = true;
+
 	public Sound mouseSelectSound;
 
 	public bool mouse2KeyboardSupport = true;
@@ -57,6 +59,15 @@ public partial class MainMenuUI : MonoBehaviour
 			OnScreenExit?.Invoke(previous);
 			OnScreenEnter?.Invoke(screen);
 		}
+	}
+
+	public static bool TryGetDirection4Way(Vector2 v, out Direction_4Way dir)
+	{
+		if (Mathf.Abs(v.x) > Mathf.Abs(v.y))
+			dir = v.x < 0f ? Direction_4Way.Left : Direction_4Way.Right;
+		else
+			dir = v.y < 0f ? Direction_4Way.Down : v.y > 0f ? Direction_4Way.Up : Direction_4Way.None;
+		return dir != Direction_4Way.None;
 	}
 
 	public static EScreen GetRootScreen(EScreen screen)

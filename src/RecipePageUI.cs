@@ -277,7 +277,7 @@ public partial class RecipePageUI : MonoBehaviour
 			changeTabsPrompt.Hide();
 			return;
 		}
-		bool flag = PlayerState.instance.playerControllerType == PlayerState.PlayerControllerT.KeyboardMouse;
+		bool flag = !ExtInputManager.instance.lastInputWasController;
 		mkCraft1Prompt.Init(Utility.GetRawCode(KeyCode.Space));
 		mkCraft5Prompt.Init(Utility.GetRawCode(KeyCode.AltGr));
 		mkCraftAllPrompt.Init(Utility.GetRawCode(KeyCode.B));
@@ -359,7 +359,7 @@ public partial class RecipePageUI : MonoBehaviour
 		{
 			return;
 		}
-		Vector2 stickL = ExtInputManager.instanceRW.GetStickL();
+		Vector2 stickL = ExtInputManager.instance.GetStickL();
 		Direction_4Way result;
 		// The left stick moves one row per push. Another move needs the stick to come back under
 		// the threshold, which resets lastLeftStickDirection.
@@ -385,7 +385,7 @@ public partial class RecipePageUI : MonoBehaviour
 		{
 			lastLeftStickDirection = Direction_4Way.None;
 		}
-		Vector2 stickR = ExtInputManager.instanceRW.GetStickR();
+		Vector2 stickR = ExtInputManager.instance.GetStickR();
 		// The right stick changes tab at once on a new push. Holding it repeats, first after
 		// joystickLongWait and then every joystickShortWait. With 0.4 s and 0.1 s, a hold changes
 		// tabs at 0, 0.4, 0.5, 0.6 s and so on. Unscaled time keeps this working while the game is
@@ -460,7 +460,7 @@ public partial class RecipePageUI : MonoBehaviour
 		Crafting.CraftingManager.RemoveFromCraftQueue(selectedResourceType, 1);
 		if (FMODUnity.RuntimeManager.HasBankLoaded("FMOD"))
 		{
-			MainMenuUI.instance.PlaySound(MainMenuUI.instance.mouseSelectSound);
+			FMODUnity.RuntimeManager.PlayOneShot(MainMenuUI.instance.mouseSelectSound.path);
 		}
 	}
 

@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 [Serializable]
 public class SchematicsRecipeData
@@ -14,6 +15,8 @@ public class SchematicsRecipeData
     public float growthTime;
     public int powerConsumption;
     [NonSerialized] public Unlock unlock;
+    [NonSerialized] public GameObject targetObject;
+    [NonSerialized] public object extraData;
 
     public bool VisibleForReveal()
     {

@@ -100,7 +100,7 @@ public partial class TabFilterUI
     {
         if (_selectedIndex == index) return;
         
-        AudioManager.Emit(AudioLibrary.instance.UISounds.filterTabChange, RuntimeManager.PathToGUID(AudioLibrary.instance.UISounds.filterTabChange.Event));
+        AudioManager.TryPlayOneShot(AudioDefines.instance.ui_filterTabChange);
         _selectedIndex = index;
 
         for (int i = 0; i < numFilters; i++)

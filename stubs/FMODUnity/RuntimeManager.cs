@@ -14,6 +14,8 @@ namespace FMODUnity
 
         public static EventDescription GetEventDescription(EventReference eventReference) => new EventDescription(eventReference.Path);
 
+        public static bool HasBankLoaded(string loadedBank) => false;
+
         public static void PlayOneShot(EventReference eventReference, Vector3 position = default) => PlayOneShot(eventReference.Path, position);
 
         public static void PlayOneShot(string path, Vector3 position = default)

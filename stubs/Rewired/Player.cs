@@ -63,6 +63,8 @@ namespace Rewired
 
         public float GetAxisRaw(int actionId) => isPlaying && actions.TryGetValue(actionId, out ActionState state) ? state.value : 0f;
 
+        public float GetAxisRaw(string actionName) => GetAxisRaw(ActionId(actionName));
+
         public void StopVibration()
         {
         }
