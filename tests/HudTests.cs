@@ -290,4 +290,130 @@ public class HudTests
             Object.DestroyImmediate(prefabs.gameObject);
         }
     }
+    static RecipePageUI NewRecipePage(params string[] tags)
+    {
+        var root = new GameObject("Recipe Page");
+        root.SetActive(false);
+        var page = root.AddComponent<RecipePageUI>();
+        foreach (string tag in tags)
+        {
+            var tab = new GameObject(tag).AddComponent<MouseInteraction>();
+            tab.transform.SetParent(root.transform);
+            CanvasGroup Mask(string name)
+            {
+                var group = new GameObject(name).AddComponent<CanvasGroup>();
+                group.transform.SetParent(tab.transform);
+                return group;
+            }
+            page.filterUI.filterUnits.Add(new TabFilterUI.FilterUnit { _tag = tag, filterType = new SchematicsHeader { filterName = tag }, selectedMask = Mask("Selected"), leftUnselectedMask = Mask("Left"), rightUnselectedMask = Mask("Right"), _highlight = Mask("Highlight"), _mainXfm = tab.transform, _mouseInteraction = tab });
+        }
+        page.combinedMenuUI = root.AddComponent<InventoryAndCraftingUI>();
+        root.SetActive(true);
+        page.Open();
+        return page;
+    }
+
+    [Fact]
+    public void TheRecipePageLaysRecipesInRowsOfEightSwitchesTabsAndCancelRemovesOneFromTheQueue()
+    {
+        var byCategory = Crafting.CraftingManager.allRecipesByCategory;
+        var queue = Crafting.CraftingManager.craftingQueue;
+        var oldKnowledge = KnowledgeDataHolder.instance;
+        var knowledge = new GameObject("Knowledge").AddComponent<KnowledgeDataHolder>();
+        var prefabs = new GameObject("Prefabs").transform;
+        prefabs.gameObject.SetActive(false);
+        var target = new GameObject("Drill");
+        RecipePageUI page = NewRecipePage("Tools", "Power");
+        try
+        {
+            var group = new SchematicsSubHeader();
+            knowledge.schematicsHeaderTextOverrides[group] = "Basics";
+            knowledge.schematicsHeaderColorOverrides[group] = Color.white;
+            var tools = new List<SchematicsRecipeData>();
+            for (int i = 0; i < 10; i++)
+                tools.Add(new SchematicsRecipeData { resultId = 1 + i % 5, targetObject = target });
+            Crafting.CraftingManager.allRecipesByCategory = new Dictionary<SchematicsHeader, Dictionary<SchematicsSubHeader, List<SchematicsRecipeData>>>
+            {
+                [page.filterUI.filterUnits[0].filterType] = new Dictionary<SchematicsSubHeader, List<SchematicsRecipeData>> { [group] = tools },
+                [page.filterUI.filterUnits[1].filterType] = new Dictionary<SchematicsSubHeader, List<SchematicsRecipeData>> { [group] = new List<SchematicsRecipeData> { new SchematicsRecipeData { resultId = 3, targetObject = target } } }
+            };
+            Crafting.CraftingManager.craftingQueue = new Crafting.CraftingManager.CraftingQueueInfo();
+            var slot = Prefab<RecipeSlotUI>(prefabs, "Slot");
+            slot.craftTooltip = slot.gameObject.AddComponent<MouseInteraction>();
+            slot.renderer.AddComponent<KnowledgeUIRenderer>();
+            page.recipeSlotPrefab = slot;
+            page.recipeGroupPrefab = Prefab<RecipeGroupUI>(prefabs, "Group");
+            page._needRebuildList = true;
+
+            Engine.Frame(0.1f);
+            Assert.Equal(10, page._slotsPool.Count);
+            Assert.Equal(new Vector2Int(7, 0), page._slotsPool[7].gridCoords);
+            Assert.Equal(new Vector2Int(0, 1), page._slotsPool[8].gridCoords);
+            Assert.Equal(2, page._numSlotRows);
+            Assert.Equal(6, page._numEmptyBackdropsUsed);
+            Assert.Equal("Basics", page._headerRowsPool[0].thisText.text);
+
+            page.filterUI.filterUnits[1].mouseInteraction.OnPointerClick(null);
+            Engine.Frame(0.1f);
+            Assert.True(page.filterUI.filterUnits[1].selectedMask.gameObject.activeSelf);
+            Assert.True(page.filterUI.filterUnits[0].leftUnselectedMask.gameObject.activeSelf);
+            Assert.Single(page._slotsPool);
+            Assert.Equal("Iron Ingot", page._slotsPool[0].nameText.text);
+
+            ResourceInfo ingot = ResourceInfo.GetInfo(3);
+            Crafting.CraftingManager.AddToCraftQueue(ingot, 2);
+            Crafting.CraftingManager.AddToCraftQueue(ResourceInfo.GetInfo(1), 1);
+            page.ClickCancelCrafting();
+            Assert.Equal(new[] { 3, 1 }, Crafting.CraftingManager.craftingQueue.currentQueue.ConvertAll(r => r.UniqueId));
+        }
+        finally
+        {
+            Crafting.CraftingManager.allRecipesByCategory = byCategory;
+            Crafting.CraftingManager.craftingQueue = queue;
+            KnowledgeDataHolder.instance = oldKnowledge;
+            MemoryPools.freeByPrefab.Clear();
+            MemoryPools.prefabByInstance.Clear();
+            Object.DestroyImmediate(page.gameObject);
+            Object.DestroyImmediate(knowledge.gameObject);
+            Object.DestroyImmediate(prefabs.gameObject);
+            Object.DestroyImmediate(target);
+        }
+    }
+
+    [Fact]
+    public void TheRightStickChangesTabOnAPushThenRepeatsAfterTheLongWaitAndEachShortWait()
+    {
+        var oldInput = ExtInputManager.instance;
+        var input = new GameObject("Input").AddComponent<ExtInputManager>();
+        RecipePageUI page = NewRecipePage("Tools", "Logistics", "Power");
+        page.hasFocus = true;
+        page.joystickThreshold = 0.5f;
+        page.joystickLongWait = 0.5f;
+        page.joystickShortWait = 0.25f;
+        Rewired.Player player = Rewired.ReInput.players.GetPlayer(0);
+        var seen = new List<int>();
+        try
+        {
+            player.SetButton("Look Horizontal", true);
+            for (int i = 0; i < 5; i++)
+            {
+                Engine.Frame(0.25f);
+                seen.Add(page.filterUI.selectedIndex);
+            }
+            player.SetButton("Look Horizontal", false);
+            Engine.Frame(0.25f);
+            player.SetButton("Look Horizontal", true);
+            Engine.Frame(0.25f);
+            seen.Add(page.filterUI.selectedIndex);
+
+            Assert.Equal(new[] { 1, 1, 2, 0, 1, 2 }, seen);
+        }
+        finally
+        {
+            player.SetButton("Look Horizontal", false);
+            ExtInputManager.instance = oldInput;
+            Object.DestroyImmediate(input.gameObject);
+            Object.DestroyImmediate(page.gameObject);
+        }
+    }
 }
