@@ -13,6 +13,7 @@ namespace Host
         public static void Boot()
         {
             Application.persistentDataPath = Path.Combine(AppContext.BaseDirectory, "PlayerData");
+            Platform.Init();
             Engine.RunStartupMethods(typeof(StartupScene).Assembly);
             Scenes.Register();
             SceneManager.LoadScene(0);

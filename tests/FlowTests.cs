@@ -45,7 +45,7 @@ public class FlowTests
     {
         FlowManager flow = BootToMenu();
         Assert.Equal(FlowManager.ScreenType.MainMenu, flow.currentScreen);
-        Assert.Same(flow._audioManager, AudioManager.instance);
+        Assert.NotNull(flow._audioManager._audioDefines);
         Assert.Same(flow._inputHandler, InputHandler.instance);
         Assert.False(flow.titleMusic.IsNull);
         MoodManager.INSTANCE.any.environmentEvent.eventInstance.getParameterByName("GameLoadStatus", out float loadStatus);

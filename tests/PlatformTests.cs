@@ -26,8 +26,12 @@ public class PlatformTests
         public void AskForMultiplayerPermission() { }
     }
 
+    static FlowManager previousFlow;
+
     static FlowManager NewFlow(bool allowAchievements)
     {
+        previousFlow = FlowManager.instance;
+        Platform.mgr = null;
         var go = new GameObject("Flow");
         go.SetActive(false);
         FlowManager flow = go.AddComponent<FlowManager>();
@@ -50,7 +54,7 @@ public class PlatformTests
         SteamClient.Shutdown();
         SaveState.instance = new SaveState();
         Object.DestroyImmediate(flow.gameObject);
-        FlowManager.instance = null;
+        FlowManager.instance = previousFlow;
     }
 
     [Fact]
