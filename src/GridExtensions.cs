@@ -99,4 +99,9 @@ public static class GridExtensions
             default: return new Vector3Int(-1, 0, 0);
         }
     }
+
+    public static Vector3 Flatten(this Vector3 value)
+    {
+        return new Vector3(value.x, 0f, value.z);
+    }
 }

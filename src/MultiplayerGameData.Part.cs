@@ -1,3 +1,4 @@
+using System.Linq;
 using Mirror;
 
 public abstract partial class MultiplayerGameData
@@ -17,5 +18,12 @@ public abstract partial class MultiplayerGameData
 
 		if (exitResult == EMultiplayerExitResult.HomeNowAndEndGame && NetworkServer.active)
 			MultiplayerGameState.ActiveLogic?.OnGameEnded(this);
+	}
+
+	public bool UsesTeams => !CanBePlayedAlone;
+
+	public bool DoesTeamFit(params EMultiplayerTeam[] teams)
+	{
+		return !UsesTeams || NexusDefinition.main.teamNexuses.Any(nexus => teams.Contains(nexus.team));
 	}
 }

@@ -42,6 +42,27 @@ public partial struct NexusInstance
 	{
 		AudioManager.TryPlayOneShot(myDef.Audio.PointScored, gridInfo.GetBounds().center);
 	}
+
+	public Vector3 Position => gridInfo.originGridCoord;
+
+	public List<MachineInstanceRef<NexusInstance>> GetTeleportTargets()
+	{
+		var targets = new List<MachineInstanceRef<NexusInstance>>();
+		MachineInstanceList<NexusInstance, NexusDefinition> list = myDef.machineList;
+		for (int i = 0; i < list.curCount; i++)
+		{
+			if (list.IsActive[i] && list.myArray[i].commonInfo.myMachineId != commonInfo.myMachineId && list.myArray[i].IsVisibleForFastTravel())
+				targets.Add(new MachineInstanceRef<NexusInstance>(list, i));
+		}
+		return targets;
+	}
+
+	public void SvCreateGameSessionRequest(MultiplayerGameData match, MachineInstanceRef<NexusInstance> nexus, EMultiplayerTeam team, System.Action onCreated)
+	{
+		nexus.Get().NetworkAction_SetTeam(team);
+		if (MultiplayerGameState.instance.Local_TryCreateGame(match.UniqueId, out _))
+			onCreated();
+	}
 }
 
 public partial class NexusDefinition

@@ -107,7 +107,7 @@ public class NexusUI : MachineMenuUI<NexusInstance>
     /// Asks the Nexus whether the local player may rename it; this also decides whether the lock
     /// label is shown and whether laser games can be hosted.
     /// </summary>
-    public bool CanEditName => GetNexusInstance().CanEditNexusName(NetworkClient.localPlayer);
+    public bool CanEditName => GetNexusInstance().CanChangeTeams();
     public GameObject SelectNexusListControllerButton => _selectNexusListControllerButton;
     public GameObject DeselectNexusListControllerButton => _deselectNexusListControllerButton;
     public GameObject ChangeNexusTeamControllerButton => _changeNexusTeamControllerButton;
@@ -122,7 +122,7 @@ public class NexusUI : MachineMenuUI<NexusInstance>
             if (!IsNexusInstanceValid() || !CanEditName)
                 return false; // Can only host match when the Nexus can be locked
 
-            if (GetNexusInstance() != NexusInstanceLogic.LocalNexusInstance) // The menu can only host a match on the local Nexus
+            if (GetNexusInstance().commonInfo.myMachineId != NetworkLibrary.LocalPlayer.currentNexusInstance.commonInfo.myMachineId) // The menu can only host a match on the local Nexus
                 return false;
 
             return true;
@@ -137,7 +137,7 @@ public class NexusUI : MachineMenuUI<NexusInstance>
     public override void Start()
     {
         base.Start();
-        _mouseInteraction.OnMouseInteract += OnClickCancelActiveGame;
+        _mouseInteraction.mouseLeftClickCallback += OnClickCancelActiveGame;
     }
 
     public override void Init()
@@ -156,7 +156,7 @@ public class NexusUI : MachineMenuUI<NexusInstance>
         base.Open(newMachine);    
         
         // Set UI data to match the nexus
-        _nameInputField.InSetValueWithoutNotify(GetNexusInstance().NexusName.ToString());
+        _nameInputField.InSetValueWithoutNotify(GetNexusInstance().displayName);
     }
 
     /// <summary>
@@ -344,7 +344,7 @@ public class NexusUI : MachineMenuUI<NexusInstance>
     /// </summary>
     public void OnFinishedEditingNexusName(string newName)
     {
-        GetNexusInstance().SvCommitLockChanges(newName);
+        GetNexusInstance().NetworkAction_SetName(newName);
     }
 
     /// <summary>
@@ -353,10 +353,10 @@ public class NexusUI : MachineMenuUI<NexusInstance>
     /// </summary>
     public void OnClickCancelActiveGame()
     {
-        ActiveGameSignatureData activeGame = GetNexusInstance().MyActiveGame;
+        MultiplayerGameState activeGame = MultiplayerGameState.instance;
         
-        if (activeGame.IsValid() && !activeGame.HasExpired())
-            _gameConfirmationMenu.Open(this, activeGame.ConfirmationType);
+        if (activeGame.IsInGame)
+            _gameConfirmationMenu.Open(this);
     }
     
     /// <summary>
@@ -365,13 +365,13 @@ public class NexusUI : MachineMenuUI<NexusInstance>
     /// </summary>
     public void TryCancellingActiveGame()
     {
-        ActiveGameSignatureData activeGame = GetNexusInstance().MyActiveGame;
+        MultiplayerGameState activeGame = MultiplayerGameState.instance;
         
-        if (activeGame.IsValid() && !activeGame.HasExpired())
+        if (activeGame.IsInGame)
         {
             DelayedCallbackQueue.Invoke(() =>
             {
-                GetNexusInstance().SvClearLobbyData();
+                activeGame.RequestEndGameEarly();
             }, 0.5f);
         }
     }
@@ -407,11 +407,11 @@ public class NexusUI : MachineMenuUI<NexusInstance>
 
                 if (_nameLockedLabel)
                 {
-                    MultiplayerTeamMetaData meta = MultiplayerTeamMetaData.GetForTeamEntry(GetNexusInstance().MultiplayerTeam);
+                    NexusDefinition.TeamVisuals meta = GetNexusInstance().myDef.GetTeamVisuals(GetNexusInstance().team);
                     // The team colour goes into a TextMeshPro rich text color tag as RGB hex with
                     // no alpha, e.g. pure red gives <color=#FF0000>.
                     _nameLockedLabel.text = "Game Active - Assigned to:" + String.Format("<br><color=#{0}>{1}</color>",
-                    UnityEngine.ColorUtility.ToHtmlStringRGB(meta.TeamTextColor), meta.TeamLabel);
+                    UnityEngine.ColorUtility.ToHtmlStringRGB(meta.UIColour), meta.DisplayName);
                     return;
                 }
             }
@@ -430,7 +430,7 @@ public class NexusUI : MachineMenuUI<NexusInstance>
 
     public bool IsNexusInstanceValid()
     {
-        return _currentMachine.TryGet(out _);
+        return _currentMachine.isValid;
     }
 
     /// <summary>

@@ -107,7 +107,7 @@ public class NexusUIFastTravelTab : NexusUITab
 
     public override void SoftRefresh()
     {
-        RefreshAllTeleportTargets();
+        RefreshNexusLists();
     }
 
     public override void ProcessInput()
@@ -186,7 +186,7 @@ public class NexusUIFastTravelTab : NexusUITab
         }
         
         // Error, inspected Nexus
-        if (nexusInstanceId == _nexusUI.GetNexusInstance().MachineId.Value)
+        if (nexusInstanceId == _nexusUI.GetNexusInstance().commonInfo.myMachineId)
         {
             result = ETeleportResult.Error_InspectedNexus;
             return false;
@@ -273,11 +273,9 @@ public class NexusUIFastTravelTab : NexusUITab
         if (!_teleportTargets.TryGetValue(_teleportTargetId, out NexusUITeleportTarget uiTeleportTarget))
             return;
 
-        MyPlayerController.LocalPlayerInstance.SendTeleportRequest(new MyPlayerController.TeleportRequestData()
-        {
-            TeleportType = MyPlayerController.TeleportRequestData.ETeleportType.Machine,
-            MachineNetId = uiTeleportTarget.TargetCanTeleportToMe.TeleporterReceiver.netId
-        });
+        _nexusUI.GetNexusInstance().TryUseTeleportCharge();
+        uiTeleportTarget._nexus.Get().GetSpawn(out Vector3 position, out Quaternion rotation);
+        Player.instance.transform.SetPositionAndRotation(position, rotation);
     }
     
     /// <summary>
@@ -292,36 +290,36 @@ public class NexusUIFastTravelTab : NexusUITab
         _validNexuses = _nexusUI.GetNexusInstance().GetTeleportTargets();
         
         // Hashed set that stores the MachineId of all valid Nexuses (faster to query)
-        _validNexusIds = _validNexuses.Select(_ => _.MachineId.Value).ToHashSet();
+        _validNexusIds = _validNexuses.Select(_ => _.instanceId).ToHashSet();
         
         // Draw a UI entry per valid Nexus
         foreach (MachineInstanceRef<NexusInstance> nexusInstance in _validNexuses)
         {
             // Entries with an invalid id are skipped, because they could never be looked up by id
             // later.
-            if (nexusInstance.MachineId == MachineId.Invalid)
+            if (nexusInstance.instanceId == 0)
             {
-                Debug.LogError($"Invalid TargetCanTeleportToMe with MachineId == MachineId.Invalid. ({nexusInstance.Instance.NexusName})");
+                Debug.LogError($"Invalid TargetCanTeleportToMe with MachineId == MachineId.Invalid. ({nexusInstance.Get().displayName})");
                 continue;
             }
             
             // This should never trigger
-            if (nexusInstance.Instance.MachineId == _nexusUI.GetNexusInstance().MachineId)
+            if (nexusInstance.instanceId == _nexusUI.GetNexusInstance().commonInfo.myMachineId)
             {
-                Debug.LogError("Nexus with instance id "+ nexusInstance.MachineId.Value +" tried to teleport to itself");
+                Debug.LogError("Nexus with instance id "+ nexusInstance.instanceId +" tried to teleport to itself");
                 continue;
             }
             
             // Create an element if there is none yet for the given NexusInstance
-            if (!_teleportTargets.TryGetValue(nexusInstance.MachineId.Value, out NexusUITeleportTarget uiNexusTeleportRecord))
+            if (!_teleportTargets.TryGetValue(nexusInstance.instanceId, out NexusUITeleportTarget uiNexusTeleportRecord))
             {
                 uiNexusTeleportRecord = Instantiate(_teleportEntryPrefab, _teleportListParent).GetComponent<NexusUITeleportTarget>();
                 uiNexusTeleportRecord.Init(nexusInstance, this);
-                _teleportTargets.Add(nexusInstance.MachineId.Value, uiNexusTeleportRecord);
+                _teleportTargets.Add(nexusInstance.instanceId, uiNexusTeleportRecord);
             }
             
             // Element exists
-            _existingUIElementsForInstanceIds.Add(nexusInstance.MachineId.Value);
+            _existingUIElementsForInstanceIds.Add(nexusInstance.instanceId);
         }
 
         // Now remove all UI elements whose Nexus no longer meet the teleportation requirements
@@ -343,7 +341,7 @@ public class NexusUIFastTravelTab : NexusUITab
         _validNexuses.Sort(NexusUIFastTravelSorter);
         foreach (MachineInstanceRef<NexusInstance> nexusInstance in _validNexuses)
         {
-            if (!_teleportTargets.TryGetValue(nexusInstance.MachineId.Value, out NexusUITeleportTarget exists))
+            if (!_teleportTargets.TryGetValue(nexusInstance.instanceId, out NexusUITeleportTarget exists))
                 continue;
             
             exists.transform.SetAsLastSibling();
@@ -361,13 +359,13 @@ public class NexusUIFastTravelTab : NexusUITab
     public static int NexusUIFastTravelSorter(MachineInstanceRef<NexusInstance> nexusA, MachineInstanceRef<NexusInstance> nexusB)
     {
         // Sort by team
-        int teamA = GetTeamSortPriority(nexusA.TryGetEPlayerTeam(out EMultiplayerTeam team) ? team : EMultiplayerTeam.None);
-        int teamB = GetTeamSortPriority(nexusB.TryGetEPlayerTeam(out team) ? team : EMultiplayerTeam.None);
+        int teamA = GetTeamSortPriority(nexusA.Get().team);
+        int teamB = GetTeamSortPriority(nexusB.Get().team);
         if (teamA != teamB)
             return teamA - teamB;
         
         // Sort by name
-        return string.CompareOrdinal(nexusA.Instance.NexusName.ToString(), nexusB.Instance.NexusName.ToString());
+        return string.CompareOrdinal(nexusA.Get().displayName, nexusB.Get().displayName);
     }
 
     /// <summary>

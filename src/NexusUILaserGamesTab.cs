@@ -161,18 +161,18 @@ public class NexusUILaserGamesTab : NexusUITab
         // Clear - will be overwritten by refresh methods
         foreach (MachineInstanceRef<NexusInstance> nexusInstance in _validNexuses)
         {
-            if (nexusInstance.Instance.MultiplayerTeam == EMultiplayerTeam.None)
+            if (nexusInstance.Get().team == EMultiplayerTeam.None)
                 continue;
             
-            if (!_nexusInstanceIdsToUIEntries.ContainsKey(nexusInstance.MachineId.Value))
+            if (!_nexusInstanceIdsToUIEntries.ContainsKey(nexusInstance.instanceId))
                 continue;
             
-            if (_playerTeamButtons.Any(_ => _.Data == nexusInstance.Instance.MultiplayerTeam))
+            if (_playerTeamButtons.Any(_ => _.Data == nexusInstance.Get().team))
                 continue;
             
-            if (_nexusInstanceIdsToUIEntries.TryGetValue(nexusInstance.MachineId.Value, out NexusUINexusListEntry uiEntryPrefab))
+            if (_nexusInstanceIdsToUIEntries.TryGetValue(nexusInstance.instanceId, out NexusUINexusListEntry uiEntryPrefab))
             {
-                _nexusInstanceIdsToUIEntries.Remove(nexusInstance.MachineId.Value);
+                _nexusInstanceIdsToUIEntries.Remove(nexusInstance.instanceId);
                 Destroy(uiEntryPrefab.gameObject);
             }
         }
@@ -274,6 +274,11 @@ public class NexusUILaserGamesTab : NexusUITab
         _startGameButton.SetEnabled(enableButton);
     }
 
+    public bool IsLocalNexusInvolved()
+    {
+        return _nexusUI.GetNexusInstance().IsVisibleForLaserGames();
+    }
+
     public void CreatePlayerTeamButton(EMultiplayerTeam team)
     {
         NexusUIPlayerTeamButton newButton = Instantiate(_teamButtonPrefab, _teamButtonsParent);
@@ -297,7 +302,7 @@ public class NexusUILaserGamesTab : NexusUITab
         // that fits, playing a back sound for each one that does not.
         if (_selectedMatch is not null && !_selectedMatch.DoesTeamFit(_playerTeamButtons.Select(_ => _.Data).ToArray()))
         {
-            foreach (EMultiplayerTeam team in MultiplayerTeamMetaData.AllTeams.Reverse())
+            foreach (EMultiplayerTeam team in ((EMultiplayerTeam[])Enum.GetValues(typeof(EMultiplayerTeam))).Reverse())
             {
                 NexusUIPlayerTeamButton playerTeamButton = _playerTeamButtons.FirstOrDefault(_ => _.Data == team);
                 // Returns from the whole method, skipping the final pass that matches the Nexus's
@@ -322,7 +327,7 @@ public class NexusUILaserGamesTab : NexusUITab
         // Nexus's own team.
         foreach (NexusUIPlayerTeamButton playerTeamButton in _playerTeamButtons)
         {
-            playerTeamButton.SetSelected(playerTeamButton.Data == _nexusUI.GetNexusInstance().MultiplayerTeam);
+            playerTeamButton.SetSelected(playerTeamButton.Data == _nexusUI.GetNexusInstance().team);
         }
     }
 
@@ -368,7 +373,7 @@ public class NexusUILaserGamesTab : NexusUITab
             return;
         }
 
-        (bool isValid, string statusMessage) = NexusMultiplayerLogic.GetStartMatchStatus(_nexusInstanceIdsToUIEntries.Values.Where(_ => _._selectedTeam != EMultiplayerTeam.None).Select(_ => (_.NexusInstance, _._selectedTeam)), _selectedMatch);
+        bool isValid = _selectedMatch.CanCreateGame(out string statusMessage);
         _startMatchErrorMessage.text = statusMessage;
     }
 
@@ -402,7 +407,7 @@ public class NexusUILaserGamesTab : NexusUITab
         _validNexuses = _nexusUI.GetNexusInstance().GetTeleportTargets();
         
         // Hashed set that stores the MachineId of all valid Nexuses (faster to query)
-        _validNexusIds = _validNexuses.Select(_ => _.MachineId.Value).ToHashSet();
+        _validNexusIds = _validNexuses.Select(_ => _.instanceId).ToHashSet();
         
         // Remove all entries that don't have the right data
         List<uint> nexusInstanceIdsToRemove = new List<uint>();
@@ -432,13 +437,13 @@ public class NexusUILaserGamesTab : NexusUITab
         foreach (MachineInstanceRef<NexusInstance> nexusInstance in _validNexuses)
         {
             NexusUINexusListEntry uiEntry;
-            if (!_nexusInstanceIdsToUIEntries.ContainsKey(nexusInstance.MachineId.Value))
+            if (!_nexusInstanceIdsToUIEntries.ContainsKey(nexusInstance.instanceId))
             {
                 uiEntry = Instantiate(_nexusEntryPrefab, _nexusEntriesParent);
-                _nexusInstanceIdsToUIEntries.Add(nexusInstance.MachineId.Value, uiEntry);
+                _nexusInstanceIdsToUIEntries.Add(nexusInstance.instanceId, uiEntry);
             }
             
-            uiEntry = _nexusInstanceIdsToUIEntries[nexusInstance.MachineId.Value];
+            uiEntry = _nexusInstanceIdsToUIEntries[nexusInstance.instanceId];
             // Init runs on every entry each refresh, new or existing, so entries take on the
             // latest Nexus data.
             uiEntry.Init(nexusInstance, this, this._nexusUI);
@@ -458,7 +463,7 @@ public class NexusUILaserGamesTab : NexusUITab
             _selectedNexusEntryRowIndex = Mathf.Max(_selectedNexusEntryRowIndex, rowIndex);
             rowIndex++;
             
-            if (!_nexusInstanceIdsToUIEntries.TryGetValue(nexusInstance.MachineId.Value, out NexusUINexusListEntry entry))
+            if (!_nexusInstanceIdsToUIEntries.TryGetValue(nexusInstance.instanceId, out NexusUINexusListEntry entry))
                 continue;
             
             // Moving entries to the last sibling in sorted order makes the layout match
@@ -501,12 +506,12 @@ public class NexusUILaserGamesTab : NexusUITab
     public int NexusUILaserGamesSorter(MachineInstanceRef<NexusInstance> nexusA, MachineInstanceRef<NexusInstance> nexusB)
     {
         // Sort by team
-        int teamA = NexusUIFastTravelTab.GetTeamSortPriority(nexusA.Instance.MultiplayerTeam);
-        int teamB = NexusUIFastTravelTab.GetTeamSortPriority(nexusB.Instance.MultiplayerTeam);
+        int teamA = NexusUIFastTravelTab.GetTeamSortPriority(nexusA.Get().team);
+        int teamB = NexusUIFastTravelTab.GetTeamSortPriority(nexusB.Get().team);
         if (teamA != teamB)
             return teamA - teamB;
         
         // Sort by name
-        return String.CompareOrdinal(nexusA.Instance.NexusName.ToString(), nexusB.Instance.NexusName.ToString());
+        return String.CompareOrdinal(nexusA.Get().displayName, nexusB.Get().displayName);
     }
 }

@@ -3,7 +3,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class NexusUINexusListEntry : MonoBehaviour
+public partial class NexusUINexusListEntry : MonoBehaviour
 {
 	[SerializeField]
 	public MouseInteraction _mouseInteraction;

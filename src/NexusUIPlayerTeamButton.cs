@@ -12,4 +12,9 @@ public class NexusUIPlayerTeamButton : SelectableButton<EMultiplayerTeam>
 	[Header("Team Button")]
 	[SerializeField]
 	public Image _teamIcon;
+
+	public override void InitLogic()
+	{
+		_teamIcon.sprite = NexusDefinition.main.GetIconForTeam(Data);
+	}
 }

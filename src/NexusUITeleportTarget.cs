@@ -3,7 +3,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class NexusUITeleportTarget : MonoBehaviour
+public partial class NexusUITeleportTarget : MonoBehaviour
 {
 	[SerializeField]
 	public MouseInteraction _mouseInteraction;

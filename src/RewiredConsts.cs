@@ -4,5 +4,10 @@ public static class RewiredConsts
     {
         public const string Sprint = "Sprint";
         public const string SprintModifier = "SprintModifier";
+        public const string PauseMenu = "PauseMenu";
+        public const string Select = "Select";
+        public const string ScrollNexusUIUp = "ScrollNexusUIUp";
+        public const string ScrollNexusUIDown = "ScrollNexusUIDown";
+        public const string ScrollNexusUIVertical = "ScrollNexusUIVertical";
     }
 }

@@ -36,4 +36,22 @@ namespace NaughtyAttributes
         {
         }
     }
+
+    public sealed class ExpandableAttribute : Attribute
+    {
+    }
+
+    public sealed class DropdownAttribute : Attribute
+    {
+        public DropdownAttribute(string valuesName)
+        {
+        }
+    }
+
+    public sealed class MinMaxSliderAttribute : Attribute
+    {
+        public MinMaxSliderAttribute(float minValue, float maxValue)
+        {
+        }
+    }
 }

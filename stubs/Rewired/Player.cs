@@ -61,6 +61,8 @@ namespace Rewired
             return any;
         }
 
+        public float GetAxisRaw(string actionName) => GetAxisRaw(ActionId(actionName));
+
         public float GetAxisRaw(int actionId) => isPlaying && actions.TryGetValue(actionId, out ActionState state) ? state.value : 0f;
 
         public void StopVibration()
