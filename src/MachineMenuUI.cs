@@ -21,6 +21,12 @@ public abstract class MachineMenuUI<T> : UIMenu where T : struct, IMachineInstan
 		_blockerEntireScreen.SetActive(show);
 	}
 
+	public override void Start()
+	{
+		base.Start();
+		Init();
+	}
+
 	public virtual void Init()
 	{
 	}

@@ -2,6 +2,11 @@ using UnityEngine;
 
 public abstract class NexusUITab : MonoBehaviour
 {
+	public void Awake()
+	{
+		Init(GetComponentInParent<NexusUI>());
+	}
+
 	public abstract void Init(NexusUI nexusUI);
 	public abstract void OnShow();
 	public abstract void OnHide();
