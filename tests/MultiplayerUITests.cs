@@ -149,4 +149,62 @@ public class MultiplayerUITests
         localPlayer.SetValue(null, null);
         menu.Dispose();
     }
+
+    [Fact]
+    public void TheLootHudShowsEachTeamsPointsAndTheLocalHealthAndTheAsteroidsHudItsScoreAndWave()
+    {
+        var player = new GameObject("Local Player");
+        player.AddComponent<NetworkedPlayer>();
+        var localPlayer = typeof(Mirror.NetworkClient).GetProperty("localPlayer");
+        localPlayer.SetValue(null, player.AddComponent<Mirror.NetworkIdentity>());
+        var state = new MultiplayerGameState();
+        state._gameRuntimeState.Players = new[]
+        {
+            new MultiplayerGameState.PlayerState { PlayerNetId = 0, Team = EMultiplayerTeam.Team_2, Points = 30, Health = 1, Shield = 2 },
+            new MultiplayerGameState.PlayerState { PlayerNetId = 5, Team = EMultiplayerTeam.Team_1, Points = 50 },
+            new MultiplayerGameState.PlayerState { PlayerNetId = 6, Team = EMultiplayerTeam.Team_2, Points = 25 }
+        };
+        var loot = new GameObject("Loot HUD").AddComponent<LootWorldHUD>();
+        loot.m_uiTeams = new[] { new GameObject("Red").AddComponent<UIMultiplayerGamesTeam>(), new GameObject("Blue").AddComponent<UIMultiplayerGamesTeam>() };
+        var lootLogic = new MultiplayerGameLogicLoot();
+        loot.OnGameStarted(state, lootLogic);
+        loot.UpdateVisuals(state, lootLogic);
+        Assert.Equal(new[] { "50", "55" }, loot.m_uiTeams.Select(t => t.scoreLabel.text));
+        Assert.Equal(new[] { false, true }, loot.m_uiTeams.Select(t => t.localPlayerTeamIndicator.activeSelf));
+        Assert.Equal("1", loot.m_playerHealth.text);
+        Assert.Equal("2", loot.m_playerShield.text);
+        loot.OnGameEnded(state, lootLogic);
+        Assert.False(loot.gameObject.activeSelf);
+
+        var asteroids = new GameObject("Asteroids HUD").AddComponent<AsteroidsHUD>();
+        var asteroidsLogic = new MultiplayerGameLogicAsteroids(null);
+        asteroidsLogic._runtimeState.score = 120;
+        asteroidsLogic._runtimeState.currentWaveDisplay = 3;
+        asteroidsLogic._runtimeState.stateEndTick = (int)Time.unscaledTimeAsDouble + 4;
+        asteroids.UpdateVisuals(state, asteroidsLogic);
+        Assert.Equal("120", asteroids.m_asteroidsScore.text);
+        Assert.Equal("Wave 3", asteroids.m_asteroidsWaveName.text);
+        Assert.Matches(@"^Next Wave Starting In\.\.\. [34]$", asteroids.m_nextWaveCountdown.text);
+        localPlayer.SetValue(null, null);
+        Clear(player, loot, asteroids, loot.m_uiTeams[0], loot.m_uiTeams[1]);
+    }
+
+    [Fact]
+    public void APingIndicatorShowsItsDistanceToOneDecimalAndWidensForLongNames()
+    {
+        var player = new GameObject("Player").AddComponent<Player>();
+        var hud = new GameObject("Ping HUD").AddComponent<MultiplayerPingHUD>();
+        var indicator = new GameObject("Indicator").AddComponent<PingIndicatorUI>();
+        hud._pingIndicatorLookup = new System.Collections.Generic.Dictionary<int, PingIndicatorUI> { { 2, indicator } };
+        var ping = new LaserPingTool.PingVFXInstance { index = 2, ownerDisplayName = "Ann", targetName = "Assembler Mk2", targetPosition = new Vector3(0f, 0f, 12.34f), duration = 10f, lifetime = 4f };
+
+        hud.UpdateVisuals(new[] { ping });
+        Assert.Equal("12.3M", indicator._distanceText.text);
+        Assert.Equal(0.4f, indicator._durationRemaining.value, 3);
+        Assert.Equal(110f + indicator._hitTargetNameText.preferredWidth * 0.8f, indicator.RectXfm.sizeDelta.x);
+        indicator._minWidth = 400f;
+        hud.UpdateVisuals(new[] { ping });
+        Assert.Equal(400f, indicator.RectXfm.sizeDelta.x);
+        Clear(player, hud, indicator);
+    }
 }
