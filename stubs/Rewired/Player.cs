@@ -61,9 +61,9 @@ namespace Rewired
             return any;
         }
 
-        public float GetAxisRaw(int actionId) => isPlaying && actions.TryGetValue(actionId, out ActionState state) ? state.value : 0f;
-
         public float GetAxisRaw(string actionName) => GetAxisRaw(ActionId(actionName));
+
+        public float GetAxisRaw(int actionId) => isPlaying && actions.TryGetValue(actionId, out ActionState state) ? state.value : 0f;
 
         public void StopVibration()
         {
