@@ -8,6 +8,8 @@ public partial class GameModeSetting
 {
 	public static GameModeSetting _instance;
 
+	public Dictionary<string, object> overrides = new Dictionary<string, object>();
+
 	public static GameModeSetting instance
 	{
 		get

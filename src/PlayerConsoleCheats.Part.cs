@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using CommandTerminal;
 using UnityEngine;
 
@@ -26,5 +29,10 @@ public partial class PlayerConsoleCheats : MonoBehaviour
     {
         string folder = Directory.Exists(filePath) ? filePath : Path.GetDirectoryName(filePath);
         Terminal.Log($"Folder: {folder}");
+    }
+
+    public static IEnumerable<(uint, EMultiplayerTeam, Vector3)> Nexuses(Func<NexusInstance, bool> match)
+    {
+        return from n in NexusDefinition.main.instances where match(n.Value) select (n.Key, n.Value.team, (Vector3)n.Value.gridInfo.originGridCoord);
     }
 }

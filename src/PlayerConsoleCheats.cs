@@ -204,18 +204,18 @@ public partial class PlayerConsoleCheats
             string settingName = args[0].String;
             string settingValue = args[1].String;
 
-            GameMode currentMode = GameMode.Current;
+            GameModeSetting currentMode = GameModeSetting.instance;
 
             // PlayerGameSettings names are rejected before the game mode check, so a name valid in
             // both places is never changed here.
-            if (PlayerGameSettings.IsValidSetting(settingName))
+            if (SettingsMap.settingsRef.Keys.Any(t => t.Name == settingName))
             {
                 Terminal.Log($"Unable to change PlayerGameSettings values using this command. Use the [color=#ffd420]settings[/color] command to find the field you wish to change.");
                 CloseTerminal();
                 return;
             }
 
-            if (!GameModeData.IsValidSetting(settingName))
+            if (currentMode.FindItem(settingName) is null)
             {
                 Terminal.Log($"There is no game mode setting named [color=#ffd420]{settingName}[/color]");
                 CloseTerminal();
@@ -265,7 +265,7 @@ public partial class PlayerConsoleCheats
 
     public static void SetGameModeSetting_Autocomplete(string term, List<string> results)
     {
-        GameMode gameMode = GameMode.Current;
+        GameModeSetting gameMode = GameModeSetting.instance;
 
         results.Add(GAME_MODE_SETTINGS_OVERRIDES);
         results.Add(GAME_MODE_SETTINGS_DEFAULT);
@@ -282,9 +282,9 @@ public partial class PlayerConsoleCheats
         // A preset matches either its asset name or its display-name localisation key, compared
         // exactly after turning spaces into underscores and ignoring case. The first match in
         // collection order wins.
-        GameMode gameModeToApply = (GameMode)GameplayMainManager.Instance._allGameModes.AllContainedSOs.FirstOrDefault(t =>
+        GameModePreset gameModeToApply = GameModeSetting.instance.Presets.FirstOrDefault(t =>
             CompareObjectName(t.name, args[0].String)
-            || CompareObjectName(t.displayName.LocalizationKey, args[0].String));
+            || CompareObjectName(t.DisplayName, args[0].String));
 
         if (gameModeToApply is null)
         {
@@ -294,17 +294,17 @@ public partial class PlayerConsoleCheats
             return;
         }
         
-        Terminal.Log($"Applying game mode preset \"{gameModeToApply.displayName.LocalizationKey}\" (in-game label: [color={TELEPORT_COLOUR_TERMINAL}]{gameModeToApply.displayName.GetText()}[/color])");
+        Terminal.Log($"Applying game mode preset \"{gameModeToApply.DisplayName}\" (in-game label: [color={TELEPORT_COLOUR_TERMINAL}]{LocalizationManager.Instance.GetTranslation(gameModeToApply.DisplayName)}[/color])");
         // The preset becomes current and is saved immediately, without calling
         // ApplyChangesToGameModeSettings.
-        GameMode.SetCurrent(gameModeToApply);
-        GameSettings.Instance.SaveSettings();
+        FlowManager.instance.SetNewGameCustomSettings(SaveState.instance.gameModeSettings, gameModeToApply.UniqueId, false);
+        PlayerPrefs.Save();
     }
 
     public static void SetGameModePreset_Autocomplete(string term, List<string> results)
     {
-        results.AddRange(from v in GameplayMainManager.Instance._allGameModes.AllContainedSOs.Cast<GameMode>()
-                         where string.IsNullOrWhiteSpace(term) || v.name.IndexOf(term, IC_COMPARE) >= 0 || v.displayName.LocalizationKey.IndexOf(term, IC_COMPARE) >= 0
+        results.AddRange(from v in GameModeSetting.instance.Presets
+                         where string.IsNullOrWhiteSpace(term) || v.name.IndexOf(term, IC_COMPARE) >= 0 || v.DisplayName.IndexOf(term, IC_COMPARE) >= 0
                          select v.name);
     }
     
@@ -314,9 +314,9 @@ public partial class PlayerConsoleCheats
     /// </summary>
     public static void ListGameModeSettings(string searchTerm = "")
     {
-        GameMode currentMode = GameMode.Current;
+        GameModeSetting currentMode = GameModeSetting.instance;
 
-        foreach (FieldInfo info in GameMode.Current.GetType().GetMembers(BindingFlags.Public | BindingFlags.Instance).OfType<FieldInfo>())
+        foreach (FieldInfo info in GameModeSetting.instance.GetType().GetMembers(BindingFlags.Public | BindingFlags.Instance).OfType<FieldInfo>())
         {
             // This comparison is ordinal and case-sensitive, so "Overrides" is treated as a
             // substring filter instead.
@@ -350,14 +350,9 @@ public partial class PlayerConsoleCheats
     /// </summary>
     public static void ApplyChangesToGameModeSettings()
     {
-        GameSettings.Instance.SaveSettings();
+        PlayerPrefs.Save();
 
-        GameMode.ApplyModeToMachines();
-        GameMode.ApplyModeToResources();
-        
-        CompleteBootGameProgressGoal.UpdateGameModeOverridesInShop();
-
-        GameplayMainManager.SetSimulationGameSettings();
+        GameModeSetting.instance.CreateInstanceSettings(FlowManager.instance.CurrentPreset, SaveState.instance.gameModeSettings);
     }
 
     [RegisterCommand("autosave_speed", Help = "Toggles autosave speed - normal or FAST", MaxArgCount = 1, Hint = "\nautosave_speed           : Toggles between normal autosave (every 60 seconds) and fast (every 3 seconds)\nautosave_speed true      : Turn on Fast Auto Save - rapidly save every 3 seconds\nautosave_speed false     : Turn off Fast Auto Save - save slowly every 60 seconds (or, how some might call it, a minute)")]
@@ -366,16 +361,16 @@ public partial class PlayerConsoleCheats
         if (args.Length == 0)
         {
             // XOR with true flips the flag when no argument is given.
-            GameSettings.Instance.gameSettings.speedrun ^= true;
+            SaveState.instance.speedrun ^= true;
         }
         else
         {
-            GameSettings.Instance.gameSettings.speedrun = args[0].Bool;
+            SaveState.instance.speedrun = args[0].Bool;
         }
 
-        GameSettings.Instance.SaveSettings();
+        PlayerPrefs.Save();
 
-        string nowFast = GameSettings.Instance.gameSettings.speedrun ? "FAST" : "normal";
+        string nowFast = SaveState.instance.speedrun ? "FAST" : "normal";
 
         Terminal.Log($"Auto save speed is now {nowFast}");
 
@@ -385,7 +380,7 @@ public partial class PlayerConsoleCheats
     [RegisterCommand("hud", Help = "Toggle the HUD on and off")]
     public static void ToggleHUD(CommandArg[] a)
     {
-        SaveSerializable.HUDData hudData = ProgressionManager.Instance.Data.HUDData;
+        HUDData hudData = ProgressionManager.Instance.Data.HUDData;
 
         // hideHUD is true only when every element is already hidden. So the command shows
         // everything in that case, and hides everything if any single element is visible.
@@ -555,7 +550,7 @@ public partial class PlayerConsoleCheats
         {
             if (LocalizationManager.Instance.AvailbaleLanguageLocalizations.Contains(locale))
             {
-                SteamIntegration.SetLanguage(_customLanguageCodes[locale]);
+                LocalizationManager.Instance.LanguageSetting = _customLanguageCodes[locale];
                 LocalizationManager.Instance.LanguageSetting = locale;
                 LocalizationManager.Instance.GetTranslation(); // Hack to refresh the localisation rendering
                 Terminal.Log($"Language has been set to {locale}");
@@ -760,9 +755,9 @@ public partial class PlayerConsoleCheats
                 bool isHostSearch = CompareObjectName("host", args[0].String);
 
                 // If networking is active, and teleporting to a network player
-                foreach (NetworkGamePlayer netPlayer in GameplayMainManager.Instance.GetActiveMultiplayerPlayers())
+                foreach (NetworkedPlayer netPlayer in NetworkingManager.Singleton.PlayerCache.Values)
                 {
-                    PlayerCore core = netPlayer.PlayerCore;
+                    NetworkedThirdPerson core = netPlayer.display;
 
                     if (core is null)
                     {
@@ -770,12 +765,12 @@ public partial class PlayerConsoleCheats
                     }
 
                     // Note: We're comparing to the controller element identifier to determine the joystickID
-                    bool isMatchingName  = CompareObjectName(core.controllerElementIdentifier, args[0].String, true);
-                    bool isMatchingIndex = args[0].IsInt && core.Id == args[0].Int;
+                    bool isMatchingName  = CompareObjectName(core.displayNameRaw, args[0].String, true);
+                    bool isMatchingIndex = args[0].IsInt && netPlayer.netId == args[0].Int;
 
-                    if (isMatchingName || isMatchingIndex || (isHostSearch && core.Id == 0))
+                    if (isMatchingName || isMatchingIndex || (isHostSearch && netPlayer.isHost))
                     {
-                        label = netPlayer.PlayerCore.controllerElementIdentifier;
+                        label = core.displayNameRaw;
                         // The -1 offset combines with the +2 added below, so the player ends up 1
                         // unit above the target player.
                         spawnData.transform.position = core.transform.position + new Vector3(0, -1, 0);
@@ -844,18 +839,18 @@ public partial class PlayerConsoleCheats
             bool hasMatch = false;
             
             // If networking is active, and teleporting to a network player
-            foreach (NetworkGamePlayer netPlayer in GameplayMainManager.Instance.GetActiveMultiplayerPlayers())
+            foreach (NetworkedPlayer netPlayer in NetworkingManager.Singleton.PlayerCache.Values)
             {
-                PlayerCore core = netPlayer.PlayerCore;
+                NetworkedThirdPerson core = netPlayer.display;
 
                 if (core is null)
                 {
                     continue;
                 }
                 
-                if (string.IsNullOrWhiteSpace(term) || core.controllerElementIdentifier.IndexOf(term, IC_COMPARE) >= 0)
+                if (string.IsNullOrWhiteSpace(term) || core.displayNameRaw.IndexOf(term, IC_COMPARE) >= 0)
                 {
-                    results.Add(core.controllerElementIdentifier);
+                    results.Add(core.displayNameRaw);
                     hasMatch = true;
                 }
             }
@@ -947,7 +942,7 @@ public partial class PlayerConsoleCheats
         
         Terminal.Log($"Playing event named '{sound}'");
 
-        NetworkNotificationManager.PlaySound(sound);
+        AudioManager.instance.PlayOneShotpAtPos(sound, default);
 
         CloseTerminal();
     }
@@ -955,19 +950,19 @@ public partial class PlayerConsoleCheats
     [RegisterCommand("playback|vo", Help = "Play a voice over line by ID (Narrative Entry Data or VO Key)", MinArgCount = 1, MaxArgCount = 1, AutocompleteMethod = nameof(PlayVoiceOver_Autocomplete), Hint = "\nTo see list of all available resourves use command: <b>LIST_NARRATIVE</b>\nvo 02_Info_ActivateBlastDrill_1      : Will play the VO associated with 02_Info_ActivateBlastDrill_1")]
     public static void PlayVoiceOver(CommandArg[] args)
     {
-        NarrativeManager narrativeManager = (NarrativeManager)NarrativeManager.Instance;
+        NarrativeManager narrativeManager = NarrativeManager.main;
         // Narrative entries are matched first, by exact name ignoring case. Only if none matches
         // is the argument tried as a VO key.
         NarrativeEntryData narrativeEntryData = GameData.instance.narrativeEntries.AllContainedSOs.FirstOrDefault(narrative => narrative.name.Equals(args[0].String, IC_COMPARE));
         
         if (narrativeEntryData is not null)
         {
-            bool hasAudioClip = SO.VoiceOverPlayer.GetClipForNarrativeData(narrativeEntryData, out FullAudioPath fullAudioPath);
+            bool hasAudioClip = VOPlaybackManager.instance.GetDialogueEventInstance(narrativeEntryData._switchID, NarrativeEntryData.Speaker.Default, out float fullAudioPath).isValid();
 
             if (hasAudioClip)
             {
-                SO.VoiceOverPlayer.PlayFlagNarrationForConsole(narrativeEntryData);
-                Terminal.Log($"Playing \"{narrativeEntryData.linkedNarrativeSound.name}\" with \"{narrativeManager.RetrieveTextBasedOnConditions(narrativeEntryData._switchID)}\"");
+                VOPlaybackManager.instance.GetDialogueEventInstance(narrativeEntryData._switchID, NarrativeEntryData.Speaker.Default, out fullAudioPath).start();
+                Terminal.Log($"Playing \"{narrativeEntryData._switchID}\" with \"{LocalizationManager.Instance.GetTranslation(narrativeEntryData._switchID)}\"");
             } 
             else
             {
@@ -977,12 +972,12 @@ public partial class PlayerConsoleCheats
         else
         {
             // Also can use single event name
-            EventReference @event = SO.VoiceOverPlayer.GetLinkedOnFlagTriggerWithKey(args[0].String.Trim().ToLowerInvariant());
+            EventReference @event = VOPlaybackManager.instance.GetLinkedOnFlagTriggerWithKey(args[0].String.Trim().ToLowerInvariant());
             
             if (!string.IsNullOrWhiteSpace(@event.Path))
             {
-                NarrationPlayer.Instance.PlayOneShotNarration(@event.Guid);
-                Terminal.Log($"Playing VO 2D one-shot VO event \"{args[0].String}\" with GUID \"{@event.Guid}\"");
+                AudioManager.TryPlayOneShot(@event);
+                Terminal.Log($"Playing VO 2D one-shot VO event \"{args[0].String}\" with GUID \"{@event.Path}\"");
             }
             else
             {
@@ -1003,9 +998,9 @@ public partial class PlayerConsoleCheats
     [RegisterCommand("audio_vo", Help = "Set the Placeholder Text audio cheat", MinArgCount = 1, MaxArgCount = 1, AutocompleteMethod = nameof(PlayVoiceOver_Autocomplete), Hint = "\naudio_vo true      : Sounds will play their associated placeholder text lines\naudio_vo false     : Sounds will NOT play their associated placeholder text lines")]
     public static void ToggleAudioPlaceholderVoice(CommandArg[] args)
     {
-        ProgressionManager.Instance.Data.SettingsData.PlaceholdersEnabled = args[0].Bool;
+        ProgressionManager.Instance.Data.PlaceholdersEnabled = args[0].Bool;
         
-        Terminal.Log($"Placeholder text dialogue has been turned {(ProgressionManager.Instance.Data.SettingsData.PlaceholdersEnabled ? "on" : "off")}");
+        Terminal.Log($"Placeholder text dialogue has been turned {(ProgressionManager.Instance.Data.PlaceholdersEnabled ? "on" : "off")}");
 
         CloseTerminal();
     }
@@ -1202,13 +1197,13 @@ public partial class PlayerConsoleCheats
     public static void ClearToolbars(CommandArg[] a)
     {
         // The loop runs 10 slots past MaximumSlotsPerArea.
-        for (var i = 0; i < InventorySlotsSO.MaximumSlotsPerArea + 10; i++)
+        for (var i = 0; i < PlayerToolbar.MaximumSlotsPerArea + 10; i++)
         {
-            List<bool> success = new List<bool>(LocalPlayerManager.Instance.LocalPlayerCount);
+            List<bool> success = new List<bool>(UnityEngine.Object.FindObjectsOfType<Player>().Length);
             
-            for (int j = 0; j < LocalPlayerManager.Instance.LocalPlayerCount; j++)
+            for (int j = 0; j < UnityEngine.Object.FindObjectsOfType<Player>().Length; j++)
             {
-                success.Add(CorePlayerController.Instance.GetPlayerHands(j).RemoveToolInstanceAt(i, true, false));
+                success.Add(UnityEngine.Object.FindObjectsOfType<Player>()[j].toolbar.RemoveToolInstanceAt(i, true, false));
             }
             
             // If any local player's hand tool was removed at this slot, the prestige tool at that
@@ -1219,7 +1214,7 @@ public partial class PlayerConsoleCheats
                 continue;
             }
 
-            success.Add(CorePlayerController.Instance.attachedPrestigeToolManager.UnattachToolAtSlot(i));
+            success.Add(Player.instance.toolbar.UnattachToolAtSlot(i));
         }
 
         Terminal.Log($"Either inventory was full or manually removed to empty them.");
@@ -1353,9 +1348,9 @@ public partial class PlayerConsoleCheats
     {
         if (NetworkServer.active)
         {
-            foreach (var player in NetworkManager.singleton.GameSynchronizer.GetNetworkedPlayers())
+            foreach (var player in NetworkingManager.Singleton.PlayerCache.Values)
             {
-                Terminal.Log($"> Name: {player.PlayerCore.controllerElementIdentifier}, Colour: P{player.PlayerCore.Id}, Team: {player.netIdentity.team}");
+                Terminal.Log($"> Name: {player.display.displayNameRaw}, Colour: P{player.netId}, Team: {player.TeamAssignment}");
             }
         }
     }
@@ -1373,12 +1368,12 @@ public partial class PlayerConsoleCheats
         
         // Not an integer, so need to find a string match
         string search      = string.Join(" ", args.Select(a => a.String));
-        var    gameDatas   = GameplayMainManager.Instance.GetMultiplayerGamemodeDatas();
-        var    gameChanger = UnityEngine.Object.FindObjectOfType<MultiplayerGameChanger>();
+        var    gameDatas   = GameData.instance.multiplayerGames.AllContainedSOs.ToArray();
+        var    gameChanger = MultiplayerGameState.instance;
 
         if (gameChanger is null)
         {
-            Terminal.LogError($"[color={TELEPORT_COLOUR_DEBUG}]Unable to setup a multiplayer game without a [{nameof(MultiplayerGameChanger)}] in the scene[/color]");
+            Terminal.LogError($"[color={TELEPORT_COLOUR_DEBUG}]Unable to setup a multiplayer game without a [{nameof(MultiplayerGameState)}] in the scene[/color]");
             
             CloseTerminal();
             return;
@@ -1389,7 +1384,7 @@ public partial class PlayerConsoleCheats
             // Compare to the object name, and the display name
             for (int i = 0; i < gameDatas.Length; i++)
             {
-                if (!CompareObjectName(gameDatas[i].name, search) && !CompareObjectName(gameDatas[i].gameName.GetText(), search))
+                if (!CompareObjectName(gameDatas[i].name, search) && !CompareObjectName(gameDatas[i].DisplayName, search))
                 {
                     continue;
                     
@@ -1407,9 +1402,9 @@ public partial class PlayerConsoleCheats
         else
         {
             var gameData = gameDatas[multiplayerGameId];
-            gameChanger.SetActiveMultiplayerGameAndStart(gameData);
+            gameChanger.Local_TryCreateGame(gameData.UniqueId, out _);
             
-            Terminal.Log($"[color={TELEPORT_COLOUR_DEBUG}]Started multiplayer game [{gameData.name}] ({gameData.gameName.GetText()})[/color]");
+            Terminal.Log($"[color={TELEPORT_COLOUR_DEBUG}]Started multiplayer game [{gameData.name}] ({gameData.DisplayName})[/color]");
         }
 
         CloseTerminal();
@@ -1417,9 +1412,9 @@ public partial class PlayerConsoleCheats
     
     public static void StartMultiplayerGame_Autocomplete(string term, List<string> results)
     {
-        foreach (var gameSo in GameplayMainManager.Instance.GetMultiplayerGamemodeDatas())
+        foreach (var gameSo in GameData.instance.multiplayerGames.AllContainedSOs)
         {
-            if (string.IsNullOrWhiteSpace(term) || gameSo.name.IndexOf(term, IC_COMPARE) >= 0 || gameSo.gameName.GetText().IndexOf(term, IC_COMPARE) >= 0)
+            if (string.IsNullOrWhiteSpace(term) || gameSo.name.IndexOf(term, IC_COMPARE) >= 0 || gameSo.DisplayName.IndexOf(term, IC_COMPARE) >= 0)
             {
                 results.Add(gameSo.name);
             }
@@ -1429,17 +1424,17 @@ public partial class PlayerConsoleCheats
     [RegisterCommand("mp_end", Help = "Ends the active multiplayer game")]
     public static void EndMultiplayerGame(CommandArg[] a)
     {
-        var gameChanger = UnityEngine.Object.FindObjectOfType<MultiplayerGameChanger>();
+        var gameChanger = MultiplayerGameState.instance;
 
         if (gameChanger is null)
         {
-            Terminal.LogError($"[color={TELEPORT_COLOUR_DEBUG}]Unable to end multiplayer game without a [{nameof(MultiplayerGameChanger)}] in the scene[/color]");
+            Terminal.LogError($"[color={TELEPORT_COLOUR_DEBUG}]Unable to end multiplayer game without a [{nameof(MultiplayerGameState)}] in the scene[/color]");
 
             CloseTerminal();
             return;
         }
 
-        gameChanger.EndMultiplayerGame();
+        gameChanger.RequestEndGameEarly();
         
         Terminal.Log($"[color={TELEPORT_COLOUR_DEBUG}]Ended multiplayer game[/color]");
 
@@ -1450,25 +1445,22 @@ public partial class PlayerConsoleCheats
     public static void PrintMultiplayerGameState(CommandArg[] a)
     {
         string activeGame = "ActiveGameType_None";
-        switch (GameplayMainManager.Instance.ActiveGameType)
+        switch (MultiplayerGameState.instance.ActiveGameData)
         {
-            case MultiplayerGameType.DefendTheNexus:
+            case MultiplayerGameAsteroids:
                 activeGame = "ActiveGameType_DefendTheNexus";
                 break;
-            case MultiplayerGameType.GolemRun:
+            case MultiplayerGameLoot:
                 activeGame = "ActiveGameType_GolemRun";
                 break;
-            case MultiplayerGameType.Stomp:
-                activeGame = "ActiveGameType_Stomp";
-                break;
-            case MultiplayerGameType.None:
+            case null:
                 activeGame = "ActiveGameType_None";
                 break;
         }
         
         Terminal.Log($"[color={TELEPORT_COLOUR_DEBUG}]Active Game: {activeGame}[/color]");
-        Terminal.Log($"[color={TELEPORT_COLOUR_DEBUG}]Is in Lobby: {GameplayMainManager.Instance.IsInLobby}[/color]");
-        Terminal.Log($"[color={TELEPORT_COLOUR_DEBUG}]Time: {GameplayMainManager.Instance.DesyncedSynchronizationManager.Time}/{GameplayMainManager.Instance.DesyncedSynchronizationManager.MaximumDuration}[/color]");
+        Terminal.Log($"[color={TELEPORT_COLOUR_DEBUG}]Is in Lobby: {!MultiplayerGameState.instance.IsInGame}[/color]");
+        Terminal.Log($"[color={TELEPORT_COLOUR_DEBUG}]Time: {MultiplayerGameState.instance._timer}/{MultiplayerGameState.instance.ActiveGameData?.MaxGameDuration}[/color]");
 
         CloseTerminal();
     }
@@ -1476,7 +1468,7 @@ public partial class PlayerConsoleCheats
     [RegisterCommand("mp_debuggame", Help = "Shows the debug state of active multiplayer games")]
     public static void DebugMultiplayerGames(CommandArg[] a)
     {
-        foreach ((uint netId, EMultiplayerTeam team, Vector3 position) in GameplayMainManager.Instance.DEBUG_ShowCurrentScore())
+        foreach ((uint netId, EMultiplayerTeam team, Vector3 position) in Nexuses(n => n.isUsedForGames))
         {
             Terminal.Log($"[color={TELEPORT_COLOUR_DEBUG}]ID: {netId}, Team: {team}, Position: {position}[/color]");
         }
@@ -1492,7 +1484,7 @@ public partial class PlayerConsoleCheats
         // The counter is decremented before the check, so a limit of 6 adds at most 5 entries. The
         // later lists likewise add at most 11, 17 and 3.
         int addedMax = 6;
-        foreach ((uint netId, EMultiplayerTeam team, Vector3 position) in GameplayMainManager.Instance.DEBUG_ShowCurrentScore())
+        foreach ((uint netId, EMultiplayerTeam team, Vector3 position) in Nexuses(n => n.isUsedForGames))
         {
             
             if (--addedMax == 0)
@@ -1504,7 +1496,7 @@ public partial class PlayerConsoleCheats
         }
         
         addedMax = 12;
-        foreach ((uint netId, EMultiplayerTeam team, Vector3 position) in GameplayMainManager.Instance.DEBUG_ShowBlueScore())
+        foreach ((uint netId, EMultiplayerTeam team, Vector3 position) in Nexuses(n => n.team == EMultiplayerTeam.Team_2))
         {
             // Entries already collected from an earlier list are skipped, and skipped entries do
             // not use up the limit.
@@ -1522,7 +1514,7 @@ public partial class PlayerConsoleCheats
         }
         
         addedMax = 18;
-        foreach ((uint netId, EMultiplayerTeam team, Vector3 position) in GameplayMainManager.Instance.DEBUG_ShowRedScore())
+        foreach ((uint netId, EMultiplayerTeam team, Vector3 position) in Nexuses(n => n.team == EMultiplayerTeam.Team_1))
         {
             if (IsAlreadyAdded(nexusPoints, netId))
             {
@@ -1538,7 +1530,7 @@ public partial class PlayerConsoleCheats
         }
         
         addedMax = 4;
-        foreach ((uint netId, EMultiplayerTeam team, Vector3 position) in GameplayMainManager.Instance.DEBUG_ShowRespawns())
+        foreach ((uint netId, EMultiplayerTeam team, Vector3 position) in Nexuses(n => n.team == EMultiplayerTeam.None))
         {
             if (IsAlreadyAdded(nexusPoints, netId))
             {
@@ -1645,8 +1637,7 @@ public partial class PlayerConsoleCheats
     [RegisterCommand("list_narrative|ln", Help = "List all Narrative Entries in the game")]
     public static void ListNarrativeEntries(CommandArg[] a)
     {
-        var holder = ((NarrativeManager)NarrativeManager.Instance).holder;
-        ListObjects(GameData.instance.narrativeEntries.AllContainedSOs, item => $"{holder.GetNarrationClipForNarrativeData(item)} - {item.LinkedNarrativeTags}");
+        ListObjects(GameData.instance.narrativeEntries.AllContainedSOs, item => $"{item._switchID} - {item.LinkedNarrativeTags}");
     }
     
     public static void ListObjects<T>(IList<T> objects, Func<T, string> getLogCallback, int columns = 2) where T : UniqueIdScriptableObject
@@ -1674,14 +1665,14 @@ public partial class PlayerConsoleCheats
     public static void ListAddresables(CommandArg[] a)
     {
         var output = "";
-        var preloadManager = UnityEngine.Object.FindObjectOfType<GameInitializationPreloadManager>();
+        var preloadManager = AssetBundleManager.loadedAdditiveScenes;
 
         if (preloadManager != null)
         {
             Terminal.Log(
-                $"<b>List of {preloadManager.LoadedGroupsFinal.Count} addressable groups</b>\nWARNING: Excessive loading (>500) of groups WILL cause a fatal freeze.");
+                $"<b>List of {preloadManager.Length} addressable groups</b>\nWARNING: Excessive loading (>500) of groups WILL cause a fatal freeze.");
 
-            foreach (var item in preloadManager.LoadedGroupsFinal)
+            foreach (var item in preloadManager)
             {
                 output += $"{item}\n";
             }

@@ -11,6 +11,8 @@ public class ProgressionManager : MonoBehaviour
 		public HashSet<int> ActivatedKeyItems = new HashSet<int>();
 		public HashSet<int> UnlockedDatabankEntries = new HashSet<int>();
 		public TechTreeState TechTree = new TechTreeState();
+		public HUDData HUDData = new HUDData();
+		public bool PlaceholdersEnabled;
 
 		public void ResetDataButKeepTechTree()
 		{

@@ -21,6 +21,8 @@ public partial class SaveState
 
 	public bool HasCustomGameSettings => gameModeSettings.Count > 0;
 
+	public bool speedrun;
+
 	[Serializable]
 	public class GameModeSettingSaveInfo
 	{

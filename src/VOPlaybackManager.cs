@@ -132,4 +132,8 @@ public class VOPlaybackManager : MonoBehaviour {
 
         return FMOD.RESULT.OK;
     }
+
+    public EventReference GetLinkedOnFlagTriggerWithKey(string key) {
+        return GetType().GetField(key + "Event", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.IgnoreCase)?.GetValue(this) as EventReference? ?? default;
+    }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using CommandTerminal;
+using Mirror;
 using UnityEngine;
 using Xunit;
 
@@ -200,16 +201,8 @@ public class ConsoleTests
     {
         using var scene = new GameScene();
         FlowManager.isSinglePlayerGame = false;
-        var players = GameplayMainManager.Instance.players;
-        PlayerCore host = scene.Add("Host").AddComponent<PlayerCore>();
-        host.controllerElementIdentifier = "Ada";
-        host.transform.position = new Vector3(-30f, 0f, 30f);
-        PlayerCore guest = scene.Add("Lima").AddComponent<PlayerCore>();
-        guest.controllerElementIdentifier = "Lima";
-        guest.Id = 1;
-        guest.transform.position = new Vector3(60f, 0f, 60f);
-        players.Add(new NetworkGamePlayer { PlayerCore = host });
-        players.Add(new NetworkGamePlayer { PlayerCore = guest });
+        Remote(scene, "Ada", 900, new Vector3(-30f, 0f, 30f));
+        Remote(scene, "Lima", 901, new Vector3(60f, 0f, 60f));
         try
         {
             Run("tp home");
@@ -218,13 +211,25 @@ public class ConsoleTests
             Assert.Equal(new List<string> { "<b>Teleported rocketeer(s) to \"[color=yellow]Lima[/color]\"</b>" }, Run("tp lima"));
             Assert.Equal(new Vector3(60f, 1f, 60f), scene.Body.transform.position);
 
-            Run("tp 0");
+            Run("tp 900");
             Assert.Equal(new Vector3(-30f, 1f, 30f), scene.Body.transform.position);
         }
         finally
         {
-            players.Clear();
+            NetworkServer.spawned.Remove(900);
+            NetworkServer.spawned.Remove(901);
         }
+    }
+
+    static void Remote(GameScene scene, string name, uint netId, Vector3 position)
+    {
+        GameObject go = scene.Add(name);
+        NetworkedPlayer player = go.AddComponent<NetworkedPlayer>();
+        player.netId = netId;
+        player.display = go.AddComponent<NetworkedThirdPerson>();
+        player.display.displayNameRaw = name;
+        go.transform.position = position;
+        NetworkServer.spawned[netId] = go.AddComponent<NetworkIdentity>();
     }
 
     [Fact]

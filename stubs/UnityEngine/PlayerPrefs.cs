@@ -37,5 +37,7 @@ namespace UnityEngine
             Values[key] = value;
             File.WriteAllText(FilePath, JsonSerializer.Serialize(values));
         }
+
+        public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
     }
 }
