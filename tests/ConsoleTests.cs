@@ -261,6 +261,49 @@ public class ConsoleTests
     }
 
     [Fact]
+    public void AudioCommandsPlayEventsAndVoiceLinesAndSetPlaceholderVoices()
+    {
+        using var scene = new GameScene();
+        GameObject audio = scene.Add("Audio");
+        audio.SetActive(false);
+        audio.AddComponent<AudioManager>()._audioDefines = AudioDefines.instance;
+        audio.SetActive(true);
+        VOPlaybackManager.instance = scene.Add("VO").AddComponent<VOPlaybackManager>();
+        VOPlaybackManager.instance.sparksEvent = new FMODUnity.EventReference { Path = "event:/VO/Sparks" };
+        try
+        {
+            Assert.Empty(Run("song_skip"));
+            Assert.Equal(new List<string> { "Playing event named 'SFX/Machine SFX/Power Loss'" }, Run("audio_event \"event:/SFX/Machine SFX/Power Loss\""));
+            Assert.Equal(new List<string> { $"Playing \"intro\" with \"{LocalizationManager.Instance.GetTranslation("intro")}\"" }, Run("vo 01_intro_welcome"));
+            Assert.Equal(new List<string> { "Playing VO 2D one-shot VO event \"Sparks\" with GUID \"event:/VO/Sparks\"" }, Run("playback Sparks"));
+            Assert.StartsWith("Error: Holder \"paladin\" was found, but it does not have an audio clip", Run("vo paladin").Single());
+
+            Assert.Equal(new List<string> { "Placeholder text dialogue has been turned on" }, Run("audio_vo true"));
+            Assert.True(ProgressionManager.Instance.Data.PlaceholdersEnabled);
+            Run("audio_vo false");
+            Assert.False(ProgressionManager.Instance.Data.PlaceholdersEnabled);
+        }
+        finally
+        {
+            VOPlaybackManager.instance = null;
+        }
+    }
+
+    [Fact]
+    public void ToolbarsClearEmptiesBothToolbarRows()
+    {
+        using var scene = new GameScene();
+        Player.instance.toolbar = Player.instance.gameObject.AddComponent<PlayerToolbar>();
+        List<int> slots = Player.instance.networkedPlayer.toolbarSettings.slotResIds;
+        slots.AddRange(new[] { 3, -1, 7 });
+        slots.AddRange(Enumerable.Repeat(-1, 9));
+        slots.Add(5);
+
+        Assert.Equal(new List<string> { "Either inventory was full or manually removed to empty them." }, Run("toolbars_clear"));
+        Assert.All(slots, id => Assert.Equal(-1, id));
+    }
+
+    [Fact]
     public void CopyLogCopiesThePlayerLogBesideIt()
     {
         using var scene = new GameScene();
