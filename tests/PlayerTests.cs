@@ -1,8 +1,67 @@
+using System;
+using System.Linq;
+using Mirror;
 using UnityEngine;
 using Xunit;
 
 public class PlayerTests
 {
+    [Fact]
+    public void PlayerBecomesTheInstanceAndProjectsArmsPointsOntoTheMainCamera()
+    {
+        var go = new GameObject("Player");
+        Player player = go.AddComponent<Player>();
+        player.cam = new GameObject("Main Camera").AddComponent<Camera>();
+        player.armsCam = new GameObject("Arms Camera").AddComponent<Camera>();
+        player.armsCam.fieldOfView = 40f;
+        try
+        {
+            Assert.Same(player, Player.instance);
+            Vector3 projected = player.ProjectPositionFromArmsToMainCamera(new Vector3(1f, 0f, 10f));
+            Assert.Equal(Mathf.Tan(30f * Mathf.Deg2Rad) / Mathf.Tan(20f * Mathf.Deg2Rad), projected.x, 4);
+            Assert.Equal(10f, projected.z, 4);
+        }
+        finally
+        {
+            Player._instance = null;
+            UnityEngine.Object.DestroyImmediate(player.cam.gameObject);
+            UnityEngine.Object.DestroyImmediate(player.armsCam.gameObject);
+            UnityEngine.Object.DestroyImmediate(go);
+        }
+    }
+
+    [Fact]
+    public void PlayerInventoryAppliesNetworkSlotsAndDictionaryChangesByResource()
+    {
+        var inventory = new PlayerInventory();
+        inventory.SetFromNetwork(new NetworkInventorySlot(1, 10), false);
+        inventory.SetFromNetwork(new NetworkInventorySlot(2, 5), false);
+        inventory.SetFromNetwork(new NetworkInventorySlot(1, 30), false);
+        inventory.SetFromNetwork(new NetworkInventorySlot(3, 4), true);
+        Assert.Equal(new[] { (1, 30), (2, 5) }, inventory.ToNetworkDiffs().Select(s => (s.resID, s.quantity)));
+
+        inventory.SetFromNetwork(new NetworkInventorySlot(1, 0), false);
+        Assert.Equal(new[] { 2 }, inventory.inventory.Select(s => s.resID));
+
+        var toolbar = new GameObject("Toolbar").AddComponent<ToolbarUI>();
+        try
+        {
+            inventory.SetFromNetwork(SyncIDictionary<int, NetworkInventorySlot>.Operation.OP_ADD, 4, new NetworkInventorySlot(4, 2));
+            inventory.SetFromNetwork(SyncIDictionary<int, NetworkInventorySlot>.Operation.OP_SET, 4, new NetworkInventorySlot(4, 9));
+            inventory.SetFromNetwork(SyncIDictionary<int, NetworkInventorySlot>.Operation.OP_REMOVE, 2, new NetworkInventorySlot(2, 5));
+            Assert.Equal(new[] { (4, 9) }, inventory.ToNetworkDiffs().Select(s => (s.resID, s.quantity)));
+            Assert.Throws<ArgumentOutOfRangeException>(() => inventory.SetFromNetwork(SyncIDictionary<int, NetworkInventorySlot>.Operation.OP_REMOVE, 7, new NetworkInventorySlot(7, 1)));
+
+            inventory.SetFromNetwork(SyncIDictionary<int, NetworkInventorySlot>.Operation.OP_CLEAR, 0, default);
+            Assert.Empty(inventory.ToNetworkDiffs());
+        }
+        finally
+        {
+            ToolbarUI.instance = null;
+            UnityEngine.Object.DestroyImmediate(toolbar.gameObject);
+        }
+    }
+
     [Fact]
     public void EnergyRefillsOutsideBuildModeUpToTheBalancedMaximum()
     {
