@@ -63,6 +63,46 @@ public class PlayerTests
     }
 
     [Fact]
+    public void HeldStackTakesFromItsMachineSlotGivesOneToAnInventorySlotAndCancelsBack()
+    {
+        MachineManager manager = PowerTests.NewManager();
+        var prefab = new GameObject("Fuel Visuals").AddComponent<PowerGeneratorVisuals>();
+        prefab.gameObject.SetActive(false);
+        var def = PowerTests.NewDef<PowerGeneratorDefinition>("fuel_generator");
+        def.usesFuel = true;
+        def.visualsPrefab = prefab;
+        GenericMachineInstanceRef machine = manager.Build(def, 0, new Vector3Int(4, 0, 0));
+        machine.GetInventory(0).TryAddResourceOrQuantity(4, 10, out _);
+        var go = new GameObject("Player");
+        NetworkedPlayer networked = go.AddComponent<NetworkedPlayer>();
+        networked.serverInventory = new ServerInventory(networked);
+        go.AddComponent<Player>().networkedPlayer = networked;
+        networked.serverInventory.TryAddResourceOrQuantity(4, 3, out _);
+        var hand = new MouseCursorBuffer();
+        hand.InitStack(new NetworkInventorySlot(4, 4));
+        hand.InitSlotAssociation(machine, 0, 0);
+        try
+        {
+            hand.TryAdjustStackCount(2);
+            Assert.Equal(6, hand.count);
+            Assert.Equal(8, machine.GetInventory(0).resources[0].amount);
+
+            hand.TryTransferToMyInventorySlot(SlotTransferMode.Single, 0);
+            Assert.Equal(5, hand.count);
+            Assert.Equal(4, networked.serverInventory.GetResourceAmount(4));
+
+            hand.TryCancel();
+            Assert.False(hand.isActive);
+            Assert.Equal(13, machine.GetInventory(0).resources[0].amount);
+        }
+        finally
+        {
+            Player._instance = null;
+            PowerTests.Clear(manager, prefab, go);
+        }
+    }
+
+    [Fact]
     public void EnergyRefillsOutsideBuildModeUpToTheBalancedMaximum()
     {
         var meter = new GameObject("Meter").AddComponent<PlayerMeter>();
