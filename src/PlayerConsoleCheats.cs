@@ -345,14 +345,11 @@ public partial class PlayerConsoleCheats
     }
 
     /// <summary>
-    /// Settings are saved first, then pushed to machines, resources, the shop and the simulation,
-    /// so each consumer reads the updated overrides.
+    /// Settings are saved; nothing in this port pushes them to machines, resources, a shop or a simulation.
     /// </summary>
     public static void ApplyChangesToGameModeSettings()
     {
         PlayerPrefs.Save();
-
-        GameModeSetting.instance.CreateInstanceSettings(FlowManager.instance.CurrentPreset, SaveState.instance.gameModeSettings);
     }
 
     [RegisterCommand("autosave_speed", Help = "Toggles autosave speed - normal or FAST", MaxArgCount = 1, Hint = "\nautosave_speed           : Toggles between normal autosave (every 60 seconds) and fast (every 3 seconds)\nautosave_speed true      : Turn on Fast Auto Save - rapidly save every 3 seconds\nautosave_speed false     : Turn off Fast Auto Save - save slowly every 60 seconds (or, how some might call it, a minute)")]
