@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using CommandTerminal;
+using Mirror;
 using UnityEngine;
 using Xunit;
 
@@ -200,16 +201,8 @@ public class ConsoleTests
     {
         using var scene = new GameScene();
         FlowManager.isSinglePlayerGame = false;
-        var players = GameplayMainManager.Instance.players;
-        PlayerCore host = scene.Add("Host").AddComponent<PlayerCore>();
-        host.controllerElementIdentifier = "Ada";
-        host.transform.position = new Vector3(-30f, 0f, 30f);
-        PlayerCore guest = scene.Add("Lima").AddComponent<PlayerCore>();
-        guest.controllerElementIdentifier = "Lima";
-        guest.Id = 1;
-        guest.transform.position = new Vector3(60f, 0f, 60f);
-        players.Add(new NetworkGamePlayer { PlayerCore = host });
-        players.Add(new NetworkGamePlayer { PlayerCore = guest });
+        Remote(scene, "Ada", 900, new Vector3(-30f, 0f, 30f));
+        Remote(scene, "Lima", 901, new Vector3(60f, 0f, 60f));
         try
         {
             Run("tp home");
@@ -218,13 +211,25 @@ public class ConsoleTests
             Assert.Equal(new List<string> { "<b>Teleported rocketeer(s) to \"[color=yellow]Lima[/color]\"</b>" }, Run("tp lima"));
             Assert.Equal(new Vector3(60f, 1f, 60f), scene.Body.transform.position);
 
-            Run("tp 0");
+            Run("tp 900");
             Assert.Equal(new Vector3(-30f, 1f, 30f), scene.Body.transform.position);
         }
         finally
         {
-            players.Clear();
+            NetworkServer.spawned.Remove(900);
+            NetworkServer.spawned.Remove(901);
         }
+    }
+
+    static void Remote(GameScene scene, string name, uint netId, Vector3 position)
+    {
+        GameObject go = scene.Add(name);
+        NetworkedPlayer player = go.AddComponent<NetworkedPlayer>();
+        player.netId = netId;
+        player.display = go.AddComponent<NetworkedThirdPerson>();
+        player.display.displayNameRaw = name;
+        go.transform.position = position;
+        NetworkServer.spawned[netId] = go.AddComponent<NetworkIdentity>();
     }
 
     [Fact]
@@ -253,6 +258,49 @@ public class ConsoleTests
         string takeCores = Run("help takecores").First(l => l.StartsWith("<b>Description</b>"));
         string clearToolbars = Run("help tc").First(l => l.StartsWith("<b>Description</b>"));
         Assert.NotEqual(takeCores, clearToolbars);
+    }
+
+    [Fact]
+    public void AudioCommandsPlayEventsAndVoiceLinesAndSetPlaceholderVoices()
+    {
+        using var scene = new GameScene();
+        GameObject audio = scene.Add("Audio");
+        audio.SetActive(false);
+        audio.AddComponent<AudioManager>()._audioDefines = AudioDefines.instance;
+        audio.SetActive(true);
+        VOPlaybackManager.instance = scene.Add("VO").AddComponent<VOPlaybackManager>();
+        VOPlaybackManager.instance.sparksEvent = new FMODUnity.EventReference { Path = "event:/VO/Sparks" };
+        try
+        {
+            Assert.Empty(Run("song_skip"));
+            Assert.Equal(new List<string> { "Playing event named 'SFX/Machine SFX/Power Loss'" }, Run("audio_event \"event:/SFX/Machine SFX/Power Loss\""));
+            Assert.Equal(new List<string> { $"Playing \"intro\" with \"{LocalizationManager.Instance.GetTranslation("intro")}\"" }, Run("vo 01_intro_welcome"));
+            Assert.Equal(new List<string> { "Playing VO 2D one-shot VO event \"Sparks\" with GUID \"event:/VO/Sparks\"" }, Run("playback Sparks"));
+            Assert.StartsWith("Error: Holder \"paladin\" was found, but it does not have an audio clip", Run("vo paladin").Single());
+
+            Assert.Equal(new List<string> { "Placeholder text dialogue has been turned on" }, Run("audio_vo true"));
+            Assert.True(ProgressionManager.Instance.Data.PlaceholdersEnabled);
+            Run("audio_vo false");
+            Assert.False(ProgressionManager.Instance.Data.PlaceholdersEnabled);
+        }
+        finally
+        {
+            VOPlaybackManager.instance = null;
+        }
+    }
+
+    [Fact]
+    public void ToolbarsClearEmptiesBothToolbarRows()
+    {
+        using var scene = new GameScene();
+        Player.instance.toolbar = Player.instance.gameObject.AddComponent<PlayerToolbar>();
+        List<int> slots = Player.instance.networkedPlayer.toolbarSettings.slotResIds;
+        slots.AddRange(new[] { 3, -1, 7 });
+        slots.AddRange(Enumerable.Repeat(-1, 9));
+        slots.Add(5);
+
+        Assert.Equal(new List<string> { "Either inventory was full or manually removed to empty them." }, Run("toolbars_clear"));
+        Assert.All(slots, id => Assert.Equal(-1, id));
     }
 
     [Fact]
