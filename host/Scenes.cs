@@ -54,12 +54,23 @@ namespace Host
             new GameObject("State Manager").AddComponent<StateManager>();
             new GameObject("Machine Manager").AddComponent<MachineManager>();
             new GameObject("VO Playback Manager").AddComponent<VOPlaybackManager>();
-            var player = new GameObject("Player").AddComponent<Player>();
-            player.data = player.gameObject.AddComponent<PlayerData>();
-            player.audio = player.gameObject.AddComponent<PlayerAudio>();
-            player.interaction = player.gameObject.AddComponent<PlayerInteraction>();
-            player.equipment = player.gameObject.AddComponent<PlayerEquipment>();
-            player.djManager = player.gameObject.AddComponent<DJManager>();
+            new GameObject("Progression").AddComponent<ProgressionManager>();
+            new GameObject("Console").AddComponent<SOAPI>();
+            new GameObject("World").AddComponent<World>().bounds = new Bounds(Vector3.zero, new Vector3(2000f, 2000f, 2000f));
+            new GameObject("Home").AddComponent<PlayerSpawnLocationData>().transform.position = new Vector3(0f, 10f, 0f);
+
+            var body = new GameObject("Player");
+            var networked = body.AddComponent<NetworkedPlayer>();
+            networked.serverInventory = new ServerInventory(networked);
+            var player = body.AddComponent<Player>();
+            player.networkedPlayer = networked;
+            player.fpcontroller = body.AddComponent<PlayerFirstPersonController>();
+            player.data = body.AddComponent<PlayerData>();
+            player.audio = body.AddComponent<PlayerAudio>();
+            player.interaction = body.AddComponent<PlayerInteraction>();
+            player.equipment = body.AddComponent<PlayerEquipment>();
+            player.toolbar = body.AddComponent<PlayerToolbar>();
+            player.djManager = body.AddComponent<DJManager>();
         }
 
         static EventReference Event(string path) => new EventReference { Path = path };

@@ -52,6 +52,7 @@ public class VOPlaybackManager : MonoBehaviour {
     public Sound currentSound;
 
     public void Awake() {
+        instance = this;
         // Holding the delegate in a field keeps it referenced while native FMOD code may still
         // call it.
         dialogueCallback = VOPlaybackManager.DialogueEventCallback;
