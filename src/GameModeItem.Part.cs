@@ -2,6 +2,8 @@ using UnityEngine;
 
 public partial class GameModeItem
 {
+        public bool MustBeCustomizable;
+
         public static GameModeItem FindItem(string itemName)
         {
                 return GameModeSetting.instance.FindItem(itemName);

@@ -170,56 +170,12 @@ public partial class GameSettingsUIContent : MonoBehaviour
         if (itemUI == null)
             yield break;
 
-        GameSettingsTab tab = _menu.m_gameSettingsTabs[_menu.currentGameModeTabIndex];
-        int tabIndex = _menu.currentGameModeTabIndex;
         // flag1 means the tab shows override text on its toggle; flag2 means the override starts
-        // on. The Endless tab counts only when it is at index 1.
-        bool flag1 = tab == GameSettingsTab.Multiplayer;
-        bool flag2 = flag1 || tab == GameSettingsTab.Offline;
+        // on.
+        bool flag1 = _menu.IsInCustomMode;
+        bool flag2 = flag1;
 
-        if (!flag1)
-        {
-            flag1 = tab == GameSettingsTab.Endless && tabIndex == 1;
-        }
-
-        if (!flag2 && tab == GameSettingsTab.Endless && tabIndex == 1)
-        {
-            flag2 = true;
-        }
-
-        switch (itemUI.SettingsItem.ControlType)
-        {
-            case EGameModeSettingControlType.Checkbox:
-                // Toggles do not start overridden until map settings are unlocked.
-                if (flag2 && MenuProgressionLock.Unlocked_MapSettings.GetValueOrDefault() == false)
-                {
-                    flag2 = false;
-                }
-                break;
-            default:
-                break;
-        }
-
-        // These two pollution settings start overridden only on the Offline tab.
-        if (flag2 && itemUI.SettingsItem.DisplayName == "Pollution Type" || flag2 && itemUI.SettingsItem.DisplayName == "Pollutions Strategically")
-        {
-            flag2 = tab == GameSettingsTab.Offline;
-        }
-
-        // Progression locked settings whose lock is open do not start overridden.
-        if (flag2 && MenuProgressionLock.Is_Unlocked(itemUI.SettingsItem.ProgressionLockedByCode))
-        {
-            flag2 = false;
-        }
-
-        if (flag2 && itemUI.SettingsItem.Hotbar_Items_Total > 0)
-        {
-            itemUI.SetIsInteractable(false);
-        }
-        else
-        {
-            itemUI.SetIsInteractable(true);
-        }
+        itemUI.SetIsInteractable(true);
 
         itemUI.SetIsOverrideOn(flag2);
         // The toggle is hidden only when the override is forced on and the tab shows no override
@@ -236,47 +192,11 @@ public partial class GameSettingsUIContent : MonoBehaviour
 
             if (itemUI.SettingsItem.ControlType == EGameModeSettingControlType.Slider)
             {
-                string value = itemUI.m_settingsSlider.GetValueAsString();
-                // Localization is turned off so the built text is not overwritten by the localized
-                // label.
-                component.GetComponent<LocalizedTextMeshProUGUI>().enabled = false;
-
-                switch (itemUI.SettingsItem.SliderFormatOption)
-                {
-                    case ESliderValueFormatOption.Float_Float:
-                        component.text = text + ": " + value;
-                        break;
-                    case ESliderValueFormatOption.Int_Int:
-                        component.text = text + ": " + value;
-                        break;
-                    case ESliderValueFormatOption.Int_Int_WithTruncate:
-                        component.text = text + ": " + value;
-                        break;
-                    case ESliderValueFormatOption.Int_WholeNumber:
-                    case ESliderValueFormatOption.Int_WholeNumber_WithTruncate:
-                    case ESliderValueFormatOption.Int_WholeNumber_Currency:
-                        component.text = text + ": " + value;
-                        break;
-                    case ESliderValueFormatOption.Int_WholeNumber_Float:
-                    case ESliderValueFormatOption.Int_WholeNumber_Float_WithTruncate:
-                        component.text = text + ": " + value;
-                        break;
-                    case ESliderValueFormatOption.Int_Percentage:
-                    case ESliderValueFormatOption.Int_Percentage_WithTruncate:
-                        component.text = text + ": " + value;
-                        break;
-                    default:
-                        break;
-                }
+                component.text = text + ": " + itemUI.FormatSliderValue(itemUI.GetValue());
             }
             else if (itemUI.SettingsItem.ControlType == EGameModeSettingControlType.Checkbox)
             {
-                component.GetComponent<LocalizedTextMeshProUGUI>().enabled = false;
-                component.text = text + ": " + (itemUI.SettingsItem.ToggleIsOn.GetValueOrDefault() ? enableText : disableText);
-            }
-            else
-            {
-                component.GetComponent<LocalizedTextMeshProUGUI>().enabled = true;
+                component.text = text + ": " + (itemUI.GetValue() != 0f ? enableText : disableText);
             }
         }
     }

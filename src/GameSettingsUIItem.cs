@@ -90,7 +90,7 @@ public partial class GameSettingsUIItem : MonoBehaviour
 
     public void SetIsOverrideOn(bool isOn)
     {
-        m_overrideToggle.IsOn = isOn;
+        m_overrideToggle.Set(isOn);
         UpdateVisualState();
     }
 
@@ -100,13 +100,13 @@ public partial class GameSettingsUIItem : MonoBehaviour
 
         // Rounds to one decimal, for example 2.46 becomes 2.5; Float_Float rounds to three
         // decimals.
-        if (SettingsItem.SliderFormatOption == ESliderValueFormatOption.Int_WholeNumber_Float)
+        if (SettingsItem.ValueFormat == EGameModeSettingValueFormat.Number)
         {
             value *= 10f;
             value = Mathf.Round(value);
             value /= 10f;
         }
-        else if (SettingsItem.SliderFormatOption == ESliderValueFormatOption.Float_Float)
+        else if (SettingsItem.ValueFormat == EGameModeSettingValueFormat.Percent)
         {
             value *= 1000f;
             value = Mathf.Round(value);
@@ -147,37 +147,15 @@ public partial class GameSettingsUIItem : MonoBehaviour
     {
         isInPreset = false;
 
-        if (_menu == null || _menu.currentGameModeTabIndex < 0)
+        if (_menu == null || _menu.GetSelectedTabIndex() < 0)
             return SettingsItem.DefaultValue;
 
-        var board = _menu.m_gameSettingsTabsWithBoards[_menu.currentGameModeTabIndex].prefabsList.Last();
+        var board = _menu.SelectedPreset;
 
-        if (board.TryGetComponent(out AbstractDualBoarModeSettings dualBoard))
+        if (board.TryGetValue(SettingsItem.Setting, out float val))
         {
-            switch (_menu.m_gameSettingsTabs[_menu.currentGameModeTabIndex])
-            {
-                case GameSettingsTab.Multiplayer:
-                    if (dualBoard.BoardSettings.TryGetValue(SettingsItem, out float val))
-                    {
-                        isInPreset = true;
-                        return val;
-                    }
-                    break;
-                case GameSettingsTab.Endless:
-                    if (dualBoard.BoardSettings.TryGetValue(SettingsItem, out float val2))
-                    {
-                        isInPreset = true;
-                        return val2;
-                    }
-                    break;
-                case GameSettingsTab.Offline:
-                    if (dualBoard.BoardSettings.TryGetValue(SettingsItem, out float val3))
-                    {
-                        isInPreset = true;
-                        return val3;
-                    }
-                    break;
-            }
+            isInPreset = true;
+            return val;
         }
 
         return SettingsItem.DefaultValue;
@@ -203,8 +181,8 @@ public partial class GameSettingsUIItem : MonoBehaviour
             IsInteractable && (_menu.IsInCustomMode || !SettingsItem.MustBeCustomizable);
 
         // just show a completely gray checkbox if the controls are inactive
-        m_overrideToggle.m_uiComponents.ColorIsDisabled = !IsInteractable;
-        m_overrideToggle.IsInteractable = allowInteraction;
+        m_overrideToggle.toggle.interactable = IsInteractable;
+        m_overrideToggle.toggle.interactable = allowInteraction;
 
         switch (SettingsItem.ControlType)
         {
@@ -236,7 +214,7 @@ public partial class GameSettingsUIItem : MonoBehaviour
                 if (IsInteractable)
                 {
                     m_settingsSlider.slider.interactable = IsOverrideActive;
-                    SlicedFilledImage[] componentsInChildren = m_settingsSlider.GetComponentsInChildren<SlicedFilledImage>();
+                    Image[] componentsInChildren = m_settingsSlider.GetComponentsInChildren<Image>();
 
                     Color color = m_settingsSlider.slider.interactable ? new Color(1f, 1f, 1f, 1f) : Color.grey;
 
@@ -247,16 +225,16 @@ public partial class GameSettingsUIItem : MonoBehaviour
 
                     GameSettingsUIItem.SetSliderSwitchValueLabel(m_settingsSlider.valueText, !IsOverrideActive ?
                         new Color(245f / 255f, 174f / 255f, 65f / 255f, 200f / 255f) :
-                        MenuPreferences.Color_SettingsValueActive,
+                        ColorLib.TextColor,
                         m_sliderValueArrows);
 
                     if (m_settingsSlider._switchOff != null)
                     {
-                        m_settingsSlider._switchOff.color = m_settingsSlider.slider.interactable ? MenuPreferences.Color_ControllerDefaultActive : MenuPreferences.Color_ControllerDefaultInactive;
+                        m_settingsSlider._switchOff.color = m_settingsSlider.slider.interactable ? ColorLib.TextColor : ColorLib.LightBlueWhenDisabled;
                     }
                 }
 
-                m_settingsSlider.IsInteractable = IsInteractable && !IsOverrideActive;
+                m_settingsSlider.slider.interactable = IsInteractable && !IsOverrideActive;
                 break;
 
             case EGameModeSettingControlType.Slider:
@@ -283,7 +261,7 @@ public partial class GameSettingsUIItem : MonoBehaviour
                 if (IsInteractable)
                 {
                     m_settingsSlider.slider.interactable = IsOverrideActive;
-                    SlicedFilledImage[] componentsInChildren2 = m_settingsSlider.GetComponentsInChildren<SlicedFilledImage>();
+                    Image[] componentsInChildren2 = m_settingsSlider.GetComponentsInChildren<Image>();
 
                     Color val2 = m_settingsSlider.slider.interactable ?
                         Color.white : ColorLib.LightBlueWhenDisabled;
@@ -294,16 +272,16 @@ public partial class GameSettingsUIItem : MonoBehaviour
                     }
 
                     SetSliderSwitchValueLabel(m_settingsSlider.valueText, IsOverrideActive ?
-                        MenuPreferences.Color_SettingsValueActive :
-                        MenuPreferences.Color_SettingsValueInActive, m_sliderValueArrows);
+                        ColorLib.TextColor :
+                        ColorLib.LightBlueWhenDisabled, m_sliderValueArrows);
 
                     if (m_settingsSlider._switchOff != null)
                     {
-                        m_settingsSlider._switchOff.color = m_settingsSlider.slider.interactable ? MenuPreferences.Color_ControllerDefaultActive : MenuPreferences.Color_ControllerDefaultInactive;
+                        m_settingsSlider._switchOff.color = m_settingsSlider.slider.interactable ? ColorLib.TextColor : ColorLib.LightBlueWhenDisabled;
                     }
                 }
 
-                m_settingsSlider.IsInteractable = IsInteractable && IsOverrideActive;
+                m_settingsSlider.slider.interactable = IsInteractable && IsOverrideActive;
                 break;
         }
 
@@ -311,7 +289,7 @@ public partial class GameSettingsUIItem : MonoBehaviour
 
         if (IsSelected)
         {
-            defaultTextColor = MenuPreferences.UISelectedColor;
+            defaultTextColor = ColorLib.COLOR_OPENLORE_HIGHLIGHTED;
         }
         else if (!IsInteractable && SettingsItem.ControlType == EGameModeSettingControlType.Slider)
         {
@@ -328,17 +306,17 @@ public partial class GameSettingsUIItem : MonoBehaviour
             dictionary.Add(value.GraphicsToTint.name, value);
         }
 
-        GameSettingsUIItem.GraphicToTint graphicToTint = dictionary[MenuPreferences.OverrideText.name];
+        GameSettingsUIItem.GraphicToTint graphicToTint = dictionary["Text"];
 
         graphicToTint.Normal = defaultTextColor;
         graphicToTint.Overridden = ColorLib.LightBlueWhenDisabled;
-        graphicToTint.Highlighted = MenuPreferences.UISelectedColor;
+        graphicToTint.Highlighted = ColorLib.COLOR_OPENLORE_HIGHLIGHTED;
 
         GameSettingsUIItem.GraphicToTint graphicToTint2 = dictionary[m_label.gameObject.name];
 
         graphicToTint2.Normal = defaultTextColor;
         graphicToTint2.Overridden = ColorLib.LightBlueWhenDisabled;
-        graphicToTint2.Highlighted = MenuPreferences.UISelectedColor;
+        graphicToTint2.Highlighted = ColorLib.COLOR_OPENLORE_HIGHLIGHTED;
 
         foreach (var a in m_graphicsToTint)
         {
@@ -359,38 +337,38 @@ public partial class GameSettingsUIItem : MonoBehaviour
         {
             value2.Overridden = value2.Normal;
             value2.GraphicsToTint.color = (IsSelected ? value2.Highlighted :
-                MenuPreferences.Color_SettingsValueActive);
+                ColorLib.TextColor);
 
             value3.Overridden = value3.Normal;
             value3.GraphicsToTint.color = (IsSelected ? value3.Highlighted :
-                MenuPreferences.Color_SettingsValueActive);
+                ColorLib.TextColor);
         }
     }
 
     public void OnPlayerMouseEnter()
     {
-        ProgressionLockManager.MouseToolTip.Dissable_ToolTip(SettingsItem.DisplayName, SettingsItem.ProgressionLockedByCode);
+        m_mouseInteraction.Select();
     }
 
     public void OnPlayerMouseExit()
     {
         // Disables the tooltip canvas and passes the assignment's false result to
         // EnableGameObject.
-        ProgressionLockManager.MouseToolTip.EnableGameObject(ProgressionLockManager.MouseToolTip.gameObject.GetComponentInChildren<Canvas>().enabled = false);
+        m_mouseInteraction.OnPointerExit(null);
     }
 
     public string FormatSliderValue(float value)
     {
-        switch (SettingsItem.SliderFormatOption)
+        switch (SettingsItem.ValueFormat)
         {
-            case ESliderValueFormatOption.Int_WholeNumber_Float:
+            case EGameModeSettingValueFormat.Number:
                 {
                     float value2 = value * 10f;
                     value = Mathf.Round(value2);
                     value /= 10f;
                     break;
                 }
-            case ESliderValueFormatOption.Float_Float:
+            case EGameModeSettingValueFormat.Percent:
                 {
                     float value2 = value * 1000f;
                     value = Mathf.Round(value2);
@@ -403,12 +381,12 @@ public partial class GameSettingsUIItem : MonoBehaviour
 
         // The display template replaces {0} with the formatted value; when there is no template
         // the plain value is shown.
-        return SettingsItem.SliderDisplayValueOverride.GetValueOrDefault("{0}").Replace("{0}", m_settingsSlider.ValueFormatUtils.GetString(value, SettingsItem.SliderFormatOption));
+        return FormatValue(value, SettingsItem.ValueFormat);
     }
 
     public void SetupUISlider(GameModeItem item)
     {
-        m_settingsSlider.ValueFormatOption = item.SliderFormatOption;
+        m_settingsSlider.SetCustomValueFormatString(FormatSliderValue);
 
         switch (ControlType)
         {
@@ -419,21 +397,17 @@ public partial class GameSettingsUIItem : MonoBehaviour
                 // throws.
                 m_settingsSlider.slider.minValue = item.MinValue;
                 m_settingsSlider.slider.maxValue = item.MaxValue;
-                m_settingsSlider.slider.wholeNumbers = item.SliderValueOnlyWholeNumbers.Value;
-                m_settingsSlider.MinSliderDisplayValue = item.SliderMinDisplay.Value;
-                m_settingsSlider.MaxSliderDisplayValue = item.SliderMaxDisplay.Value;
-                m_settingsSlider.SliderTickLabel.enabled = item.SliderShowTickLabel.Value;
-                m_settingsSlider.SkipNavOnOtherValuesThanMinMaxDefault = item.SkipLeftRightNavAmongOtherValuesThanMinMinMidMaxDefault.Value;
+                m_settingsSlider.slider.wholeNumbers = item.ValueType != EGameModeSettingValueType.Float;
 
                 if (ControlType == EGameModeSettingControlType.Slider)
                 {
-                    m_settingsSlider.valueText.enabled = item.SliderShowValueText[0];
+                    m_settingsSlider.valueText.enabled = m_settingsSlider.showValue;
 
-                    if (item.SliderShowValueText[0])
+                    if (m_settingsSlider.showValue)
                     {
                         foreach (var value in m_sliderValueArrows)
                         {
-                            value.SetActive(item.SliderShowValueText[1]);
+                            value.SetActive(m_settingsSlider.showValue);
                         }
                     }
 
@@ -454,17 +428,11 @@ public partial class GameSettingsUIItem : MonoBehaviour
 
                     foreach (var value2 in m_sliderValueArrows)
                     {
-                        value2.SetActive(item.SliderShowValueText[1]);
+                        value2.SetActive(m_settingsSlider.showValue);
                     }
 
                     m_settingsSlider._switchOff.enabled = true;
                 }
-
-                m_settingsSlider.MinSlider_Label = item.SliderLabel_Min;
-                m_settingsSlider.MaxSlider_Label = item.SliderLabel_Max;
-                m_settingsSlider.NeutralSlider_Label = item.SliderLabel_Neutral;
-
-                m_settingsSlider.LabelInit();
 
                 break;
         }

@@ -593,7 +593,7 @@ public partial class NewGameUI : MonoBehaviour
             gameStateMgr.SetCurrentLevel(mapToUse);
         }
 
-        FlowManager.StartNewGame();
+        FlowManager.LoadScreen(FlowManager.ScreenType.Game, () => FlowManager.StartNewGame());
 
         MainMenuUI.instance.Close();
     }

@@ -4,4 +4,5 @@ public partial class SliderUI
 {
 	public Button decrementButton;
 	public Button incrementButton;
+	public Image _switchOff;
 }
