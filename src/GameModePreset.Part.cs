@@ -14,7 +14,7 @@ public partial class GameModePreset
 
         public static GameModePreset CreateCustomPreset()
         {
-                return new GameModePreset { name = CUSTOM_PRESET_NAME, DisplayName = CUSTOM_PRESET_NAME, Settings = new List<PresetOverride>() };
+                return new GameModePreset { name = CUSTOM_PRESET_NAME, DisplayName = CUSTOM_PRESET_NAME, Map = LevelDefinition.GetAllLevelDefinitions()[0], Settings = new List<PresetOverride>() };
         }
 
         public bool TryGetValue(EGameModeSettingType setting, out float value)

@@ -234,7 +234,7 @@ public partial class GameSettingsUIItem : MonoBehaviour
                     }
                 }
 
-                m_settingsSlider.slider.interactable = IsInteractable && !IsOverrideActive;
+                m_settingsSlider.slider.interactable = IsInteractable && IsOverrideActive;
                 break;
 
             case EGameModeSettingControlType.Slider:
@@ -439,7 +439,7 @@ public partial class GameSettingsUIItem : MonoBehaviour
     }
 
     [Serializable]
-    public struct GraphicToTint
+    public class GraphicToTint
     {
         public Graphic GraphicsToTint;
         public Color Normal;

@@ -781,8 +781,8 @@ public partial class NewGameUI : MonoBehaviour
                     // Each override is pushed into its matching settings item by selecting the
                     // value and then simulating a click. First throws if no item has that
                     // ConfigurationName.
-                    GameObject.FindObjectsByType<GameSettingsUIItem>(FindObjectsSortMode.None).First(elt => { return Equals(elt.SettingsItem.name, item.name); }).SelectOption(saveInfo.value);
-                    GameObject.FindObjectsByType<GameSettingsUIItem>(FindObjectsSortMode.None).First(elt => { return Equals(elt.SettingsItem.name, item.name); }).OnPlayerClick();
+                    GameObject.FindObjectsByType<GameSettingsUIItem>(FindObjectsInactive.Include, FindObjectsSortMode.None).First(elt => { return Equals(elt.SettingsItem.name, item.name); }).SelectOption(saveInfo.value);
+                    GameObject.FindObjectsByType<GameSettingsUIItem>(FindObjectsInactive.Include, FindObjectsSortMode.None).First(elt => { return Equals(elt.SettingsItem.name, item.name); }).OnPlayerClick();
 
                     checkOverrideCount++;
                 }

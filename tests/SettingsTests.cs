@@ -1,5 +1,8 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using GPUInstancer;
+using TMPro;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
 using Xunit;
@@ -247,5 +250,207 @@ public class SettingsTests
         Assert.Same(low, data.GetQualityMaterial(high, false));
         Assert.Same(high, data.GetQualityMaterial(low, true));
         Assert.Null(data.GetQualityMaterial(new Material { name = "Rock" }, true));
+    }
+
+    [Fact]
+    public void PresetOverridesAndSavedValuesBecomeTheRuntimeValues()
+    {
+        var settings = GameModeSetting.instance;
+        var creative = settings.Presets.Find(preset => preset.name == "Creative");
+        var saved = new List<SaveState.GameModeSettingSaveInfo> { new SaveState.GameModeSettingSaveInfo { definitionName = "World_OrePerVoxel", value = 7f } };
+        var values = settings.CreateInstanceSettings(creative, saved).Values;
+
+        Assert.True(values[(int)EGameModeSettingType.General_NoScanRequirements].BoolValue);
+        Assert.Equal(0.25f, values[(int)EGameModeSettingType.General_CraftingCostMultiplier].FloatValue);
+        Assert.Equal(7, values[(int)EGameModeSettingType.World_OrePerVoxel].IntValue);
+        Assert.Equal(30, values[(int)EGameModeSettingType.Machines_BlastDrillCooldownTime].IntValue);
+        Assert.False(settings.CreateInstanceSettings(null, null).Values[(int)EGameModeSettingType.General_NoScanRequirements].BoolValue);
+    }
+
+    [Fact]
+    public void PlayerPresetIsSavedAndReadBackFromThePresetsFolder()
+    {
+        var settings = GameModeSetting.instance.Presets.Find(preset => preset.name == "Creative").ConvertToGameSettingsSaveInfo();
+        GameModePlayerPresetManager.Save("Test Preset", settings);
+        string path = GameModePlayerPresetManager.GetPath("Test Preset");
+        Assert.Equal(GameModePlayerPresetManager.FOLDER, Path.GetFileName(Path.GetDirectoryName(path)));
+
+        var loaded = GameModePlayerPresetManager.Load("Test Preset");
+        File.Delete(path);
+        Assert.Equal("Test Preset", loaded._name);
+        Assert.Equal(settings.Select(entry => entry.definitionName + "=" + entry.value), loaded.Settings.Select(entry => entry.definitionName + "=" + entry.value));
+    }
+
+    static T Child<T>(Component parent, string name) where T : Component
+    {
+        var child = new GameObject(name).AddComponent<T>();
+        child.transform.SetParent(parent.transform, false);
+        return child;
+    }
+
+    sealed class NewGameScreen : System.IDisposable
+    {
+        public readonly MainMenuUI menu;
+        public readonly NewGameUI ui;
+        public readonly FlowManager flow;
+        readonly StateManager state = new GameObject("State").AddComponent<StateManager>();
+        readonly GameplayUI popups = new GameObject("Popups").AddComponent<GameplayUI>();
+        readonly GameplayUI oldPopups = GameplayUI._instance;
+        readonly FlowManager oldFlow = FlowManager.instance;
+        readonly MainMenuUI oldMenu = MainMenuUI.instance;
+        readonly bool wasSinglePlayer = FlowManager.isSinglePlayerGame;
+
+        public NewGameScreen()
+        {
+            GameplayUI._instance = popups;
+            var go = new GameObject("Flow");
+            go.SetActive(false);
+            flow = go.AddComponent<FlowManager>();
+            flow.currentScreen = FlowManager.ScreenType.MainMenu;
+            FlowManager.instance = flow;
+
+            var root = new GameObject("Main Menu");
+            root.SetActive(false);
+            var prefabs = Child<Transform>(root.transform, "Prefabs");
+            prefabs.gameObject.SetActive(false);
+            var row = Child<RectTransform>(prefabs, "Row").gameObject.AddComponent<GameSettingsUIItem>();
+            row.m_mouseInteraction = row.gameObject.AddComponent<MouseInteraction>();
+            row.m_overrideToggle = Child<ToggleUI>(row, "Toggle");
+            row.m_overrideToggle.gameObject.AddComponent<MouseInteraction>();
+            row.m_settingsSlider = Child<SliderUI>(row, "Slider");
+            row.m_settingsSlider.slider.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(200f, 20f);
+            row.m_settingsSlider.valueText.gameObject.AddComponent<RectTransform>();
+            row.m_graphicsToTint = new[]
+            {
+                new GameSettingsUIItem.GraphicToTint { GraphicsToTint = row.m_label },
+                new GameSettingsUIItem.GraphicToTint { GraphicsToTint = Child<TextMeshProUGUI>(row.m_overrideToggle, "Text") }
+            };
+            var panel = Child<GameSettingsUIContent>(prefabs, "Panel");
+            panel.itemPrefab = row.gameObject;
+
+            menu = root.AddComponent<MainMenuUI>();
+            ui = menu.newGameUI = Child<NewGameUI>(root.transform, "New Game");
+            ui.m_tabPrefab = Child<GameSettingsUITab>(prefabs, "Tab").gameObject;
+            ui.m_panelPrefab = panel.gameObject;
+            ui.m_presetButtonPrefab = Child<NewGameUIPresetButton>(prefabs, "Card").gameObject;
+            ui.m_mapDropdown = NewDropdown();
+            ui.m_rows = new[] { new NewGameUI.UIRow { SelectionIndicator = new GameObject("Row") } };
+            root.SetActive(true);
+            Engine.Frame(0.02f);
+            Object.DestroyImmediate(prefabs.gameObject);
+        }
+
+        public GameSettingsUIItem Row(string name) => ui._uiTabs.SelectMany(tab => tab.Content.UIItems).First(row => row.SettingsItem.name == name);
+
+        public void Dispose()
+        {
+            Object.DestroyImmediate(menu.gameObject);
+            Object.DestroyImmediate(flow.gameObject);
+            Object.DestroyImmediate(state.gameObject);
+            Object.DestroyImmediate(popups.gameObject);
+            GameplayUI._instance = oldPopups;
+            FlowManager.instance = oldFlow;
+            MainMenuUI.instance = oldMenu;
+            FlowManager.isSinglePlayerGame = wasSinglePlayer;
+        }
+    }
+
+    [Fact]
+    public void NewGameScreenStartsTheGameWithThePickedCardMapAndRows()
+    {
+        using var screen = new NewGameScreen();
+        var ui = screen.ui;
+        Assert.Equal(new[] { "General", "World", "Player", "Machines" }, ui._uiTabs.Select(tab => tab.Content.Category));
+        Assert.Equal(new[] { 4, 2, 2, 3 }, ui._uiTabs.Select(tab => tab.Content.UIItems.Count));
+        Assert.Equal(new[] { "Standard", "Creative", "AlienLife", "Custom" }, ui._uiPresetButtons.Select(card => card.name));
+
+        screen.menu.ChangeScreen(MainMenuUI.EScreen.New);
+        ui._uiPresetButtons[1].OnPlayerMouseClick();
+        ui._uiPresetButtons[3].OnPlayerMouseClick();
+        Assert.Equal(new[] { "Valley", "Alien World" }, ui.m_mapDropdown.options.Select(option => option.text.text));
+        ui.OnMapDropdownValueChanged(1, "Alien World");
+        Assert.Equal("Map_AlienWorld", ui.GetCurrentMap().name);
+        ui.OnMapDropdownValueChanged(0, "Valley");
+
+        ui.OnClickSettingsButton();
+        Assert.Equal(MainMenuUI.EScreen.NewCustom, screen.menu.CurrentScreen);
+        var cost = screen.Row("General_CraftingCostMultiplier");
+        cost.SelectOption(0.5f);
+        cost.OnPlayerClick();
+        ui.ShowPresetOverrideState();
+        Assert.Equal("[3 settings active]", ui.m_activeOptionsLabel.text);
+
+        FlowManager.isSinglePlayerGame = false;
+        ui.OnClickStartGameButton();
+        for (int frame = 0; frame < 3; frame++)
+        {
+            Engine.Frame(0.02f);
+        }
+        Assert.Equal(FlowManager.ScreenType.Game, screen.flow.currentScreen);
+        Assert.True(FlowManager.isSinglePlayerGame);
+        Assert.False(screen.menu.gameObject.activeSelf);
+        Assert.Equal("Map_Valley", screen.flow.curLevel.name);
+        Assert.Equal(new[] { "General_NoScanRequirements=1", "World_InfiniteOre=1", "General_CraftingCostMultiplier=0.5" },
+            screen.flow._newGameSettingsOverride.Select(entry => entry.definitionName + "=" + entry.value));
+    }
+
+    [Fact]
+    public void CustomSettingsCopyTheCardCountTheOverridesAndResetToThePreset()
+    {
+        using var screen = new NewGameScreen();
+        var ui = screen.ui;
+        ui._uiPresetButtons[2].OnPlayerMouseClick();
+        Assert.Equal("[2 settings active]", ui.m_activeOptionsLabel.text);
+
+        ui._uiPresetButtons[1].OnPlayerMouseClick();
+        ui.OnClickSettingsButton();
+        GameplayUI._instance.ClosePopup(true);
+        Assert.Equal(0.25f, screen.Row("General_CraftingCostMultiplier").GetValue());
+        Assert.Equal("Map_Valley", screen.flow.curLevel.name);
+
+        ui._uiPresetButtons[3].OnPlayerMouseClick();
+        ui.ShowPresetOverrideState();
+        Assert.Equal("[3 settings active]", ui.m_activeOptionsLabel.text);
+        ui.OnClickResetAllSettings();
+        GameplayUI._instance.ClosePopup(true);
+        Assert.Empty(ui.GetCustomModePreset().Settings);
+        Assert.Equal(1f, screen.Row("General_CraftingCostMultiplier").GetValue());
+        Assert.Equal(4f, screen.Row("World_OrePerVoxel").GetValue());
+        ui.ShowPresetOverrideState();
+        Assert.False(ui.m_activeOptionsLabel.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void RowsRoundAndShowValuesByTheirFormatAndPlaceTheDefaultMarker()
+    {
+        using var screen = new NewGameScreen();
+        var cost = screen.Row("General_CraftingCostMultiplier");
+        cost.SelectOption(1.2344f);
+        Assert.Equal(1.234f, cost.GetValue());
+        Assert.Equal("123%", cost.m_settingsSlider.valueText.text);
+        Assert.Equal(-75f, cost.m_settingsSliderDefaultValue.localPosition.x);
+
+        var cooldown = screen.Row("Machines_BlastDrillCooldownTime");
+        cooldown.SelectOption(40f);
+        Assert.Equal("40s", cooldown.m_settingsSlider.valueText.text);
+        Assert.False(screen.Row("General_NoQuests").m_settingsSliderDefaultValue.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void RowColoursFollowSelectionAndAnOverriddenSwitchIsEditable()
+    {
+        using var screen = new NewGameScreen();
+        screen.ui._uiPresetButtons[3].OnPlayerMouseClick();
+        var row = screen.Row("General_NoQuests");
+        row.SetIsInteractable(true);
+        Assert.Equal(ColorLib.TextColor, row.m_label.color);
+        row.SetIsSelected(true);
+        Assert.Equal(ColorLib.COLOR_OPENLORE_HIGHLIGHTED, row.m_label.color);
+
+        row.SetIsOverrideOn(true);
+        Assert.True(row.IsOverrideActive);
+        Assert.True(row.m_settingsSlider.slider.interactable);
+        row.SetIsOverrideOn(false);
+        Assert.False(row.m_settingsSlider.slider.interactable);
     }
 }
