@@ -98,7 +98,7 @@ public partial class GameSettingsUIItem : MonoBehaviour
     {
         float value = m_settingsSlider.slider.value;
 
-        // Rounds to one decimal, for example 2.46 becomes 2.5; Float_Float rounds to three
+        // Rounds to one decimal, for example 2.46 becomes 2.5; Percent rounds to three
         // decimals.
         if (SettingsItem.ValueFormat == EGameModeSettingValueFormat.Number)
         {
@@ -180,8 +180,6 @@ public partial class GameSettingsUIItem : MonoBehaviour
         bool allowInteraction =
             IsInteractable && (_menu.IsInCustomMode || !SettingsItem.MustBeCustomizable);
 
-        // just show a completely gray checkbox if the controls are inactive
-        m_overrideToggle.toggle.interactable = IsInteractable;
         m_overrideToggle.toggle.interactable = allowInteraction;
 
         switch (SettingsItem.ControlType)
@@ -347,14 +345,12 @@ public partial class GameSettingsUIItem : MonoBehaviour
 
     public void OnPlayerMouseEnter()
     {
-        m_mouseInteraction.Select();
+        ItemTooltipUI.currentMouseInteraction = null;
     }
 
     public void OnPlayerMouseExit()
     {
-        // Disables the tooltip canvas and passes the assignment's false result to
-        // EnableGameObject.
-        m_mouseInteraction.OnPointerExit(null);
+        ItemTooltipUI.currentMouseInteraction = null;
     }
 
     public string FormatSliderValue(float value)
@@ -379,8 +375,6 @@ public partial class GameSettingsUIItem : MonoBehaviour
                 break;
         }
 
-        // The display template replaces {0} with the formatted value; when there is no template
-        // the plain value is shown.
         return FormatValue(value, SettingsItem.ValueFormat);
     }
 
@@ -393,8 +387,6 @@ public partial class GameSettingsUIItem : MonoBehaviour
             case EGameModeSettingControlType.Slider:
             case EGameModeSettingControlType.Checkbox:
 
-                // These optional fields must have values for slider and toggle items, or .Value
-                // throws.
                 m_settingsSlider.slider.minValue = item.MinValue;
                 m_settingsSlider.slider.maxValue = item.MaxValue;
                 m_settingsSlider.slider.wholeNumbers = item.ValueType != EGameModeSettingValueType.Float;

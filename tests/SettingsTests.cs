@@ -299,6 +299,7 @@ public class SettingsTests
         readonly FlowManager oldFlow = FlowManager.instance;
         readonly MainMenuUI oldMenu = MainMenuUI.instance;
         readonly bool wasSinglePlayer = FlowManager.isSinglePlayerGame;
+        readonly MouseInteraction oldHover = ItemTooltipUI.currentMouseInteraction;
 
         public NewGameScreen()
         {
@@ -352,6 +353,7 @@ public class SettingsTests
             FlowManager.instance = oldFlow;
             MainMenuUI.instance = oldMenu;
             FlowManager.isSinglePlayerGame = wasSinglePlayer;
+            ItemTooltipUI.currentMouseInteraction = oldHover;
         }
     }
 
