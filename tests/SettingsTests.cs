@@ -5,6 +5,7 @@ using GPUInstancer;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class SettingsTests
@@ -293,22 +294,21 @@ public class SettingsTests
         public readonly MainMenuUI menu;
         public readonly NewGameUI ui;
         public readonly FlowManager flow;
-        readonly StateManager state = new GameObject("State").AddComponent<StateManager>();
         readonly GameplayUI popups = new GameObject("Popups").AddComponent<GameplayUI>();
         readonly GameplayUI oldPopups = GameplayUI._instance;
-        readonly FlowManager oldFlow = FlowManager.instance;
         readonly MainMenuUI oldMenu = MainMenuUI.instance;
         readonly bool wasSinglePlayer = FlowManager.isSinglePlayerGame;
         readonly MouseInteraction oldHover = ItemTooltipUI.currentMouseInteraction;
 
         public NewGameScreen()
         {
+            Host.Program.Boot();
+            for (int frame = 0; frame < 2000 && !SceneManager.GetSceneByName(FlowManager.MAIN_MENU_SCENE_NAME).isLoaded; frame++)
+            {
+                Engine.Frame(0.02f);
+            }
+            flow = FlowManager.instance;
             GameplayUI._instance = popups;
-            var go = new GameObject("Flow");
-            go.SetActive(false);
-            flow = go.AddComponent<FlowManager>();
-            flow.currentScreen = FlowManager.ScreenType.MainMenu;
-            FlowManager.instance = flow;
 
             var root = new GameObject("Main Menu");
             root.SetActive(false);
@@ -345,12 +345,17 @@ public class SettingsTests
 
         public void Dispose()
         {
+            if (flow.currentScreen != FlowManager.ScreenType.MainMenu)
+            {
+                FlowManager.LoadScreen(FlowManager.ScreenType.MainMenu);
+                for (int frame = 0; frame < 10; frame++)
+                {
+                    Engine.Frame(0.02f);
+                }
+            }
             Object.DestroyImmediate(menu.gameObject);
-            Object.DestroyImmediate(flow.gameObject);
-            Object.DestroyImmediate(state.gameObject);
             Object.DestroyImmediate(popups.gameObject);
             GameplayUI._instance = oldPopups;
-            FlowManager.instance = oldFlow;
             MainMenuUI.instance = oldMenu;
             FlowManager.isSinglePlayerGame = wasSinglePlayer;
             ItemTooltipUI.currentMouseInteraction = oldHover;
@@ -384,13 +389,13 @@ public class SettingsTests
 
         FlowManager.isSinglePlayerGame = false;
         ui.OnClickStartGameButton();
-        for (int frame = 0; frame < 3; frame++)
+        Assert.False(screen.menu.gameObject.activeSelf);
+        for (int frame = 0; frame < 10; frame++)
         {
             Engine.Frame(0.02f);
         }
-        Assert.Equal(FlowManager.ScreenType.Game, screen.flow.currentScreen);
+        Assert.True(SceneManager.GetSceneByName(FlowManager.GAME_SCENE_NAME).isLoaded);
         Assert.True(FlowManager.isSinglePlayerGame);
-        Assert.False(screen.menu.gameObject.activeSelf);
         Assert.Equal("Map_Valley", screen.flow.curLevel.name);
         Assert.Equal(new[] { "General_NoScanRequirements=1", "World_InfiniteOre=1", "General_CraftingCostMultiplier=0.5" },
             screen.flow._newGameSettingsOverride.Select(entry => entry.definitionName + "=" + entry.value));
