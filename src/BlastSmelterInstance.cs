@@ -193,7 +193,7 @@ public struct BlastSmelterInstance : IMachineInstance<BlastSmelterInstance, Blas
         for (int i = 0; i < targetRecipe.resIds.Length; i++)
         {
             // Any negative capacity result for an output blocks the blast.
-            if (outInventory.CanAddResourceOrQuantity(targetRecipe.resIds[i], (short)targetRecipe.resAmounts[i]) < 0)
+            if (outInventory.CanAddResourceOrQuantity(targetRecipe.resultId, (short)targetRecipe.resAmounts[i]) < 0)
             {
                 return false;
             }
@@ -220,7 +220,7 @@ public struct BlastSmelterInstance : IMachineInstance<BlastSmelterInstance, Blas
         for (int i = 0; i < targetRecipe.resIds.Length; i++)
         {
             // With takeAll the output amount scales by cooldown.
-            outInventory.TryAddResourceOrQuantity(targetRecipe.resIds[i], (ushort)((takeAll ? cooldown : 1) * targetRecipe.resAmounts[i]), out _);
+            outInventory.TryAddResourceOrQuantity(targetRecipe.resultId, (ushort)((takeAll ? cooldown : 1) * targetRecipe.resAmounts[i]), out _);
         }
 
         // Without takeAll the input removed equals the runtime cooldown value.

@@ -1,0 +1,164 @@
+using System.Collections.Generic;
+using Mirror;
+using UnityEngine;
+using Xunit;
+using static PowerTests;
+
+public class MachineTests
+{
+    static MachineInstanceRef<AssemblerInstance> PoweredAssembler(MachineManager manager, Vector3Int cell, bool powered = true)
+    {
+        var def = NewDef<AssemblerDefinition>("assembler");
+        def.isPowered = true;
+        var assembler = (MachineInstanceRef<AssemblerInstance>)manager.Build(def, 0, cell);
+        assembler.Get().gridInfo.isConnectedToGrid = powered;
+        assembler.Get().gridInfo.transientPowerRatio = 1f;
+        assembler.Get().SetRecipe(GameData.instance.GetRecipe(701));
+        return assembler;
+    }
+
+    [Fact]
+    public void TheManagerTicksBuildsErasesSavesAndShowsTheMachinesOfAList()
+    {
+        MachineManager manager = NewManager();
+        var first = PoweredAssembler(manager, new Vector3Int(0, 0, 0));
+        var second = PoweredAssembler(manager, new Vector3Int(3, 0, 0));
+        AssemblerMachineList list = (AssemblerMachineList)first.Get().myDef.machineList;
+        Assert.False(manager.Build(first.Get().myDef, 0, Vector3Int.zero).isValid);
+        first.Get().AddResources(1, out _, 2);
+        first.Get().AddResources(2, out _, 1);
+
+        Engine.Frame(0.1f);
+        Assert.True(first.Get().isCrafting);
+        Assert.False(second.Get().isCrafting);
+        Assert.Equal(2, list.IndicesVisibleNow.Length);
+        Assert.Equal(second.instIndex, list.IndicesVisibleNow[1]);
+        int active = 0;
+        list.RunFunctionOnAllActive((ref AssemblerInstance inst) => active++);
+        Assert.Equal(2, active);
+
+        Assert.True(manager.Erase(second.GetGenericRef()));
+        Engine.Frame(0.1f);
+        Assert.False(manager.TryGetMachineAt(new Vector3Int(3, 0, 0), out _));
+        Assert.Equal(1, list.IndicesVisibleNow.Length);
+        Assert.Equal(first.instIndex, list.IndicesVisibleNow[0]);
+        var save = new SaveState();
+        manager.SaveAll(save);
+        SaveState.BuildableSaveData saved = Assert.Single(save.machines);
+        Assert.Equal(first.instanceId, saved.machineId);
+        Clear(manager);
+    }
+
+    [Fact]
+    public void APoweredAssemblerWithItsIngredientsCraftsTheOutputAfterTheCraftTime()
+    {
+        MachineManager manager = NewManager();
+        var assembler = PoweredAssembler(manager, Vector3Int.zero);
+        Assert.Equal(1, assembler.Get().GetInputInventory().targetResourceId);
+        Assert.Equal(3, assembler.Get().GetOutputInventory().targetResourceId);
+        assembler.Get().AddResources(2, out _, 1);
+        assembler.Get().AddResources(1, out _, 2);
+
+        Engine.Frame(0.1f);
+        Assert.Equal(0, assembler.Get().GetInputInventory().Count);
+        Run(0.4f);
+        Assert.Equal(0, assembler.Get().GetOutputInventory().Count);
+        Run(0.2f);
+        Assert.True(assembler.Get().GetOutputInventory().Contains(3, 2));
+        Assert.False(assembler.Get().isCrafting);
+        Clear(manager);
+    }
+
+    [Fact]
+    public void AnAssemblerWaitsWithoutPowerAnIngredientOrOutputRoom()
+    {
+        MachineManager manager = NewManager();
+        var unpowered = PoweredAssembler(manager, Vector3Int.zero, false);
+        unpowered.Get().AddResources(1, out _, 2);
+        unpowered.Get().AddResources(2, out _, 1);
+        var missing = PoweredAssembler(manager, new Vector3Int(3, 0, 0));
+        missing.Get().AddResources(1, out _, 2);
+        var full = PoweredAssembler(manager, new Vector3Int(6, 0, 0));
+        full.Get().AddResources(1, out _, 2);
+        full.Get().AddResources(2, out _, 1);
+        full.Get().GetOutputInventory().resources = new[] { new ResourceStack(3, 100) };
+
+        Run(1f);
+
+        Assert.True(unpowered.Get().GetInputInventory().Contains(2));
+        Assert.False(missing.Get().isCrafting);
+        Assert.True(missing.Get().GetInputInventory().Contains(1, 2));
+        Assert.True(full.Get().GetInputInventory().Contains(2));
+        Clear(manager);
+    }
+
+    [Fact]
+    public void AnAssemblerTakesOnlyWhatItHoldsUnderAllowSameAndRefundsARunningCraft()
+    {
+        MachineManager manager = NewManager();
+        var assembler = PoweredAssembler(manager, Vector3Int.zero);
+        assembler.Get().AddResources(1, out _, 3);
+        assembler.Get().AddResources(2, out _, 1);
+        Assert.True(assembler.Get().ValidateAddResources(1, 0, out int slot, AddResourceValidationType.AllowSame));
+        Assert.Equal(0, slot);
+        Assert.False(assembler.Get().ValidateAddResources(4, 0, out _, AddResourceValidationType.AllowSame));
+        Assert.False(assembler.Get().ValidateAddResources(1, 0, out _, AddResourceValidationType.DisallowAll));
+        Engine.Frame(0.1f);
+
+        List<ResourceStack> refund = manager.Deconstruct(assembler.instanceId);
+
+        Assert.Equal(new[] { new ResourceStack(1, 1), new ResourceStack(1, 2), new ResourceStack(2, 1) }, refund);
+        Assert.False(manager.TryGetMachineAt(Vector3Int.zero, out _));
+        Clear(manager);
+    }
+
+    static MachineInstanceRef<BlastSmelterInstance> Smelter(MachineManager manager, Vector3Int cell, int ore, int fuel)
+    {
+        var def = NewDef<BlastSmelterDefinition>("blast_smelter");
+        def.cooldown = 2f;
+        def.chunkMaximum = 12f;
+        var smelter = (MachineInstanceRef<BlastSmelterInstance>)manager.Build(def, 0, cell);
+        smelter.Get().targetRecipe = GameData.instance.GetRecipe(702);
+        smelter.Get().AddResources(1, out _, ore);
+        smelter.Get().GetFuelInventory().TryAddResourceOrQuantity(4, fuel, out _);
+        return smelter;
+    }
+
+    [Fact]
+    public void ABlastSmelterFiresWhenItsCooldownIsFullAndPutsTheResultInTheOutput()
+    {
+        MachineManager manager = NewManager();
+        var smelter = Smelter(manager, Vector3Int.zero, 20, 3);
+
+        Run(1.5f);
+        Assert.Equal(0, smelter.Get().GetOutputInventory().Count);
+        Run(1f);
+
+        Assert.True(smelter.Get().GetOutputInventory().Contains(3, 1));
+        Assert.Equal(1, smelter.Get().GetOutputInventory().Count);
+        Assert.Equal(18, smelter.Get().GetInputInventory().Count);
+        Assert.Equal(1, smelter.Get().GetFuelInventory().Count);
+        Assert.True(smelter.Get().queuedBlastAnim);
+        Clear(manager);
+    }
+
+    [Fact]
+    public void ABlastSmelterWaitsForAFullChunkAndFuelAndTakesOnlyFuelInItsFuelSlot()
+    {
+        MachineManager manager = NewManager();
+        var small = Smelter(manager, Vector3Int.zero, 10, 3);
+        var unfueled = Smelter(manager, new Vector3Int(3, 0, 0), 20, 0);
+        Run(3f);
+        Assert.Equal(0, small.Get().GetOutputInventory().Count);
+        Assert.Equal(0, unfueled.Get().GetOutputInventory().Count);
+        Assert.Equal(2f, unfueled.Get().cooldown);
+
+        ref BlastSmelterInstance smelter = ref small.Get();
+        Assert.True(smelter.ValidateAddResources(4, 2, out _, AddResourceValidationType.AllowSame));
+        smelter.GetFuelInventory().resources[1] = new ResourceStack(1, 1);
+        Assert.False(smelter.ValidateAddResources(1, 2, out _, AddResourceValidationType.AllowSame));
+        Assert.False(smelter.ValidateAddResources(3, 0, out _, AddResourceValidationType.AllowSame));
+        Assert.Equal(new[] { new ResourceStack(4, 3), new ResourceStack(1, 1), new ResourceStack(1, 10) }, manager.Deconstruct(small.instanceId));
+        Clear(manager);
+    }
+}
