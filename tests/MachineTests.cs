@@ -161,4 +161,169 @@ public class MachineTests
         Assert.Equal(new[] { new ResourceStack(4, 3), new ResourceStack(1, 1), new ResourceStack(1, 10) }, manager.Deconstruct(small.instanceId));
         Clear(manager);
     }
+
+    [Fact]
+    public void APlantersSeedsGrowToHarvestAfterTheirDurationAndItsSeedsArePeekedOrTaken()
+    {
+        MachineManager manager = NewManager();
+        var planter = (MachineInstanceRef<PlanterInstance>)manager.Build(NewDef<PlanterDefinition>("planter"), 0, Vector3Int.zero);
+        planter.Get().GetOutputInventory().resources[0] = new ResourceStack(4, 2);
+        planter.Get().GetOutputInventory().resources[1] = new ResourceStack(1, 5);
+
+        Run(2.5f);
+        PlanterInstance.PlantSlot slot = planter.Get().plantSlots[0];
+        Assert.Equal(PlanterInstance.PlantState.Growing, slot.state);
+        Assert.Equal(4, slot.GetSeedId());
+        Assert.Equal(PlanterInstance.PlantState.Empty, planter.Get().plantSlots[1].state);
+        Run(0.6f);
+        Assert.Equal(PlanterInstance.PlantState.Harvestable, planter.Get().plantSlots[0].state);
+        Assert.Equal(1f, planter.Get().plantSlots[0].progress);
+
+        Assert.Equal(new[] { new ResourceStack(4, 2), new ResourceStack(1, 5) }, planter.Get().TakeAll(false));
+        Assert.Equal(new[] { new ResourceStack(4, 2) }, planter.Get().TakeAll(true));
+        Assert.Equal(new[] { new ResourceStack(1, 5) }, planter.Get().TakeAll(false));
+        Clear(manager);
+    }
+
+    [Fact]
+    public void AnUnpoweredPlanterDoesNotGrow()
+    {
+        MachineManager manager = NewManager();
+        var def = NewDef<PlanterDefinition>("planter");
+        def.isPowered = true;
+        var planter = (MachineInstanceRef<PlanterInstance>)manager.Build(def, 0, Vector3Int.zero);
+        planter.Get().GetOutputInventory().resources[0] = new ResourceStack(4, 1);
+
+        Run(1f);
+
+        Assert.Equal(PlanterInstance.PlantState.Growing, planter.Get().plantSlots[0].state);
+        Assert.Equal(0f, planter.Get().plantSlots[0].growthProgress);
+        Clear(manager);
+    }
+
+    static MachineInstanceRef<ThresherInstance> Thresher(MachineManager manager, Vector3Int cell, int plants, int fuel)
+    {
+        var def = NewDef<ThresherDefinition>("thresher");
+        def.craftingEfficiency = 2f;
+        def.inventorySizes = new List<Vector2Int> { new Vector2Int(2, 1), new Vector2Int(2, 1), new Vector2Int(1, 1) };
+        var thresher = (MachineInstanceRef<ThresherInstance>)manager.Build(def, 0, cell);
+        thresher.Get().GetInputInventory().TryAddResourceOrQuantity(4, plants, out _);
+        thresher.Get().GetFuelInventory().TryAddResourceOrQuantity(4, fuel, out _);
+        return thresher;
+    }
+
+    [Fact]
+    public void AThresherBurnsPlantsAsFuelAndOutputsTheAmountBurntTimesItsEfficiency()
+    {
+        MachineManager manager = NewManager();
+        var thresher = Thresher(manager, Vector3Int.zero, 10, 5);
+
+        Engine.Frame(0.1f);
+        Assert.True(thresher.Get().isCrafting);
+        Assert.Equal(8, thresher.Get().GetInputInventory().Count);
+        Engine.Frame(0.1f);
+
+        Assert.True(thresher.Get().GetOutputInventory().Contains(2, 2));
+        Assert.Equal(4, thresher.Get().GetFuelInventory().Count);
+        Assert.Equal(8f, thresher.Get().fuelLeft);
+        Clear(manager);
+    }
+
+    [Fact]
+    public void AThresherWaitsForPlantsAndForFuel()
+    {
+        MachineManager manager = NewManager();
+        var empty = Thresher(manager, Vector3Int.zero, 0, 5);
+        var unfueled = Thresher(manager, new Vector3Int(3, 0, 0), 10, 0);
+
+        Run(0.3f);
+
+        Assert.False(empty.Get().isCrafting);
+        Assert.Equal(MachineInstanceStatus.WaitingForInput, empty.Get().powerInfo.machineInstanceStat);
+        Assert.True(unfueled.Get().isCrafting);
+        Assert.Equal(MachineInstanceStatus.WaitingForFuel, unfueled.Get().powerInfo.machineInstanceStat);
+        Assert.Equal(0, unfueled.Get().GetOutputInventory().Count);
+        Clear(manager);
+    }
+
+    [Fact]
+    public void AnInserterCarriesOneItemOrAStackOfThreeAndMoreAndGivesUpWhatItHolds()
+    {
+        var inserter = new InserterInstance { isStack = true, currentHeldResType = 1, currentHeldStackCount = 4 };
+        inserter.commonInfo.additionalStackSize = 2;
+        Assert.Equal(5, inserter.maxStackSize);
+        Assert.Equal(1, new InserterInstance().maxStackSize);
+        Assert.Equal(InserterInstance.InserterSound.Rotate, InserterDefinition.InserterVisStateData.MAPPING[(int)InserterInstance.ArmState.SwingingToGive]);
+        Assert.Equal(InserterInstance.InserterSound.Retract, InserterDefinition.InserterVisStateData.MAPPING[(int)InserterInstance.ArmState.WaitingToGive]);
+
+        Assert.Equal(new[] { new ResourceStack(1, 4) }, inserter.PeekResourcesToTake());
+        Assert.Equal(new[] { new ResourceStack(1, 4) }, inserter.TakeAll());
+        Assert.False(inserter.isHoldingResource);
+        Assert.Empty(inserter.TakeAll());
+    }
+
+    static MachineInstanceRef<MemoryTreeInstance> MemoryTree(MachineManager manager, out ResearchCoreDefinition core)
+    {
+        core = new ResearchCoreDefinition { UniqueId = 950, name = "Test_Core", maxItemStack = 1 };
+        GameData.instance.resources.AllContainedSOs.Add(core);
+        var def = NewDef<MemoryTreeDefinition>("memory_tree");
+        def.buildDuration = 1f;
+        def.inventorySizes = new List<Vector2Int> { new Vector2Int(1, 1) };
+        for (int i = 0; i < MemoryTreeMachineList.ChecksPerTree; i++)
+            def.corePlaces[i] = new Vector3Int(i, 3, 0);
+        var tree = (MachineInstanceRef<MemoryTreeInstance>)manager.Build(def, 0, new Vector3Int(20, 0, 20));
+        var place = new Vector3Int(21, 3, 20);
+        GameData.voxelTypes[place] = 7;
+        GameData.consumptionBlocks.Add(place);
+        return tree;
+    }
+
+    static void ClearMemoryTree(MachineManager manager, MachineInstanceRef<MemoryTreeInstance> tree, ResearchCoreDefinition core)
+    {
+        manager.Erase(tree.GetGenericRef());
+        GameData.instance.resources.AllContainedSOs.Remove(core);
+        GameData.voxelTypes.Remove(new Vector3Int(21, 3, 20));
+        GameData.consumptionBlocks.Remove(new Vector3Int(21, 3, 20));
+        Clear(manager);
+    }
+
+    [Fact]
+    public void AMemoryTreeBuildsTheCoreInItsInventoryAfterItsBuildDurationAtAValidPlaceAndRefundsIt()
+    {
+        MachineManager manager = NewManager();
+        var tree = MemoryTree(manager, out ResearchCoreDefinition core);
+        tree.Get().GetInputInventory().resources[0] = new ResourceStack(core.UniqueId, 1);
+
+        Run(0.9f);
+        Assert.Equal(0, tree.Get().pendingCoreCount);
+        Run(0.2f);
+
+        Assert.Equal(1, tree.Get().pendingCoreCount);
+        Assert.Equal(new Vector3Int(21, 3, 20), tree.Get().pendingCores[0].place);
+        Assert.Equal(core.UniqueId, tree.Get().pendingCores[0].coreType);
+        Assert.True(tree.Get().GetInputInventory().resources[0].isEmpty);
+        Assert.Equal(0, GameState.ConnectionSingleton.GetConnectedMachinesNoInterruptAtVertex(new Vector3Int(21, 3, 20)).pipeCount);
+        Assert.Equal(new[] { new ResourceStack(core.UniqueId, 1) }, tree.Get().GetAllResourcesOnDeconstruct());
+        ClearMemoryTree(manager, tree, core);
+    }
+
+    [Fact]
+    public void AMemoryTreeTakesOneCoreOfOneTypeAndBuildsTheSyncedCoresOnItsTree()
+    {
+        MachineManager manager = NewManager();
+        var tree = MemoryTree(manager, out ResearchCoreDefinition core);
+        Assert.True(tree.Get().ValidateAddResources(core.UniqueId, 0, out _, AddResourceValidationType.Set));
+        tree.Get().GetInputInventory().resources[0] = new ResourceStack(core.UniqueId, 1);
+        Assert.False(tree.Get().ValidateAddResources(core.UniqueId, 0, out _, AddResourceValidationType.Set));
+        Assert.False(tree.Get().ValidateAddResources(4, 0, out _, AddResourceValidationType.Set));
+
+        MemoryTreeMachineList.currentlyActiveList.Add(tree.Get());
+        var synced = new MemoryTreeInstance.PendingCore { memoryTreeId = (uint)tree.Get().CoreId, coreType = core.UniqueId };
+        MemoryTreeMachineList.BatchBuildCores(new[] { synced });
+
+        Assert.True(tree.Get().Destructed);
+        Assert.Empty(MemoryTreeMachineList.currentlyActiveList);
+        Assert.Equal(synced, Assert.Single(tree.Get().myDef.builtCores));
+        ClearMemoryTree(manager, tree, core);
+    }
 }
