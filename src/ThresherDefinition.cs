@@ -98,13 +98,25 @@ public class ThresherDefinition : MachineDefinition<ThresherInstance, ThresherDe
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void SaveStateData(ref ThresherInstance inst, ref SaveState.BuildableSaveData saveData)
     {
-        
+        saveData.extraData = new ExtraThresherSaveData
+        {
+            fuelType = inst.currentFuelInfo.UniqueId,
+            fuelLeft = inst.fuelLeft,
+            curSchematic = inst.curSchematic == null ? -1 : inst.curSchematic.recipeId,
+            curPlantProgress = inst.progress,
+            isCrafting = inst.isCrafting
+        };
     }
     
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void LoadStateData(ref ThresherInstance inst, in SaveState.BuildableSaveData saveData)
     {
-        
+        ExtraThresherSaveData extraData = (ExtraThresherSaveData)saveData.extraData;
+        inst.currentFuelInfo = ResourceInfo.GetInfo(extraData.fuelType);
+        inst.fuelLeft = extraData.fuelLeft;
+        inst.curSchematic = GameData.instance.GetRecipe(extraData.curSchematic);
+        inst.progress = extraData.curPlantProgress;
+        inst.isCrafting = extraData.isCrafting;
     }
 }
 

@@ -326,4 +326,71 @@ public class MachineTests
         Assert.Equal(synced, Assert.Single(tree.Get().myDef.builtCores));
         ClearMemoryTree(manager, tree, core);
     }
+
+    static GenericMachineInstanceRef SaveAndLoad(ref MachineManager manager, Vector3Int cell)
+    {
+        var save = new SaveState();
+        manager.SaveAll(save);
+        var defs = new List<BuilderInfo>(manager.registeredDefinitions);
+        Clear(manager);
+        manager = NewManager();
+        foreach (BuilderInfo def in defs)
+            ((IMachineDefinition)def).Register(manager);
+        manager.LoadAll(save);
+        Assert.True(manager.TryGetMachineAt(cell, out GenericMachineInstanceRef loaded));
+        return loaded;
+    }
+
+    [Fact]
+    public void AnAssemblerAndASmelterLoadTheirRecipeProgressAndFuel()
+    {
+        MachineManager manager = NewManager();
+        var assembler = PoweredAssembler(manager, Vector3Int.zero);
+        assembler.Get().myDef.UniqueId = 911;
+        assembler.Get().AddResources(1, out _, 2);
+        assembler.Get().AddResources(2, out _, 1);
+        var smelter = Smelter(manager, new Vector3Int(4, 0, 0), 20, 3);
+        smelter.Get().myDef.UniqueId = 912;
+        Run(0.3f);
+
+        GenericMachineInstanceRef loaded = SaveAndLoad(ref manager, Vector3Int.zero);
+        ref AssemblerInstance loadedAssembler = ref loaded.Get<AssemblerInstance>();
+        Assert.Equal(701, loadedAssembler.targetRecipe.recipeId);
+        Assert.True(loadedAssembler.isCrafting);
+        Assert.Equal(0.2f, loadedAssembler.timeCrafting, 3);
+        Assert.Equal(1, loadedAssembler.GetInputInventory().targetResourceId);
+        manager.TryGetMachineAt(new Vector3Int(4, 0, 0), out GenericMachineInstanceRef loadedSmelter);
+        Assert.Equal(702, loadedSmelter.Get<BlastSmelterInstance>().targetRecipe.recipeId);
+        Assert.Equal(0.3f, loadedSmelter.Get<BlastSmelterInstance>().cooldown, 3);
+        Assert.Equal(3, loadedSmelter.Get<BlastSmelterInstance>().GetFuelInventory().Count);
+        Clear(manager);
+    }
+
+    [Fact]
+    public void APlanterLoadsItsGrowingSlotsAndAThresherItsFuelAndPlant()
+    {
+        MachineManager manager = NewManager();
+        var planterDef = NewDef<PlanterDefinition>("planter");
+        planterDef.UniqueId = 913;
+        var planter = (MachineInstanceRef<PlanterInstance>)manager.Build(planterDef, 0, Vector3Int.zero);
+        planter.Get().GetOutputInventory().resources[0] = new ResourceStack(4, 1);
+        var thresher = Thresher(manager, new Vector3Int(4, 0, 0), 10, 5);
+        thresher.Get().myDef.UniqueId = 914;
+        Run(0.5f);
+        float fuelLeft = thresher.Get().fuelLeft;
+
+        GenericMachineInstanceRef loaded = SaveAndLoad(ref manager, Vector3Int.zero);
+        PlanterInstance.PlantSlot slot = loaded.Get<PlanterInstance>().plantSlots[0];
+        Assert.Equal(PlanterInstance.PlantState.Growing, slot.state);
+        Assert.Equal(1, slot.plantId);
+        Assert.Equal(1.5f, slot.growthProgress, 3);
+        Assert.True(loaded.Get<PlanterInstance>().GetOutputInventory().resources[0].isEmpty);
+        manager.TryGetMachineAt(new Vector3Int(4, 0, 0), out GenericMachineInstanceRef loadedThresher);
+        ref ThresherInstance loadedInst = ref loadedThresher.Get<ThresherInstance>();
+        Assert.Equal(4, loadedInst.currentFuelInfo.UniqueId);
+        Assert.Equal(703, loadedInst.curSchematic.recipeId);
+        Assert.True(loadedInst.isCrafting);
+        Assert.Equal(fuelLeft, loadedInst.fuelLeft);
+        Clear(manager);
+    }
 }
