@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Mirror;
 using UnityEngine;
 using Xunit;
 using static PowerTests;
