@@ -1,0 +1,336 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Mirror;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class NetworkTests
+{
+    sealed class Host : IDisposable
+    {
+        readonly List<GameObject> objects = new List<GameObject>();
+        public readonly TechNetworkManager manager;
+        public readonly NetworkedPlayer player;
+        public readonly MachineManager machines;
+
+        public Host()
+        {
+            Add("Context").AddComponent<GameContext>();
+            Add("Toolbar").AddComponent<ToolbarUI>();
+            machines = Add("Machines").AddComponent<MachineManager>();
+            GameObject body = Add("Player");
+            body.SetActive(false);
+            Player p = body.AddComponent<Player>();
+            p.data = body.AddComponent<PlayerData>();
+            player = NewPlayer(body);
+            GameObject net = Add("Network");
+            manager = net.AddComponent<TechNetworkManager>();
+            net.AddComponent<FakeNetworkAuthenticator>();
+            manager.playerPrefab = body;
+            manager.StartHost();
+        }
+
+        public NetworkedPlayer NewPlayer(GameObject body)
+        {
+            NetworkedPlayer player = body.AddComponent<NetworkedPlayer>();
+            var avatar = new GameObject("Avatar");
+            avatar.transform.SetParent(body.transform, false);
+            player.display = avatar.AddComponent<NetworkedThirdPerson>();
+            player.display.networkedPlayer = player;
+            var plate = new GameObject("Name Plate").transform;
+            plate.SetParent(avatar.transform, false);
+            player.display.nameDisplay = NameTag(plate);
+            player.display.nameIcon = new GameObject("Icon").AddComponent<SpriteRenderer>();
+            player.display.nameIcon.transform.SetParent(plate, false);
+            NameTag(plate);
+            player.serverInventory = new ServerInventory(player);
+            return player;
+        }
+
+        static TMPro.TextMeshPro NameTag(Transform plate)
+        {
+            var tag = new GameObject("Name").AddComponent<TMPro.TextMeshPro>();
+            tag.transform.SetParent(plate, false);
+            return tag;
+        }
+
+        public NetworkedPlayer Join(string name, out NetworkConnectionToClient connection)
+        {
+            connection = new NetworkConnectionToClient();
+            NetworkedPlayer remote = NewPlayer(Add(name));
+            remote.display.displayNameRaw = name;
+            NetworkServer.AddPlayerForConnection(connection, remote.gameObject);
+            return remote;
+        }
+
+        public GameObject Add(string name)
+        {
+            var go = new GameObject(name);
+            objects.Add(go);
+            return go;
+        }
+
+        public void Dispose()
+        {
+            manager.StopHost();
+            objects.ForEach(Object.DestroyImmediate);
+            Player._instance = null;
+            GameContext.instance = null;
+            ToolbarUI.instance = null;
+        }
+    }
+
+    static readonly int Iron = GameData.instance.resources.AllContainedSOs.First(r => r.maxItemStack >= 50).UniqueId;
+
+    static string Captured(Action act)
+    {
+        TextWriter console = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            act();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+
+    [Fact]
+    public void PingGoesThroughItsRegisteredActionAndInfo()
+    {
+        using var host = new Host();
+        Assert.Equal(typeof(PingAction), NetworkAction.NetworkActionType.Ping.GetActionType());
+        Assert.Equal(typeof(PingInfo), NetworkAction.NetworkActionType.Ping.GetInfoType());
+
+        var ping = new PingAction { info = new PingInfo { targetName = "rock" } };
+        NetworkLibrary.NetworkAction(ping);
+        Assert.Equal(NetworkAction.NetworkActionType.Ping, ping.actionType);
+        Assert.Equal(host.player.netId, ping.info.shooterNetId);
+        Assert.Equal(ping.actionID, ping.info.actionID);
+        Assert.Empty(host.player.pendingActions);
+        Assert.True(ping.Equals(new PingAction { actionID = ping.actionID }));
+        Assert.False(ping.Equals(new PingAction { actionID = "other" }));
+        Assert.Equal("NETWORK ACTION :: c: PingAction, a:" + ping.actionID, ping.ToString());
+    }
+
+    [Fact]
+    public void ARejectedActionChangesNothingAndReportsFailure()
+    {
+        using var host = new Host();
+        var sort = new SortInventoryAction { info = new SortInventoryInfo { machineID = 4242 } };
+        string log = Captured(() => NetworkLibrary.NetworkAction(sort));
+        Assert.Contains("Host process response - " + sort.actionID + " reported a failure", log);
+        Assert.Empty(host.player.pendingActions);
+        Assert.Empty(NetworkLibrary.hostQueue);
+    }
+
+    [Fact]
+    public void JoiningPlayerGetsTheSaveInChunksAndLoadsItsInventory()
+    {
+        using var host = new Host();
+        string name = Game.main_player.playerName;
+        host.player.serverInventory.TryAddResourceOrQuantity(Iron, 30, out _);
+        var random = new System.Random(9);
+        Game.main_player.playerName = new string(Enumerable.Range(0, 12000).Select(_ => (char)('a' + random.Next(26))).ToArray());
+        int length = SaveState.SerializeObject(host.player.LoadOrCreateSaveFile()).Length;
+        Assert.InRange(length, 8193, 12288);
+        try
+        {
+            host.player.RequestInitialSaveData();
+            Assert.Equal(4096, host.player.serverInventory.loadSaveBuffer.Length);
+            host.player.serverInventory.RemoveAll();
+            Engine.Frame(0.02f);
+            Assert.Equal(8192, host.player.serverInventory.loadSaveBuffer.Length);
+            Engine.Frame(0.02f);
+            Assert.Empty(host.player.serverInventory.loadSaveBuffer);
+            Assert.Equal(30, host.player.serverInventory.GetResourceAmount(Iron));
+        }
+        finally
+        {
+            Game.main_player.playerName = name;
+        }
+    }
+
+    [Fact]
+    public void ToolAndToolbarIndexReplicateAndThePreferredTeamReachesTheHost()
+    {
+        using var host = new Host();
+        EMultiplayerTeam preferred = MultiplayerPlayerList.GetPreferredMultiplayerTeam;
+        host.player.UpdateEquipment(Iron, Vector3.one, 2);
+        host.player.UpdateToolbarIndex(3);
+        Engine.Frame(0.02f);
+        Assert.Equal(Iron, host.player.toolID);
+        Assert.Equal(Vector3.one, host.player.toolTargetPos);
+        Assert.Equal(2, host.player.toolUsageStatus);
+        Assert.Equal(3, host.player.toolbarSettings.selectedIndex);
+
+        host.player.SetPreferredMultiplayerTeam(EMultiplayerTeam.Team_2);
+        Assert.Equal(EMultiplayerTeam.Team_2, MultiplayerPlayerList.GetPreferredMultiplayerTeam);
+        MultiplayerPlayerList.GetPreferredMultiplayerTeam = preferred;
+    }
+
+    [Fact]
+    public void RemoteAvatarShowsItsNameTagPaletteAndInvulnerability()
+    {
+        using var host = new Host();
+        NetworkedPlayer remote = host.Join("Remote", out NetworkConnectionToClient connection);
+        NetworkedThirdPerson avatar = remote.display;
+        Assert.Same(avatar, NetworkLibrary.playerVisuals[remote.netId]);
+        Assert.Equal("Remote", avatar.nameDisplay.text);
+        host.player.display.displayNameRaw = "Me";
+        host.player.display.DisplayName(null, "Me");
+        Assert.Equal("<cspace=0.2em><color=#B3FF73>Host</color></cspace>\nMe", host.player.display.nameDisplay.text);
+
+        avatar.transform.Find("mapIndicator").gameObject.AddComponent<SpriteRenderer>();
+        avatar.colors = new List<PlayerColorPaletteData> { new PlayerColorPaletteData(), new PlayerColorPaletteData { namePlateColorNew = Color.red } };
+        avatar.SetColorPalette(PlayerColorPalette.NULL, PlayerColorPalette.Red);
+        Assert.Equal(Color.red, avatar.nameDisplay.color);
+
+        avatar.SetInvulnerableState(true);
+        Assert.True(avatar.cachedIsInvulnerable);
+    }
+
+    static MachineInstanceRef<AssemblerInstance> Assembler(Host host, int x)
+    {
+        return (MachineInstanceRef<AssemblerInstance>)host.machines.Build(PowerTests.NewDef<AssemblerDefinition>("assembler"), 0, new Vector3Int(x, 0, 0));
+    }
+
+    static Inventory Input(MachineInstanceRef<AssemblerInstance> machine) => machine.GetGenericRef().GetInventory(0);
+
+    [Fact]
+    public void AFailedPredictionRollsBackOnlyTheSlotsNoOtherPendingActionTouches()
+    {
+        using var host = new Host();
+        var machine = Assembler(host, 0);
+        Input(machine).resources[0] = new ResourceStack(Iron, 7);
+        NetworkAction.MachineAction Put(int amount) => new ExchangeMachineAction
+        {
+            machineId = machine.instanceId,
+            slotDeltas = { new NetworkInventorySlot(Iron, amount) { slotIndex = 0 } },
+            info = new ExchangeMachineInfo { machineId = machine.instanceId }
+        };
+
+        NetworkLibrary.NetworkAction(Put(2));
+        Assert.Equal(5, Input(machine).resources[0].amount);
+
+        host.player.pendingActions["other"] = Put(1);
+        NetworkAction.MachineAction rejected = Put(2);
+        rejected.actionID = "rejected";
+        host.player.pendingActions["rejected"] = rejected;
+        host.player.ClearPendingAction("rejected", false);
+        Assert.Equal(5, Input(machine).resources[0].amount);
+        Assert.Equal(new[] { "other" }, host.player.pendingActions.Keys);
+    }
+
+    [Fact]
+    public void InventoryActionsSortTakeAllSetTheFilterResizeAndRepair()
+    {
+        using var host = new Host();
+        var machine = Assembler(host, 0);
+        Inventory input = Input(machine);
+        input.resources[1] = new ResourceStack(Iron, 3);
+        NetworkLibrary.NetworkAction(new SortInventoryAction { info = new SortInventoryInfo { machineID = machine.instanceId } });
+        Assert.Equal(new ResourceStack(Iron, 3).amount, input.resources[0].amount);
+        Assert.True(input.resources[1].isEmpty);
+
+        NetworkLibrary.NetworkAction(new TakeAllAction { info = new TakeAllInfo { machineIDs = new[] { machine.instanceId } } });
+        Assert.True(input.resources[0].isEmpty);
+        Assert.Equal(3, host.player.serverInventory.GetResourceAmount(Iron));
+
+        var recipe = new SchematicsRecipeData { recipeId = 9002, resIds = new[] { Iron }, resAmounts = new[] { 2 } };
+        GameData.instance.schematicsRecipes.Add(recipe);
+        ChangeFilterAction.SendSetFilterNetworkAction(machine.GetGenericRef(), recipe.recipeId);
+        GameData.instance.schematicsRecipes.Remove(recipe);
+        Assert.Same(recipe, machine.Get().targetRecipe);
+
+        machine.GetGenericRef().GetCommonInfo().isOn = false;
+        NetworkLibrary.NetworkAction(new RepairAction { info = new RepairInfo { machineID = machine.instanceId } });
+        Assert.True(machine.GetGenericRef().GetCommonInfo().isOn);
+    }
+
+    [Fact]
+    public void AMemoryCellGrowsFromItsStartLimitButNotBelowIt()
+    {
+        using var host = new Host();
+        var def = PowerTests.NewDef<MemoryTreeDefinition>("memory_tree");
+        def.inventorySizes = new List<Vector2Int> { new Vector2Int(1, MemoryCell.START_STORAGE_LIMIT) };
+        GenericMachineInstanceRef cell = host.machines.Build(def, 0, Vector3Int.zero);
+        host.player.serverInventory.TryAddResourceOrQuantity(ResearchCoreConfig.Cost, 1, out _);
+        string log = Captured(() => NetworkLibrary.NetworkAction(new ResizeStorageLimitAction { info = new ResizeStorageLimitInfo { machineID = cell.instanceId, targetLimit = MemoryCell.START_STORAGE_LIMIT - 1 } }));
+        Assert.Contains("reported a failure", log);
+        log = Captured(() => NetworkLibrary.NetworkAction(new ResizeStorageLimitAction { info = new ResizeStorageLimitInfo { machineID = cell.instanceId, targetLimit = MemoryCell.START_STORAGE_LIMIT } }));
+        Assert.Contains("reported a success", log);
+        NetworkLibrary.NetworkAction(new ResizeStorageLimitAction { info = new ResizeStorageLimitInfo { machineID = cell.instanceId, targetLimit = MemoryCell.START_STORAGE_LIMIT + 1 } });
+        Assert.Equal(MemoryCell.START_STORAGE_LIMIT + 1, ((MemoryCell)cell).storage.limit);
+        Assert.Equal(0, host.player.serverInventory.GetResourceAmount(ResearchCoreConfig.Cost));
+    }
+
+    [Fact]
+    public void MachineActionsRotateAndActivate()
+    {
+        using var host = new Host();
+        var machine = Assembler(host, 0);
+        NetworkLibrary.NetworkAction(new RotateMachineAction { info = new RotateMachineInfo { machineID = machine.instanceId, targetYaw = 90 } });
+        Assert.Equal(90, machine.GetGenericRef().GetGridInfo().yawRotation);
+
+        machine.GetGenericRef().GetCommonInfo().isOn = false;
+        NetworkLibrary.NetworkAction(new ActivateMachineAction { info = new ActivateMachineInfo { machineId = machine.instanceId } });
+        Assert.True(machine.GetGenericRef().GetCommonInfo().isOn);
+    }
+
+    [Fact]
+    public void ASimpleBuildPlacesTheMachineThroughTheManagerAndChargesTheCost()
+    {
+        using var host = new Host();
+        var def = PowerTests.NewDef<AssemblerDefinition>("assembler");
+        def.UniqueId = 9001;
+        host.machines.RegisterMachineDefinition(def);
+        host.player.serverInventory.TryAddResourceOrQuantity(Iron, 10, out _);
+        var build = new SimpleBuildAction
+        {
+            resourceCostID = Iron,
+            resourceCostAmount = 4,
+            info = new SimpleBuildInfo { machines = new[] { new NetworkBuildInfo.MachineData { resId = 9001, gridPosition = new Vector3Int(4, 0, 0) } } }
+        };
+        NetworkLibrary.NetworkAction(build);
+        uint id = build.info.machines[0].machineId;
+        Assert.NotEqual(0u, id);
+        Assert.True(host.machines.TryGetMachineRef(id, out GenericMachineInstanceRef built));
+        Assert.Equal(new Vector3Int(4, 0, 0), built.GetGridInfo().originGridCoord);
+        Assert.Equal(6, host.player.serverInventory.GetResourceAmount(Iron));
+    }
+
+    [Fact]
+    public void UnlockingTechOnceThenRefusingItAgain()
+    {
+        using var host = new Host();
+        var progression = host.Add("Progression").AddComponent<ProgressionManager>();
+        TechTreeState techTree = progression.Data.TechTree;
+        Unlock unlock = GameData.instance.unlocks.AllContainedSOs.First(u => !techTree.IsUnlocked(u) && techTree.ArePrerequisitesUnlocked(u));
+        var first = new UnlockTechAction { info = new UnlockTechInfo { unlockID = unlock.UniqueId } };
+        NetworkLibrary.NetworkAction(first);
+        Assert.True(techTree.IsUnlocked(unlock));
+        string log = Captured(() => NetworkLibrary.NetworkAction(new UnlockTechAction { info = new UnlockTechInfo { unlockID = unlock.UniqueId } }));
+        Assert.Contains("reported a failure", log);
+    }
+
+    [Fact]
+    public void VariantsNeedAnOwnedUnlockWhereTheyRequireAScan()
+    {
+        var def = PowerTests.NewDef<AssemblerDefinition>("assembler");
+        var unlock = new Unlock { UniqueId = 77 };
+        def.variationData = new[] { new BuilderInfo.VariationData(), new BuilderInfo.VariationData { requireScan = true, requiredUnlock = unlock } };
+        Assert.True(def.IsVariantAvailable(0));
+        Assert.False(def.IsVariantAvailable(1));
+        UnlockablesManager.ownedUnlocksMirror.ownedCounts[77] = 1;
+        Assert.True(def.IsVariantAvailable(1));
+        UnlockablesManager.ownedUnlocksMirror.ownedCounts.Remove(77);
+        Assert.Equal(-50, new BuilderInfo.RuntimePowerSettings { isPowered = true, kWPowerConsumption = 50 }.GetPowerConsumption());
+    }
+}
