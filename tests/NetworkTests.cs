@@ -333,4 +333,28 @@ public class NetworkTests
         UnlockablesManager.ownedUnlocksMirror.ownedCounts.Remove(77);
         Assert.Equal(-50, new BuilderInfo.RuntimePowerSettings { isPowered = true, kWPowerConsumption = 50 }.GetPowerConsumption());
     }
+
+    [Fact]
+    public void QuestsNeedIncrementalTechAndTheMoleOnlyTakesItsShapesSizes()
+    {
+        using var host = new Host();
+        GameRule abilities = RuleSystem.instance.categories["PlayerAbilities"];
+        int value = abilities.Value;
+        Assert.Contains("reported a success", Captured(() => NetworkLibrary.NetworkAction(new QuestStatusAction { info = new EmptyNetworkInfo(), questCompleted = QuestStatusAction.ClientAuthQuests.Jump })));
+        abilities.Value = value & ~GameRuleUtils.AbilityKeyToValue(GameRuleType.IncrementalTech);
+        try
+        {
+            Assert.Contains("reported a failure", Captured(() => NetworkLibrary.NetworkAction(new QuestStatusAction { info = new EmptyNetworkInfo(), questCompleted = QuestStatusAction.ClientAuthQuests.Jump })));
+        }
+        finally
+        {
+            abilities.Value = value;
+        }
+
+        Assert.Contains("reported a failure", Captured(() => NetworkLibrary.NetworkAction(new MOLEAction { info = new MOLEActionInfo { shape = MOLEActionInfo.Shape.Cube, currentSize = 3 } })));
+        Assert.True(new MOLEActionInfo { shape = MOLEActionInfo.Shape.Cylinder, currentSize = 0 }.ValidateMOLEShape());
+        Assert.True(new MOLEActionInfo { shape = MOLEActionInfo.Shape.Sphere, currentSize = 40 }.ValidateMOLEShape());
+        Assert.False(new MOLEActionInfo { shape = MOLEActionInfo.Shape.Sphere, currentSize = 0 }.ValidateMOLEShape());
+        Assert.False(new MOLEActionInfo { shape = MOLEActionInfo.Shape.Invalid, currentSize = 2 }.ValidateMOLEShape());
+    }
 }
