@@ -272,12 +272,19 @@ public class NetworkTests
     }
 
     [Fact]
-    public void MachineActionsRotateAndActivate()
+    public void MachineActionsRotateSwapAnOwnedVariantAndActivate()
     {
         using var host = new Host();
         var machine = Assembler(host, 0);
         NetworkLibrary.NetworkAction(new RotateMachineAction { info = new RotateMachineInfo { machineID = machine.instanceId, targetYaw = 90 } });
         Assert.Equal(90, machine.GetGenericRef().GetGridInfo().yawRotation);
+
+        machine.GetGenericRef().GetBuilderInfo().hasVariations = true;
+        machine.GetGenericRef().GetBuilderInfo().variationData = new[] { new BuilderInfo.VariationData(), new BuilderInfo.VariationData(), new BuilderInfo.VariationData { requireScan = true, requiredUnlock = new Unlock { UniqueId = 78 } } };
+        NetworkLibrary.NetworkAction(new SwapVariantAction { info = new SwapVariantInfo { machineID = machine.instanceId, variantIndex = 1 } });
+        Assert.Equal(1, machine.GetGenericRef().GetGridInfo().variationIndex);
+        NetworkLibrary.NetworkAction(new SwapVariantAction { info = new SwapVariantInfo { machineID = machine.instanceId, variantIndex = 2 } });
+        Assert.Equal(1, machine.GetGenericRef().GetGridInfo().variationIndex);
 
         machine.GetGenericRef().GetCommonInfo().isOn = false;
         NetworkLibrary.NetworkAction(new ActivateMachineAction { info = new ActivateMachineInfo { machineId = machine.instanceId } });
