@@ -364,4 +364,41 @@ public class NetworkTests
         Assert.False(new MOLEActionInfo { shape = MOLEActionInfo.Shape.Sphere, currentSize = 0 }.ValidateMOLEShape());
         Assert.False(new MOLEActionInfo { shape = MOLEActionInfo.Shape.Invalid, currentSize = 2 }.ValidateMOLEShape());
     }
+
+    [Fact]
+    public void MachineActionsReplaceUpgradeTheTerminalPowerAndShareAnotherPlayersTempBelts()
+    {
+        using var host = new Host();
+        var old = Assembler(host, 0);
+        var better = PowerTests.NewDef<AssemblerDefinition>("better_assembler");
+        better.UniqueId = 9003;
+        host.machines.RegisterMachineDefinition(better);
+        var group = new ReplaceGroup();
+        group.buildables = new BuilderInfo[] { old.GetGenericRef().GetBuilderInfo(), better };
+        old.GetGenericRef().GetBuilderInfo().replaceGroup = group;
+        NetworkLibrary.NetworkAction(new ReplaceAction { info = new ReplaceInfo { machineInstanceID = old.instanceId, replaceOptionIndex = 1, machineIDsToReplace = new List<uint> { old.instanceId } } });
+        Assert.False(host.machines.TryGetMachineRef(old.instanceId, out _));
+        Assert.True(host.machines.TryGetMachineAt(Vector3Int.zero, out GenericMachineInstanceRef replaced));
+        Assert.Same(better, replaced.GetBuilderInfo());
+
+        var terminalDef = PowerTests.NewDef<ProductionTerminalDefinition>("production_terminal");
+        terminalDef.tierChanges = new List<ProductionTerminalDefinition.UpgradeTier> { new ProductionTerminalDefinition.UpgradeTier { resourcesRequired = new[] { new ProductionTerminalDefinition.ResourceRequirementData { resType = ResourceInfo.GetInfo(Iron), quantity = 5 } } } };
+        var terminal = (MachineInstanceRef<ProductionTerminalInstance>)host.machines.Build(terminalDef, 0, new Vector3Int(10, 0, 10));
+        var upgrade = new UpgradeProductionTerminalInfo { machineId = terminal.instanceId, unlockLevel = 1 };
+        Assert.Contains("reported a failure", Captured(() => NetworkLibrary.NetworkAction(new UpgradeProductionTerminalAction { info = upgrade })));
+        host.player.serverInventory.TryAddResourceOrQuantity(Iron, 5, out _);
+        NetworkLibrary.NetworkAction(new UpgradeProductionTerminalAction { info = upgrade });
+        Assert.Equal(1, terminal.Get().myTierNum);
+        Assert.Equal(0, host.player.serverInventory.GetResourceAmount(Iron));
+
+        replaced.GetGridInfo().transientPowerRatio = 0.5f;
+        NetworkLibrary.NetworkAction(new ActivatePowerAction { info = new ActivatePowerInfo { machineIDs = new[] { replaced.instanceId } } });
+        Assert.True(replaced.GetGridInfo().transientPowerRatio > 0.5f);
+
+        NetworkedPlayer remote = host.Join("Remote", out NetworkConnectionToClient connection);
+        var belts = new[] { new ConveyorBuilder.TempBeltData { gridPosition = new Vector3Int(1, 2, 3) } };
+        NetworkLibrary.Host_Enqueue(connection, new TempConveyorAction { info = new TempConveyorInfo { beltDatas = belts, canBuildHere = true } });
+        Assert.Same(belts, ConveyorBuilder.Singleton.tempBeltsByOwner["Remote"]);
+        ConveyorBuilder.Singleton.SetTempBelts("Remote", null, false);
+    }
 }
