@@ -292,7 +292,7 @@ public class NetworkTests
     }
 
     [Fact]
-    public void ASimpleBuildPlacesTheMachineThroughTheManagerAndChargesTheCost()
+    public void BuildActionsPlaceThroughTheManagerChargeTheCostSetTheRecipeAndKeepTheirRules()
     {
         using var host = new Host();
         var def = PowerTests.NewDef<AssemblerDefinition>("assembler");
@@ -311,6 +311,32 @@ public class NetworkTests
         Assert.True(host.machines.TryGetMachineRef(id, out GenericMachineInstanceRef built));
         Assert.Equal(new Vector3Int(4, 0, 0), built.GetGridInfo().originGridCoord);
         Assert.Equal(6, host.player.serverInventory.GetResourceAmount(Iron));
+
+        var recipe = new SchematicsRecipeData { recipeId = 9004, resIds = new[] { Iron }, resAmounts = new[] { 1 } };
+        GameData.instance.schematicsRecipes.Add(recipe);
+        var withRecipe = new BuildWithRecipeInfo { recipe = 9004, machines = new[] { new NetworkBuildInfo.MachineData { resId = 9001, gridPosition = new Vector3Int(8, 0, 0) } } };
+        NetworkLibrary.NetworkAction(new BuildWithRecipeAction { info = withRecipe });
+        GameData.instance.schematicsRecipes.Remove(recipe);
+        Assert.Same(recipe, host.machines.machineRefById[withRecipe.machines[0].machineId].Get<AssemblerInstance>().targetRecipe);
+
+        var multi = new MultiPlaceBuildInfo { buildResourceID = 9001, allPositions = { new Vector3Int(12, 0, 0) } };
+        NetworkLibrary.NetworkAction(new MultiPlaceBuildAction { info = multi });
+        Assert.False(host.machines.TryGetMachineAt(new Vector3Int(12, 0, 0), out _));
+        string logistics = RuleSystem.KeyToGameRule[GameRuleType.IncreasedLogistics];
+        RuleSystem.instance.ActiveRules.enabledRules[logistics] = true;
+        NetworkLibrary.NetworkAction(new MultiPlaceBuildAction { info = multi });
+        RuleSystem.instance.ActiveRules.enabledRules[logistics] = false;
+        Assert.True(host.machines.TryGetMachineAt(new Vector3Int(12, 0, 0), out _));
+
+        var core = PowerTests.NewDef<AssemblerDefinition>("research_core");
+        core.UniqueId = 9005;
+        core.builderType = BuilderInfo.BuilderType.ResearchCoreBuilder;
+        host.machines.RegisterMachineDefinition(core);
+        var coreInfo = new ResearchCoreBuildInfo { buildPosition = new Vector3Int(16, 0, 0) };
+        NetworkLibrary.NetworkAction(new ResearchCoreBuildAction { info = coreInfo });
+        Assert.True(host.machines.TryGetMachineAt(coreInfo.buildPosition, out GenericMachineInstanceRef placed));
+        Assert.Same(core, placed.GetBuilderInfo());
+        Assert.Contains("reported a failure", Captured(() => NetworkLibrary.NetworkAction(new ResearchCoreBuildAction { info = coreInfo })));
     }
 
     [Fact]
