@@ -340,7 +340,7 @@ public class NetworkTests
     }
 
     [Fact]
-    public void UnlockingTechOnceThenRefusingItAgain()
+    public void ProgressActionsUnlockTechAndDatabankOnceAndApplyCheats()
     {
         using var host = new Host();
         var progression = host.Add("Progression").AddComponent<ProgressionManager>();
@@ -351,6 +351,18 @@ public class NetworkTests
         Assert.True(techTree.IsUnlocked(unlock));
         string log = Captured(() => NetworkLibrary.NetworkAction(new UnlockTechAction { info = new UnlockTechInfo { unlockID = unlock.UniqueId } }));
         Assert.Contains("reported a failure", log);
+
+        var entry = new UnlockDatabankEntryInfo { databankEntryID = 401 };
+        NetworkLibrary.NetworkAction(new UnlockDatabankEntryAction { info = entry });
+        Assert.Contains(401, progression.Data.UnlockedDatabankEntries);
+        Assert.Contains("reported a failure", Captured(() => NetworkLibrary.NetworkAction(new UnlockDatabankEntryAction { info = entry })));
+
+        NetworkLibrary.NetworkAction(new CheatAction { info = new CheatInfo { cheatCode = CheatInfo.ECheatCode.GiveAllScans } });
+        Assert.Equal(1, techTree.GetScans(unlock));
+
+        UpgradeInfo speed = GameData.instance.upgrades.AllContainedSOs[0];
+        NetworkLibrary.NetworkAction(new CheatUpgradeAction { info = new CheatUpgradeInfo { upgradeType = speed.Type, upgradeLevel = 150f } });
+        Assert.Equal(150f, progression.GetUpgradeInstance(speed).value);
     }
 
     [Fact]
