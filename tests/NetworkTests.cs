@@ -366,7 +366,7 @@ public class NetworkTests
     }
 
     [Fact]
-    public void VariantsNeedAnOwnedUnlockWhereTheyRequireAScan()
+    public void BuilderHelpersVariantsNeedAnOwnedScanPowerRotationReplaceAndBuildModes()
     {
         var def = PowerTests.NewDef<AssemblerDefinition>("assembler");
         var unlock = new Unlock { UniqueId = 77 };
@@ -377,6 +377,19 @@ public class NetworkTests
         Assert.True(def.IsVariantAvailable(1));
         UnlockablesManager.ownedUnlocksMirror.ownedCounts.Remove(77);
         Assert.Equal(-50, new BuilderInfo.RuntimePowerSettings { isPowered = true, kWPowerConsumption = 50 }.GetPowerConsumption());
+        Assert.Equal(0, new BuilderInfo.RuntimePowerSettings { kWPowerConsumption = 50 }.GetPowerConsumption());
+
+        def.snapRotationCheckOffset = -2;
+        Assert.True(def.uses180Rotations);
+        def.replaceGroup = new ReplaceGroup { buildables = new BuilderInfo[] { def } };
+        Assert.False(def.CanBeReplaced());
+        def.replaceGroup.buildables = new BuilderInfo[] { def, PowerTests.NewDef<AssemblerDefinition>("other") };
+        Assert.True(def.CanBeReplaced());
+
+        Assert.Equal(2, BuilderInfo.BuildMode.DiagonalLine.ToIndex());
+        Assert.Equal(0, (BuilderInfo.BuildMode.HorizontalPlane | BuilderInfo.BuildMode.VerticalLine).ToIndex());
+        Assert.True(BuilderInfo.BuildMode.HorizontalLineForcedZ.IsHorizontal() && BuilderInfo.BuildMode.HorizontalLineForcedZ.IsLine());
+        Assert.False(BuilderInfo.BuildMode.Default.CanBeMultiPlaced());
     }
 
     [Fact]
