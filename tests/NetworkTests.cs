@@ -102,21 +102,22 @@ public class NetworkTests
     }
 
     [Fact]
-    public void PingGoesThroughItsRegisteredActionAndInfo()
+    public void TheRegistryNamesEachKindsActionAndInfoAndTheDispatcherStampsThem()
     {
         using var host = new Host();
         Assert.Equal(typeof(PingAction), NetworkAction.NetworkActionType.Ping.GetActionType());
         Assert.Equal(typeof(PingInfo), NetworkAction.NetworkActionType.Ping.GetInfoType());
 
-        var ping = new PingAction { info = new PingInfo { targetName = "rock" } };
-        NetworkLibrary.NetworkAction(ping);
-        Assert.Equal(NetworkAction.NetworkActionType.Ping, ping.actionType);
-        Assert.Equal(host.player.netId, ping.info.shooterNetId);
-        Assert.Equal(ping.actionID, ping.info.actionID);
+        var cheat = new CheatAction { info = new CheatInfo() };
+        NetworkLibrary.NetworkAction(cheat);
+        Assert.Equal(NetworkAction.NetworkActionType.Cheat, cheat.actionType);
+        Assert.Equal(cheat.actionID, cheat.info.actionID);
+        Assert.Equal(host.player.netId, cheat.info.senderNetId);
+        Assert.Equal("Player " + host.player.netId, cheat.info.senderDisplayNameRichText);
         Assert.Empty(host.player.pendingActions);
-        Assert.True(ping.Equals(new PingAction { actionID = ping.actionID }));
-        Assert.False(ping.Equals(new PingAction { actionID = "other" }));
-        Assert.Equal("NETWORK ACTION :: c: PingAction, a:" + ping.actionID, ping.ToString());
+        Assert.True(cheat.Equals(new CheatAction { actionID = cheat.actionID }));
+        Assert.False(cheat.Equals(new CheatAction { actionID = "other" }));
+        Assert.Equal("NETWORK ACTION :: c: CheatAction, a:" + cheat.actionID, cheat.ToString());
     }
 
     [Fact]
@@ -229,7 +230,7 @@ public class NetworkTests
     }
 
     [Fact]
-    public void InventoryActionsSortTakeAllSetTheFilterResizeAndRepair()
+    public void InventoryActionsSortTakeAllSetTheFilterAndRepair()
     {
         using var host = new Host();
         var machine = Assembler(host, 0);
