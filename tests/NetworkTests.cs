@@ -26,6 +26,7 @@ public class NetworkTests
             Player p = body.AddComponent<Player>();
             p.data = body.AddComponent<PlayerData>();
             player = NewPlayer(body);
+            player.serverCrafting = p.crafting = body.AddComponent<PlayerCrafting>();
             GameObject net = Add("Network");
             manager = net.AddComponent<TechNetworkManager>();
             net.AddComponent<FakeNetworkAuthenticator>();
@@ -227,6 +228,20 @@ public class NetworkTests
         host.player.ClearPendingAction("rejected", false);
         Assert.Equal(5, Input(machine).resources[0].amount);
         Assert.Equal(new[] { "other" }, host.player.pendingActions.Keys);
+
+        host.player.serverInventory.TryAddResourceOrQuantity(Iron, 9, out _);
+        host.player.serverCrafting.fabricationGrid.Add(new NetworkInventorySlot(-1, 0));
+        var craft = new CraftAction { actionID = "craft" };
+        craft.previousSlots.Add(new NetworkInventorySlot(Iron, 9));
+        craft.resultSlots.Add(new NetworkInventorySlot(Iron, 6));
+        craft.resultSlots.Add(new NetworkInventorySlot(Iron, 3) { inventoryIndex = 1 });
+        host.player.pendingActions.Remove("other");
+        host.player.AddPendingAction(craft);
+        Assert.Equal(6, host.player.serverInventory.GetResourceAmount(Iron));
+        Assert.Equal(3, host.player.serverCrafting.fabricationGrid[0].quantity);
+        host.player.ClearPendingAction("craft", false);
+        Assert.Equal(9, host.player.serverInventory.GetResourceAmount(Iron));
+        Assert.Empty(host.player.pendingPlayerInventory);
     }
 
     [Fact]
