@@ -76,6 +76,11 @@ public class NetworkTests
 
         public void Dispose()
         {
+            foreach (uint netId in NetworkServer.spawned.Keys)
+            {
+                MultiplayerPlayerList.teamsByNetId.Remove(netId);
+                NetworkLibrary.playerVisuals.Remove(netId);
+            }
             manager.StopHost();
             objects.ForEach(Object.DestroyImmediate);
             Player._instance = null;
@@ -125,9 +130,12 @@ public class NetworkTests
     public void ARejectedActionChangesNothingAndReportsFailure()
     {
         using var host = new Host();
-        var sort = new SortInventoryAction { info = new SortInventoryInfo { machineID = 4242 } };
+        var machine = Assembler(host, 0);
+        Input(machine).resources[1] = new ResourceStack(Iron, 3);
+        var sort = new SortInventoryAction { info = new SortInventoryInfo { machineID = machine.instanceId, inventoryIndex = 5 } };
         string log = Captured(() => NetworkLibrary.NetworkAction(sort));
         Assert.Contains("Host process response - " + sort.actionID + " reported a failure", log);
+        Assert.Equal(3, Input(machine).resources[1].amount);
         Assert.Empty(host.player.pendingActions);
         Assert.Empty(NetworkLibrary.hostQueue);
     }
@@ -174,6 +182,7 @@ public class NetworkTests
 
         host.player.SetPreferredMultiplayerTeam(EMultiplayerTeam.Team_2);
         Assert.Equal(EMultiplayerTeam.Team_2, MultiplayerPlayerList.GetPreferredMultiplayerTeam);
+        Assert.Equal(EMultiplayerTeam.Team_2, host.player.preferredMultiplayerTeam);
         MultiplayerPlayerList.GetPreferredMultiplayerTeam = preferred;
     }
 
