@@ -36,15 +36,21 @@ namespace Host
             Boot();
             var clock = Stopwatch.StartNew();
             double last = 0;
+            string pending = null;
             while (!lines.IsCompleted)
             {
-                while (lines.TryTake(out string line))
+                if (pending == null && lines.TryTake(out pending) && pending.Trim() == "quit")
                 {
-                    if (line.Trim() == "quit")
-                    {
-                        return;
-                    }
-                    CommandTerminal.Terminal.Shell.RunCommand(line);
+                    return;
+                }
+                if (pending != null && FlowManager.instance != null && FlowManager.instance.currentScreen == FlowManager.ScreenType.MainMenu)
+                {
+                    FlowManager.LoadScreen(FlowManager.ScreenType.Game, () => FlowManager.StartNewGame());
+                }
+                else if (pending != null && SceneManager.GetSceneByName(FlowManager.GAME_SCENE_NAME).isLoaded)
+                {
+                    CommandTerminal.Terminal.Shell.RunCommand(pending);
+                    pending = null;
                 }
                 double now = clock.Elapsed.TotalSeconds;
                 Engine.Frame((float)(now - last));

@@ -55,6 +55,7 @@ namespace Host
             new GameObject("Machine Manager").AddComponent<MachineManager>();
             new GameObject("VO Playback Manager").AddComponent<VOPlaybackManager>();
             new GameObject("Progression").AddComponent<ProgressionManager>();
+            new GameObject("Quests").AddComponent<PlayerQuestSystem>();
             new GameObject("Console").AddComponent<SOAPI>();
             new GameObject("World").AddComponent<World>().bounds = new Bounds(Vector3.zero, new Vector3(2000f, 2000f, 2000f));
             new GameObject("Home").AddComponent<PlayerSpawnLocationData>().transform.position = new Vector3(0f, 10f, 0f);
@@ -62,6 +63,9 @@ namespace Host
             var body = new GameObject("Player");
             var networked = body.AddComponent<NetworkedPlayer>();
             networked.serverInventory = new ServerInventory(networked);
+            networked.display = Child(body.transform, "Avatar").gameObject.AddComponent<NetworkedThirdPerson>();
+            networked.display.gameObject.SetActive(true);
+            networked.display.networkedPlayer = networked;
             var player = body.AddComponent<Player>();
             player.networkedPlayer = networked;
             player.fpcontroller = body.AddComponent<PlayerFirstPersonController>();

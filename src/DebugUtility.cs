@@ -6,6 +6,7 @@ public static class DebugUtility
 {
     public const bool IS_PC_BUILD = true;
 
+    [System.Diagnostics.Conditional("UNITY_EDITOR")]
     public static void Print(string label, string value)
     {
         Debug.Log(label + " " + value);
