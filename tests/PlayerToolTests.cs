@@ -77,6 +77,110 @@ public class PlayerToolTests
     }
 
     [Fact]
+    public void LookingAtAMachineAScannableAndAVoxelNamesEachWithItsIcon()
+    {
+        var worldObj = new GameObject("World");
+        var world = worldObj.AddComponent<World>();
+        var manager = PowerTests.NewManager();
+        var ui = new GameObject("InspectorUI").AddComponent<InspectorUI>();
+        Engine.Frame(0.02f);
+
+        var camera = new GameObject("Camera");
+        var inspector = camera.AddComponent<PlayerInspector>();
+        inspector.playerCamera = camera.transform;
+        inspector.collisionLayers = 1 | 1 << manager.machineLayer;
+        inspector.voxelandMaxDistance = 50f;
+        inspector.scannerInfo = new ScannerInfo();
+
+        var stone = new ResourceInfo { UniqueId = 12, displayName = "Stone" };
+        var terrain = new GameObject("Terrain");
+        terrain.transform.position = new Vector3(0.5f, 0.5f, 10.5f);
+        terrain.AddComponent<BoxCollider>().size = Vector3.one;
+        world.currentTerrain = terrain.AddComponent<Voxeland5.Voxeland>();
+        world.voxels[new Vector3Int(0, 0, 10)] = new VoxelMaterial { matType = VoxelMaterial.MaterialType.Stone, resourceType = stone };
+
+        var plant = new GameObject("Plant");
+        plant.transform.position = new Vector3(0f, 0f, 6f);
+        plant.AddComponent<BoxCollider>().size = Vector3.one;
+        plant.AddComponent<ScannableData>().resourceType = new ResourceInfo { UniqueId = 40, displayName = "Kindlevine" };
+
+        var def = PowerTests.NewDef<PowerGeneratorDefinition>("crank_generator");
+        def.UniqueId = 903;
+        var machine = manager.Build(def, 0, new Vector3Int(20, 0, 0));
+        var body = new GameObject("Generator");
+        body.layer = manager.machineLayer;
+        body.transform.position = new Vector3(0f, 0f, 3f);
+        body.AddComponent<Frobbable>().streamData = new StreamableData { _instanceRef = machine };
+        body.AddComponent<BoxCollider>().size = Vector3.one;
+
+        var context = new PlayerInspector.InspectorContext();
+        try
+        {
+            var seen = new List<(string, int)>();
+            foreach (GameObject front in new[] { body, plant, terrain })
+            {
+                Assert.True(inspector.GetInspectorContext(ref context));
+                Assert.True(context.TryGetTargetName(out string name));
+                Assert.True(context.TryGetTargetIconResourceId(out int id));
+                seen.Add((name, id));
+                front.SetActive(false);
+            }
+            Assert.Equal(new[] { ("Generator", 903), ("Kindlevine", 40), ("Stone", 12) }, seen);
+            Assert.Equal(new Vector3Int(0, 0, 10), context.voxelCoord);
+            Assert.False(inspector.GetInspectorContext(ref context));
+        }
+        finally
+        {
+            PowerTests.Clear(manager, camera, terrain, plant, body, ui, worldObj);
+        }
+    }
+
+    [Fact]
+    public void ThePlayerTargetsTheFrobbableThenTheCrankAndInteractingCranksIt()
+    {
+        Player previous = Player._instance;
+        var player = new GameObject("Player").AddComponent<Player>();
+        player.cam = player.gameObject.AddComponent<Camera>();
+        var interaction = player.gameObject.AddComponent<PlayerInteraction>();
+        interaction._interactionRange = 10f;
+        interaction.defaultMask = 1;
+        var handler = new GameObject("Handler").AddComponent<PlayerHandler>();
+        handler.cranksPerMinuteAdjusted = 1f;
+        MachineManager manager = PowerTests.NewManager();
+        var prefab = new GameObject("Crank Visuals").AddComponent<PowerGeneratorVisuals>();
+        prefab.gameObject.AddComponent<BoxCollider>().size = Vector3.one;
+        prefab.gameObject.SetActive(false);
+        var def = PowerTests.NewDef<PowerGeneratorDefinition>("crank_generator");
+        def.isCrankDriven = true;
+        def.powerDuration = 30f;
+        def.visualsPrefab = prefab;
+        var machine = (MachineInstanceRef<PowerGeneratorInstance>)manager.Build(def, 0, new Vector3Int(2, 0, 2));
+        Engine.Frame(0.1f);
+        var crank = (PowerGeneratorVisuals)def.machineList.visualsList[machine.instIndex].visuals;
+        player.transform.position = crank.transform.position + new Vector3(0f, 0f, -5f);
+        var frob = new GameObject("Lever").AddComponent<Frobbable>();
+        frob.transform.position = crank.transform.position + new Vector3(0f, 0f, -2f);
+        frob.SetSettings(Vector3.zero, Vector3.one);
+        try
+        {
+            Engine.Frame(0.1f);
+            Assert.Same(frob, interaction.targetInteractable);
+            Assert.Contains(frob, interaction.outlinedInteractables);
+
+            frob.gameObject.SetActive(false);
+            Engine.Frame(0.1f);
+            Assert.Same(crank, interaction.targetInteractable);
+            interaction.targetInteractable.Interact();
+            Assert.Equal(12f, machine.Get().curPowerDuration, 3);
+        }
+        finally
+        {
+            PowerTests.Clear(manager, prefab, frob, handler, player);
+            Player._instance = previous;
+        }
+    }
+
+    [Fact]
     public void FrobbableTakesItsLayerAndReusesOneTriggerCollider()
     {
         var obj = new GameObject("Crank");
