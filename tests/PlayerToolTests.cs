@@ -216,18 +216,117 @@ public class PlayerToolTests
     }
 
     [Fact]
-    public void DarkModeShowsTheDarkVolumeOnlyWhileSet()
+    public void DarkModeFollowsTheSettingEachFrame()
     {
         var fog = new GameObject("Fog").AddComponent<PlayerFog>();
         var volume = new GameObject("DarkVolume").AddComponent<UnityEngine.Rendering.PostProcessing.PostProcessVolume>();
         fog.darkModePostProcessVolume = volume;
-        fog.SetDarkMode(true);
-        Assert.True(volume.gameObject.activeSelf);
-        fog.SetDarkMode(false);
-        Assert.False(volume.gameObject.activeSelf);
-        Assert.False(fog._isInDarkMode);
+        int before = PlayerPrefs.GetInt(nameof(Settings.DarkModeToggleSetting), -1);
+        try
+        {
+            Engine.Frame(0.02f);
+            Assert.True(volume.gameObject.activeSelf);
+            PlayerPrefs.SetInt(nameof(Settings.DarkModeToggleSetting), 1);
+            Engine.Frame(0.02f);
+            Assert.True(fog._isInDarkMode && volume.gameObject.activeSelf);
+            PlayerPrefs.SetInt(nameof(Settings.DarkModeToggleSetting), 0);
+            Engine.Frame(0.02f);
+            Assert.False(fog._isInDarkMode || volume.gameObject.activeSelf);
+        }
+        finally
+        {
+            PlayerPrefs.SetInt(nameof(Settings.DarkModeToggleSetting), before);
+            Object.Destroy(fog.gameObject);
+            Object.Destroy(volume.gameObject);
+        }
+    }
+
+    [Fact]
+    public void PressingThePickaxeSwingsThenTheImpactMarksTheItemsCellAndRubbleFollows()
+    {
+        Player previous = Player._instance;
+        var player = new GameObject("Player").AddComponent<Player>();
+        player.cam = player.gameObject.AddComponent<Camera>();
+        var equipment = player.equipment = player.gameObject.AddComponent<PlayerEquipment>();
+        var worldObj = new GameObject("World");
+        worldObj.AddComponent<World>().bounds = new Bounds(Vector3.zero, Vector3.one * 100f);
+        var arms = new GameObject("Arms");
+        var animator = arms.AddComponent<Animator>();
+        var pickaxe = equipment.pickaxe = arms.AddComponent<Pickaxe>();
+        pickaxe.item = new GameObject("Pickaxe Item");
+        pickaxe.item.transform.position = new Vector3(2.5f, 1.2f, 3.7f);
+        var info = new PickaxeInfo { digPower = 3, handAnimator = animator, itemAnimator = animator };
+        pickaxe.info = info;
+        pickaxe.impactSoundParams.eventReference = new FMODUnity.EventReference { Path = "event:/SFX/Pickaxe Impact" };
+        Engine.Frame(0.02f);
+        try
+        {
+            equipment.Equip(info);
+            equipment.Select(info);
+            Assert.Equal(3, equipment.digPower);
+            info.OnPress();
+            Engine.Frame(0.2f);
+            Assert.Equal(Vector3.zero, pickaxe.effectsXfm.position);
+            Engine.Frame(0.15f);
+            Assert.True(pickaxe.decal1.activeSelf ^ pickaxe.decal2.activeSelf);
+            Assert.True(pickaxe.impactSoundParams.IsPlaying);
+            Vector3 cell = new Vector3(2f, 1f, 3f);
+            Assert.Equal(cell + (pickaxe.item.transform.position - cell).normalized * 0.1f, pickaxe.effectsXfm.position);
+            Engine.Frame(0.15f);
+            Assert.True(pickaxe.rubble.isPlaying);
+            Assert.False(pickaxe.decal1.activeSelf || pickaxe.decal2.activeSelf);
+            Engine.Frame(0.2f);
+            Assert.False(equipment.isMiningSwinging);
+
+            equipment.Unequip(info);
+            Assert.Equal(1, equipment.digPower);
+        }
+        finally
+        {
+            PowerTests.Clear(player, worldObj, arms, pickaxe.item);
+            Player._instance = previous;
+        }
+    }
+
+    [Fact]
+    public void PressingTheHeadlampTurnsItAndItsSoundOnThenOff()
+    {
+        Player previous = Player._instance;
+        UISoundPlayer previousSound = UISoundPlayer.instance;
+        var player = new GameObject("Player").AddComponent<Player>();
+        var equipment = player.equipment = player.gameObject.AddComponent<PlayerEquipment>();
+        var headlamp = equipment.headlamp = player.gameObject.AddComponent<Headlamp>();
+        headlamp.toggleSoundParams.eventReference = new FMODUnity.EventReference { Path = "event:/SFX/Headlamp" };
+        player.gameObject.AddComponent<UISoundPlayer>();
+        var info = new HeadlampInfo();
+        try
+        {
+            equipment.Equip(info);
+            Assert.True(equipment.doNotUnequipFlashlight.t);
+            info.OnPress();
+            Assert.True(headlamp.isOn && headlamp.mainObj.activeSelf && headlamp.toggleSoundParams.IsPlaying);
+            info.OnPress();
+            Assert.False(headlamp.isOn || headlamp.mainObj.activeSelf || headlamp.toggleSoundParams.IsPlaying);
+        }
+        finally
+        {
+            Object.Destroy(player.gameObject);
+            Player._instance = previous;
+            UISoundPlayer.instance = previousSound;
+        }
+    }
+
+    [Fact]
+    public void ACameraForcesItsFogOnlyWhileItRenders()
+    {
+        bool before = RenderSettings.fog;
+        var fog = new GameObject("Camera").AddComponent<ForceCameraFog>();
+        fog.enableFog = !before;
+        fog.OnPreRender();
+        Assert.Equal(!before, RenderSettings.fog);
+        fog.OnPostRender();
+        Assert.Equal(before, RenderSettings.fog);
         Object.Destroy(fog.gameObject);
-        Object.Destroy(volume.gameObject);
     }
 
     [Fact]
@@ -271,22 +370,35 @@ public class PlayerToolTests
     [Fact]
     public void RailRunnerAndVehicleAreActiveOnlyWhileEquippedAndSelected()
     {
-        var obj = new GameObject("Gear");
-        var runner = obj.AddComponent<RailRunner>();
-        var vehicle = obj.AddComponent<PersonalVehicle>();
-        Assert.False(runner.hasInInventory);
+        Player previous = Player._instance;
+        var player = new GameObject("Player").AddComponent<Player>();
+        var equipment = player.equipment = player.gameObject.AddComponent<PlayerEquipment>();
+        var runner = equipment.railRunner = player.gameObject.AddComponent<RailRunner>();
+        var vehicle = equipment.personalVehicle = player.gameObject.AddComponent<PersonalVehicle>();
+        var runnerInfo = new RailRunnerInfo();
+        var vehicleInfo = new PersonalVehicleInfo();
+        try
+        {
+            Assert.False(runner.hasInInventory);
+            equipment.Equip(runnerInfo);
+            equipment.Equip(vehicleInfo);
+            equipment.Select(runnerInfo);
+            Engine.Frame(0.02f);
+            Assert.True(runner.isActive && runnerInfo.isPassiveEquipment);
+            Assert.True(vehicle.isEquipped && !vehicle.isActive);
 
-        runner.OnEquip();
-        vehicle.OnEquip();
-        runner.OnUpdate(true);
-        vehicle.OnUpdate(false);
-        Assert.True(runner.isActive);
-        Assert.False(vehicle.isActive);
-
-        runner.OnUnequip();
-        Assert.False(runner.isActive);
-        Assert.False(runner.isSelected);
-        Object.Destroy(obj);
+            equipment.Unequip(runnerInfo);
+            Engine.Frame(0.02f);
+            Assert.False(runner.isActive || runner.isSelected || runnerInfo.isPassiveEquipment);
+            equipment.Select(vehicleInfo);
+            Engine.Frame(0.02f);
+            Assert.True(vehicle.isActive);
+        }
+        finally
+        {
+            Object.Destroy(player.gameObject);
+            Player._instance = previous;
+        }
     }
 
     [Fact]
@@ -328,6 +440,61 @@ public class PlayerToolTests
             Object.Destroy(contextObj);
             Engine.Frame(0.02f);
             GameContext.instance = previous;
+        }
+    }
+
+    [Fact]
+    public void AMoleDigSentByThePlayerIsRefusedForASizeItsShapeLacksAndClearsItsCellsOtherwise()
+    {
+        var net = new GameObject("Network");
+        var network = net.AddComponent<TechNetworkManager>();
+        net.AddComponent<FakeNetworkAuthenticator>();
+        network.StartHost();
+        var cells = new[] { Vector3Int.zero, new Vector3Int(1, 0, 0), Vector3Int.one };
+        foreach (Vector3Int cell in cells)
+            GameData.voxelTypes[cell] = 3;
+        int discovered = TerrainManipulator.discoveredMineQuantity;
+        try
+        {
+            foreach ((MOLEActionInfo.Shape shape, int size, int left) in new[] { (MOLEActionInfo.Shape.Cube, 3, 3), (MOLEActionInfo.Shape.Cube, 2, 2), (MOLEActionInfo.Shape.Sphere, 3, 0) })
+            {
+                NetworkLibrary.NetworkAction(new MOLEAction { info = new MOLEActionInfo { shape = shape, currentSize = size, centerPt = new Vector3(1.5f, 0.5f, 0.5f), intMax = Vector3Int.one } });
+                Assert.Equal(left, System.Array.FindAll(cells, GameData.voxelTypes.ContainsKey).Length);
+                Assert.Equal(left == 3, GameData.voxelTypes.ContainsKey(cells[1]));
+            }
+        }
+        finally
+        {
+            foreach (Vector3Int cell in cells)
+                GameData.voxelTypes.Remove(cell);
+            TerrainManipulator.discoveredMineQuantity = discovered;
+            network.StopHost();
+            Object.DestroyImmediate(net);
+        }
+    }
+
+    [Fact]
+    public void TheMoleVoxelcastReachesTwiceItsRange()
+    {
+        TerrainProxy previous = TerrainProxy.instance;
+        var proxy = new GameObject("Terrain").AddComponent<TerrainProxy>();
+        proxy.transform.position = new Vector3(0f, 0f, 15f);
+        proxy.gameObject.AddComponent<BoxCollider>().size = Vector3.one;
+        var mode = new DigMode();
+        Engine.Frame(0.02f);
+        try
+        {
+            Assert.True(mode.Voxelcast(Vector3.zero, Vector3.forward, out Vector3 hitPos, out Vector3 normal));
+            Assert.Equal(new Vector3(0f, 0f, 14.5f), hitPos);
+            Assert.Equal(-Vector3.forward, normal);
+            mode.range = 7;
+            Assert.False(mode.Voxelcast(Vector3.zero, Vector3.forward, out _, out _));
+        }
+        finally
+        {
+            Object.Destroy(proxy.gameObject);
+            Engine.Frame(0.02f);
+            TerrainProxy.instance = previous;
         }
     }
 
@@ -377,6 +544,12 @@ public class PlayerToolTests
         Assert.False(tool.IsActive());
         tool.isVisible = true;
         Assert.True(tool.IsActive());
+        var mole = obj.AddComponent<ThirdPersonMOLE>();
+        mole.isVisible = true;
+        mole.currentSpeed = 0.05f;
+        Assert.False(mole.IsActive());
+        mole.currentSpeed = 0.1f;
+        Assert.True(mole.IsActive());
         Object.Destroy(obj);
         Object.Destroy(grip.gameObject);
     }
