@@ -310,7 +310,7 @@ public class PlayerToolTests
         }
         finally
         {
-            Object.Destroy(player.gameObject);
+            Object.DestroyImmediate(player.gameObject);
             Player._instance = previous;
             UISoundPlayer.instance = previousSound;
         }
@@ -396,7 +396,7 @@ public class PlayerToolTests
         }
         finally
         {
-            Object.Destroy(player.gameObject);
+            Object.DestroyImmediate(player.gameObject);
             Player._instance = previous;
         }
     }
