@@ -104,9 +104,9 @@ public class MultiplayerGameAction : NetworkAction
 
                 if (NetworkingManager.PerPlayerGameState.TryAdd(sender.identity.netId, NetworkingManager.GetGameStateInstance(gameId, sender.identity.netId)))
                 {
-                    if (NetworkingManager.Games.ContainsKey(gameId + 1))
+                    if (NetworkingManager.Games.ContainsKey(gameId))
                     {
-                        NetworkingManager.Games[gameId + 1].CreationClientCache.Add(sender.identity.netId, NetworkingManager.PerPlayerGameState[sender.identity.netId]);
+                        NetworkingManager.Games[gameId].CreationClientCache.Add(sender.identity.netId, NetworkingManager.PerPlayerGameState[sender.identity.netId]);
                     }
                 }
             }

@@ -1,5 +1,7 @@
 using Mirror;
 
+[System.Text.Json.Serialization.JsonDerivedType(typeof(MultiplayerGameAsteroids), "Asteroids")]
+[System.Text.Json.Serialization.JsonDerivedType(typeof(MultiplayerGameLoot), "Loot")]
 public abstract partial class MultiplayerGameData
 {
 	public void ReturnHome(int gameId, EMultiplayerExitResult exitResult)

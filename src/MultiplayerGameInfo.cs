@@ -29,6 +29,16 @@ public class MultiplayerGameInfo : NetworkActionInfo
                     NetworkLibrary.CurrentUIScreen = EUIScreen.Closed;
                 }
                 break;
+            case EMultiplayerActionType.StartCountdown:
+                MultiplayerGameState.instance.Client_StartCountdown();
+                MultiplayerGameState.instance.SetState(MultiplayerGameState.EGameState.Countdown);
+                break;
+            case EMultiplayerActionType.StartRunningGame:
+                MultiplayerGameState.instance.SetState(MultiplayerGameState.EGameState.Active);
+                break;
+            case EMultiplayerActionType.CancelGame:
+                MultiplayerGameState.instance.Client_CancelGame();
+                break;
             case EMultiplayerActionType.UpdateGameState:
                 MultiplayerGameState.instance.SetState(updatedRuntimeState);
                 break;

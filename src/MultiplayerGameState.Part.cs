@@ -43,7 +43,7 @@ public partial class MultiplayerGameState
 
 		if (type == GameStateType.Server)
 		{
-			NetworkingManager.Games[key] = this;
+			NetworkingManager.Games[key] = NetworkingManager.Singleton._gameState;
 		}
 	}
 

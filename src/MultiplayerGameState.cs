@@ -315,6 +315,9 @@ public partial class MultiplayerGameState
 			// UpdateVisuals moves it on.
 			_state = EGameState.Host_WaitingForNetwork;
 			ActiveLogic = null;
+			RuntimeLogic = multiplayerGameDataReference.GetRuntimeState();
+			RuntimeLogic.OnGameCreate(multiplayerGameDataReference, null);
+			Host_InitGameRuntimeState();
 
 			if (NetworkClient.active)
 			{
@@ -388,6 +391,7 @@ public partial class MultiplayerGameState
 
 		//Give everyone a starting point
 		GivePointsToAllPlayers(1);
+		NetworkingManager.GameLaunchInitializedRealTime = Time.realtimeSinceStartup;
 
 		ActiveLogic.OnGameStart(ActiveGameData, null);
 

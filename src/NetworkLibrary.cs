@@ -46,6 +46,7 @@ public static partial class NetworkLibrary
         NetworkServer.RegisterHandler<ActionMessage>((sender, message) => Host_Enqueue(sender, message.action));
         NetworkClient.RegisterHandler<InfoMessage>(OnClientInfo);
         NetworkClient.RegisterHandler<ResponseMessage>(OnClientResponse);
+        NetworkClient.RegisterHandler<MultiplayerGameState.GameRuntimeState>(state => MultiplayerGameState.instance.Client_UpdateStateFromHost(state));
     }
 
     #region Client
