@@ -39,6 +39,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
 #endif
 
     _random = new(Settings.randomSeed);
+    _runtimeState.nexusHealth = _previousHealth = Settings.StartingNexusHealth;
     _wavesRandom = new(Settings.wavesRandomSeed);
 
     _gameStartTick = (int)(double)NetworkTime.localTime;

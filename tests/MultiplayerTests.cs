@@ -59,21 +59,78 @@ public class MultiplayerTests
         }
     }
 
+    static MultiplayerGameAsteroids Asteroids(GameObject rock)
+    {
+        var game = (MultiplayerGameAsteroids)GameData.instance.GetGameInfo(801);
+        game.Asteroids[0].Prefab = rock;
+        rock.AddComponent<Asteroid>();
+        return game;
+    }
+
+    static void Start(Net net, int gameId)
+    {
+        net.Game.Local_TryCreateGame(gameId, out _);
+        net.Game.Host_StartCountdown();
+        net.Run(5.25f);
+    }
+
+    static bool Send(NetworkConnectionToClient sender, EMultiplayerActionType type, string data)
+    {
+        return NetworkLibrary.Host_ProcessAction(sender, new MultiplayerGameAction { GameActionId = (byte)type, GameActionData = data });
+    }
+
     [Fact]
-    public void AGameIsCreatedCountsDownFiveSecondsStartsWithAPointEachAndEndsOnAPlayersRequest()
+    public void AGameIsCreatedCountsDownFiveSecondsStartsWithAPointEachAndEndsInVictoryAfterTheFinalWave()
     {
         using var net = new Net(801);
-        Assert.True(net.Game.Local_TryCreateGame(801, out _));
-        Assert.Equal(MultiplayerGameState.EGameState.ReadyingUp, net.Game.CurrentState);
+        var rock = new GameObject("Rock");
+        Asteroids(rock);
+        MultiplayerGameState game = net.Game;
+        Assert.True(game.Local_TryCreateGame(801, out _));
+        Assert.Equal(MultiplayerGameState.EGameState.ReadyingUp, game.CurrentState);
+
+        game.Host_StartCountdown();
+        Assert.Equal(MultiplayerGameState.EGameState.Countdown, game.CurrentState);
+        net.Run(4.5f);
+        Assert.True(game.TryGetCurrentCountdown(out float countdown) && countdown == 4f);
+        net.Run(0.75f);
+        Assert.True(NetworkingManager.GameIsRunning);
+        Assert.All(game.RuntimeState.Players, p => Assert.Equal(1, p.Points));
+        Assert.Equal(EMultiplayerTeam.Loot, net.Remote.TeamAssignment);
+
+        NetworkingManager.GameLaunchInitializedRealTime -= 10f;
+        net.Run(45f);
+        Assert.Equal(MultiplayerGameLogicAsteroids.EState.GameOver, ((MultiplayerGameLogicAsteroids)MultiplayerGameState.ActiveLogic).CurrentState);
+        Assert.True(MultiplayerGameState.ActiveLogic.CanEndGame(game, 0f, out MultiplayerGameState.EGameResult result, out _));
+        Assert.Equal(MultiplayerGameState.EGameResult.Victory, result);
+        Assert.Equal(MultiplayerGameState.EGameState.Ended, game.CurrentState);
+        Assert.False(NetworkingManager.GameIsRunning);
+        UnityEngine.Object.DestroyImmediate(rock);
+    }
+
+    [Fact]
+    public void AGameJoinsItsPlayersRefusesLateJoinsAndEndsOnlyOnTheLeadersRequestTenSecondsAfterTheStart()
+    {
+        using var net = new Net(801);
+        var rock = new GameObject("Rock");
+        Asteroids(rock);
+        net.Game.Local_TryCreateGame(801, out _);
+        Assert.Same(net.Game, NetworkingManager.PerPlayerGameState[net.Host.netId]);
+        Assert.True(Send(net.RemoteConnection, EMultiplayerActionType.StartNewGame, "801"));
+        Assert.Same(net.Game, NetworkingManager.PerPlayerGameState[net.Remote.netId]);
 
         net.Game.Host_StartCountdown();
-        Assert.Equal(MultiplayerGameState.EGameState.Countdown, net.Game.CurrentState);
-        Assert.Equal(2, net.Game.RuntimeState.Players.Length);
-        net.Run(4.5f);
-        Assert.Equal(MultiplayerGameState.EGameState.Countdown, net.Game.CurrentState);
-        net.Run(1f);
-        Assert.True(NetworkingManager.GameIsRunning);
-        Assert.All(net.Game.RuntimeState.Players, p => Assert.Equal(1, p.Points));
-        Assert.IsType<MultiplayerGameLogicAsteroids>(MultiplayerGameState.ActiveLogic);
+        net.Run(5.25f);
+        Assert.False(Send(net.RemoteConnection, EMultiplayerActionType.StartNewGame, "801"));
+        Assert.False(Send((NetworkConnectionToClient)NetworkClient.connection, EMultiplayerActionType.RequestEndGame, "Victory"));
+
+        NetworkingManager.GameLaunchInitializedRealTime -= 10f;
+        net.Game.GivePointsToPlayer(net.Host.netId, 5);
+        Assert.False(Send(net.RemoteConnection, EMultiplayerActionType.RequestEndGame, "Victory"));
+        Assert.False(Send(net.RemoteConnection, EMultiplayerActionType.RequestEndGame, "None"));
+        MultiplayerGameState game = net.Game;
+        Assert.True(Send((NetworkConnectionToClient)NetworkClient.connection, EMultiplayerActionType.RequestEndGame, "Victory"));
+        Assert.Equal(MultiplayerGameState.EGameState.Ended, game.CurrentState);
+        UnityEngine.Object.DestroyImmediate(rock);
     }
 }
