@@ -33,8 +33,8 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
 #if !UNITY_EDITOR
       if (Settings.UseRandomSeeds)
       {
-        Settings.randomSeed = (int)(UnityEngine.Random.Range(int.MinValue, int.MaxValue) * Time.unscaledTime);
-        Settings.wavesRandomSeed = (int)(UnityEngine.Random.Range(int.MinValue, int.MaxValue) * Time.unscaledTime);
+        Settings.randomSeed = (int)(long)(UnityEngine.Random.Range(int.MinValue, int.MaxValue) * Time.unscaledTime);
+        Settings.wavesRandomSeed = (int)(long)(UnityEngine.Random.Range(int.MinValue, int.MaxValue) * Time.unscaledTime);
       }
 #endif
 
@@ -113,6 +113,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
       {
         OnAsteroidHitNexus(i);
         aliveAsteroids--;
+        --i;
       }
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Mirror;
 using UnityEngine;
 using Xunit;
@@ -131,6 +132,42 @@ public class MultiplayerTests
         MultiplayerGameState game = net.Game;
         Assert.True(Send((NetworkConnectionToClient)NetworkClient.connection, EMultiplayerActionType.RequestEndGame, "Victory"));
         Assert.Equal(MultiplayerGameState.EGameState.Ended, game.CurrentState);
+        UnityEngine.Object.DestroyImmediate(rock);
+    }
+
+    [Fact]
+    public void AsteroidsSpawnInWavesAShotDestroysThoseWithinTwentyAndThreeHitsOnTheNexusEndTheGame()
+    {
+        using var net = new Net(801);
+        var rock = new GameObject("Rock");
+        MultiplayerGameAsteroids settings = Asteroids(rock);
+        settings.UseRandomSeeds = true;
+        Start(net, 801);
+        var asteroids = (MultiplayerGameLogicAsteroids)MultiplayerGameState.ActiveLogic;
+        Assert.NotEqual(settings.randomSeed, settings.wavesRandomSeed);
+        Assert.Equal(MultiplayerGameLogicAsteroids.EState.BetweenWaves, asteroids.CurrentState);
+        net.Run(6f);
+        Assert.Equal(MultiplayerGameLogicAsteroids.EState.InWave, asteroids.CurrentState);
+        Assert.Equal(3, asteroids.Asteroids.Count(a => a.Active));
+
+        asteroids.Asteroids[2].Instance.transform.position = new Vector3(100f, 0f, 0f);
+        net.Game.OnPlayerShoot(new ShootInfo { shooterNetId = net.Host.netId, hitType = ShootInfo.EHitType.GameplayObject, target = new Vector3(0f, 15f, 0f) });
+        Assert.Equal(1, asteroids.Asteroids.Count(a => a.Active));
+        Assert.Equal(1, net.Game.RuntimeState.Players[0].ShotsFired);
+
+        net.Run(2f);
+        foreach (MultiplayerGameLogicAsteroids.AsteroidInstance a in asteroids.Asteroids.Where(a => a.Active))
+            a.Instance.transform.position = a.Position * 0.99f;
+        Assert.Equal(3, asteroids.Asteroids.Count(a => a.Active));
+        net.Run(0.25f);
+        Assert.Equal(0, asteroids.NexusHealth);
+        Assert.Equal(MultiplayerGameLogicAsteroids.EState.GameOver, asteroids.CurrentState);
+        var copy = new MultiplayerGameLogicAsteroids(settings);
+        copy.FromCustomGameStateData(asteroids.GetCustomGameStateData());
+        Assert.Equal(MultiplayerGameLogicAsteroids.EState.GameOver, copy.CurrentState);
+        Assert.Equal(5, copy._runtimeState.removedAsteroids.Count);
+        settings.UseRandomSeeds = false;
+        settings.randomSeed = settings.wavesRandomSeed = 0;
         UnityEngine.Object.DestroyImmediate(rock);
     }
 }
