@@ -328,7 +328,7 @@ public class LaserGunTool : LaserToolBase
     }
 
     public float NormalisedCooldown => 0 == CurrentCooldownDuration ? 0.0f : (_cooldownTimer / CurrentCooldownDuration);
-    public float CurrentCooldownDuration => EMultiplayerTeam.Team_1 == EMultiplayerTeam.Team_1 ? 0.65f : 0.3f;
+    public float CurrentCooldownDuration => NetworkLibrary.LocalPlayer.TeamAssignment == EMultiplayerTeam.Team_1 ? 0.65f : 0.3f;
     public bool CanFire => 0.0f >= _cooldownTimer;
     public bool IsLocked => _lockTimer > 0;
     public bool IsSightTrainedOnEnemy
@@ -382,7 +382,7 @@ public class LaserGunTool : LaserToolBase
 
     public override void OnPress()
     {
-        _didPressShootInput = CanFire;
+        _didPressShootInput = _isHoldingShootInput = CanFire;
     }
 
     public override void OnHold()
@@ -574,7 +574,8 @@ public class LaserGunTool : LaserToolBase
         ShowShot(shootInfo);
 
         // Send cross-network shot info.
-        MultiplayerGameState.instance.OnPlayerShoot(shootInfo);
+        if (MultiplayerGameState.instance.IsGameRunning)
+            MultiplayerGameState.instance.OnPlayerShoot(shootInfo);
 
         // Play shot audio.
         PlayShotAudio(shootInfo, tool.laserGunInfo);
@@ -583,7 +584,7 @@ public class LaserGunTool : LaserToolBase
         var operative = NetworkLibrary.GetPlayer(shootInfo.shooterNetId);
 
         if (null != operative) {
-            var team = EMultiplayerTeam.Team_1;
+            var team = operative.TeamAssignment;
 
             if (0 == team) {
                 var securityHatch = MultiplayerHatch.GetServerHatch();

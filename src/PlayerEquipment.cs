@@ -37,6 +37,12 @@ public partial class PlayerEquipment : MonoBehaviour
             info.OnUpdate(info == selected);
         }
 
+        if (laserGun != null && laserGun.info != null)
+        {
+            laserGun.isEquipped = laserGun.info.isEquipped;
+            laserGun.OnUpdate(laserGun.info == selected);
+        }
+
         if (pickaxe != null && pickaxe.info != null && pickaxe.info.isEquipped)
         {
             pickaxe.OnUpdate(pickaxe.info == selected);

@@ -153,7 +153,7 @@ public class MultiplayerTests
         asteroids.Asteroids[2].Instance.transform.position = new Vector3(100f, 0f, 0f);
         net.Game.OnPlayerShoot(new ShootInfo { shooterNetId = net.Host.netId, hitType = ShootInfo.EHitType.GameplayObject, target = new Vector3(0f, 15f, 0f) });
         Assert.Equal(1, asteroids.Asteroids.Count(a => a.Active));
-        Assert.Equal(1, net.Game.RuntimeState.Players[0].ShotsFired);
+        Assert.True(net.Game.TryGetPlayerStateById(net.Host.netId, out MultiplayerGameState.PlayerState shooter) && shooter.ShotsFired == 1);
 
         net.Run(2f);
         foreach (MultiplayerGameLogicAsteroids.AsteroidInstance a in asteroids.Asteroids.Where(a => a.Active))
@@ -169,5 +169,72 @@ public class MultiplayerTests
         settings.UseRandomSeeds = false;
         settings.randomSeed = settings.wavesRandomSeed = 0;
         UnityEngine.Object.DestroyImmediate(rock);
+    }
+
+    sealed class Gun : IDisposable
+    {
+        public readonly GameObject Body = new GameObject("Player");
+        public readonly LaserGun Laser;
+        public readonly LaserGunInfo Info = new LaserGunInfo();
+        public readonly PlayerEquipment Equipment;
+
+        public Gun()
+        {
+            Body.AddComponent<Player>().equipment = Equipment = Body.AddComponent<PlayerEquipment>();
+            Laser = Body.AddComponent<LaserGun>();
+            Laser.info = Info;
+            Laser.gun._shotOrigin = Body.transform;
+            Laser.gun._lockFill = Body.AddComponent<UnityEngine.UI.Image>();
+            Laser.gun._lockCountdownLabel = Body.AddComponent<TMPro.TextMeshProUGUI>();
+            Info.gunModeSettings.lockDuration = 1f;
+            Equipment.laserGun = Laser;
+            Engine.Frame(0.02f);
+            Equipment.Equip(Info);
+            Equipment.Select(Info);
+        }
+
+        public void Dispose()
+        {
+            UnityEngine.Object.DestroyImmediate(Body);
+            if (MultiplayerHatch.serverHatch != null)
+                UnityEngine.Object.DestroyImmediate(MultiplayerHatch.serverHatch.gameObject);
+            MultiplayerHatch.serverHatch = null;
+        }
+    }
+
+    [Fact]
+    public void TheLaserGunShootsOnPressAgainOnlyAfterItsCooldownAndNotWhileLockedAndSwitchesModes()
+    {
+        using var net = new Net(0);
+        using var gun = new Gun();
+        Rewired.Player input = Rewired.ReInput.players.GetPlayer(0);
+        input.SetButton("CycleInventory", true);
+        Engine.Frame(0.02f);
+        input.SetButton("CycleInventory", false);
+        Assert.Equal(LaserGun.EToolState.Laser, gun.Laser.ToolState);
+
+        net.Host.TeamAssignment = EMultiplayerTeam.Loot;
+        gun.Info.OnPress();
+        Assert.Equal(0.3f, gun.Laser.gun._cooldownTimer);
+        Assert.Same(net.Host, MultiplayerHatch.serverHatch.unlockedBy);
+        gun.Laser.gun._cooldownTimer = 0.1f;
+        gun.Info.OnHold();
+        Assert.Equal(0.1f, gun.Laser.gun._cooldownTimer);
+        net.Run(0.5f);
+        Assert.Equal(LaserGunTool.EState.ReadyToFire, gun.Laser.gun.State);
+        gun.Laser.OnPress();
+        gun.Laser.OnHold();
+        Assert.Equal(0.3f, gun.Laser.gun._cooldownTimer);
+
+        gun.Laser.gun.IsSightTrainedOnEnemy = true;
+        for (int i = 0; i < 5; i++)
+        {
+            Engine.Frame(0.25f);
+            gun.Laser.OnHold();
+        }
+        Assert.Equal(LaserGunTool.EState.Locked, gun.Laser.gun.State);
+        gun.Laser.gun._cooldownTimer = 0f;
+        gun.Info.OnPress();
+        Assert.Equal(0f, gun.Laser.gun._cooldownTimer);
     }
 }
