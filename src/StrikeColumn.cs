@@ -66,9 +66,9 @@ public partial class StrikeColumn
 		bool conductiveVoxelWasHit = false;
 
 		//Clamp our search to see if we hit a powerline, if any found, perform damage around the line
-		for (int x = center.x - radius; x < center.x + radius; x++)
+		for (int x = center.x - radius; x <= center.x + radius; x++)
 		{
-			for (int z = center.z - radius; z < center.z + radius; z++)
+			for (int z = center.z - radius; z <= center.z + radius; z++)
 			{
 				if(Vector3.Distance(center, new Vector3(x,center.y,z)) > radius) continue;
 

@@ -237,4 +237,40 @@ public class MultiplayerTests
         gun.Info.OnPress();
         Assert.Equal(0f, gun.Laser.gun._cooldownTimer);
     }
+
+    sealed class Rod : MonoBehaviour, ILightningConductive, IHittable
+    {
+        public int damage;
+
+        public void Hit(HitStruct hit) => damage += hit.damage;
+    }
+
+    [Fact]
+    public void ALightningColumnWeighsItsDistanceFromTheLandmassMovesToAConductorAtItsEdgeAndDamagesMachinesDownToTheGround()
+    {
+        World world = new GameObject("World").AddComponent<World>();
+        world.bounds = new Bounds(Vector3.zero, new Vector3(200f, 200f, 200f));
+        MachineManager manager = PowerTests.NewManager();
+        var prefab = new GameObject("Crank Visuals").AddComponent<PowerGeneratorVisuals>();
+        prefab.gameObject.SetActive(false);
+        var def = PowerTests.NewDef<PowerGeneratorDefinition>("crank_generator");
+        def.visualsPrefab = prefab;
+        var column = new StrikeColumn { _topmostCoord = new Vector3Int(30, 10, 0) };
+
+        column.CalculateWeight(10f, 50f);
+        Assert.Equal(30, column.strikeDistance);
+        Assert.Equal(0.5f, column.strikeWeight);
+        Assert.Equal(column.topmostCoord, column.CalculateLightningDamage(3, 3));
+
+        GenericMachineInstanceRef edge = manager.Build(def, 0, new Vector3Int(30, 10, 3));
+        GenericMachineInstanceRef ground = manager.Build(def, 0, new Vector3Int(30, 0, 0));
+        Rod edgeRod = edge.GetInstance().AddComponent<Rod>();
+        Rod groundRod = ground.GetInstance().AddComponent<Rod>();
+        Assert.Equal(new Vector3Int(30, 10, 3), column.CalculateLightningDamage(3, 3));
+
+        column.DamageMachinesDownwards(ground);
+        Assert.Equal(12, edgeRod.damage);
+        Assert.Equal(12, groundRod.damage);
+        PowerTests.Clear(manager, prefab, world, edgeRod, groundRod);
+    }
 }
