@@ -132,6 +132,11 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
     public override void OnGameStart(MultiplayerGameData abstractData, MultiplayerGameInfo __)
     {
         _Settings = abstractData as MultiplayerGameLoot;
+        foreach (ref MultiplayerGameState.PlayerState player in MultiplayerGameState.instance._gameRuntimeState.Players.AsSpan())
+        {
+            player.Health = _Settings.PlayerHealth;
+            player.Shield = _Settings.PlayerShield;
+        }
     }
 
     public override void OnGameEnded(MultiplayerGameData a)
@@ -396,7 +401,7 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
             NexusInstance nexusInstance = nexusPair.Value;
 
             //If this nexus can loot
-            if (nexusInstance.team == EMultiplayerTeam.Loot)
+            if (nexusInstance.team == EMultiplayerTeam.Loot && nexuses.Contains(nexusPair.Key))
             {
                 nexusesAvailable.Add(MachineManager.Instance.machineRefById[nexusPair.Key]);
             }

@@ -675,6 +675,7 @@ public partial class MultiplayerGameState
 		}
 
 		ActiveLogic.OnWeaponShot(shotInfo);
+		_gameRuntimeState.GameData = ActiveLogic.GetCustomGameStateData();
 
 		var state = GetRuntimeStateToSendOverNetwork();
 

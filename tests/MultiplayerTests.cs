@@ -273,4 +273,53 @@ public class MultiplayerTests
         Assert.Equal(12, groundRod.damage);
         PowerTests.Clear(manager, prefab, world, edgeRod, groundRod);
     }
+
+    static uint Nexus(MachineManager manager, NexusDefinition def, int x, EMultiplayerTeam team)
+    {
+        GenericMachineInstanceRef machine = manager.Build(def, 0, new Vector3Int(x, 0, 0));
+        ref NexusInstance nexus = ref machine.Get<NexusInstance>();
+        nexus.team = team;
+        nexus.isUsedForGames = true;
+        return machine.instanceId;
+    }
+
+    [Fact]
+    public void LootNeedsFiveLootAndABlueAndOrangeNexusTheOwningTeamGainsPointsAndAHitStealsThem()
+    {
+        using var net = new Net(802);
+        net.Host.currentNexusId = net.Remote.currentNexusId = 0;
+        MachineManager manager = PowerTests.NewManager();
+        var def = Resources.Load<NexusDefinition>("Nexus Definition");
+        var loot = (MultiplayerGameLoot)GameData.instance.GetGameInfo(802);
+        loot.NexusDefinition = def;
+        uint[] lootNexuses = new uint[5];
+        for (int i = 0; i < 4; i++)
+            lootNexuses[i] = Nexus(manager, def, i * 10, EMultiplayerTeam.Loot);
+        uint blue = Nexus(manager, def, 60, EMultiplayerTeam.Team_2);
+        Assert.False(loot.CanCreateGame(out string error));
+        Assert.Equal(loot.NotEnoughLootNexuses, error);
+        lootNexuses[4] = Nexus(manager, def, 40, EMultiplayerTeam.Loot);
+        Assert.False(loot.CanCreateGame(out error));
+        Assert.Equal(loot.NotEnoughTeamNexuses, error);
+        uint orange = Nexus(manager, def, 70, EMultiplayerTeam.Team_4);
+        Assert.True(loot.CanCreateGame(out _));
+
+        Start(net, 802);
+        var logic = (MultiplayerGameLogicLoot)MultiplayerGameState.ActiveLogic;
+        Assert.Equal(EMultiplayerTeam.Team_4, net.Game.RuntimeState.Players.Single(p => p.PlayerNetId == net.Remote.netId).Team);
+        Assert.True(logic.TryGetLootableNexusPlayerIsIn(def.instances[lootNexuses[1]].ToBounds(), lootNexuses, out GenericMachineInstanceRef found));
+        Assert.Equal(lootNexuses[1], found.instanceId);
+        Assert.False(logic.TryGetLootableNexusPlayerIsIn(def.instances[lootNexuses[1]].ToBounds(), new[] { lootNexuses[2] }, out _));
+
+        logic.FromCustomGameStateData("Blue,100;Orange,300");
+        net.Game.OnPlayerShoot(new ShootInfo { shooterNetId = net.Host.netId, hitType = ShootInfo.EHitType.Player, hitData = net.Remote.netId.ToString() });
+        Assert.Equal("Blue,300;Orange,100", logic.GetCustomGameStateData());
+
+        manager.machineRefById[orange].Get<NexusInstance>().isUsedForGames = false;
+        logic.Update(net.Game, 0.5f);
+        Assert.Equal(400f, net.Game.GetTeamPoints(EMultiplayerTeam.Team_2));
+        Assert.Equal(0f, net.Game.GetTeamPoints(EMultiplayerTeam.Team_4));
+        loot.NexusDefinition = null;
+        PowerTests.Clear(manager);
+    }
 }
