@@ -322,4 +322,44 @@ public class MultiplayerTests
         loot.NexusDefinition = null;
         PowerTests.Clear(manager);
     }
+
+    [Fact]
+    public void ANexusTeleportsOnItsChargeTakesSettingsUnlessProtectedOrInAGameAndSavesThem()
+    {
+        using var net = new Net(801);
+        MachineManager manager = PowerTests.NewManager();
+        var def = Resources.Load<NexusDefinition>("Nexus Definition");
+        GenericMachineInstanceRef machine = manager.Build(def, 0, new Vector3Int(0, 0, 0));
+        ref NexusInstance nexus = ref machine.Get<NexusInstance>();
+        nexus.commonInfo.resourceInventories[0].resources[0] = new ResourceStack { resourceId = 6, amount = 3 };
+
+        Assert.Equal(1.5f, nexus.GetAvailableCharge());
+        Assert.True(nexus.TryUseTeleportCharge());
+        Assert.Equal(1, nexus.commonInfo.resourceInventories[0].resources[0].amount);
+        Assert.False(nexus.TryUseTeleportCharge());
+
+        nexus.NetworkAction_SetTeam(EMultiplayerTeam.Team_2);
+        nexus.NetworkAction_SetName("Home");
+        nexus.NetworkAction_SetIsUsedForGames(true);
+        Assert.Equal(EMultiplayerTeam.Team_2, nexus.team);
+        Assert.Equal("Home", nexus.displayName);
+        Assert.True(nexus.isUsedForGames);
+
+        nexus.commonInfo.IsProtected = true;
+        nexus.NetworkAction_SetTeam(EMultiplayerTeam.Team_4);
+        Assert.Equal(EMultiplayerTeam.Team_2, nexus.team);
+        nexus.commonInfo.IsProtected = false;
+        net.Game.Local_TryCreateGame(801, out _);
+        nexus.NetworkAction_SetTeam(EMultiplayerTeam.Team_4);
+        Assert.Equal(EMultiplayerTeam.Team_2, nexus.team);
+
+        var save = new SaveState.BuildableSaveData();
+        def.SaveStateData(ref nexus, ref save);
+        var loaded = new NexusInstance();
+        def.LoadStateData(ref loaded, in save);
+        Assert.Equal(EMultiplayerTeam.Team_2, loaded.team);
+        Assert.Equal("Home", loaded.displayName);
+        Assert.True(loaded.isUsedForGames);
+        PowerTests.Clear(manager);
+    }
 }
