@@ -331,12 +331,15 @@ public class MultiplayerTests
         var def = Resources.Load<NexusDefinition>("Nexus Definition");
         GenericMachineInstanceRef machine = manager.Build(def, 0, new Vector3Int(0, 0, 0));
         ref NexusInstance nexus = ref machine.Get<NexusInstance>();
-        nexus.commonInfo.resourceInventories[0].resources[0] = new ResourceStack { resourceId = 6, amount = 3 };
+        var cell = new ResourceInfo.ResourceProperty { key = ResourceProps.ENERGY_CHARGE, value = "0.5" };
+        ResourceInfo.GetInfo(5).properties.Add(cell);
+        nexus.commonInfo.resourceInventories[0].resources[0] = new ResourceStack { resourceId = 5, amount = 3 };
 
         Assert.Equal(1.5f, nexus.GetAvailableCharge());
         Assert.True(nexus.TryUseTeleportCharge());
         Assert.Equal(1, nexus.commonInfo.resourceInventories[0].resources[0].amount);
         Assert.False(nexus.TryUseTeleportCharge());
+        ResourceInfo.GetInfo(5).properties.Remove(cell);
 
         nexus.NetworkAction_SetTeam(EMultiplayerTeam.Team_2);
         nexus.NetworkAction_SetName("Home");
