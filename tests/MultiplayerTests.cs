@@ -365,4 +365,53 @@ public class MultiplayerTests
         Assert.True(loaded.isUsedForGames);
         PowerTests.Clear(manager);
     }
+
+    [Fact]
+    public void PointsStayWithinZeroAnd999LootPlayersShareATeamAndAPlayerHitRecentlyKeepsTheNormalCooldown()
+    {
+        using var net = new Net(801);
+        var rock = new GameObject("Rock");
+        Asteroids(rock);
+        Start(net, 801);
+        MultiplayerGameState game = net.Game;
+        game.GivePointsToPlayer(net.Host.netId, 2000);
+        Assert.True(game.TryGetPlayerStateById(net.Host.netId, out MultiplayerGameState.PlayerState host) && host.Points == 999);
+        game.TakePointsFromPlayer(net.Host.netId, -5000);
+        Assert.True(game.TryGetPlayerStateById(net.Host.netId, out host) && host.Points == 0);
+
+        Assert.True(game.ArePlayersInTheSameTeam(net.Host, net.Remote));
+        Assert.False(game.IsEnemyOfLocalPlayer(net.Remote));
+
+        Assert.Equal(2f, game.GetCurrentLaserGunCooldownMultiplier());
+        game.OnPlayerShoot(new ShootInfo { shooterNetId = net.Remote.netId, hitType = ShootInfo.EHitType.Player, hitData = net.Host.netId.ToString() });
+        Assert.Equal(1f, game.GetCurrentLaserGunCooldownMultiplier());
+        net.Run(2.25f);
+        Assert.Equal(2f, game.GetCurrentLaserGunCooldownMultiplier());
+        UnityEngine.Object.DestroyImmediate(rock);
+    }
+
+    [Fact]
+    public void ACancelledGameSendsItsPlayerHomeAndAGameLostAloneEndsInDefeat()
+    {
+        using var net = new Net(801);
+        net.Remote.inGame = false;
+        var rock = new GameObject("Rock");
+        Asteroids(rock);
+        MultiplayerGameState game = net.Game;
+        game.Local_TryCreateGame(801, out _);
+        game.Host_CancelGame();
+        Assert.Equal(MultiplayerGameState.EGameState.TimedOut, game.CurrentState);
+        Assert.False(net.Host.inGame);
+
+        net.Host.inGame = true;
+        net.Host.currentGameId = 801;
+        Start(net, 801);
+        NetworkingManager.GameLaunchInitializedRealTime -= 10f;
+        ((MultiplayerGameLogicAsteroids)MultiplayerGameState.ActiveLogic).ChangeNexusHealth(-3);
+        net.Run(0.5f);
+        Assert.True(MultiplayerGameState.ActiveLogic.CanEndGame(game, 0f, out MultiplayerGameState.EGameResult result, out _));
+        Assert.Equal(MultiplayerGameState.EGameResult.Defeat, result);
+        Assert.Equal(MultiplayerGameState.EGameState.Ended, game.CurrentState);
+        UnityEngine.Object.DestroyImmediate(rock);
+    }
 }
