@@ -13,9 +13,12 @@ public class MultiplayerTests
         public readonly NetworkConnectionToClient RemoteConnection = new NetworkConnectionToClient();
         public readonly NetworkedPlayer Host;
         public readonly NetworkedPlayer Remote;
+        public readonly MultiplayerGameAsteroids Asteroids = (MultiplayerGameAsteroids)GameData.instance.GetGameInfo(801);
 
         public Net(int gameId)
         {
+            Asteroids.Asteroids[0].Prefab = new GameObject("Rock");
+            Asteroids.Asteroids[0].Prefab.AddComponent<Asteroid>();
             network.gameObject.AddComponent<FakeNetworkAuthenticator>();
             network.playerPrefab = new GameObject("Host Player");
             network.StartHost();
@@ -46,7 +49,8 @@ public class MultiplayerTests
 
         public void Dispose()
         {
-            GameObject[] bodies = { Host.gameObject, Remote.gameObject };
+            GameObject[] bodies = { Host.gameObject, Remote.gameObject, Asteroids.Asteroids[0].Prefab };
+            Asteroids.Asteroids[0].Prefab = null;
             UnityEngine.Object.DestroyImmediate(Host);
             UnityEngine.Object.DestroyImmediate(Remote);
             network.StopHost();
@@ -55,17 +59,9 @@ public class MultiplayerTests
             NetworkingManager.PerPlayerGameState.Clear();
             NetworkingManager.GameLaunchInitializedRealTime = -1;
             MultiplayerGameState.RuntimeLogic = MultiplayerGameState.ActiveLogic = null;
-            foreach (GameObject go in new[] { network.gameObject, ticker.gameObject, bodies[0], bodies[1] })
+            foreach (GameObject go in bodies.Concat(new[] { network.gameObject, ticker.gameObject }))
                 UnityEngine.Object.DestroyImmediate(go);
         }
-    }
-
-    static MultiplayerGameAsteroids Asteroids(GameObject rock)
-    {
-        var game = (MultiplayerGameAsteroids)GameData.instance.GetGameInfo(801);
-        game.Asteroids[0].Prefab = rock;
-        rock.AddComponent<Asteroid>();
-        return game;
     }
 
     static void Start(Net net, int gameId)
@@ -84,8 +80,6 @@ public class MultiplayerTests
     public void AGameIsCreatedCountsDownFiveSecondsStartsWithAPointEachAndEndsInVictoryAfterTheFinalWave()
     {
         using var net = new Net(801);
-        var rock = new GameObject("Rock");
-        Asteroids(rock);
         MultiplayerGameState game = net.Game;
         Assert.True(game.Local_TryCreateGame(801, out _));
         Assert.Equal(MultiplayerGameState.EGameState.ReadyingUp, game.CurrentState);
@@ -106,15 +100,12 @@ public class MultiplayerTests
         Assert.Equal(MultiplayerGameState.EGameResult.Victory, result);
         Assert.Equal(MultiplayerGameState.EGameState.Ended, game.CurrentState);
         Assert.False(NetworkingManager.GameIsRunning);
-        UnityEngine.Object.DestroyImmediate(rock);
     }
 
     [Fact]
     public void AGameJoinsItsPlayersRefusesLateJoinsAndEndsOnlyOnTheLeadersRequestTenSecondsAfterTheStart()
     {
         using var net = new Net(801);
-        var rock = new GameObject("Rock");
-        Asteroids(rock);
         net.Game.Local_TryCreateGame(801, out _);
         Assert.Same(net.Game, NetworkingManager.PerPlayerGameState[net.Host.netId]);
         Assert.True(Send(net.RemoteConnection, EMultiplayerActionType.StartNewGame, "801"));
@@ -132,15 +123,13 @@ public class MultiplayerTests
         MultiplayerGameState game = net.Game;
         Assert.True(Send((NetworkConnectionToClient)NetworkClient.connection, EMultiplayerActionType.RequestEndGame, "Victory"));
         Assert.Equal(MultiplayerGameState.EGameState.Ended, game.CurrentState);
-        UnityEngine.Object.DestroyImmediate(rock);
     }
 
     [Fact]
     public void AsteroidsSpawnInWavesAShotDestroysThoseWithinTwentyAndThreeHitsOnTheNexusEndTheGame()
     {
         using var net = new Net(801);
-        var rock = new GameObject("Rock");
-        MultiplayerGameAsteroids settings = Asteroids(rock);
+        MultiplayerGameAsteroids settings = net.Asteroids;
         settings.UseRandomSeeds = true;
         Start(net, 801);
         var asteroids = (MultiplayerGameLogicAsteroids)MultiplayerGameState.ActiveLogic;
@@ -168,7 +157,6 @@ public class MultiplayerTests
         Assert.Equal(5, copy._runtimeState.removedAsteroids.Count);
         settings.UseRandomSeeds = false;
         settings.randomSeed = settings.wavesRandomSeed = 0;
-        UnityEngine.Object.DestroyImmediate(rock);
     }
 
     sealed class Gun : IDisposable
@@ -370,8 +358,6 @@ public class MultiplayerTests
     public void PointsStayWithinZeroAnd999LootPlayersShareATeamAndAPlayerHitRecentlyKeepsTheNormalCooldown()
     {
         using var net = new Net(801);
-        var rock = new GameObject("Rock");
-        Asteroids(rock);
         Start(net, 801);
         MultiplayerGameState game = net.Game;
         game.GivePointsToPlayer(net.Host.netId, 2000);
@@ -387,7 +373,6 @@ public class MultiplayerTests
         Assert.Equal(1f, game.GetCurrentLaserGunCooldownMultiplier());
         net.Run(2.25f);
         Assert.Equal(2f, game.GetCurrentLaserGunCooldownMultiplier());
-        UnityEngine.Object.DestroyImmediate(rock);
     }
 
     [Fact]
@@ -395,8 +380,6 @@ public class MultiplayerTests
     {
         using var net = new Net(801);
         net.Remote.inGame = false;
-        var rock = new GameObject("Rock");
-        Asteroids(rock);
         MultiplayerGameState game = net.Game;
         game.Local_TryCreateGame(801, out _);
         game.Host_CancelGame();
@@ -412,6 +395,5 @@ public class MultiplayerTests
         Assert.True(MultiplayerGameState.ActiveLogic.CanEndGame(game, 0f, out MultiplayerGameState.EGameResult result, out _));
         Assert.Equal(MultiplayerGameState.EGameResult.Defeat, result);
         Assert.Equal(MultiplayerGameState.EGameState.Ended, game.CurrentState);
-        UnityEngine.Object.DestroyImmediate(rock);
     }
 }
