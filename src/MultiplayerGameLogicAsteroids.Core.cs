@@ -33,12 +33,13 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
 #if !UNITY_EDITOR
       if (Settings.UseRandomSeeds)
       {
-        Settings.randomSeed = (int)(UnityEngine.Random.Range(int.MinValue, int.MaxValue) * Time.unscaledTime);
-        Settings.wavesRandomSeed = (int)(UnityEngine.Random.Range(int.MinValue, int.MaxValue) * Time.unscaledTime);
+        Settings.randomSeed = (int)(long)(UnityEngine.Random.Range(int.MinValue, int.MaxValue) * Time.unscaledTime);
+        Settings.wavesRandomSeed = (int)(long)(UnityEngine.Random.Range(int.MinValue, int.MaxValue) * Time.unscaledTime);
       }
 #endif
 
     _random = new(Settings.randomSeed);
+    _runtimeState.nexusHealth = _previousHealth = Settings.StartingNexusHealth;
     _wavesRandom = new(Settings.wavesRandomSeed);
 
     _gameStartTick = (int)(double)NetworkTime.localTime;
@@ -112,6 +113,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
       {
         OnAsteroidHitNexus(i);
         aliveAsteroids--;
+        --i;
       }
     }
 

@@ -1,0 +1,399 @@
+using System;
+using System.Linq;
+using Mirror;
+using UnityEngine;
+using Xunit;
+
+public class MultiplayerTests
+{
+    sealed class Net : IDisposable
+    {
+        readonly TechNetworkManager network = new GameObject("Network").AddComponent<TechNetworkManager>();
+        readonly MultiplayerManager ticker = new GameObject("Multiplayer").AddComponent<MultiplayerManager>();
+        public readonly NetworkConnectionToClient RemoteConnection = new NetworkConnectionToClient();
+        public readonly NetworkedPlayer Host;
+        public readonly NetworkedPlayer Remote;
+        public readonly MultiplayerGameAsteroids Asteroids = (MultiplayerGameAsteroids)GameData.instance.GetGameInfo(801);
+
+        public Net(int gameId)
+        {
+            Asteroids.Asteroids[0].Prefab = new GameObject("Rock");
+            Asteroids.Asteroids[0].Prefab.AddComponent<Asteroid>();
+            network.gameObject.AddComponent<FakeNetworkAuthenticator>();
+            network.playerPrefab = new GameObject("Host Player");
+            network.StartHost();
+            Host = Join(network.playerPrefab, gameId, 1, EMultiplayerTeam.Team_2);
+            var remote = new GameObject("Remote Player");
+            NetworkServer.AddPlayerForConnection(RemoteConnection, remote);
+            Remote = Join(remote, gameId, 2, EMultiplayerTeam.Team_4);
+        }
+
+        static NetworkedPlayer Join(GameObject body, int gameId, uint nexusId, EMultiplayerTeam team)
+        {
+            NetworkedPlayer player = body.AddComponent<NetworkedPlayer>();
+            player.inGame = true;
+            player.insideHomebase = true;
+            player.currentGameId = gameId;
+            player.currentNexusId = nexusId;
+            player.TeamAssignment = team;
+            return player;
+        }
+
+        public MultiplayerGameState Game => MultiplayerGameState.instance;
+
+        public void Run(float seconds)
+        {
+            for (float t = 0f; t < seconds; t += 0.25f)
+                Engine.Frame(0.25f);
+        }
+
+        public void Dispose()
+        {
+            GameObject[] bodies = { Host.gameObject, Remote.gameObject, Asteroids.Asteroids[0].Prefab };
+            Asteroids.Asteroids[0].Prefab = null;
+            UnityEngine.Object.DestroyImmediate(Host);
+            UnityEngine.Object.DestroyImmediate(Remote);
+            network.StopHost();
+            NetworkingManager.Singleton._gameState = null;
+            NetworkingManager.Games.Clear();
+            NetworkingManager.PerPlayerGameState.Clear();
+            NetworkingManager.GameLaunchInitializedRealTime = -1;
+            MultiplayerGameState.RuntimeLogic = MultiplayerGameState.ActiveLogic = null;
+            foreach (GameObject go in bodies.Concat(new[] { network.gameObject, ticker.gameObject }))
+                UnityEngine.Object.DestroyImmediate(go);
+        }
+    }
+
+    static void Start(Net net, int gameId)
+    {
+        net.Game.Local_TryCreateGame(gameId, out _);
+        net.Game.Host_StartCountdown();
+        net.Run(5.25f);
+    }
+
+    static bool Send(NetworkConnectionToClient sender, EMultiplayerActionType type, string data)
+    {
+        return NetworkLibrary.Host_ProcessAction(sender, new MultiplayerGameAction { GameActionId = (byte)type, GameActionData = data });
+    }
+
+    [Fact]
+    public void AGameIsCreatedCountsDownFiveSecondsStartsWithAPointEachAndEndsInVictoryAfterTheFinalWave()
+    {
+        using var net = new Net(801);
+        MultiplayerGameState game = net.Game;
+        Assert.True(game.Local_TryCreateGame(801, out _));
+        Assert.Equal(MultiplayerGameState.EGameState.ReadyingUp, game.CurrentState);
+
+        game.Host_StartCountdown();
+        Assert.Equal(MultiplayerGameState.EGameState.Countdown, game.CurrentState);
+        net.Run(4.5f);
+        Assert.True(game.TryGetCurrentCountdown(out float countdown) && countdown == 4f);
+        net.Run(0.75f);
+        Assert.True(NetworkingManager.GameIsRunning);
+        Assert.All(game.RuntimeState.Players, p => Assert.Equal(1, p.Points));
+        Assert.Equal(EMultiplayerTeam.Loot, net.Remote.TeamAssignment);
+
+        NetworkingManager.GameLaunchInitializedRealTime -= 10f;
+        net.Run(45f);
+        Assert.Equal(MultiplayerGameLogicAsteroids.EState.GameOver, ((MultiplayerGameLogicAsteroids)MultiplayerGameState.ActiveLogic).CurrentState);
+        Assert.True(MultiplayerGameState.ActiveLogic.CanEndGame(game, 0f, out MultiplayerGameState.EGameResult result, out _));
+        Assert.Equal(MultiplayerGameState.EGameResult.Victory, result);
+        Assert.Equal(MultiplayerGameState.EGameState.Ended, game.CurrentState);
+        Assert.False(NetworkingManager.GameIsRunning);
+    }
+
+    [Fact]
+    public void AGameJoinsItsPlayersRefusesLateJoinsAndEndsOnlyOnTheLeadersRequestTenSecondsAfterTheStart()
+    {
+        using var net = new Net(801);
+        net.Game.Local_TryCreateGame(801, out _);
+        Assert.Same(net.Game, NetworkingManager.PerPlayerGameState[net.Host.netId]);
+        Assert.True(Send(net.RemoteConnection, EMultiplayerActionType.StartNewGame, "801"));
+        Assert.Same(net.Game, NetworkingManager.PerPlayerGameState[net.Remote.netId]);
+
+        net.Game.Host_StartCountdown();
+        net.Run(5.25f);
+        Assert.False(Send(net.RemoteConnection, EMultiplayerActionType.StartNewGame, "801"));
+        Assert.False(Send((NetworkConnectionToClient)NetworkClient.connection, EMultiplayerActionType.RequestEndGame, "Victory"));
+
+        NetworkingManager.GameLaunchInitializedRealTime -= 10f;
+        net.Game.GivePointsToPlayer(net.Host.netId, 5);
+        Assert.False(Send(net.RemoteConnection, EMultiplayerActionType.RequestEndGame, "Victory"));
+        Assert.False(Send(net.RemoteConnection, EMultiplayerActionType.RequestEndGame, "None"));
+        MultiplayerGameState game = net.Game;
+        Assert.True(Send((NetworkConnectionToClient)NetworkClient.connection, EMultiplayerActionType.RequestEndGame, "Victory"));
+        Assert.Equal(MultiplayerGameState.EGameState.Ended, game.CurrentState);
+    }
+
+    [Fact]
+    public void AsteroidsSpawnInWavesAShotDestroysThoseWithinTwentyAndThreeHitsOnTheNexusEndTheGame()
+    {
+        using var net = new Net(801);
+        MultiplayerGameAsteroids settings = net.Asteroids;
+        settings.UseRandomSeeds = true;
+        Start(net, 801);
+        var asteroids = (MultiplayerGameLogicAsteroids)MultiplayerGameState.ActiveLogic;
+        Assert.NotEqual(settings.randomSeed, settings.wavesRandomSeed);
+        Assert.Equal(MultiplayerGameLogicAsteroids.EState.BetweenWaves, asteroids.CurrentState);
+        net.Run(6f);
+        Assert.Equal(MultiplayerGameLogicAsteroids.EState.InWave, asteroids.CurrentState);
+        Assert.Equal(3, asteroids.Asteroids.Count(a => a.Active));
+
+        asteroids.Asteroids[2].Instance.transform.position = new Vector3(100f, 0f, 0f);
+        net.Game.OnPlayerShoot(new ShootInfo { shooterNetId = net.Host.netId, hitType = ShootInfo.EHitType.GameplayObject, target = new Vector3(0f, 15f, 0f) });
+        Assert.Equal(1, asteroids.Asteroids.Count(a => a.Active));
+        Assert.True(net.Game.TryGetPlayerStateById(net.Host.netId, out MultiplayerGameState.PlayerState shooter) && shooter.ShotsFired == 1);
+
+        net.Run(2f);
+        foreach (MultiplayerGameLogicAsteroids.AsteroidInstance a in asteroids.Asteroids.Where(a => a.Active))
+            a.Instance.transform.position = a.Position * 0.99f;
+        Assert.Equal(3, asteroids.Asteroids.Count(a => a.Active));
+        net.Run(0.25f);
+        Assert.Equal(0, asteroids.NexusHealth);
+        Assert.Equal(MultiplayerGameLogicAsteroids.EState.GameOver, asteroids.CurrentState);
+        var copy = new MultiplayerGameLogicAsteroids(settings);
+        copy.FromCustomGameStateData(asteroids.GetCustomGameStateData());
+        Assert.Equal(MultiplayerGameLogicAsteroids.EState.GameOver, copy.CurrentState);
+        Assert.Equal(5, copy._runtimeState.removedAsteroids.Count);
+        settings.UseRandomSeeds = false;
+        settings.randomSeed = settings.wavesRandomSeed = 0;
+    }
+
+    sealed class Gun : IDisposable
+    {
+        public readonly GameObject Body = new GameObject("Player");
+        public readonly LaserGun Laser;
+        public readonly LaserGunInfo Info = new LaserGunInfo();
+        public readonly PlayerEquipment Equipment;
+
+        public Gun()
+        {
+            Body.AddComponent<Player>().equipment = Equipment = Body.AddComponent<PlayerEquipment>();
+            Laser = Body.AddComponent<LaserGun>();
+            Laser.info = Info;
+            Laser.gun._shotOrigin = Body.transform;
+            Laser.gun._lockFill = Body.AddComponent<UnityEngine.UI.Image>();
+            Laser.gun._lockCountdownLabel = Body.AddComponent<TMPro.TextMeshProUGUI>();
+            Info.gunModeSettings.lockDuration = 1f;
+            Equipment.laserGun = Laser;
+            Engine.Frame(0.02f);
+            Equipment.Equip(Info);
+            Equipment.Select(Info);
+        }
+
+        public void Dispose()
+        {
+            UnityEngine.Object.DestroyImmediate(Body);
+            if (MultiplayerHatch.serverHatch != null)
+                UnityEngine.Object.DestroyImmediate(MultiplayerHatch.serverHatch.gameObject);
+            MultiplayerHatch.serverHatch = null;
+        }
+    }
+
+    [Fact]
+    public void TheLaserGunShootsOnPressAgainOnlyAfterItsCooldownAndNotWhileLockedAndSwitchesModes()
+    {
+        using var net = new Net(0);
+        using var gun = new Gun();
+        Rewired.Player input = Rewired.ReInput.players.GetPlayer(0);
+        input.SetButton("CycleInventory", true);
+        Engine.Frame(0.02f);
+        input.SetButton("CycleInventory", false);
+        Assert.Equal(LaserGun.EToolState.Laser, gun.Laser.ToolState);
+
+        net.Host.TeamAssignment = EMultiplayerTeam.Loot;
+        gun.Info.OnPress();
+        Assert.Equal(0.3f, gun.Laser.gun._cooldownTimer);
+        Assert.Same(net.Host, MultiplayerHatch.serverHatch.unlockedBy);
+        gun.Laser.gun._cooldownTimer = 0.1f;
+        gun.Info.OnHold();
+        Assert.Equal(0.1f, gun.Laser.gun._cooldownTimer);
+        net.Run(0.5f);
+        Assert.Equal(LaserGunTool.EState.ReadyToFire, gun.Laser.gun.State);
+        gun.Laser.OnPress();
+        gun.Laser.OnHold();
+        Assert.Equal(0.3f, gun.Laser.gun._cooldownTimer);
+
+        gun.Laser.gun.IsSightTrainedOnEnemy = true;
+        for (int i = 0; i < 5; i++)
+        {
+            Engine.Frame(0.25f);
+            gun.Laser.OnHold();
+        }
+        Assert.Equal(LaserGunTool.EState.Locked, gun.Laser.gun.State);
+        gun.Laser.gun._cooldownTimer = 0f;
+        gun.Info.OnPress();
+        Assert.Equal(0f, gun.Laser.gun._cooldownTimer);
+    }
+
+    sealed class Rod : MonoBehaviour, ILightningConductive, IHittable
+    {
+        public int damage;
+
+        public void Hit(HitStruct hit) => damage += hit.damage;
+    }
+
+    [Fact]
+    public void ALightningColumnWeighsItsDistanceFromTheLandmassMovesToAConductorAtItsEdgeAndDamagesMachinesDownToTheGround()
+    {
+        World world = new GameObject("World").AddComponent<World>();
+        world.bounds = new Bounds(Vector3.zero, new Vector3(200f, 200f, 200f));
+        MachineManager manager = PowerTests.NewManager();
+        var prefab = new GameObject("Crank Visuals").AddComponent<PowerGeneratorVisuals>();
+        prefab.gameObject.SetActive(false);
+        var def = PowerTests.NewDef<PowerGeneratorDefinition>("crank_generator");
+        def.visualsPrefab = prefab;
+        var column = new StrikeColumn { _topmostCoord = new Vector3Int(30, 10, 0) };
+
+        column.CalculateWeight(10f, 50f);
+        Assert.Equal(30, column.strikeDistance);
+        Assert.Equal(0.5f, column.strikeWeight);
+        Assert.Equal(column.topmostCoord, column.CalculateLightningDamage(3, 3));
+
+        GenericMachineInstanceRef edge = manager.Build(def, 0, new Vector3Int(30, 10, 3));
+        GenericMachineInstanceRef ground = manager.Build(def, 0, new Vector3Int(30, 0, 0));
+        Rod edgeRod = edge.GetInstance().AddComponent<Rod>();
+        Rod groundRod = ground.GetInstance().AddComponent<Rod>();
+        Assert.Equal(new Vector3Int(30, 10, 3), column.CalculateLightningDamage(3, 3));
+
+        column.DamageMachinesDownwards(ground);
+        Assert.Equal(12, edgeRod.damage);
+        Assert.Equal(12, groundRod.damage);
+        PowerTests.Clear(manager, prefab, world, edgeRod, groundRod);
+    }
+
+    static uint Nexus(MachineManager manager, NexusDefinition def, int x, EMultiplayerTeam team)
+    {
+        GenericMachineInstanceRef machine = manager.Build(def, 0, new Vector3Int(x, 0, 0));
+        ref NexusInstance nexus = ref machine.Get<NexusInstance>();
+        nexus.team = team;
+        nexus.isUsedForGames = true;
+        return machine.instanceId;
+    }
+
+    [Fact]
+    public void LootNeedsFiveLootAndABlueAndOrangeNexusTheOwningTeamGainsPointsAndAHitStealsThem()
+    {
+        using var net = new Net(802);
+        net.Host.currentNexusId = net.Remote.currentNexusId = 0;
+        MachineManager manager = PowerTests.NewManager();
+        var def = Resources.Load<NexusDefinition>("Nexus Definition");
+        var loot = (MultiplayerGameLoot)GameData.instance.GetGameInfo(802);
+        loot.NexusDefinition = def;
+        uint[] lootNexuses = new uint[5];
+        for (int i = 0; i < 4; i++)
+            lootNexuses[i] = Nexus(manager, def, i * 10, EMultiplayerTeam.Loot);
+        uint blue = Nexus(manager, def, 60, EMultiplayerTeam.Team_2);
+        Assert.False(loot.CanCreateGame(out string error));
+        Assert.Equal(loot.NotEnoughLootNexuses, error);
+        lootNexuses[4] = Nexus(manager, def, 40, EMultiplayerTeam.Loot);
+        Assert.False(loot.CanCreateGame(out error));
+        Assert.Equal(loot.NotEnoughTeamNexuses, error);
+        uint orange = Nexus(manager, def, 70, EMultiplayerTeam.Team_4);
+        Assert.True(loot.CanCreateGame(out _));
+
+        Start(net, 802);
+        var logic = (MultiplayerGameLogicLoot)MultiplayerGameState.ActiveLogic;
+        Assert.Equal(EMultiplayerTeam.Team_4, net.Game.RuntimeState.Players.Single(p => p.PlayerNetId == net.Remote.netId).Team);
+        Assert.True(logic.TryGetLootableNexusPlayerIsIn(def.instances[lootNexuses[1]].ToBounds(), lootNexuses, out GenericMachineInstanceRef found));
+        Assert.Equal(lootNexuses[1], found.instanceId);
+        Assert.False(logic.TryGetLootableNexusPlayerIsIn(def.instances[lootNexuses[1]].ToBounds(), new[] { lootNexuses[2] }, out _));
+
+        logic.FromCustomGameStateData("Blue,100;Orange,300");
+        net.Game.OnPlayerShoot(new ShootInfo { shooterNetId = net.Host.netId, hitType = ShootInfo.EHitType.Player, hitData = net.Remote.netId.ToString() });
+        Assert.Equal("Blue,300;Orange,100", logic.GetCustomGameStateData());
+
+        manager.machineRefById[orange].Get<NexusInstance>().isUsedForGames = false;
+        logic.Update(net.Game, 0.5f);
+        Assert.Equal(400f, net.Game.GetTeamPoints(EMultiplayerTeam.Team_2));
+        Assert.Equal(0f, net.Game.GetTeamPoints(EMultiplayerTeam.Team_4));
+        loot.NexusDefinition = null;
+        PowerTests.Clear(manager);
+    }
+
+    [Fact]
+    public void ANexusTeleportsOnItsChargeTakesSettingsUnlessProtectedOrInAGameAndSavesThem()
+    {
+        using var net = new Net(801);
+        MachineManager manager = PowerTests.NewManager();
+        var def = Resources.Load<NexusDefinition>("Nexus Definition");
+        GenericMachineInstanceRef machine = manager.Build(def, 0, new Vector3Int(0, 0, 0));
+        ref NexusInstance nexus = ref machine.Get<NexusInstance>();
+        var cell = new ResourceInfo.ResourceProperty { key = ResourceProps.ENERGY_CHARGE, value = "0.5" };
+        ResourceInfo.GetInfo(5).properties.Add(cell);
+        nexus.commonInfo.resourceInventories[0].resources[0] = new ResourceStack { resourceId = 5, amount = 3 };
+
+        Assert.Equal(1.5f, nexus.GetAvailableCharge());
+        Assert.True(nexus.TryUseTeleportCharge());
+        Assert.Equal(1, nexus.commonInfo.resourceInventories[0].resources[0].amount);
+        Assert.False(nexus.TryUseTeleportCharge());
+        ResourceInfo.GetInfo(5).properties.Remove(cell);
+
+        nexus.NetworkAction_SetTeam(EMultiplayerTeam.Team_2);
+        nexus.NetworkAction_SetName("Home");
+        nexus.NetworkAction_SetIsUsedForGames(true);
+        Assert.Equal(EMultiplayerTeam.Team_2, nexus.team);
+        Assert.Equal("Home", nexus.displayName);
+        Assert.True(nexus.isUsedForGames);
+
+        nexus.commonInfo.IsProtected = true;
+        nexus.NetworkAction_SetTeam(EMultiplayerTeam.Team_4);
+        Assert.Equal(EMultiplayerTeam.Team_2, nexus.team);
+        nexus.commonInfo.IsProtected = false;
+        net.Game.Local_TryCreateGame(801, out _);
+        nexus.NetworkAction_SetTeam(EMultiplayerTeam.Team_4);
+        Assert.Equal(EMultiplayerTeam.Team_2, nexus.team);
+
+        var save = new SaveState.BuildableSaveData();
+        def.SaveStateData(ref nexus, ref save);
+        var loaded = new NexusInstance();
+        def.LoadStateData(ref loaded, in save);
+        Assert.Equal(EMultiplayerTeam.Team_2, loaded.team);
+        Assert.Equal("Home", loaded.displayName);
+        Assert.True(loaded.isUsedForGames);
+        PowerTests.Clear(manager);
+    }
+
+    [Fact]
+    public void PointsStayWithinZeroAnd999LootPlayersShareATeamAndAPlayerHitRecentlyKeepsTheNormalCooldown()
+    {
+        using var net = new Net(801);
+        Start(net, 801);
+        MultiplayerGameState game = net.Game;
+        game.GivePointsToPlayer(net.Host.netId, 2000);
+        Assert.True(game.TryGetPlayerStateById(net.Host.netId, out MultiplayerGameState.PlayerState host) && host.Points == 999);
+        game.TakePointsFromPlayer(net.Host.netId, -5000);
+        Assert.True(game.TryGetPlayerStateById(net.Host.netId, out host) && host.Points == 0);
+
+        Assert.True(game.ArePlayersInTheSameTeam(net.Host, net.Remote));
+        Assert.False(game.IsEnemyOfLocalPlayer(net.Remote));
+
+        Assert.Equal(2f, game.GetCurrentLaserGunCooldownMultiplier());
+        game.OnPlayerShoot(new ShootInfo { shooterNetId = net.Remote.netId, hitType = ShootInfo.EHitType.Player, hitData = net.Host.netId.ToString() });
+        Assert.Equal(1f, game.GetCurrentLaserGunCooldownMultiplier());
+        net.Run(2.25f);
+        Assert.Equal(2f, game.GetCurrentLaserGunCooldownMultiplier());
+    }
+
+    [Fact]
+    public void ACancelledGameSendsItsPlayerHomeAndAGameLostAloneEndsInDefeat()
+    {
+        using var net = new Net(801);
+        net.Remote.inGame = false;
+        MultiplayerGameState game = net.Game;
+        game.Local_TryCreateGame(801, out _);
+        game.Host_CancelGame();
+        Assert.Equal(MultiplayerGameState.EGameState.TimedOut, game.CurrentState);
+        Assert.False(net.Host.inGame);
+
+        net.Host.inGame = true;
+        net.Host.currentGameId = 801;
+        Start(net, 801);
+        NetworkingManager.GameLaunchInitializedRealTime -= 10f;
+        ((MultiplayerGameLogicAsteroids)MultiplayerGameState.ActiveLogic).ChangeNexusHealth(-3);
+        net.Run(0.5f);
+        Assert.True(MultiplayerGameState.ActiveLogic.CanEndGame(game, 0f, out MultiplayerGameState.EGameResult result, out _));
+        Assert.Equal(MultiplayerGameState.EGameResult.Defeat, result);
+        Assert.Equal(MultiplayerGameState.EGameState.Ended, game.CurrentState);
+    }
+}
