@@ -9,7 +9,7 @@ public class MultiplayerTests
     sealed class Net : IDisposable
     {
         readonly TechNetworkManager network = new GameObject("Network").AddComponent<TechNetworkManager>();
-        readonly MultiplayerManager ticker = new GameObject("Multiplayer").AddComponent<MultiplayerManager>();
+        readonly GameObject ticker = UnityEngine.Object.FindObjectOfType<MultiplayerManager>() ? null : new GameObject("Multiplayer");
         public readonly NetworkConnectionToClient RemoteConnection = new NetworkConnectionToClient();
         public readonly NetworkedPlayer Host;
         public readonly NetworkedPlayer Remote;
@@ -17,6 +17,7 @@ public class MultiplayerTests
 
         public Net(int gameId)
         {
+            ticker?.AddComponent<MultiplayerManager>();
             Asteroids.Asteroids[0].Prefab = new GameObject("Rock");
             Asteroids.Asteroids[0].Prefab.AddComponent<Asteroid>();
             network.gameObject.AddComponent<FakeNetworkAuthenticator>();
@@ -59,7 +60,7 @@ public class MultiplayerTests
             NetworkingManager.PerPlayerGameState.Clear();
             NetworkingManager.GameLaunchInitializedRealTime = -1;
             MultiplayerGameState.RuntimeLogic = MultiplayerGameState.ActiveLogic = null;
-            foreach (GameObject go in bodies.Concat(new[] { network.gameObject, ticker.gameObject }))
+            foreach (GameObject go in bodies.Concat(new[] { network.gameObject, ticker }).Where(go => go != null))
                 UnityEngine.Object.DestroyImmediate(go);
         }
     }
