@@ -52,7 +52,7 @@ namespace Host
         static void BuildPlayerScene()
         {
             new GameObject("State Manager").AddComponent<StateManager>();
-            new GameObject("Machine Manager").AddComponent<MachineManager>();
+            new GameObject("Machine Manager").AddComponent<MachineManager>().machineDefinitions.Add(Resources.Load<NexusDefinition>("Nexus Definition"));
             new GameObject("VO Playback Manager").AddComponent<VOPlaybackManager>();
             new GameObject("Progression").AddComponent<ProgressionManager>();
             new GameObject("Quests").AddComponent<PlayerQuestSystem>();
