@@ -55,7 +55,6 @@ namespace Host
             new GameObject("Machine Manager").AddComponent<MachineManager>().machineDefinitions.Add(Resources.Load<NexusDefinition>("Nexus Definition"));
             new GameObject("VO Playback Manager").AddComponent<VOPlaybackManager>();
             new GameObject("Progression").AddComponent<ProgressionManager>();
-            new GameObject("Quests").AddComponent<PlayerQuestSystem>();
             new GameObject("Console").AddComponent<SOAPI>();
             new GameObject("World").AddComponent<World>().bounds = new Bounds(Vector3.zero, new Vector3(2000f, 2000f, 2000f));
             new GameObject("Home").AddComponent<PlayerSpawnLocationData>().transform.position = new Vector3(0f, 10f, 0f);
@@ -75,6 +74,7 @@ namespace Host
             player.equipment = body.AddComponent<PlayerEquipment>();
             player.toolbar = body.AddComponent<PlayerToolbar>();
             player.djManager = body.AddComponent<DJManager>();
+            body.AddComponent<PlayerQuestSystem>();
         }
 
         static EventReference Event(string path) => new EventReference { Path = path };
