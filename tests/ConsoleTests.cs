@@ -19,6 +19,7 @@ public class ConsoleTests
             FlowManager.isSinglePlayerGame = true;
             Add("Console").AddComponent<SOAPI>();
             Add("Progression").AddComponent<ProgressionManager>();
+            Add("Quests").AddComponent<PlayerQuestSystem>();
             World world = Add("World").AddComponent<World>();
             world.bounds = new Bounds(Vector3.zero, new Vector3(2000f, 2000f, 2000f));
 
@@ -315,4 +316,86 @@ public class ConsoleTests
         Assert.Contains(marker, File.ReadAllText(copy));
         Assert.Equal(new List<string> { $"Folder: {Application.persistentDataPath}", $"Folder: {Application.persistentDataPath}" }, Run("openlog; opensave"));
     }
+
+    [Fact]
+    public void ProgressionCommandsRaiseUpgradesGiveScansSetUpgradesAndToggleKeyItems()
+    {
+        using var scene = new GameScene();
+        ProgressionManager progression = ProgressionManager.Instance;
+        UpgradeInfo speed = GameData.instance.upgrades.AllContainedSOs[0];
+        UpgradeInfo crank = GameData.instance.upgrades.AllContainedSOs[1];
+
+        Run("alltech; at");
+        Assert.Equal(110f, progression.GetUpgradeValue(speed));
+        Assert.Equal(35f, progression.GetUpgradeValue(crank));
+        Assert.True(progression.Data.TechTree.IsUnlocked(speed.linkedUnlockInstance));
+
+        Run("scanall");
+        Assert.Equal(new[] { 1, 1 }, GameData.instance.unlocks.AllContainedSOs.Select(progression.Data.TechTree.GetScans));
+
+        Assert.Equal(new List<string> { "Upgrade [CrankDuration] value is now 50" }, Run("upgrade crankduration 50"));
+        Assert.Equal(new List<string> { "Error: Unable to find upgrade with a name of \"warp_speed\"" }, Run("up \"warp speed\" 5"));
+
+        string on = $"Key Item \"[color=#ffd420]KI_Gate_Key_0[/color]\"(\"{LocalizationManager.Instance.GetTranslation("KI_Gate_Key")}\") is now [color=green]ON[/color].";
+        Assert.Equal(new List<string> { on }, Run("key_item gate_key"));
+        Assert.True(progression.IsKeyItemActivated(GameData.instance.keyItems.AllContainedSOs[0]));
+        Assert.Equal(new List<string> { on.Replace("[color=green]ON", "[color=red]OFF") }, Run("ki gate_key"));
+        Run("ki gate_key false");
+        Assert.Empty(progression.Data.ActivatedKeyItems);
+        Assert.Equal(new List<string> { "Error: Unable to find key item with a name of \"placeholder_key\". It is of type Placeholder, which is intended useless." }, Run("ki placeholder_key"));
+        Assert.Empty(progression.Data.ActivatedKeyItems);
+    }
+
+    [Fact]
+    public void TapWireScansCountToSixteenAndInsertsFillOnlyBaysOneToFour()
+    {
+        using var scene = new GameScene();
+
+        Assert.Equal(new List<string> { "Pulse scans: 1 / 16", "Pulse scans: 5 / 16" }, Run("tapwire_scan; tws 4"));
+        Assert.Equal(new List<string> { "Tapwire Bays: 1 / 4", "Tapwire Bays: 2 / 4", "Tapwire Bays: 2 / 4" }, Run("tapwire_insert; twi 4; twi 1"));
+        Assert.Equal(new List<string> { "Error: Invalid Tap Wire Delay Interface Bay 0", "Error: Invalid Tap Wire Delay Interface Bay 5" }, Run("twi 0; twi 5"));
+        Assert.Equal(new[] { 1, 0, 0, 1 }, PlayerQuestSystem.Instance.Data.CitadelPulseInterfacesWireBaysState);
+    }
+
+    [Fact]
+    public void QuestListsPrintActiveAndCompletedQuestsInDependencyOrder()
+    {
+        using var scene = new GameScene();
+        PlayerQuestSystem quests = PlayerQuestSystem.Instance;
+        Dictionary<int, QuestData> byId = quests.QuestDictionary;
+        quests.StartQuest(byId[601]);
+        quests.CompleteQuest(byId[601]);
+        quests.CompleteQuest(byId[602]);
+
+        Assert.Equal(new List<string> { "Active Quests", "------------------", "<#ffd420>" + Line(byId[603]) + "</color>" }, Run("quests_active"));
+        Assert.Equal(new List<string> { "Completed Quests", "------------------", "<#ffd420>" + Line(byId[601]) + "</color>", "<#ffd420>" + Line(byId[602]) + "</color>" }, Run("qc"));
+    }
+
+    [Fact]
+    public void AQuestChainPrintedOnTheLastPassIsNotLostButACycleIs()
+    {
+        using var scene = new GameScene();
+        List<QuestData> all = GameData.instance.quests.AllContainedSOs;
+        var chain = new List<QuestData>();
+        for (int i = 0; i < 25; i++)
+        {
+            var quest = new QuestData { UniqueId = 900 + i, name = "Q" + i, PreviousQuest = new QuestData.QuestReference { ID = 899 + i } };
+            chain.Add(quest);
+            PlayerQuestSystem.Instance.Data.CompletedQuests.Add(quest.index);
+        }
+        GameData.instance.quests.AllContainedSOs = chain;
+        try
+        {
+            Assert.Equal("<#ffd420>" + Line(chain[24]) + "</color>", Run("qc").Last());
+
+            chain[0].PreviousQuest.ID = 924;
+            Assert.Equal(new List<string> { "Completed Quests", "------------------", "...And a little lost..." }, Run("qc"));
+        }
+        finally
+        {
+            GameData.instance.quests.AllContainedSOs = all;
+        }
+    }
+
+    static string Line(QuestData quest) => $"{{ name = {quest.name}, category = {quest.category}, desc = {quest.description} }}";
 }
