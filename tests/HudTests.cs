@@ -41,6 +41,52 @@ public class HudTests
     }
 
     [Fact]
+    public void TheTrackerShowsAStartedQuestInAFreeRowWithItsProgressAndHidesTheRowWhenFinished()
+    {
+        Player oldPlayer = Player._instance;
+        var body = new GameObject("Player");
+        body.AddComponent<Player>();
+        var quests = body.AddComponent<PlayerQuestSystem>();
+        var root = new GameObject("Tracker");
+        root.SetActive(false);
+        var tracker = root.AddComponent<QuestUI>();
+        for (int i = 0; i < 2; i++)
+        {
+            tracker.tasks.Add(new GameObject("Task" + i).AddComponent<QuestTaskUI>());
+            tracker.tasks[i].transform.SetParent(root.transform);
+            tracker.tasks[i].gameObject.SetActive(false);
+        }
+        root.SetActive(true);
+        var quest = NewQuest("Mine Iron Ore", 10);
+        quest.UniqueId = 950;
+        try
+        {
+            Engine.Frame(0.5f);
+            quests.StartQuest(quest);
+            Engine.Frame(0.1f);
+            Engine.Frame(0.1f);
+            Assert.Same(quest, tracker.tasks[0].curQuest);
+            Assert.Equal("Mine Iron Ore", tracker.tasks[0].textField.text);
+            Assert.False(tracker.tasks[1].gameObject.activeSelf);
+
+            quests.AddProgress(quest, 4);
+            Engine.Frame(0.1f);
+            Assert.Equal(0.4f, tracker.tasks[0].progressFill.fillAmount);
+
+            quests.AddProgress(quest, 6);
+            Engine.Frame(0.1f);
+            Assert.Empty(tracker.curQuests);
+            Assert.All(tracker.tasks, t => Assert.False(t.gameObject.activeSelf));
+        }
+        finally
+        {
+            Object.DestroyImmediate(root);
+            Object.DestroyImmediate(body);
+            Player._instance = oldPlayer;
+        }
+    }
+
+    [Fact]
     public void AFinishedRowWhoseQuestTheTrackerClearedNoLongerReadsIt()
     {
         var task = new GameObject("Task").AddComponent<QuestTaskUI>();
