@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -250,6 +251,57 @@ public class HudTests
             Object.DestroyImmediate(hover.gameObject);
             Object.DestroyImmediate(item);
             slots.ForEach(s => Object.DestroyImmediate(s.gameObject));
+        }
+    }
+
+    static object Field(object target, string name, object value = null)
+    {
+        FieldInfo field = target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+        if (value != null)
+            field.SetValue(target, value);
+        return field.GetValue(target);
+    }
+
+    [Fact]
+    public void ToolbarSlotsShowThePlayersToolsInBothRowsWithTheShownInventorysCount()
+    {
+        Player oldPlayer = Player._instance;
+        InventoryUI oldInventory = InventoryUI.instance;
+        ToolbarUI oldToolbar = ToolbarUI.instance;
+        var body = new GameObject("Player");
+        Player player = body.AddComponent<Player>();
+        player.networkedPlayer = body.AddComponent<NetworkedPlayer>();
+        List<int> resIds = player.networkedPlayer.toolbarSettings.slotResIds;
+        resIds.AddRange(new[] { 3, -1, 1, -1, -1, -1, -1, -1, -1, -1, 2 });
+        InventoryUI.instance = new GameObject("Inventory").AddComponent<InventoryUI>();
+        InventoryUI.instance.shownInventory = new InventoryWrapper(new List<NetworkInventorySlot> { new NetworkInventorySlot(3, 40), new NetworkInventorySlot(2, 5) });
+        var prefabs = new GameObject("Prefabs").transform;
+        prefabs.gameObject.SetActive(false);
+        var root = new GameObject("Toolbar");
+        root.SetActive(false);
+        var toolbar = root.AddComponent<ToolbarUI>();
+        Field(toolbar, "toolbarSlotPrefab", Prefab<ToolbarSlotUI>(prefabs, "Slot"));
+        root.SetActive(true);
+        try
+        {
+            Engine.Frame(0.1f);
+            var primary = (List<ToolbarSlotUI>)Field(toolbar, "toolbarSlots");
+            var secondary = (List<ToolbarSlotUI>)Field(toolbar, "secondarySlots");
+            Assert.Equal(new[] { 3, -1, 1 }, primary.GetRange(0, 3).ConvertAll(s => s.setResource?.UniqueId ?? -1));
+            Assert.Equal(new[] { "40", "0", "0" }, primary.GetRange(0, 3).ConvertAll(s => ((TMPro.TextMeshProUGUI)Field(s, "resourceQuantity")).text));
+            Assert.Equal(10, secondary.Count);
+            Assert.Equal(2, secondary[0].setResource.UniqueId);
+            Assert.Equal("5", ((TMPro.TextMeshProUGUI)Field(secondary[0], "resourceQuantity")).text);
+        }
+        finally
+        {
+            Object.DestroyImmediate(root);
+            Object.DestroyImmediate(prefabs.gameObject);
+            Object.DestroyImmediate(InventoryUI.instance.gameObject);
+            Object.DestroyImmediate(body);
+            Player._instance = oldPlayer;
+            InventoryUI.instance = oldInventory;
+            ToolbarUI.instance = oldToolbar;
         }
     }
 
