@@ -367,6 +367,9 @@ public class HudTests
             Assert.True(lines[1].myCanvas.gameObject.activeSelf);
             Assert.NotEmpty(lines[1]._lineSegments);
             Assert.All(lines[1]._lineSegments, s => Assert.Equal(Unlock.GetCategoryColor(Unlock.TechCategory.Power), s.color));
+            lines[1].RefreshState(grid.allNodes[1].nodeUnlock);
+            Assert.Equal(ColorLib.COLOR_OPENLORE_HIGHLIGHTED, lines[1]._lineSegments[0].color);
+            Assert.Equal(Unlock.GetCategoryColor(Unlock.TechCategory.Power), lines[1]._lineSegments[1].color);
 
             Assert.Equal(TechTreeNode.TechState.Researched, grid.allNodes[0].currentState);
             Assert.Equal(Unlock.GetCategoryColor(Unlock.TechCategory.Power), grid.allNodes[0].background.color);
