@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -38,6 +39,52 @@ public class HudTests
         Assert.Equal(1f, task.progressFill.fillAmount);
         Assert.Equal(Color.green, task.progressFill.color);
         Object.DestroyImmediate(task.gameObject);
+    }
+
+    [Fact]
+    public void TheTrackerShowsAStartedQuestInAFreeRowWithItsProgressAndHidesTheRowWhenFinished()
+    {
+        Player oldPlayer = Player._instance;
+        var body = new GameObject("Player");
+        body.AddComponent<Player>();
+        var quests = body.AddComponent<PlayerQuestSystem>();
+        var root = new GameObject("Tracker");
+        root.SetActive(false);
+        var tracker = root.AddComponent<QuestUI>();
+        for (int i = 0; i < 2; i++)
+        {
+            tracker.tasks.Add(new GameObject("Task" + i).AddComponent<QuestTaskUI>());
+            tracker.tasks[i].transform.SetParent(root.transform);
+            tracker.tasks[i].gameObject.SetActive(false);
+        }
+        root.SetActive(true);
+        var quest = NewQuest("Mine Iron Ore", 10);
+        quest.UniqueId = 950;
+        try
+        {
+            Engine.Frame(0.5f);
+            quests.StartQuest(quest);
+            Engine.Frame(0.1f);
+            Engine.Frame(0.1f);
+            Assert.Same(quest, tracker.tasks[0].curQuest);
+            Assert.Equal("Mine Iron Ore", tracker.tasks[0].textField.text);
+            Assert.False(tracker.tasks[1].gameObject.activeSelf);
+
+            quests.AddProgress(quest, 4);
+            Engine.Frame(0.1f);
+            Assert.Equal(0.4f, tracker.tasks[0].progressFill.fillAmount);
+
+            quests.AddProgress(quest, 6);
+            Engine.Frame(0.1f);
+            Assert.Empty(tracker.curQuests);
+            Assert.All(tracker.tasks, t => Assert.False(t.gameObject.activeSelf));
+        }
+        finally
+        {
+            Object.DestroyImmediate(root);
+            Object.DestroyImmediate(body);
+            Player._instance = oldPlayer;
+        }
     }
 
     [Fact]
@@ -207,6 +254,57 @@ public class HudTests
         }
     }
 
+    static object Field(object target, string name, object value = null)
+    {
+        FieldInfo field = target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+        if (value != null)
+            field.SetValue(target, value);
+        return field.GetValue(target);
+    }
+
+    [Fact]
+    public void ToolbarSlotsShowThePlayersToolsInBothRowsWithTheShownInventorysCount()
+    {
+        Player oldPlayer = Player._instance;
+        InventoryUI oldInventory = InventoryUI.instance;
+        ToolbarUI oldToolbar = ToolbarUI.instance;
+        var body = new GameObject("Player");
+        Player player = body.AddComponent<Player>();
+        player.networkedPlayer = body.AddComponent<NetworkedPlayer>();
+        List<int> resIds = player.networkedPlayer.toolbarSettings.slotResIds;
+        resIds.AddRange(new[] { 3, -1, 1, -1, -1, -1, -1, -1, -1, -1, 2 });
+        InventoryUI.instance = new GameObject("Inventory").AddComponent<InventoryUI>();
+        InventoryUI.instance.shownInventory = new InventoryWrapper(new List<NetworkInventorySlot> { new NetworkInventorySlot(3, 40), new NetworkInventorySlot(2, 5) });
+        var prefabs = new GameObject("Prefabs").transform;
+        prefabs.gameObject.SetActive(false);
+        var root = new GameObject("Toolbar");
+        root.SetActive(false);
+        var toolbar = root.AddComponent<ToolbarUI>();
+        Field(toolbar, "toolbarSlotPrefab", Prefab<ToolbarSlotUI>(prefabs, "Slot"));
+        root.SetActive(true);
+        try
+        {
+            Engine.Frame(0.1f);
+            var primary = (List<ToolbarSlotUI>)Field(toolbar, "toolbarSlots");
+            var secondary = (List<ToolbarSlotUI>)Field(toolbar, "secondarySlots");
+            Assert.Equal(new[] { 3, -1, 1 }, primary.GetRange(0, 3).ConvertAll(s => s.setResource?.UniqueId ?? -1));
+            Assert.Equal(new[] { "40", "0", "0" }, primary.GetRange(0, 3).ConvertAll(s => ((TMPro.TextMeshProUGUI)Field(s, "resourceQuantity")).text));
+            Assert.Equal(10, secondary.Count);
+            Assert.Equal(2, secondary[0].setResource.UniqueId);
+            Assert.Equal("5", ((TMPro.TextMeshProUGUI)Field(secondary[0], "resourceQuantity")).text);
+        }
+        finally
+        {
+            Object.DestroyImmediate(root);
+            Object.DestroyImmediate(prefabs.gameObject);
+            Object.DestroyImmediate(InventoryUI.instance.gameObject);
+            Object.DestroyImmediate(body);
+            Player._instance = oldPlayer;
+            InventoryUI.instance = oldInventory;
+            ToolbarUI.instance = oldToolbar;
+        }
+    }
+
     static T Prefab<T>(Transform prefabs, string name) where T : Component
     {
         var go = new GameObject(name);
@@ -269,6 +367,9 @@ public class HudTests
             Assert.True(lines[1].myCanvas.gameObject.activeSelf);
             Assert.NotEmpty(lines[1]._lineSegments);
             Assert.All(lines[1]._lineSegments, s => Assert.Equal(Unlock.GetCategoryColor(Unlock.TechCategory.Power), s.color));
+            lines[1].RefreshState(grid.allNodes[1].nodeUnlock);
+            Assert.Equal(ColorLib.COLOR_OPENLORE_HIGHLIGHTED, lines[1]._lineSegments[0].color);
+            Assert.Equal(Unlock.GetCategoryColor(Unlock.TechCategory.Power), lines[1]._lineSegments[1].color);
 
             Assert.Equal(TechTreeNode.TechState.Researched, grid.allNodes[0].currentState);
             Assert.Equal(Unlock.GetCategoryColor(Unlock.TechCategory.Power), grid.allNodes[0].background.color);
