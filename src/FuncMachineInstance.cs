@@ -3,9 +3,10 @@ using UnityEngine;
 
 public static class FuncMachineInstance
 {
-    public static void SetGameObjReference<T>(T inst, ref FunctionContainerForMachineInstance<T> funcStruct, GameObject obj) where T : struct, IMachineInstance<T>
+    public static void SetGameObjReference<T>(ref T inst, ref FunctionContainerForMachineInstance<T> funcStruct, GameObject obj) where T : struct, IMachineInstance<T>
     {
         funcStruct = inst.GetFunctionContainer();
+        inst.GetCommonInfoRef(ref inst).myGameObject = obj;
     }
 
     public static void RefreshInventoryState<T>(T inst, ref Inventory inventory) where T : struct, IMachineInstance<T>

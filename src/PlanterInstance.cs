@@ -180,7 +180,7 @@ public partial struct PlanterInstance : IMachineInstance<PlanterInstance, Plante
         System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
     public void SetGameObjReference(GameObject obj)
     {
-        FuncMachineInstance.SetGameObjReference(this, ref _funcStruct, obj);
+        FuncMachineInstance.SetGameObjReference(ref this, ref _funcStruct, obj);
     }
 
     [System.Runtime.CompilerServices.MethodImpl(

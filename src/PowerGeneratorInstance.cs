@@ -85,7 +85,7 @@ public partial struct PowerGeneratorInstance : IMachineInstance<PowerGeneratorIn
         System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
     public void SetGameObjReference(GameObject obj)
     {
-        FuncMachineInstance.SetGameObjReference(this, ref _funcStruct, obj);
+        FuncMachineInstance.SetGameObjReference(ref this, ref _funcStruct, obj);
     }
 
     // Helper Funcs

@@ -161,6 +161,10 @@ public class PlayerToolTests
         var frob = new GameObject("Lever").AddComponent<Frobbable>();
         frob.transform.position = crank.transform.position + new Vector3(0f, 0f, -2f);
         frob.SetSettings(Vector3.zero, Vector3.one);
+        var net = new GameObject("Network");
+        var network = net.AddComponent<TechNetworkManager>();
+        net.AddComponent<FakeNetworkAuthenticator>();
+        network.StartHost();
         try
         {
             Engine.Frame(0.1f);
@@ -170,12 +174,13 @@ public class PlayerToolTests
             frob.gameObject.SetActive(false);
             Engine.Frame(0.1f);
             Assert.Same(crank, interaction.targetInteractable);
-            interaction.targetInteractable.Interact();
+            NetworkLibrary.NetworkAction(new InteractAction { info = new InteractInfo { machineID = machine.instanceId } });
             Assert.Equal(12f, machine.Get().curPowerDuration, 3);
         }
         finally
         {
-            PowerTests.Clear(manager, prefab, frob, handler, player);
+            network.StopHost();
+            PowerTests.Clear(manager, prefab, frob, handler, player, net);
             Player._instance = previous;
         }
     }
