@@ -32,7 +32,7 @@ public partial class GameData : ScriptableObject
 	public int fabricationJarFleshVariant;
 	public CreatureLibrary rfLibraryAccess = new CreatureLibrary();
 
-	public static readonly Dictionary<Vector3Int, ushort> voxelTypes = new Dictionary<Vector3Int, ushort>();
+	public static readonly Dictionary<Vector3Int, VoxelMaterial> voxelTypes = new Dictionary<Vector3Int, VoxelMaterial>();
 	public static readonly HashSet<Vector3Int> consumptionBlocks = new HashSet<Vector3Int>();
 	public GameDataGroup<QuestData> quests = new GameDataGroup<QuestData>();
 
@@ -52,8 +52,10 @@ public partial class GameData : ScriptableObject
 	public static bool GetResource_RepFast(Vector3Int place, int lod, out ushort placeType, out ushort amount)
 	{
 		amount = 0;
-		if (!voxelTypes.TryGetValue(place, out placeType))
+		placeType = 0;
+		if (!voxelTypes.TryGetValue(place, out VoxelMaterial voxel))
 			return false;
+		placeType = (ushort)voxel.resourceType.UniqueId;
 		amount = 1;
 		return true;
 	}

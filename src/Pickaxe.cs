@@ -80,7 +80,7 @@ public class Pickaxe : Equipment
             // Converts the item's world position to a dig cell; the cell coordinates are passed on
             // as the rubble position.
             var vcPos = new Vector3Int(World.WorldToCell(item.transform.position).x, World.WorldToCell(item.transform.position).y, World.WorldToCell(item.transform.position).z);
-            
+            NetworkLibrary.NetworkAction(new HitVoxelAction { info = new HitVoxelInfo { dig = new NetworkDigAction { i = vcPos.x, j = vcPos.y, k = vcPos.z } } });
 
             ShowRubbleSpawn(vcPos);
         }

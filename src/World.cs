@@ -15,7 +15,6 @@ public partial class World : MonoBehaviour
     public Voxeland currentTerrainEx;
     public Bounds bounds;
     public float cellSize = 1f;
-    public readonly Dictionary<Vector3Int, VoxelMaterial> voxels = new Dictionary<Vector3Int, VoxelMaterial>();
 
     public int destructibleLayer => LayerMask.NameToLayer("Destructible");
 
@@ -88,7 +87,7 @@ public partial class World : MonoBehaviour
 
     public VoxelMaterial GetVoxelByGlobalCoordinate(Vector3Int coord)
     {
-        return voxels.TryGetValue(coord, out VoxelMaterial voxel) ? voxel : VoxelMaterial.Air;
+        return GameData.voxelTypes.TryGetValue(coord, out VoxelMaterial voxel) ? voxel : VoxelMaterial.Air;
     }
 
     public Vector3Int[] GetNearbyCoords(Vector3Int center, int radius)

@@ -272,7 +272,7 @@ public class MachineTests
             def.corePlaces[i] = new Vector3Int(i, 3, 0);
         var tree = (MachineInstanceRef<MemoryTreeInstance>)manager.Build(def, 0, new Vector3Int(20, 0, 20));
         var place = new Vector3Int(21, 3, 20);
-        GameData.voxelTypes[place] = 7;
+        GameData.voxelTypes[place] = new VoxelMaterial { resourceType = new ResourceInfo { UniqueId = 7 } };
         GameData.consumptionBlocks.Add(place);
         return tree;
     }

@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 
 public class NetworkTests
 {
-    sealed class Host : IDisposable
+    internal sealed class Host : IDisposable
     {
         readonly List<GameObject> objects = new List<GameObject>();
         public readonly TechNetworkManager manager;

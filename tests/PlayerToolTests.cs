@@ -97,7 +97,7 @@ public class PlayerToolTests
         terrain.transform.position = new Vector3(0.5f, 0.5f, 10.5f);
         terrain.AddComponent<BoxCollider>().size = Vector3.one;
         world.currentTerrain = terrain.AddComponent<Voxeland5.Voxeland>();
-        world.voxels[new Vector3Int(0, 0, 10)] = new VoxelMaterial { matType = VoxelMaterial.MaterialType.Stone, resourceType = stone };
+        GameData.voxelTypes[new Vector3Int(0, 0, 10)] = new VoxelMaterial { matType = VoxelMaterial.MaterialType.Stone, resourceType = stone };
 
         var plant = new GameObject("Plant");
         plant.transform.position = new Vector3(0f, 0f, 6f);
@@ -131,6 +131,7 @@ public class PlayerToolTests
         }
         finally
         {
+            GameData.voxelTypes.Remove(new Vector3Int(0, 0, 10));
             PowerTests.Clear(manager, camera, terrain, plant, body, ui, worldObj);
         }
     }
@@ -247,10 +248,11 @@ public class PlayerToolTests
     }
 
     [Fact]
-    public void PressingThePickaxeSwingsThenTheImpactMarksTheItemsCellAndRubbleFollows()
+    public void PressingThePickaxeSwingsThenTheImpactDigsTheItemsCellAndRubbleFollows()
     {
         Player previous = Player._instance;
-        var player = new GameObject("Player").AddComponent<Player>();
+        var host = new NetworkTests.Host();
+        Player player = host.player.GetComponent<Player>();
         player.cam = player.gameObject.AddComponent<Camera>();
         var equipment = player.equipment = player.gameObject.AddComponent<PlayerEquipment>();
         var worldObj = new GameObject("World");
@@ -263,6 +265,8 @@ public class PlayerToolTests
         var info = new PickaxeInfo { digPower = 3, handAnimator = animator, itemAnimator = animator };
         pickaxe.info = info;
         pickaxe.impactSoundParams.eventReference = new FMODUnity.EventReference { Path = "event:/SFX/Pickaxe Impact" };
+        var cell = new Vector3Int(2, 1, 3);
+        GameData.voxelTypes[cell] = new VoxelMaterial { matType = VoxelMaterial.MaterialType.Stone, resourceType = GameData.instance.resources.AllContainedSOs[0] };
         Engine.Frame(0.02f);
         try
         {
@@ -272,10 +276,11 @@ public class PlayerToolTests
             info.OnPress();
             Engine.Frame(0.2f);
             Assert.Equal(Vector3.zero, pickaxe.effectsXfm.position);
+            Assert.NotSame(VoxelMaterial.Air, World.ins.GetVoxelByGlobalCoordinate(cell));
             Engine.Frame(0.15f);
             Assert.True(pickaxe.decal1.activeSelf ^ pickaxe.decal2.activeSelf);
             Assert.True(pickaxe.impactSoundParams.IsPlaying);
-            Vector3 cell = new Vector3(2f, 1f, 3f);
+            Assert.Same(VoxelMaterial.Air, World.ins.GetVoxelByGlobalCoordinate(cell));
             Assert.Equal(cell + (pickaxe.item.transform.position - cell).normalized * 0.1f, pickaxe.effectsXfm.position);
             Engine.Frame(0.15f);
             Assert.True(pickaxe.rubble.isPlaying);
@@ -288,7 +293,9 @@ public class PlayerToolTests
         }
         finally
         {
-            PowerTests.Clear(player, worldObj, arms, pickaxe.item);
+            GameData.voxelTypes.Remove(cell);
+            host.Dispose();
+            PowerTests.Clear(worldObj, arms, pickaxe.item);
             Player._instance = previous;
         }
     }
@@ -457,7 +464,7 @@ public class PlayerToolTests
         network.StartHost();
         var cells = new[] { Vector3Int.zero, new Vector3Int(1, 0, 0), Vector3Int.one };
         foreach (Vector3Int cell in cells)
-            GameData.voxelTypes[cell] = 3;
+            GameData.voxelTypes[cell] = new VoxelMaterial { matType = VoxelMaterial.MaterialType.Stone };
         int discovered = TerrainManipulator.discoveredMineQuantity;
         try
         {
