@@ -489,8 +489,8 @@ public class HudTests
         RecipePageUI page = NewRecipePage("Tools", "Logistics", "Power");
         page.hasFocus = true;
         page.joystickThreshold = 0.5f;
-        page.joystickLongWait = 0.5f;
-        page.joystickShortWait = 0.25f;
+        page.joystickLongWait = 0.4f;
+        page.joystickShortWait = 0.2f;
         Rewired.Player player = Rewired.ReInput.players.GetPlayer(0);
         var seen = new List<int>();
         try
