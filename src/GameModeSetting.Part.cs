@@ -8,8 +8,6 @@ public partial class GameModeSetting
 {
 	public static GameModeSetting _instance;
 
-	public Dictionary<string, object> overrides = new Dictionary<string, object>();
-
 	public static GameModeSetting instance
 	{
 		get
@@ -26,6 +24,14 @@ public partial class GameModeSetting
 	public GameModeItem FindItem(string itemName)
 	{
 		return Settings.Find(item => item.name == itemName);
+	}
+
+	public float GetValue(GameModeItem item)
+	{
+		var saved = SaveState.instance.gameModeSettings.Find(entry => entry.definitionName == item.name);
+		var preset = Presets.Find(entry => entry.UniqueId == FlowManager.instance._presetId);
+
+		return saved != null ? saved.value : preset != null ? preset.GetValue(item) : item.DefaultValue;
 	}
 
 	public GameInstanceSettings CreateInstanceSettings(GameModePreset preset, List<GameModeSettingSaveInfo> overrides)

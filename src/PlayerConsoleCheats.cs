@@ -227,9 +227,9 @@ public partial class PlayerConsoleCheats
             if (settingValue.Equals(GAME_MODE_SETTINGS_DEFAULT, IC_COMPARE))
             {
                 // We need to delete this from the overrides section
-                if (currentMode.overrides.ContainsKey(settingName))
+                if (SaveState.instance.gameModeSettings.Exists(t => t.definitionName == settingName))
                 {
-                    currentMode.overrides.Remove(settingName);
+                    SaveState.instance.gameModeSettings.RemoveAll(t => t.definitionName == settingName);
 
                     ApplyChangesToGameModeSettings();
 
@@ -245,15 +245,16 @@ public partial class PlayerConsoleCheats
                 return;
             }
             
-            // The target type comes from the public field of the same name on the current mode.
+            // The target type comes from the setting item of the same name on the current mode.
             // Convert.ChangeType then parses the text, so "0.5" against a float field is stored as
             // 0.5f and "true" against a bool field as true.
-            Type   fieldType        = currentMode.GetType().GetField(settingName).FieldType;
+            Type   fieldType        = currentMode.FindItem(settingName).ValueType == EGameModeSettingValueType.Bool ? typeof(bool) : typeof(float);
             object underlyingObject = Convert.ChangeType(settingValue, fieldType);
 
             // Overrides are keyed by field name, so setting the same name again replaces the
             // earlier value.
-            currentMode.overrides[settingName] = underlyingObject;
+            SaveState.instance.gameModeSettings.RemoveAll(t => t.definitionName == settingName);
+            SaveState.instance.gameModeSettings.Add(new SaveState.GameModeSettingSaveInfo { definitionName = settingName, value = Convert.ToSingle(underlyingObject) });
             
             ApplyChangesToGameModeSettings();
 
@@ -269,11 +270,11 @@ public partial class PlayerConsoleCheats
 
         results.Add(GAME_MODE_SETTINGS_OVERRIDES);
         results.Add(GAME_MODE_SETTINGS_DEFAULT);
-        // Every public instance field of the mode is offered as a setting name, alongside the two
+        // Every setting item of the mode is offered as a setting name, alongside the two
         // keywords.
-        results.AddRange(from v in gameMode.GetType().GetMembers(BindingFlags.Public | BindingFlags.Instance).OfType<FieldInfo>()
-                         where string.IsNullOrWhiteSpace(term) || v.Name.IndexOf(term, IC_COMPARE) >= 0
-                         select v.Name);
+        results.AddRange(from v in gameMode.Settings
+                         where string.IsNullOrWhiteSpace(term) || v.name.IndexOf(term, IC_COMPARE) >= 0
+                         select v.name);
     }
 
     [RegisterCommand("gamemodepreset|gmp", Help = "Applies a game mode preset", MinArgCount = 1, MaxArgCount = 1, AutocompleteMethod = nameof(SetGameModePreset_Autocomplete), Hint = "\nAccepts under the name of the preset object or the display name\ngmp Standard                     : Applies the default preset using its display name\ngmp GamePreset_Easy              : Applies the Easy preset using its asset name")]
@@ -316,29 +317,29 @@ public partial class PlayerConsoleCheats
     {
         GameModeSetting currentMode = GameModeSetting.instance;
 
-        foreach (FieldInfo info in GameModeSetting.instance.GetType().GetMembers(BindingFlags.Public | BindingFlags.Instance).OfType<FieldInfo>())
+        foreach (GameModeItem info in GameModeSetting.instance.Settings)
         {
             // This comparison is ordinal and case-sensitive, so "Overrides" is treated as a
             // substring filter instead.
             if (searchTerm == GAME_MODE_SETTINGS_OVERRIDES)
             {
                 // Only show the override values
-                if (!currentMode.overrides.ContainsKey(info.Name))
+                if (!SaveState.instance.gameModeSettings.Exists(t => t.definitionName == info.name))
                 {
                     continue;
                 }
             }
-            else if (!string.IsNullOrWhiteSpace(searchTerm) && info.Name.IndexOf(searchTerm, IC_COMPARE) < 0)
+            else if (!string.IsNullOrWhiteSpace(searchTerm) && info.name.IndexOf(searchTerm, IC_COMPARE) < 0)
             {
                 // Continue in case they're searching for a more specific thing
                 continue;
             }
 
-            bool  hasOverride = currentMode.overrides.ContainsKey(info.Name);
+            bool  hasOverride = SaveState.instance.gameModeSettings.Exists(t => t.definitionName == info.name);
             // Overridden values are logged in yellow, and values left at their defaults in white.
             Color logColour   = hasOverride ? Color.yellow : Color.white;
 
-            Terminal.Log($"{info.Name} = <color=#{ColorUtility.ToHtmlStringRGBA(logColour)}>{info.GetValue(currentMode)}</color>");
+            Terminal.Log($"{info.name} = <color=#{ColorUtility.ToHtmlStringRGBA(logColour)}>{currentMode.GetValue(info)}</color>");
         }
         
         CloseTerminal();

@@ -252,6 +252,72 @@ public class ConsoleTests
         }
     }
 
+    static void WithGameMode(Action<FlowManager> run)
+    {
+        using var scene = new GameScene();
+        GameObject flowObject = scene.Add("Flow");
+        flowObject.SetActive(false);
+        FlowManager previousFlow = FlowManager.instance;
+        SaveState previousSave = SaveState.instance;
+        FlowManager.instance = flowObject.AddComponent<FlowManager>();
+        SaveState.instance = new SaveState();
+        try
+        {
+            run(FlowManager.instance);
+        }
+        finally
+        {
+            FlowManager.instance = previousFlow;
+            SaveState.instance = previousSave;
+        }
+    }
+
+    [Fact]
+    public void GameModePresetSettingsAutosaveSpeedAndHudRunFromTypedLines()
+    {
+        WithGameMode(flow =>
+        {
+            Assert.Equal(new List<string> { "Applying game mode preset \"Creative\" (in-game label: [color=#FBBE15]Creative[/color])" }, Run("gmp creative"));
+            Assert.Equal(1, flow._presetId);
+
+            Assert.Equal(new List<string> { "Game mode setting [color=#FBBE15]World_OrePerVoxel[/color] is now set to [color=#FBBE15]6[/color]" }, Run("gms World_OrePerVoxel 6"));
+            Run("gms General_CatSounds false");
+            Assert.Same(SaveState.instance.gameModeSettings, flow._newGameSettingsOverride);
+            Assert.True(SaveState.instance.HasCustomGameSettings);
+            Assert.Equal(new List<string> { "General_CatSounds = <color=#FFEB04FF>0</color>", "World_OrePerVoxel = <color=#FFEB04FF>6</color>" }, Run("gms overrides"));
+            Assert.Equal(new List<string> { "World_InfiniteOre = <color=#FFFFFFFF>1</color>", "World_OrePerVoxel = <color=#FFEB04FF>6</color>" }, Run("gms world_"));
+
+            Run("gms World_OrePerVoxel DEFAULT");
+            Assert.Equal(new List<string> { "General_CatSounds = <color=#FFEB04FF>0</color>" }, Run("gms overrides"));
+            Assert.Equal(GameModeSetting.instance.Settings.Count, Run("gms").Count);
+
+            Assert.Equal(new List<string> { "Auto save speed is now FAST" }, Run("autosave_speed"));
+            Assert.Equal(new List<string> { "Auto save speed is now normal" }, Run("autosave_speed false"));
+            Assert.False(SaveState.instance.speedrun);
+
+            HUDData hud = ProgressionManager.Instance.Data.HUDData;
+            hud.HideToolbarUI = true;
+            Run("hud");
+            Assert.True(hud.HideInteractionHints && hud.HideToolbarUI && hud.HidePausePromptUI);
+            Run("hud");
+            Assert.False(hud.HideInteractionHints || hud.HideToolbarUI || hud.HidePausePromptUI);
+        });
+    }
+
+    [Fact]
+    public void GameModeCommandsRefuseUnknownAndPlayerSettingNamesAndUnknownPresets()
+    {
+        WithGameMode(flow =>
+        {
+            Assert.Equal(new List<string> { "There is no game mode setting named [color=#ffd420]Nonsense[/color]" }, Run("gms Nonsense 1"));
+            Assert.StartsWith("Unable to change PlayerGameSettings values", Run("gms WeatherSetting 1").Single());
+            Assert.Equal(new List<string> { "Game mode setting [color=#FBBE15]World_OrePerVoxel[/color] is already set to its default value, unable to set a value that doesn't exist in overrides" }, Run("gms World_OrePerVoxel default"));
+            Assert.Equal(new List<string> { "Error: Unable to find game mode preset with the search term \"hardcore\"" }, Run("gmp hardcore"));
+            Assert.Empty(SaveState.instance.gameModeSettings);
+            Assert.Equal(-1, flow._presetId);
+        });
+    }
+
     [Fact]
     public void ToolbarsClearHasItsOwnHelp()
     {
