@@ -521,8 +521,6 @@ public partial class NewGameUI : MonoBehaviour
     {
         var allMaps = UnlockedMaps;
 
-        // Indexes AllMaps, but the dropdown lists only unlocked maps (see SetPreset). The two
-        // indices agree only while every map before the chosen one is unlocked.
         if (allMaps.Count > mapIndex)
         {
             var mapChoice = allMaps[mapIndex];

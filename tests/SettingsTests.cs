@@ -369,6 +369,7 @@ public class SettingsTests
         var ui = screen.ui;
         Assert.Equal(new[] { "General", "World", "Player", "Machines" }, ui._uiTabs.Select(tab => tab.Content.Category));
         Assert.Equal(new[] { 4, 2, 2, 3 }, ui._uiTabs.Select(tab => tab.Content.UIItems.Count));
+        Assert.Equal(new[] { "Progression", "Fun", "Costs" }, ui._uiTabs[0].Content._subCategoryHeaders.Select(header => header.Item2));
         Assert.Equal(new[] { "Standard", "Creative", "AlienLife", "Custom" }, ui._uiPresetButtons.Select(card => card.name));
 
         screen.menu.ChangeScreen(MainMenuUI.EScreen.New);
@@ -399,6 +400,25 @@ public class SettingsTests
         Assert.Equal("Map_Valley", screen.flow.curLevel.name);
         Assert.Equal(new[] { "General_NoScanRequirements=1", "World_InfiniteOre=1", "General_CraftingCostMultiplier=0.5" },
             screen.flow._newGameSettingsOverride.Select(entry => entry.definitionName + "=" + entry.value));
+    }
+
+    [Fact]
+    public void TabNavigationSkipsDisabledTabsAndStopsWhenNoneIsEnabled()
+    {
+        using var screen = new NewGameScreen();
+        var ui = screen.ui;
+        var navigator = ui.m_screenSettings.AddComponent<EnableMaterialForScreen>();
+        navigator.enableObjects = new[] { true, false, true, false };
+        ui.SelectTab(0);
+        ui.NavigateSettingsTab(1);
+        Assert.Equal(2, ui.GetSelectedTabIndex());
+        ui.NavigateSettingsTab(1);
+        Assert.Equal(0, ui.GetSelectedTabIndex());
+
+        ui._uiTabs[0].Tab.SetIsSelected(false);
+        navigator.enableObjects = new bool[4];
+        ui.NavigateSettingsTab(-1);
+        Assert.Equal(-1, ui.GetSelectedTabIndex());
     }
 
     [Fact]
