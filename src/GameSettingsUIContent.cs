@@ -192,7 +192,9 @@ public partial class GameSettingsUIContent : MonoBehaviour
 
             if (itemUI.SettingsItem.ControlType == EGameModeSettingControlType.Slider)
             {
-                component.text = text + ": " + itemUI.FormatSliderValue(itemUI.GetValue());
+                string value = itemUI.FormatSliderValue(itemUI.GetValue());
+
+                component.text = text + ": " + value;
             }
             else if (itemUI.SettingsItem.ControlType == EGameModeSettingControlType.Checkbox)
             {

@@ -579,16 +579,53 @@ public partial class NewGameUI : MonoBehaviour
         bool hasNoPresetAndIsNotAlienLife = !mapToUse.IsAlienLife;
         
         // 1. Place any overides the player chose into the save
+        if (settingsOverride != null && settingsOverride.Count > 0 && hasNoPresetAndIsNotAlienLife)
+        {
+            SaveState.instance.gameModeSettings = settingsOverride;
+
+            if (gameStateMgr.gameModeSettings != null)
+            {
+                // WorldBounds needs special handling. Its toggle and saved entry are read before
+                // the overrides are applied.
+                if (gameStateMgr.gameModeSettings.FindItem("WorldBounds") != null)
+                {
+                    var worldBounds = gameStateMgr.gameModeSettings.FindItem("WorldBounds");
+                    var worldBoundsSave = SaveState.instance.gameModeSettings.Find((element) => { return element.definitionName == "WorldBounds"; });
+
+                    if (worldBounds != null && worldBoundsSave != null)
+                    {
+                        // With a single override, WorldBounds is forced to 1 and appended to the
+                        // override list again.
+                        if (settingsOverride.Count > 1)
+                        {
+                            // More than one setting was passed, leave as passed
+                        }
+                        else
+                        {
+                            // Meaning we have a single custom override made by player, and need to add it to the current mode as is
+                            worldBoundsSave.value = 1;
+                            SaveState.instance.gameModeSettings.Add(worldBoundsSave);
+                        }
+                    }
+                }
+            }
+        }
+
         var gameModeOverrides = settingsOverride != null && settingsOverride.Count > 0 && hasNoPresetAndIsNotAlienLife ? settingsOverride : new List<SaveState.GameModeSettingSaveInfo>();
 
         gameStateMgr.SetNewGameCustomSettings(gameModeOverrides, presetId, isPresetModified);
 
+        var newGameSettings = FlowManager.instance;
+
         // 2. LEVEL OVERRIDE
         if (mapToUse != null && gameStateMgr.curLevel != mapToUse)
         {
-            Debug.Log($"[NewGameUI] Selected new map: {mapToUse.name}");
+            if (newGameSettings != null)
+            {
+                Debug.Log($"[NewGameUI] Selected new map: {mapToUse.name}");
 
-            gameStateMgr.SetCurrentLevel(mapToUse);
+                newGameSettings.SetCurrentLevel(mapToUse);
+            }
         }
 
         FlowManager.LoadScreen(FlowManager.ScreenType.Game, () => FlowManager.StartNewGame());

@@ -299,6 +299,7 @@ public class SettingsTests
         readonly MainMenuUI oldMenu = MainMenuUI.instance;
         readonly bool wasSinglePlayer = FlowManager.isSinglePlayerGame;
         readonly MouseInteraction oldHover = ItemTooltipUI.currentMouseInteraction;
+        readonly SaveState oldSave = SaveState.instance;
 
         public NewGameScreen()
         {
@@ -309,6 +310,7 @@ public class SettingsTests
             }
             flow = FlowManager.instance;
             GameplayUI._instance = popups;
+            SaveState.instance = new SaveState();
 
             var root = new GameObject("Main Menu");
             root.SetActive(false);
@@ -359,6 +361,7 @@ public class SettingsTests
             MainMenuUI.instance = oldMenu;
             FlowManager.isSinglePlayerGame = wasSinglePlayer;
             ItemTooltipUI.currentMouseInteraction = oldHover;
+            SaveState.instance = oldSave;
         }
     }
 
@@ -400,6 +403,7 @@ public class SettingsTests
         Assert.Equal("Map_Valley", screen.flow.curLevel.name);
         Assert.Equal(new[] { "General_NoScanRequirements=1", "World_InfiniteOre=1", "General_CraftingCostMultiplier=0.5" },
             screen.flow._newGameSettingsOverride.Select(entry => entry.definitionName + "=" + entry.value));
+        Assert.Same(screen.flow._newGameSettingsOverride, SaveState.instance.gameModeSettings);
     }
 
     [Fact]
