@@ -759,6 +759,8 @@ public class LaserPingTool : LaserToolBase
     public override void Setup(LaserGun laserTool, LaserGunInfo laserGunInfo)
     {
         base.Setup(laserTool, laserGunInfo);
+        _pingVFXInstances = new Dictionary<uint, List<PingVFXInstance>>();
+        _availableIndeces = new List<int>(System.Linq.Enumerable.Range(0, MAX_PING_INDICATORS));
     }
 
     public override void OnPress()
@@ -832,6 +834,7 @@ public class LaserPingTool : LaserToolBase
 
     public static void ShowPing(PingInfo pingInfo)
     {
+        _pingVFXInstances.TryAdd(pingInfo.shooterNetId, new List<PingVFXInstance>(System.Linq.Enumerable.Repeat(new PingVFXInstance { ownerNetId = pingInfo.shooterNetId }, LaserGunInfo.LaserGun.laserGunInfo.pingModeSettings.maxNumberOfPingsPerPlayer)));
         ref var instance = ref GetNextAvailablePingVFXInstance();
         instance.targetPosition = pingInfo.target;
 
@@ -900,8 +903,10 @@ public class LaserPingTool : LaserToolBase
                     p.active = true;
 
                     kvp.Value[a] = p;
-                    _pingInstances[a % MAX_PING_INDICATORS] = p;
-                    return ref _pingInstances[a % MAX_PING_INDICATORS];
+                    int slot = _availableIndeces[_availableIndeces.Count - 1];
+                    _availableIndeces.RemoveAt(_availableIndeces.Count - 1);
+                    _pingInstances[slot] = p;
+                    return ref _pingInstances[slot];
                 }
 
                 if (p.TimeSpawned < oldestTime) {

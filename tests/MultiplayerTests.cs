@@ -227,6 +227,36 @@ public class MultiplayerTests
         Assert.Equal(0f, gun.Laser.gun._cooldownTimer);
     }
 
+    [Fact]
+    public void APingSentByAnotherPlayerShowsAtItsTargetAndASecondPlayersPingTakesAnotherSlot()
+    {
+        using var net = new Net(0);
+        using var gun = new Gun();
+        gun.Info.pingModeSettings.maxNumberOfPingsPerPlayer = 1;
+        gun.Info.pingModeSettings.pingIndicatorVFX = new GameObject("Ping").AddComponent<InWorldPing>();
+        gun.Info.pingModeSettings.pingLaserVFX = new GameObject("Ping Laser").AddComponent<BakedBezierCurvePingSimulator>();
+        var third = new GameObject("Third Player");
+        var thirdConnection = new NetworkConnectionToClient();
+        NetworkServer.AddPlayerForConnection(thirdConnection, third);
+        foreach (NetworkedPlayer player in new[] { net.Host, net.Remote, third.AddComponent<NetworkedPlayer>() })
+        {
+            player.CachedScan = player.gameObject.AddComponent<ScanImpact>();
+            player.CachedScan.VFX.Last_Impact = player.gameObject.AddComponent<ParticleSystem>();
+        }
+        NetworkLibrary.RegisterHandlers();
+
+        Assert.True(NetworkLibrary.Host_ProcessAction(net.RemoteConnection, new PingAction { info = new PingInfo { target = new Vector3(5f, 0f, 5f), targetName = "Ore" } }));
+        Assert.True(NetworkLibrary.Host_ProcessAction(thirdConnection, new PingAction { info = new PingInfo { target = new Vector3(-5f, 0f, 8f), targetName = "Rock" } }));
+        LaserPingTool.PingVFXInstance[] shown = LaserPingTool._pingInstances.Where(p => p.active).Reverse().ToArray();
+        Assert.Equal(new[] { net.Remote.netId, third.GetComponent<NetworkIdentity>().netId }, shown.Select(p => p.ownerNetId));
+        Assert.Equal(new[] { new Vector3(5f, 0f, 5f), new Vector3(-5f, 0f, 8f) }, shown.Select(p => p.pingObject.VehicleRoot.position));
+        Assert.Equal(new[] { "ORE", "ROCK" }, shown.Select(p => p.pingObject.nameText.text));
+        Assert.All(shown, p => Assert.True(p.pingObject.isVisible));
+        foreach (var go in UnityEngine.Object.FindObjectsOfType<InWorldPing>().Select(p => p.gameObject).Concat(UnityEngine.Object.FindObjectsOfType<BakedBezierCurvePingSimulator>().Select(b => b.gameObject)).Append(third).ToArray())
+            UnityEngine.Object.DestroyImmediate(go);
+        Array.Clear(LaserPingTool._pingInstances, 0, LaserPingTool.MAX_PING_INDICATORS);
+    }
+
     sealed class Rod : MonoBehaviour, ILightningConductive, IHittable
     {
         public int damage;
