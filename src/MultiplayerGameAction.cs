@@ -70,6 +70,7 @@ public class MultiplayerGameAction : NetworkAction
                 MultiplayerGameState.instance.SetState(MultiplayerGameState.EGameState.Ended);
                 NetworkingManager.GameLaunchInitializedRealTime = -1;
                 info.updatedRuntimeState = MultiplayerGameState.EGameState.Ended;
+                ForwardToClients = false;
                 for (int i = 0; i < NetworkServer.connections.Count; ++i)
                 {
                     NetworkConnection conn = NetworkServer.connections.ElementAt(i).Value;

@@ -41,6 +41,8 @@ public class MultiplayerGameInfo : NetworkActionInfo
                 break;
             case EMultiplayerActionType.UpdateGameState:
                 MultiplayerGameState.instance.SetState(updatedRuntimeState);
+                if (updatedRuntimeState == MultiplayerGameState.EGameState.Ended && TryGetEndGameResult(out MultiplayerGameState.EGameResult result))
+                    MultiplayerGameState.instance.Client_EndGame(MultiplayerGameState.instance.GetGameEndResult(result));
                 break;
             default:
                 break;

@@ -421,7 +421,7 @@ public partial class MultiplayerGameState
 		if (_state == EGameState.Active)
 		{
 			//The host ended early, just resort to normal logic then call the ending
-			SendNetworkAction(EMultiplayerActionType.RequestEndGame);
+			SendNetworkAction(EMultiplayerActionType.RequestEndGame, EGameResult.PlayerCancelledMatch.ToString());
 		}
 		//If we did not start, and the host does want to end the game...
 		else if (_state == EGameState.ReadyingUp  && NetworkServer.active)
@@ -633,7 +633,7 @@ public partial class MultiplayerGameState
 			}
 		}
 
-		RuntimeLogic.Update(this, 0);
+		RuntimeLogic.Update(this, Time.deltaTime);
 		
 		var nexuses = RuntimeLogic.RuntimeData;
 
@@ -936,8 +936,8 @@ public partial class MultiplayerGameState
 	public bool ArePlayersInTheSameTeam(uint player1NetId, uint player2NetId)
 	{
 		// Unknown ids default to team None, so they never count as teammates.
-		var team1 = RuntimeState.Players.FirstOrDefault(ps => ps.PlayerNetId == player1NetId).Team;
-		var team2 = RuntimeState.Players.FirstOrDefault(ps => ps.PlayerNetId == player2NetId).Team;
+		var team1 = RuntimeState.Players.FirstOrDefault(ps => ps.PlayerNetId == player1NetId, new PlayerState { Team = EMultiplayerTeam.None }).Team;
+		var team2 = RuntimeState.Players.FirstOrDefault(ps => ps.PlayerNetId == player2NetId, new PlayerState { Team = EMultiplayerTeam.None }).Team;
 
 		//If in DM atleast (player 1 & 2 are zero) 
 		return team1 != EMultiplayerTeam.None && team2 != EMultiplayerTeam.None && team1 == team2;
@@ -1260,8 +1260,7 @@ public partial class MultiplayerGameState
 				NexusInstanceId = playerSession.NexusInstanceId,
 				PlayerNetId = playerSession.PlayerAssigned,
 				
-				//Should be set correctly later on by the game manager, this is a safe default...
-				Team = EMultiplayerTeam.Loot
+				Team = ActiveLogic is MultiplayerGameLogicAsteroids ? EMultiplayerTeam.Loot : NetworkLibrary.GetPlayer(playerSession.PlayerAssigned).TeamAssignment
 			};
 			
 			playerStates.Add(playerState);

@@ -124,6 +124,8 @@ public class MultiplayerTests
         MultiplayerGameState game = net.Game;
         Assert.True(Send((NetworkConnectionToClient)NetworkClient.connection, EMultiplayerActionType.RequestEndGame, "Victory"));
         Assert.Equal(MultiplayerGameState.EGameState.Ended, game.CurrentState);
+        Assert.Equal(MultiplayerGameState.EGameResult.Victory, game.LastGameResult.Result);
+        Assert.False(net.Host.inGame);
     }
 
     [Fact]
@@ -140,6 +142,8 @@ public class MultiplayerTests
         Assert.Equal(MultiplayerGameLogicAsteroids.EState.InWave, asteroids.CurrentState);
         Assert.Equal(3, asteroids.Asteroids.Count(a => a.Active));
 
+        foreach (MultiplayerGameLogicAsteroids.AsteroidInstance a in asteroids.Asteroids.Where(a => a.Active))
+            a.Instance.transform.position = Vector3.zero;
         asteroids.Asteroids[2].Instance.transform.position = new Vector3(100f, 0f, 0f);
         net.Game.OnPlayerShoot(new ShootInfo { shooterNetId = net.Host.netId, hitType = ShootInfo.EHitType.GameplayObject, target = new Vector3(0f, 15f, 0f) });
         Assert.Equal(1, asteroids.Asteroids.Count(a => a.Active));
@@ -147,7 +151,7 @@ public class MultiplayerTests
 
         net.Run(2f);
         foreach (MultiplayerGameLogicAsteroids.AsteroidInstance a in asteroids.Asteroids.Where(a => a.Active))
-            a.Instance.transform.position = a.Position * 0.99f;
+            a.Instance.transform.position = a.Position * 0.89f;
         Assert.Equal(3, asteroids.Asteroids.Count(a => a.Active));
         net.Run(0.25f);
         Assert.Equal(0, asteroids.NexusHealth);
@@ -306,7 +310,6 @@ public class MultiplayerTests
     public void LootNeedsFiveLootAndABlueAndOrangeNexusTheOwningTeamGainsPointsAndAHitStealsThem()
     {
         using var net = new Net(802);
-        net.Host.currentNexusId = net.Remote.currentNexusId = 0;
         MachineManager manager = PowerTests.NewManager();
         var def = Resources.Load<NexusDefinition>("Nexus Definition");
         var loot = (MultiplayerGameLoot)GameData.instance.GetGameInfo(802);
@@ -335,7 +338,7 @@ public class MultiplayerTests
         Assert.Equal("Blue,300;Orange,100", logic.GetCustomGameStateData());
 
         manager.machineRefById[orange].Get<NexusInstance>().isUsedForGames = false;
-        logic.Update(net.Game, 0.5f);
+        net.Run(0.5f);
         Assert.Equal(400f, net.Game.GetTeamPoints(EMultiplayerTeam.Team_2));
         Assert.Equal(0f, net.Game.GetTeamPoints(EMultiplayerTeam.Team_4));
         loot.NexusDefinition = null;
@@ -397,6 +400,7 @@ public class MultiplayerTests
         Assert.True(game.TryGetPlayerStateById(net.Host.netId, out host) && host.Points == 0);
 
         Assert.True(game.ArePlayersInTheSameTeam(net.Host, net.Remote));
+        Assert.False(game.ArePlayersInTheSameTeam(net.Host.netId, 999));
         Assert.False(game.IsEnemyOfLocalPlayer(net.Remote));
 
         Assert.Equal(2f, game.GetCurrentLaserGunCooldownMultiplier());
