@@ -345,6 +345,43 @@ public class MultiplayerTests
         PowerTests.Clear(manager);
     }
 
+    static string[] Console(string line)
+    {
+        CommandTerminal.Terminal.Buffer.Clear();
+        CommandTerminal.Terminal.Shell.RunCommand(line);
+        return CommandTerminal.Terminal.Buffer.Logs.Select(l => l.message.Replace("[color=#1DB01A]", "").Replace("[/color]", "")).ToArray();
+    }
+
+    [Fact]
+    public void TheConsoleListsTheGameNexusesByTeamStartsAGameByItsIndexPrintsItAndEndsIt()
+    {
+        using var net = new Net(801);
+        MachineManager manager = PowerTests.NewManager();
+        var def = Resources.Load<NexusDefinition>("Nexus Definition");
+        uint blue = Nexus(manager, def, 20, EMultiplayerTeam.Team_2);
+        uint red = Nexus(manager, def, 10, EMultiplayerTeam.Team_1);
+        Assert.Equal(new[] { "Showing all currently active nexus points in game", "Attacking Team B - RED (Pink)", $"ID: {red}, Position: (10.00, 0.00, 0.00)", "Defender Team A - BLUE (Cyan)", $"ID: {blue}, Position: (20.00, 0.00, 0.00)" }, Console("mp_list_nexuses"));
+        Assert.Equal(new[] { $"ID: {blue}, Team: Team_2, Position: (20.00, 0.00, 0.00)", $"ID: {red}, Team: Team_1, Position: (10.00, 0.00, 0.00)" }, Console("mp_debuggame"));
+
+        Assert.StartsWith("Unable to start multiplayer game with ID of \"801\"", Console("mp_start 801").Single());
+        Assert.Equal("Started multiplayer game [Asteroids] (Defend The Nexus)", Console("mp_start 0").Last());
+        Assert.Equal(new[] { "Active Game: ActiveGameType_DefendTheNexus", "Is in Lobby: False", "Time: 0/0" }, Console("mp_print"));
+        Console("mp_end");
+        Assert.Equal(MultiplayerGameState.EGameState.TimedOut, net.Game.CurrentState);
+
+        net.Host.inGame = true;
+        net.Host.currentGameId = 801;
+        Start(net, 801);
+        MultiplayerGameState game = net.Game;
+        Console("mp_end");
+        Assert.Equal(MultiplayerGameState.EGameState.Active, game.CurrentState);
+        NetworkingManager.GameLaunchInitializedRealTime -= 10f;
+        Console("mp_end");
+        Assert.Equal(MultiplayerGameState.EGameResult.PlayerCancelledMatch, game.LastGameResult.Result);
+        Assert.False(net.Host.inGame);
+        PowerTests.Clear(manager);
+    }
+
     [Fact]
     public void ANexusTeleportsOnItsChargeTakesSettingsUnlessProtectedOrInAGameAndSavesThem()
     {
