@@ -2,7 +2,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class MultiplayerGamesHUD : MonoBehaviour
+public partial class MultiplayerGamesHUD : MonoBehaviour
 {
 	[Header("Pre Game")]
 	[SerializeField]

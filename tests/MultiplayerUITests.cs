@@ -151,7 +151,7 @@ public class MultiplayerUITests
     }
 
     [Fact]
-    public void TheLootHudShowsEachTeamsPointsAndTheLocalHealthAndTheAsteroidsHudItsScoreAndWave()
+    public void TheGamesHudDrivesTheLootHudWithTeamPointsAndHealthAndTheAsteroidsHudWithScoreAndWaveAndShowsEachModesMatchOver()
     {
         var player = new GameObject("Local Player");
         player.AddComponent<NetworkedPlayer>();
@@ -164,29 +164,55 @@ public class MultiplayerUITests
             new MultiplayerGameState.PlayerState { PlayerNetId = 5, Team = EMultiplayerTeam.Team_1, Points = 50 },
             new MultiplayerGameState.PlayerState { PlayerNetId = 6, Team = EMultiplayerTeam.Team_2, Points = 25 }
         };
-        var loot = new GameObject("Loot HUD").AddComponent<LootWorldHUD>();
+        var hud = new GameObject("Games HUD").AddComponent<MultiplayerGamesHUD>();
+        var loot = hud.m_lootWorld = new GameObject("Loot HUD").AddComponent<LootWorldHUD>();
         loot.m_uiTeams = new[] { new GameObject("Red").AddComponent<UIMultiplayerGamesTeam>(), new GameObject("Blue").AddComponent<UIMultiplayerGamesTeam>() };
-        var lootLogic = new MultiplayerGameLogicLoot();
-        loot.OnGameStarted(state, lootLogic);
-        loot.UpdateVisuals(state, lootLogic);
+        var asteroids = hud.m_asteroids = new GameObject("Asteroids HUD").AddComponent<AsteroidsHUD>();
+        hud.m_gameOverUIPrefab = new GameObject("Match Over").AddComponent<MultiplayerGamesMatchOverUI>();
+        var row = hud.m_gameOverUIPrefab.m_statRowTemplate.AddComponent<GameSettingsUIItem>();
+        row.m_overrideToggle = row.gameObject.AddComponent<ToggleUI>();
+        row.gameObject.AddComponent<MouseInteraction>();
+        var text = new GameObject("Text").AddComponent<TMPro.TextMeshProUGUI>();
+        text.transform.SetParent(row.transform);
+        row.m_graphicsToTint = new[] { new GameSettingsUIItem.GraphicToTint { GraphicsToTint = row.m_label }, new GameSettingsUIItem.GraphicToTint { GraphicsToTint = text } };
+        row.m_settingsSlider = row.gameObject.AddComponent<SliderUI>();
+        row.m_settingsSlider.slider.gameObject.AddComponent<RectTransform>();
+        row.m_settingsSlider.valueText.gameObject.AddComponent<RectTransform>();
+        NetworkingManager.Singleton._gameState = state;
+        MultiplayerGameState.ActiveLogic = new MultiplayerGameLogicLoot();
+        state._state = MultiplayerGameState.EGameState.Active;
+        Engine.Frame(0.1f);
+        Assert.True(hud.m_activeGame.activeSelf);
         Assert.Equal(new[] { "50", "55" }, loot.m_uiTeams.Select(t => t.scoreLabel.text));
         Assert.Equal(new[] { false, true }, loot.m_uiTeams.Select(t => t.localPlayerTeamIndicator.activeSelf));
         Assert.Equal("1", loot.m_playerHealth.text);
         Assert.Equal("2", loot.m_playerShield.text);
-        loot.OnGameEnded(state, lootLogic);
+        state._lastGameResult = new MultiplayerGameState.GameResult { Result = MultiplayerGameState.EGameResult.Victory, WinningTeam = EMultiplayerTeam.Team_1 };
+        state._state = MultiplayerGameState.EGameState.Ended;
+        Engine.Frame(0.1f);
         Assert.False(loot.gameObject.activeSelf);
+        Assert.False(hud.m_activeGame.activeSelf);
+        Assert.True(hud._matchOverInstance.m_matchEndLoot.activeSelf && hud._matchOverInstance.m_playerTeamLost.activeSelf);
+        Assert.Equal("Stat Row: Team Points:", hud._matchOverInstance.m_statsParent.GetChild(1).name);
 
-        var asteroids = new GameObject("Asteroids HUD").AddComponent<AsteroidsHUD>();
         var asteroidsLogic = new MultiplayerGameLogicAsteroids(null);
         asteroidsLogic._runtimeState.score = 120;
         asteroidsLogic._runtimeState.currentWaveDisplay = 3;
         asteroidsLogic._runtimeState.stateEndTick = (int)Time.unscaledTimeAsDouble + 4;
-        asteroids.UpdateVisuals(state, asteroidsLogic);
+        MultiplayerGameState.ActiveLogic = asteroidsLogic;
+        state._state = MultiplayerGameState.EGameState.Active;
+        Engine.Frame(0.1f);
         Assert.Equal("120", asteroids.m_asteroidsScore.text);
         Assert.Equal("Wave 3", asteroids.m_asteroidsWaveName.text);
         Assert.Matches(@"^Next Wave Starting In\.\.\. [34]$", asteroids.m_nextWaveCountdown.text);
+        state._state = MultiplayerGameState.EGameState.Ended;
+        Engine.Frame(0.1f);
+        Assert.True(hud._matchOverInstance.m_matchEndAsteroids.activeSelf);
+        Assert.False(hud._matchOverInstance.m_matchEndLoot.activeSelf);
+        NetworkingManager.Singleton._gameState = null;
+        MultiplayerGameState.ActiveLogic = null;
         localPlayer.SetValue(null, null);
-        Clear(player, loot, asteroids, loot.m_uiTeams[0], loot.m_uiTeams[1]);
+        Clear(player, hud, loot, asteroids, hud.m_gameOverUIPrefab, loot.m_uiTeams[0], loot.m_uiTeams[1]);
     }
 
     [Fact]
