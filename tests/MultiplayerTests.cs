@@ -124,6 +124,8 @@ public class MultiplayerTests
         MultiplayerGameState game = net.Game;
         Assert.True(Send((NetworkConnectionToClient)NetworkClient.connection, EMultiplayerActionType.RequestEndGame, "Victory"));
         Assert.Equal(MultiplayerGameState.EGameState.Ended, game.CurrentState);
+        Assert.Equal(MultiplayerGameState.EGameResult.Victory, game.LastGameResult.Result);
+        Assert.False(net.Host.inGame);
     }
 
     [Fact]
@@ -140,6 +142,8 @@ public class MultiplayerTests
         Assert.Equal(MultiplayerGameLogicAsteroids.EState.InWave, asteroids.CurrentState);
         Assert.Equal(3, asteroids.Asteroids.Count(a => a.Active));
 
+        foreach (MultiplayerGameLogicAsteroids.AsteroidInstance a in asteroids.Asteroids.Where(a => a.Active))
+            a.Instance.transform.position = Vector3.zero;
         asteroids.Asteroids[2].Instance.transform.position = new Vector3(100f, 0f, 0f);
         net.Game.OnPlayerShoot(new ShootInfo { shooterNetId = net.Host.netId, hitType = ShootInfo.EHitType.GameplayObject, target = new Vector3(0f, 15f, 0f) });
         Assert.Equal(1, asteroids.Asteroids.Count(a => a.Active));
@@ -147,7 +151,7 @@ public class MultiplayerTests
 
         net.Run(2f);
         foreach (MultiplayerGameLogicAsteroids.AsteroidInstance a in asteroids.Asteroids.Where(a => a.Active))
-            a.Instance.transform.position = a.Position * 0.99f;
+            a.Instance.transform.position = a.Position * 0.89f;
         Assert.Equal(3, asteroids.Asteroids.Count(a => a.Active));
         net.Run(0.25f);
         Assert.Equal(0, asteroids.NexusHealth);
@@ -227,6 +231,36 @@ public class MultiplayerTests
         Assert.Equal(0f, gun.Laser.gun._cooldownTimer);
     }
 
+    [Fact]
+    public void APingSentByAnotherPlayerShowsAtItsTargetAndASecondPlayersPingTakesAnotherSlot()
+    {
+        using var net = new Net(0);
+        using var gun = new Gun();
+        gun.Info.pingModeSettings.maxNumberOfPingsPerPlayer = 1;
+        gun.Info.pingModeSettings.pingIndicatorVFX = new GameObject("Ping").AddComponent<InWorldPing>();
+        gun.Info.pingModeSettings.pingLaserVFX = new GameObject("Ping Laser").AddComponent<BakedBezierCurvePingSimulator>();
+        var third = new GameObject("Third Player");
+        var thirdConnection = new NetworkConnectionToClient();
+        NetworkServer.AddPlayerForConnection(thirdConnection, third);
+        foreach (NetworkedPlayer player in new[] { net.Host, net.Remote, third.AddComponent<NetworkedPlayer>() })
+        {
+            player.CachedScan = player.gameObject.AddComponent<ScanImpact>();
+            player.CachedScan.VFX.Last_Impact = player.gameObject.AddComponent<ParticleSystem>();
+        }
+        NetworkLibrary.RegisterHandlers();
+
+        Assert.True(NetworkLibrary.Host_ProcessAction(net.RemoteConnection, new PingAction { info = new PingInfo { target = new Vector3(5f, 0f, 5f), targetName = "Ore" } }));
+        Assert.True(NetworkLibrary.Host_ProcessAction(thirdConnection, new PingAction { info = new PingInfo { target = new Vector3(-5f, 0f, 8f), targetName = "Rock" } }));
+        LaserPingTool.PingVFXInstance[] shown = LaserPingTool._pingInstances.Where(p => p.active).Reverse().ToArray();
+        Assert.Equal(new[] { net.Remote.netId, third.GetComponent<NetworkIdentity>().netId }, shown.Select(p => p.ownerNetId));
+        Assert.Equal(new[] { new Vector3(5f, 0f, 5f), new Vector3(-5f, 0f, 8f) }, shown.Select(p => p.pingObject.VehicleRoot.position));
+        Assert.Equal(new[] { "ORE", "ROCK" }, shown.Select(p => p.pingObject.nameText.text));
+        Assert.All(shown, p => Assert.True(p.pingObject.isVisible));
+        foreach (var go in UnityEngine.Object.FindObjectsOfType<InWorldPing>().Select(p => p.gameObject).Concat(UnityEngine.Object.FindObjectsOfType<BakedBezierCurvePingSimulator>().Select(b => b.gameObject)).Append(third).ToArray())
+            UnityEngine.Object.DestroyImmediate(go);
+        Array.Clear(LaserPingTool._pingInstances, 0, LaserPingTool.MAX_PING_INDICATORS);
+    }
+
     sealed class Rod : MonoBehaviour, ILightningConductive, IHittable
     {
         public int damage;
@@ -276,7 +310,6 @@ public class MultiplayerTests
     public void LootNeedsFiveLootAndABlueAndOrangeNexusTheOwningTeamGainsPointsAndAHitStealsThem()
     {
         using var net = new Net(802);
-        net.Host.currentNexusId = net.Remote.currentNexusId = 0;
         MachineManager manager = PowerTests.NewManager();
         var def = Resources.Load<NexusDefinition>("Nexus Definition");
         var loot = (MultiplayerGameLoot)GameData.instance.GetGameInfo(802);
@@ -305,10 +338,47 @@ public class MultiplayerTests
         Assert.Equal("Blue,300;Orange,100", logic.GetCustomGameStateData());
 
         manager.machineRefById[orange].Get<NexusInstance>().isUsedForGames = false;
-        logic.Update(net.Game, 0.5f);
+        net.Run(0.5f);
         Assert.Equal(400f, net.Game.GetTeamPoints(EMultiplayerTeam.Team_2));
         Assert.Equal(0f, net.Game.GetTeamPoints(EMultiplayerTeam.Team_4));
         loot.NexusDefinition = null;
+        PowerTests.Clear(manager);
+    }
+
+    static string[] Console(string line)
+    {
+        CommandTerminal.Terminal.Buffer.Clear();
+        CommandTerminal.Terminal.Shell.RunCommand(line);
+        return CommandTerminal.Terminal.Buffer.Logs.Select(l => l.message.Replace("[color=#1DB01A]", "").Replace("[/color]", "")).ToArray();
+    }
+
+    [Fact]
+    public void TheConsoleListsTheGameNexusesByTeamStartsAGameByItsIndexPrintsItAndEndsIt()
+    {
+        using var net = new Net(801);
+        MachineManager manager = PowerTests.NewManager();
+        var def = Resources.Load<NexusDefinition>("Nexus Definition");
+        uint blue = Nexus(manager, def, 20, EMultiplayerTeam.Team_2);
+        uint red = Nexus(manager, def, 10, EMultiplayerTeam.Team_1);
+        Assert.Equal(new[] { "Showing all currently active nexus points in game", "Attacking Team B - RED (Pink)", $"ID: {red}, Position: (10.00, 0.00, 0.00)", "Defender Team A - BLUE (Cyan)", $"ID: {blue}, Position: (20.00, 0.00, 0.00)" }, Console("mp_list_nexuses"));
+        Assert.Equal(new[] { $"ID: {blue}, Team: Team_2, Position: (20.00, 0.00, 0.00)", $"ID: {red}, Team: Team_1, Position: (10.00, 0.00, 0.00)" }, Console("mp_debuggame"));
+
+        Assert.StartsWith("Unable to start multiplayer game with ID of \"801\"", Console("mp_start 801").Single());
+        Assert.Equal("Started multiplayer game [Asteroids] (Defend The Nexus)", Console("mp_start 0").Last());
+        Assert.Equal(new[] { "Active Game: ActiveGameType_DefendTheNexus", "Is in Lobby: False", "Time: 0/0" }, Console("mp_print"));
+        Console("mp_end");
+        Assert.Equal(MultiplayerGameState.EGameState.TimedOut, net.Game.CurrentState);
+
+        net.Host.inGame = true;
+        net.Host.currentGameId = 801;
+        Start(net, 801);
+        MultiplayerGameState game = net.Game;
+        Console("mp_end");
+        Assert.Equal(MultiplayerGameState.EGameState.Active, game.CurrentState);
+        NetworkingManager.GameLaunchInitializedRealTime -= 10f;
+        Console("mp_end");
+        Assert.Equal(MultiplayerGameState.EGameResult.PlayerCancelledMatch, game.LastGameResult.Result);
+        Assert.False(net.Host.inGame);
         PowerTests.Clear(manager);
     }
 
@@ -367,6 +437,7 @@ public class MultiplayerTests
         Assert.True(game.TryGetPlayerStateById(net.Host.netId, out host) && host.Points == 0);
 
         Assert.True(game.ArePlayersInTheSameTeam(net.Host, net.Remote));
+        Assert.False(game.ArePlayersInTheSameTeam(net.Host.netId, 999));
         Assert.False(game.IsEnemyOfLocalPlayer(net.Remote));
 
         Assert.Equal(2f, game.GetCurrentLaserGunCooldownMultiplier());
