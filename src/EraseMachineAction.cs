@@ -20,7 +20,7 @@ public class EraseMachineAction : NetworkAction
         foreach (uint machineId in info.machineIDs)
         {
             GenericMachineInstanceRef machine = NetworkLibrary.GetGenericMachineInstance(machineId);
-            if (!machine.isValid || !sender.identity.Server_HasPermissionsToInteractWith(machine))
+            if (!sender.identity.Server_HasPermissionsToInteractWith(machine))
                 return false;
         }
         foreach (uint machineId in info.machineIDs)

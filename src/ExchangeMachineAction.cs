@@ -15,7 +15,7 @@ public class ExchangeMachineAction : NetworkAction.MachineAction
     {
         NetworkedPlayer player = sender.identity != null ? sender.identity.GetComponent<NetworkedPlayer>() : null;
         GenericMachineInstanceRef machine = NetworkLibrary.GetGenericMachineInstance(info.machineId);
-        if (player == null || !machine.isValid || !sender.identity.Server_HasPermissionsToInteractWith(machine) || !info.Exchange(player, true))
+        if (player == null || !sender.identity.Server_HasPermissionsToInteractWith(machine) || !info.Exchange(player, true))
             return false;
         info.Exchange(player, false);
         ActionProcessed = true;

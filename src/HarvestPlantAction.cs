@@ -15,7 +15,7 @@ public class HarvestPlantAction : NetworkAction
     {
         NetworkedPlayer player = sender.identity != null ? sender.identity.GetComponent<NetworkedPlayer>() : null;
         GenericMachineInstanceRef machine = NetworkLibrary.GetGenericMachineInstance(info.machineID);
-        if (player == null || !machine.isValid || !sender.identity.Server_HasPermissionsToInteractWith(machine) || !info.Harvest(player))
+        if (player == null || !sender.identity.Server_HasPermissionsToInteractWith(machine) || !info.Harvest(player))
             return false;
         ActionProcessed = true;
         return true;

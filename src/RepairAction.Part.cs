@@ -4,6 +4,6 @@ public partial class RepairAction
     public override bool ProcessOnHost(Mirror.NetworkConnectionToClient sender)
     {
         GenericMachineInstanceRef machine = NetworkLibrary.GetGenericMachineInstance(info.machineID);
-        return machine.isValid && sender.identity.Server_HasPermissionsToInteractWith(machine);
+        return sender.identity.Server_HasPermissionsToInteractWith(machine);
     }
 }

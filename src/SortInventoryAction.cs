@@ -22,7 +22,7 @@ public class SortInventoryAction : NetworkAction
 	public override bool ProcessOnHost(NetworkConnectionToClient sender)
 	{
 		GenericMachineInstanceRef machine = NetworkLibrary.GetGenericMachineInstance(info.machineID);
-		if (!machine.isValid || !sender.identity.Server_HasPermissionsToInteractWith(machine))
+		if (!sender.identity.Server_HasPermissionsToInteractWith(machine))
 		{
 			return false;
 		}

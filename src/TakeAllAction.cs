@@ -29,7 +29,7 @@ public class TakeAllAction : NetworkAction
 		foreach (uint machineID in info.machineIDs)
 		{
 			GenericMachineInstanceRef machine = NetworkLibrary.GetGenericMachineInstance(machineID);
-			if (!machine.isValid || !sender.identity.Server_HasPermissionsToInteractWith(machine))
+			if (!sender.identity.Server_HasPermissionsToInteractWith(machine))
 			{
 				return false;
 			}
