@@ -390,4 +390,16 @@ public class ProceduralTests
         Assert.Contains("Module will never be effective", Logged(() => fade.OnInit(fadeHelper)));
         UnityEngine.Object.DestroyImmediate(go);
     }
+
+    [Fact]
+    public void ExamplePrintsTheFieldsVariablesBonesAndModuleWeightsForItsInput()
+    {
+        string output = Logged(() => Procedural.Program.Main(new[] { "4", "2", "4", "3", "0.5", "0.6", "0.3" }));
+        Assert.Contains("SG_RandomTunnels (Random tunnel shape): origin (0, 0, 0)", output);
+        Assert.Contains("Variables: Cells = ", output);
+        Assert.Contains("Seed = 3", output);
+        Assert.Contains("Frame 60: IK weight 1.00", output);
+        Assert.Contains("ankle (0.50, 0.60, 0.30)", output);
+        Assert.Contains("fade weight 0.499", output);
+    }
 }
