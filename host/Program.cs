@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using Mirror;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -47,7 +48,7 @@ namespace Host
                 {
                     FlowManager.LoadScreen(FlowManager.ScreenType.Game, () => FlowManager.StartNewGame());
                 }
-                else if (pending != null && SceneManager.GetSceneByName(FlowManager.GAME_SCENE_NAME).isLoaded)
+                else if (pending != null && SceneManager.GetSceneByName(FlowManager.GAME_SCENE_NAME).isLoaded && NetworkClient.isConnected)
                 {
                     CommandTerminal.Terminal.Shell.RunCommand(pending);
                     pending = null;

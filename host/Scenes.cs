@@ -1,4 +1,7 @@
+using System.Reflection;
 using FMODUnity;
+using MirrorNetworking;
+using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -38,6 +41,7 @@ namespace Host
             flowManager._inputHandler = managers.AddComponent<InputHandler>();
             managers.AddComponent<MultiplayerManager>();
             flowManager.titleMusic.eventReference = Event("event:/Music/Title");
+            flowManager.versionSetting = new BuildVersionSetting();
             flowManager.gameModeSettings = GameModeSetting.instance;
             flowManager.defaultLevel = flowManager.gameModeSettings.MapsToSelectFrom[0];
             flowManager.CatSounds = Child(managers.transform, "Cat Sounds").gameObject;
@@ -47,6 +51,41 @@ namespace Host
                 flowManager.CatSoundSources[i].eventReference = Event("event:/Ambience/Cat " + i);
                 flowManager.VoiceSoundSources[i].eventReference = Event("event:/Ambience/Voices " + i);
             }
+
+            managers.AddComponent<TechNetworkManager>().playerPrefab = PlayerPrefab(managers.transform);
+            managers.AddComponent<FakeNetworkAuthenticator>();
+            managers.AddComponent<DiscordLobbyManager>();
+            managers.AddComponent<NetworkConnector>();
+            managers.AddComponent<TechTransportScreen>();
+            managers.AddComponent<CustomNetworkDiscovery>();
+        }
+
+        static GameObject PlayerPrefab(Transform parent)
+        {
+            var body = Child(parent, "Player").gameObject;
+            var networked = body.AddComponent<NetworkedPlayer>();
+            networked.serverCrafting = body.AddComponent<PlayerCrafting>();
+            networked.display = Child(body.transform, "Avatar").gameObject.AddComponent<NetworkedThirdPerson>();
+            networked.display.gameObject.SetActive(true);
+            networked.display.networkedPlayer = networked;
+            Transform plate = Child(networked.display.transform, "Name Plate");
+            plate.gameObject.SetActive(true);
+            networked.display.nameDisplay = Child(plate, "Name").gameObject.AddComponent<TextMeshPro>();
+            networked.display.nameIcon = Child(plate, "Icon").gameObject.AddComponent<SpriteRenderer>();
+            Child(plate, "Host Name").gameObject.AddComponent<TextMeshPro>();
+
+            var player = Child(body.transform, "First Person").gameObject.AddComponent<Player>();
+            player.networkedPlayer = networked;
+            player.crafting = networked.serverCrafting;
+            player.fpcontroller = player.gameObject.AddComponent<PlayerFirstPersonController>();
+            player.data = player.gameObject.AddComponent<PlayerData>();
+            player.audio = player.gameObject.AddComponent<PlayerAudio>();
+            player.interaction = player.gameObject.AddComponent<PlayerInteraction>();
+            player.equipment = player.gameObject.AddComponent<PlayerEquipment>();
+            player.toolbar = player.gameObject.AddComponent<PlayerToolbar>();
+            player.djManager = player.gameObject.AddComponent<DJManager>();
+            player.gameObject.AddComponent<PlayerQuestSystem>();
+            return body;
         }
 
         static void BuildPlayerScene()
@@ -58,23 +97,14 @@ namespace Host
             new GameObject("Console").AddComponent<SOAPI>();
             new GameObject("World").AddComponent<World>().bounds = new Bounds(Vector3.zero, new Vector3(2000f, 2000f, 2000f));
             new GameObject("Home").AddComponent<PlayerSpawnLocationData>().transform.position = new Vector3(0f, 10f, 0f);
+            new GameObject("Context").AddComponent<GameContext>();
+            var toolbar = new GameObject("Toolbar").AddComponent<ToolbarUI>();
+            Serialized(toolbar, "toolbarSlotPrefab", Child(toolbar.transform, "Slot").gameObject.AddComponent<ToolbarSlotUI>());
+        }
 
-            var body = new GameObject("Player");
-            var networked = body.AddComponent<NetworkedPlayer>();
-            networked.serverInventory = new ServerInventory(networked);
-            networked.display = Child(body.transform, "Avatar").gameObject.AddComponent<NetworkedThirdPerson>();
-            networked.display.gameObject.SetActive(true);
-            networked.display.networkedPlayer = networked;
-            var player = body.AddComponent<Player>();
-            player.networkedPlayer = networked;
-            player.fpcontroller = body.AddComponent<PlayerFirstPersonController>();
-            player.data = body.AddComponent<PlayerData>();
-            player.audio = body.AddComponent<PlayerAudio>();
-            player.interaction = body.AddComponent<PlayerInteraction>();
-            player.equipment = body.AddComponent<PlayerEquipment>();
-            player.toolbar = body.AddComponent<PlayerToolbar>();
-            player.djManager = body.AddComponent<DJManager>();
-            body.AddComponent<PlayerQuestSystem>();
+        static void Serialized(Component component, string field, object value)
+        {
+            component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(component, value);
         }
 
         static EventReference Event(string path) => new EventReference { Path = path };

@@ -196,6 +196,12 @@ public partial class FlowManager : MonoBehaviour
 		var previousScreenType = currentScreen;
 		currentScreen = targetScreen;
 
+		if (targetScreen == ScreenType.MainMenu)
+		{
+			TechTransport.LeaveRoom();
+			NetworkManager.singleton.StopHost();
+		}
+
 		if (sceneToLoad != UI_SCENE_NAME)
 		{
 			yield return SceneManager.UnloadSceneAsync(previousScreenType == ScreenType.MainMenu ? MAIN_MENU_SCENE_NAME : GAME_SCENE_NAME);
@@ -349,6 +355,7 @@ public partial class FlowManager : MonoBehaviour
 
 		if (!asClient)
 		{
+			NetworkConnector.instance.currentLobbyConnector?.CreateLobby();
 			GameAnalytics.NewDesignEvent(
 				"LoadGame",
 				new Dictionary<string, object>()
@@ -389,6 +396,7 @@ public partial class FlowManager : MonoBehaviour
 			}
 		);
 
+		NetworkConnector.instance.currentLobbyConnector?.CreateLobby();
 		StateManager.GetStateManager().InitializeNewGame(callback);
 	}
 

@@ -8,6 +8,8 @@ public abstract class LobbyConnector : MonoBehaviour
 
 	public NewGameSettings newGame = new NewGameSettings();
 
+	public abstract void CreateLobby();
+
 	[Serializable]
 	public class NewGameSettings
 	{

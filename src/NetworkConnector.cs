@@ -33,6 +33,12 @@ public class NetworkConnector : MonoBehaviour
 
 	public LobbyConnector currentLobbyConnector;
 
+	public void Awake()
+	{
+		instance = this;
+		currentLobbyConnector = Platform.mgr.CreateLobbyConnector();
+	}
+
 	public enum LobbyType
 	{
 		Private,

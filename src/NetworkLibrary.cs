@@ -311,10 +311,15 @@ public static partial class NetworkLibrary
 
     public static string GetDisplayName(this NetworkConnectionToClient connection)
     {
-        NetworkedPlayer player = connection.identity != null ? connection.identity.GetComponent<NetworkedPlayer>() : null;
+        return connection.identity != null ? connection.identity.GetDisplayName() : "Player";
+    }
+
+    public static string GetDisplayName(this NetworkIdentity identity)
+    {
+        NetworkedPlayer player = identity.GetComponent<NetworkedPlayer>();
         if (player != null && player.display != null && !string.IsNullOrEmpty(player.display.displayNameRaw))
             return player.display.displayNameRaw;
-        return connection.identity != null ? "Player " + connection.identity.netId : "Player";
+        return "Player " + identity.netId;
     }
 
     public static ServerInventory Inventory(this NetworkConnectionToClient connection)

@@ -188,6 +188,7 @@ public partial class NetworkedPlayer : NetworkBehaviour
         base.OnStartLocalPlayer();
 
         DebugUtility.Print("Local Player Singleton Created", $"{netId}");
+        GetComponentInChildren<Player>(true).gameObject.SetActive(true);
         Player.instance.networkedPlayer = this;
         NetworkLibrary.RunStateChange();
         RequestInitialSaveData();
@@ -232,6 +233,7 @@ public partial class NetworkedPlayer : NetworkBehaviour
     public override void OnStartServer()
     {
         base.OnStartServer();
+        serverInventory = new ServerInventory(this);
     }
     
     public override void OnStopAuthority()

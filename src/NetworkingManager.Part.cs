@@ -92,9 +92,9 @@ public partial class NetworkingManager
 			foreach (NetworkIdentity identity in NetworkServer.spawned.Values)
 			{
 				NetworkedPlayer player = identity.GetComponent<NetworkedPlayer>();
-				if (player != null && player.display != null && !string.IsNullOrEmpty(player.display.displayNameRaw))
+				if (player != null)
 				{
-					cache[player.display.displayNameRaw] = player;
+					cache[identity.GetDisplayName()] = player;
 				}
 			}
 			return cache;

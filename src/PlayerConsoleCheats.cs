@@ -8,6 +8,7 @@ using System.Text.RegularExpressions;
 using CommandTerminal;
 using FMODUnity;
 using Mirror;
+using MirrorNetworking;
 using Rewired;
 using UnityEngine;
 

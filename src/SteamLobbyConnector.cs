@@ -135,6 +135,9 @@ public class SteamLobbyConnector : LobbyConnector {
 		FSteamworks.networkManager.StartHost();
 
 		lobby.SetJoinable(true);
+		lobby.SetData("Joinable", "True");
+		lobby.SetData("PVBoolean1", newGame.cachedIsPublicLobby.ToString());
+		lobby.SetData("name:" + SteamClient.SteamId, SteamClient.Name);
 
 		if (newGame.cachedIsPublicLobby) {
 			lobby.SetPublic();
@@ -411,7 +414,12 @@ public class SteamLobbyConnector : LobbyConnector {
 		SteamFriends.OpenGameInviteOverlay(SteamLobby.Value.Id);
 	}
 
+	public override void CreateLobby() {
+		SteamMatchmaking.CreateLobbyAsync(NetworkManager.singleton.DiscordLobbyManager._maxPlayerCount);
+	}
+
 	public void Start() {
+		SteamMatchmaking.OnLobbyCreated += SteamMatchmaking_OnLobbyCreated;
 		SteamFriends.OnGameLobbyJoinRequested += SteamFriends_OnGameLobbyJoinRequested;
 		SteamFriends.OnGameRichPresenceJoinRequested += SteamFriends_OnGameRichPresenceJoinRequested;
 		SteamMatchmaking.OnLobbyDataChanged += SteamMatchmaking_OnLobbyDataChanged;

@@ -2,7 +2,7 @@ using Mirror;
 using UnityEngine;
 
 /// <summary>
-/// Network manager whose overrides only pass through to Mirror's base behaviour.
+/// Network manager that records this peer's connection role in NetworkConnector as hosting or joining starts and stops.
 /// </summary>
 public class TechNetworkManager : NetworkManager
 {
@@ -11,4 +11,16 @@ public class TechNetworkManager : NetworkManager
     public override void Awake() => base.Awake();
 
     public override void OnServerAddPlayer(NetworkConnection conn) => base.OnServerAddPlayer(conn);
+
+    public override void OnStartHost() => NetworkConnector.isHost = true;
+
+    public override void OnStopHost() => NetworkConnector.isHost = false;
+
+    public override void OnStartClient()
+    {
+        NetworkConnector.wasHost = NetworkServer.active;
+        NetworkConnector.isClient = !NetworkServer.active;
+    }
+
+    public override void OnStopClient() => NetworkConnector.isClient = false;
 }

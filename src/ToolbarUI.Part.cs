@@ -19,7 +19,10 @@ public partial class ToolbarUI
 			toolbarSlots.Add(Instantiate(toolbarSlotPrefab, primaryContainerXFM));
 			secondarySlots.Add(Instantiate(toolbarSlotPrefab, secondaryContainerXFM));
 		}
-		SetFromPlayer();
+		if (Player.instance != null)
+		{
+			SetFromPlayer();
+		}
 	}
 
 	public void SetFromPlayer()

@@ -5,21 +5,21 @@ using Xunit;
 public class ConnectionTests
 {
     [Fact]
-    public void AuthenticatorAcceptsTheHostsOwnClient()
+    public void ANewGameHostsThroughItsLobbyTheAuthenticatorAcceptsTheHostsClientAndTheMenuStopsIt()
     {
-        var go = new GameObject("Network Manager");
-        var manager = go.AddComponent<TechNetworkManager>();
-        go.AddComponent<FakeNetworkAuthenticator>();
+        NetworkedPlayer player = Session.Start();
+        Assert.True(NetworkServer.active && NetworkClient.active);
+        Assert.True(NetworkClient.connection.isAuthenticated && NetworkClient.connection.isReady);
+        Assert.Same(player.netIdentity, NetworkClient.localPlayer);
+        Assert.Same(player.transform, Player.instance.transform.root);
+        Assert.Same(player, Player.instance.networkedPlayer);
+        Assert.True(NetworkConnector.isHost && NetworkConnector.wasHost && !NetworkConnector.isClient);
+        Assert.NotNull(NetworkConnector.instance.currentLobbyConnector.SteamLobby);
 
-        manager.StartHost();
-        Assert.True(NetworkServer.active);
-        Assert.True(NetworkClient.active);
-        Assert.True(NetworkClient.connection.isAuthenticated);
-        Assert.True(NetworkClient.connection.isReady);
-
-        manager.StopHost();
-        Assert.False(NetworkServer.active);
-        Assert.False(NetworkClient.active);
-        Object.DestroyImmediate(go);
+        Session.End();
+        Assert.False(NetworkServer.active || NetworkClient.active);
+        Assert.False(NetworkConnector.isHost);
+        Assert.True(NetworkConnector.wasHost);
+        Assert.False(player);
     }
 }

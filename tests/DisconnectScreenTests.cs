@@ -8,16 +8,12 @@ public class DisconnectScreenTests
     [Fact]
     public void DisconnectScreenCountsDownReconnectsToTheSavedAddressAndGoesToTheMainMenu()
     {
-        var net = new GameObject("Network");
-        var manager = net.AddComponent<TechNetworkManager>();
-        net.AddComponent<FakeNetworkAuthenticator>();
-        manager.StartHost();
-        var player = new GameObject("Player").AddComponent<Player>();
-        player.fpcontroller = player.gameObject.AddComponent<PlayerFirstPersonController>();
+        Session.Start();
+        NetworkManager manager = NetworkManager.singleton;
         ClientPrefs.GetActiveLibraryData().lastConnectedServerIP = "127.0.0.1";
-        NetworkConnector.wasHost = false;
 
         manager.StopClient();
+        Player player = Player.instance;
         var screen = new GameObject("Disconnect").AddComponent<DisconnectScreen>();
         screen.TimeoutSeconds = 3f;
         var countdown = new List<string>();
@@ -55,11 +51,8 @@ public class DisconnectScreenTests
         Assert.False(NetworkingManager.Singleton.IsConnecting);
         Assert.False(NetworkClient.active);
 
-        manager.StopHost();
+        Session.End();
         Object.DestroyImmediate(screen.gameObject);
-        Object.DestroyImmediate(player.gameObject);
-        Object.DestroyImmediate(net);
-        Player._instance = null;
         NetworkLibrary.NetworkIsUsable = NetworkLibrary.ReconnectToggle = NetworkLibrary.IsMainGameLoaded = NetworkLibrary.NetworkWasConnected = false;
         EventsDispatcher.Instance = new EventsDispatcher();
         AssetBundleManager.loadedSceneGroup = null;

@@ -8,30 +8,21 @@ public class MultiplayerTests
 {
     sealed class Net : IDisposable
     {
-        readonly TechNetworkManager network = new GameObject("Network").AddComponent<TechNetworkManager>();
-        readonly GameObject ticker = UnityEngine.Object.FindObjectOfType<MultiplayerManager>() ? null : new GameObject("Multiplayer");
-        public readonly NetworkConnectionToClient RemoteConnection = new NetworkConnectionToClient();
-        public readonly NetworkedPlayer Host;
+        public readonly NetworkConnectionToClient RemoteConnection;
+        public readonly NetworkedPlayer Host = Session.Start();
         public readonly NetworkedPlayer Remote;
         public readonly MultiplayerGameAsteroids Asteroids = (MultiplayerGameAsteroids)GameData.instance.GetGameInfo(801);
 
         public Net(int gameId)
         {
-            ticker?.AddComponent<MultiplayerManager>();
             Asteroids.Asteroids[0].Prefab = new GameObject("Rock");
             Asteroids.Asteroids[0].Prefab.AddComponent<Asteroid>();
-            network.gameObject.AddComponent<FakeNetworkAuthenticator>();
-            network.playerPrefab = new GameObject("Host Player");
-            network.StartHost();
-            Host = Join(network.playerPrefab, gameId, 1, EMultiplayerTeam.Team_2);
-            var remote = new GameObject("Remote Player");
-            NetworkServer.AddPlayerForConnection(RemoteConnection, remote);
-            Remote = Join(remote, gameId, 2, EMultiplayerTeam.Team_4);
+            Join(Host, gameId, 1, EMultiplayerTeam.Team_2);
+            Remote = Join(Session.Join("Remote", out RemoteConnection), gameId, 2, EMultiplayerTeam.Team_4);
         }
 
-        static NetworkedPlayer Join(GameObject body, int gameId, uint nexusId, EMultiplayerTeam team)
+        static NetworkedPlayer Join(NetworkedPlayer player, int gameId, uint nexusId, EMultiplayerTeam team)
         {
-            NetworkedPlayer player = body.AddComponent<NetworkedPlayer>();
             player.inGame = true;
             player.insideHomebase = true;
             player.currentGameId = gameId;
@@ -50,18 +41,14 @@ public class MultiplayerTests
 
         public void Dispose()
         {
-            GameObject[] bodies = { Host.gameObject, Remote.gameObject, Asteroids.Asteroids[0].Prefab };
+            UnityEngine.Object.DestroyImmediate(Asteroids.Asteroids[0].Prefab);
             Asteroids.Asteroids[0].Prefab = null;
-            UnityEngine.Object.DestroyImmediate(Host);
-            UnityEngine.Object.DestroyImmediate(Remote);
-            network.StopHost();
+            Session.End();
             NetworkingManager.Singleton._gameState = null;
             NetworkingManager.Games.Clear();
             NetworkingManager.PerPlayerGameState.Clear();
             NetworkingManager.GameLaunchInitializedRealTime = -1;
             MultiplayerGameState.RuntimeLogic = MultiplayerGameState.ActiveLogic = null;
-            foreach (GameObject go in bodies.Concat(new[] { network.gameObject, ticker }).Where(go => go != null))
-                UnityEngine.Object.DestroyImmediate(go);
         }
     }
 

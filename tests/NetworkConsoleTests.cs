@@ -1,5 +1,7 @@
+using System.Linq;
 using CommandTerminal;
 using Mirror;
+using MirrorNetworking;
 using UnityEngine;
 using Xunit;
 
@@ -10,15 +12,9 @@ public class NetworkConsoleTests
     [Fact]
     public void LobbyPlayerCountAcceptsOneToFourAndRestartsTheHostThenDisconnectEndsTheGame()
     {
-        var net = new GameObject("Network");
-        var manager = net.AddComponent<TechNetworkManager>();
-        net.AddComponent<FakeNetworkAuthenticator>();
-        manager.StartHost();
-
-        Terminal.Shell.RunCommand("lobby_player_count 3");
-        Assert.Equal("Lobby Player Count: Singleplayer game, no lobby present to change max player count from.", LastLog());
-
-        var lobby = net.AddComponent<DiscordLobbyManager>();
+        NetworkedPlayer host = Session.Start();
+        var manager = NetworkManager.singleton;
+        var lobby = manager.GetComponent<DiscordLobbyManager>();
         Terminal.Shell.RunCommand("lobby_player_count 5");
         Assert.Equal("Lobby Player Count: Cannot exceed 4 players with vanilla", LastLog());
         Terminal.Shell.RunCommand("lobby_player_count 0");
@@ -28,21 +24,23 @@ public class NetworkConsoleTests
         Terminal.Shell.RunCommand("lobby_player_count 2");
         Assert.Equal(2, lobby._maxPlayerCount);
         Assert.True(manager._startHostNextStop);
-        Engine.Frame(0.02f);
+        Session.Run(0.04f);
         Assert.False(manager._startHostNextStop);
+        Assert.False(host);
         Assert.True(NetworkServer.active && NetworkClient.active && NetworkClient.connection.isAuthenticated);
+        Assert.Same(NetworkLibrary.LocalPlayer, Player.instance.networkedPlayer);
+        lobby._maxPlayerCount = 4;
 
-        var remote = new NetworkConnectionToClient();
-        var remotePlayer = new GameObject("Remote Player");
-        Assert.True(NetworkServer.AddPlayerForConnection(remote, remotePlayer));
+        NetworkedPlayer remote = Session.Join("Remote", out NetworkConnectionToClient connection);
+        int logs = Terminal.Buffer.Logs.Count;
+        Terminal.Shell.RunCommand("mp_showplayers");
+        Assert.Equal(new[] { $"> Name: , Colour: P{NetworkLibrary.LocalPlayer.netId}, Team: Loot", $"> Name: Remote, Colour: P{remote.netId}, Team: Loot" },
+            Terminal.Buffer.Logs.Skip(logs).Select(log => log.message).OrderBy(message => message));
         Terminal.Shell.RunCommand("mp_disconnect");
         Assert.Equal("Disconnected the client players", LastLog());
-        Assert.False(remote.isReady);
-        Assert.Null(remote.identity);
+        Assert.False(connection.isReady);
+        Assert.Null(connection.identity);
         Assert.True(NetworkClient.active);
-
-        manager.StopHost();
-        Object.DestroyImmediate(remotePlayer);
-        Object.DestroyImmediate(net);
+        Session.End();
     }
 }

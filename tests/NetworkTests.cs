@@ -12,60 +12,10 @@ public class NetworkTests
     internal sealed class Host : IDisposable
     {
         readonly List<GameObject> objects = new List<GameObject>();
-        public readonly TechNetworkManager manager;
-        public readonly NetworkedPlayer player;
-        public readonly MachineManager machines;
+        public readonly NetworkedPlayer player = Session.Start();
+        public readonly MachineManager machines = MachineManager.Instance;
 
-        public Host()
-        {
-            Add("Context").AddComponent<GameContext>();
-            Add("Toolbar").AddComponent<ToolbarUI>();
-            machines = Add("Machines").AddComponent<MachineManager>();
-            GameObject body = Add("Player");
-            body.SetActive(false);
-            Player p = body.AddComponent<Player>();
-            p.data = body.AddComponent<PlayerData>();
-            player = NewPlayer(body);
-            player.serverCrafting = p.crafting = body.AddComponent<PlayerCrafting>();
-            GameObject net = Add("Network");
-            manager = net.AddComponent<TechNetworkManager>();
-            net.AddComponent<FakeNetworkAuthenticator>();
-            manager.playerPrefab = body;
-            manager.StartHost();
-        }
-
-        public NetworkedPlayer NewPlayer(GameObject body)
-        {
-            NetworkedPlayer player = body.AddComponent<NetworkedPlayer>();
-            var avatar = new GameObject("Avatar");
-            avatar.transform.SetParent(body.transform, false);
-            player.display = avatar.AddComponent<NetworkedThirdPerson>();
-            player.display.networkedPlayer = player;
-            var plate = new GameObject("Name Plate").transform;
-            plate.SetParent(avatar.transform, false);
-            player.display.nameDisplay = NameTag(plate);
-            player.display.nameIcon = new GameObject("Icon").AddComponent<SpriteRenderer>();
-            player.display.nameIcon.transform.SetParent(plate, false);
-            NameTag(plate);
-            player.serverInventory = new ServerInventory(player);
-            return player;
-        }
-
-        static TMPro.TextMeshPro NameTag(Transform plate)
-        {
-            var tag = new GameObject("Name").AddComponent<TMPro.TextMeshPro>();
-            tag.transform.SetParent(plate, false);
-            return tag;
-        }
-
-        public NetworkedPlayer Join(string name, out NetworkConnectionToClient connection)
-        {
-            connection = new NetworkConnectionToClient();
-            NetworkedPlayer remote = NewPlayer(Add(name));
-            remote.display.displayNameRaw = name;
-            NetworkServer.AddPlayerForConnection(connection, remote.gameObject);
-            return remote;
-        }
+        public NetworkedPlayer Join(string name, out NetworkConnectionToClient connection) => Session.Join(name, out connection);
 
         public GameObject Add(string name)
         {
@@ -79,13 +29,9 @@ public class NetworkTests
             foreach (uint netId in NetworkServer.spawned.Keys)
             {
                 MultiplayerPlayerList.teamsByNetId.Remove(netId);
-                NetworkLibrary.playerVisuals.Remove(netId);
             }
-            manager.StopHost();
+            Session.End();
             objects.ForEach(Object.DestroyImmediate);
-            Player._instance = null;
-            GameContext.instance = null;
-            ToolbarUI.instance = null;
         }
     }
 
@@ -114,8 +60,10 @@ public class NetworkTests
         Assert.Equal(typeof(PingAction), NetworkAction.NetworkActionType.Ping.GetActionType());
         Assert.Equal(typeof(PingInfo), NetworkAction.NetworkActionType.Ping.GetInfoType());
 
+        host.Join("Remote", out NetworkConnectionToClient remote);
         var cheat = new CheatAction { info = new CheatInfo() };
         NetworkLibrary.NetworkAction(cheat);
+        Assert.Same(cheat.info, Assert.IsType<NetworkLibrary.InfoMessage>(Assert.Single(remote.received)).info);
         Assert.Equal(NetworkAction.NetworkActionType.Cheat, cheat.actionType);
         Assert.Equal(cheat.actionID, cheat.info.actionID);
         Assert.Equal(host.player.netId, cheat.info.senderNetId);
@@ -368,7 +316,7 @@ public class NetworkTests
     public void ProgressActionsUnlockTechAndDatabankOnceAndApplyCheats()
     {
         using var host = new Host();
-        var progression = host.Add("Progression").AddComponent<ProgressionManager>();
+        ProgressionManager progression = ProgressionManager.Instance;
         TechTreeState techTree = progression.Data.TechTree;
         Unlock unlock = GameData.instance.unlocks.AllContainedSOs.First(u => !techTree.IsUnlocked(u) && techTree.ArePrerequisitesUnlocked(u));
         var first = new UnlockTechAction { info = new UnlockTechInfo { unlockID = unlock.UniqueId } };

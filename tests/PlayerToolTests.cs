@@ -139,6 +139,7 @@ public class PlayerToolTests
     [Fact]
     public void ThePlayerTargetsTheFrobbableThenTheCrankAndInteractingCranksIt()
     {
+        Session.Start();
         Player previous = Player._instance;
         var player = new GameObject("Player").AddComponent<Player>();
         player.cam = player.gameObject.AddComponent<Camera>();
@@ -162,10 +163,6 @@ public class PlayerToolTests
         var frob = new GameObject("Lever").AddComponent<Frobbable>();
         frob.transform.position = crank.transform.position + new Vector3(0f, 0f, -2f);
         frob.SetSettings(Vector3.zero, Vector3.one);
-        var net = new GameObject("Network");
-        var network = net.AddComponent<TechNetworkManager>();
-        net.AddComponent<FakeNetworkAuthenticator>();
-        network.StartHost();
         try
         {
             Engine.Frame(0.1f);
@@ -180,9 +177,9 @@ public class PlayerToolTests
         }
         finally
         {
-            network.StopHost();
-            PowerTests.Clear(manager, prefab, frob, handler, player, net);
+            PowerTests.Clear(manager, prefab, frob, handler, player);
             Player._instance = previous;
+            Session.End();
         }
     }
 
@@ -252,7 +249,7 @@ public class PlayerToolTests
     {
         Player previous = Player._instance;
         var host = new NetworkTests.Host();
-        Player player = host.player.GetComponent<Player>();
+        Player player = Player.instance;
         player.cam = player.gameObject.AddComponent<Camera>();
         var equipment = player.equipment = player.gameObject.AddComponent<PlayerEquipment>();
         var worldObj = new GameObject("World");
@@ -458,10 +455,7 @@ public class PlayerToolTests
     [Fact]
     public void AMoleDigSentByThePlayerIsRefusedForASizeItsShapeLacksAndClearsItsCellsOtherwise()
     {
-        var net = new GameObject("Network");
-        var network = net.AddComponent<TechNetworkManager>();
-        net.AddComponent<FakeNetworkAuthenticator>();
-        network.StartHost();
+        Session.Start();
         var cells = new[] { Vector3Int.zero, new Vector3Int(1, 0, 0), Vector3Int.one };
         foreach (Vector3Int cell in cells)
             GameData.voxelTypes[cell] = new VoxelMaterial { matType = VoxelMaterial.MaterialType.Stone };
@@ -480,8 +474,7 @@ public class PlayerToolTests
             foreach (Vector3Int cell in cells)
                 GameData.voxelTypes.Remove(cell);
             TerrainManipulator.discoveredMineQuantity = discovered;
-            network.StopHost();
-            Object.DestroyImmediate(net);
+            Session.End();
         }
     }
 

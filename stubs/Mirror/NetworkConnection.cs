@@ -1,4 +1,6 @@
-// Stand-in for Mirror.NetworkConnection and NetworkConnectionToClient: a peer's player, ready and authenticated flags; Send reaches the in-process client.
+// Stand-in for Mirror.NetworkConnection and NetworkConnectionToClient: a peer's player, ready and authenticated flags; Send reaches the in-process client, or is kept as received by another player's game.
+using System.Collections.Generic;
+
 namespace Mirror
 {
     public abstract class NetworkConnection
@@ -6,6 +8,8 @@ namespace Mirror
         static int lastConnectionId;
 
         public readonly int connectionId = lastConnectionId++;
+
+        public readonly List<object> received = new List<object>();
 
         public NetworkIdentity identity { get; internal set; }
 
@@ -15,7 +19,11 @@ namespace Mirror
 
         public void Send<T>(T message, int channelId = Channels.Reliable)
         {
-            if (this == NetworkServer.localConnection && NetworkClient.isConnected)
+            if (this != NetworkServer.localConnection)
+            {
+                received.Add(message);
+            }
+            else if (NetworkClient.isConnected)
             {
                 NetworkClient.Receive(message);
             }

@@ -1,4 +1,4 @@
-// Stand-in for Mirror.NetworkManager: starts and stops the in-process host or client, runs the authenticator beside it, adds the host's player and can restart the host on its next stop.
+// Stand-in for Mirror.NetworkManager: starts and stops the in-process host or client, runs the authenticator beside it, spawns a copy of the player prefab for each connection and can restart the host on its next stop.
 using UnityEngine;
 
 namespace Mirror
@@ -13,7 +13,7 @@ namespace Mirror
 
         public bool _startHostNextStop;
 
-        public DiscordLobbyManager DiscordLobbyManager => GetComponent<DiscordLobbyManager>();
+        public LobbyManager DiscordLobbyManager => GetComponent<LobbyManager>();
 
         public virtual void Awake()
         {
@@ -26,6 +26,7 @@ namespace Mirror
             {
                 NetworkServer.Listen();
                 GetComponent<NetworkAuthenticator>()?.OnStartServer();
+                OnStartHost();
             }
             StartClient();
         }
@@ -37,6 +38,7 @@ namespace Mirror
                 return;
             }
             NetworkAuthenticator authenticator = GetComponent<NetworkAuthenticator>();
+            OnStartClient();
             if (!NetworkServer.active)
             {
                 NetworkClient.Start(new NetworkConnectionToClient(), false);
@@ -64,11 +66,19 @@ namespace Mirror
 
         public void StopClient()
         {
+            if (NetworkClient.active)
+            {
+                OnStopClient();
+            }
             NetworkClient.DisconnectLocalPlayer();
         }
 
         public void StopHost()
         {
+            if (NetworkServer.active)
+            {
+                OnStopHost();
+            }
             StopClient();
             NetworkServer.Shutdown();
             if (_startHostNextStop)
@@ -92,9 +102,26 @@ namespace Mirror
         {
             if (playerPrefab != null)
             {
-                playerPrefab.SetActive(true);
-                NetworkServer.AddPlayerForConnection((NetworkConnectionToClient)conn, playerPrefab);
+                GameObject player = Instantiate(playerPrefab);
+                player.SetActive(true);
+                NetworkServer.AddPlayerForConnection((NetworkConnectionToClient)conn, player);
             }
+        }
+
+        public virtual void OnStartHost()
+        {
+        }
+
+        public virtual void OnStopHost()
+        {
+        }
+
+        public virtual void OnStartClient()
+        {
+        }
+
+        public virtual void OnStopClient()
+        {
         }
     }
 }

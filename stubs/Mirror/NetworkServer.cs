@@ -1,4 +1,4 @@
-// Stand-in for Mirror.NetworkServer: the in-process server; spawns objects, hands messages from the local client to its handlers, broadcasts to the local client and drops connections when it stops.
+// Stand-in for Mirror.NetworkServer: the in-process server; spawns objects, hands messages from the local client to its handlers, broadcasts to the local client and drops connections, destroying their players, when it stops.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -135,7 +135,7 @@ namespace Mirror
                     behaviour.OnStopServer();
                 }
                 player.netId = 0;
-                player.gameObject.SetActive(false);
+                UnityEngine.Object.Destroy(player.gameObject);
             }
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for Steamworks.SteamClient: no Steam client runs here, so it is invalid until Init starts it; it queues the callbacks RunCallbacks delivers.
+// Stand-in for Steamworks.SteamClient: one signed-in local user with a fixed stand-in name, valid once Init starts it; it queues the callbacks RunCallbacks delivers.
 using System;
 using System.Collections.Generic;
 
@@ -22,7 +22,7 @@ namespace Steamworks
         {
             AppId = appid;
             SteamId = new SteamId { Value = 76561197960265729UL };
-            Name = Environment.UserName;
+            Name = "Player";
             IsValid = true;
             IsLoggedOn = true;
         }

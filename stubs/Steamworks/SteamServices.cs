@@ -1,4 +1,4 @@
-// Stand-in for the small Steamworks services the game calls: sockets events, relay access, device query, game-server values and API start.
+// Stand-in for the small Steamworks services the game calls: sockets events, relay access, device query, game-server values and API start (one signed-in local user, so it always starts).
 using System;
 using System.Collections.Generic;
 using Steamworks.Data;
@@ -41,6 +41,6 @@ namespace Steamworks
 
     public static class SteamAPI
     {
-        public static bool InitSafe() => SteamClient.IsValid;
+        public static bool InitSafe() => true;
     }
 }

@@ -42,6 +42,12 @@ namespace UnityEngine
         static void Write(string line)
         {
             Console.WriteLine(line);
+            OpenLog();
+            log?.WriteLine(line);
+        }
+
+        internal static void OpenLog()
+        {
             if (logPath != Application.consoleLogPath)
             {
                 log?.Dispose();
@@ -55,7 +61,6 @@ namespace UnityEngine
                     log = null;
                 }
             }
-            log?.WriteLine(line);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity player loop: the live objects, their messages in Unity's order, coroutines and frames.
+// Stand-in for the Unity player loop: the start (the player log and the start-up methods), the live objects, their messages in Unity's order, coroutines and frames.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,6 +26,7 @@ namespace UnityEngine
 
         public static void RunStartupMethods(Assembly assembly)
         {
+            Debug.OpenLog();
             foreach (Type type in assembly.GetTypes())
             {
                 foreach (MethodInfo method in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
