@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 
 namespace Host
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public static void Register()
         {
