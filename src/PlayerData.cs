@@ -1,16 +1,21 @@
-using System.IO;
+using System.Collections.Generic;
+using System.Text;
 using UnityEngine;
 
 public class PlayerData : MonoBehaviour
 {
     public SaveState saveState = new SaveState();
 
-    public string saveFilePath => Path.Combine(Application.persistentDataPath, saveState.name + ".sav");
-
     public void SaveGame()
     {
         if (MachineManager.Instance != null)
             MachineManager.Instance.SaveAll(saveState);
-        File.WriteAllText(saveFilePath, SaveState.SerializeObject(saveState));
+        saveState.worldSettings = new List<SaveState.WorldSettingSaveInfo> { new SaveState.WorldSettingSaveInfo { value = SettingsMap.instance.GetSettingOfType<WeatherSetting>().value } };
+        var metadata = new SaveState.SaveMetadata { gameVersion = Application.version, isCustomGame = saveState.HasCustomGameSettings };
+        Platform.cloudSaves.WriteCloudSave(saveState.name, new Dictionary<string, byte[]>
+        {
+            { "save", Encoding.UTF8.GetBytes(SaveState.SerializeObject(saveState)) },
+            { FileCloudSaveMgr.MetadataBlob, Encoding.UTF8.GetBytes(JsonUtility.ToJson(metadata)) }
+        });
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Voxeland5;
@@ -79,17 +80,15 @@ public class FlowTests
         {
             LoadScreen(FlowManager.ScreenType.Game, () => FlowManager.StartNewGame());
             Assert.True(FlowManager.isSinglePlayerGame);
-            PlayerData data = Player.instance.data;
-            data.saveState.name = "quit test";
-            File.Delete(data.saveFilePath);
+            Player.instance.data.saveState.name = "quit test";
             FlowManager.isSinglePlayerGame = singlePlayer;
 
             FlowManager.QuitToMainMenu(true);
-            Assert.Equal(singlePlayer, File.Exists(data.saveFilePath));
+            Assert.Equal(singlePlayer, Platform.cloudSaves.ListCloudSaves().Contains("quit test"));
             LoadScreen(FlowManager.ScreenType.MainMenu);
             Assert.Equal(FlowManager.ScreenType.MainMenu, FlowManager.instance.currentScreen);
             Assert.True(Loaded(FlowManager.MAIN_MENU_SCENE_NAME) && !Loaded(FlowManager.GAME_SCENE_NAME));
-            File.Delete(data.saveFilePath);
+            Platform.cloudSaves.DeleteCloudSave("quit test");
         }
         Assert.Equal(new object[] { FlowManager.ScreenType.Game, FlowManager.ScreenType.Game }, closing);
         EventSystem.current.listeners[EVENT.SpecificScreenClosing].Clear();
