@@ -4,12 +4,12 @@ using UnityEngine.SceneManagement;
 
 namespace Host
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public static void Register()
         {
             SceneManager.Register("Startup", BuildStartup);
-            SceneManager.Register(FlowManager.MAIN_MENU_SCENE_NAME, BuildMainMenu);
+            SceneManager.Register(FlowManager.MAIN_MENU_SCENE_NAME, () => { BuildMainMenu(); BuildMainMenuScreens(); });
             SceneManager.Register(FlowManager.UI_SCENE_NAME, () => { });
             SceneManager.Register(FlowManager.GAME_SCENE_NAME, BuildPlayerScene);
         }

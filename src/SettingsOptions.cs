@@ -2,5 +2,8 @@ public enum SettingsOptions
 {
 	TerrainTextureQuality,
 	AnisotropicTextures,
-	VoxelTerrainMeshQuality
+	VoxelTerrainMeshQuality,
+	CatSounds,
+	VoiceSounds,
+	MusicVolume
 }

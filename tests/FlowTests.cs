@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Voxeland5;
 using Xunit;
 
@@ -78,7 +79,8 @@ public class FlowTests
         EventSystem.current.AddListener(EVENT.SpecificScreenClosing, (sender, args) => closing.Add(sender));
         foreach (bool singlePlayer in new[] { false, true })
         {
-            LoadScreen(FlowManager.ScreenType.Game, () => FlowManager.StartNewGame());
+            MainMenuUI.instance.newGameUI.m_startGameButton.onClick.Invoke();
+            LoadScreen(FlowManager.ScreenType.Game);
             Assert.True(FlowManager.isSinglePlayerGame);
             Player.instance.data.saveState.name = "quit test";
             FlowManager.isSinglePlayerGame = singlePlayer;
@@ -187,23 +189,30 @@ public class FlowTests
     }
 
     [Fact]
-    public void CatAndVoiceAmbienceTurnOnAndOff()
+    public void CatAndVoiceTogglesOfTheOptionsTurnTheAmbienceOnAndOff()
     {
         FlowManager flow = BootToMenu();
-        FMODUnity.EventReference cat = flow.CatSoundSources[1].eventReference;
-        FMODUnity.EventReference voice = flow.VoiceSoundSources[0].eventReference;
+        var rows = UnityEngine.Object.FindObjectOfType<SettingsTab>().options;
+        Button cat = rows.First(row => row.setting == SettingsOptions.CatSounds).toggle.toggle;
+        Button voice = rows.First(row => row.setting == SettingsOptions.VoiceSounds).toggle.toggle;
+        var cats = flow.CatSoundSources.Select(source => source.eventReference).ToArray();
+        var voices = flow.VoiceSoundSources.Select(source => source.eventReference).ToArray();
 
-        FlowManager.SetCatSoundsMode(true);
-        FlowManager.SetVoiceSoundsMode(true);
+        cat.onClick.Invoke();
+        voice.onClick.Invoke();
         Assert.True(flow.CatSounds.activeSelf && flow.VoiceSounds.activeSelf);
         Assert.True(flow.CatSoundSources[0].IsPlaying && flow.CatSoundSources[1].IsPlaying && flow.VoiceSoundSources[1].IsPlaying);
 
-        FlowManager.SetCatSoundsMode(false);
-        FlowManager.SetVoiceSoundsMode(false);
+        cat.onClick.Invoke();
+        voice.onClick.Invoke();
         Assert.False(flow.CatSounds.activeSelf || flow.VoiceSounds.activeSelf);
         Assert.True(flow.CatSoundSources[1].IsNull && flow.VoiceSoundSources[0].IsNull);
-        flow.CatSoundSources[1].eventReference = cat;
-        flow.VoiceSoundSources[0].eventReference = voice;
+        Assert.Equal(0, PlayerPrefs.GetInt("CatSounds", 1));
+        for (int i = 0; i < cats.Length; i++)
+        {
+            flow.CatSoundSources[i].eventReference = cats[i];
+            flow.VoiceSoundSources[i].eventReference = voices[i];
+        }
     }
 
     [Fact]

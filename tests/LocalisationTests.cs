@@ -1,18 +1,25 @@
 using System.Collections.Generic;
 using Static_Variables;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class LocalisationTests
 {
     [Fact]
-    public void HashIsUpperCaseMd5AndTranslationFallsBackInOrder()
+    public void TheMenusLanguageListSetsTheLanguageAndTranslationFallsBackInOrder()
     {
-        var words = new GameObject("Wordlists").AddComponent<WordlistManager>();
-        var lang = new GameObject("Language").AddComponent<TestChangeLang>();
-        lang.langs = new List<string> { "en", "fr" };
-        lang.idx = 1;
+        Host.Program.Boot();
+        for (int frame = 0; frame < 2000 && !SceneManager.GetSceneByName(FlowManager.MAIN_MENU_SCENE_NAME).isLoaded; frame++)
+        {
+            Engine.Frame(0.02f);
+        }
         Engine.Frame(0.02f);
+        var words = WordlistManager.instance;
+        var lang = Object.FindObjectOfType<TestChangeLang>();
+        Assert.Equal("en", words.currentLanguage);
+        lang.idx = lang.langs.Count + 1;
+        lang.Start();
         Assert.Equal("fr", words.currentLanguage);
 
         string hello = LocsUtility.GetHashString("Hello");
@@ -41,8 +48,6 @@ public class LocalisationTests
         LocsUtility.untranslated.Remove("0004 @ ");
         Fields.instance.untranslatedLogs.Clear();
         Fields.instance.resourceAreaTranslations.Clear();
-        Object.DestroyImmediate(lang.gameObject);
-        Object.DestroyImmediate(words.gameObject);
-        WordlistManager.instance = null;
+        words.autoWriteNew = false;
     }
 }

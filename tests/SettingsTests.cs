@@ -6,48 +6,49 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class SettingsTests
 {
-    static DropdownUI NewDropdown(params string[] entries)
+    static MainMenuUI BootToMenu()
     {
-        var panel = new GameObject("Panel").AddComponent<RectTransform>();
-        var dropdown = new GameObject("Dropdown").AddComponent<DropdownUI>();
-        dropdown.gameObject.AddComponent<RectTransform>().SetParent(panel, false);
-        dropdown.orderingTransformParent = new GameObject("Canvas").AddComponent<RectTransform>();
-        var option = new GameObject("Option").AddComponent<DropdownOptionUI>();
-        option.gameObject.AddComponent<RectTransform>();
-        dropdown.listOptionPrefab = option;
-        dropdown.offsetEntry = -30f;
-        dropdown.InitList(new List<string>(entries), "Entry");
-        return dropdown;
+        Host.Program.Boot();
+        for (int frame = 0; frame < 2000 && !SceneManager.GetSceneByName(FlowManager.MAIN_MENU_SCENE_NAME).isLoaded; frame++)
+        {
+            Engine.Frame(0.02f);
+        }
+        Engine.Frame(0.02f);
+        return MainMenuUI.instance;
     }
+
+    static GameSettingUI Option(SettingsOptions setting) => Object.FindObjectOfType<SettingsTab>().options.First(row => row.setting == setting);
 
     [Fact]
     public void DropdownWrapsClampsAndReportsTheClickedOption()
     {
-        var dropdown = NewDropdown("Low", "Medium", "High");
-        Assert.Equal(3, dropdown.options.Count);
-        Assert.Equal(-60f, dropdown.options[2].transform.localPosition.y);
+        BootToMenu();
+        var dropdown = Option(SettingsOptions.TerrainTextureQuality).dropdown;
+        Assert.Equal(2, dropdown.options.Count);
+        Assert.Equal(-30f, dropdown.options[1].transform.localPosition.y);
 
         dropdown.SelectedOption = 5;
         Assert.Equal(-1, dropdown.SelectedOption);
         Assert.Equal("", dropdown.selectedValueLabel.text);
 
-        dropdown.SelectedOption = 2;
+        dropdown.SelectedOption = 1;
         dropdown.StepSelection(1);
         Assert.Equal(0, dropdown.SelectedOption);
         dropdown.StepSelection(-1);
-        Assert.Equal(2, dropdown.SelectedOption);
-        Assert.Equal("High", dropdown.selectedValueLabel.text);
+        Assert.Equal(1, dropdown.SelectedOption);
+        Assert.Equal("Low", dropdown.selectedValueLabel.text);
 
         var picked = new List<string>();
         dropdown.OnSelection = (index, value) => picked.Add(index + ":" + value);
-        dropdown.ToggleList();
+        dropdown.openButton.onClick.Invoke();
         Assert.Same(dropdown, DropdownUI.OpenDropdown);
-        dropdown.options[1].clickEvent.Invoke();
-        Assert.Equal(new List<string> { "1:Medium" }, picked);
+        dropdown.options[0].clickEvent.Invoke();
+        Assert.Equal(new List<string> { "0:High" }, picked);
         Assert.False(dropdown.ShowingOptions);
         Assert.Null(DropdownUI.OpenDropdown);
     }
@@ -55,8 +56,8 @@ public class SettingsTests
     [Fact]
     public void OpeningASecondDropdownLeavesOneOpen()
     {
-        var first = NewDropdown("A", "B");
-        var second = NewDropdown("C", "D");
+        var first = BootToMenu().newGameUI.m_mapDropdown;
+        var second = Option(SettingsOptions.TerrainTextureQuality).dropdown;
         first.ToggleList();
         second.Set(0);
         Assert.False(first.ShowingOptions);
@@ -69,105 +70,91 @@ public class SettingsTests
     [Fact]
     public void SliderStepsClampsAndShowsAPercentage()
     {
-        var slider = new GameObject("Slider").AddComponent<SliderUI>();
-        slider.sliderStepMultiplier = 0.25f;
-        slider.enforceStepsForMouse = true;
+        BootToMenu();
+        var slider = Option(SettingsOptions.MusicVolume).slider;
         var changes = new List<float>();
-        slider.OnChange = changes.Add;
+        slider.OnChange += changes.Add;
 
         slider.Set(0.5f);
-        slider.StepValue(1);
-        Assert.Equal(0.75f, slider.slider.value);
-        Assert.Equal("75%", slider.valueText.text);
-        slider.StepValue(1);
-        slider.StepValue(1);
+        slider.incrementButton.onClick.Invoke();
+        Assert.Equal(0.6f, slider.slider.value, 3);
+        Assert.Equal("60%", slider.valueText.text);
+        for (int i = 0; i < 5; i++)
+        {
+            slider.incrementButton.onClick.Invoke();
+        }
         Assert.Equal(1f, slider.slider.value);
-        Assert.Equal(new List<float> { 0.5f, 0.75f, 1f, 1f }, changes);
+        Assert.Equal(7, changes.Count);
 
         slider.showValueOutOfMaxFormat = true;
         slider.slider.maxValue = 4f;
         slider.SetWithoutNotify(2f);
         Assert.Equal("8", slider.valueText.text);
-        Assert.Equal(4, changes.Count);
-
-        var toggle = new GameObject("Toggle").AddComponent<ToggleUI>();
-        bool? toggled = null;
-        toggle.OnToggle = state => toggled = state;
-        toggle.Toggle();
-        Assert.True(toggle.IsOn && toggle.active.activeSelf && toggled == true);
+        Assert.Equal(7, changes.Count);
     }
 
     [Fact]
     public void OptionRowsAreSavedToPlayerPrefsAndReadBack()
     {
-        var menu = new GameObject("Settings Menu").AddComponent<SettingsMenu>();
+        BootToMenu();
+        var voice = Option(SettingsOptions.VoiceSounds);
+        var music = Option(SettingsOptions.MusicVolume);
+        var quality = Option(SettingsOptions.TerrainTextureQuality);
+        var sources = FlowManager.instance.VoiceSoundSources.Select(source => source.eventReference).ToArray();
+        int changed = 0;
+        System.Action onChanged = () => changed++;
+        EventSystem.current.AddListener(EVENT.TerrainTextureQualityChanged, onChanged);
 
-        var toggleRow = new GameObject("Bloom Row").AddComponent<GameSettingUI>();
-        toggleRow.settingType = GameSettingUI.SettingType.Toggle;
-        toggleRow.toggle = new GameObject("Toggle").AddComponent<ToggleUI>();
-        toggleRow.Init("Bloom");
-        var seen = new List<string>();
-        toggleRow.Register(SettingsOptions.TerrainTextureQuality, (SettingsOptions option, bool on) => seen.Add(option + "=" + on));
-        toggleRow.toggle.Set(true);
-        Assert.Equal(1, PlayerPrefs.GetInt("Bloom", 0));
-        toggleRow.toggle.SetWithoutNotify(false);
-        toggleRow.RefreshValueFromPlayerPrefs();
-        Assert.True(toggleRow.toggle.IsOn);
-        Assert.Equal(new List<string> { "TerrainTextureQuality=True", "TerrainTextureQuality=True" }, seen);
+        voice.toggle.toggle.onClick.Invoke();
+        Assert.Equal(1, PlayerPrefs.GetInt("VoiceSounds", 0));
+        voice.toggle.SetWithoutNotify(false);
+        voice.RefreshValueFromPlayerPrefs();
+        Assert.True(voice.toggle.IsOn);
 
-        var sliderRow = new GameObject("Volume Row").AddComponent<GameSettingUI>();
-        sliderRow.settingType = GameSettingUI.SettingType.Slider;
-        sliderRow.slider = new GameObject("Slider").AddComponent<SliderUI>();
-        sliderRow.Init("Volume");
-        sliderRow.Register(SettingsOptions.AnisotropicTextures, (SettingsOptions option, float value) => { });
-        sliderRow.slider.Set(0.4f);
-        sliderRow.slider.SetWithoutNotify(0f);
-        sliderRow.RefreshValueFromPlayerPrefs();
-        Assert.Equal(0.4f, sliderRow.slider.slider.value);
+        music.slider.Set(0.4f);
+        music.slider.SetWithoutNotify(0f);
+        music.RefreshValueFromPlayerPrefs();
+        Assert.Equal(0.4f, music.slider.slider.value);
+        MusicManager.instance.musicEvent.getVolume(out float volume);
+        Assert.Equal(0.4f, volume);
 
-        var dropdownRow = new GameObject("Quality Row").AddComponent<GameSettingUI>();
-        dropdownRow.settingType = GameSettingUI.SettingType.Dropdown;
-        dropdownRow.dropdown = NewDropdown("Low", "High");
-        dropdownRow.Init("Quality");
-        string picked = null;
-        dropdownRow.Register(SettingsOptions.VoxelTerrainMeshQuality, (SettingsOptions option, string value) => picked = value);
-        dropdownRow.dropdown.options[1].clickEvent.Invoke();
-        Assert.Equal("High", picked);
-        dropdownRow.dropdown.SelectedOption = 0;
-        dropdownRow.RefreshValueFromPlayerPrefs();
-        Assert.Equal(1, dropdownRow.dropdown.SelectedOption);
+        quality.dropdown.openButton.onClick.Invoke();
+        quality.dropdown.options[1].clickEvent.Invoke();
+        Assert.Equal(TerrainTextureQualityOptions.Low, PlayerPrefsUtils.GetVariantSetting<TerrainTextureQualityOptions>(SettingsOptions.TerrainTextureQuality));
+        Assert.Equal(1, changed);
+        quality.dropdown.SelectedOption = 0;
+        quality.RefreshValueFromPlayerPrefs();
+        Assert.Equal(1, quality.dropdown.SelectedOption);
 
-        toggleRow.Select();
-        sliderRow.Select();
-        Assert.Equal(0f, toggleRow.selectionCG.alpha);
-        Assert.Equal(1f, sliderRow.selectionCG.alpha);
-        Assert.Same(sliderRow, menu.selectedOption);
-    }
+        voice.Select();
+        music.Select();
+        Assert.Equal(0f, voice.selectionCG.alpha);
+        Assert.Equal(1f, music.selectionCG.alpha);
+        Assert.Same(music, Object.FindObjectOfType<SettingsMenu>().selectedOption);
 
-    static SettingsTab NewTab(int rows)
-    {
-        var tab = new GameObject("Tab").AddComponent<SettingsTab>();
-        tab.settingHeight = 40f;
-        tab.settingPadding = 10f;
-        tab.scrollViewport.sizeDelta = new Vector2(300f, 200f);
-        var options = new GameSettingUI[rows];
-        for (int i = 0; i < rows; i++)
+        voice.toggle.toggle.onClick.Invoke();
+        music.slider.Set(1f);
+        quality.OnDropDownChange(0, "High");
+        EventSystem.current.RemoveListener(EVENT.TerrainTextureQualityChanged, onChanged);
+        for (int i = 0; i < sources.Length; i++)
         {
-            options[i] = new GameObject("Row " + i).AddComponent<GameSettingUI>();
+            FlowManager.instance.VoiceSoundSources[i].eventReference = sources[i];
         }
-        tab.RefreshLayout(options);
-        return tab;
     }
 
     [Fact]
     public void SettingsListSizesItsContentAndMapsTheScrollbarToARow()
     {
-        var tab = NewTab(8);
-        Assert.Equal(400f, tab._contentXfm.rect.height);
+        BootToMenu();
+        var tab = Object.FindObjectOfType<SettingsTab>();
+        var rows = tab.options;
+        tab.RefreshLayout(rows.Take(2).ToArray());
+        Assert.False(tab.scrollbar.gameObject.activeSelf);
+        tab.RefreshLayout(rows);
+        Assert.Equal(200f, tab._contentXfm.rect.height);
         Assert.True(tab.scrollbar.gameObject.activeSelf);
-        Assert.False(NewTab(4).scrollbar.gameObject.activeSelf);
 
-        for (int row = 0; row < 8; row++)
+        for (int row = 0; row < 4; row++)
         {
             tab.SetSelectedCarat(row);
             tab.ForceLayoutUpdateFromScrollbar();
@@ -182,10 +169,10 @@ public class SettingsTests
     [Fact]
     public void SettingsListScrollsOnlyWhenTheRowLeavesTheViewport()
     {
-        var tab = NewTab(8);
-        var row = tab.options[1].gameObject.AddComponent<RectTransform>();
+        BootToMenu();
+        var tab = Object.FindObjectOfType<SettingsTab>();
+        var row = (RectTransform)tab.options[1].transform;
         row.sizeDelta = new Vector2(300f, 40f);
-        row.SetParent(tab._contentXfm, false);
 
         row.localPosition = new Vector3(0f, 20f, 0f);
         tab.UpdateScrollViewPosition(row);
@@ -194,6 +181,16 @@ public class SettingsTests
         row.localPosition = new Vector3(0f, -150f, 0f);
         tab.UpdateScrollViewPosition(row);
         Assert.NotEqual(0f, tab._contentXfm.anchoredPosition.y);
+    }
+
+    [Fact]
+    public void OptionsHoldTheKeyBindingsAndTheKeyboardLayoutButton()
+    {
+        var options = BootToMenu().GetComponentInChildren<SettingsMenu>();
+        Assert.NotNull(options.GetComponentInChildren<ButtonMappingsUI>().buttonMappingSets);
+        var layout = options.GetComponentInChildren<ToggleKeyboardLayoutButton>();
+        Assert.NotNull(layout.controlMapper);
+        Assert.NotNull(layout.buttonText);
     }
 
     [Fact]
@@ -268,82 +265,24 @@ public class SettingsTests
         Assert.False(settings.CreateInstanceSettings(null, null).Values[(int)EGameModeSettingType.General_NoScanRequirements].BoolValue);
     }
 
-    [Fact]
-    public void PlayerPresetIsSavedAndReadBackFromThePresetsFolder()
-    {
-        var settings = GameModeSetting.instance.Presets.Find(preset => preset.name == "Creative").ConvertToGameSettingsSaveInfo();
-        GameModePlayerPresetManager.Save("Test Preset", settings);
-        string path = GameModePlayerPresetManager.GetPath("Test Preset");
-        Assert.Equal(GameModePlayerPresetManager.FOLDER, Path.GetFileName(Path.GetDirectoryName(path)));
-
-        var loaded = GameModePlayerPresetManager.Load("Test Preset");
-        File.Delete(path);
-        Assert.Equal("Test Preset", loaded._name);
-        Assert.Equal(settings.Select(entry => entry.definitionName + "=" + entry.value), loaded.Settings.Select(entry => entry.definitionName + "=" + entry.value));
-    }
-
-    static T Child<T>(Component parent, string name) where T : Component
-    {
-        var child = new GameObject(name).AddComponent<T>();
-        child.transform.SetParent(parent.transform, false);
-        return child;
-    }
-
     sealed class NewGameScreen : System.IDisposable
     {
-        public readonly MainMenuUI menu;
-        public readonly NewGameUI ui;
-        public readonly FlowManager flow;
-        readonly GameplayUI popups = new GameObject("Popups").AddComponent<GameplayUI>();
-        readonly GameplayUI oldPopups = GameplayUI._instance;
-        readonly MainMenuUI oldMenu = MainMenuUI.instance;
+        public readonly MainMenuUI menu = BootToMenu();
+        public readonly FlowManager flow = FlowManager.instance;
         readonly bool wasSinglePlayer = FlowManager.isSinglePlayerGame;
         readonly MouseInteraction oldHover = ItemTooltipUI.currentMouseInteraction;
         readonly SaveState oldSave = SaveState.instance;
 
         public NewGameScreen()
         {
-            Host.Program.Boot();
-            for (int frame = 0; frame < 2000 && !SceneManager.GetSceneByName(FlowManager.MAIN_MENU_SCENE_NAME).isLoaded; frame++)
-            {
-                Engine.Frame(0.02f);
-            }
-            flow = FlowManager.instance;
-            GameplayUI._instance = popups;
             SaveState.instance = new SaveState();
-
-            var root = new GameObject("Main Menu");
-            root.SetActive(false);
-            var prefabs = Child<Transform>(root.transform, "Prefabs");
-            prefabs.gameObject.SetActive(false);
-            var row = Child<RectTransform>(prefabs, "Row").gameObject.AddComponent<GameSettingsUIItem>();
-            row.m_mouseInteraction = row.gameObject.AddComponent<MouseInteraction>();
-            row.m_overrideToggle = Child<ToggleUI>(row, "Toggle");
-            row.m_overrideToggle.gameObject.AddComponent<MouseInteraction>();
-            row.m_settingsSlider = Child<SliderUI>(row, "Slider");
-            row.m_settingsSlider.slider.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(200f, 20f);
-            row.m_settingsSlider.valueText.gameObject.AddComponent<RectTransform>();
-            row.m_graphicsToTint = new[]
-            {
-                new GameSettingsUIItem.GraphicToTint { GraphicsToTint = row.m_label },
-                new GameSettingsUIItem.GraphicToTint { GraphicsToTint = Child<TextMeshProUGUI>(row.m_overrideToggle, "Text") }
-            };
-            var panel = Child<GameSettingsUIContent>(prefabs, "Panel");
-            panel.itemPrefab = row.gameObject;
-
-            menu = root.AddComponent<MainMenuUI>();
-            ui = menu.newGameUI = Child<NewGameUI>(root.transform, "New Game");
-            ui.m_tabPrefab = Child<GameSettingsUITab>(prefabs, "Tab").gameObject;
-            ui.m_panelPrefab = panel.gameObject;
-            ui.m_presetButtonPrefab = Child<NewGameUIPresetButton>(prefabs, "Card").gameObject;
-            ui.m_mapDropdown = NewDropdown();
-            ui.m_rows = new[] { new NewGameUI.UIRow { SelectionIndicator = new GameObject("Row") } };
-            root.SetActive(true);
-            Engine.Frame(0.02f);
-            Object.DestroyImmediate(prefabs.gameObject);
         }
 
+        public NewGameUI ui => menu.newGameUI;
+
         public GameSettingsUIItem Row(string name) => ui._uiTabs.SelectMany(tab => tab.Content.UIItems).First(row => row.SettingsItem.name == name);
+
+        public void Press(string name) => ui.m_screenSettings.transform.Find(name).GetComponent<Button>().onClick.Invoke();
 
         public void Dispose()
         {
@@ -355,14 +294,36 @@ public class SettingsTests
                     Engine.Frame(0.02f);
                 }
             }
-            Object.DestroyImmediate(menu.gameObject);
-            Object.DestroyImmediate(popups.gameObject);
-            GameplayUI._instance = oldPopups;
-            MainMenuUI.instance = oldMenu;
             FlowManager.isSinglePlayerGame = wasSinglePlayer;
             ItemTooltipUI.currentMouseInteraction = oldHover;
             SaveState.instance = oldSave;
         }
+    }
+
+    [Fact]
+    public void PlayerPresetIsSavedFromTheCustomSettingsAndLoadedBack()
+    {
+        using var screen = new NewGameScreen();
+        var ui = screen.ui;
+        ui._uiPresetButtons[3].OnPlayerMouseClick();
+        ui.m_settingsButton.onClick.Invoke();
+        var cost = screen.Row("General_CraftingCostMultiplier");
+        cost.SelectOption(0.5f);
+        cost.OnPlayerClick();
+
+        ui.m_screenSettings.GetComponentInChildren<TMP_InputField>().text = "Test Preset";
+        screen.Press("Save Preset");
+        string path = GameModePlayerPresetManager.GetPath("Test Preset");
+        Assert.Equal(GameModePlayerPresetManager.FOLDER, Path.GetFileName(Path.GetDirectoryName(path)));
+        Assert.Equal("Test Preset", GameModePlayerPresetManager.Load("Test Preset")._name);
+
+        ui.m_resetAllButton.onClick.Invoke();
+        GameplayUI._instance.ClosePopup(true);
+        Assert.Equal(1f, cost.GetValue());
+        screen.Press("Load Preset");
+        File.Delete(path);
+        Assert.Equal(0.5f, cost.GetValue());
+        Assert.Equal(new[] { "General_CraftingCostMultiplier=0.5" }, ui.GetCustomModePreset().ConvertToGameSettingsSaveInfo().Select(entry => entry.definitionName + "=" + entry.value));
     }
 
     [Fact]
@@ -392,7 +353,7 @@ public class SettingsTests
         Assert.Equal("[3 settings active]", ui.m_activeOptionsLabel.text);
 
         FlowManager.isSinglePlayerGame = false;
-        ui.OnClickStartGameButton();
+        ui.m_startGameButton.onClick.Invoke();
         Assert.False(screen.menu.gameObject.activeSelf);
         for (int frame = 0; frame < 10; frame++)
         {
@@ -411,7 +372,7 @@ public class SettingsTests
     {
         using var screen = new NewGameScreen();
         var ui = screen.ui;
-        var navigator = ui.m_screenSettings.AddComponent<EnableMaterialForScreen>();
+        var navigator = ui.m_screenSettings.GetComponent<EnableMaterialForScreen>();
         navigator.enableObjects = new[] { true, false, true, false };
         ui.SelectTab(0);
         ui.NavigateSettingsTab(1);
