@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -15,8 +16,12 @@ namespace Host
             var menu = Rect(null, "Main Menu").gameObject.AddComponent<MainMenuUI>();
             var prefabs = Child(menu.transform, "Prefabs");
             Part<GameplayUI>(menu, "Popups");
+            Part<ExtInputManager>(menu, "Input");
             menu.newGameUI = BuildNewGame(menu, prefabs);
             BuildOptions(menu);
+
+            var load = Part<LoadReplayPopup>(menu, "Load Game");
+            Button(menu, "Load Game Button", () => ListSaves(load));
 
             Part<WordlistManager>(menu, "Wordlists");
             var languages = Part<TestChangeLang>(menu, "Languages");
@@ -136,6 +141,49 @@ namespace Host
             dropdown.offsetEntry = -30f;
             dropdown.openButton = Button(dropdown, "Open", dropdown.OnPressOpenListButton);
             return dropdown;
+        }
+
+        static void ListSaves(LoadReplayPopup load)
+        {
+            foreach (Transform old in load.transform)
+            {
+                Object.Destroy(old.gameObject);
+            }
+            foreach (string file in Platform.cloudSaves.ListCloudSaves())
+            {
+                Platform.cloudSaves.LoadCachedMetadata(file, out SaveState.SaveMetadata metadata);
+                var row = Part<SaveDescriptionUI>(load, file);
+                row.xfm.gameObject.AddComponent<Image>();
+                row.saveDateText.gameObject.AddComponent<RectTransform>();
+                row.tmpsToRecolor.Add(row.version);
+                row.tmpsToRecolor.Add(row.fileName);
+                row.validSaveColor = Color.white;
+                row.invalidSaveColor = Color.red;
+                var option = row.gameObject.AddComponent<ReplayOption>();
+                option.Init(load, metadata.GetPlaytimeText(), file);
+                row.Setup(metadata, true, null, null, () => Play(() => FlowManager.LoadSaveGame(ReadSave(option.fileName))), () => GameplayUI.OpenPopupYesNo("Delete Save", option.fileName, "Delete", confirm =>
+                {
+                    if (confirm && Platform.cloudSaves.DeleteCloudSave(option.fileName) == FileCloudSaveMgr.OK)
+                    {
+                        Object.Destroy(row.gameObject);
+                    }
+                }, false));
+            }
+        }
+
+        static SaveState ReadSave(string file)
+        {
+            var data = new List<byte>();
+            Platform.cloudSaves.LoadCloudSave(file, "save", data);
+            SaveState state = SaveState.DeserializeObject<SaveState>(Encoding.UTF8.GetString(data.ToArray()));
+            state.inRAM = true;
+            return state;
+        }
+
+        static void Play(Action start)
+        {
+            FlowManager.LoadScreen(FlowManager.ScreenType.Game, start);
+            MainMenuUI.instance.Close();
         }
 
         static Button Button(Component parent, string name, UnityAction onClick)

@@ -97,22 +97,14 @@ public class FlowTests
     }
 
     [Fact]
-    public void LoadSaveGameAppliesTheWorldSettingsAndJoiningLoadsNoSave()
+    public void JoiningAsAClientLoadsNoSave()
     {
         FlowManager flow = BootToMenu();
-        var state = new SaveState { name = "world", inRAM = true };
-        state.worldSettings.Add(new SaveState.WorldSettingSaveInfo { value = 3 });
-
-        LoadScreen(FlowManager.ScreenType.Game, () => FlowManager.LoadSaveGame(state));
-        Assert.Same(state, flow._saveToLoad);
-        Assert.True(FlowManager.isSinglePlayerGame);
-        Assert.Equal(3, SettingsMap.instance.GetSettingOfType<WeatherSetting>().value);
-
+        flow._saveToLoad = new SaveState();
         FlowManager.JoinGameAsClient();
         Assert.Null(flow._saveToLoad);
         Assert.False(FlowManager.isSinglePlayerGame);
-        LoadScreen(FlowManager.ScreenType.MainMenu);
-        SettingsMap.instance.GetSettingOfType<WeatherSetting>().value = 0;
+        FlowManager.isSinglePlayerGame = true;
     }
 
     [Fact]

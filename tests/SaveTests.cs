@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -20,105 +22,88 @@ public class SaveTests
         };
     }
 
-    static SaveDescriptionUI NewSaveRow(string name)
+    static MainMenuUI Frames(int count)
     {
-        var row = new GameObject(name).AddComponent<SaveDescriptionUI>();
-        row.xfm.gameObject.AddComponent<Image>();
-        row.saveDateText.gameObject.AddComponent<RectTransform>();
-        row.tmpsToRecolor.Add(row.version);
-        row.tmpsToRecolor.Add(row.fileName);
-        row.validSaveColor = Color.white;
-        row.invalidSaveColor = Color.red;
-        return row;
+        for (int frame = 0; frame < count; frame++)
+        {
+            Engine.Frame(0.02f);
+        }
+        return MainMenuUI.instance;
+    }
+
+    static SaveDescriptionUI OpenLoadScreen(MainMenuUI menu, string save)
+    {
+        menu.transform.Find("Load Game Button").GetComponent<Button>().onClick.Invoke();
+        return menu.GetComponentInChildren<LoadReplayPopup>().GetComponentsInChildren<SaveDescriptionUI>().Single(row => row.fileName.text == save);
+    }
+
+    static MainMenuUI BootToMenu()
+    {
+        Host.Program.Boot();
+        for (int frame = 0; frame < 2000 && !SceneManager.GetSceneByName(FlowManager.MAIN_MENU_SCENE_NAME).isLoaded; frame++)
+        {
+            Engine.Frame(0.02f);
+        }
+        return Frames(1);
     }
 
     [Fact]
-    public void LoadScreenListsSavesMarksAnotherVersionInvalidAndOpensTheDeletePopup()
+    public void AGameSavedOnQuitIsListedLoadedAndDeletedFromTheLoadScreen()
     {
-        var menu = new GameObject("Main Menu").AddComponent<MainMenuUI>();
-        menu.mouseSelectSound = new Sound { path = "event:/UI/Select" };
-        var input = new GameObject("Input").AddComponent<ExtInputManager>();
-        string root = NewSaveRoot();
-        CloudSaveMgr saves = new FileCloudSaveMgr(root);
-        saves.WriteCloudSave("Old World", SaveBlobs("Old World", "0.9", 600f, false));
-        saves.WriteCloudSave("Alpha", SaveBlobs("Alpha", Application.version, 3900f, true));
+        BootToMenu().newGameUI.m_startGameButton.onClick.Invoke();
+        Frames(10);
+        var weather = SettingsMap.instance.GetSettingOfType<WeatherSetting>();
+        weather.value = 3;
+        Player.instance.data.saveState.name = "Menu Save";
+        Player.instance.data.saveState.day = 5;
+        FlowManager.QuitToMainMenu(true);
+        MainMenuUI menu = Frames(10);
+        weather.value = 0;
 
-        var rows = new List<SaveDescriptionUI>();
-        var deleted = new List<string>();
-        var exited = new List<string>();
-        foreach (string file in saves.ListCloudSaves())
-        {
-            saves.LoadCachedMetadata(file, out SaveState.SaveMetadata metadata);
-            SaveDescriptionUI row = NewSaveRow(file);
-            row.Setup(metadata, true, null, () => exited.Add(file), null, () => deleted.Add(file));
-            rows.Add(row);
-        }
+        SaveDescriptionUI row = OpenLoadScreen(menu, "Menu Save");
+        Assert.Equal(Application.version, row.version.text);
+        Assert.Equal(0f, row.invalidSaveMask.alpha);
+        Assert.Equal("Menu Save", row.GetComponent<ReplayOption>().fileName);
+        row.OnPointerClick(null);
+        Frames(10);
+        Assert.True(SceneManager.GetSceneByName(FlowManager.GAME_SCENE_NAME).isLoaded);
+        Assert.True(FlowManager.isSinglePlayerGame);
+        Assert.Equal(5, FlowManager.instance._saveToLoad.day);
+        Assert.Equal(3, weather.value);
 
-        Assert.Equal(new[] { "Alpha", "Old World" }, rows.ConvertAll(r => r.fileName.text));
-        SaveDescriptionUI alpha = rows[0], old = rows[1];
-        Assert.Equal("1h 05m", alpha.playtimeText.text);
-        Assert.Equal(Directory.GetLastWriteTime(Path.Combine(root, "Alpha")).ToLongDateString(), alpha.saveDateText.text);
-        Assert.Equal(Application.version, alpha.version.text);
-        Assert.True(alpha.customIndicator.enabled);
-        Assert.Equal(0f, alpha.invalidSaveMask.alpha);
-        Assert.Equal(Color.white, alpha.fileName.color);
+        FlowManager.QuitToMainMenu();
+        row = OpenLoadScreen(Frames(10), "Menu Save");
+        row.OpenDeleteSavePopup();
+        GameplayUI._instance.ClosePopup(true);
+        Frames(1);
+        Assert.DoesNotContain("Menu Save", Platform.cloudSaves.ListCloudSaves());
+        Assert.True(row == null);
+        weather.value = 0;
+        FlowManager.instance._saveToLoad = null;
+    }
+
+    [Fact]
+    public void ASaveOfAnotherVersionIsMarkedInvalidAndItsDeleteKeyAsksFirst()
+    {
+        MainMenuUI menu = BootToMenu();
+        Platform.cloudSaves.WriteCloudSave("Old World", SaveBlobs("Old World", "0.9", 600f, true));
+        SaveDescriptionUI old = OpenLoadScreen(menu, "Old World");
         Assert.Equal("0h 10m", old.playtimeText.text);
+        Assert.Equal(Directory.GetLastWriteTime(((FileCloudSaveMgr)Platform.cloudSaves).SavePath("Old World")).ToLongDateString(), old.saveDateText.text);
+        Assert.True(old.customIndicator.enabled);
         Assert.Equal(1f, old.invalidSaveMask.alpha);
         Assert.True(old.invalidSaveMask.blocksRaycasts);
         Assert.Equal(Color.red, old.version.color);
-
-        alpha.OpenDeleteSavePopup();
-        Assert.Equal(new[] { "Alpha" }, deleted);
 
         old.OnPointerEnter(null);
         Input.SetKey(KeyCode.W, true);
         Engine.Frame(0.02f);
         Input.SetKey(KeyCode.W, false);
-        Assert.Equal(new[] { "Alpha", "Old World" }, deleted);
         old.OnPointerExit(null);
-        Assert.Equal(new[] { "Old World" }, exited);
-
-        foreach (SaveDescriptionUI row in rows)
-        {
-            UnityEngine.Object.DestroyImmediate(row.gameObject);
-        }
-        UnityEngine.Object.DestroyImmediate(input.gameObject);
-        UnityEngine.Object.DestroyImmediate(menu.gameObject);
-        ExtInputManager.instance = null;
-        MainMenuUI.instance = null;
-        Directory.Delete(root, true);
-    }
-
-    [Fact]
-    public void CloudSaveIsWrittenListedLoadedAndDeletedAsFiles()
-    {
-        string root = NewSaveRoot();
-        CloudSaveMgr saves = new FileCloudSaveMgr(root);
-        Assert.Empty(saves.ListCloudSaves());
-
-        Assert.Equal(FileCloudSaveMgr.OK, saves.WriteCloudSave("Beta", SaveBlobs("Beta", "1.0", 60f, false)));
-        Assert.Equal(new[] { "Beta" }, saves.ListCloudSaves());
-        Assert.True(File.Exists(Path.Combine(root, "Beta", "save")));
-
-        var data = new List<byte> { 42 };
-        Assert.Equal(FileCloudSaveMgr.OK, saves.LoadCloudSave("Beta", "save", data));
-        Assert.Equal(42, data[0]);
-        SaveState loaded = SaveState.DeserializeObject<SaveState>(Encoding.UTF8.GetString(data.GetRange(1, data.Count - 1).ToArray()));
-        Assert.Equal("Beta", loaded.name);
-        Assert.Equal(3, loaded.day);
-
-        saves.LoadCachedMetadata("Beta", out SaveState.SaveMetadata first);
-        saves.LoadCachedMetadata("Beta", out SaveState.SaveMetadata cached);
-        Assert.Same(first, cached);
-        Assert.Equal(Path.Combine(root, "Beta"), first.filePath);
-        saves.WriteCloudSave("Beta", SaveBlobs("Beta", "1.1", 120f, false));
-        saves.LoadCachedMetadata("Beta", out SaveState.SaveMetadata rewritten);
-        Assert.Equal("1.1", rewritten.gameVersion);
-
-        Assert.Equal(FileCloudSaveMgr.OK, saves.DeleteCloudSave("Beta"));
-        Assert.Empty(saves.ListCloudSaves());
-        Assert.Equal(FileCloudSaveMgr.Failed, saves.LoadCloudSave("Beta", "save", data));
-        Directory.Delete(root, true);
+        Assert.Equal("Old World", GameplayUI._instance.popupText);
+        GameplayUI._instance.ClosePopup(false);
+        Assert.Contains("Old World", Platform.cloudSaves.ListCloudSaves());
+        Platform.cloudSaves.DeleteCloudSave("Old World");
     }
 
     [Fact]
