@@ -23,6 +23,13 @@ namespace Host
             var load = Part<LoadReplayPopup>(menu, "Load Game");
             Button(menu, "Load Game Button", () => ListSaves(load));
 
+            var friends = Part<FriendsMenu>(menu, "Friends");
+            friends.gameObject.SetActive(false);
+            friends.entryPrefab = Part<TechServerBrowserEntry>(prefabs, "Entry");
+            friends.entryPrefab.JoinButton = Button(friends.entryPrefab, "Join", () => Play(() => FlowManager.JoinGameAsClient()));
+            Part<TextMeshProUGUI>(friends.entryPrefab.JoinButton, "Label");
+            menu.multiplayerButton = Button(menu, "Multiplayer", () => friends.gameObject.SetActive(true)).gameObject;
+
             Part<WordlistManager>(menu, "Wordlists");
             var languages = Part<TestChangeLang>(menu, "Languages");
             languages.langs = new List<string> { "en", "fr", "sv", "de", "ja", "zh-CN", "zh-TW", "it", "es" };

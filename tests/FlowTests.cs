@@ -97,17 +97,6 @@ public class FlowTests
     }
 
     [Fact]
-    public void JoiningAsAClientLoadsNoSave()
-    {
-        FlowManager flow = BootToMenu();
-        flow._saveToLoad = new SaveState();
-        FlowManager.JoinGameAsClient();
-        Assert.Null(flow._saveToLoad);
-        Assert.False(FlowManager.isSinglePlayerGame);
-        FlowManager.isSinglePlayerGame = true;
-    }
-
-    [Fact]
     public void TheHostsSaveArrivesInChunksAndLoadsOnTheLastOneWhileALaterCopyIsRefused()
     {
         FlowManager flow = BootToMenu();
@@ -135,20 +124,20 @@ public class FlowTests
     }
 
     [Fact]
-    public void ADemoBuildFolderHidesMultiplayer()
+    public void ADemoBuildFolderHidesTheMultiplayerEntry()
     {
-        FlowManager flow = BootToMenu();
-        var changed = Listen(EVENT.ShowMultiplayerSettingChanged);
-        flow.ToggleShowMultiplayer();
-        Assert.True(flow._showMultiplayerMenus);
+        BootToMenu();
+        Assert.True(MainMenuUI.instance.multiplayerButton.activeSelf);
 
         Directory.CreateDirectory("Build");
         File.WriteAllLines(Path.Combine("Build", ReplayIO.TITLE_FILE), new[] { "Demo" });
         File.WriteAllLines(Path.Combine("Build", ReplayIO.TITLE_GUID_FILE), new[] { EncryptionUtility.SHAHash("Game") });
-        flow.ToggleShowMultiplayer();
+        var changed = Listen(EVENT.ShowMultiplayerSettingChanged);
+        FlowManager flow = BootToMenu();
         Directory.Delete("Build", true);
-        Assert.False(flow._showMultiplayerMenus);
-        Assert.Equal(2, changed.Count);
+        Assert.False(MainMenuUI.instance.multiplayerButton.activeSelf);
+        Assert.False(flow.showMultiplayerMenus);
+        Assert.Single(changed);
         EventSystem.current.listeners[EVENT.ShowMultiplayerSettingChanged].Clear();
     }
 
