@@ -45,7 +45,8 @@ namespace Host
                 }
                 if (pending != null && FlowManager.instance != null && FlowManager.instance.currentScreen == FlowManager.ScreenType.MainMenu)
                 {
-                    FlowManager.LoadScreen(FlowManager.ScreenType.Game, () => FlowManager.StartNewGame());
+                    MainMenuUI.instance.ChangeScreen(MainMenuUI.EScreen.New);
+                    MainMenuUI.instance.newGameUI.m_startGameButton.onClick.Invoke();
                 }
                 else if (pending != null && SceneManager.GetSceneByName(FlowManager.GAME_SCENE_NAME).isLoaded)
                 {
