@@ -340,11 +340,13 @@ public class SettingsTests
         ui._uiPresetButtons[1].OnPlayerMouseClick();
         ui._uiPresetButtons[3].OnPlayerMouseClick();
         Assert.Equal(new[] { "Valley", "Alien World" }, ui.m_mapDropdown.options.Select(option => option.text.text));
-        ui.OnMapDropdownValueChanged(1, "Alien World");
-        Assert.Equal("Map_AlienWorld", ui.GetCurrentMap().name);
-        ui.OnMapDropdownValueChanged(0, "Valley");
+        ui.m_mapDropdown.openButton.onClick.Invoke();
+        ui.m_mapDropdown.options[1].clickEvent.Invoke();
+        Assert.Equal("Map_AlienWorld", screen.flow.curLevel.name);
+        ui.m_mapDropdown.openButton.onClick.Invoke();
+        ui.m_mapDropdown.options[0].clickEvent.Invoke();
 
-        ui.OnClickSettingsButton();
+        ui.m_settingsButton.onClick.Invoke();
         Assert.Equal(MainMenuUI.EScreen.NewCustom, screen.menu.CurrentScreen);
         var cost = screen.Row("General_CraftingCostMultiplier");
         cost.SelectOption(0.5f);
