@@ -12,7 +12,7 @@ namespace Host
         public static void Register()
         {
             SceneManager.Register("Startup", BuildStartup);
-            SceneManager.Register(FlowManager.MAIN_MENU_SCENE_NAME, BuildMainMenu);
+            SceneManager.Register(FlowManager.MAIN_MENU_SCENE_NAME, () => { BuildMainMenu(); BuildMainMenuScreens(); });
             SceneManager.Register(FlowManager.UI_SCENE_NAME, () => { });
             SceneManager.Register(FlowManager.GAME_SCENE_NAME, BuildPlayerScene);
         }

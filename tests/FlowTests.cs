@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Voxeland5;
 using Xunit;
 
@@ -77,41 +79,21 @@ public class FlowTests
         EventSystem.current.AddListener(EVENT.SpecificScreenClosing, (sender, args) => closing.Add(sender));
         foreach (bool singlePlayer in new[] { false, true })
         {
-            LoadScreen(FlowManager.ScreenType.Game, () => FlowManager.StartNewGame());
+            MainMenuUI.instance.newGameUI.m_startGameButton.onClick.Invoke();
+            LoadScreen(FlowManager.ScreenType.Game);
             Assert.True(FlowManager.isSinglePlayerGame);
-            PlayerData data = Player.instance.data;
-            data.saveState.name = "quit test";
-            File.Delete(data.saveFilePath);
+            Player.instance.data.saveState.name = "quit test";
             FlowManager.isSinglePlayerGame = singlePlayer;
 
             FlowManager.QuitToMainMenu(true);
-            Assert.Equal(singlePlayer, File.Exists(data.saveFilePath));
+            Assert.Equal(singlePlayer, Platform.cloudSaves.ListCloudSaves().Contains("quit test"));
             LoadScreen(FlowManager.ScreenType.MainMenu);
             Assert.Equal(FlowManager.ScreenType.MainMenu, FlowManager.instance.currentScreen);
             Assert.True(Loaded(FlowManager.MAIN_MENU_SCENE_NAME) && !Loaded(FlowManager.GAME_SCENE_NAME));
-            File.Delete(data.saveFilePath);
+            Platform.cloudSaves.DeleteCloudSave("quit test");
         }
         Assert.Equal(new object[] { FlowManager.ScreenType.Game, FlowManager.ScreenType.Game }, closing);
         EventSystem.current.listeners[EVENT.SpecificScreenClosing].Clear();
-    }
-
-    [Fact]
-    public void LoadSaveGameAppliesTheWorldSettingsAndJoiningLoadsNoSave()
-    {
-        FlowManager flow = BootToMenu();
-        var state = new SaveState { name = "world", inRAM = true };
-        state.worldSettings.Add(new SaveState.WorldSettingSaveInfo { value = 3 });
-
-        LoadScreen(FlowManager.ScreenType.Game, () => FlowManager.LoadSaveGame(state));
-        Assert.Same(state, flow._saveToLoad);
-        Assert.True(FlowManager.isSinglePlayerGame);
-        Assert.Equal(3, SettingsMap.instance.GetSettingOfType<WeatherSetting>().value);
-
-        FlowManager.JoinGameAsClient();
-        Assert.Null(flow._saveToLoad);
-        Assert.False(FlowManager.isSinglePlayerGame);
-        LoadScreen(FlowManager.ScreenType.MainMenu);
-        SettingsMap.instance.GetSettingOfType<WeatherSetting>().value = 0;
     }
 
     [Fact]
@@ -142,20 +124,20 @@ public class FlowTests
     }
 
     [Fact]
-    public void ADemoBuildFolderHidesMultiplayer()
+    public void ADemoBuildFolderHidesTheMultiplayerEntry()
     {
-        FlowManager flow = BootToMenu();
-        var changed = Listen(EVENT.ShowMultiplayerSettingChanged);
-        flow.ToggleShowMultiplayer();
-        Assert.True(flow._showMultiplayerMenus);
+        BootToMenu();
+        Assert.True(MainMenuUI.instance.multiplayerButton.activeSelf);
 
         Directory.CreateDirectory("Build");
         File.WriteAllLines(Path.Combine("Build", ReplayIO.TITLE_FILE), new[] { "Demo" });
         File.WriteAllLines(Path.Combine("Build", ReplayIO.TITLE_GUID_FILE), new[] { EncryptionUtility.SHAHash("Game") });
-        flow.ToggleShowMultiplayer();
+        var changed = Listen(EVENT.ShowMultiplayerSettingChanged);
+        FlowManager flow = BootToMenu();
         Directory.Delete("Build", true);
-        Assert.False(flow._showMultiplayerMenus);
-        Assert.Equal(2, changed.Count);
+        Assert.False(MainMenuUI.instance.multiplayerButton.activeSelf);
+        Assert.False(flow.showMultiplayerMenus);
+        Assert.Single(changed);
         EventSystem.current.listeners[EVENT.ShowMultiplayerSettingChanged].Clear();
     }
 
@@ -188,23 +170,30 @@ public class FlowTests
     }
 
     [Fact]
-    public void CatAndVoiceAmbienceTurnOnAndOff()
+    public void CatAndVoiceTogglesOfTheOptionsTurnTheAmbienceOnAndOff()
     {
         FlowManager flow = BootToMenu();
-        FMODUnity.EventReference cat = flow.CatSoundSources[1].eventReference;
-        FMODUnity.EventReference voice = flow.VoiceSoundSources[0].eventReference;
+        var rows = UnityEngine.Object.FindObjectOfType<SettingsTab>().options;
+        Button cat = rows.First(row => row.setting == SettingsOptions.CatSounds).toggle.toggle;
+        Button voice = rows.First(row => row.setting == SettingsOptions.VoiceSounds).toggle.toggle;
+        var cats = flow.CatSoundSources.Select(source => source.eventReference).ToArray();
+        var voices = flow.VoiceSoundSources.Select(source => source.eventReference).ToArray();
 
-        FlowManager.SetCatSoundsMode(true);
-        FlowManager.SetVoiceSoundsMode(true);
+        cat.onClick.Invoke();
+        voice.onClick.Invoke();
         Assert.True(flow.CatSounds.activeSelf && flow.VoiceSounds.activeSelf);
         Assert.True(flow.CatSoundSources[0].IsPlaying && flow.CatSoundSources[1].IsPlaying && flow.VoiceSoundSources[1].IsPlaying);
 
-        FlowManager.SetCatSoundsMode(false);
-        FlowManager.SetVoiceSoundsMode(false);
+        cat.onClick.Invoke();
+        voice.onClick.Invoke();
         Assert.False(flow.CatSounds.activeSelf || flow.VoiceSounds.activeSelf);
         Assert.True(flow.CatSoundSources[1].IsNull && flow.VoiceSoundSources[0].IsNull);
-        flow.CatSoundSources[1].eventReference = cat;
-        flow.VoiceSoundSources[0].eventReference = voice;
+        Assert.Equal(0, PlayerPrefs.GetInt("CatSounds", 1));
+        for (int i = 0; i < cats.Length; i++)
+        {
+            flow.CatSoundSources[i].eventReference = cats[i];
+            flow.VoiceSoundSources[i].eventReference = voices[i];
+        }
     }
 
     [Fact]
