@@ -10,27 +10,18 @@ public class MainMenuTests
     [Fact]
     public void TheMultiplayerEntryShowsTheLobbiesWhoseJoinButtonJoinsAsAClient()
     {
-        Host.Program.Boot();
-        for (int frame = 0; frame < 2000 && !SceneManager.GetSceneByName(FlowManager.MAIN_MENU_SCENE_NAME).isLoaded; frame++)
-        {
-            Engine.Frame(0.02f);
-        }
-        Engine.Frame(0.02f);
+        Session.BootToMenu();
         var friends = MainMenuUI.instance.GetComponentInChildren<FriendsMenu>(true);
         Assert.False(friends.gameObject.activeSelf);
         MainMenuUI.instance.multiplayerButton.GetComponent<Button>().onClick.Invoke();
         Assert.True(friends.gameObject.activeSelf);
 
-        SteamClient.Init(0);
         string host = SteamClient.Name;
         Lobby lobby = SteamMatchmaking.CreateLobbyAsync(4).Result.Value;
         lobby.SetPublic();
         lobby.SetData("Joinable", "True");
-        var connector = new GameObject("Lobby Connector").AddComponent<SteamLobbyConnector>();
-        connector.RequestFriendsList(friends);
-        Object.DestroyImmediate(connector.gameObject);
+        ((SteamLobbyConnector)NetworkConnector.instance.currentLobbyConnector).RequestFriendsList(friends);
         lobby.Leave();
-        SteamClient.Shutdown();
 
         TechServerBrowserEntry entry = Assert.Single(friends.games);
         Assert.Equal(host, entry.friend.FriendNameRaw);

@@ -20,7 +20,8 @@ static class Session
     public static NetworkedPlayer Start()
     {
         BootToMenu();
-        FlowManager.LoadScreen(FlowManager.ScreenType.Game, () => FlowManager.StartNewGame());
+        MainMenuUI.instance.ChangeScreen(MainMenuUI.EScreen.New);
+        MainMenuUI.instance.newGameUI.m_startGameButton.onClick.Invoke();
         Until(() => NetworkLibrary.LocalPlayer != null);
         Engine.Frame(0.02f);
         return NetworkLibrary.LocalPlayer;
