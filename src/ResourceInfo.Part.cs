@@ -1,7 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Text.Json.Serialization;
 
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToNearestAncestor)]
+[JsonDerivedType(typeof(PickaxeInfo), "Pickaxe")]
+[JsonDerivedType(typeof(ScannerInfo), "Scanner")]
+[JsonDerivedType(typeof(HCDInfo), "HCD")]
+[JsonDerivedType(typeof(HeadlampInfo), "Headlamp")]
+[JsonDerivedType(typeof(FlashlightInfo), "Flashlight")]
+[JsonDerivedType(typeof(RailRunnerInfo), "RailRunner")]
+[JsonDerivedType(typeof(PersonalVehicleInfo), "PersonalVehicle")]
+[JsonDerivedType(typeof(LaserGunInfo), "LaserGun")]
 public partial class ResourceInfo
 {
 	[Serializable]

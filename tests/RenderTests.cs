@@ -88,7 +88,7 @@ public class RenderTests
         var gpui = new GPUI_Manager();
         gpui.Init();
         gpui.InitConveyorResData();
-        Assert.Equal(6, gpui.convResGpuiList.Length);
+        Assert.Equal(GameData.instance.resources.AllContainedSOs.Count + 1, gpui.convResGpuiList.Length);
         Assert.Same(references.convResMapMarker, gpui.convResGpuiList[0].prototype);
         Assert.Equal("Copper_Ore Conveyor", gpui.convResGpuiList[2].prototype.prefabObject.name);
 
@@ -96,7 +96,7 @@ public class RenderTests
         {
             Engine.Frame(0.02f);
         }
-        var visuals = new List<ResVisualData>[6];
+        var visuals = new List<ResVisualData>[gpui.convResGpuiList.Length];
         visuals[2] = new List<ResVisualData>
         {
             new ResVisualData { position = new Vector3(1f, 2f, 3f), rotation = Quaternion.identity, data = 4u },
