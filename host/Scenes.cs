@@ -85,6 +85,7 @@ namespace Host
             player.toolbar = player.gameObject.AddComponent<PlayerToolbar>();
             player.djManager = player.gameObject.AddComponent<DJManager>();
             player.gameObject.AddComponent<PlayerQuestSystem>();
+            PlayerParts(player);
             return body;
         }
 
@@ -100,6 +101,7 @@ namespace Host
             new GameObject("Context").AddComponent<GameContext>();
             var toolbar = new GameObject("Toolbar").AddComponent<ToolbarUI>();
             Serialized(toolbar, "toolbarSlotPrefab", Child(toolbar.transform, "Slot").gameObject.AddComponent<ToolbarSlotUI>());
+            PlayerSceneParts();
         }
 
         static void Serialized(Component component, string field, object value)

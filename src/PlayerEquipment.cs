@@ -68,6 +68,12 @@ public partial class PlayerEquipment : MonoBehaviour
         if (!equipped.Contains(info))
         {
             equipped.Add(info);
+            Equipment tool = ToolFor(info);
+            if (tool != null)
+            {
+                tool.item = tool.gameObject;
+                info.handAnimator = info.itemAnimator = tool.GetComponentInParent<Animator>();
+            }
             info.Equip();
         }
     }
@@ -81,7 +87,24 @@ public partial class PlayerEquipment : MonoBehaviour
         if (equipped.Remove(info))
         {
             info.Unequip();
+            Equipment tool = ToolFor(info);
+            if (tool != null)
+            {
+                tool.item = null;
+            }
         }
+    }
+
+    Equipment ToolFor(EquippableResourceInfo info)
+    {
+        foreach (Equipment tool in new Equipment[] { hcd, railRunner, flashlight, pickaxe, personalVehicle, laserGun })
+        {
+            if (tool != null && tool.info == info)
+            {
+                return tool;
+            }
+        }
+        return null;
     }
 
     public void Select(EquippableResourceInfo info)

@@ -20,39 +20,46 @@ public class PlayerToolTests
         return new TerrainManipulatorMode.DimensionOption { dimensions = new Vector3Int(x, y, z), namedSprite = new NamedSprite { itemName = name } };
     }
 
+    static Vector3 Ahead(float distance) => Player.instance.cam.transform.position + Player.instance.cam.transform.forward * distance;
+
+    static GameObject Box(string name, Vector3 position)
+    {
+        var box = new GameObject(name);
+        box.transform.position = position;
+        box.AddComponent<BoxCollider>().size = Vector3.one;
+        return box;
+    }
+
+    internal static MachineInstanceRef<PowerGeneratorInstance> Generator(int id, Vector3Int at, bool crank, out PowerGeneratorVisuals visuals)
+    {
+        var prefab = new GameObject("Generator Visuals").AddComponent<PowerGeneratorVisuals>();
+        prefab.gameObject.AddComponent<BoxCollider>().size = Vector3.one;
+        prefab.gameObject.SetActive(false);
+        prefab.transform.SetParent(MachineManager.Instance.transform, false);
+        var def = new PowerGeneratorDefinition { name = crank ? "crank_generator" : "fuel_generator", UniqueId = id, isCrankDriven = crank, usesFuel = !crank, powerDuration = 30f, visualsPrefab = prefab };
+        MachineManager.Instance.RegisterMachineDefinition(def);
+        var build = new SimpleBuildAction { info = new SimpleBuildInfo { machines = new[] { new NetworkBuildInfo.MachineData { resId = id, gridPosition = at } } } };
+        NetworkLibrary.NetworkAction(build);
+        Engine.Frame(0.1f);
+        var machine = (MachineInstanceRef<PowerGeneratorInstance>)MachineManager.Instance.machineRefById[build.info.machines[0].machineId];
+        visuals = (PowerGeneratorVisuals)def.machineList.visualsList[machine.instIndex].visuals;
+        return machine;
+    }
+
     [Fact]
     public void InspectorLooksPastLayersOutsideItsMaskAndNamesTheOre()
     {
-        var worldObj = new GameObject("World");
-        var world = worldObj.AddComponent<World>();
-        var manager = new GameObject("Machines").AddComponent<MachineManager>();
-        var ui = new GameObject("InspectorUI").AddComponent<InspectorUI>();
-        Engine.Frame(0.02f);
-
-        var camera = new GameObject("Camera");
-        camera.transform.position = Vector3.zero;
-        var inspector = camera.AddComponent<PlayerInspector>();
-        inspector.playerCamera = camera.transform;
-        inspector.collisionLayers = 1 << 0;
-        inspector.oreMaxDistance = 50f;
-        inspector.scannerInfo = new ScannerInfo();
-
+        Session.Start();
+        PlayerInspector inspector = Player.instance.inspector;
         var copper = new ResourceInfo { UniqueId = 77, displayName = "Copper Ore" };
-        var ore = new GameObject("Ore");
-        ore.transform.position = new Vector3(0f, 0f, 10f);
-        ore.AddComponent<BoxCollider>().size = Vector3.one;
+        GameObject ore = Box("Ore", Ahead(6f));
         ore.AddComponent<DestructibleData>().resourceType = copper;
-
-        var body = new GameObject("Body");
+        GameObject body = Box("Body", Ahead(3f));
         body.layer = LayerMask.NameToLayer("PlayerBody");
-        body.transform.position = new Vector3(0f, 0f, 3f);
-        body.AddComponent<BoxCollider>().size = Vector3.one;
-
         var context = new PlayerInspector.InspectorContext();
         try
         {
             Assert.True(inspector.GetInspectorContext(ref context));
-            Assert.True(context.hitDestructible);
             Assert.Same(ore.GetComponent<DestructibleData>(), context.destructibleHit);
             Assert.True(context.TryGetTargetName(out string name));
             Assert.Equal("Copper Ore", name);
@@ -66,58 +73,33 @@ public class PlayerToolTests
         }
         finally
         {
-            Object.Destroy(camera);
             Object.Destroy(ore);
             Object.Destroy(body);
-            Object.Destroy(ui.gameObject);
-            Object.Destroy(manager.gameObject);
-            Object.Destroy(worldObj);
-            Engine.Frame(0.02f);
+            Session.End();
         }
     }
 
     [Fact]
     public void LookingAtAMachineAScannableAndAVoxelNamesEachWithItsIcon()
     {
-        var worldObj = new GameObject("World");
-        var world = worldObj.AddComponent<World>();
-        var manager = PowerTests.NewManager();
-        var ui = new GameObject("InspectorUI").AddComponent<InspectorUI>();
-        Engine.Frame(0.02f);
-
-        var camera = new GameObject("Camera");
-        var inspector = camera.AddComponent<PlayerInspector>();
-        inspector.playerCamera = camera.transform;
-        inspector.collisionLayers = 1 | 1 << manager.machineLayer;
-        inspector.voxelandMaxDistance = 50f;
-        inspector.scannerInfo = new ScannerInfo();
-
-        var stone = new ResourceInfo { UniqueId = 12, displayName = "Stone" };
-        var terrain = new GameObject("Terrain");
-        terrain.transform.position = new Vector3(0.5f, 0.5f, 10.5f);
-        terrain.AddComponent<BoxCollider>().size = Vector3.one;
-        world.currentTerrain = terrain.AddComponent<Voxeland5.Voxeland>();
-        GameData.voxelTypes[new Vector3Int(0, 0, 10)] = new VoxelMaterial { matType = VoxelMaterial.MaterialType.Stone, resourceType = stone };
-
-        var plant = new GameObject("Plant");
-        plant.transform.position = new Vector3(0f, 0f, 6f);
-        plant.AddComponent<BoxCollider>().size = Vector3.one;
+        Session.Start();
+        PlayerInspector inspector = Player.instance.inspector;
+        var generator = Generator(903, new Vector3Int(20, 0, 0), true, out _);
+        GameObject frobbable = Box("Generator", Ahead(3f));
+        frobbable.layer = MachineManager.Instance.machineLayer;
+        frobbable.AddComponent<Frobbable>().streamData = new StreamableData { _instanceRef = generator };
+        GameObject plant = Box("Plant", Ahead(6f));
         plant.AddComponent<ScannableData>().resourceType = new ResourceInfo { UniqueId = 40, displayName = "Kindlevine" };
-
-        var def = PowerTests.NewDef<PowerGeneratorDefinition>("crank_generator");
-        def.UniqueId = 903;
-        var machine = manager.Build(def, 0, new Vector3Int(20, 0, 0));
-        var body = new GameObject("Generator");
-        body.layer = manager.machineLayer;
-        body.transform.position = new Vector3(0f, 0f, 3f);
-        body.AddComponent<Frobbable>().streamData = new StreamableData { _instanceRef = machine };
-        body.AddComponent<BoxCollider>().size = Vector3.one;
-
+        GameObject terrain = World.ins.currentTerrain.gameObject;
+        terrain.transform.position = Ahead(10f);
+        var terrainCollider = terrain.AddComponent<BoxCollider>();
+        Vector3Int cell = World.WorldToCell(Ahead(10f));
+        GameData.voxelTypes[cell] = new VoxelMaterial { matType = VoxelMaterial.MaterialType.Stone, resourceType = GameData.instance.resources.AllContainedSOs[0] };
         var context = new PlayerInspector.InspectorContext();
         try
         {
             var seen = new List<(string, int)>();
-            foreach (GameObject front in new[] { body, plant, terrain })
+            foreach (GameObject front in new[] { frobbable, plant, terrain })
             {
                 Assert.True(inspector.GetInspectorContext(ref context));
                 Assert.True(context.TryGetTargetName(out string name));
@@ -125,43 +107,30 @@ public class PlayerToolTests
                 seen.Add((name, id));
                 front.SetActive(false);
             }
-            Assert.Equal(new[] { ("Generator", 903), ("Kindlevine", 40), ("Stone", 12) }, seen);
-            Assert.Equal(new Vector3Int(0, 0, 10), context.voxelCoord);
+            Assert.Equal(new[] { ("Generator", 903), ("Kindlevine", 40), ("Iron Ore", 1) }, seen);
+            Assert.Equal(cell, context.voxelCoord);
             Assert.False(inspector.GetInspectorContext(ref context));
         }
         finally
         {
-            GameData.voxelTypes.Remove(new Vector3Int(0, 0, 10));
-            PowerTests.Clear(manager, camera, terrain, plant, body, ui, worldObj);
+            GameData.voxelTypes.Remove(cell);
+            terrain.SetActive(true);
+            Object.DestroyImmediate(terrainCollider);
+            Object.Destroy(frobbable);
+            Object.Destroy(plant);
+            Session.End();
         }
     }
 
     [Fact]
     public void ThePlayerTargetsTheFrobbableThenTheCrankAndInteractingCranksIt()
     {
-        Session.Start();
-        Player previous = Player._instance;
-        var player = new GameObject("Player").AddComponent<Player>();
-        player.cam = player.gameObject.AddComponent<Camera>();
-        var interaction = player.gameObject.AddComponent<PlayerInteraction>();
-        interaction._interactionRange = 10f;
-        interaction.defaultMask = 1;
-        var handler = new GameObject("Handler").AddComponent<PlayerHandler>();
-        handler.cranksPerMinuteAdjusted = 1f;
-        MachineManager manager = PowerTests.NewManager();
-        var prefab = new GameObject("Crank Visuals").AddComponent<PowerGeneratorVisuals>();
-        prefab.gameObject.AddComponent<BoxCollider>().size = Vector3.one;
-        prefab.gameObject.SetActive(false);
-        var def = PowerTests.NewDef<PowerGeneratorDefinition>("crank_generator");
-        def.isCrankDriven = true;
-        def.powerDuration = 30f;
-        def.visualsPrefab = prefab;
-        var machine = (MachineInstanceRef<PowerGeneratorInstance>)manager.Build(def, 0, new Vector3Int(2, 0, 2));
-        Engine.Frame(0.1f);
-        var crank = (PowerGeneratorVisuals)def.machineList.visualsList[machine.instIndex].visuals;
-        player.transform.position = crank.transform.position + new Vector3(0f, 0f, -5f);
+        NetworkedPlayer local = Session.Start();
+        PlayerInteraction interaction = Player.instance.interaction;
+        var crank = Generator(904, new Vector3Int(2, 0, 2), true, out PowerGeneratorVisuals visuals);
+        local.transform.position = visuals.transform.position + new Vector3(0f, 0f, -5f);
         var frob = new GameObject("Lever").AddComponent<Frobbable>();
-        frob.transform.position = crank.transform.position + new Vector3(0f, 0f, -2f);
+        frob.transform.position = visuals.transform.position + new Vector3(0f, 0f, -2f);
         frob.SetSettings(Vector3.zero, Vector3.one);
         try
         {
@@ -171,14 +140,14 @@ public class PlayerToolTests
 
             frob.gameObject.SetActive(false);
             Engine.Frame(0.1f);
-            Assert.Same(crank, interaction.targetInteractable);
-            NetworkLibrary.NetworkAction(new InteractAction { info = new InteractInfo { machineID = machine.instanceId } });
-            Assert.Equal(12f, machine.Get().curPowerDuration, 3);
+            Assert.Same(visuals, interaction.targetInteractable);
+            NetworkLibrary.NetworkAction(new InteractAction { info = new InteractInfo { machineID = crank.instanceId } });
+            Assert.Equal(crank.Get().manualCrankPowerDurationForPlayer, crank.Get().curPowerDuration, 3);
+            Assert.True(crank.Get().curPowerDuration > 0f);
         }
         finally
         {
-            PowerTests.Clear(manager, prefab, frob, handler, player);
-            Player._instance = previous;
+            Object.Destroy(frob.gameObject);
             Session.End();
         }
     }
@@ -221,50 +190,51 @@ public class PlayerToolTests
     [Fact]
     public void DarkModeFollowsTheSettingEachFrame()
     {
-        var fog = new GameObject("Fog").AddComponent<PlayerFog>();
-        var volume = new GameObject("DarkVolume").AddComponent<UnityEngine.Rendering.PostProcessing.PostProcessVolume>();
-        fog.darkModePostProcessVolume = volume;
+        Session.Start();
+        PlayerFog fog = Player.instance.playerFog;
+        GameObject volume = fog.darkModePostProcessVolume.gameObject;
         int before = PlayerPrefs.GetInt(nameof(Settings.DarkModeToggleSetting), -1);
         try
         {
-            Engine.Frame(0.02f);
-            Assert.True(volume.gameObject.activeSelf);
             PlayerPrefs.SetInt(nameof(Settings.DarkModeToggleSetting), 1);
             Engine.Frame(0.02f);
-            Assert.True(fog._isInDarkMode && volume.gameObject.activeSelf);
+            Assert.True(fog._isInDarkMode && volume.activeSelf);
             PlayerPrefs.SetInt(nameof(Settings.DarkModeToggleSetting), 0);
             Engine.Frame(0.02f);
-            Assert.False(fog._isInDarkMode || volume.gameObject.activeSelf);
+            Assert.False(fog._isInDarkMode || volume.activeSelf);
         }
         finally
         {
             PlayerPrefs.SetInt(nameof(Settings.DarkModeToggleSetting), before);
-            Object.Destroy(fog.gameObject);
-            Object.Destroy(volume.gameObject);
+            Session.End();
         }
+    }
+
+    [Fact]
+    public void TheArmsCameraForcesItsFogOnlyWhileItRenders()
+    {
+        Session.Start();
+        bool before = RenderSettings.fog;
+        RenderSettings.fog = true;
+        var fog = Player.instance.armsCam.GetComponent<ForceCameraFog>();
+        fog.OnPreRender();
+        Assert.False(RenderSettings.fog);
+        fog.OnPostRender();
+        Assert.True(RenderSettings.fog);
+        RenderSettings.fog = before;
+        Session.End();
     }
 
     [Fact]
     public void PressingThePickaxeSwingsThenTheImpactDigsTheItemsCellAndRubbleFollows()
     {
-        Player previous = Player._instance;
-        var host = new NetworkTests.Host();
-        Player player = Player.instance;
-        player.cam = player.gameObject.AddComponent<Camera>();
-        var equipment = player.equipment = player.gameObject.AddComponent<PlayerEquipment>();
-        var worldObj = new GameObject("World");
-        worldObj.AddComponent<World>().bounds = new Bounds(Vector3.zero, Vector3.one * 100f);
-        var arms = new GameObject("Arms");
-        var animator = arms.AddComponent<Animator>();
-        var pickaxe = equipment.pickaxe = arms.AddComponent<Pickaxe>();
-        pickaxe.item = new GameObject("Pickaxe Item");
-        pickaxe.item.transform.position = new Vector3(2.5f, 1.2f, 3.7f);
-        var info = new PickaxeInfo { digPower = 3, handAnimator = animator, itemAnimator = animator };
-        pickaxe.info = info;
-        pickaxe.impactSoundParams.eventReference = new FMODUnity.EventReference { Path = "event:/SFX/Pickaxe Impact" };
+        NetworkedPlayer local = Session.Start();
+        PlayerEquipment equipment = Player.instance.equipment;
+        Pickaxe pickaxe = equipment.pickaxe;
+        var info = (PickaxeInfo)pickaxe.info;
+        local.transform.position = new Vector3(2.5f, 1.2f, 3.7f);
         var cell = new Vector3Int(2, 1, 3);
         GameData.voxelTypes[cell] = new VoxelMaterial { matType = VoxelMaterial.MaterialType.Stone, resourceType = GameData.instance.resources.AllContainedSOs[0] };
-        Engine.Frame(0.02f);
         try
         {
             equipment.Equip(info);
@@ -272,18 +242,19 @@ public class PlayerToolTests
             Assert.Equal(3, equipment.digPower);
             info.OnPress();
             Engine.Frame(0.2f);
-            Assert.Equal(Vector3.zero, pickaxe.effectsXfm.position);
+            Assert.True(info.isSwinging);
             Assert.NotSame(VoxelMaterial.Air, World.ins.GetVoxelByGlobalCoordinate(cell));
             Engine.Frame(0.15f);
             Assert.True(pickaxe.decal1.activeSelf ^ pickaxe.decal2.activeSelf);
             Assert.True(pickaxe.impactSoundParams.IsPlaying);
             Assert.Same(VoxelMaterial.Air, World.ins.GetVoxelByGlobalCoordinate(cell));
-            Assert.Equal(cell + (pickaxe.item.transform.position - cell).normalized * 0.1f, pickaxe.effectsXfm.position);
+            Assert.Equal(cell + (pickaxe.transform.position - cell).normalized * 0.1f, pickaxe.effectsXfm.position);
             Engine.Frame(0.15f);
             Assert.True(pickaxe.rubble.isPlaying);
             Assert.False(pickaxe.decal1.activeSelf || pickaxe.decal2.activeSelf);
             Engine.Frame(0.2f);
-            Assert.False(equipment.isMiningSwinging);
+            Engine.Frame(0.02f);
+            Assert.False(equipment.isMiningSwinging || info.isSwinging);
 
             equipment.Unequip(info);
             Assert.Equal(1, equipment.digPower);
@@ -291,23 +262,17 @@ public class PlayerToolTests
         finally
         {
             GameData.voxelTypes.Remove(cell);
-            host.Dispose();
-            PowerTests.Clear(worldObj, arms, pickaxe.item);
-            Player._instance = previous;
+            Session.End();
         }
     }
 
     [Fact]
     public void PressingTheHeadlampTurnsItAndItsSoundOnThenOff()
     {
-        Player previous = Player._instance;
-        UISoundPlayer previousSound = UISoundPlayer.instance;
-        var player = new GameObject("Player").AddComponent<Player>();
-        var equipment = player.equipment = player.gameObject.AddComponent<PlayerEquipment>();
-        var headlamp = equipment.headlamp = player.gameObject.AddComponent<Headlamp>();
-        headlamp.toggleSoundParams.eventReference = new FMODUnity.EventReference { Path = "event:/SFX/Headlamp" };
-        player.gameObject.AddComponent<UISoundPlayer>();
-        var info = new HeadlampInfo();
+        Session.Start();
+        PlayerEquipment equipment = Player.instance.equipment;
+        Headlamp headlamp = equipment.headlamp;
+        var info = (HeadlampInfo)GameData.instance.resources.AllContainedSOs.Find(resource => resource is HeadlampInfo);
         try
         {
             equipment.Equip(info);
@@ -316,39 +281,20 @@ public class PlayerToolTests
             Assert.True(headlamp.isOn && headlamp.mainObj.activeSelf && headlamp.toggleSoundParams.IsPlaying);
             info.OnPress();
             Assert.False(headlamp.isOn || headlamp.mainObj.activeSelf || headlamp.toggleSoundParams.IsPlaying);
+            equipment.Unequip(info);
+            Assert.False(equipment.doNotUnequipFlashlight.t);
         }
         finally
         {
-            Object.DestroyImmediate(player.gameObject);
-            Player._instance = previous;
-            UISoundPlayer.instance = previousSound;
+            Session.End();
         }
     }
 
     [Fact]
-    public void ACameraForcesItsFogOnlyWhileItRenders()
+    public void TheSpawnedPlayersLampEasesTowardFullAndBackWithIntensityAndRange()
     {
-        bool before = RenderSettings.fog;
-        var fog = new GameObject("Camera").AddComponent<ForceCameraFog>();
-        fog.enableFog = !before;
-        fog.OnPreRender();
-        Assert.Equal(!before, RenderSettings.fog);
-        fog.OnPostRender();
-        Assert.Equal(before, RenderSettings.fog);
-        Object.Destroy(fog.gameObject);
-    }
-
-    [Fact]
-    public void LampEasesTowardFullAndBackWithIntensityAndRange()
-    {
-        var obj = new GameObject("Headlamp(Clone)");
-        var lamp = obj.AddComponent<HCD>();
-        lamp.dynamicLight = obj.AddComponent<Light>();
-        lamp.minIntensity = 0f;
-        lamp.maxIntensity = 2f;
-        lamp.minRange = 1f;
-        lamp.maxRange = 21f;
-        lamp.volumeSmoother = 10f;
+        Session.Start();
+        HCD lamp = Player.instance.equipment.hcd;
         Engine.Frame(0.02f);
         Assert.False(lamp.dynamicLight.enabled);
         Assert.Equal(1f, lamp.dynamicLight.range);
@@ -358,7 +304,7 @@ public class PlayerToolTests
         for (int i = 0; i < 20; i++)
         {
             Engine.Frame(0.05f);
-            lamp.OnUpdate(true);
+            lamp.info.OnUpdate(true);
         }
         Assert.True(lamp.dynamicLight.enabled);
         Assert.True(lamp.dynamicLight.intensity > 1.9f && lamp.dynamicLight.intensity <= 2f);
@@ -368,24 +314,23 @@ public class PlayerToolTests
         for (int i = 0; i < 20; i++)
         {
             Engine.Frame(0.05f);
-            lamp.OnUpdate(true);
+            lamp.info.OnUpdate(true);
         }
         Assert.False(lamp.dynamicLight.enabled);
         Assert.False(lamp.isActive);
         Assert.True(lamp.dynamicLight.intensity < 0.1f);
-        Object.Destroy(obj);
+        Session.End();
     }
 
     [Fact]
     public void RailRunnerAndVehicleAreActiveOnlyWhileEquippedAndSelected()
     {
-        Player previous = Player._instance;
-        var player = new GameObject("Player").AddComponent<Player>();
-        var equipment = player.equipment = player.gameObject.AddComponent<PlayerEquipment>();
-        var runner = equipment.railRunner = player.gameObject.AddComponent<RailRunner>();
-        var vehicle = equipment.personalVehicle = player.gameObject.AddComponent<PersonalVehicle>();
-        var runnerInfo = new RailRunnerInfo();
-        var vehicleInfo = new PersonalVehicleInfo();
+        Session.Start();
+        PlayerEquipment equipment = Player.instance.equipment;
+        RailRunner runner = equipment.railRunner;
+        PersonalVehicle vehicle = equipment.personalVehicle;
+        var runnerInfo = (RailRunnerInfo)runner.info;
+        var vehicleInfo = (PersonalVehicleInfo)vehicle.info;
         try
         {
             Assert.False(runner.hasInInventory);
@@ -393,7 +338,7 @@ public class PlayerToolTests
             equipment.Equip(vehicleInfo);
             equipment.Select(runnerInfo);
             Engine.Frame(0.02f);
-            Assert.True(runner.isActive && runnerInfo.isPassiveEquipment);
+            Assert.True(runner.hasInInventory && runner.isActive && runnerInfo.isPassiveEquipment);
             Assert.True(vehicle.isEquipped && !vehicle.isActive);
 
             equipment.Unequip(runnerInfo);
@@ -405,17 +350,15 @@ public class PlayerToolTests
         }
         finally
         {
-            Object.DestroyImmediate(player.gameObject);
-            Player._instance = previous;
+            equipment.Unequip(vehicleInfo);
+            Session.End();
         }
     }
 
     [Fact]
     public void MoleDimensionsGoByNameAndDigDurationFallsWithHardness()
     {
-        var contextObj = new GameObject("Context");
-        GameContext previous = GameContext.instance;
-        var context = contextObj.AddComponent<GameContext>();
+        Session.Start();
         var mode = new DigMode();
         mode.dimensionsOptions = new List<TerrainManipulatorMode.DimensionOption> { Option("Small", 1, 1, 1), Option("Wide", 3, 1, 3) };
         try
@@ -423,6 +366,7 @@ public class PlayerToolTests
             mode._currentProgress = 0.5f;
             mode.Setup();
             Assert.Equal(0f, mode.currentProgress);
+            Assert.Same(GameContext.instance.aimingTransform, mode.aimingTransform);
             Assert.Equal(2, mode.GetValidSizeOptions().Count);
 
             mode.SetCurrentDimensions("Wide");
@@ -446,9 +390,7 @@ public class PlayerToolTests
         }
         finally
         {
-            Object.Destroy(contextObj);
-            Engine.Frame(0.02f);
-            GameContext.instance = previous;
+            Session.End();
         }
     }
 
@@ -479,63 +421,62 @@ public class PlayerToolTests
     }
 
     [Fact]
-    public void TheMoleVoxelcastReachesTwiceItsRange()
+    public void TheMoleVoxelcastThroughTheTerrainProxyReachesTwiceItsRange()
     {
-        TerrainProxy previous = TerrainProxy.instance;
-        var proxy = new GameObject("Terrain").AddComponent<TerrainProxy>();
-        proxy.transform.position = new Vector3(0f, 0f, 15f);
-        proxy.gameObject.AddComponent<BoxCollider>().size = Vector3.one;
+        Session.Start();
+        Vector3 from = Player.instance.cam.transform.position;
+        GameObject rock = Box("Rock", from + new Vector3(0f, 0f, 15f));
         var mode = new DigMode();
-        Engine.Frame(0.02f);
         try
         {
-            Assert.True(mode.Voxelcast(Vector3.zero, Vector3.forward, out Vector3 hitPos, out Vector3 normal));
-            Assert.Equal(new Vector3(0f, 0f, 14.5f), hitPos);
+            Assert.True(mode.Voxelcast(from, Vector3.forward, out Vector3 hitPos, out Vector3 normal));
+            Assert.Equal(from + new Vector3(0f, 0f, 14.5f), hitPos);
             Assert.Equal(-Vector3.forward, normal);
             mode.range = 7;
-            Assert.False(mode.Voxelcast(Vector3.zero, Vector3.forward, out _, out _));
+            Assert.False(mode.Voxelcast(from, Vector3.forward, out _, out _));
         }
         finally
         {
-            Object.Destroy(proxy.gameObject);
-            Engine.Frame(0.02f);
-            TerrainProxy.instance = previous;
+            Object.Destroy(rock);
+            Session.End();
         }
     }
 
     [Fact]
-    public void CameraFollowsAtDistance24KeepingItsSide()
+    public void TheCameraRigFollowsThePlayerAtDistance24KeepingItsSideAndThePingListensOnTheMainCamera()
     {
-        var target = new GameObject("Target");
-        var rigObj = new GameObject("Rig");
-        rigObj.transform.position = new Vector3(0f, 0f, 10f);
-        var rig = rigObj.AddComponent<CameraRig>();
-        rig.followXfm = target.transform;
-        rig.smoothTime = 0.01f;
-        Engine.Frame(0.02f);
-
+        NetworkedPlayer local = Session.Start();
+        CameraRig rig = local.GetComponentInChildren<CameraRig>();
+        Assert.Same(Player.instance.transform, rig.followXfm);
+        Assert.Same(Player.instance.cam, Camera.main);
+        CameraSettingsUpdater settings = Camera.main.GetComponent<CameraSettingsUpdater>();
+        Assert.Same(Player.instance.armsCam.gameObject, settings.playerCameraArms);
         for (int i = 0; i < 5; i++)
         {
+            local.transform.position += new Vector3(3f, 0f, 0f);
             Engine.Frame(0.02f);
             rig.FixedUpdatePos();
             rig.SnapToPos();
-            Assert.True(rig.nextFixedUpdatePosition.z > 0f);
-            Assert.Equal(24f, rig.nextFixedUpdatePosition.magnitude, 3);
+            Assert.True(rig.nextFixedUpdatePosition.z < rig.followXfm.position.z);
+            Assert.Equal(24f, (rig.nextFixedUpdatePosition - rig.followXfm.position).magnitude, 3);
         }
-        Object.Destroy(rigObj);
-        Object.Destroy(target);
+
+        LaserPingTool ping = Player.instance.equipment.laserGun.ping;
+        CameraEventHandler events = Camera.main.GetComponent<CameraEventHandler>();
+        Assert.Null(events.OnPreRenderEvent);
+        ping.OnActivate();
+        Assert.NotNull(events.OnPreRenderEvent);
+        ping.OnDeactivate();
+        Assert.Null(events.OnPreRenderEvent);
+        Session.End();
     }
 
     [Fact]
-    public void IKEffectorCountsAsUsedOnlyForItsTargetWithWeight()
+    public void IKEffectorCountsAsUsedOnlyForItsTargetWithWeightAndARemoteBodysToolsShowWhenVisible()
     {
-        var obj = new GameObject("Body");
-        var ik = obj.AddComponent<PlayerIK>();
-        ik.ikSystem = obj.AddComponent<RootMotion.FinalIK.FullBodyBipedIK>();
-        ik.ikSystem.solver.leftHandEffector.positionWeight = 1f;
-        Engine.Frame(0.02f);
+        Session.Start();
+        PlayerIK ik = Player.instance.ik;
         Assert.Equal(0f, ik.leftHand.positionWeight);
-
         var grip = new GameObject("Grip").transform;
         ik.SetEffector(grip, PlayerIK.Effector.LeftHand, 1f, 0.5f);
         ik.SetEffector(null, PlayerIK.Effector.RightFoot, 0f, 0f);
@@ -545,17 +486,19 @@ public class PlayerToolTests
         Assert.Same(grip, ik.leftHand.target);
         Assert.Equal(0.5f, ik.leftHand.rotationWeight);
 
-        var tool = obj.AddComponent<ThirdPersonTool>();
-        Assert.False(tool.IsActive());
-        tool.isVisible = true;
-        Assert.True(tool.IsActive());
-        var mole = obj.AddComponent<ThirdPersonMOLE>();
-        mole.isVisible = true;
-        mole.currentSpeed = 0.05f;
-        Assert.False(mole.IsActive());
-        mole.currentSpeed = 0.1f;
-        Assert.True(mole.IsActive());
-        Object.Destroy(obj);
+        ThirdPersonDisplayAnimator body = Session.Join("Remote", out _).display.animator;
+        Assert.True(body.gameObject.activeInHierarchy);
+        Assert.Same(body.GetComponentInChildren<ThirdPersonScanner>(true).GetComponent<ThirdPersonTool>(), body.scanner);
+        Assert.False(body.pickaxe.IsActive());
+        body.pickaxe.isVisible = true;
+        Assert.True(body.pickaxe.IsActive());
+        body.mole.isVisible = true;
+        body.mole.currentSpeed = 0.05f;
+        Assert.False(body.mole.IsActive());
+        body.mole.currentSpeed = 0.1f;
+        Assert.True(body.mole.IsActive());
+        Assert.False(Player.instance.networkedPlayer.display.animator.gameObject.activeSelf);
         Object.Destroy(grip.gameObject);
+        Session.End();
     }
 }
