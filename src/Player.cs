@@ -46,6 +46,7 @@ public class Player : MonoBehaviour
     
     public NetworkedPlayer networkedPlayer;
     public PlayerFog playerFog;
+    public PlayerInventory inventory;
 
     public static Player instance
     {

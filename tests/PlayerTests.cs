@@ -9,31 +9,21 @@ public class PlayerTests
     [Fact]
     public void PlayerBecomesTheInstanceAndProjectsArmsPointsOntoTheMainCamera()
     {
-        var go = new GameObject("Player");
-        Player player = go.AddComponent<Player>();
-        player.cam = new GameObject("Main Camera").AddComponent<Camera>();
-        player.armsCam = new GameObject("Arms Camera").AddComponent<Camera>();
-        player.armsCam.fieldOfView = 40f;
-        try
-        {
-            Assert.Same(player, Player.instance);
-            Vector3 projected = player.ProjectPositionFromArmsToMainCamera(new Vector3(1f, 0f, 10f));
-            Assert.Equal(Mathf.Tan(30f * Mathf.Deg2Rad) / Mathf.Tan(20f * Mathf.Deg2Rad), projected.x, 4);
-            Assert.Equal(10f, projected.z, 4);
-        }
-        finally
-        {
-            Player._instance = null;
-            UnityEngine.Object.DestroyImmediate(player.cam.gameObject);
-            UnityEngine.Object.DestroyImmediate(player.armsCam.gameObject);
-            UnityEngine.Object.DestroyImmediate(go);
-        }
+        NetworkedPlayer local = Session.Start();
+        Player player = Player.instance;
+        Assert.Same(local.GetComponentInChildren<Player>(), player);
+        Vector3 camera = player.cam.transform.position;
+        Vector3 projected = player.ProjectPositionFromArmsToMainCamera(camera + new Vector3(1f, 0f, 10f));
+        Assert.Equal(Mathf.Tan(30f * Mathf.Deg2Rad) / Mathf.Tan(20f * Mathf.Deg2Rad), projected.x - camera.x, 4);
+        Assert.Equal(10f, projected.z - camera.z, 4);
+        Session.End();
     }
 
     [Fact]
     public void PlayerInventoryAppliesNetworkSlotsAndDictionaryChangesByResource()
     {
-        var inventory = new PlayerInventory();
+        NetworkedPlayer local = Session.Start();
+        PlayerInventory inventory = Player.instance.inventory;
         inventory.SetFromNetwork(new NetworkInventorySlot(1, 10), false);
         inventory.SetFromNetwork(new NetworkInventorySlot(2, 5), false);
         inventory.SetFromNetwork(new NetworkInventorySlot(1, 30), false);
@@ -43,70 +33,50 @@ public class PlayerTests
         inventory.SetFromNetwork(new NetworkInventorySlot(1, 0), false);
         Assert.Equal(new[] { 2 }, inventory.inventory.Select(s => s.resID));
 
-        var toolbar = new GameObject("Toolbar").AddComponent<ToolbarUI>();
-        try
-        {
-            inventory.SetFromNetwork(SyncIDictionary<int, NetworkInventorySlot>.Operation.OP_ADD, 4, new NetworkInventorySlot(4, 2));
-            inventory.SetFromNetwork(SyncIDictionary<int, NetworkInventorySlot>.Operation.OP_SET, 4, new NetworkInventorySlot(4, 9));
-            inventory.SetFromNetwork(SyncIDictionary<int, NetworkInventorySlot>.Operation.OP_REMOVE, 2, new NetworkInventorySlot(2, 5));
-            Assert.Equal(new[] { (4, 9) }, inventory.ToNetworkDiffs().Select(s => (s.resID, s.quantity)));
-            Assert.Throws<ArgumentOutOfRangeException>(() => inventory.SetFromNetwork(SyncIDictionary<int, NetworkInventorySlot>.Operation.OP_REMOVE, 7, new NetworkInventorySlot(7, 1)));
+        local.networkedInventory.Add(4, new NetworkInventorySlot(4, 2));
+        inventory.SetFromNetwork(new NetworkInventorySlot(4, 9), false);
+        local.networkedInventory[4] = new NetworkInventorySlot(4, 1);
+        local.networkedInventory.Add(2, new NetworkInventorySlot(2, 5));
+        local.networkedInventory.Remove(2);
+        Assert.Equal(new[] { (4, 9) }, inventory.ToNetworkDiffs().Select(s => (s.resID, s.quantity)));
+        Assert.Throws<ArgumentOutOfRangeException>(() => inventory.SetFromNetwork(SyncIDictionary<int, NetworkInventorySlot>.Operation.OP_REMOVE, 7, new NetworkInventorySlot(7, 1)));
 
-            inventory.SetFromNetwork(SyncIDictionary<int, NetworkInventorySlot>.Operation.OP_CLEAR, 0, default);
-            Assert.Empty(inventory.ToNetworkDiffs());
-        }
-        finally
-        {
-            ToolbarUI.instance = null;
-            UnityEngine.Object.DestroyImmediate(toolbar.gameObject);
-        }
+        local.networkedInventory.Clear();
+        Assert.Empty(inventory.ToNetworkDiffs());
+        Session.End();
     }
 
     [Fact]
     public void HeldStackTakesFromItsMachineSlotGivesOneToAnInventorySlotAndCancelsBack()
     {
-        MachineManager manager = PowerTests.NewManager();
-        var prefab = new GameObject("Fuel Visuals").AddComponent<PowerGeneratorVisuals>();
-        prefab.gameObject.SetActive(false);
-        var def = PowerTests.NewDef<PowerGeneratorDefinition>("fuel_generator");
-        def.usesFuel = true;
-        def.visualsPrefab = prefab;
-        GenericMachineInstanceRef machine = manager.Build(def, 0, new Vector3Int(4, 0, 0));
+        NetworkedPlayer local = Session.Start();
+        GenericMachineInstanceRef machine = PlayerToolTests.Generator(905, new Vector3Int(4, 0, 0), false, out _).GetGenericRef();
         machine.GetInventory(0).TryAddResourceOrQuantity(4, 10, out _);
-        var go = new GameObject("Player");
-        NetworkedPlayer networked = go.AddComponent<NetworkedPlayer>();
-        networked.serverInventory = new ServerInventory(networked);
-        go.AddComponent<Player>().networkedPlayer = networked;
-        networked.serverInventory.TryAddResourceOrQuantity(4, 3, out _);
-        var hand = new MouseCursorBuffer();
+        local.serverInventory.TryAddResourceOrQuantity(4, 3, out _);
+        MouseCursorBuffer hand = MouseCursorBuffer.instance;
         hand.InitStack(new NetworkInventorySlot(4, 4));
         hand.InitSlotAssociation(machine, 0, 0);
-        try
-        {
-            hand.TryAdjustStackCount(2);
-            Assert.Equal(6, hand.count);
-            Assert.Equal(8, machine.GetInventory(0).resources[0].amount);
 
-            hand.TryTransferToMyInventorySlot(SlotTransferMode.Single, 0);
-            Assert.Equal(5, hand.count);
-            Assert.Equal(4, networked.serverInventory.GetResourceAmount(4));
+        hand.HandleCountChange(6, false);
+        hand.TryAdjustStackCount(2);
+        Assert.Equal(6, hand.count);
+        Assert.Equal(8, machine.GetInventory(0).resources[0].amount);
 
-            hand.TryCancel();
-            Assert.False(hand.isActive);
-            Assert.Equal(13, machine.GetInventory(0).resources[0].amount);
-        }
-        finally
-        {
-            Player._instance = null;
-            PowerTests.Clear(manager, prefab, go);
-        }
+        hand.TryTransferToMyInventorySlot(SlotTransferMode.Single, 0);
+        Assert.Equal(5, hand.count);
+        Assert.Equal(4, local.serverInventory.GetResourceAmount(4));
+
+        hand.TryCancel();
+        Assert.False(hand.isActive);
+        Assert.Equal(13, machine.GetInventory(0).resources[0].amount);
+        Session.End();
     }
 
     [Fact]
     public void EnergyRefillsOutsideBuildModeUpToTheBalancedMaximum()
     {
-        var meter = new GameObject("Meter").AddComponent<PlayerMeter>();
-        Engine.Frame(0.02f);
+        Session.Start();
+        PlayerMeter meter = Player.instance.GetComponent<PlayerMeter>();
         Assert.Equal(100f, meter.maxAmount);
 
         meter.currentAmount = 50f;
@@ -121,5 +91,6 @@ public class PlayerTests
         meter.currentAmount = 99.99f;
         Engine.Frame(0.02f);
         Assert.Equal(100f, meter.currentAmount);
+        Session.End();
     }
 }
