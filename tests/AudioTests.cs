@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using FMOD.Studio;
 using FMODUnity;
 using UnityEngine;
@@ -101,23 +100,14 @@ public class AudioTests
     }
 
     [Fact]
-    public void PlayerAudioFindsTheSoundForAnActionOnAContextualSoundsType()
+    public void PlayerAudioFindsTheSoundForAnActionOnTheWorldsContextualSoundType()
     {
-        var go = new GameObject("Player Audio");
-        go.SetActive(false);
-        var audio = go.AddComponent<PlayerAudio>();
-        var dig = new FMODAudioSource { eventReference = new EventReference { Path = "event:/SFX/Dig Stone" } };
-        audio.actionSoundTypeInfo = new List<ActionSoundTypeInfo> { new ActionSoundTypeInfo { _action = (PlayerAction)1, _soundType = (SoundType)2, _event = dig } };
-        Assert.True(audio.GetActionSoundType((PlayerAction)1, (SoundType)2).IsNull);
-        go.SetActive(true);
-        Engine.Frame(0.02f);
-
-        var rock = new GameObject("Rock").AddComponent<ContextualSound>();
-        rock.soundType = (SoundType)2;
-        Assert.Equal("event:/SFX/Dig Stone", audio.GetActionSoundType((PlayerAction)1, rock.soundType).eventReference.Path);
+        Session.Start();
+        PlayerAudio audio = Player.instance.audio;
+        SoundType rock = Object.FindObjectOfType<ContextualSound>().soundType;
+        Assert.Equal("event:/SFX/Dig Stone", audio.GetActionSoundType((PlayerAction)1, rock).eventReference.Path);
         Assert.True(audio.GetActionSoundType((PlayerAction)1, (SoundType)3).eventReference.IsNull);
-        Assert.True(audio.GetActionSoundType((PlayerAction)2, rock.soundType).eventReference.IsNull);
-        Object.DestroyImmediate(go);
-        Object.DestroyImmediate(rock.gameObject);
+        Assert.True(audio.GetActionSoundType((PlayerAction)3, rock).eventReference.IsNull);
+        Session.End();
     }
 }
