@@ -153,29 +153,19 @@ public class MultiplayerTests
 
     sealed class Gun : IDisposable
     {
-        public readonly GameObject Body = new GameObject("Player");
-        public readonly LaserGun Laser;
-        public readonly LaserGunInfo Info = new LaserGunInfo();
-        public readonly PlayerEquipment Equipment;
+        public readonly PlayerEquipment Equipment = Player.instance.equipment;
+        public readonly LaserGun Laser = Player.instance.equipment.laserGun;
+        public readonly LaserGunInfo Info = Player.instance.equipment.laserGun.laserGunInfo;
 
         public Gun()
         {
-            Body.AddComponent<Player>().equipment = Equipment = Body.AddComponent<PlayerEquipment>();
-            Laser = Body.AddComponent<LaserGun>();
-            Laser.info = Info;
-            Laser.gun._shotOrigin = Body.transform;
-            Laser.gun._lockFill = Body.AddComponent<UnityEngine.UI.Image>();
-            Laser.gun._lockCountdownLabel = Body.AddComponent<TMPro.TextMeshProUGUI>();
-            Info.gunModeSettings.lockDuration = 1f;
-            Equipment.laserGun = Laser;
-            Engine.Frame(0.02f);
             Equipment.Equip(Info);
             Equipment.Select(Info);
         }
 
         public void Dispose()
         {
-            UnityEngine.Object.DestroyImmediate(Body);
+            Equipment.Unequip(Info);
             if (MultiplayerHatch.serverHatch != null)
                 UnityEngine.Object.DestroyImmediate(MultiplayerHatch.serverHatch.gameObject);
             MultiplayerHatch.serverHatch = null;
@@ -223,27 +213,16 @@ public class MultiplayerTests
     {
         using var net = new Net(0);
         using var gun = new Gun();
-        gun.Info.pingModeSettings.maxNumberOfPingsPerPlayer = 1;
-        gun.Info.pingModeSettings.pingIndicatorVFX = new GameObject("Ping").AddComponent<InWorldPing>();
-        gun.Info.pingModeSettings.pingLaserVFX = new GameObject("Ping Laser").AddComponent<BakedBezierCurvePingSimulator>();
-        var third = new GameObject("Third Player");
-        var thirdConnection = new NetworkConnectionToClient();
-        NetworkServer.AddPlayerForConnection(thirdConnection, third);
-        foreach (NetworkedPlayer player in new[] { net.Host, net.Remote, third.AddComponent<NetworkedPlayer>() })
-        {
-            player.CachedScan = player.gameObject.AddComponent<ScanImpact>();
-            player.CachedScan.VFX.Last_Impact = player.gameObject.AddComponent<ParticleSystem>();
-        }
-        NetworkLibrary.RegisterHandlers();
+        NetworkedPlayer third = Session.Join("Third", out NetworkConnectionToClient thirdConnection);
 
         Assert.True(NetworkLibrary.Host_ProcessAction(net.RemoteConnection, new PingAction { info = new PingInfo { target = new Vector3(5f, 0f, 5f), targetName = "Ore" } }));
         Assert.True(NetworkLibrary.Host_ProcessAction(thirdConnection, new PingAction { info = new PingInfo { target = new Vector3(-5f, 0f, 8f), targetName = "Rock" } }));
         LaserPingTool.PingVFXInstance[] shown = LaserPingTool._pingInstances.Where(p => p.active).Reverse().ToArray();
-        Assert.Equal(new[] { net.Remote.netId, third.GetComponent<NetworkIdentity>().netId }, shown.Select(p => p.ownerNetId));
+        Assert.Equal(new[] { net.Remote.netId, third.netId }, shown.Select(p => p.ownerNetId));
         Assert.Equal(new[] { new Vector3(5f, 0f, 5f), new Vector3(-5f, 0f, 8f) }, shown.Select(p => p.pingObject.VehicleRoot.position));
         Assert.Equal(new[] { "ORE", "ROCK" }, shown.Select(p => p.pingObject.nameText.text));
         Assert.All(shown, p => Assert.True(p.pingObject.isVisible));
-        foreach (var go in UnityEngine.Object.FindObjectsOfType<InWorldPing>().Select(p => p.gameObject).Concat(UnityEngine.Object.FindObjectsOfType<BakedBezierCurvePingSimulator>().Select(b => b.gameObject)).Append(third).ToArray())
+        foreach (var go in UnityEngine.Object.FindObjectsOfType<InWorldPing>().Select(p => p.gameObject).Concat(UnityEngine.Object.FindObjectsOfType<BakedBezierCurvePingSimulator>().Select(b => b.gameObject)).ToArray())
             UnityEngine.Object.DestroyImmediate(go);
         Array.Clear(LaserPingTool._pingInstances, 0, LaserPingTool.MAX_PING_INDICATORS);
     }
