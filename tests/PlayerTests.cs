@@ -93,4 +93,22 @@ public class PlayerTests
         Assert.Equal(100f, meter.currentAmount);
         Session.End();
     }
+
+    [Fact]
+    public void TheNamesSettingShowsOrHidesAPlayersNameAndTeamIcon()
+    {
+        Session.Start();
+        NetworkedThirdPerson remote = Session.Join("Remote", out _).display;
+        int before = PlayerPrefsUtils.SafeGetInt(PlayerPrefsKeys.TOGGLE_PLAYER_NAMES);
+        Engine.Frame(0.02f);
+        foreach (bool shown in new[] { true, false })
+        {
+            PlayerPrefsUtils.TrySetInt(PlayerPrefsKeys.TOGGLE_PLAYER_NAMES, shown ? 1 : 0);
+            EventSystem.current.NotifyListeners(EVENT.TogglePlayerNamesChanged, null);
+            Assert.Equal(shown, remote.nameDisplay.gameObject.activeSelf);
+            Assert.Equal(shown, remote.nameIcon.enabled);
+        }
+        PlayerPrefsUtils.TrySetInt(PlayerPrefsKeys.TOGGLE_PLAYER_NAMES, before);
+        Session.End();
+    }
 }
