@@ -89,7 +89,7 @@ namespace Host
             equipment.personalVehicle = Tool<PersonalVehicle>(hub, "Personal Vehicle", "Personal_Vehicle");
             Part(hub, "Jetpack").gameObject.AddComponent<Jetpack>().resourceInfo = Resource("Jetpack");
             Part(hub, "MOLE").gameObject.AddComponent<TerrainManipulator>();
-            equipment.laserGun = LaserGun(arms);
+            equipment.laserGun = Laser(arms);
 
             player.audio.pickaxeSwing = Sound("event:/SFX/Pickaxe Swing");
             player.audio.actionSoundTypeInfo = new List<ActionSoundTypeInfo>
@@ -104,7 +104,7 @@ namespace Host
             Avatar(networked.display);
         }
 
-        static LaserGun LaserGun(Transform arms)
+        static LaserGun Laser(Transform arms)
         {
             var laser = Tool<LaserGun>(arms, "Laser Gun", "Laser_Gun");
             Transform muzzle = Part(laser.transform, "Muzzle");
