@@ -91,11 +91,12 @@ namespace Host
         static void BuildPlayerScene()
         {
             new GameObject("State Manager").AddComponent<StateManager>();
-            new GameObject("Machine Manager").AddComponent<MachineManager>().machineDefinitions.Add(Resources.Load<NexusDefinition>("Nexus Definition"));
+            BuildMachines(new GameObject("Machine Manager").AddComponent<MachineManager>());
             new GameObject("VO Playback Manager").AddComponent<VOPlaybackManager>();
             new GameObject("Progression").AddComponent<ProgressionManager>();
             new GameObject("Console").AddComponent<SOAPI>();
             new GameObject("World").AddComponent<World>().bounds = new Bounds(Vector3.zero, new Vector3(2000f, 2000f, 2000f));
+            BuildWorldObjects();
             new GameObject("Home").AddComponent<PlayerSpawnLocationData>().transform.position = new Vector3(0f, 10f, 0f);
             new GameObject("Context").AddComponent<GameContext>();
             var toolbar = new GameObject("Toolbar").AddComponent<ToolbarUI>();

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class AxleDefinition : MachineDefinition<AxleInstance, AxleDefinition>
 {
+    [System.Text.Json.Serialization.JsonIgnore]
     public ref GridInfo gridInfoRef => ref GridManager.Instance.gridInfoRef;
 
     public override MachineTypeEnum GetInstanceType()

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 
+[System.Text.Json.Serialization.JsonPolymorphic(UnknownDerivedTypeHandling = System.Text.Json.Serialization.JsonUnknownDerivedTypeHandling.FallBackToNearestAncestor)]
+[System.Text.Json.Serialization.JsonDerivedType(typeof(ResearchCoreDefinition), "ResearchCore")]
 public partial class ResourceInfo
 {
 	[Serializable]

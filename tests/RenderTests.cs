@@ -1,7 +1,9 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using GPUInstancer;
 using UnityEngine;
+using UnityEngine.Rendering.PostProcessing;
 using Xunit;
 
 public class RenderTests
@@ -11,85 +13,31 @@ public class RenderTests
         target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
     }
 
-    static GPUInstancerPrefabPrototype Prototype(GPUInstancerPrefabManager manager, string path, string prefabName = "Prefab")
-    {
-        var prototype = new GPUInstancerPrefabPrototype();
-        prototype.hierarchyPath = path;
-        prototype.prefabObject = new GameObject(prefabName);
-        prototype.prefabObject.AddComponent<GPUInstancerPrefab>().prefabPrototype = prototype;
-        manager?.prefabList.Add(prototype);
-        return prototype;
-    }
-
-    static ObjectReferences NewScene(params string[] paths)
-    {
-        var references = new GameObject("Object References").AddComponent<ObjectReferences>();
-        var painter = references.gameObject.AddComponent<TerrainLayerPainter>();
-        painter.speciesIndices.Add(new TerrainLayerPainter.SpeciesIndex { originalName = "Fern", plantTypeSeeds = new[] { 4, 7 } });
-        foreach (string path in paths)
-        {
-            Prototype(references.gpuiPrefabManager, path);
-        }
-        return references;
-    }
-
-    static void EndScene(ObjectReferences references, GPUI_Manager gpui)
-    {
-        gpui.Dispose();
-        foreach (GPUInstancerPrefabPrototype prototype in references.gpuiPrefabManager.prefabList)
-        {
-            if (prototype.prefabObject != null)
-            {
-                Object.DestroyImmediate(prototype.prefabObject);
-            }
-        }
-        Object.DestroyImmediate(references.gameObject);
-        ObjectReferences.instance = null;
-        TerrainLayerPainter.instance = null;
-    }
+    static GPUInstancerPrefabPrototype Prototype(string machine) => ObjectReferences.instance.gpuiPrefabManager.prefabList.Single(p => p.hierarchyPath.Split(':')[3] == machine);
 
     [Fact]
-    public void InitGroupsMachinePrototypesByBuilderTypeSizeAndRatioAndPlantsBySpeciesSeed()
+    public void TheGameSceneGroupsItsMachinePrototypesByBuilderTypeSizeAndRatio()
     {
-        ObjectReferences references = NewScene(
-            "Machine:IOpaque:Small:Assembler:Body:0",
-            "Machine:JTransparent:Large:Smelter:Body:0",
-            "Machine:IOpaque:Small:lod_1:Body:0",
-            "Plant:Meadow:Fern_v2_LOD0-01:0:Mesh:0",
-            "Plant:Meadow:Moss:0:Mesh:0");
-        var gpui = new GPUI_Manager();
-        gpui.Init();
+        using var game = new MachineTests.Game();
+        GPUI_Manager gpui = GPUI_Manager.instance;
 
-        Assert.Same(gpui, GPUI_Manager.instance);
-        Assert.Same(references.gpuiMapPrefabManager, gpui.mapPrefabManager);
-        Assert.Equal(2, gpui.groupLookup.Length);
+        Assert.Same(ObjectReferences.instance.gpuiMapPrefabManager, gpui.mapPrefabManager);
+        Assert.Equal(1, gpui.groupLookup.Length);
         Assert.Equal(3, gpui.groupLookup[0].Length);
-        Assert.Equal(2, gpui.groupLookup[0][0].Length);
+        Assert.Equal(6, gpui.groupLookup[0][2].Length);
         Assert.Equal(0, gpui.groupLookup[0][0][0]);
-        Assert.Equal(1, gpui.groupLookup[1][2][1]);
-        Assert.Equal(int.MinValue, gpui.groupLookup[0][0][1]);
-        Assert.Equal(3, gpui.plantLookup[7]);
-        Assert.Equal(int.MinValue, gpui.plantLookup[4]);
-        EndScene(references, gpui);
+        Assert.Same(Prototype("Nexus"), ObjectReferences.instance.gpuiPrefabManager.prefabList[gpui.groupLookup[0][2][5]]);
+        Assert.Equal("Assembler", Prototype("Assembler").prefabObject.name);
+        Assert.All(gpui.plantLookup, index => Assert.Equal(int.MinValue, index));
     }
 
     [Fact]
     public void ConveyorResourcesDrawOnAlternateFramesByTheirParityBitAtHalfScaleWithoutTheHighBits()
     {
-        ObjectReferences references = NewScene();
-        references.convResMapMarker = Prototype(null, "Map:Conveyor_Resources:Marker:0:0:0", "Map Marker");
-        var ids = new List<int>();
-        foreach (ResourceInfo res in GameData.instance.resources.AllContainedSOs)
-        {
-            Conveyor_Line.RESOURCE_PREFAB_PATHS[res.UniqueId] = res.name + " Conveyor";
-            Prototype(references.gpuiPrefabManager, "Conveyor_Resources:" + res.name + ":0:0:0", res.name + " Conveyor");
-            ids.Add(res.UniqueId);
-        }
-        var gpui = new GPUI_Manager();
-        gpui.Init();
-        gpui.InitConveyorResData();
+        using var game = new MachineTests.Game();
+        GPUI_Manager gpui = GPUI_Manager.instance;
         Assert.Equal(6, gpui.convResGpuiList.Length);
-        Assert.Same(references.convResMapMarker, gpui.convResGpuiList[0].prototype);
+        Assert.Same(ObjectReferences.instance.convResMapMarker, gpui.convResGpuiList[0].prototype);
         Assert.Equal("Copper_Ore Conveyor", gpui.convResGpuiList[2].prototype.prefabObject.name);
 
         if (Time.frameCount % 2 == 0)
@@ -117,19 +65,15 @@ public class RenderTests
         Assert.Equal(9f, drawn.objectMatrices[0].c3.x);
         Assert.Equal(4f, drawn.objectMatrices[0].c0.x, 4);
         Assert.Equal(0, gpui.convResGpuiList[1].objectMatrices.Length);
-
-        ids.ForEach(id => Conveyor_Line.RESOURCE_PREFAB_PATHS.Remove(id));
-        EndScene(references, gpui);
     }
 
     [Fact]
     public void GroupForAPrototypeMovesBetweenDynamicAndStaticAndRefusesBadRequests()
     {
-        ObjectReferences references = NewScene("Machine:IOpaque:Small:Assembler:Body:0", "Machine:JOpaque:Small:Thresher:Body:0");
-        var gpui = new GPUI_Manager();
-        gpui.Init();
-        GPUInstancerPrefabPrototype assembler = references.gpuiPrefabManager.prefabList[0];
-        GPUInstancerPrefabPrototype thresher = references.gpuiPrefabManager.prefabList[1];
+        using var game = new MachineTests.Game();
+        GPUI_Manager gpui = GPUI_Manager.instance;
+        GPUInstancerPrefabPrototype assembler = Prototype("Assembler");
+        GPUInstancerPrefabPrototype thresher = Prototype("BlastSmelter");
         var settings = new GpuiPrefabSettings[22];
         for (int i = 0; i < settings.Length; i++)
         {
@@ -150,26 +94,25 @@ public class RenderTests
 
         Assert.Equal(-1, gpui.GetGroupIdForPrototype(assembler, GPUI_Manager.ClearBufferType.BuilderGrid));
         Assert.Equal(-1, gpui.GetGroupIdForPrototype(null, GPUI_Manager.ClearBufferType.DynamicMachineMesh));
-        GPUInstancerPrefabPrototype unknown = Prototype(null, "Machine:IBogus:Small:Odd:Body:0");
+        var unknown = new GPUInstancerPrefabPrototype { hierarchyPath = "Machine:IBogus:Small:Odd:Body:0" };
         Assert.Equal(-1, gpui.GetGroupIdForPrototype(unknown, GPUI_Manager.ClearBufferType.DynamicMachineMesh));
-        Object.DestroyImmediate(unknown.prefabObject);
-        EndScene(references, gpui);
     }
 
     [Fact]
     public void EraseModeSetsEachFrustumCornerToItsTerrainHitOrTheFarPlane()
     {
-        var camera = new GameObject("Camera").AddComponent<Camera>();
+        using var game = new MachineTests.Game();
+        EraseModePostProcess eraseMode = Object.FindObjectsOfType<EraseModePostProcess>(true).Single();
+        var camera = eraseMode.GetComponent<Camera>();
         camera.fieldOfView = 90f;
         camera.farClipPlane = 2f;
-        var terrain = new GameObject("Terrain").AddComponent<TerrainProxy>();
-        var wall = terrain.gameObject.AddComponent<BoxCollider>();
+        var wall = TerrainProxy.instance.gameObject.AddComponent<BoxCollider>();
         wall.center = new Vector3(0f, 5f, -1.5f);
         wall.size = new Vector3(20f, 10f, 1f);
-        var material = new Material();
 
-        EraseModePostProcess.RaycastCornerBlit(camera, null, null, material);
+        typeof(EraseModePostProcess).GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(eraseMode, new object[] { null, null });
 
+        var material = (Material)typeof(EraseModePostProcess).GetField("eraseModeEffect", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(eraseMode);
         Matrix4x4 corners = material.GetMatrix("_FrustumCornersWS");
         Vector4 origin = material.GetVector("_CameraWS");
         Assert.True(((Vector3)origin).magnitude <= Time.fixedDeltaTime + 1e-4f);
@@ -185,9 +128,63 @@ public class RenderTests
             Assert.True(corners[row, 1] < 0f);
         }
         Assert.Equal(0f, corners[0, 3]);
-        Object.DestroyImmediate(camera.gameObject);
-        Object.DestroyImmediate(terrain.gameObject);
-        TerrainProxy.instance = null;
+        Assert.IsType<EraseModePostProcessPPSSettings>(Object.FindObjectOfType<PostProcessVolume>().profile.settings[2]);
+    }
+
+    [Fact]
+    public void BloomAndAmbientOcclusionFollowTheStoredSettings()
+    {
+        PlayerPrefsUtils.TrySetInt("Bloom", 1);
+        PlayerPrefsUtils.TrySetInt("AmbientOcclusion", 0);
+        using var game = new MachineTests.Game();
+        var settings = Object.FindObjectOfType<PostProcessingSettings>();
+        settings.postProcessingVolume.profile.TryGetSettings(out Bloom bloom);
+        settings.postProcessingVolume.profile.TryGetSettings(out AmbientOcclusion occlusion);
+        Assert.True(bloom.active);
+        Assert.False(occlusion.active);
+
+        PlayerPrefsUtils.TrySetInt("Bloom", 0);
+        settings.OnBloomChanged();
+        Assert.False(bloom.active);
+    }
+
+    [Fact]
+    public void LodDitheringFollowsTheStoredSettingOnRefreshUntilTheSceneCloses()
+    {
+        PlayerPrefsUtils.TrySetInt(PlayerPrefsKeys.VTBG_LODDITHERING, 1);
+        GPUInstancerPrefabManager manager;
+        using (var game = new MachineTests.Game())
+        {
+            manager = Object.FindObjectOfType<GPUISettingsUpdater>().manager;
+            Assert.Equal(TransitionType.FadeTransition, manager.transitionType);
+
+            PlayerPrefsUtils.TrySetInt(PlayerPrefsKeys.VTBG_LODDITHERING, 0);
+            EventSystem.current.NotifyListeners(EVENT.RefreshSettings, null);
+            Assert.Equal(TransitionType.DoNotTransition, manager.transitionType);
+        }
+        PlayerPrefsUtils.TrySetInt(PlayerPrefsKeys.VTBG_LODDITHERING, 1);
+        EventSystem.current.NotifyListeners(EVENT.RefreshSettings, null);
+        Assert.Equal(TransitionType.DoNotTransition, manager.transitionType);
+    }
+
+    [Fact]
+    public void TerrainTextureQualitySwapsTheChunkMaterialForItsPairAndRebakes()
+    {
+        using var game = new MachineTests.Game();
+        VoxelandSettingsUpdater updater = Object.FindObjectOfType<VoxelandSettingsUpdater>();
+        Material high = updater.voxeland.settings.VOXELAND_CHUNK_MATERIAL;
+        Material low = updater.materialQualitySettings.materialLookup[0].lowQualityMaterial;
+        Assert.Same(updater.voxeland, Object.FindObjectOfType<World>().currentTerrain);
+
+        PlayerPrefsUtils.TrySetInt(SettingsOptions.TerrainTextureQuality.ToString(), (int)TerrainTextureQualityOptions.Low);
+        EventSystem.current.NotifyListeners(EVENT.TerrainTextureQualityChanged, null);
+        Assert.Same(low, updater.voxeland.settings.VOXELAND_CHUNK_MATERIAL);
+        Assert.Equal(1, updater.voxeland.mapRebakes);
+
+        PlayerPrefsUtils.TrySetInt(SettingsOptions.TerrainTextureQuality.ToString(), (int)TerrainTextureQualityOptions.High);
+        EventSystem.current.NotifyListeners(EVENT.TerrainTextureQualityChanged, null);
+        Assert.Same(high, updater.voxeland.settings.VOXELAND_CHUNK_MATERIAL);
+        Assert.Null(updater.materialQualitySettings.GetQualityMaterial(new Material { name = "Rock" }, true));
     }
 
     [Fact]

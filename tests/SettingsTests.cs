@@ -197,63 +197,6 @@ public class SettingsTests
     }
 
     [Fact]
-    public void BloomAndAmbientOcclusionFollowTheStoredSettings()
-    {
-        var go = new GameObject("Post Processing");
-        go.SetActive(false);
-        var settings = go.AddComponent<PostProcessingSettings>();
-        settings.postProcessingVolume = go.AddComponent<PostProcessVolume>();
-        var bloom = new Bloom();
-        var occlusion = new AmbientOcclusion();
-        settings.postProcessingVolume.profile.settings.Add(bloom);
-        settings.postProcessingVolume.profile.settings.Add(occlusion);
-
-        PlayerPrefsUtils.TrySetInt("Bloom", 1);
-        PlayerPrefsUtils.TrySetInt("AmbientOcclusion", 0);
-        go.SetActive(true);
-        Engine.Frame(0.02f);
-        Assert.True(bloom.active);
-        Assert.False(occlusion.active);
-
-        PlayerPrefsUtils.TrySetInt("Bloom", 0);
-        settings.OnBloomChanged();
-        Assert.False(bloom.active);
-    }
-
-    [Fact]
-    public void LodDitheringFollowsTheStoredSettingOnRefresh()
-    {
-        PlayerPrefsUtils.TrySetInt(PlayerPrefsKeys.VTBG_LODDITHERING, 1);
-        var updater = new GameObject("GPUI").AddComponent<GPUISettingsUpdater>();
-        updater.manager = updater.gameObject.AddComponent<GPUInstancerPrefabManager>();
-        Engine.Frame(0.02f);
-        Assert.Equal(TransitionType.FadeTransition, updater.manager.transitionType);
-
-        PlayerPrefsUtils.TrySetInt(PlayerPrefsKeys.VTBG_LODDITHERING, 0);
-        EventSystem.current.NotifyListeners(EVENT.RefreshSettings, null);
-        Assert.Equal(TransitionType.DoNotTransition, updater.manager.transitionType);
-
-        Object.DestroyImmediate(updater.gameObject);
-        PlayerPrefsUtils.TrySetInt(PlayerPrefsKeys.VTBG_LODDITHERING, 1);
-        EventSystem.current.NotifyListeners(EVENT.RefreshSettings, null);
-        Assert.Equal(TransitionType.DoNotTransition, updater.manager.transitionType);
-    }
-
-    [Fact]
-    public void MaterialQualityLooksUpEitherSideOfAPair()
-    {
-        var high = new Material { name = "Terrain High" };
-        var low = new Material { name = "Terrain Low" };
-        var data = new VoxelandMaterialQualitySettingsData
-        {
-            materialLookup = new[] { new VoxelandMaterialQualitySettingsData.VoxelandMaterialLookup { highQualityMaterial = high, lowQualityMaterial = low } }
-        };
-        Assert.Same(low, data.GetQualityMaterial(high, false));
-        Assert.Same(high, data.GetQualityMaterial(low, true));
-        Assert.Null(data.GetQualityMaterial(new Material { name = "Rock" }, true));
-    }
-
-    [Fact]
     public void PresetOverridesAndSavedValuesBecomeTheRuntimeValues()
     {
         var settings = GameModeSetting.instance;
