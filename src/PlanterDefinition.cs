@@ -388,6 +388,9 @@ public partial class PlanterDefinition : MachineDefinition<PlanterInstance, Plan
 
 				slotInfo.state = PlanterInstance.PlantState.Growing;
 				slotInfo.plantId = slotDat.seedType;
+				SchematicsRecipeData recipe = GameData.instance.schematicsRecipes.Find(r => r.planterPlantId == slotDat.seedType && r.growthTime > 0f);
+				slotInfo.recipeId = recipe != null ? recipe.recipeId : -1;
+				slotInfo.totalGrowthDuration = recipe != null ? recipe.growthTime : 0f;
 			}
 		}
 	}

@@ -11,6 +11,8 @@ public class PlayerData : MonoBehaviour
     {
         if (MachineManager.Instance != null)
             MachineManager.Instance.SaveAll(saveState);
+        saveState.worldSettings.Clear();
+        saveState.worldSettings.Add(new SaveState.WorldSettingSaveInfo { value = SettingsMap.instance.GetSettingOfType<WeatherSetting>().value });
         File.WriteAllText(saveFilePath, SaveState.SerializeObject(saveState));
     }
 }

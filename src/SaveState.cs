@@ -62,8 +62,29 @@ public partial class SaveState
 		public int variationIndex;
 		public bool isOn;
 		public NetworkInventorySlot[][] itemSlots;
+		[System.Text.Json.Serialization.JsonConverter(typeof(TypedDataConverter))]
 		public dynamic extraData;
+		[System.Text.Json.Serialization.JsonConverter(typeof(TypedDataConverter))]
 		public object customMachineSaveData;
+	}
+
+	public class TypedDataConverter : System.Text.Json.Serialization.JsonConverter<object>
+	{
+		public override object Read(ref System.Text.Json.Utf8JsonReader reader, Type typeToConvert, System.Text.Json.JsonSerializerOptions options)
+		{
+			using System.Text.Json.JsonDocument document = System.Text.Json.JsonDocument.ParseValue(ref reader);
+			System.Text.Json.JsonElement root = document.RootElement;
+			return JsonUtility.FromJson(root.GetProperty("value").GetRawText(), Type.GetType(root.GetProperty("type").GetString()));
+		}
+
+		public override void Write(System.Text.Json.Utf8JsonWriter writer, object value, System.Text.Json.JsonSerializerOptions options)
+		{
+			writer.WriteStartObject();
+			writer.WriteString("type", value.GetType().AssemblyQualifiedName);
+			writer.WritePropertyName("value");
+			writer.WriteRawValue(JsonUtility.ToJson(value));
+			writer.WriteEndObject();
+		}
 	}
 
 	public static string SerializeObject<T>(T obj)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -337,5 +338,67 @@ public class MachineTests
         Assert.Empty(MemoryTreeMachineList.currentlyActiveList);
         Assert.Equal(synced, Assert.Single(tree.Get().myDef.builtCores));
         ClearCorePlace(tree);
+    }
+
+    [Fact]
+    public void ASavedGameLoadsItsMachinesTheyTickAndSavingWritesThemBack()
+    {
+        SaveState state;
+        using (var game = new Game())
+        {
+            var assembler = PoweredAssembler(0);
+            assembler.Get().AddResources(1, out _, 2);
+            assembler.Get().AddResources(2, out _, 1);
+            Smelter(4, 20, 3);
+            Build<PlanterInstance>("Planter", 8).Get().GetOutputInventory().resources[0] = new ResourceStack(4, 1);
+            Thresher(12, 10, 5);
+            var generator = Build<PowerGeneratorInstance>("Fuel Generator", 16);
+            Build<NexusInstance>("Nexus", 20).Get().displayName = "Home";
+            Engine.Frame(0.1f);
+            generator.Get().AddResources(4, out _, 2);
+            Run(0.2f);
+            Player.instance.data.saveState.name = "machines";
+            Player.instance.data.SaveGame();
+            SaveStateFileUtility.DecompressToSaveState(new List<string> { File.ReadAllText(Player.instance.data.saveFilePath) }, out state);
+            File.Delete(Player.instance.data.saveFilePath);
+        }
+        state.inRAM = true;
+        Session.BootToMenu();
+        FlowManager.LoadScreen(FlowManager.ScreenType.Game, () => FlowManager.LoadSaveGame(state));
+        for (int i = 0; i < 500 && NetworkLibrary.LocalPlayer == null; i++)
+            Engine.Frame(0.02f);
+        MachineManager machines = MachineManager.Instance;
+        try
+        {
+            Assert.Equal(6, machines.machineRefById.Count);
+            machines.TryGetMachineAt(Vector3Int.zero, out GenericMachineInstanceRef assembler);
+            Assert.Equal(701, assembler.Get<AssemblerInstance>().targetRecipe.recipeId);
+            Assert.Equal(0.2f, assembler.Get<AssemblerInstance>().timeCrafting, 3);
+            machines.TryGetMachineAt(new Vector3Int(4, 0, 0), out GenericMachineInstanceRef smelter);
+            float cooldown = smelter.Get<BlastSmelterInstance>().cooldown;
+            Assert.InRange(cooldown, 0.3f, 0.35f);
+            Assert.Equal(3, smelter.Get<BlastSmelterInstance>().GetFuelInventory().Count);
+            machines.TryGetMachineAt(new Vector3Int(8, 0, 0), out GenericMachineInstanceRef planter);
+            float growth = planter.Get<PlanterInstance>().plantSlots[0].growthProgress;
+            Assert.InRange(growth, 1.3f, 1.35f);
+            machines.TryGetMachineAt(new Vector3Int(12, 0, 0), out GenericMachineInstanceRef thresher);
+            Assert.Equal(703, thresher.Get<ThresherInstance>().curSchematic.recipeId);
+            machines.TryGetMachineAt(new Vector3Int(16, 0, 0), out GenericMachineInstanceRef generator);
+            Assert.Equal(4, generator.Get<PowerGeneratorInstance>().currentFuelInfo.UniqueId);
+            machines.TryGetMachineAt(new Vector3Int(20, 0, 0), out GenericMachineInstanceRef nexus);
+            Assert.Equal("Home", nexus.Get<NexusInstance>().displayName);
+
+            Run(0.5f);
+            Player.instance.data.SaveGame();
+            Assert.Equal(growth + 0.5f, planter.Get<PlanterInstance>().plantSlots[0].growthProgress, 3);
+            List<SaveState.BuildableSaveData> saved = Player.instance.data.saveState.machines;
+            Assert.Equal(6, saved.Count);
+            Assert.Equal(cooldown + 0.5f, ((BlastSmelterDefinition.ExtraBlastSmelterSaveData)saved.Find(m => m.originGridCoord.x == 4).extraData).cooldown, 3);
+        }
+        finally
+        {
+            File.Delete(Player.instance.data.saveFilePath);
+            Session.End();
+        }
     }
 }
