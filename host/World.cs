@@ -145,6 +145,7 @@ namespace Host
             fog.transform.localScale = new Vector3(80f, 20f, 80f);
             fog.fadeDistances = new Vector3(4f, 4f, 4f);
 
+            new GameObject("Player Handler").AddComponent<PlayerHandler>();
             new GameObject("Grid Mask").AddComponent<GridMaskCBManager>().targetMaterial = gridMaskMaterial;
         }
 

@@ -3,19 +3,9 @@ using Xunit;
 
 public class ConveyorTests
 {
-    static MachineManager NewManager()
+    static MachineInstanceRef<ConveyorInstance> Build(string def, int x, int y, int z, int yaw = 0)
     {
-        return new GameObject("Machines").AddComponent<MachineManager>();
-    }
-
-    static ConveyorDefinition NewBelt(string name = "conveyor_belt")
-    {
-        return new ConveyorDefinition { name = name, maxResource = 4, beltSpeed = 1f };
-    }
-
-    static MachineInstanceRef<ConveyorInstance> Build(MachineManager manager, ConveyorDefinition def, int x, int y, int z, int yaw = 0)
-    {
-        return (MachineInstanceRef<ConveyorInstance>)manager.Build(def, yaw, new Vector3Int(x, y, z));
+        return MachineTests.Build<ConveyorInstance>(def, x, y, z, yaw);
     }
 
     static void Tick(int frames)
@@ -27,10 +17,9 @@ public class ConveyorTests
     [Fact]
     public void ABeltCarriesAResourceForwardAtItsSpeedAndHandsItToTheNextBelt()
     {
-        MachineManager manager = NewManager();
-        ConveyorDefinition def = NewBelt();
-        var first = Build(manager, def, 0, 0, 0);
-        var second = Build(manager, def, 0, 0, 1);
+        using var game = new MachineTests.Game();
+        var first = Build("Conveyor", 0, 0, 0);
+        var second = Build("Conveyor", 0, 0, 1);
         first.Get().TryAddResAtStart(new ResTransportData { resId = 1, pos = 0.1f });
 
         Tick(25);
@@ -42,16 +31,14 @@ public class ConveyorTests
         Assert.InRange(second.Get().curResPositions[0].pos, 0.05f, 0.2f);
         Tick(60);
         Assert.Equal(1f, second.Get().curResPositions[0].pos, 3);
-        Object.DestroyImmediate(manager.gameObject);
     }
 
     [Fact]
     public void AResourceStopsWhereTheNextBeltLeavesItsSpacing()
     {
-        MachineManager manager = NewManager();
-        ConveyorDefinition def = NewBelt();
-        var first = Build(manager, def, 0, 0, 0);
-        var second = Build(manager, def, 0, 0, 1);
+        using var game = new MachineTests.Game();
+        var first = Build("Conveyor", 0, 0, 0);
+        var second = Build("Conveyor", 0, 0, 1);
         second.Get().beltSpeed = 0f;
         second.Get().TryAddResAtStart(new ResTransportData { resId = 2, pos = 0.2f });
         first.Get().TryAddResAtStart(new ResTransportData { resId = 1, pos = 0.1f });
@@ -61,68 +48,60 @@ public class ConveyorTests
         Assert.Equal(1, first.Get().curResCount);
         Assert.Equal(1f + 0.2f - ConveyorMachineList.MIN_RESOURCE_SEPARATION, first.Get().curResPositions[0].pos, 3);
         Assert.Equal(0.2f, second.Get().curResPositions[0].pos, 3);
-        Object.DestroyImmediate(manager.gameObject);
     }
 
     [Fact]
     public void ABeltTakesItsShapeFromTheBeltFeedingIt()
     {
-        MachineManager manager = NewManager();
-        ConveyorDefinition def = NewBelt();
-        def.supportsUpAndDown = true;
-        var belt = Build(manager, def, 0, 5, 1);
-        var behind = Build(manager, def, 0, 5, 0);
+        using var game = new MachineTests.Game();
+        var belt = Build("Conveyor", 0, 5, 1);
+        var behind = Build("Conveyor", 0, 5, 0);
         Tick(1);
         Assert.Equal(ConveyorInstance.BeltShape.Straight, belt.Get().beltShape);
         Assert.Equal(1f, belt.Get().myLength);
 
-        manager.Erase(behind.GetGenericRef());
-        var side = Build(manager, def, -1, 5, 1, 90);
+        game.Machines.Erase(behind.GetGenericRef());
+        var side = Build("Conveyor", -1, 5, 1, 90);
         Tick(1);
         Assert.Equal(ConveyorInstance.BeltShape.Clockwise, belt.Get().beltShape);
         Assert.Equal(ConveyorInstance.BELT_CURVED_LENGTH, belt.Get().myLength);
 
-        manager.Erase(side.GetGenericRef());
-        var above = Build(manager, def, 0, 6, 0);
+        game.Machines.Erase(side.GetGenericRef());
+        var above = Build("Conveyor", 0, 6, 0);
         Tick(1);
         Assert.Equal(ConveyorInstance.BeltShape.Up, belt.Get().beltShape);
         Assert.True(belt.Get().isRamp);
 
-        manager.Erase(above.GetGenericRef());
-        Build(manager, def, 0, 4, 0);
+        game.Machines.Erase(above.GetGenericRef());
+        Build("Conveyor", 0, 4, 0);
         Tick(1);
         Assert.Equal(ConveyorInstance.BeltShape.Down, belt.Get().beltShape);
         Assert.Equal(ConveyorInstance.BELT_RAMP_LENGTH, belt.Get().myLength);
-        Object.DestroyImmediate(manager.gameObject);
     }
 
     [Fact]
     public void ReorderingPutsAFeederAfterTheBeltItFeeds()
     {
-        MachineManager manager = NewManager();
-        ConveyorDefinition def = NewBelt();
-        var feeder = Build(manager, def, 0, 0, 0);
-        var fed = Build(manager, def, 0, 0, 1);
-        var list = (ConveyorMachineList)def.machineList;
+        using var game = new MachineTests.Game();
+        var feeder = Build("Conveyor", 0, 0, 0);
+        var fed = Build("Conveyor", 0, 0, 1);
+        var list = (ConveyorMachineList)feeder.Get().myDef.machineList;
         Assert.Equal(new[] { feeder.instIndex, fed.instIndex }, list.beltProcessOrder[..2]);
 
         list.ReorderBelts();
 
         Assert.Equal(new[] { fed.instIndex, feeder.instIndex }, list.beltProcessOrder[..2]);
-        Object.DestroyImmediate(manager.gameObject);
     }
 
     [Fact]
     public void AHubGivesToItsOutputsInTurn()
     {
-        MachineManager manager = NewManager();
-        ConveyorDefinition belt = NewBelt();
-        var hubDef = new ConveyorDefinition { name = "conveyor_hub", maxResource = 8, numOutput = 3, numStates = 3, myBeltNumberType = ConveyorDefinition.BeltNumber.Hub };
-        Build(manager, belt, 10, 0, 11);
-        Build(manager, belt, 11, 0, 10, 90);
-        Build(manager, belt, 10, 0, 9, 180);
-        var hub = Build(manager, hubDef, 10, 0, 10);
-        var list = (ConveyorMachineList)hubDef.machineList;
+        using var game = new MachineTests.Game();
+        Build("Conveyor", 10, 0, 11);
+        Build("Conveyor", 11, 0, 10, 90);
+        Build("Conveyor", 10, 0, 9, 180);
+        var hub = Build("Conveyor Hub", 10, 0, 10);
+        var list = (ConveyorMachineList)hub.Get().myDef.machineList;
         Tick(2);
         ref ConveyorInstance hubInst = ref hub.Get();
         hubInst.curResCount = 5;
@@ -136,24 +115,21 @@ public class ConveyorTests
         }
 
         Assert.Equal(new[] { new Vector3Int(11, 0, 10), new Vector3Int(10, 0, 9), new Vector3Int(10, 0, 11), new Vector3Int(11, 0, 10) }, outputs);
-        Object.DestroyImmediate(manager.gameObject);
     }
 
     [Fact]
     public void EveryNewHubTakesItsOwnSlotBelowTheHubRange()
     {
-        MachineManager manager = NewManager();
-        var hubDef = new ConveyorDefinition { name = "conveyor_hub", maxResource = 8, numOutput = 3, numStates = 3, myBeltNumberType = ConveyorDefinition.BeltNumber.Hub };
-        var firstHub = Build(manager, hubDef, 20, 0, 0);
-        var secondHub = Build(manager, hubDef, 24, 0, 0);
-        var list = (ConveyorMachineList)hubDef.machineList;
+        using var game = new MachineTests.Game();
+        var firstHub = Build("Conveyor Hub", 20, 0, 0);
+        var secondHub = Build("Conveyor Hub", 24, 0, 0);
+        var list = (ConveyorMachineList)firstHub.Get().myDef.machineList;
         Tick(2);
 
         Assert.Equal(2, list.numActiveHubs);
         Assert.Equal(new[] { secondHub.instIndex, firstHub.instIndex }, list.hubsToProcess[list.firstHubIndex..]);
-        manager.Erase(firstHub.GetGenericRef());
+        game.Machines.Erase(firstHub.GetGenericRef());
         Assert.Equal(new[] { secondHub.instIndex }, list.hubsToProcess[list.firstHubIndex..]);
-        Object.DestroyImmediate(manager.gameObject);
     }
 
     [Fact]

@@ -15,8 +15,6 @@ public class MultiplayerTests
 
         public Net(int gameId)
         {
-            Asteroids.Asteroids[0].Prefab = new GameObject("Rock");
-            Asteroids.Asteroids[0].Prefab.AddComponent<Asteroid>();
             Join(Host, gameId, 1, EMultiplayerTeam.Team_2);
             Remote = Join(Session.Join("Remote", out RemoteConnection), gameId, 2, EMultiplayerTeam.Team_4);
         }
@@ -41,8 +39,6 @@ public class MultiplayerTests
 
         public void Dispose()
         {
-            UnityEngine.Object.DestroyImmediate(Asteroids.Asteroids[0].Prefab);
-            Asteroids.Asteroids[0].Prefab = null;
             Session.End();
             NetworkingManager.Singleton._gameState = null;
             NetworkingManager.Games.Clear();
@@ -284,33 +280,32 @@ public class MultiplayerTests
         PowerTests.Clear(manager, prefab, world, edgeRod, groundRod);
     }
 
-    static uint Nexus(MachineManager manager, NexusDefinition def, int x, EMultiplayerTeam team)
+    static uint Nexus(Net net, int x, EMultiplayerTeam team)
     {
-        GenericMachineInstanceRef machine = manager.Build(def, 0, new Vector3Int(x, 0, 0));
-        ref NexusInstance nexus = ref machine.Get<NexusInstance>();
-        nexus.team = team;
-        nexus.isUsedForGames = true;
-        return machine.instanceId;
+        var info = new SimpleBuildInfo { machines = new[] { new NetworkBuildInfo.MachineData { resId = NexusDefinition.main.UniqueId, gridPosition = new Vector3Int(x, 0, 0) } } };
+        NetworkLibrary.Host_Enqueue(net.RemoteConnection, new SimpleBuildAction { info = info });
+        ref NexusInstance nexus = ref NetworkLibrary.GetGenericMachineInstance(info.machines[0].machineId).Get<NexusInstance>();
+        nexus.NetworkAction_SetTeam(team);
+        nexus.NetworkAction_SetIsUsedForGames(true);
+        return info.machines[0].machineId;
     }
 
     [Fact]
     public void LootNeedsFiveLootAndABlueAndOrangeNexusTheOwningTeamGainsPointsAndAHitStealsThem()
     {
         using var net = new Net(802);
-        MachineManager manager = PowerTests.NewManager();
-        var def = Resources.Load<NexusDefinition>("Nexus Definition");
         var loot = (MultiplayerGameLoot)GameData.instance.GetGameInfo(802);
-        loot.NexusDefinition = def;
+        NexusDefinition def = loot.NexusDefinition;
         uint[] lootNexuses = new uint[5];
         for (int i = 0; i < 4; i++)
-            lootNexuses[i] = Nexus(manager, def, i * 10, EMultiplayerTeam.Loot);
-        uint blue = Nexus(manager, def, 60, EMultiplayerTeam.Team_2);
+            lootNexuses[i] = Nexus(net, i * 10, EMultiplayerTeam.Loot);
+        uint blue = Nexus(net, 60, EMultiplayerTeam.Team_2);
         Assert.False(loot.CanCreateGame(out string error));
         Assert.Equal(loot.NotEnoughLootNexuses, error);
-        lootNexuses[4] = Nexus(manager, def, 40, EMultiplayerTeam.Loot);
+        lootNexuses[4] = Nexus(net, 40, EMultiplayerTeam.Loot);
         Assert.False(loot.CanCreateGame(out error));
         Assert.Equal(loot.NotEnoughTeamNexuses, error);
-        uint orange = Nexus(manager, def, 70, EMultiplayerTeam.Team_4);
+        uint orange = Nexus(net, 70, EMultiplayerTeam.Team_4);
         Assert.True(loot.CanCreateGame(out _));
 
         Start(net, 802);
@@ -324,12 +319,10 @@ public class MultiplayerTests
         net.Game.OnPlayerShoot(new ShootInfo { shooterNetId = net.Host.netId, hitType = ShootInfo.EHitType.Player, hitData = net.Remote.netId.ToString() });
         Assert.Equal("Blue,300;Orange,100", logic.GetCustomGameStateData());
 
-        manager.machineRefById[orange].Get<NexusInstance>().isUsedForGames = false;
+        MachineManager.Instance.machineRefById[orange].Get<NexusInstance>().isUsedForGames = false;
         net.Run(0.5f);
         Assert.Equal(400f, net.Game.GetTeamPoints(EMultiplayerTeam.Team_2));
         Assert.Equal(0f, net.Game.GetTeamPoints(EMultiplayerTeam.Team_4));
-        loot.NexusDefinition = null;
-        PowerTests.Clear(manager);
     }
 
     static string[] Console(string line)
@@ -343,10 +336,8 @@ public class MultiplayerTests
     public void TheConsoleListsTheGameNexusesByTeamStartsAGameByItsIndexPrintsItAndEndsIt()
     {
         using var net = new Net(801);
-        MachineManager manager = PowerTests.NewManager();
-        var def = Resources.Load<NexusDefinition>("Nexus Definition");
-        uint blue = Nexus(manager, def, 20, EMultiplayerTeam.Team_2);
-        uint red = Nexus(manager, def, 10, EMultiplayerTeam.Team_1);
+        uint blue = Nexus(net, 20, EMultiplayerTeam.Team_2);
+        uint red = Nexus(net, 10, EMultiplayerTeam.Team_1);
         Assert.Equal(new[] { "Showing all currently active nexus points in game", "Attacking Team B - RED (Pink)", $"ID: {red}, Position: (10.00, 0.00, 0.00)", "Defender Team A - BLUE (Cyan)", $"ID: {blue}, Position: (20.00, 0.00, 0.00)" }, Console("mp_list_nexuses"));
         Assert.Equal(new[] { $"ID: {blue}, Team: Team_2, Position: (20.00, 0.00, 0.00)", $"ID: {red}, Team: Team_1, Position: (10.00, 0.00, 0.00)" }, Console("mp_debuggame"));
 
@@ -366,30 +357,22 @@ public class MultiplayerTests
         Console("mp_end");
         Assert.Equal(MultiplayerGameState.EGameResult.PlayerCancelledMatch, game.LastGameResult.Result);
         Assert.False(net.Host.inGame);
-        PowerTests.Clear(manager);
     }
 
     [Fact]
-    public void ANexusTeleportsOnItsChargeTakesSettingsUnlessProtectedOrInAGameAndSavesThem()
+    public void ANexusBuiltByAnotherPlayerTeleportsOnItsChargeTakesSettingsUnlessProtectedOrInAGameAndSavesThem()
     {
         using var net = new Net(801);
-        MachineManager manager = PowerTests.NewManager();
-        var def = Resources.Load<NexusDefinition>("Nexus Definition");
-        GenericMachineInstanceRef machine = manager.Build(def, 0, new Vector3Int(0, 0, 0));
-        ref NexusInstance nexus = ref machine.Get<NexusInstance>();
-        var cell = new ResourceInfo.ResourceProperty { key = ResourceProps.ENERGY_CHARGE, value = "0.5" };
-        ResourceInfo.GetInfo(5).properties.Add(cell);
+        uint id = Nexus(net, 0, EMultiplayerTeam.Team_2);
+        ref NexusInstance nexus = ref MachineManager.Instance.machineRefById[id].Get<NexusInstance>();
         nexus.commonInfo.resourceInventories[0].resources[0] = new ResourceStack { resourceId = 5, amount = 3 };
 
         Assert.Equal(1.5f, nexus.GetAvailableCharge());
         Assert.True(nexus.TryUseTeleportCharge());
         Assert.Equal(1, nexus.commonInfo.resourceInventories[0].resources[0].amount);
         Assert.False(nexus.TryUseTeleportCharge());
-        ResourceInfo.GetInfo(5).properties.Remove(cell);
 
-        nexus.NetworkAction_SetTeam(EMultiplayerTeam.Team_2);
         nexus.NetworkAction_SetName("Home");
-        nexus.NetworkAction_SetIsUsedForGames(true);
         Assert.Equal(EMultiplayerTeam.Team_2, nexus.team);
         Assert.Equal("Home", nexus.displayName);
         Assert.True(nexus.isUsedForGames);
@@ -403,13 +386,12 @@ public class MultiplayerTests
         Assert.Equal(EMultiplayerTeam.Team_2, nexus.team);
 
         var save = new SaveState.BuildableSaveData();
-        def.SaveStateData(ref nexus, ref save);
+        nexus.myDef.SaveStateData(ref nexus, ref save);
         var loaded = new NexusInstance();
-        def.LoadStateData(ref loaded, in save);
+        nexus.myDef.LoadStateData(ref loaded, in save);
         Assert.Equal(EMultiplayerTeam.Team_2, loaded.team);
         Assert.Equal("Home", loaded.displayName);
         Assert.True(loaded.isUsedForGames);
-        PowerTests.Clear(manager);
     }
 
     [Fact]

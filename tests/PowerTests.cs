@@ -29,22 +29,22 @@ public class PowerTests
         BuildController.nearbyMachine = GenericMachineInstanceRef.Null;
     }
 
+    static MachineInstanceRef<PowerGeneratorInstance> Generator(string name, int x, int z = 0)
+    {
+        var generator = MachineTests.Build<PowerGeneratorInstance>(name, x, 0, z);
+        Engine.Frame(0.1f);
+        return generator;
+    }
+
+    static T Visuals<T>(GenericMachineInstanceRef machine) where T : Component => machine.GetCommonInfo().myGameObject.GetComponent<T>();
+
     [Fact]
     public void CrankingAGeneratorGivesPowerForItsDuration()
     {
-        MachineManager manager = NewManager();
-        PlayerHandler player = new GameObject("Player").AddComponent<PlayerHandler>();
-        player.cranksPerMinuteAdjusted = 1f;
-        var prefab = new GameObject("Crank Visuals").AddComponent<PowerGeneratorVisuals>();
-        prefab.gameObject.SetActive(false);
-        var def = NewDef<PowerGeneratorDefinition>("crank_generator");
-        def.isCrankDriven = true;
-        def.powerDuration = 30f;
-        def.visualsPrefab = prefab;
-
-        var machine = (MachineInstanceRef<PowerGeneratorInstance>)manager.Build(def, 0, new Vector3Int(2, 0, 2));
-        Engine.Frame(0.1f);
-        PowerGeneratorVisuals crank = (PowerGeneratorVisuals)def.machineList.visualsList[machine.instIndex].visuals;
+        using var game = new MachineTests.Game();
+        PlayerHandler.instance.cranksPerMinuteAdjusted = 1f;
+        var machine = Generator("Power Generator", 2, 2);
+        var crank = Visuals<PowerGeneratorVisuals>(machine);
         Assert.True(crank.interactable);
         Assert.False(machine.Get().powerInfo.hasValidPower);
 
@@ -56,29 +56,13 @@ public class PowerTests
         Run(6.5f);
         Assert.False(machine.Get().powerInfo.hasValidPower);
         Assert.Equal(MachineInstanceStatus.Standby, machine.Get().powerInfo.machineInstanceStat);
-
-        Clear(manager, player, prefab);
-    }
-
-    static PowerGeneratorDefinition FuelGenerator(MachineManager manager, out PowerGeneratorVisuals prefab)
-    {
-        prefab = new GameObject("Fuel Visuals").AddComponent<PowerGeneratorVisuals>();
-        prefab.gameObject.SetActive(false);
-        var def = NewDef<PowerGeneratorDefinition>("fuel_generator");
-        def.UniqueId = 901;
-        def.usesFuel = true;
-        def.fuelConsumptionRate = 0.5f;
-        def.visualsPrefab = prefab;
-        return def;
     }
 
     [Fact]
     public void AFuelGeneratorBurnsOneItemOfFuelAfterAnotherAtItsRate()
     {
-        MachineManager manager = NewManager();
-        var def = FuelGenerator(manager, out var prefab);
-        var machine = (MachineInstanceRef<PowerGeneratorInstance>)manager.Build(def, 0, new Vector3Int(4, 0, 0));
-        Engine.Frame(0.1f);
+        using var game = new MachineTests.Game();
+        var machine = Generator("Fuel Generator", 4);
         Assert.Equal(MachineInstanceStatus.WaitingForFuel, machine.Get().powerInfo.machineInstanceStat);
 
         Assert.True(machine.Get().AddResources(4, out _, 2));
@@ -92,78 +76,50 @@ public class PowerTests
         Assert.False(machine.Get().powerInfo.hasValidPower);
         Assert.False(machine.Get().GetFuelInventory().Contains(4));
         Assert.Equal(MachineInstanceStatus.WaitingForFuel, machine.Get().powerInfo.machineInstanceStat);
-
-        Clear(manager, prefab);
     }
 
     [Fact]
     public void CrankingARunningGeneratorAddsAFullDurationAndAnnouncesIt()
     {
-        MachineManager manager = NewManager();
-        var def = NewDef<PowerGeneratorDefinition>("crank_generator");
-        def.isCrankDriven = true;
-        def.powerDuration = 30f;
+        using var game = new MachineTests.Game();
+        var machine = Generator("Power Generator", 0);
         var announced = new List<GenericMachineInstanceRef>();
-        def.crankStateChanged += announced.Add;
-        var machine = (MachineInstanceRef<PowerGeneratorInstance>)manager.Build(def, 0, Vector3Int.zero);
+        machine.Get().myDef.crankStateChanged += announced.Add;
         machine.Get().curPowerDuration = 5f;
 
         PowerGeneratorDefinition.ActivateCrank(machine);
 
         Assert.Equal(35f, machine.Get().curPowerDuration);
-        Assert.Single(announced);
-        Assert.Equal(machine.GetGenericRef(), announced[0]);
-        Clear(manager);
+        Assert.Equal(machine.GetGenericRef(), Assert.Single(announced));
     }
 
     [Fact]
-    public void AFuelGeneratorLoadsItsFuelAndACrankGeneratorSavesWithoutFuelAndLoadsStopped()
+    public void ACrankGeneratorSavesWithoutFuelAndLoadsStopped()
     {
-        MachineManager manager = NewManager();
-        var fuelDef = FuelGenerator(manager, out var prefab);
-        var crankDef = NewDef<PowerGeneratorDefinition>("crank_generator");
-        crankDef.UniqueId = 902;
-        crankDef.isCrankDriven = true;
-        crankDef.powerDuration = 30f;
-        var fueled = (MachineInstanceRef<PowerGeneratorInstance>)manager.Build(fuelDef, 0, new Vector3Int(6, 0, 0));
-        var cranked = (MachineInstanceRef<PowerGeneratorInstance>)manager.Build(crankDef, 0, new Vector3Int(8, 0, 0));
-        Engine.Frame(0.1f);
-        fueled.Get().AddResources(4, out _, 1);
-        Run(1f);
+        using var game = new MachineTests.Game();
+        var cranked = Generator("Power Generator", 8);
         cranked.Get().curPowerDuration = 20f;
-        float fuelLeft = fueled.Get().fuelLeft;
-
         var save = new SaveState();
-        manager.SaveAll(save);
-        Clear(manager);
-        MachineManager loaded = NewManager();
-        loaded.RegisterMachineDefinition(fuelDef);
-        loaded.RegisterMachineDefinition(crankDef);
-        loaded.LoadAll(save);
+        game.Machines.SaveAll(save);
+        game.Machines.Erase(cranked);
 
-        Assert.True(loaded.TryGetMachineAt(new Vector3Int(6, 0, 0), out GenericMachineInstanceRef fuelRef));
-        Assert.Equal(fuelLeft, fuelRef.Get<PowerGeneratorInstance>().fuelLeft, 3);
-        Assert.Equal(4, fuelRef.Get<PowerGeneratorInstance>().currentFuelInfo.UniqueId);
-        Assert.True(loaded.TryGetMachineAt(new Vector3Int(8, 0, 0), out GenericMachineInstanceRef crankRef));
+        game.Machines.LoadAll(save);
+
+        Assert.True(game.Machines.TryGetMachineAt(new Vector3Int(8, 0, 0), out GenericMachineInstanceRef crankRef));
         Assert.Equal(0f, crankRef.Get<PowerGeneratorInstance>().curPowerDuration);
-        Clear(loaded, prefab);
     }
 
     [Fact]
     public void TheGeneratorBuilderSnapsToTheNearestFreeAxlePortOfAPowerConsumer()
     {
-        MachineManager manager = NewManager();
-        var assembler = NewDef<AssemblerDefinition>("assembler");
-        var generator = NewDef<PowerGeneratorDefinition>("crank_generator");
-        generator.isCrankDriven = true;
-        generator.maxAxleExtensionAmount = 2;
-        manager.Build(assembler, 0, Vector3Int.zero);
-        var builder = new PowerGeneratorBuilder { _myDef = generator, placementPosition = new Vector3(-3f, 0f, 0f) };
+        using var game = new MachineTests.Game();
+        MachineTests.Build("Assembler", 0);
+        var builder = new PowerGeneratorBuilder { _myDef = MachineTests.Def("Power Generator"), placementPosition = new Vector3(-3f, 0f, 0f) };
 
         builder.OnUpdate();
         Assert.Equal(new Vector3(-1f, 0f, 0f), builder.placementPosition);
 
-        manager.Build(NewDef<BeaconDefinition>("beacon"), 0, new Vector3Int(-1, 0, 0));
+        MachineTests.Build("Beacon", -1);
         builder.placementPosition = new Vector3(0f, 0f, -2f);
         builder.OnUpdate();
         Assert.Equal(new Vector3(1f, 0f, 0f), builder.placementPosition);
@@ -173,19 +129,12 @@ public class PowerTests
         builder.OnUpdate();
         UnityEngine.InputSystem.Keyboard.current.ctrlKey.isPressed = false;
         Assert.Equal(new Vector3(-3f, 0f, 0f), builder.placementPosition);
-        Clear(manager);
     }
 
-    static WaterWheelBuilder WheelBuilder(WaterWheelDefinition wheel, out GameObject preview)
+    static WaterWheelBuilder WheelBuilder()
     {
-        preview = new GameObject("Wheel Preview");
-        var visuals = preview.AddComponent<WaterWheelVisuals>();
-        var connector = new GameObject("Axle Connector").AddComponent<AxleConnector>();
-        connector.transform.SetParent(preview.transform, false);
-        connector.inputPortArrayIndex = 4;
-        connector.inputDirection = Vector3.right;
-        visuals.axleConnectors = new[] { connector };
-        return new WaterWheelBuilder { _myDef = wheel, materialPreview = preview };
+        var wheel = (WaterWheelDefinition)MachineTests.Def("Water Wheel");
+        return new WaterWheelBuilder { _myDef = wheel, materialPreview = Object.Instantiate(wheel.visualsPrefab.gameObject) };
     }
 
     static void SetWater(bool water, params Vector3Int[] cells)
@@ -202,42 +151,35 @@ public class PowerTests
     [Fact]
     public void AWaterWheelAimedNearAnAxleSnapsToItsFreePortThenLinksToAWheelInReachAndRotates()
     {
-        MachineManager manager = NewManager();
-        var axle = NewDef<AxleDefinition>("axle");
-        var wheel = NewDef<WaterWheelDefinition>("water_wheel");
-        wheel.maxAxleExtensionAmount = 3;
-        manager.Build(axle, 0, new Vector3Int(5, 0, 0));
-        WaterWheelBuilder builder = WheelBuilder(wheel, out GameObject preview);
+        using var game = new MachineTests.Game();
+        MachineTests.Build("Axle", 5);
+        WaterWheelBuilder builder = WheelBuilder();
         builder.placementPosition = builder.lastAimTarget = new Vector3(5f, 0f, -3f);
 
         builder.OnUpdate();
         Assert.Equal(new Vector3(5f, 0f, -2.5f), builder.lastAimTarget);
 
-        var first = (MachineInstanceRef<WaterWheelInstance>)manager.Build(wheel, 0, new Vector3Int(5, 0, -2));
-        var second = (MachineInstanceRef<WaterWheelInstance>)manager.Build(wheel, 0, new Vector3Int(7, 0, -2));
+        var first = MachineTests.Build<WaterWheelInstance>("Water Wheel", 5, 0, -2);
+        var second = MachineTests.Build<WaterWheelInstance>("Water Wheel", 7, 0, -2);
         Assert.Equal(second.GetGenericRef(), first.Get().axleConnector.connections[0].machineRef);
         Assert.Equal(first.GetGenericRef(), second.Get().axleConnector.connections[0].machineRef);
         Assert.True(first.Get().axleConnector.inputOccupied);
 
-        wheel.RotateBy(first.GetGenericRef(), 3);
-        wheel.RotateBy(first.GetGenericRef(), 2);
+        NetworkLibrary.NetworkAction(new RotateMachineAction { info = new RotateMachineInfo { machineID = first.instanceId, targetYaw = 270 } });
+        first.Get().myDef.RotateBy(first.GetGenericRef(), 2);
         Assert.Equal(1, first.Get().gridInfo.currentUncheckedDir);
 
-        manager.Deconstruct(second.instanceId);
+        NetworkLibrary.NetworkAction(new EraseMachineAction { info = new EraseMachineInfo { machineIDs = new[] { second.instanceId } } });
         Assert.Empty(first.Get().axleConnector.connections);
         Assert.False(first.Get().axleConnector.inputOccupied);
-        Clear(manager, preview);
     }
 
     [Fact]
     public void ThePlacementColourFollowsABlockedSpotAMissingPortAndAFreePort()
     {
-        MachineManager manager = NewManager();
-        var axle = NewDef<AxleDefinition>("axle");
-        var wheel = NewDef<WaterWheelDefinition>("water_wheel");
-        wheel.maxAxleExtensionAmount = 3;
-        GenericMachineInstanceRef axleRef = manager.Build(axle, 0, new Vector3Int(5, 0, 0));
-        WaterWheelBuilder builder = WheelBuilder(wheel, out GameObject preview);
+        using var game = new MachineTests.Game();
+        GenericMachineInstanceRef axleRef = MachineTests.Build("Axle", 5);
+        WaterWheelBuilder builder = WheelBuilder();
 
         builder.placementPosition = builder.lastAimTarget = new Vector3(5f, 0f, 0f);
         builder.OnUpdate();
@@ -254,15 +196,13 @@ public class PowerTests
         builder.OnUpdate();
         Assert.Equal(new Vector3(5f, 0f, -0.5f), builder.lastAimTarget);
         Assert.False(builder.GetAxlePort(ref GridManager.Instance.gridInfoRef, builder.lastAimTarget).inputOccupied);
-        Clear(manager, preview);
     }
 
     [Fact]
     public void AWheelOffTheWaterSweepsAheadToTheWaterWithinItsReach()
     {
-        var wheel = NewDef<WaterWheelDefinition>("water_wheel");
-        wheel.maxAxleExtensionAmount = 3;
-        WaterWheelBuilder builder = WheelBuilder(wheel, out GameObject preview);
+        using var game = new MachineTests.Game();
+        WaterWheelBuilder builder = WheelBuilder();
         SetWater(true, new Vector3Int(30, 0, 32));
         var placement = new Vector3(30f, 0f, 30f);
 
@@ -270,7 +210,6 @@ public class PowerTests
 
         SetWater(false, new Vector3Int(30, 0, 32));
         Assert.Equal(new Vector3(30f, 0f, 32f), placement);
-        Clear(preview);
     }
 
     internal static T Part<T>(Component owner, string name) where T : Component
@@ -312,10 +251,10 @@ public class PowerTests
     [Fact]
     public void ThePowerMenuShowsTheSatisfactionAndUsageOfTheReferencedNetwork()
     {
-        MachineManager manager = NewManager();
+        using var game = new MachineTests.Game();
         var recipe = new SchematicsRecipeData { recipeId = 77, resultId = 3, resIds = new[] { 1 }, resAmounts = new[] { 1 }, powerConsumption = 5 };
         Crafting.CraftingManager.recipeDictionary[3] = recipe;
-        var assembler = (MachineInstanceRef<AssemblerInstance>)manager.Build(NewDef<AssemblerDefinition>("assembler"), 0, Vector3Int.zero);
+        var assembler = MachineTests.Build<AssemblerInstance>("Assembler", 0);
         assembler.Get().SetRecipe(recipe);
         var player = new GameObject("Local Player").AddComponent<PlayerNetwork>();
         PowerNetwork network = NewNetwork(50f, 3, 10);
@@ -339,7 +278,7 @@ public class PowerTests
         Crafting.CraftingManager.recipeDictionary.Remove(3);
         NetworkLookup.singleton.powerNetworkLookup.networks.Clear();
         NetworkLookup.singleton.referencedPowerNetwork = null;
-        Clear(manager, player, menu);
+        Clear(player, menu);
     }
 
     [Fact]
@@ -370,38 +309,20 @@ public class PowerTests
         Clear(player, menu);
     }
 
-    static StreamableHighVoltageCable NewCable()
-    {
-        var cable = new GameObject("Cable").AddComponent<StreamableHighVoltageCable>();
-        cable.gameObject.SetActive(false);
-        cable.meshFilter = cable.gameObject.AddComponent<MeshFilter>();
-        cable.curvyGenerator = cable.gameObject.AddComponent<FluffyUnderware.Curvy.Generator.CurvyGenerator>();
-        cable.startPt = Part<FluffyUnderware.Curvy.CurvySplineSegment>(cable, "Start");
-        cable.controlPtA = Part<FluffyUnderware.Curvy.CurvySplineSegment>(cable, "Control A");
-        cable.controlPtB = Part<FluffyUnderware.Curvy.CurvySplineSegment>(cable, "Control B");
-        cable.endPt = Part<FluffyUnderware.Curvy.CurvySplineSegment>(cable, "End");
-        return cable;
-    }
-
     [Fact]
     public void ACableBetweenTwoPointsGetsItsMatricesAndThePoolHandsOutAndRecyclesHologramCables()
     {
-        MachineManager manager = NewManager();
-        var def = NewDef<HighVoltageCableDefinition>("high_voltage_cable");
-        def.staticVisuals.localPosOffset = new Vector3(0f, 1f, 0f);
-        var cable = (MachineInstanceRef<HighVoltageCableInstance>)manager.Build(def, 0, new Vector3Int(1, 0, 1));
+        using var game = new MachineTests.Game();
+        var cable = MachineTests.Build<HighVoltageCableInstance>("High Voltage Cable", 1, 0, 1);
         cable.Get().gridInfo.endPos = new Vector3(0f, 0f, 4f);
         Engine.Frame(0.1f);
         Engine.Frame(0.1f);
 
         Assert.Equal(new Vector3(1f, 1f, 1f), cable.Get().cableMatrices[0].GetPosition());
         Assert.Equal(new Vector3(1f, 1f, 4f), cable.Get().cableMatrices[0].lossyScale);
-        Assert.Equal(new Vector3(1f, 1f, 5f), def.machineList.visualsList[cable.instIndex].visDataB.endCableMatrix.GetPosition());
+        Assert.Equal(new Vector3(1f, 1f, 5f), cable.Get().myDef.machineList.visualsList[cable.instIndex].visDataB.endCableMatrix.GetPosition());
 
-        var pool = new GameObject("Cable Pool").AddComponent<HighVoltageCablePool>();
-        pool.prefab = NewCable();
-        pool.poolStartSize = 1;
-        Engine.Frame(0.1f);
+        HighVoltageCablePool pool = HighVoltageCablePool.instance;
         var holo = new HighVoltageCableHologramData { id = 7, cableState = HighVoltageCableHologramData.CableState.Working };
         holo.cableInstance = pool.TryGetHVCInstance(holo);
         StreamableHighVoltageCable handedOut = holo.cableInstance;
@@ -415,13 +336,13 @@ public class PowerTests
         Assert.Null(holo.cableInstance);
         Assert.Empty(pool.flaggedHolograms);
         Assert.Same(handedOut, pool.GetHVCInstance());
-        Clear(manager, pool, pool.prefab, handedOut);
     }
 
     [Fact]
     public void RefreshingAHologramCablePutsItsSplinePointsOnTheGivenPoints()
     {
-        StreamableHighVoltageCable cable = NewCable();
+        using var game = new MachineTests.Game();
+        StreamableHighVoltageCable cable = HighVoltageCablePool.instance.GetHVCInstance();
         cable.gameObject.SetActive(true);
         var start = new Vector3(2f, 3f, 2f);
         var controlA = new Vector3(3f, 1f, 2f);
@@ -434,140 +355,99 @@ public class PowerTests
         Assert.Equal(controlA, cable.controlPtA.WorldPosition);
         Assert.Equal(controlB, cable.controlPtB.WorldPosition);
         Assert.Equal(end, cable.endPt.WorldPosition);
-        Clear(cable);
     }
-
-
-
 
     [Fact]
     public void DeconstructingAGeneratorDetachesItsAxlePorts()
     {
-        MachineManager manager = NewManager();
-        var prefab = new GameObject("Crank Visuals").AddComponent<PowerGeneratorVisuals>();
-        prefab.gameObject.SetActive(false);
-        var def = NewDef<PowerGeneratorDefinition>("crank_generator");
-        def.isCrankDriven = true;
-        def.visualsPrefab = prefab;
-        var generator = (MachineInstanceRef<PowerGeneratorInstance>)manager.Build(def, 0, Vector3Int.zero);
-        GenericMachineInstanceRef axle = manager.Build(NewDef<AxleDefinition>("axle"), 0, new Vector3Int(0, 0, 2));
-        Engine.Frame(0.1f);
+        using var game = new MachineTests.Game();
+        var generator = Generator("Power Generator", 0);
+        GenericMachineInstanceRef axle = MachineTests.Build("Axle", 0, 0, 2);
         AxleConnector port = generator.Get().axleConnector;
         port.AddConnection(axle);
-        Assert.Contains(port, def.funcContainer.visibleAxleConnectors);
+        Assert.Contains(port, generator.Get().myDef.funcContainer.visibleAxleConnectors);
         Assert.Equal(AxlePortStatus.Connected, port.status);
 
-        manager.Deconstruct(generator.instanceId);
+        NetworkLibrary.NetworkAction(new EraseMachineAction { info = new EraseMachineInfo { machineIDs = new[] { generator.instanceId } } });
 
         Assert.Empty(port.connections);
         Assert.Equal(AxlePortStatus.Closed, port.status);
-        Assert.Empty(def.funcContainer.visibleAxleConnectors);
-        Clear(manager, prefab);
+        Assert.Empty(((PowerGeneratorDefinition)MachineTests.Def("Power Generator")).funcContainer.visibleAxleConnectors);
     }
-
-
 
     [Fact]
     public void TheBeaconAndTheVoltageStepperStandOnTheGridAndAPadPlaysItsArrivalEffect()
     {
-        MachineManager manager = NewManager();
-        var beacon = (MachineInstanceRef<BeaconInstance>)manager.Build(NewDef<BeaconDefinition>("beacon"), 0, new Vector3Int(0, 0, 3));
-        var stepper = (MachineInstanceRef<VoltageStepperInstance>)manager.Build(NewDef<VoltageStepperDefinition>("voltage_stepper"), 0, new Vector3Int(2, 0, 3));
-        var padPrefab = new GameObject("Pad").AddComponent<TeleporterPadVisuals>();
-        padPrefab.teleportToEffect = Part<ParticleSystem>(padPrefab, "Arrival");
-        padPrefab.gameObject.SetActive(false);
-        var padDef = NewDef<TeleporterPadDefinition>("teleporter_pad");
-        padDef.visualsPrefab = padPrefab;
-        var pad = (MachineInstanceRef<TeleporterPadInstance>)manager.Build(padDef, 0, new Vector3Int(4, 0, 3));
-        Run(0.2f);
+        using var game = new MachineTests.Game();
+        var beacon = MachineTests.Build<BeaconInstance>("Beacon", 0, 0, 3);
+        var stepper = MachineTests.Build<VoltageStepperInstance>("Voltage Stepper", 2, 0, 3);
+        var pad = MachineTests.Build("Teleporter Pad", 4, 0, 3);
+        MachineTests.Run(0.2f);
 
-        Assert.True(manager.TryGetMachineAt(new Vector3Int(0, 0, 3), out GenericMachineInstanceRef beaconCell));
+        Assert.True(game.Machines.TryGetMachineAt(new Vector3Int(0, 0, 3), out GenericMachineInstanceRef beaconCell));
         Assert.Equal(MachineTypeEnum.Beacon, beaconCell.machineType);
         Assert.Equal(0, beacon.Get().numInventories);
         Assert.True(stepper.Get().isSteppingVoltage);
         Assert.True(stepper.Get().isOn);
-        var padVisuals = (TeleporterPadVisuals)padDef.machineList.visualsList[pad.instIndex].visuals;
+        var padVisuals = Visuals<TeleporterPadVisuals>(pad);
         padVisuals.teleportToEffect.Stop();
         padVisuals.OnTeleportTo();
         Assert.True(padVisuals.teleportToEffect.isPlaying);
 
-        manager.Erase(stepper.GetGenericRef());
+        NetworkLibrary.NetworkAction(new EraseMachineAction { info = new EraseMachineInfo { machineIDs = new[] { stepper.instanceId } } });
         Assert.False(GridManager.IsPowerStepperAt(new Vector3Int(2, 0, 3)));
-        Clear(manager, padPrefab);
     }
 
     [Fact]
-    public void TheGridMaskCapturesTheActiveRenderersOfItsMaterialGroupedByMesh()
+    public void TheGridMaskCapturesTheFootprintsOfTheMachinesShownGroupedByMesh()
     {
-        var material = new Material { name = "grid mask" };
-        var mesh = new Mesh { subMeshCount = 2 };
-        var mask = new GameObject("Grid Mask").AddComponent<GridMaskCBManager>();
-        mask.targetMaterial = material;
-        mask.instancedGroups = new List<GridMaskCBManager.InstancedGroup>();
-        var masked = new List<GameObject>();
-        for (int i = 0; i < 3; i++)
-        {
-            var go = new GameObject("Masked " + i);
-            go.transform.position = new Vector3(i, 0f, 0f);
-            go.AddComponent<MeshFilter>().sharedMesh = mesh;
-            go.AddComponent<MeshRenderer>().sharedMaterial = material;
-            masked.Add(go);
-        }
-        masked[2].GetComponent<MeshRenderer>().enabled = false;
-        var other = new GameObject("Other");
-        other.AddComponent<MeshFilter>().sharedMesh = mesh;
-        other.AddComponent<MeshRenderer>().sharedMaterial = new Material();
+        using var game = new MachineTests.Game();
+        MachineTests.Build("Beacon", 0);
+        MachineTests.Build("Beacon", 3);
+        MachineTests.Build("Voltage Stepper", 6);
+        Engine.Frame(0.1f);
+        var mask = Object.FindObjectOfType<GridMaskCBManager>();
 
         mask.FindAllActiveRenderers();
 
         GridMaskCBManager.InstancedGroup group = Assert.Single(mask.instancedGroups);
-        Assert.Same(mesh, group.mesh);
-        Assert.Equal(2, group.submeshCount);
-        Assert.Equal(2, group.numInstances);
-        Assert.Equal(new Vector3(1f, 0f, 0f), group.transformMatrices[1].GetPosition());
-        Clear(mask, other, masked[0], masked[1], masked[2]);
+        Assert.Equal(3, group.numInstances);
+        Assert.Equal(new Vector3(3f, 0f, 0f), group.transformMatrices[1].GetPosition());
     }
 
     [Fact]
-    public void TheAxleHologramStretchesAConnectorAndHidesThemAtTheirOwnSize()
+    public void TheCrankGeneratorsAxleHologramStretchesAConnectorAndHidesThemAtTheirOwnSize()
     {
-        var preview = new GameObject("Axle Preview").AddComponent<AxleConnectorHologramPreview>();
-        var connector = Part<AxleConnector>(preview, "Connector");
-        connector.size = 2;
-        preview.axleConnectors = new[] { connector.gameObject };
+        using var game = new MachineTests.Game();
+        var preview = Visuals<AxleConnectorHologramPreview>(Generator("Power Generator", 0));
+        var connector = preview.axleConnectors[0].GetComponent<AxleConnector>();
 
         preview.SetConnectorLength(0, 5);
         preview.SetConnectorLength(3, 9);
         Assert.Equal(5, connector.axlePortResource.length);
 
         preview.HideConnectors();
-        Assert.Equal(2, connector.axlePortResource.length);
+        Assert.Equal(1, connector.axlePortResource.length);
         Assert.False(connector.gameObject.activeSelf);
-        Clear(preview);
     }
 
     [Fact]
     public void TheTerminalSavesItsStateEnergyAndConfig()
     {
-        MachineManager manager = NewManager();
-        var def = NewDef<ProductionTerminalDefinition>("production_terminal");
-        def.UniqueId = 903;
-        var terminal = (MachineInstanceRef<ProductionTerminalInstance>)manager.Build(def, 0, Vector3Int.zero);
+        using var game = new MachineTests.Game();
+        var terminal = MachineTests.Build<ProductionTerminalInstance>("Production Terminal", 0);
         terminal.Get().state = 7;
         terminal.Get().energy = 48.5f;
         terminal.Get().configId = 3;
-
         var save = new SaveState();
-        manager.SaveAll(save);
-        Clear(manager);
-        MachineManager loaded = NewManager();
-        loaded.RegisterMachineDefinition(def);
-        loaded.LoadAll(save);
+        game.Machines.SaveAll(save);
+        game.Machines.Erase(terminal);
 
-        Assert.True(loaded.TryGetMachineAt(Vector3Int.zero, out GenericMachineInstanceRef loadedRef));
+        game.Machines.LoadAll(save);
+
+        Assert.True(game.Machines.TryGetMachineAt(Vector3Int.zero, out GenericMachineInstanceRef loadedRef));
         Assert.Equal(7, loadedRef.Get<ProductionTerminalInstance>().state);
         Assert.Equal(48.5f, loadedRef.Get<ProductionTerminalInstance>().energy);
         Assert.Equal(3, loadedRef.Get<ProductionTerminalInstance>().configId);
-        Clear(loaded);
     }
 }

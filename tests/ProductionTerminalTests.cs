@@ -1,62 +1,37 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
-using static PowerTests;
+using static MachineTests;
 
 public class ProductionTerminalTests
 {
-    static void Set(object target, string field, object value)
+    static MachineInstanceRef<ProductionTerminalInstance> Terminal()
     {
-        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
+        Build("Axle", 8, 0, 10);
+        var terminal = Build<ProductionTerminalInstance>("Production Terminal", 10, 0, 10);
+        terminal.Get().gridInfo.isConnectedToGrid = true;
+        terminal.Get().gridInfo.transientPowerRatio = 1f;
+        return terminal;
     }
 
-    static MainReceiver NewReceiverPrefab(out Material off, out Material yellow)
+    static void ClearSignals()
     {
-        var receiver = new GameObject("Receiver").AddComponent<MainReceiver>();
-        receiver.gameObject.SetActive(false);
-        var light = Part<Light>(receiver, "Light");
-        var renderer = Part<MeshRenderer>(receiver, "Lamp");
-        off = new Material { name = "off" };
-        yellow = new Material { name = "yellow" };
-        Set(receiver, "lights", new[] { light });
-        Set(receiver, "lightRenderer", renderer);
-        Set(receiver, "lightOff", off);
-        Set(receiver, "lightYellow", yellow);
-        Set(receiver, "lightOrange", new Material { name = "orange" });
-        Set(receiver, "blinkDelay", 0.5f);
-        return receiver;
+        MainReceiver.ClearReceivers();
+        NarrativeData.main = new NarrativeData();
+        HUDManager.main.hudText = null;
     }
 
     [Fact]
     public void TheTerminalChargesTowardItsTierAndSpawnsAReceiverThatQueuesSignalsAndBlinks()
     {
-        MachineManager manager = NewManager();
-        MainReceiver receiverPrefab = NewReceiverPrefab(out Material off, out Material yellow);
-        var visuals = new GameObject("Terminal").AddComponent<MachineVisuals<ProductionTerminalInstance, ProductionTerminalDefinition>>();
-        var callbacksPrefab = visuals.gameObject.AddComponent<ProductionTerminalCallbacks>();
-        callbacksPrefab.prodTerminalConfig = new ProdTerminalConfig { myResourceReceiver = receiverPrefab.gameObject };
-        callbacksPrefab.receivers = new List<MainReceiver>();
-        var tierOne = new GameObject("Tier 1");
-        var tierTwo = new GameObject("Tier 2");
-        callbacksPrefab.unlockLevelToggleObjects = new List<ProductionTerminalCallbacks.GameObjectArray>
-        {
-            new ProductionTerminalCallbacks.GameObjectArray { group = new[] { tierOne } },
-            new ProductionTerminalCallbacks.GameObjectArray { group = new[] { tierTwo } }
-        };
-        visuals.gameObject.SetActive(false);
-        var def = NewDef<ProductionTerminalDefinition>("production_terminal");
-        def.isPowered = true;
-        def.visualsPrefab = visuals;
-        manager.Build(NewDef<AxleDefinition>("axle"), 0, new Vector3Int(8, 0, 10));
-        var terminal = (MachineInstanceRef<ProductionTerminalInstance>)manager.Build(def, 0, new Vector3Int(10, 0, 10));
+        using var game = new MachineTests.Game();
+        var terminal = Terminal();
         terminal.Get().state = 2;
         terminal.Get().energy = 3f;
-        terminal.Get().gridInfo.isConnectedToGrid = true;
-        terminal.Get().gridInfo.transientPowerRatio = 1f;
 
         Engine.Frame(0.1f);
         Engine.Frame(0.1f);
-        var callbacks = (ProductionTerminalCallbacks)def.machineList.visualsList[terminal.instIndex].visuals.GetComponent<ProductionTerminalCallbacks>();
+        var callbacks = terminal.GetGenericRef().GetCommonInfo().myGameObject.GetComponent<ProductionTerminalCallbacks>();
         Assert.Equal(4, callbacks.receivers.Count);
         MainReceiver receiver = callbacks.receivers[0];
         Assert.NotNull(receiver);
@@ -66,56 +41,50 @@ public class ProductionTerminalTests
         Run(1f);
         Assert.Equal(4f, callbacks.cachedInstance.energy);
         Assert.Equal(2, callbacks.cachedInstance.myTierNum);
-        Assert.False(tierOne.activeSelf);
-        Assert.True(tierTwo.activeSelf);
+        Assert.False(callbacks.unlockLevelToggleObjects[0].group[0].activeSelf);
+        Assert.True(callbacks.unlockLevelToggleObjects[1].group[0].activeSelf);
         Assert.True(receiver.interactable);
 
         Assert.Equal(-1, MainReceiver.DequeueSignal());
-        var entry = new NarrativeEntryData { xpAmount = 5, data = "signal", setsHasSignal = true, set = "Yellow" };
-        MainReceiver.QueueSignal(entry);
+        MainReceiver.QueueSignal(new NarrativeEntryData { xpAmount = 5, data = "signal", setsHasSignal = true, set = "Yellow" });
         receiver.Interact();
         Run(0.6f);
         Assert.True(receiver.currentlyBlinking);
-        Assert.Same(yellow, receiver.GetComponentInChildren<MeshRenderer>().material);
+        Assert.Equal("Receiver Yellow", receiver.GetComponentInChildren<MeshRenderer>().material.name);
         Run(2f);
         Assert.False(receiver.currentlyBlinking);
-        Assert.Same(off, receiver.GetComponentInChildren<MeshRenderer>().material);
+        Assert.Equal("Receiver Off", receiver.GetComponentInChildren<MeshRenderer>().material.name);
         Assert.Equal(5, MainReceiver.DequeueSignal());
         Assert.Contains("Has Signal - 1", NarrativeData.main.narrativeIndicator.value);
         Assert.Equal(-1, MainReceiver.DequeueSignal());
-
-        MainReceiver.ClearReceivers();
-        NarrativeData.main = new NarrativeData();
-        Clear(manager, receiverPrefab, visuals, tierOne, tierTwo, receiver);
+        ClearSignals();
     }
 
     [Fact]
     public void TheTerminalsEnergyNeverPassesCapacityAndInteractingTogglesCharging()
     {
-        var def = NewDef<ProductionTerminalDefinition>("production_terminal");
-        def.energyCapacity = 49f;
-        var callbacks = new GameObject("Terminal").AddComponent<ProductionTerminalCallbacks>();
-        callbacks.unlockLevelToggleObjects = new List<ProductionTerminalCallbacks.GameObjectArray>();
-        callbacks.receivers = new List<MainReceiver>();
-        callbacks.cachedInstance = new ProductionTerminalInstance { _myDef = def, state = 9, energy = 45f };
-        for (int i = 0; i < 10; i++)
-        {
-            Engine.Frame(0.1f);
-            callbacks.UpdateTerminalState(ref callbacks.cachedInstance, out _);
-        }
+        using var game = new MachineTests.Game();
+        var terminal = Terminal();
+        terminal.Get().myDef.energyCapacity = 49f;
+        terminal.Get().state = 9;
+        terminal.Get().energy = 45f;
+
+        Run(1f);
+        var callbacks = terminal.GetGenericRef().GetCommonInfo().myGameObject.GetComponent<ProductionTerminalCallbacks>();
         Assert.Equal(49f, callbacks.cachedInstance.energy);
         Assert.Equal(7, callbacks.cachedInstance.state);
 
         callbacks.Interact();
         Assert.True(callbacks.cachedInstance.isActive);
-        Clear(callbacks);
     }
 
     [Fact]
     public void AReceiverWithNothingQueuedOnlyReportsOnceASignalWasHadAndARiskySignalBlinksOrange()
     {
-        MainReceiver receiver = NewReceiverPrefab(out Material off, out Material yellow);
-        receiver.gameObject.SetActive(true);
+        using var game = new MachineTests.Game();
+        var terminal = Terminal();
+        Run(0.2f);
+        MainReceiver receiver = terminal.GetGenericRef().GetCommonInfo().myGameObject.GetComponent<ProductionTerminalCallbacks>().receivers[0];
         receiver.Interact();
         Assert.Null(HUDManager.main.hudText);
         NarrativeManager.main.SetIndicator("Has Signal - 1");
@@ -126,12 +95,8 @@ public class ProductionTerminalTests
         MainReceiver.QueueSignal(new NarrativeEntryData { data = "risk", set = "Orange" });
         receiver.Interact();
         Run(0.6f);
-        Assert.Equal("orange", receiver.GetComponentInChildren<MeshRenderer>().material.name);
+        Assert.Equal("Receiver Orange", receiver.GetComponentInChildren<MeshRenderer>().material.name);
         Assert.Equal("(missed)\n\nrisk", MainReceiver.queuedEntries.Peek().data);
-
-        MainReceiver.ClearReceivers();
-        NarrativeData.main = new NarrativeData();
-        HUDManager.main.hudText = null;
-        Clear(receiver);
+        ClearSignals();
     }
 }

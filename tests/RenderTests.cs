@@ -22,7 +22,7 @@ public class RenderTests
         GPUI_Manager gpui = GPUI_Manager.instance;
 
         Assert.Same(ObjectReferences.instance.gpuiMapPrefabManager, gpui.mapPrefabManager);
-        Assert.Equal(1, gpui.groupLookup.Length);
+        Assert.Single(gpui.groupLookup);
         Assert.Equal(3, gpui.groupLookup[0].Length);
         Assert.Equal(6, gpui.groupLookup[0][2].Length);
         Assert.Equal(0, gpui.groupLookup[0][0][0]);
