@@ -46,7 +46,6 @@ namespace Host
             player.interaction._interactionRange = 10f;
             player.interaction.defaultMask = 1 | 1 << LayerMask.NameToLayer("Machine");
             hub.gameObject.AddComponent<PlayerMeter>();
-            hub.gameObject.AddComponent<PlayerHandler>();
 
             player.playerFog = Part(hub, "Fog").gameObject.AddComponent<PlayerFog>();
             player.playerFog.nearGroundFogPS = Particles(player.playerFog.transform, "Near Ground Fog");
@@ -180,8 +179,6 @@ namespace Host
             var pingLaser = new GameObject("Ping Laser").AddComponent<BakedBezierCurvePingSimulator>();
             pingLaser.gameObject.SetActive(false);
             laser.pingModeSettings.pingLaserVFX = pingLaser;
-
-            new GameObject("Terrain Proxy").AddComponent<TerrainProxy>();
 
             var rocks = new GameObject("Rocks").AddComponent<ContextualSound>();
             rocks.transform.position = new Vector3(60f, 0f, 60f);

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Text.Json.Serialization;
 
 [JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToNearestAncestor)]
+[JsonDerivedType(typeof(ResearchCoreDefinition), "ResearchCore")]
 [JsonDerivedType(typeof(PickaxeInfo), "Pickaxe")]
 [JsonDerivedType(typeof(ScannerInfo), "Scanner")]
 [JsonDerivedType(typeof(HCDInfo), "HCD")]

@@ -50,7 +50,7 @@ public class PlayerTests
     public void HeldStackTakesFromItsMachineSlotGivesOneToAnInventorySlotAndCancelsBack()
     {
         NetworkedPlayer local = Session.Start();
-        GenericMachineInstanceRef machine = PlayerToolTests.Generator(905, new Vector3Int(4, 0, 0), false, out _).GetGenericRef();
+        GenericMachineInstanceRef machine = PlayerToolTests.Generator(new Vector3Int(4, 0, 0), false, out _).GetGenericRef();
         machine.GetInventory(0).TryAddResourceOrQuantity(4, 10, out _);
         local.serverInventory.TryAddResourceOrQuantity(4, 3, out _);
         MouseCursorBuffer hand = MouseCursorBuffer.instance;

@@ -30,19 +30,11 @@ public class PlayerToolTests
         return box;
     }
 
-    internal static MachineInstanceRef<PowerGeneratorInstance> Generator(int id, Vector3Int at, bool crank, out PowerGeneratorVisuals visuals)
+    internal static MachineInstanceRef<PowerGeneratorInstance> Generator(Vector3Int at, bool crank, out PowerGeneratorVisuals visuals)
     {
-        var prefab = new GameObject("Generator Visuals").AddComponent<PowerGeneratorVisuals>();
-        prefab.gameObject.AddComponent<BoxCollider>().size = Vector3.one;
-        prefab.gameObject.SetActive(false);
-        prefab.transform.SetParent(MachineManager.Instance.transform, false);
-        var def = new PowerGeneratorDefinition { name = crank ? "crank_generator" : "fuel_generator", UniqueId = id, isCrankDriven = crank, usesFuel = !crank, powerDuration = 30f, visualsPrefab = prefab };
-        MachineManager.Instance.RegisterMachineDefinition(def);
-        var build = new SimpleBuildAction { info = new SimpleBuildInfo { machines = new[] { new NetworkBuildInfo.MachineData { resId = id, gridPosition = at } } } };
-        NetworkLibrary.NetworkAction(build);
+        var machine = MachineTests.Build<PowerGeneratorInstance>(crank ? "Power Generator" : "Fuel Generator", at.x, at.y, at.z);
         Engine.Frame(0.1f);
-        var machine = (MachineInstanceRef<PowerGeneratorInstance>)MachineManager.Instance.machineRefById[build.info.machines[0].machineId];
-        visuals = (PowerGeneratorVisuals)def.machineList.visualsList[machine.instIndex].visuals;
+        visuals = machine.GetGenericRef().GetCommonInfo().myGameObject.GetComponent<PowerGeneratorVisuals>();
         return machine;
     }
 
@@ -84,7 +76,7 @@ public class PlayerToolTests
     {
         Session.Start();
         PlayerInspector inspector = Player.instance.inspector;
-        var generator = Generator(903, new Vector3Int(20, 0, 0), true, out _);
+        var generator = Generator(new Vector3Int(20, 0, 0), true, out _);
         GameObject frobbable = Box("Generator", Ahead(3f));
         frobbable.layer = MachineManager.Instance.machineLayer;
         frobbable.AddComponent<Frobbable>().streamData = new StreamableData { _instanceRef = generator };
@@ -107,7 +99,7 @@ public class PlayerToolTests
                 seen.Add((name, id));
                 front.SetActive(false);
             }
-            Assert.Equal(new[] { ("Generator", 903), ("Kindlevine", 40), ("Iron Ore", 1) }, seen);
+            Assert.Equal(new[] { ("Generator", generator.GetGenericRef().GetBuilderInfo().UniqueId), ("Kindlevine", 40), ("Iron Ore", 1) }, seen);
             Assert.Equal(cell, context.voxelCoord);
             Assert.False(inspector.GetInspectorContext(ref context));
         }
@@ -127,7 +119,7 @@ public class PlayerToolTests
     {
         NetworkedPlayer local = Session.Start();
         PlayerInteraction interaction = Player.instance.interaction;
-        var crank = Generator(904, new Vector3Int(2, 0, 2), true, out PowerGeneratorVisuals visuals);
+        var crank = Generator(new Vector3Int(2, 0, 2), true, out PowerGeneratorVisuals visuals);
         local.transform.position = visuals.transform.position + new Vector3(0f, 0f, -5f);
         var frob = new GameObject("Lever").AddComponent<Frobbable>();
         frob.transform.position = visuals.transform.position + new Vector3(0f, 0f, -2f);
