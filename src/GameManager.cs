@@ -4,7 +4,6 @@ using UnityEngine;
 public class GameManager
 {
     public static GameManager Instance = new GameManager();
-    public static bool isSingleplayer = true;
     public static MapDisplay targetMapDisplay = new MapDisplay();
     public static AxlePort outPort;
 

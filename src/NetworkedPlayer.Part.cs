@@ -15,6 +15,42 @@ public partial class NetworkedPlayer
     public int PlacingMachinesNearBase;
     public CarouselUIController CarouselUIController = new CarouselUIController();
 
+    public int numPowerMachineCallouts = 4;
+    public PowerNetwork[] receievedPowerNetworks = new PowerNetwork[0];
+    public int powerNetworkLookupKey = -1;
+    public int streamedCallouts;
+
+    [Mirror.Command]
+    public void CmdRequestPowerNetworkLookupKey(int networkIndex)
+    {
+        powerNetworkLookupKey = networkIndex;
+        NetworkLookup.singleton.referencedPowerNetwork = NetworkLookup.singleton.powerNetworkLookup.Get(networkIndex);
+    }
+
+    [Mirror.Command]
+    public void CmdReleasePowerNetworkLookupKey()
+    {
+        powerNetworkLookupKey = -1;
+    }
+
+    [Mirror.Command]
+    public void CmdRequestOwnPowerInfoUpdate()
+    {
+        System.Collections.Generic.List<PowerNetwork> networks = NetworkLookup.singleton.powerNetworkLookup.networks;
+        receievedPowerNetworks = new PowerNetwork[networks.Count];
+        for (int i = 0; i < networks.Count; i++)
+        {
+            receievedPowerNetworks[i] = new PowerNetwork();
+            receievedPowerNetworks[i].AssignInfoFrom(networks[i]);
+        }
+    }
+
+    [Mirror.Command]
+    public void CmdStreamPowerNetworkStatistics(int numCallouts)
+    {
+        streamedCallouts = numCallouts;
+    }
+
     public void SetUpgradeLevel(int upgradeType, float upgradeLevel)
     {
         UpgradeInfo upgrade = GameData.instance?.upgrades.AllContainedSOs.Find(u => u.Type == upgradeType);

@@ -29,7 +29,7 @@ public class PlayerMeter : MonoBehaviour
 
     public void Update()
     {
-        if (!GameController.buildMode)
+        if (GameModeManager.ActionMode != ActionMode.Build)
         {
             // Despite the name, depreciationSpeed is the gain per second, e.g. a rate of 5 over a
             // 0.02 s frame adds 0.1.

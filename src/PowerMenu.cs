@@ -49,11 +49,11 @@ public class PowerMenu : CarouselMenu
 	/// </summary>
 	public int numMachinesToShow {
 		get {
-			if (GameManager.isSingleplayer) return 4;
+			if (FlowManager.isSinglePlayerGame) return 4;
 
-			if (PlayerNetwork.localPlayer == null) return 4;
+			if (NetworkLibrary.LocalPlayer == null) return 4;
 
-			return PlayerNetwork.localPlayer.numPowerMachineCallouts;
+			return NetworkLibrary.LocalPlayer.numPowerMachineCallouts;
 		}
 	}
 
@@ -86,15 +86,15 @@ public class PowerMenu : CarouselMenu
 			return;
 		}
 
-		if (GameManager.isSingleplayer == false) {
+		if (FlowManager.isSinglePlayerGame == false) {
 			// Until the server has sent any network data, this frame keeps the old values and
 			// skips base input handling too.
-			if (PlayerNetwork.localPlayer.receievedPowerNetworks.Length == 0) return;
+			if (NetworkLibrary.LocalPlayer.receievedPowerNetworks.Length == 0) return;
 
 			// Copies the latest received data for the chosen index into the referenced network, so
 			// the refresh reads current values.
 			PowerNetwork updatedPowerRef =
-				PlayerNetwork.localPlayer.receievedPowerNetworks[powerNetworkIndex];
+				NetworkLibrary.LocalPlayer.receievedPowerNetworks[powerNetworkIndex];
 
 			NetworkLookup.singleton.referencedPowerNetwork.AssignInfoFrom(updatedPowerRef);
 		}
@@ -246,7 +246,7 @@ public class PowerMenu : CarouselMenu
 	public override void Close(bool closeCarousel = false)
 	{
 		// Releases the server lookup key before the base close.
-		PlayerNetwork.localPlayer.CmdReleasePowerNetworkLookupKey();
+		NetworkLibrary.LocalPlayer.CmdReleasePowerNetworkLookupKey();
 
 		base.Close(closeCarousel);
 	}
@@ -267,18 +267,17 @@ public class PowerMenu : CarouselMenu
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	public void ValidatePowerNetwork()
 	{
-		if (GameManager.isSingleplayer) return;
+		if (FlowManager.isSinglePlayerGame) return;
 
 		// Only when the shown index differs from the last one opened are the keys swapped and
 		// fresh statistics requested from the server.
 		if (_lastPowerNetworkIndex == powerNetworkIndex) return;
 
-		PlayerNetwork.localPlayer.CmdReleasePowerNetworkLookupKey();
-		// The shown index becomes the last one requested; the old line copied it the other way.
+		NetworkLibrary.LocalPlayer.CmdReleasePowerNetworkLookupKey();
 		_lastPowerNetworkIndex = powerNetworkIndex;
-		PlayerNetwork.localPlayer.CmdRequestPowerNetworkLookupKey(powerNetworkIndex);
-		PlayerNetwork.localPlayer.CmdRequestOwnPowerInfoUpdate();
-		PlayerNetwork.localPlayer.CmdStreamPowerNetworkStatistics(PlayerNetwork.localPlayer.numPowerMachineCallouts);
+		NetworkLibrary.LocalPlayer.CmdRequestPowerNetworkLookupKey(powerNetworkIndex);
+		NetworkLibrary.LocalPlayer.CmdRequestOwnPowerInfoUpdate();
+		NetworkLibrary.LocalPlayer.CmdStreamPowerNetworkStatistics(NetworkLibrary.LocalPlayer.numPowerMachineCallouts);
 
 		//init chart here
 		UpdateUsageChart(NetworkLookup.singleton.referencedPowerNetwork); // nab power data from network

@@ -110,11 +110,11 @@ public class PlayerTests
         Assert.Equal(100f, meter.maxAmount);
 
         meter.currentAmount = 50f;
-        GameController.buildMode = true;
+        GameModeManager.SwitchActionMode(ActionMode.Build);
         Engine.Frame(0.02f);
         Assert.Equal(50f, meter.currentAmount);
 
-        GameController.buildMode = false;
+        GameModeManager.SwitchActionMode(ActionMode.None);
         Engine.Frame(0.02f);
         Assert.Equal(50.1f, meter.currentAmount, 3);
 

@@ -317,7 +317,6 @@ public class PowerTests
         Crafting.CraftingManager.recipeDictionary[3] = recipe;
         var assembler = (MachineInstanceRef<AssemblerInstance>)manager.Build(NewDef<AssemblerDefinition>("assembler"), 0, Vector3Int.zero);
         assembler.Get().SetRecipe(recipe);
-        var player = new GameObject("Local Player").AddComponent<PlayerNetwork>();
         PowerNetwork network = NewNetwork(50f, 3, 10);
         network.devices.Add(assembler);
         NetworkLookup.singleton.referencedPowerNetwork = network;
@@ -339,19 +338,19 @@ public class PowerTests
         Crafting.CraftingManager.recipeDictionary.Remove(3);
         NetworkLookup.singleton.powerNetworkLookup.networks.Clear();
         NetworkLookup.singleton.referencedPowerNetwork = null;
-        Clear(manager, player, menu);
+        Clear(manager, menu);
     }
 
     [Fact]
     public void InMultiplayerTheMenuRequestsTheNetworkTheCarouselMovedToAndClosesWhenItIsGone()
     {
-        var player = new GameObject("Local Player").AddComponent<PlayerNetwork>();
+        NetworkedPlayer player = Session.Start();
         PowerNetwork first = NewNetwork(10f, -1, 0);
         PowerNetwork second = NewNetwork(90f, -1, 0);
         NetworkLookup.singleton.referencedPowerNetwork = first;
         PowerMenu menu = NewPowerMenu(3);
         menu.OnOpen();
-        GameManager.isSingleplayer = false;
+        FlowManager.isSinglePlayerGame = false;
 
         menu.powerNetworkIndex = 1;
         menu.ProcessInput();
@@ -365,9 +364,10 @@ public class PowerTests
         Assert.False(menu.isVisible);
         Assert.Equal(-1, player.powerNetworkLookupKey);
 
-        GameManager.isSingleplayer = true;
+        FlowManager.isSinglePlayerGame = true;
         NetworkLookup.singleton.powerNetworkLookup.networks.Clear();
-        Clear(player, menu);
+        Clear(menu);
+        Session.End();
     }
 
     static StreamableHighVoltageCable NewCable()

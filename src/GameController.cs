@@ -1,6 +1,0 @@
-using UnityEngine;
-
-public class GameController : MonoBehaviour
-{
-	public static bool buildMode;
-}
