@@ -13,8 +13,6 @@ namespace UnityEngine
 
         public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
 
-        public Bounds localBounds { get; set; }
-
         public Material sharedMaterial
         {
             get => slots.Length > 0 ? slots[0] : null;

@@ -6,7 +6,5 @@ namespace UnityEngine.EventSystems
         public static EventSystem current => FindObjectOfType<EventSystem>();
 
         public GameObject currentSelectedGameObject { get; internal set; }
-
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
     }
 }
