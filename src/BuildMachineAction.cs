@@ -100,7 +100,6 @@ public abstract partial class BuildMachineAction : NetworkAction
         }
         catch (Exception e)
         {
-            // Mended: the message read the first machine with ElementAt(0), which throws again inside this catch when the list is empty.
             Debug.LogError($"Fucking machine! MachineID: {info.machines?.FirstOrDefault().machineId} Error {e.Message}");
             return false;
         }

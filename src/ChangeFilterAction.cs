@@ -63,7 +63,6 @@ public class ChangeFilterAction : NetworkAction
                 }
             }
 
-            // Mended: an empty slot (no recipe held, index -1) was used as an index; it now adds only for a held recipe.
             if (info.filterID != -1 && assembler.targetRecipe != null && GameData.instance.GetRecipe(info.filterID)?.resIds.Length > 0)
             {
                 var adding = new SaveState.InventorySaveInfo.ResourceStackSaveInfo()

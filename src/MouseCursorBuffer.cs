@@ -470,8 +470,6 @@ public class MouseCursorBuffer
 		}
 
 		// Figuring out where to put the items:
-		// Mended: this tested sourceMachine == null, where machineReference is unset too, and the else branch needs count == 0 while
-		// isActive, which the lines above never leave; so the source slot never gave or took what the hand took or gave.
 		if (sourceMachine != GenericMachineInstanceRef.Null)
 		{
 			successfulTransfer &= machineReference.isValid ? machineReference.GetInventory(machineInventoryID).resources[sourceSlotNum].TryAddQuantity(-deltaCount) : true; // Always assume it doesn't modify the direction on the backend side if it's coming here, since it is meant to be used for the server's instance of it.

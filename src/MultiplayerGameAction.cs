@@ -74,8 +74,6 @@ public class MultiplayerGameAction : NetworkAction
                 for (int i = 0; i < NetworkServer.connections.Count; ++i)
                 {
                     NetworkConnection conn = NetworkServer.connections.ElementAt(i).Value;
-                    // Mended: the relay sent info.ToString(), which carries neither the Ended state nor the tick, as an end request that
-                    // clients do not apply; the info itself now goes through the dispatcher as a runtime-state update.
                     info.multiplayerActionType = EMultiplayerActionType.UpdateGameState;
                     info.SerializeForClient(NetworkLibrary.CurrentTick);
                     NetworkLibrary.Host_SendInfoTo(conn, info);

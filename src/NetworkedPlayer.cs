@@ -495,8 +495,6 @@ public partial class NetworkedPlayer : NetworkBehaviour
                 pendingPlayerInventory = action.GetAffectedSlots().ToList();
                 foreach (NetworkInventorySlot affectedSlot in pendingPlayerInventory)
                 {
-                    // Mended: every affected slot was written into the player's inventory, so a crafting-grid slot (inventoryIndex other
-                    // than 0) overwrote the inventory slot with the same index; grid slots now go to the grid only.
                     if (affectedSlot.inventoryIndex == 0)
                     {
                         serverInventory.inventory[affectedSlot.slotIndex] = affectedSlot;

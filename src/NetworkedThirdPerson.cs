@@ -128,8 +128,6 @@ public partial class NetworkedThirdPerson : NetworkBehaviour
 
         // Registration is skipped if the network manager does not exist yet. OnDestroy still
         // deregisters, through a deferred callback.
-        // Mended: this registered with netId 0, since Awake runs before the object is spawned; the id is known from OnStartClient on,
-        // which registers it there.
         if (netId != 0)
             NetworkLibrary.RegisterPlayerVisual(netId, this);
     }

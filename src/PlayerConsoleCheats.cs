@@ -490,7 +490,6 @@ public partial class PlayerConsoleCheats
 
         string locale = args[0].String.Replace(" ", "_");
 
-        // Mended: aliases are compared whole; a substring check made "en" select French ("french").
         if (CompareObjectName("fr", locale) || CompareObjectName("french", locale))
         {
             LocalizationManager.Instance.LanguageSetting = "fr";
@@ -778,9 +777,6 @@ public partial class PlayerConsoleCheats
                 }
             }
 
-            // Mended: the label stays "?" until a target matched; the spawn location's own position
-            // was never reset, so testing it for zero searched after a player matched and let an
-            // unknown name respawn at "?".
             if (!(isMultiplayerGame && label != "?"))
             {
                 PlayerSpawnLocationData[] allData = UnityEngine.Object.FindObjectsOfType<PlayerSpawnLocationData>();
@@ -1043,7 +1039,6 @@ public partial class PlayerConsoleCheats
             }
             
             // Set the amount if provided, otherwise just use the max stack
-            // Mended: the first argument is the id, so only the ones after it give the amount.
             CommandArg intArg = args.Skip(1).FirstOrDefault(e => e.IsInt);
             int        resourceItemAmount = intArg is not null ? intArg.Int : itemSO.maxItemStack;
 

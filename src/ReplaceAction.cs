@@ -33,7 +33,6 @@ public class ReplaceAction : NetworkAction
             }
             
             // Took the cost, host erases all
-            // Mended: this erased the machines of the client's list (info) rather than those of the checked replaceInfo.
             for (int i = 0; i < replaceInfo.machineIDsToReplace.Count; i++)
             {
                 MachineManager.Instance.TryEraseMachineServer(sender, replaceInfo.machineIDsToReplace[i], out List<ResourceStack> items);

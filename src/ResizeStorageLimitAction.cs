@@ -24,8 +24,6 @@ public class ResizeStorageLimitAction : NetworkAction
         }
 
         MemoryCell cell = (MemoryCell)m;
-        // Mended: the host's own checks ran only where no client was active, which the host of this game always has; the client branch
-        // is for a client's own run (isClient), so the host checks the limit and the cost.
         if (isClient)
         {
             cell.storage.Client_SetMemory(info.targetLimit, cell);
@@ -34,7 +32,6 @@ public class ResizeStorageLimitAction : NetworkAction
         else
         {
             // Storage can't be reduced below the starting limit
-            // Mended: `<=` refused the starting limit itself, which is allowed.
             if (info.targetLimit < MemoryCell.START_STORAGE_LIMIT)
             {
                 return false;

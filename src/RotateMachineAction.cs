@@ -26,8 +26,6 @@ public class RotateMachineAction : NetworkAction
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public override bool ProcessOnHost(Mirror.NetworkConnectionToClient sender)
     {
-        // Mended: the check ran only where no client was active, which the host of this game always has; it runs on the host's own
-        // processing (isClient false) instead.
         if(!isClient)
         {
             if (!MachineManager.Instance.FindReservedMachineWithInstanceID(
