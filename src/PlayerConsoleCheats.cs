@@ -926,6 +926,7 @@ public partial class PlayerConsoleCheats
     [RegisterCommand("song_skip|ss", Help = "Skip to the next random song in the current playlist")]
     public static void NextSong(CommandArg[] a)
     {
+        MusicManager.instance.musicEvent.start();
         CloseTerminal();
     }
     
