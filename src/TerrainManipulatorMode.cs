@@ -80,6 +80,7 @@ public abstract class TerrainManipulatorMode
             _aimTarget = GameContext.instance.aimTarget;
             range = 10;
             _currentDimensions = new(1,1,1);
+            dimensionsOptions ??= new List<DimensionOption>();
             basePerVoxelActionDuration = 0.01f;
             logarithmicReductionBase = 2.5f;
             totalVoxelHardness = 250;
