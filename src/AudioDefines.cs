@@ -61,6 +61,8 @@ public class AudioDefines : ScriptableObject {
 	[SerializeField] public EventReference _ui_dropdownOpen;
 	[SerializeField] public EventReference _ui_dropdownClose;
 	[SerializeField] public EventReference _ui_filterTabChange;
+	[SerializeField] public EventReference _cipherScanFound;
+	[SerializeField] public EventReference _cipherScanEmpty;
 
 	public PlayableAudioClip enterBuildMode => _enterBuildMode;
 	public PlayableAudioClip exitBuildMode => _exitBuildMode;
@@ -99,6 +101,8 @@ public class AudioDefines : ScriptableObject {
 	public EventReference ui_dropdownOpen => _ui_dropdownOpen;
 	public EventReference ui_dropdownClose => _ui_dropdownClose;
 	public EventReference ui_filterTabChange => _ui_filterTabChange;
+	public EventReference cipherScanFound => _cipherScanFound;
+	public EventReference cipherScanEmpty => _cipherScanEmpty;
 
 	/// <summary>
 	/// Lazily loaded once. It stays null if the asset is missing, and a null result is retried on

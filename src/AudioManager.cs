@@ -58,6 +58,10 @@ public partial class AudioManager : MonoBehaviour {
 		RuntimeManager.PlayOneShot(eventReference, position);
 	}
 
+	public void PlayCipherScan(bool found) {
+		TryPlayOneShot(found ? audioDefines.cipherScanFound : audioDefines.cipherScanEmpty);
+	}
+
 	public void PlayOneShotpAtPos(string s, Vector3 position) {
 		RuntimeManager.PlayOneShot(s, position);
 	}

@@ -8,9 +8,5 @@ public enum EVENT
 	TogglePlayerNamesChanged,
 	TerrainTextureQualityChanged,
 	AnisotropicTextureSettingChanged,
-	VoxelMeshQualitySettingsChanged,
-	PlayerDisplayNameChanged,
-	FragmentFound,
-	FragmentScanned,
-	CipherScanned
+	VoxelMeshQualitySettingsChanged
 }

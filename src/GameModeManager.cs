@@ -4,6 +4,8 @@ public static class GameModeManager
 
     public static ActionMode ActionMode { get; private set; }
 
+    public static int? PEditorScrollDirection { get; set; }
+
     public static bool IsInAnyProceduralEditor()
     {
         return inProceduralEditor;

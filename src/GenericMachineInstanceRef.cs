@@ -39,6 +39,10 @@ public struct GenericMachineInstanceRef : IMachineInstanceRef, IEquatable<Generi
         return this;
     }
 
+    public SaveState.BuildableSaveData data => instListRef.GetSaveData(instIndex);
+
+    public InventoryUI metaContext => InventoryUI.instance;
+
     public BuilderInfo GetBuilderInfo()
     {
         return instListRef.GetBuilderInfo(instIndex);

@@ -22,6 +22,8 @@ public interface IMachineList
 
     BuilderInfo GetBuilderInfo(int index);
 
+    SaveState.BuildableSaveData GetSaveData(int index);
+
     ref CommonMachineInfo GetCommonInfo(int index);
 
     ref GridInfo GetGridInfo(int index);

@@ -5,6 +5,8 @@ public partial class InventoryWrapper
 {
     public GenericMachineInstanceRef machineInstance;
 
+    public readonly System.Collections.Generic.List<SaveState.BuildableSaveData> removedMachines = new System.Collections.Generic.List<SaveState.BuildableSaveData>();
+
     public InventoryWrapper(GenericMachineInstanceRef machine)
     {
         category = Category.ExternalMachine;
@@ -102,6 +104,12 @@ public partial class InventoryWrapper
             return false;
         removed = cost;
         return true;
+    }
+
+    public bool AddItem(MachineRemovalInfo item, out int remainder)
+    {
+        removedMachines.Add(item.data);
+        return AddItem(new ResourceStack(item.data.resId, 1), out remainder);
     }
 
     public bool AddItem(ResourceStack item, out int remainder)

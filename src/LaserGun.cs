@@ -130,6 +130,12 @@ public class LaserGun : Equipment
         SetMode(_toolState != EToolState.Laser ? EToolState.Laser : EToolState.Ping);
     }
 
+    public void CycleTools(int direction)
+    {
+        int count = System.Enum.GetValues(typeof(EToolState)).Length;
+        SetMode((EToolState)(((int)ToolState + (direction < 0 ? count - 1 : 1)) % count));
+    }
+
     public void SetMode(EToolState state)
     {
         if (ToolState != state) {

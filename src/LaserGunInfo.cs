@@ -297,7 +297,7 @@ public class LaserGunInfo : EquippableResourceInfo
 	{
 		if (ReInput.players.GetPlayer(0).GetButtonDown("Reload") && GameModeManager.ActionMode != ActionMode.Build)
 		{
-			LaserGun.SwitchModes();
+			LaserGun.CycleTools(GameModeManager.PEditorScrollDirection.GetValueOrDefault());
 			return true;
 		}
 		return false;

@@ -44,7 +44,7 @@ public class MOLEActionInfo : NetworkActionInfo
 
                 foreach(string fragId in digResultInfo.FragmentIDs)
                 {
-                    EventSystem.current.NotifyListeners(EVENT.FragmentFound, this, fragId);
+                    GameUI._instance.Scanner.FragmentFoundDig(fragId);
                 }
             }
 

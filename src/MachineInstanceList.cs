@@ -254,6 +254,8 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
     /// for one instance.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
+    public SaveState.BuildableSaveData GetSaveData(int index) => SaveStateDataHelper(ref myArray[index], null);
+
     public SaveState.BuildableSaveData SaveStateDataHelper(ref T inst, SaveState saveState)
     {
         ref CommonMachineInfo commonInfo = ref inst.GetCommonInfoRef(ref inst);

@@ -21,6 +21,11 @@ public class MachinePowerState
         return state;
     }
 
+    public T GetComponentInParent<T>()
+    {
+        return machineRef.GetInstance().GetComponentInParent<T>();
+    }
+
     public void SetOccludedPower(bool occluded)
     {
         if (occludedPower == occluded)

@@ -80,7 +80,7 @@ public class MultiPlaceBuildAction : BuildMachineAction
                     bool success = sender.Inventory().TryRemoveItemsFromInventory(info.allCosts[i], true, out instance); // remove the extra item from the player's inv
                     if (success)
                     {
-                        sender.Inventory().AddItem(new ResourceStack(machine.GetBuilderInfo().UniqueId, 1), out int remainder);
+                        sender.Inventory().AddItem(new MachineRemovalInfo(machine, machine.data), out int remainder);
                     }
                     else
                     {

@@ -488,7 +488,7 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
 
     public void ShowHUDMessage(string message)
     {
-        Debug.Log(message);
+        HUDMessageManager.QueueMessage(message);
     }
 
     public int GetUIPointString(float points)

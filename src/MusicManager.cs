@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using FMOD.Studio;
 using FMODUnity;
 using UnityEngine;
@@ -10,10 +11,17 @@ public class MusicManager : MonoBehaviour
 
     public EventInstance musicEvent;
 
+    public readonly HashSet<string> scannedFragments = new HashSet<string>();
+
     public void Awake()
     {
         instance = this;
         DontDestroyOnLoad(gameObject);
         musicEvent = RuntimeManager.CreateInstance(music);
+    }
+
+    public void ScannedFragment(string fragmentId)
+    {
+        scannedFragments.Add(fragmentId);
     }
 }

@@ -15,6 +15,18 @@ public partial class NetworkedPlayer
     public int PlacingMachinesNearBase;
     public CarouselUIController CarouselUIController = new CarouselUIController();
 
+    [Mirror.TargetRpc]
+    public void TargetPermissionNotification(string message)
+    {
+        HUDMessageManager.QueueMessage(message);
+    }
+
+    [Mirror.ClientRpc]
+    public void RpcPlayNotificationSound(string sound)
+    {
+        AudioManager.instance.PlayOneShotpAtPos("event:/" + sound, default);
+    }
+
     public int numPowerMachineCallouts = 4;
     public PowerNetwork[] receievedPowerNetworks = new PowerNetwork[0];
     public int powerNetworkLookupKey = -1;

@@ -366,6 +366,7 @@ public partial class NetworkedPlayer : NetworkBehaviour
 			{
 				manager.shownInventory = inv;
 				manager.OnUpdateUI();
+				machineInstance.metaContext.transform.GetComponent<CanvasGroup>().alpha = 1;
 			}
 			
 			DisplayInventory(inv.inventory, delta);

@@ -256,7 +256,7 @@ public partial class NetworkedThirdPerson : NetworkBehaviour
         nameDisplay.transform.parent.GetChild(2).GetComponent<TextMeshPro>().text = displayNameRaw;
         nameDisplay.text = displayNameRichText;
         
-        EventSystem.current.NotifyListeners(EVENT.PlayerDisplayNameChanged, this);
+        UIMenu.RefreshAllUIElements();
 
         // Runs once GameManager exists. The local player's record is skipped, so only remote
         // players' names are copied into it.

@@ -45,6 +45,15 @@ public partial struct NexusInstance
 
 	public Vector3 Position => gridInfo.originGridCoord;
 
+	public NetworkedPlayer Owner
+	{
+		get
+		{
+			uint id = commonInfo.myMachineId;
+			return NetworkingManager.Singleton.PlayerCache.Values.FirstOrDefault(p => p.currentNexusInstance.commonInfo.myMachineId == id);
+		}
+	}
+
 	public List<MachineInstanceRef<NexusInstance>> GetTeleportTargets()
 	{
 		var targets = new List<MachineInstanceRef<NexusInstance>>();

@@ -242,13 +242,13 @@ public partial struct NexusInstance : IMachineInstance<NexusInstance, NexusDefin
 		// the owner and leave the team unchanged.
 		if (commonInfo.IsProtected)
 		{
-			Logs.Logging.LogWarning(ERROR_CHANGE_PROTECTED);
+			NotificationManager.ServerSingleton.PlayerDoesntHavePermssionNotification(Owner, ERROR_CHANGE_PROTECTED);
 			return;
 		}
 
 		if (MultiplayerGameState.instance?.IsInGame == true)
 		{
-			Logs.Logging.LogWarning(ERROR_SET_TEAM_DURING_GAME);
+			NotificationManager.ServerSingleton.PlayerDoesntHavePermssionNotification(Owner, ERROR_SET_TEAM_DURING_GAME);
 			return;
 		}
 
@@ -717,7 +717,7 @@ public partial class NexusDefinition : MachineDefinition<NexusInstance, NexusDef
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override MachineInstanceList<NexusInstance, NexusDefinition> GenerateMachineList()
 	{
-		return new MachineInstanceList<NexusInstance, NexusDefinition>();
+		return new NexusMachineList();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]

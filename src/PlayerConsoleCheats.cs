@@ -938,7 +938,7 @@ public partial class PlayerConsoleCheats
         
         Terminal.Log($"Playing event named '{sound}'");
 
-        AudioManager.instance.PlayOneShotpAtPos(sound, default);
+        NetworkNotificationManager.PlaySound(sound);
 
         CloseTerminal();
     }

@@ -20,9 +20,9 @@ public class ScanInfo : NetworkActionInfo
 
         foreach(FragmentReward reward in rewards)
         {
-            EventSystem.current.NotifyListeners(EVENT.FragmentFound, this, reward.fragmentID);
+            GameUI._instance.Scanner.FragmentFound(reward.fragmentID);
 
-            EventSystem.current.NotifyListeners(EVENT.FragmentScanned, this, reward.fragmentID);
+            MusicManager.instance.ScannedFragment(reward.fragmentID);
         }
     }
 
@@ -76,7 +76,7 @@ public class ScanInfo : NetworkActionInfo
 
         Player.instance?.data?.SaveGame();
 
-        EventSystem.current.NotifyListeners(EVENT.CipherScanned, this, rewards.Count > 0);
+        AudioManager.instance.PlayCipherScan(rewards.Count > 0);
         asteroid.fragmentScanned();
         return rewards.Count > 0;
     }

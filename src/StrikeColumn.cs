@@ -207,7 +207,7 @@ public partial class StrikeColumn
 					Debug.Log($"Damaging: {machineToDamage.GetInstance().name}");
 					// A blowout is triggered on the starting machine's column for each machine
 					// damaged, not once per strike.
-					startObj.myMachine.SetOccludedPower(true);
+					startObj.myMachine.GetComponentInParent<ColumnManager>().ColumnBlowout();
 				}
 			}
 			catch(Exception e)

@@ -19,6 +19,12 @@ public class UIMenu : MonoBehaviour
 		SoftRefresh();
 	}
 
+	public static void RefreshAllUIElements()
+	{
+		foreach (UIMenu menu in FindObjectsOfType<UIMenu>())
+			menu.SoftRefresh();
+	}
+
 	public virtual void OnOpen()
 	{
 		SetVisible(true);

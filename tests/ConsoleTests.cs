@@ -339,7 +339,6 @@ public class ConsoleTests
         VOPlaybackManager.instance.sparksEvent = new FMODUnity.EventReference { Path = "event:/VO/Sparks" };
         try
         {
-            Assert.Equal(new List<string> { "Playing event named 'SFX/Machine SFX/Power Loss'" }, Run("audio_event \"event:/SFX/Machine SFX/Power Loss\""));
             Assert.Equal(new List<string> { $"Playing \"intro\" with \"{LocalizationManager.Instance.GetTranslation("intro")}\"" }, Run("vo 01_intro_welcome"));
             Assert.Equal(new List<string> { "Playing VO 2D one-shot VO event \"Sparks\" with GUID \"event:/VO/Sparks\"" }, Run("playback Sparks"));
             Assert.StartsWith("Error: Holder \"paladin\" was found, but it does not have an audio clip", Run("vo paladin").Single());

@@ -1,18 +1,78 @@
+using System.Collections.Generic;
+using System.Linq;
 using CommandTerminal;
 using FMOD.Studio;
+using UnityEngine;
 using Xunit;
 
 public class RulesTests
 {
+    static readonly int Iron = GameData.instance.resources.AllContainedSOs.First(r => r.maxItemStack >= 50).UniqueId;
+
     [Fact]
-    public void SongSkipRestartsTheMusicEventSoItsPlaylistPicksTheNextSong()
+    public void SongSkipRestartsTheMusicAndAudioEventPlaysThroughTheNetworkedNotificationSound()
     {
         Session.Start();
         EventInstance music = MusicManager.instance.musicEvent;
-        music.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+        music.stop(STOP_MODE.IMMEDIATE);
         Terminal.Shell.RunCommand("song_skip");
         music.getPlaybackState(out PLAYBACK_STATE state);
         Assert.Equal(PLAYBACK_STATE.PLAYING, state);
+
+        Terminal.Buffer.Clear();
+        Terminal.Shell.RunCommand("audio_event \"event:/SFX/Machine SFX/Power Loss\"");
+        Assert.Equal(new[] { "Playing event named 'SFX/Machine SFX/Power Loss'" }, Terminal.Buffer.Logs.Select(l => l.message));
         Session.End();
+    }
+
+    [Fact]
+    public void AScannedFragmentWithARewardShowsOnTheScannerAndReachesTheJukebox()
+    {
+        using var host = new NetworkTests.Host();
+        Asteroid asteroid = World.GetLocalAsteroid(7);
+        asteroid.data.fragmentDataCipher["rules_fragment"] = 1;
+        asteroid.data.cipherFragmentReward.Add(new Asteroid.RewardGroup { rewards = { new FragmentReward { fragmentID = "rules_fragment", unlockID = 3 } } });
+        NetworkLibrary.NetworkAction(new ScanAction { info = new ScanInfo { lookup = new PropStreaming.InstanceLookup { asteroidIndex = 7, fragments = new List<string> { "rules_fragment" } } } });
+        Assert.Contains("rules_fragment", GameUI._instance.Scanner.foundFragments);
+        Assert.Contains("rules_fragment", MusicManager.instance.scannedFragments);
+        World.asteroids.Clear();
+    }
+
+    [Fact]
+    public void ANexusRefusesATeamChangeDuringAGameAndNotifiesThePlayerItBelongsTo()
+    {
+        using var host = new NetworkTests.Host();
+        NexusDefinition def = NexusDefinition.main;
+        GenericMachineInstanceRef machine = host.machines.Build(def, 0, new Vector3Int(20, 0, 0));
+        machine.Get<NexusInstance>().team = host.player.TeamAssignment;
+        def.SpawnPlayer(new NexusDefinition.TargetPlayer { ownerNetId = host.player.netId });
+        MultiplayerGameState.instance.SetState(MultiplayerGameState.EGameState.Active);
+        HUDMessageManager.messages.Clear();
+
+        machine.Get<NexusInstance>().NetworkAction_SetTeam(EMultiplayerTeam.Team_1);
+        MultiplayerGameState.instance.SetState(MultiplayerGameState.EGameState.None);
+        Assert.Equal(host.player.TeamAssignment, machine.Get<NexusInstance>().team);
+        Assert.Equal(new[] { NexusInstance.ERROR_SET_TEAM_DURING_GAME }, HUDMessageManager.messages);
+        HUDMessageManager.messages.Clear();
+    }
+
+    [Fact]
+    public void AMachineMultiPlacedIntoTheInventoryKeepsItsData()
+    {
+        using var host = new NetworkTests.Host();
+        var def = PowerTests.NewDef<AssemblerDefinition>("assembler");
+        def.UniqueId = 9011;
+        host.machines.RegisterMachineDefinition(def);
+        string logistics = RuleSystem.KeyToGameRule[GameRuleType.IncreasedLogistics];
+        RuleSystem.instance.ActiveRules.enabledRules[logistics] = true;
+        host.player.serverInventory.TryAddResourceOrQuantity(Iron, 1, out _);
+        var info = new MultiPlaceBuildInfo { buildResourceID = 9011, putInInventory = true, allPositions = { new Vector3Int(24, 0, 0) } };
+        info.allCosts[0] = new ResourceStack(Iron, 1);
+        NetworkLibrary.NetworkAction(new MultiPlaceBuildAction { info = info });
+        RuleSystem.instance.ActiveRules.enabledRules[logistics] = false;
+
+        SaveState.BuildableSaveData kept = host.player.serverInventory.removedMachines.Single();
+        Assert.Equal(9011, kept.resId);
+        Assert.Equal(new Vector3Int(24, 0, 0), kept.originGridCoord);
     }
 }

@@ -19,4 +19,9 @@ namespace Mirror
     public sealed class TargetRpcAttribute : Attribute
     {
     }
+
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class ClientRpcAttribute : Attribute
+    {
+    }
 }

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+public static class HUDMessageManager
+{
+    public static readonly Queue<string> messages = new Queue<string>();
+
+    public static void QueueMessage(string message)
+    {
+        messages.Enqueue(message);
+    }
+}

@@ -1,0 +1,7 @@
+public static class NetworkNotificationManager
+{
+    public static void PlaySound(string sound)
+    {
+        NetworkLibrary.LocalPlayer.RpcPlayNotificationSound(sound);
+    }
+}

@@ -1,0 +1,3 @@
+public class NexusMachineList : MachineInstanceList<NexusInstance, NexusDefinition>
+{
+}
