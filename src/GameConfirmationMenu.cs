@@ -2,9 +2,12 @@ public class GameConfirmationMenu : UIMenu
 {
 	public NexusUI _nexusUI;
 
-	public void Open(NexusUI nexusUI)
+	public MultiplayerGameState.EGameState _confirmationType;
+
+	public void Open(NexusUI nexusUI, MultiplayerGameState.EGameState confirmationType)
 	{
 		_nexusUI = nexusUI;
+		_confirmationType = confirmationType;
 		OnOpen();
 	}
 

@@ -47,6 +47,18 @@ public partial class MultiplayerGameState
 		}
 	}
 
+	public EGameState ConfirmationType => _state;
+
+	public bool IsValid()
+	{
+		return _state != EGameState.None;
+	}
+
+	public bool HasExpired()
+	{
+		return _state == EGameState.TimedOut || _state == EGameState.Ended;
+	}
+
 	public int CalculateTieBreakerScore(uint playerNetId)
 	{
 		if (_gameRuntimeState.Players == null || !TryGetPlayerStateById(playerNetId, out PlayerState playerState))

@@ -15,6 +15,31 @@ public partial class NetworkedPlayer
     public int PlacingMachinesNearBase;
     public CarouselUIController CarouselUIController = new CarouselUIController();
 
+    public struct TeleportRequestData
+    {
+        public enum ETeleportType
+        {
+            Machine
+        }
+
+        public ETeleportType TeleportType;
+        public uint MachineNetId;
+    }
+
+    [Mirror.Command]
+    public void SendTeleportRequest(TeleportRequestData request)
+    {
+        MachineManager machines = MachineManager.Instance;
+        if (request.TeleportType != TeleportRequestData.ETeleportType.Machine
+            || !machines.TryGetMachineRef(request.MachineNetId, out GenericMachineInstanceRef target) || target.machineType != MachineTypeEnum.Nexus
+            || !machines.TryGetMachineRef(currentNexusInstance.commonInfo.myMachineId, out GenericMachineInstanceRef from) || from.machineType != MachineTypeEnum.Nexus
+            || !from.Get<NexusInstance>().TryUseTeleportCharge())
+            return;
+        target.Get<NexusInstance>().GetSpawn(out UnityEngine.Vector3 position, out UnityEngine.Quaternion rotation);
+        (isLocalPlayer && Player.instance != null ? Player.instance.transform : transform).SetPositionAndRotation(position, rotation);
+        currentNexusInstance = target.Get<NexusInstance>();
+    }
+
     [Mirror.TargetRpc]
     public void TargetPermissionNotification(string message)
     {

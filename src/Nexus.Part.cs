@@ -45,6 +45,13 @@ public partial struct NexusInstance
 
 	public Vector3 Position => gridInfo.originGridCoord;
 
+	public MultiplayerGameState MyActiveGame => MultiplayerGameState.instance != null && MultiplayerGameState.instance.IsNexusInGame(ref this) ? MultiplayerGameState.instance : new MultiplayerGameState();
+
+	public bool CanEditNexusName(Mirror.NetworkIdentity player)
+	{
+		return player != null && CanChangeTeams();
+	}
+
 	public NetworkedPlayer Owner
 	{
 		get

@@ -107,7 +107,7 @@ public class NexusUI : MachineMenuUI<NexusInstance>
     /// Asks the Nexus whether the local player may rename it; this also decides whether the lock
     /// label is shown and whether laser games can be hosted.
     /// </summary>
-    public bool CanEditName => GetNexusInstance().CanChangeTeams();
+    public bool CanEditName => GetNexusInstance().CanEditNexusName(NetworkClient.localPlayer);
     public GameObject SelectNexusListControllerButton => _selectNexusListControllerButton;
     public GameObject DeselectNexusListControllerButton => _deselectNexusListControllerButton;
     public GameObject ChangeNexusTeamControllerButton => _changeNexusTeamControllerButton;
@@ -353,10 +353,10 @@ public class NexusUI : MachineMenuUI<NexusInstance>
     /// </summary>
     public void OnClickCancelActiveGame()
     {
-        MultiplayerGameState activeGame = MultiplayerGameState.instance;
+        MultiplayerGameState activeGame = GetNexusInstance().MyActiveGame;
         
-        if (activeGame.IsInGame)
-            _gameConfirmationMenu.Open(this);
+        if (activeGame.IsValid() && !activeGame.HasExpired())
+            _gameConfirmationMenu.Open(this, activeGame.ConfirmationType);
     }
     
     /// <summary>

@@ -273,9 +273,11 @@ public class NexusUIFastTravelTab : NexusUITab
         if (!_teleportTargets.TryGetValue(_teleportTargetId, out NexusUITeleportTarget uiTeleportTarget))
             return;
 
-        _nexusUI.GetNexusInstance().TryUseTeleportCharge();
-        uiTeleportTarget._nexus.Get().GetSpawn(out Vector3 position, out Quaternion rotation);
-        Player.instance.transform.SetPositionAndRotation(position, rotation);
+        NetworkLibrary.LocalPlayer.SendTeleportRequest(new NetworkedPlayer.TeleportRequestData()
+        {
+            TeleportType = NetworkedPlayer.TeleportRequestData.ETeleportType.Machine,
+            MachineNetId = uiTeleportTarget._nexus.instanceId
+        });
     }
     
     /// <summary>

@@ -373,7 +373,7 @@ public class NexusUILaserGamesTab : NexusUITab
             return;
         }
 
-        bool isValid = _selectedMatch.CanCreateGame(out string statusMessage);
+        (bool isValid, string statusMessage) = NexusMultiplayerLogic.GetStartMatchStatus(_nexusInstanceIdsToUIEntries.Values.Where(_ => _._selectedTeam != EMultiplayerTeam.None).Select(_ => (_.NexusInstance, _._selectedTeam)), _selectedMatch);
         _startMatchErrorMessage.text = statusMessage;
     }
 

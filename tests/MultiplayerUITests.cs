@@ -74,8 +74,10 @@ public class MultiplayerUITests
     [Fact]
     public void TheFastTravelListSortsGreenBlueRedNoneAndHoldingAnEntryTeleportsThePlayer()
     {
+        NetworkedPlayer local = Session.Start();
         var menu = new NexusMenu();
         MachineInstanceRef<NexusInstance> home = menu.Nexus(0, "Home", EMultiplayerTeam.None);
+        local.currentNexusInstance = home.Get();
         home.Get().freeTeleports = true;
         home.Get().commonInfo.IsProtected = true;
         menu.Nexus(10, "Zulu", EMultiplayerTeam.None);
@@ -93,9 +95,10 @@ public class MultiplayerUITests
         Run(0.5f);
         Assert.Equal(0.5f, target._teleportProgressBar.fillAmount, 1);
         Run(0.6f);
-        Assert.Equal(new Vector3(30f, 0f, 0f), menu.Player.transform.position);
+        Assert.Equal(new Vector3(30f, 0f, 0f), Player.instance.transform.position);
         Assert.False(menu.FastTravel.DoesConsumeBackButton());
         menu.Dispose();
+        Session.End();
     }
 
     [Fact]

@@ -75,4 +75,25 @@ public class RulesTests
         Assert.Equal(9011, kept.resId);
         Assert.Equal(new Vector3Int(24, 0, 0), kept.originGridCoord);
     }
+
+    [Fact]
+    public void AFastTravelRequestMovesThePlayerToTheTargetNexusOnlyWhenItsNexusHasCharge()
+    {
+        using var host = new NetworkTests.Host();
+        NexusDefinition def = NexusDefinition.main;
+        GenericMachineInstanceRef from = host.machines.Build(def, 0, new Vector3Int(30, 0, 0));
+        GenericMachineInstanceRef to = host.machines.Build(def, 0, new Vector3Int(40, 0, 6));
+        from.Get<NexusInstance>().team = host.player.TeamAssignment;
+        def.SpawnPlayer(new NexusDefinition.TargetPlayer { ownerNetId = host.player.netId });
+        to.Get<NexusInstance>().GetSpawn(out Vector3 target, out _);
+        var request = new NetworkedPlayer.TeleportRequestData { TeleportType = NetworkedPlayer.TeleportRequestData.ETeleportType.Machine, MachineNetId = to.instanceId };
+
+        host.player.SendTeleportRequest(request);
+        Assert.NotEqual(target, Player.instance.transform.position);
+
+        from.Get<NexusInstance>().SetNoTeleportChargeRequired();
+        host.player.SendTeleportRequest(request);
+        Assert.Equal(target, Player.instance.transform.position);
+        Assert.Equal(to.instanceId, host.player.currentNexusInstance.commonInfo.myMachineId);
+    }
 }
