@@ -38,14 +38,21 @@ public partial class GameData : ScriptableObject
 
 	private Dictionary<int, ResourceInfo> _resourcesById;
 
+	public static ushort orePerVoxel = 1;
+	public static bool infiniteOre;
+
+	public void PopulateAllResourceInfoDictionary()
+	{
+		_resourcesById = new Dictionary<int, ResourceInfo>();
+		foreach (ResourceInfo res in resources.AllContainedSOs)
+			_resourcesById[res.UniqueId] = res;
+		System.Array.Resize(ref resources._handmadeItemsIndexTable, resources.AllContainedSOs.Count);
+	}
+
 	public bool TryGetResource(int resId, out ResourceInfo info)
 	{
 		if (_resourcesById == null || _resourcesById.Count != resources.AllContainedSOs.Count)
-		{
-			_resourcesById = new Dictionary<int, ResourceInfo>();
-			foreach (ResourceInfo res in resources.AllContainedSOs)
-				_resourcesById[res.UniqueId] = res;
-		}
+			PopulateAllResourceInfoDictionary();
 		return _resourcesById.TryGetValue(resId, out info);
 	}
 
@@ -56,7 +63,7 @@ public partial class GameData : ScriptableObject
 		if (!voxelTypes.TryGetValue(place, out VoxelMaterial voxel))
 			return false;
 		placeType = (ushort)voxel.resourceType.UniqueId;
-		amount = 1;
+		amount = orePerVoxel;
 		return true;
 	}
 

@@ -5,4 +5,5 @@ using System.Collections.Generic;
 public class GameDataGroup<T> where T : UniqueIdScriptableObject
 {
 	public List<T> AllContainedSOs = new List<T>();
+	public T[] _handmadeItemsIndexTable = new T[0];
 }

@@ -21,6 +21,21 @@ public partial class GameModeSetting
 		}
 	}
 
+	public static void ApplyModeToMachines()
+	{
+		foreach (GameModeItem item in instance.Settings)
+		{
+			if (item.DefaultValueFieldName == EGameModeFieldName.Smelter_SpeedMultiplier)
+				BlastSmelterInstance.smelterSpeedMultiplier = instance.GetValue(item);
+		}
+	}
+
+	public static void ApplyModeToResources()
+	{
+		GameData.orePerVoxel = (ushort)instance.GetValue(instance.FindItem(nameof(EGameModeSettingType.World_OrePerVoxel)));
+		GameData.infiniteOre = instance.GetValue(instance.FindItem(nameof(EGameModeSettingType.World_InfiniteOre))) != 0f;
+	}
+
 	public GameModeItem FindItem(string itemName)
 	{
 		return Settings.Find(item => item.name == itemName);

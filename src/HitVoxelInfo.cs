@@ -21,7 +21,8 @@ public class HitVoxelInfo : NetworkActionInfo
         dig.materialID = 0;
         dig.resourceType = placeType;
         dig.resourceQuantity = amount;
-        GameData.voxelTypes.Remove(cell);
+        if (!GameData.infiniteOre || placeType == ResourceInfo.nullInfo.UniqueId)
+            GameData.voxelTypes.Remove(cell);
         return true;
     }
 

@@ -106,6 +106,22 @@ public partial class InventoryWrapper
         return true;
     }
 
+    public bool HasHiddenResourceSlot(ResourceInfo info) => info.isRefinedResource;
+
+    public (int added, int leftOver) AddResource(ResourceInfo info, int count, bool toHiddenSlot = false)
+    {
+        if (!toHiddenSlot)
+            return (TryAddResourceOrQuantity(info.UniqueId, count, out int leftOver), leftOver);
+        int index = inventory.FindIndex(s => s.resID == info.UniqueId);
+        if (index == -1)
+            inventory.Add(new NetworkInventorySlot(info.UniqueId, 0) { slotIndex = index = inventory.Count });
+        NetworkInventorySlot slot = inventory[index];
+        slot.quantity += count;
+        inventory[index] = slot;
+        OnAddedResource(info.UniqueId);
+        return (count, 0);
+    }
+
     public bool AddItem(MachineRemovalInfo item, out int remainder)
     {
         removedMachines.Add(item.data);

@@ -347,11 +347,15 @@ public partial class PlayerConsoleCheats
     }
 
     /// <summary>
-    /// Settings are saved; nothing in this port pushes them to machines, resources, a shop or a simulation.
+    /// Settings are saved first, then pushed to machines and resources, so each consumer reads the
+    /// updated overrides.
     /// </summary>
     public static void ApplyChangesToGameModeSettings()
     {
         PlayerPrefs.Save();
+
+        GameModeSetting.ApplyModeToMachines();
+        GameModeSetting.ApplyModeToResources();
     }
 
     [RegisterCommand("autosave_speed", Help = "Toggles autosave speed - normal or FAST", MaxArgCount = 1, Hint = "\nautosave_speed           : Toggles between normal autosave (every 60 seconds) and fast (every 3 seconds)\nautosave_speed true      : Turn on Fast Auto Save - rapidly save every 3 seconds\nautosave_speed false     : Turn off Fast Auto Save - save slowly every 60 seconds (or, how some might call it, a minute)")]
@@ -548,7 +552,7 @@ public partial class PlayerConsoleCheats
         {
             if (LocalizationManager.Instance.AvailbaleLanguageLocalizations.Contains(locale))
             {
-                LocalizationManager.Instance.LanguageSetting = _customLanguageCodes[locale];
+                SteamPlatform.SetLanguage(_customLanguageCodes[locale]);
                 LocalizationManager.Instance.LanguageSetting = locale;
                 LocalizationManager.Instance.GetTranslation(); // Hack to refresh the localisation rendering
                 Terminal.Log($"Language has been set to {locale}");
@@ -1043,7 +1047,9 @@ public partial class PlayerConsoleCheats
             CommandArg intArg = args.Skip(1).FirstOrDefault(e => e.IsInt);
             int        resourceItemAmount = intArg is not null ? intArg.Int : itemSO.maxItemStack;
 
-            int added = inventory.TryAddResourceOrQuantity(itemSO.UniqueId, resourceItemAmount, out int leftOver);
+            // The hidden-slot flag is passed through so resources that live in a hidden slot are
+            // added there.
+            var (added, leftOver) = inventory.AddResource(itemSO, resourceItemAmount, inventory.HasHiddenResourceSlot(itemSO));
 
             if (added > 0)
             {
@@ -1100,10 +1106,16 @@ public partial class PlayerConsoleCheats
         InventoryUI.instance?.gameObject.SetActive(false);
         InventoryUI.instance?.gameObject.SetActive(true);
         
+        var gameResources = GameData.instance;
+        // The dictionary is populated before the handmade index table below is read.
+        gameResources.PopulateAllResourceInfoDictionary();
+
+        var handmadeIndexTable = gameResources.resources._handmadeItemsIndexTable;
         var gameResourcesSO = GameData.instance.resources;
         for (int i = 0; i < gameResourcesSO.AllContainedSOs.Count; i++)
         {
-            var resourceInfo = gameResourcesSO.AllContainedSOs[i];
+            // If the current item has indexed in playservices then that item, else use SO index
+            var resourceInfo = handmadeIndexTable[i] ?? gameResourcesSO.AllContainedSOs[i];
 
             if (!resourceInfo.isCategoryInventory || !resourceInfo.isPackable)
             {
@@ -1113,7 +1125,7 @@ public partial class PlayerConsoleCheats
             
             int addAmount = resourceInfo.maxItemStack;
 
-            int added = inventory.TryAddResourceOrQuantity(resourceInfo.UniqueId, addAmount, out _);
+            var (added, _) = inventory.AddResource(resourceInfo, addAmount);
 
             if (added > 0)
             {
@@ -1134,10 +1146,16 @@ public partial class PlayerConsoleCheats
 
         var addedTotal = 0;
 
+        var gameResources = GameData.instance;
+        // The dictionary is populated before the handmade index table below is read.
+        gameResources.PopulateAllResourceInfoDictionary();
+
+        var handmadeIndexTable = gameResources.resources._handmadeItemsIndexTable;
         var gameResourcesSO = GameData.instance.resources;
         for (int i = 0; i < gameResourcesSO.AllContainedSOs.Count; i++)
         {
-            var resourceInfo = gameResourcesSO.AllContainedSOs[i];
+            // If the current item has indexed in playservices then that item, else use SO index
+            var resourceInfo = handmadeIndexTable[i] ?? gameResourcesSO.AllContainedSOs[i];
 
             // Only inventory-category refined resources, plus the two named cores, count as data
             // cores.
@@ -1165,10 +1183,16 @@ public partial class PlayerConsoleCheats
     [RegisterCommand("takecores|ct", Help = "Reset debug cores of every type")]
     public static void TakeCores(CommandArg[] a)
     {
+        var gameResources = GameData.instance;
+        // The dictionary is populated before the handmade index table below is read.
+        gameResources.PopulateAllResourceInfoDictionary();
+
+        var handmadeIndexTable = gameResources.resources._handmadeItemsIndexTable;
         var gameResourcesSO = GameData.instance.resources;
         for (int i = 0; i < gameResourcesSO.AllContainedSOs.Count; i++)
         {
-            var resourceInfo = gameResourcesSO.AllContainedSOs[i];
+            // If the current item has indexed in playservices then that item, else use SO index
+            var resourceInfo = handmadeIndexTable[i] ?? gameResourcesSO.AllContainedSOs[i];
 
             if (!resourceInfo.isCategoryInventory || !(resourceInfo.isRefinedResource || CompareObjectName(resourceInfo.name, "Unbounded_Core") || CompareObjectName(resourceInfo.name, "Medieval_Core")))
             {

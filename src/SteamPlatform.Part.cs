@@ -8,4 +8,9 @@ public partial class SteamPlatform : MonoBehaviour
     {
         instance = this;
     }
+
+    public static void SetLanguage(string languageCode)
+    {
+        Steamworks.SteamFriends.SetRichPresence("language", languageCode);
+    }
 }

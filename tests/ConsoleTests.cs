@@ -270,6 +270,8 @@ public class ConsoleTests
         {
             FlowManager.instance = previousFlow;
             SaveState.instance = previousSave;
+            GameData.orePerVoxel = 1;
+            GameData.infiniteOre = false;
         }
     }
 

@@ -96,4 +96,38 @@ public class RulesTests
         Assert.Equal(target, Player.instance.transform.position);
         Assert.Equal(to.instanceId, host.player.currentNexusInstance.commonInfo.myMachineId);
     }
+
+    static void Dig(Vector3Int cell)
+    {
+        NetworkLibrary.NetworkAction(new HitVoxelAction { info = new HitVoxelInfo { dig = new NetworkDigAction { i = cell.x, j = cell.y, k = cell.z } } });
+    }
+
+    [Fact]
+    public void AChangedGameModeSettingReachesTheVoxelsTheSmeltersAndTheHiddenCoreSlot()
+    {
+        using var host = new NetworkTests.Host();
+        var cell = new Vector3Int(5, -3, 5);
+        GameData.voxelTypes[cell] = new VoxelMaterial { matType = VoxelMaterial.MaterialType.Stone, resourceType = ResourceInfo.GetInfo(Iron) };
+        var core = new ResourceInfo { UniqueId = 9031, name = "Rules_Core", maxItemStack = 1, isCategoryInventory = true, isPackable = true, isRefinedResource = true };
+        GameData.instance.resources.AllContainedSOs.Add(core);
+        try
+        {
+            Terminal.Shell.RunCommand("gms World_OrePerVoxel 3; gms World_InfiniteOre true; gms Machines_Smelter1SpeedMultiplier 2");
+            Dig(cell);
+            Dig(cell);
+            Assert.Equal(6, host.player.serverInventory.GetResourceAmount(Iron));
+            Assert.Equal(2f, BlastSmelterInstance.smelterSpeedMultiplier);
+
+            Terminal.Shell.RunCommand("add Rules_Core 5");
+            Assert.Equal(5, host.player.serverInventory.GetResourceAmount(9031));
+        }
+        finally
+        {
+            Terminal.Shell.RunCommand("gms World_OrePerVoxel default; gms World_InfiniteOre default; gms Machines_Smelter1SpeedMultiplier default");
+            GameData.instance.resources.AllContainedSOs.Remove(core);
+            GameData.voxelTypes.Remove(cell);
+            GameData.orePerVoxel = 1;
+            GameData.infiniteOre = false;
+        }
+    }
 }
