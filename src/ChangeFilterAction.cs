@@ -18,11 +18,15 @@ public class ChangeFilterAction : NetworkAction
         var result = new List<NetworkInventorySlot>();
         foreach (var item in info.items)
         {
-            var difference = item.amount;
+            var difference = item.amount * (item.isAdded ? 1 : -1);
             var row = new NetworkInventorySlot
             {
-                slotIndex = item.resourceId,
-                resID = item.resourceId,
+                slotIndex = machineInstance.machineType == MachineTypeEnum.Assembler
+                    ? AssemblerResourceSlot.TO_BE_BUILT_SLOT
+                    : item.resourceId,
+                resID = machineInstance.machineType == MachineTypeEnum.Assembler
+                    ? AssemblerResourceSlot.TO_BE_BUILT_SLOT
+                    : item.resourceId,
                 quantity = difference
             };
             result.Add(row);
@@ -140,6 +144,7 @@ public class ChangeFilterInfo : NetworkActionInfo
 
     public (List<SaveState.InventorySaveInfo.ResourceStackSaveInfo> items, MachineInventoryChange inv) ClearInvalidAssemblerInventoryForReassignment(ref AssemblerInstance assembler, int newSchematicResId, bool peekOnly = false)
     {
+        var player = Player.instance;
         var slotChanges = new List<NetworkInventorySlot>();
         var itemsRemoved = new List<SaveState.InventorySaveInfo.ResourceStackSaveInfo>();
         var result = new MachineInventoryChange();
@@ -160,6 +165,7 @@ public class ChangeFilterInfo : NetworkActionInfo
             assembler.SetRecipe(newSchematic);
         }
 
+        RemoveResourcesFromInventory(itemsRemoved.Select(p => p.resourceId).ToList(), player.networkedPlayer.serverInventory, new List<SaveState.InventorySaveInfo.ResourceStackSaveInfo>(), peekOnly, slotChanges);
         return (itemsRemoved, result);
     }
 
@@ -197,7 +203,7 @@ public class ChangeFilterInfo : NetworkActionInfo
 
                     // Return early and do not attempt to send needless network changes.
                     if (slotAmount <= 0 && !assembler.isCrafting
-                        && slot.amount == slotAmount)
+                        && slot.amount == slotAmount && ResourceStack.MAX_ITEMS_IN_STACK - slot.amount == AssemblerResourceSlot.MAX_ROOM_LEFT)
                     {
                         return;
                     }

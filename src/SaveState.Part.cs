@@ -19,6 +19,7 @@ public partial class SaveState
 		{
 			public int resourceId;
 			public int amount;
+			public bool isAdded;
 		}
 
 		public List<ResourceStackSaveInfo> slots = new List<ResourceStackSaveInfo>();

@@ -130,4 +130,23 @@ public class RulesTests
             GameData.infiniteOre = false;
         }
     }
+
+    [Fact]
+    public void ANewAssemblerFilterTakesBackTheSlotsItClearsAndThePlayersStacksOfThemAsToBeBuiltRows()
+    {
+        using var host = new NetworkTests.Host();
+        var def = PowerTests.NewDef<AssemblerDefinition>("assembler");
+        var machine = (MachineInstanceRef<AssemblerInstance>)host.machines.Build(def, 0, new Vector3Int(28, 0, 0));
+        machine.GetGenericRef().GetInventory(0).resources[1] = new ResourceStack(Iron, 3);
+        host.player.serverInventory.TryAddResourceOrQuantity(Iron, 5, out _);
+        var recipe = new SchematicsRecipeData { recipeId = 9041, resIds = new[] { 2 }, resAmounts = new[] { 1 } };
+        GameData.instance.schematicsRecipes.Add(recipe);
+        var action = new ChangeFilterAction { info = new ChangeFilterInfo { machineID = machine.instanceId, machineType = MachineTypeEnum.Assembler, filterID = recipe.recipeId } };
+        NetworkLibrary.NetworkAction(action);
+        GameData.instance.schematicsRecipes.Remove(recipe);
+
+        Assert.Equal(new[] { (Iron, 3), (Iron, 5) }, action.info.items.Select(i => (i.resourceId, i.amount)));
+        Assert.All(action.GetPlayerInventoryChanges(), row => Assert.Equal(AssemblerResourceSlot.TO_BE_BUILT_SLOT, row.slotIndex));
+        Assert.Equal(new[] { -3, -5 }, action.GetPlayerInventoryChanges().Select(row => row.quantity));
+    }
 }
