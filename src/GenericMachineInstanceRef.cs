@@ -43,6 +43,13 @@ public struct GenericMachineInstanceRef : IMachineInstanceRef, IEquatable<Generi
 
     public InventoryUI metaContext => InventoryUI.instance;
 
+    public void UpdateClientInventories(MachineInventoryChange change)
+    {
+        instListRef.RefreshInventoryState(instIndex);
+        foreach (List<NetworkInventorySlot> slots in change.Values)
+            NetworkedPlayer.DisplayInventory(slots, true);
+    }
+
     public BuilderInfo GetBuilderInfo()
     {
         return instListRef.GetBuilderInfo(instIndex);

@@ -436,7 +436,7 @@ public class MouseCursorBuffer
 				MachineInventoryChange inventoryChange = new MachineInventoryChange();
 				inventoryChange[sourceInventoryNum] = new List<NetworkInventorySlot>();
 				inventoryChange[sourceInventoryNum].Add(new NetworkInventorySlot(type, Mathf.Abs(count)) {slotIndex = sourceSlotNum});
-				NetworkedPlayer.DisplayInventory(inventoryChange[sourceInventoryNum], true);
+				sourceMachine.UpdateClientInventories(inventoryChange);
 			}
 			DebugUtility.Assert(machineTransferSuccess);
 		}
@@ -487,7 +487,7 @@ public class MouseCursorBuffer
 				MachineInventoryChange inventoryChange = new MachineInventoryChange();
 				inventoryChange[sourceInventoryNum] = new List<NetworkInventorySlot>();
 				inventoryChange[sourceInventoryNum].Add(new NetworkInventorySlot(type, deltaCount) {slotIndex = sourceSlotNum});
-				NetworkedPlayer.DisplayInventory(inventoryChange[sourceInventoryNum], true);
+				machineReference.UpdateClientInventories(inventoryChange);
 			}
 		}
 
@@ -570,7 +570,7 @@ public class MouseCursorBuffer
 		}
 		else
 		{
-			playerInv = new InventoryWrapper(InventoryWrapper.Category.ExternalMachine);
+			playerInv = new InventoryWrapper(machine);
 		}
 
 		List<NetworkInventorySlot> machineSlotDelta = null; // We want to return this to the pool ourselves once we know if we're going to use it
@@ -661,7 +661,7 @@ public class MouseCursorBuffer
 				{
 					[machineInventoryIndex] = machineSlotDelta
 				};
-				NetworkedPlayer.DisplayInventory(machineDelta[machineInventoryIndex], true);
+				machine.UpdateClientInventories(machineDelta);
 				machineSlotDelta?.Clear();
 			}
 			else
