@@ -3,6 +3,17 @@ using UnityEngine;
 public partial class GameModeItem
 {
         public bool MustBeCustomizable;
+        public string ProgressionLockedByCode;
+        public int Hotbar_Items_Total;
+        public string SliderDisplayValueOverride;
+        public float? SliderMinDisplay;
+        public float? SliderMaxDisplay;
+        public bool? SliderShowTickLabel;
+        public bool? SkipLeftRightNavAmongOtherValuesThanMinMinMidMaxDefault;
+        public bool[] SliderShowValueText = { true, true };
+        public string SliderLabel_Min;
+        public string SliderLabel_Max;
+        public string SliderLabel_Neutral;
 
         public static GameModeItem FindItem(string itemName)
         {

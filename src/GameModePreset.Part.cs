@@ -5,6 +5,8 @@ public partial class GameModePreset
 {
         public const string CUSTOM_PRESET_NAME = "Custom";
 
+        public string[] PresetHints;
+
         public static List<GameModePreset> GetPresets()
         {
                 var presets = GameModeSetting.instance.Presets.FindAll(preset => preset.ShowOnMainScreen);
@@ -14,7 +16,7 @@ public partial class GameModePreset
 
         public static GameModePreset CreateCustomPreset()
         {
-                return new GameModePreset { name = CUSTOM_PRESET_NAME, DisplayName = CUSTOM_PRESET_NAME, Map = LevelDefinition.GetAllLevelDefinitions()[0], Settings = new List<PresetOverride>() };
+                return new GameModePreset { name = CUSTOM_PRESET_NAME, DisplayName = CUSTOM_PRESET_NAME, PresetHints = new[] { string.Empty }, Map = LevelDefinition.GetAllLevelDefinitions()[0], Settings = new List<PresetOverride>() };
         }
 
         public bool TryGetValue(EGameModeSettingType setting, out float value)

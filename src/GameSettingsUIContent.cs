@@ -170,12 +170,56 @@ public partial class GameSettingsUIContent : MonoBehaviour
         if (itemUI == null)
             yield break;
 
+        GameSettingsTab tab = _menu.m_gameSettingsTabs[_menu.GetSelectedTabIndex()];
+        int tabIndex = _menu.GetSelectedTabIndex();
         // flag1 means the tab shows override text on its toggle; flag2 means the override starts
-        // on.
-        bool flag1 = _menu.IsInCustomMode;
-        bool flag2 = flag1;
+        // on. The Endless tab counts only when it is at index 1.
+        bool flag1 = tab == GameSettingsTab.Multiplayer;
+        bool flag2 = flag1 || tab == GameSettingsTab.Offline;
 
-        itemUI.SetIsInteractable(true);
+        if (!flag1)
+        {
+            flag1 = tab == GameSettingsTab.Endless && tabIndex == 1;
+        }
+
+        if (!flag2 && tab == GameSettingsTab.Endless && tabIndex == 1)
+        {
+            flag2 = true;
+        }
+
+        switch (itemUI.SettingsItem.ControlType)
+        {
+            case EGameModeSettingControlType.Checkbox:
+                // Toggles do not start overridden until map settings are unlocked.
+                if (flag2 && MenuProgressionLock.Unlocked_MapSettings.GetValueOrDefault() == false)
+                {
+                    flag2 = false;
+                }
+                break;
+            default:
+                break;
+        }
+
+        // These two pollution settings start overridden only on the Offline tab.
+        if (flag2 && itemUI.SettingsItem.DisplayName == "Pollution Type" || flag2 && itemUI.SettingsItem.DisplayName == "Pollutions Strategically")
+        {
+            flag2 = tab == GameSettingsTab.Offline;
+        }
+
+        // Progression locked settings whose lock is open do not start overridden.
+        if (flag2 && MenuProgressionLock.Is_Unlocked(itemUI.SettingsItem.ProgressionLockedByCode))
+        {
+            flag2 = false;
+        }
+
+        if (flag2 && itemUI.SettingsItem.Hotbar_Items_Total > 0)
+        {
+            itemUI.SetIsInteractable(false);
+        }
+        else
+        {
+            itemUI.SetIsInteractable(true);
+        }
 
         itemUI.SetIsOverrideOn(flag2);
         // The toggle is hidden only when the override is forced on and the tab shows no override
@@ -193,12 +237,20 @@ public partial class GameSettingsUIContent : MonoBehaviour
             if (itemUI.SettingsItem.ControlType == EGameModeSettingControlType.Slider)
             {
                 string value = itemUI.FormatSliderValue(itemUI.GetValue());
+                // Localization is turned off so the built text is not overwritten by the localized
+                // label.
+                component.GetComponent<LocalizedTextMeshProUGUI>().enabled = false;
 
                 component.text = text + ": " + value;
             }
             else if (itemUI.SettingsItem.ControlType == EGameModeSettingControlType.Checkbox)
             {
+                component.GetComponent<LocalizedTextMeshProUGUI>().enabled = false;
                 component.text = text + ": " + (itemUI.GetValue() != 0f ? enableText : disableText);
+            }
+            else
+            {
+                component.GetComponent<LocalizedTextMeshProUGUI>().enabled = true;
             }
         }
     }

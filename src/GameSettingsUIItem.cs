@@ -152,10 +152,29 @@ public partial class GameSettingsUIItem : MonoBehaviour
 
         var board = _menu.SelectedPreset;
 
-        if (board.TryGetValue(SettingsItem.Setting, out float val))
+        switch (_menu.m_gameSettingsTabs[_menu.GetSelectedTabIndex()])
         {
-            isInPreset = true;
-            return val;
+            case GameSettingsTab.Multiplayer:
+                if (board.TryGetValue(SettingsItem.Setting, out float val))
+                {
+                    isInPreset = true;
+                    return val;
+                }
+                break;
+            case GameSettingsTab.Endless:
+                if (board.TryGetValue(SettingsItem.Setting, out float val2))
+                {
+                    isInPreset = true;
+                    return val2;
+                }
+                break;
+            case GameSettingsTab.Offline:
+                if (board.TryGetValue(SettingsItem.Setting, out float val3))
+                {
+                    isInPreset = true;
+                    return val3;
+                }
+                break;
         }
 
         return SettingsItem.DefaultValue;
@@ -180,6 +199,8 @@ public partial class GameSettingsUIItem : MonoBehaviour
         bool allowInteraction =
             IsInteractable && (_menu.IsInCustomMode || !SettingsItem.MustBeCustomizable);
 
+        // just show a completely gray checkbox if the controls are inactive
+        m_overrideToggle.m_uiComponents.ColorIsDisabled = !IsInteractable;
         m_overrideToggle.toggle.interactable = allowInteraction;
 
         switch (SettingsItem.ControlType)
@@ -345,12 +366,14 @@ public partial class GameSettingsUIItem : MonoBehaviour
 
     public void OnPlayerMouseEnter()
     {
-        ItemTooltipUI.currentMouseInteraction = null;
+        ProgressionLockManager.MouseToolTip.Dissable_ToolTip(SettingsItem.DisplayName, SettingsItem.ProgressionLockedByCode);
     }
 
     public void OnPlayerMouseExit()
     {
-        ItemTooltipUI.currentMouseInteraction = null;
+        // Disables the tooltip canvas and passes the assignment's false result to
+        // EnableGameObject.
+        ProgressionLockManager.MouseToolTip.EnableGameObject(ProgressionLockManager.MouseToolTip.gameObject.GetComponentInChildren<Canvas>().enabled = false);
     }
 
     public string FormatSliderValue(float value)
@@ -375,7 +398,9 @@ public partial class GameSettingsUIItem : MonoBehaviour
                 break;
         }
 
-        return FormatValue(value, SettingsItem.ValueFormat);
+        // The display template replaces {0} with the formatted value; when there is no template
+        // the plain value is shown.
+        return (string.IsNullOrEmpty(SettingsItem.SliderDisplayValueOverride) ? "{0}" : SettingsItem.SliderDisplayValueOverride).Replace("{0}", FormatValue(value, SettingsItem.ValueFormat));
     }
 
     public void SetupUISlider(GameModeItem item)
@@ -390,16 +415,20 @@ public partial class GameSettingsUIItem : MonoBehaviour
                 m_settingsSlider.slider.minValue = item.MinValue;
                 m_settingsSlider.slider.maxValue = item.MaxValue;
                 m_settingsSlider.slider.wholeNumbers = item.ValueType != EGameModeSettingValueType.Float;
+                m_settingsSlider.MinSliderDisplayValue = item.SliderMinDisplay.GetValueOrDefault(item.MinValue);
+                m_settingsSlider.MaxSliderDisplayValue = item.SliderMaxDisplay.GetValueOrDefault(item.MaxValue);
+                m_settingsSlider.SliderTickLabel.enabled = item.SliderShowTickLabel.GetValueOrDefault();
+                m_settingsSlider.SkipNavOnOtherValuesThanMinMaxDefault = item.SkipLeftRightNavAmongOtherValuesThanMinMinMidMaxDefault.GetValueOrDefault();
 
                 if (ControlType == EGameModeSettingControlType.Slider)
                 {
-                    m_settingsSlider.valueText.enabled = m_settingsSlider.showValue;
+                    m_settingsSlider.valueText.enabled = item.SliderShowValueText[0];
 
-                    if (m_settingsSlider.showValue)
+                    if (item.SliderShowValueText[0])
                     {
                         foreach (var value in m_sliderValueArrows)
                         {
-                            value.SetActive(m_settingsSlider.showValue);
+                            value.SetActive(item.SliderShowValueText[1]);
                         }
                     }
 
@@ -420,11 +449,17 @@ public partial class GameSettingsUIItem : MonoBehaviour
 
                     foreach (var value2 in m_sliderValueArrows)
                     {
-                        value2.SetActive(m_settingsSlider.showValue);
+                        value2.SetActive(item.SliderShowValueText[1]);
                     }
 
                     m_settingsSlider._switchOff.enabled = true;
                 }
+
+                m_settingsSlider.MinSlider_Label = item.SliderLabel_Min;
+                m_settingsSlider.MaxSlider_Label = item.SliderLabel_Max;
+                m_settingsSlider.NeutralSlider_Label = item.SliderLabel_Neutral;
+
+                m_settingsSlider.LabelInit();
 
                 break;
         }

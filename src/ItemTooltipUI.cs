@@ -16,6 +16,16 @@ public class ItemTooltipUI : MonoBehaviour
 	public MouseInteraction _lastInteraction;
 	public float _hoverStartTime;
 
+	public void Dissable_ToolTip(string settingName, string lockCode)
+	{
+		EnableGameObject(!string.IsNullOrEmpty(lockCode) && !MenuProgressionLock.Is_Unlocked(lockCode));
+	}
+
+	public void EnableGameObject(bool enable)
+	{
+		gameObject.SetActive(enable);
+	}
+
 	public void Update()
 	{
 		if (currentMouseInteraction != _lastInteraction)

@@ -484,7 +484,7 @@ public partial class NewGameUI : MonoBehaviour
 
             // Pick a random description
             {
-                var possibleDescriptions = new[] { preset.HelpText };
+                var possibleDescriptions = preset.PresetHints;
                 // Spreads hints across buttons by adding the button index. Assumes PresetHints is
                 // non-empty, because a zero Length makes the modulo throw.
                 int descriptionToUse = (UnityEngine.Random.Range(0, possibleDescriptions.Length - 1) + buttonIndex) % possibleDescriptions.Length;
@@ -760,6 +760,10 @@ public partial class NewGameUI : MonoBehaviour
 
     public void ResetAllSettingsToDefault()
     {
+        // Resets the live game settings to the index defaults, then copies those values into the
+        // custom preset's cached fields.
+        SaveState.instance.gameModeSettings.Clear();
+
         // Set them in custom mode preset
         var customPreset = _uiPresetButtons.ElementAt(_uiPresetButtons.Count - 1).Preset;
 

@@ -87,6 +87,14 @@ public partial class SliderUI : MonoBehaviour
     {
         if (!isActiveAndEnabled) return;
 
+        if (SkipNavOnOtherValuesThanMinMaxDefault)
+        {
+            float mid = (slider.minValue + slider.maxValue) * 0.5f;
+            slider.value = stepDirection > 0 ? (slider.value < mid ? mid : slider.maxValue) : (slider.value > mid ? mid : slider.minValue);
+            Refresh(true);
+            return;
+        }
+
         var val = slider.value;
         val += stepDirection * sliderStepMultiplier * 
             (enforceStepsForMouse ? 1f : InputHandler.instance.GetAltButtonPressed() ? 1f : 2f);

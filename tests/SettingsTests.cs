@@ -334,6 +334,7 @@ public class SettingsTests
             menu = root.AddComponent<MainMenuUI>();
             ui = menu.newGameUI = Child<NewGameUI>(root.transform, "New Game");
             ui.m_tabPrefab = Child<GameSettingsUITab>(prefabs, "Tab").gameObject;
+            ui.m_gameSettingsTabs = Enumerable.Repeat(GameSettingsTab.Multiplayer, 4).ToList();
             ui.m_panelPrefab = panel.gameObject;
             ui.m_presetButtonPrefab = Child<NewGameUIPresetButton>(prefabs, "Card").gameObject;
             ui.m_mapDropdown = NewDropdown();

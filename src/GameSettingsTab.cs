@@ -1,0 +1,6 @@
+public enum GameSettingsTab
+{
+	Offline,
+	Multiplayer,
+	Endless
+}

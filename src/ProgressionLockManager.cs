@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public static class ProgressionLockManager
+{
+	public static ItemTooltipUI MouseToolTip => Object.FindObjectOfType<ItemTooltipUI>();
+}
