@@ -22,7 +22,10 @@ public class UIMenu : MonoBehaviour
 	public static void RefreshAllUIElements()
 	{
 		foreach (UIMenu menu in FindObjectsOfType<UIMenu>())
-			menu.SoftRefresh();
+		{
+			if (menu.isVisible)
+				menu.SoftRefresh();
+		}
 	}
 
 	public virtual void OnOpen()
