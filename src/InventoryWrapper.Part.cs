@@ -5,7 +5,7 @@ public partial class InventoryWrapper
 {
     public GenericMachineInstanceRef machineInstance;
 
-    public readonly System.Collections.Generic.List<SaveState.BuildableSaveData> removedMachines = new System.Collections.Generic.List<SaveState.BuildableSaveData>();
+    public readonly List<SaveState.BuildableSaveData> removedMachines = new List<SaveState.BuildableSaveData>();
 
     public InventoryWrapper(GenericMachineInstanceRef machine)
     {
