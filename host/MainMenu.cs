@@ -17,6 +17,7 @@ namespace Host
             var prefabs = Child(menu.transform, "Prefabs");
             Part<GameplayUI>(menu, "Popups");
             Part<ExtInputManager>(menu, "Input");
+            Part<Canvas>(Part<ItemTooltipUI>(menu, "Tooltip"), "Canvas");
             menu.newGameUI = BuildNewGame(menu, prefabs);
             BuildOptions(menu);
 
@@ -87,11 +88,13 @@ namespace Host
                 new GameSettingsUIItem.GraphicToTint { GraphicsToTint = row.m_label },
                 new GameSettingsUIItem.GraphicToTint { GraphicsToTint = Part<TextMeshProUGUI>(row.m_overrideToggle, "Text") }
             };
+            row.m_graphicsToTint[1].GraphicsToTint.gameObject.AddComponent<LocalizedTextMeshProUGUI>();
             var panel = Part<GameSettingsUIContent>(prefabs, "Panel");
             panel.itemPrefab = row.gameObject;
             panel.subCategoryPrefab = Part<TextMeshProUGUI>(prefabs, "Sub Category").gameObject;
             ui.m_panelPrefab = panel.gameObject;
             ui.m_tabPrefab = Part<GameSettingsUITab>(prefabs, "Tab").gameObject;
+            ui.m_gameSettingsTabs = new List<GameSettingsTab> { GameSettingsTab.Offline, GameSettingsTab.Offline, GameSettingsTab.Offline, GameSettingsTab.Offline };
             ui.m_presetButtonPrefab = Part<NewGameUIPresetButton>(prefabs, "Card").gameObject;
             return ui;
         }

@@ -39,6 +39,17 @@ public struct GenericMachineInstanceRef : IMachineInstanceRef, IEquatable<Generi
         return this;
     }
 
+    public SaveState.BuildableSaveData data => instListRef.GetSaveData(instIndex);
+
+    public InventoryUI metaContext => InventoryUI.instance;
+
+    public void UpdateClientInventories(MachineInventoryChange change)
+    {
+        instListRef.RefreshInventoryState(instIndex);
+        foreach (List<NetworkInventorySlot> slots in change.Values)
+            NetworkedPlayer.DisplayInventory(slots, true);
+    }
+
     public BuilderInfo GetBuilderInfo()
     {
         return instListRef.GetBuilderInfo(instIndex);

@@ -436,7 +436,7 @@ public class MouseCursorBuffer
 				MachineInventoryChange inventoryChange = new MachineInventoryChange();
 				inventoryChange[sourceInventoryNum] = new List<NetworkInventorySlot>();
 				inventoryChange[sourceInventoryNum].Add(new NetworkInventorySlot(type, Mathf.Abs(count)) {slotIndex = sourceSlotNum});
-				NetworkedPlayer.DisplayInventory(inventoryChange[sourceInventoryNum], true);
+				sourceMachine.UpdateClientInventories(inventoryChange);
 			}
 			DebugUtility.Assert(machineTransferSuccess);
 		}
@@ -470,8 +470,6 @@ public class MouseCursorBuffer
 		}
 
 		// Figuring out where to put the items:
-		// Mended: this tested sourceMachine == null, where machineReference is unset too, and the else branch needs count == 0 while
-		// isActive, which the lines above never leave; so the source slot never gave or took what the hand took or gave.
 		if (sourceMachine != GenericMachineInstanceRef.Null)
 		{
 			successfulTransfer &= machineReference.isValid ? machineReference.GetInventory(machineInventoryID).resources[sourceSlotNum].TryAddQuantity(-deltaCount) : true; // Always assume it doesn't modify the direction on the backend side if it's coming here, since it is meant to be used for the server's instance of it.
@@ -489,7 +487,7 @@ public class MouseCursorBuffer
 				MachineInventoryChange inventoryChange = new MachineInventoryChange();
 				inventoryChange[sourceInventoryNum] = new List<NetworkInventorySlot>();
 				inventoryChange[sourceInventoryNum].Add(new NetworkInventorySlot(type, deltaCount) {slotIndex = sourceSlotNum});
-				NetworkedPlayer.DisplayInventory(inventoryChange[sourceInventoryNum], true);
+				machineReference.UpdateClientInventories(inventoryChange);
 			}
 		}
 
@@ -572,7 +570,7 @@ public class MouseCursorBuffer
 		}
 		else
 		{
-			playerInv = new InventoryWrapper(InventoryWrapper.Category.ExternalMachine);
+			playerInv = new InventoryWrapper(machine);
 		}
 
 		List<NetworkInventorySlot> machineSlotDelta = null; // We want to return this to the pool ourselves once we know if we're going to use it
@@ -663,7 +661,7 @@ public class MouseCursorBuffer
 				{
 					[machineInventoryIndex] = machineSlotDelta
 				};
-				NetworkedPlayer.DisplayInventory(machineDelta[machineInventoryIndex], true);
+				machine.UpdateClientInventories(machineDelta);
 				machineSlotDelta?.Clear();
 			}
 			else

@@ -15,6 +15,79 @@ public partial class NetworkedPlayer
     public int PlacingMachinesNearBase;
     public CarouselUIController CarouselUIController = new CarouselUIController();
 
+    public struct TeleportRequestData
+    {
+        public enum ETeleportType
+        {
+            Machine
+        }
+
+        public ETeleportType TeleportType;
+        public uint MachineNetId;
+    }
+
+    [Mirror.Command]
+    public void SendTeleportRequest(TeleportRequestData request)
+    {
+        MachineManager machines = MachineManager.Instance;
+        if (request.TeleportType != TeleportRequestData.ETeleportType.Machine
+            || !machines.TryGetMachineRef(request.MachineNetId, out GenericMachineInstanceRef target) || target.machineType != MachineTypeEnum.Nexus
+            || !machines.TryGetMachineRef(currentNexusInstance.commonInfo.myMachineId, out GenericMachineInstanceRef from) || from.machineType != MachineTypeEnum.Nexus
+            || !from.Get<NexusInstance>().TryUseTeleportCharge())
+            return;
+        target.Get<NexusInstance>().GetSpawn(out UnityEngine.Vector3 position, out UnityEngine.Quaternion rotation);
+        (isLocalPlayer && Player.instance != null ? Player.instance.transform : transform).SetPositionAndRotation(position, rotation);
+        currentNexusInstance = target.Get<NexusInstance>();
+    }
+
+    [Mirror.TargetRpc]
+    public void TargetPermissionNotification(string message)
+    {
+        HUDMessageManager.QueueMessage(message);
+    }
+
+    [Mirror.ClientRpc]
+    public void RpcPlayNotificationSound(string sound)
+    {
+        AudioManager.instance.PlayOneShotpAtPos("event:/" + sound, default);
+    }
+
+    public int numPowerMachineCallouts = 4;
+    public PowerNetwork[] receievedPowerNetworks = new PowerNetwork[0];
+    public int powerNetworkLookupKey = -1;
+    public int streamedCallouts;
+
+    [Mirror.Command]
+    public void CmdRequestPowerNetworkLookupKey(int networkIndex)
+    {
+        powerNetworkLookupKey = networkIndex;
+        NetworkLookup.singleton.referencedPowerNetwork = NetworkLookup.singleton.powerNetworkLookup.Get(networkIndex);
+    }
+
+    [Mirror.Command]
+    public void CmdReleasePowerNetworkLookupKey()
+    {
+        powerNetworkLookupKey = -1;
+    }
+
+    [Mirror.Command]
+    public void CmdRequestOwnPowerInfoUpdate()
+    {
+        System.Collections.Generic.List<PowerNetwork> networks = NetworkLookup.singleton.powerNetworkLookup.networks;
+        receievedPowerNetworks = new PowerNetwork[networks.Count];
+        for (int i = 0; i < networks.Count; i++)
+        {
+            receievedPowerNetworks[i] = new PowerNetwork();
+            receievedPowerNetworks[i].AssignInfoFrom(networks[i]);
+        }
+    }
+
+    [Mirror.Command]
+    public void CmdStreamPowerNetworkStatistics(int numCallouts)
+    {
+        streamedCallouts = numCallouts;
+    }
+
     public void SetUpgradeLevel(int upgradeType, float upgradeLevel)
     {
         UpgradeInfo upgrade = GameData.instance?.upgrades.AllContainedSOs.Find(u => u.Type == upgradeType);

@@ -128,8 +128,6 @@ public partial class NetworkedThirdPerson : NetworkBehaviour
 
         // Registration is skipped if the network manager does not exist yet. OnDestroy still
         // deregisters, through a deferred callback.
-        // Mended: this registered with netId 0, since Awake runs before the object is spawned; the id is known from OnStartClient on,
-        // which registers it there.
         if (netId != 0)
             NetworkLibrary.RegisterPlayerVisual(netId, this);
     }
@@ -258,7 +256,7 @@ public partial class NetworkedThirdPerson : NetworkBehaviour
         nameDisplay.transform.parent.GetChild(2).GetComponent<TextMeshPro>().text = displayNameRaw;
         nameDisplay.text = displayNameRichText;
         
-        EventSystem.current.NotifyListeners(EVENT.PlayerDisplayNameChanged, this);
+        UIMenu.RefreshAllUIElements();
 
         // Runs once GameManager exists. The local player's record is skipped, so only remote
         // players' names are copied into it.

@@ -45,6 +45,22 @@ public partial struct NexusInstance
 
 	public Vector3 Position => gridInfo.originGridCoord;
 
+	public MultiplayerGameState MyActiveGame => MultiplayerGameState.instance != null && MultiplayerGameState.instance.IsNexusInGame(ref this) ? MultiplayerGameState.instance : new MultiplayerGameState();
+
+	public bool CanEditNexusName(Mirror.NetworkIdentity player)
+	{
+		return player != null && CanChangeTeams();
+	}
+
+	public NetworkedPlayer Owner
+	{
+		get
+		{
+			uint id = commonInfo.myMachineId;
+			return NetworkingManager.Singleton.PlayerCache.Values.FirstOrDefault(p => p.currentNexusInstance.commonInfo.myMachineId == id);
+		}
+	}
+
 	public List<MachineInstanceRef<NexusInstance>> GetTeleportTargets()
 	{
 		var targets = new List<MachineInstanceRef<NexusInstance>>();

@@ -19,6 +19,15 @@ public class UIMenu : MonoBehaviour
 		SoftRefresh();
 	}
 
+	public static void RefreshAllUIElements()
+	{
+		foreach (UIMenu menu in FindObjectsOfType<UIMenu>())
+		{
+			if (menu.isVisible)
+				menu.SoftRefresh();
+		}
+	}
+
 	public virtual void OnOpen()
 	{
 		SetVisible(true);

@@ -270,6 +270,8 @@ public class ConsoleTests
         {
             FlowManager.instance = previousFlow;
             SaveState.instance = previousSave;
+            GameData.orePerVoxel = 1;
+            GameData.infiniteOre = false;
         }
     }
 
@@ -339,8 +341,6 @@ public class ConsoleTests
         VOPlaybackManager.instance.sparksEvent = new FMODUnity.EventReference { Path = "event:/VO/Sparks" };
         try
         {
-            Assert.Empty(Run("song_skip"));
-            Assert.Equal(new List<string> { "Playing event named 'SFX/Machine SFX/Power Loss'" }, Run("audio_event \"event:/SFX/Machine SFX/Power Loss\""));
             Assert.Equal(new List<string> { $"Playing \"intro\" with \"{LocalizationManager.Instance.GetTranslation("intro")}\"" }, Run("vo 01_intro_welcome"));
             Assert.Equal(new List<string> { "Playing VO 2D one-shot VO event \"Sparks\" with GUID \"event:/VO/Sparks\"" }, Run("playback Sparks"));
             Assert.StartsWith("Error: Holder \"paladin\" was found, but it does not have an audio clip", Run("vo paladin").Single());

@@ -256,7 +256,6 @@ public class PowerTests
         Crafting.CraftingManager.recipeDictionary[3] = recipe;
         var assembler = MachineTests.Build<AssemblerInstance>("Assembler", 0);
         assembler.Get().SetRecipe(recipe);
-        var player = new GameObject("Local Player").AddComponent<PlayerNetwork>();
         PowerNetwork network = NewNetwork(50f, 3, 10);
         network.devices.Add(assembler);
         NetworkLookup.singleton.referencedPowerNetwork = network;
@@ -278,19 +277,19 @@ public class PowerTests
         Crafting.CraftingManager.recipeDictionary.Remove(3);
         NetworkLookup.singleton.powerNetworkLookup.networks.Clear();
         NetworkLookup.singleton.referencedPowerNetwork = null;
-        Clear(player, menu);
+        Clear(menu);
     }
 
     [Fact]
     public void InMultiplayerTheMenuRequestsTheNetworkTheCarouselMovedToAndClosesWhenItIsGone()
     {
-        var player = new GameObject("Local Player").AddComponent<PlayerNetwork>();
+        NetworkedPlayer player = Session.Start();
         PowerNetwork first = NewNetwork(10f, -1, 0);
         PowerNetwork second = NewNetwork(90f, -1, 0);
         NetworkLookup.singleton.referencedPowerNetwork = first;
         PowerMenu menu = NewPowerMenu(3);
         menu.OnOpen();
-        GameManager.isSingleplayer = false;
+        FlowManager.isSinglePlayerGame = false;
 
         menu.powerNetworkIndex = 1;
         menu.ProcessInput();
@@ -304,9 +303,10 @@ public class PowerTests
         Assert.False(menu.isVisible);
         Assert.Equal(-1, player.powerNetworkLookupKey);
 
-        GameManager.isSingleplayer = true;
+        FlowManager.isSinglePlayerGame = true;
         NetworkLookup.singleton.powerNetworkLookup.networks.Clear();
-        Clear(player, menu);
+        Clear(menu);
+        Session.End();
     }
 
     [Fact]
