@@ -101,6 +101,7 @@ namespace Host
             networked.CachedScan = Part(networked.transform, "Scan Impact").gameObject.AddComponent<ScanImpact>();
             networked.CachedScan.VFX.Last_Impact = Particles(networked.CachedScan.transform, "Last Impact");
             Avatar(networked.display);
+            PlayerHud(player);
         }
 
         static LaserGun Laser(Transform arms)

@@ -100,8 +100,7 @@ namespace Host
             BuildWorldObjects();
             new GameObject("Home").AddComponent<PlayerSpawnLocationData>().transform.position = new Vector3(0f, 10f, 0f);
             new GameObject("Context").AddComponent<GameContext>();
-            var toolbar = new GameObject("Toolbar").AddComponent<ToolbarUI>();
-            Serialized(toolbar, "toolbarSlotPrefab", Child(toolbar.transform, "Slot").gameObject.AddComponent<ToolbarSlotUI>());
+            BuildHud();
             PlayerSceneParts();
         }
 

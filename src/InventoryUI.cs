@@ -22,6 +22,12 @@ public class InventoryUI : MonoBehaviour
 			instance = null;
 	}
 
+	public void LateUpdate()
+	{
+		if (mainMenuActive)
+			OnUpdateUI();
+	}
+
 	public void HardRefreshFromNetwork()
 	{
 		OnUpdateUI();

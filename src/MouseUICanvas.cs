@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 
-public class MouseUICanvas : MonoBehaviour
+public partial class MouseUICanvas : MonoBehaviour
 {
 	[SerializeField]
 	public Canvas myCanvas;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public class TechTreeGrid : MonoBehaviour
+public class TechTreeGrid : UIMenu
 {
 	[SerializeField] public RectTransform rootContainer;
 	[SerializeField] public RectTransform buttonsParent;
@@ -22,8 +22,9 @@ public class TechTreeGrid : MonoBehaviour
 	public Unlock selectedUnlock;
 	public Unlock.TechCategory shownCategory;
 
-	public void Start()
+	public override void Start()
 	{
+		base.Start();
 		Build();
 		ShowCategory(shownCategory);
 	}
@@ -63,6 +64,12 @@ public class TechTreeGrid : MonoBehaviour
 			node.dependsOn = nodes.FindAll(n => node.nodeUnlock.prerequisiteIDs.Contains(n.nodeUnlock.UniqueId));
 		for (int i = 0; i < containers.Count; i++)
 			containers[i].InitDependencyLines(allNodes, mappingList[i]);
+		RefreshStates();
+	}
+
+	public override void OnOpen()
+	{
+		base.OnOpen();
 		RefreshStates();
 	}
 

@@ -20,9 +20,9 @@ public class PlayerToolTests
         return new TerrainManipulatorMode.DimensionOption { dimensions = new Vector3Int(x, y, z), namedSprite = new NamedSprite { itemName = name } };
     }
 
-    static Vector3 Ahead(float distance) => Player.instance.cam.transform.position + Player.instance.cam.transform.forward * distance;
+    internal static Vector3 Ahead(float distance) => Player.instance.cam.transform.position + Player.instance.cam.transform.forward * distance;
 
-    static GameObject Box(string name, Vector3 position)
+    internal static GameObject Box(string name, Vector3 position)
     {
         var box = new GameObject(name);
         box.transform.position = position;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Camera: a perspective camera whose viewport conversions are real math from its placement and lens; main is the first active one.
+// Stand-in for UnityEngine.Camera: a perspective camera whose viewport conversions are real math from its placement and lens; main is the first active and enabled one.
 using System;
 
 namespace UnityEngine
@@ -7,7 +7,7 @@ namespace UnityEngine
     {
         const float NearClipPlane = 0.3f;
 
-        public static Camera main => Object.FindObjectOfType<Camera>();
+        public static Camera main => Array.Find(Object.FindObjectsOfType<Camera>(), camera => camera.enabled);
 
         public float fieldOfView { get; set; } = 60f;
 
