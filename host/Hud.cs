@@ -36,6 +36,15 @@ namespace Host
             {
                 variants.radialButtons.Add(RadialButton(variants.buttonParent, "Button " + i));
             }
+
+            var notice = Ui<SaveNotification>(hud, "Save Notification");
+            notice.myCanvas = notice.gameObject.AddComponent<Canvas>();
+            notice.myCanvas.enabled = false;
+            notice.canvasGroup = notice.gameObject.AddComponent<CanvasGroup>();
+            notice.frames = new[] { new Sprite { name = "Saving 0" }, new Sprite { name = "Saving 1" }, new Sprite { name = "Saving 2" } };
+            notice.frameRate = 10f;
+            notice.minimumHoldTime = 1f;
+            notice.fadeTime = 0.5f;
         }
 
         static void PlayerHud(Player player)

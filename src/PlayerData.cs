@@ -8,6 +8,9 @@ public class PlayerData : MonoBehaviour
 
     public void SaveGame()
     {
+        SaveNotification notification = SaveNotification.instance;
+        if (notification != null)
+            notification.Show();
         if (MachineManager.Instance != null)
             MachineManager.Instance.SaveAll(saveState);
         saveState.worldSettings = new List<SaveState.WorldSettingSaveInfo> { new SaveState.WorldSettingSaveInfo { value = SettingsMap.instance.GetSettingOfType<WeatherSetting>().value } };
@@ -17,5 +20,7 @@ public class PlayerData : MonoBehaviour
             { "save", Encoding.UTF8.GetBytes(SaveState.SerializeObject(saveState)) },
             { FileCloudSaveMgr.MetadataBlob, Encoding.UTF8.GetBytes(JsonUtility.ToJson(metadata)) }
         });
+        if (notification != null)
+            notification.readyToGoAway = true;
     }
 }

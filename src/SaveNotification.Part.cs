@@ -2,6 +2,13 @@ using UnityEngine;
 
 public partial class SaveNotification
 {
+	public static SaveNotification instance;
+
+	public void Awake()
+	{
+		instance = this;
+	}
+
 	public void Show()
 	{
 		frameIndex = 0f;

@@ -128,17 +128,17 @@ public class SaveTests
     }
 
     [Fact]
-    public void SaveNameIsMarkedShippingAndTheNotificationAnimatesHoldsThenFades()
+    public void SavingShowsTheGamesSaveNoticeWhichAnimatesHoldsThenFadesAndASaveNameIsMarkedShipping()
     {
         Assert.Equal("Alpha_shipping", new CustomSaveInfo { _saveName = "Alpha" }.saveName);
 
-        var notification = new GameObject("Save Notification").AddComponent<SaveNotification>();
-        notification.frames = new[] { new Sprite(), new Sprite(), new Sprite() };
-        notification.frameRate = 10f;
-        notification.minimumHoldTime = 1f;
-        notification.fadeTime = 0.5f;
-        notification.Show();
-        notification.readyToGoAway = true;
+        Session.Start();
+        SaveNotification notification = SaveNotification.instance;
+        Assert.False(notification.myCanvas.enabled);
+        Player.instance.data.saveState.name = "Noticed World";
+        Player.instance.data.SaveGame();
+        Assert.True(notification.myCanvas.enabled);
+        Assert.Equal(1f, notification.canvasGroup.alpha);
 
         Engine.Frame(0.15f);
         Assert.Same(notification.frames[1], notification.notificationImage.sprite);
@@ -153,10 +153,7 @@ public class SaveTests
         Engine.Frame(0.25f);
         Assert.Equal(0f, notification.canvasGroup.alpha);
         Assert.False(notification.myCanvas.enabled);
-
-        notification.Show();
-        Assert.True(notification.myCanvas.enabled);
-        Assert.Equal(1f, notification.canvasGroup.alpha);
-        UnityEngine.Object.DestroyImmediate(notification.gameObject);
+        Platform.cloudSaves.DeleteCloudSave("Noticed World");
+        Session.End();
     }
 }
