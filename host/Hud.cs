@@ -45,6 +45,11 @@ namespace Host
             notice.frameRate = 10f;
             notice.minimumHoldTime = 1f;
             notice.fadeTime = 0.5f;
+
+            var disconnect = Ui<DisconnectScreen>(hud, "Disconnect Screen");
+            disconnect.gameObject.AddComponent<CanvasGroup>();
+            disconnect.TimeoutSeconds = 10f;
+            disconnect.gameObject.SetActive(false);
         }
 
         static void PlayerHud(Player player)

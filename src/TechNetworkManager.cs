@@ -2,7 +2,7 @@ using Mirror;
 using UnityEngine;
 
 /// <summary>
-/// Network manager that records this peer's connection role in NetworkConnector as hosting or joining starts and stops.
+/// Network manager that records this peer's connection role in NetworkConnector as hosting or joining starts and stops, and brings up the disconnect screen when the game's client drops.
 /// </summary>
 public class TechNetworkManager : NetworkManager
 {
@@ -22,5 +22,13 @@ public class TechNetworkManager : NetworkManager
         NetworkConnector.isClient = !NetworkServer.active;
     }
 
-    public override void OnStopClient() => NetworkConnector.isClient = false;
+    public override void OnStopClient()
+    {
+        NetworkConnector.isClient = false;
+        DisconnectScreen prefab = System.Array.Find(FindObjectsOfType<DisconnectScreen>(true), screen => !screen.gameObject.activeSelf);
+        if (FlowManager.instance.currentScreen == FlowManager.ScreenType.Game && prefab != null)
+        {
+            Instantiate(prefab, prefab.transform.parent).gameObject.SetActive(true);
+        }
+    }
 }

@@ -6,7 +6,7 @@ using Xunit;
 public class DisconnectScreenTests
 {
     [Fact]
-    public void DisconnectScreenCountsDownReconnectsToTheSavedAddressAndGoesToTheMainMenu()
+    public void ADroppedClientBringsUpTheScreenThatCountsDownReconnectsToTheSavedAddressAndGoesToTheMainMenu()
     {
         Session.Start();
         NetworkManager manager = NetworkManager.singleton;
@@ -14,11 +14,11 @@ public class DisconnectScreenTests
 
         manager.StopClient();
         Player player = Player.instance;
-        var screen = new GameObject("Disconnect").AddComponent<DisconnectScreen>();
-        screen.TimeoutSeconds = 3f;
+        Engine.Frame(0.02f);
+        DisconnectScreen screen = Object.FindObjectOfType<DisconnectScreen>();
         var countdown = new List<string>();
         bool shownWhileReconnecting = false;
-        for (int frame = 0; frame < 20 && !NetworkClient.active; frame++)
+        for (int frame = 0; frame < 60 && !NetworkClient.active; frame++)
         {
             Engine.Frame(0.25f);
             if (countdown.Count == 0 || countdown[countdown.Count - 1] != screen.reconnectCountdown.text)
@@ -29,13 +29,13 @@ public class DisconnectScreenTests
             Assert.Equal(!NetworkClient.active, player.fpcontroller.isAvailableWhileGrounded == false);
         }
 
+        Assert.Equal("Reconnecting your game in 10 seconds...", countdown[0]);
         Assert.Equal(new List<string>
         {
-            "Reconnecting your game in 3 seconds...",
             "Reconnecting your game in 2 seconds...",
             "Reconnecting your game in 1 second...",
             "(check Discord for the latest status!)"
-        }, countdown);
+        }, countdown.GetRange(countdown.Count - 3, 3));
         Assert.True(shownWhileReconnecting);
         Assert.True(NetworkClient.active);
         Assert.True(NetworkClient.connection.isAuthenticated);
@@ -52,7 +52,6 @@ public class DisconnectScreenTests
         Assert.False(NetworkClient.active);
 
         Session.End();
-        Object.DestroyImmediate(screen.gameObject);
         NetworkLibrary.NetworkIsUsable = NetworkLibrary.ReconnectToggle = NetworkLibrary.IsMainGameLoaded = NetworkLibrary.NetworkWasConnected = false;
         EventsDispatcher.Instance = new EventsDispatcher();
         AssetBundleManager.loadedSceneGroup = null;
