@@ -50,6 +50,17 @@ namespace Host
             disconnect.gameObject.AddComponent<CanvasGroup>();
             disconnect.TimeoutSeconds = 10f;
             disconnect.gameObject.SetActive(false);
+
+            var pause = Ui<UIMenu>(hud, "Pause Menu");
+            pause.gameObject.AddComponent<CanvasGroup>();
+            MenuSystem.menus[MenuType.Pause] = pause;
+            var buttons = Ui<UIControlGroup>(pause, "Buttons");
+            var resume = Button(buttons, "Resume", () => MenuSystem.Close(MenuType.Pause));
+            var quit = Button(buttons, "Quit to Main Menu", () => FlowManager.QuitToMainMenu(true));
+            resume.gameObject.AddComponent<UIControlGroupChild>();
+            quit.gameObject.AddComponent<UIControlGroupChild>();
+            Serialized(buttons, "_direction", UIControlGroup.EDirection.Vertical);
+            Serialized(buttons, "_controls", new Selectable[] { resume, quit });
         }
 
         static void PlayerHud(Player player)

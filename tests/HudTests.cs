@@ -288,4 +288,32 @@ public class HudTests
         Press(RewiredConsts.Action.Inventory);
         Session.End();
     }
+
+    [Fact]
+    public void ThePauseMenusQuitGoesToTheMainMenuAndANewGameBringsTheHudBack()
+    {
+        Session.Start();
+        Player.instance.data.saveState.name = "Paused World";
+        Press(RewiredConsts.Action.PauseMenu);
+        UIMenu pause = MenuSystem.menus[MenuType.Pause];
+        Assert.True(pause.isVisible);
+        Assert.False(MenuSystem.isPlayerContext);
+
+        Array.Find(pause.GetComponentsInChildren<Button>(), b => b.name == "Quit to Main Menu").onClick.Invoke();
+        Session.Run(0.4f);
+        Assert.True(SceneManager.GetSceneByName(FlowManager.MAIN_MENU_SCENE_NAME).isLoaded);
+        Assert.False(SceneManager.GetSceneByName(FlowManager.GAME_SCENE_NAME).isLoaded);
+        Assert.False(NetworkServer.active);
+        Assert.Contains("Paused World", Platform.cloudSaves.ListCloudSaves());
+
+        Session.Start();
+        Assert.NotSame(pause, MenuSystem.menus[MenuType.Pause]);
+        Assert.True(MenuSystem.isPlayerContext);
+        Press(RewiredConsts.Action.PauseMenu);
+        Array.Find(MenuSystem.menus[MenuType.Pause].GetComponentsInChildren<Button>(), b => b.name == "Resume").onClick.Invoke();
+        Assert.False(MenuSystem.menus[MenuType.Pause].isVisible);
+        Assert.True(MenuSystem.isPlayerContext);
+        Platform.cloudSaves.DeleteCloudSave("Paused World");
+        Session.End();
+    }
 }
