@@ -89,6 +89,7 @@ namespace Host
             MenuSystem.menus[MenuType.Inventory] = menu;
             var inventory = Ui<InventoryUI>(menu, "Inventory Grid");
             inventory.gameObject.AddComponent<InventoryGridUI>();
+            inventory.gameObject.AddComponent<CanvasGroup>();
             inventory.slots = Slots(inventory, 10);
             var take = Ui<TakeResourcesUI>(menu, "Take Resources");
             take.resourceSlots = Slots(take, 5);
