@@ -103,6 +103,7 @@ namespace Host
             var toolbar = new GameObject("Toolbar").AddComponent<ToolbarUI>();
             Serialized(toolbar, "toolbarSlotPrefab", Child(toolbar.transform, "Slot").gameObject.AddComponent<ToolbarSlotUI>());
             PlayerSceneParts();
+            BuildMenus();
         }
 
         static void Serialized(Component component, string field, object value)

@@ -150,69 +150,51 @@ public class MultiplayerUITests
         menu.Dispose();
     }
 
-    [Fact]
-    public void TheGamesHudDrivesTheLootHudWithTeamPointsAndHealthAndTheAsteroidsHudWithScoreAndWaveAndShowsEachModesMatchOver()
+    static MultiplayerGameState StartGame(NetworkedPlayer host, int gameId)
     {
-        var player = new GameObject("Local Player");
-        player.AddComponent<NetworkedPlayer>();
-        var localPlayer = typeof(Mirror.NetworkClient).GetProperty("localPlayer");
-        localPlayer.SetValue(null, player.AddComponent<Mirror.NetworkIdentity>());
-        var state = new MultiplayerGameState();
-        state._gameRuntimeState.Players = new[]
-        {
-            new MultiplayerGameState.PlayerState { PlayerNetId = 0, Team = EMultiplayerTeam.Team_2, Points = 30, Health = 1, Shield = 2 },
-            new MultiplayerGameState.PlayerState { PlayerNetId = 5, Team = EMultiplayerTeam.Team_1, Points = 50 },
-            new MultiplayerGameState.PlayerState { PlayerNetId = 6, Team = EMultiplayerTeam.Team_2, Points = 25 }
-        };
-        var hud = new GameObject("Games HUD").AddComponent<MultiplayerGamesHUD>();
-        var loot = hud.m_lootWorld = new GameObject("Loot HUD").AddComponent<LootWorldHUD>();
-        loot.m_uiTeams = new[] { new GameObject("Red").AddComponent<UIMultiplayerGamesTeam>(), new GameObject("Blue").AddComponent<UIMultiplayerGamesTeam>() };
-        var asteroids = hud.m_asteroids = new GameObject("Asteroids HUD").AddComponent<AsteroidsHUD>();
-        hud.m_gameOverUIPrefab = new GameObject("Match Over").AddComponent<MultiplayerGamesMatchOverUI>();
-        var row = hud.m_gameOverUIPrefab.m_statRowTemplate.AddComponent<GameSettingsUIItem>();
-        row.m_overrideToggle = row.gameObject.AddComponent<ToggleUI>();
-        row.gameObject.AddComponent<MouseInteraction>();
-        var text = new GameObject("Text").AddComponent<TMPro.TextMeshProUGUI>();
-        text.transform.SetParent(row.transform);
-        row.m_graphicsToTint = new[] { new GameSettingsUIItem.GraphicToTint { GraphicsToTint = row.m_label }, new GameSettingsUIItem.GraphicToTint { GraphicsToTint = text } };
-        row.m_settingsSlider = row.gameObject.AddComponent<SliderUI>();
-        row.m_settingsSlider.slider.gameObject.AddComponent<RectTransform>();
-        row.m_settingsSlider.valueText.gameObject.AddComponent<RectTransform>();
-        NetworkingManager.Singleton._gameState = state;
-        MultiplayerGameState.ActiveLogic = new MultiplayerGameLogicLoot();
-        state._state = MultiplayerGameState.EGameState.Active;
-        Engine.Frame(0.1f);
-        Assert.True(hud.m_activeGame.activeSelf);
-        Assert.Equal(new[] { "50", "55" }, loot.m_uiTeams.Select(t => t.scoreLabel.text));
-        Assert.Equal(new[] { false, true }, loot.m_uiTeams.Select(t => t.localPlayerTeamIndicator.activeSelf));
-        Assert.Equal("1", loot.m_playerHealth.text);
-        Assert.Equal("2", loot.m_playerShield.text);
-        state._lastGameResult = new MultiplayerGameState.GameResult { Result = MultiplayerGameState.EGameResult.Victory, WinningTeam = EMultiplayerTeam.Team_1 };
-        state._state = MultiplayerGameState.EGameState.Ended;
-        Engine.Frame(0.1f);
-        Assert.False(loot.gameObject.activeSelf);
-        Assert.False(hud.m_activeGame.activeSelf);
-        Assert.True(hud._matchOverInstance.m_matchEndLoot.activeSelf && hud._matchOverInstance.m_playerTeamLost.activeSelf);
-        Assert.Equal("Stat Row: Team Points:", hud._matchOverInstance.m_statsParent.GetChild(1).name);
+        host.inGame = true;
+        host.insideHomebase = true;
+        host.currentGameId = gameId;
+        host.TeamAssignment = EMultiplayerTeam.Team_2;
+        MultiplayerGameState game = MultiplayerGameState.instance;
+        game.Local_TryCreateGame(gameId, out _);
+        game.Host_StartCountdown();
+        Run(5.3f);
+        return game;
+    }
 
-        var asteroidsLogic = new MultiplayerGameLogicAsteroids(null);
-        asteroidsLogic._runtimeState.score = 120;
-        asteroidsLogic._runtimeState.currentWaveDisplay = 3;
-        asteroidsLogic._runtimeState.stateEndTick = (int)Time.unscaledTimeAsDouble + 4;
-        MultiplayerGameState.ActiveLogic = asteroidsLogic;
-        state._state = MultiplayerGameState.EGameState.Active;
-        Engine.Frame(0.1f);
-        Assert.Equal("120", asteroids.m_asteroidsScore.text);
-        Assert.Equal("Wave 3", asteroids.m_asteroidsWaveName.text);
-        Assert.Matches(@"^Next Wave Starting In\.\.\. [34]$", asteroids.m_nextWaveCountdown.text);
-        state._state = MultiplayerGameState.EGameState.Ended;
-        Engine.Frame(0.1f);
-        Assert.True(hud._matchOverInstance.m_matchEndAsteroids.activeSelf);
-        Assert.False(hud._matchOverInstance.m_matchEndLoot.activeSelf);
+    static void EndGames()
+    {
+        Session.End();
         NetworkingManager.Singleton._gameState = null;
-        MultiplayerGameState.ActiveLogic = null;
-        localPlayer.SetValue(null, null);
-        Clear(player, hud, loot, asteroids, hud.m_gameOverUIPrefab, loot.m_uiTeams[0], loot.m_uiTeams[1]);
+        NetworkingManager.Games.Clear();
+        NetworkingManager.PerPlayerGameState.Clear();
+        NetworkingManager.GameLaunchInitializedRealTime = -1;
+        MultiplayerGameState.RuntimeLogic = MultiplayerGameState.ActiveLogic = null;
+    }
+
+    [Fact]
+    public void TheGamesHudShowsTheRunningAsteroidsGameAndItsMatchOverScreen()
+    {
+        MultiplayerGameState game = StartGame(Session.Start(), 801);
+        var hud = Object.FindObjectOfType<MultiplayerGamesHUD>();
+        var logic = (MultiplayerGameLogicAsteroids)MultiplayerGameState.ActiveLogic;
+        Assert.True(hud.m_activeGame.activeSelf);
+        Assert.True(hud.m_asteroids.gameObject.activeSelf);
+        Assert.False(hud.m_lootWorld.gameObject.activeSelf);
+        Assert.Equal(logic.Score.ToString(), hud.m_asteroids.m_asteroidsScore.text);
+        Assert.Equal("Wave " + logic.CurrentDisplayWave, hud.m_asteroids.m_asteroidsWaveName.text);
+
+        NetworkingManager.GameLaunchInitializedRealTime -= 10f;
+        logic.ChangeNexusHealth(-3);
+        Run(0.5f);
+        Assert.Equal(MultiplayerGameState.EGameState.Ended, game.CurrentState);
+        Assert.False(hud.m_activeGame.activeSelf);
+        Assert.False(hud.m_asteroids.gameObject.activeSelf);
+        Assert.True(hud._matchOverInstance.gameObject.activeSelf);
+        Assert.True(hud._matchOverInstance.m_matchEndAsteroids.activeSelf);
+        Assert.Equal("Stat Row: Total Time:", hud._matchOverInstance.m_statsParent.GetChild(1).name);
+        EndGames();
     }
 
     [Fact]

@@ -1,0 +1,41 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public static partial class Scenes
+    {
+        static void BuildMenus()
+        {
+            var menus = Rect(null, "Menus");
+            menus.gameObject.AddComponent<Canvas>();
+            Transform prefabs = Child(menus, "Prefabs");
+            GamesHud(menus, prefabs);
+        }
+
+        static void GamesHud(Component menus, Transform prefabs)
+        {
+            var hud = Part<MultiplayerGamesHUD>(menus, "Games HUD");
+            hud.m_activeGame = Child(hud.transform, "Active Game").gameObject;
+            hud.m_lootWorld = Part<LootWorldHUD>(hud, "Loot World");
+            hud.m_lootWorld.gameObject.SetActive(false);
+            hud.m_lootWorld.m_uiTeams = new[] { Part<UIMultiplayerGamesTeam>(hud.m_lootWorld, "Team 1"), Part<UIMultiplayerGamesTeam>(hud.m_lootWorld, "Team 2") };
+            hud.m_asteroids = Part<AsteroidsHUD>(hud, "Asteroids");
+            hud.m_asteroids.gameObject.SetActive(false);
+
+            var matchOver = Part<MultiplayerGamesMatchOverUI>(prefabs, "Match Over");
+            matchOver.m_statsParent = Rect(matchOver.transform, "Stats");
+            var row = Part<GameSettingsUIItem>(matchOver.m_statsParent, "Stat Row");
+            matchOver.m_statRowTemplate = row.gameObject;
+            row.m_mouseInteraction = row.gameObject.AddComponent<MouseInteraction>();
+            row.m_label = Part<TextMeshProUGUI>(row, "Label");
+            row.m_overrideToggle = Part<ToggleUI>(row, "Override");
+            row.m_settingsSlider = Part<SliderUI>(row, "Value");
+            row.m_settingsSlider.slider = Part<Slider>(row.m_settingsSlider, "Slider");
+            row.m_settingsSlider.valueText = Part<TextMeshProUGUI>(row.m_settingsSlider, "Value Text");
+            row.m_graphicsToTint = new[] { new GameSettingsUIItem.GraphicToTint { GraphicsToTint = row.m_label }, new GameSettingsUIItem.GraphicToTint { GraphicsToTint = Part<TextMeshProUGUI>(row.m_overrideToggle, "Text") } };
+            hud.m_gameOverUIPrefab = matchOver;
+        }
+    }
+}
