@@ -14,6 +14,19 @@ namespace Host
             GamesHud(menus, prefabs);
         }
 
+        static void PingHud(Transform ui)
+        {
+            var hud = Rect(ui, "Ping HUD").gameObject.AddComponent<MultiplayerPingHUD>();
+            hud._pingHUDCanvas = hud.gameObject.AddComponent<Canvas>();
+            hud._indicatorContainer = Rect(hud.transform, "Indicators");
+            hud._indicatorContainer.sizeDelta = new Vector2(1600f, 900f);
+            hud.WorldIndicatorOffset = new Vector2(0f, 40f);
+            var indicator = Rect(Child(hud.transform, "Prefabs"), "Indicator").gameObject.AddComponent<PingIndicatorUI>();
+            indicator.RectXfm = (RectTransform)indicator.transform;
+            indicator._minWidth = 160f;
+            hud._pingIndicatorPrefab = indicator;
+        }
+
         static void GamesHud(Component menus, Transform prefabs)
         {
             var hud = Part<MultiplayerGamesHUD>(menus, "Games HUD");

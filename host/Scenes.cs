@@ -86,6 +86,7 @@ namespace Host
             player.djManager = player.gameObject.AddComponent<DJManager>();
             player.gameObject.AddComponent<PlayerQuestSystem>();
             PlayerParts(player);
+            PingHud(player.uiParent);
             return body;
         }
 

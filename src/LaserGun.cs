@@ -105,6 +105,8 @@ public class LaserGun : Equipment
 
     public override void OnUpdate()
     {
+        ping?.EndFinishedPings();
+
         if (CurrentToolMode is LaserToolBase toolMode) {
 
             if (toolMode.IsActiveAndSelected) {
@@ -885,6 +887,31 @@ public class LaserPingTool : LaserToolBase
 
         instance.TimeSpawned = Time.time;
         instance.pingObject.gameObject.SetActive(true);
+        instance.duration = instance.lifetime = LaserGunInfo.LaserGun.laserGunInfo.pingModeSettings.timeToLeavePingOnScreen;
+        instance.ownerDisplayName = NetworkLibrary.GetPlayer(pingInfo.shooterNetId).netIdentity.GetDisplayName();
+        instance.targetName = pingInfo.targetName;
+        instance.targetIcon = pingInfo.icon;
+        instance.uiColor = pingInfo.uiColor;
+        LaserGunInfo.LaserGun.ping.onPingVFXAmountUpdated?.Invoke(MAX_PING_INDICATORS - _availableIndeces.Count);
+    }
+
+    public void EndFinishedPings()
+    {
+        for (int slot = 0; slot < MAX_PING_INDICATORS; slot++)
+        {
+            ref PingVFXInstance instance = ref _pingInstances[slot];
+            if (!instance.active)
+                continue;
+            instance.lifetime = instance.duration - (Time.time - instance.TimeSpawned);
+            if (instance.lifetime > 0f)
+                continue;
+            instance.active = false;
+            instance.pingObject.gameObject.SetActive(false);
+            if (_pingVFXInstances[instance.ownerNetId][instance.index].pingObject == instance.pingObject)
+                _pingVFXInstances[instance.ownerNetId][instance.index] = instance;
+            _availableIndeces.Add(slot);
+            onPingVFXAmountUpdated?.Invoke(MAX_PING_INDICATORS - _availableIndeces.Count);
+        }
     }
 
     public static ref PingVFXInstance GetNextAvailablePingVFXInstance()

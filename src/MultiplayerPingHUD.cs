@@ -36,8 +36,9 @@ public class MultiplayerPingHUD : MonoBehaviour
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	public IEnumerator Start()
 	{
-		// Nothing else fills this lookup, so UpdateVisuals skips every ping whose id has no entry.
 		_pingIndicatorLookup = new Dictionary<int, PingIndicatorUI>();
+		for (int slot = 0; slot < LaserPingTool.MAX_PING_INDICATORS; slot++)
+			_pingIndicatorLookup[slot] = Instantiate(_pingIndicatorPrefab, _indicatorContainer);
 
 		// The canvas shows only while a ping is being committed and hides again when committing
 		// finishes or pauses.
@@ -60,9 +61,11 @@ public class MultiplayerPingHUD : MonoBehaviour
 		for (var index = 0; index < pingInstances.Length; index++) {
 			var pingVfxInstance = pingInstances[index];
 
-			if (!_pingIndicatorLookup.ContainsKey(pingVfxInstance.index)) continue;
+			if (!_pingIndicatorLookup.ContainsKey(index)) continue;
 
-			PingIndicatorUI indicator = _pingIndicatorLookup[pingVfxInstance.index];
+			PingIndicatorUI indicator = _pingIndicatorLookup[index];
+			indicator.gameObject.SetActive(pingVfxInstance.active);
+			if (!pingVfxInstance.active) continue;
 
 			// calc the distance from ping pos to player
 			var distance =

@@ -198,21 +198,24 @@ public class MultiplayerUITests
     }
 
     [Fact]
-    public void APingIndicatorShowsItsDistanceToOneDecimalAndWidensForLongNames()
+    public void AnotherPlayersPingShowsItsIndicatorOnThePingHudUntilItEndsAndGivesItsSlotBack()
     {
-        var player = new GameObject("Player").AddComponent<Player>();
-        var hud = new GameObject("Ping HUD").AddComponent<MultiplayerPingHUD>();
-        var indicator = new GameObject("Indicator").AddComponent<PingIndicatorUI>();
-        hud._pingIndicatorLookup = new System.Collections.Generic.Dictionary<int, PingIndicatorUI> { { 2, indicator } };
-        var ping = new LaserPingTool.PingVFXInstance { index = 2, ownerDisplayName = "Ann", targetName = "Assembler Mk2", targetPosition = new Vector3(0f, 0f, 12.34f), duration = 10f, lifetime = 4f };
+        Session.Start();
+        NetworkedPlayer ann = Session.Join("Ann", out Mirror.NetworkConnectionToClient connection);
+        var hud = Object.FindObjectOfType<MultiplayerPingHUD>();
+        var target = new Vector3(3f, 0f, 12f);
+        NetworkLibrary.Host_ProcessAction(connection, new PingAction { info = new PingInfo { shooterNetId = ann.netId, target = target, targetName = "Ore" } });
 
-        hud.UpdateVisuals(new[] { ping });
-        Assert.Equal("12.3M", indicator._distanceText.text);
-        Assert.Equal(0.4f, indicator._durationRemaining.value, 3);
-        Assert.Equal(110f + indicator._hitTargetNameText.preferredWidth * 0.8f, indicator.RectXfm.sizeDelta.x);
-        indicator._minWidth = 400f;
-        hud.UpdateVisuals(new[] { ping });
-        Assert.Equal(400f, indicator.RectXfm.sizeDelta.x);
-        Clear(player, hud, indicator);
+        PingIndicatorUI indicator = hud._indicatorContainer.GetComponentsInChildren<PingIndicatorUI>().Single();
+        Assert.Equal("Ann", indicator._sourcePlayerNameText.text);
+        Assert.Equal("ORE", indicator._hitTargetNameText.text);
+        Assert.Equal(Vector3.Distance(target, Player.instance.transform.position).ToString("F1") + "M", indicator._distanceText.text);
+        Assert.Equal(1f, indicator._durationRemaining.value);
+        Assert.Equal(LaserPingTool.MAX_PING_INDICATORS - 1, LaserPingTool._availableIndeces.Count);
+
+        Run(10.2f);
+        Assert.Empty(hud._indicatorContainer.GetComponentsInChildren<PingIndicatorUI>());
+        Assert.Equal(LaserPingTool.MAX_PING_INDICATORS, LaserPingTool._availableIndeces.Count);
+        Session.End();
     }
 }
