@@ -12,6 +12,54 @@ namespace Host
             menus.gameObject.AddComponent<Canvas>();
             Transform prefabs = Child(menus, "Prefabs");
             GamesHud(menus, prefabs);
+            Transform machines = Object.FindObjectOfType<MachineManager>().transform.Find("Machine Prefabs");
+            OpenedBy(machines.Find("Nexus"), NexusMenu(menus, prefabs));
+        }
+
+        static void OpenedBy(Transform visuals, UIMenu menu)
+        {
+            var interaction = Part<MachineMenuInteraction>(visuals, "Menu Interaction");
+            interaction.gameObject.AddComponent<BoxCollider>().size = Vector3.one;
+            interaction.menu = menu;
+        }
+
+        static T Menu<T>(Component menus, string name) where T : UIMenu
+        {
+            var menu = Part<T>(menus, name);
+            menu.gameObject.AddComponent<CanvasGroup>();
+            return menu;
+        }
+
+        static NexusUI NexusMenu(Component menus, Transform prefabs)
+        {
+            var ui = Menu<NexusUI>(menus, "Nexus Menu");
+            ui._mouseInteraction = Part<MouseInteraction>(ui, "Cancel Active Game");
+            ui._gameConfirmationMenu = Menu<GameConfirmationMenu>(menus, "Game Confirmation");
+            ui._nameInputField = Part<NameInputField>(ui, "Name");
+
+            var fastTravel = Part<NexusUIFastTravelTab>(ui, "Fast Travel");
+            var target = Part<NexusUITeleportTarget>(prefabs, "Teleport Target");
+            target._mouseInteraction = target.gameObject.AddComponent<MouseInteraction>();
+            Serialized(fastTravel, "_teleportEntryPrefab", target.gameObject);
+            Serialized(fastTravel, "_teleportListParent", Rect(fastTravel.transform, "Targets"));
+
+            var laserGames = Part<NexusUILaserGamesTab>(ui, "Laser Games");
+            Serialized(laserGames, "_teamButtonPrefab", Part<NexusUIPlayerTeamButton>(prefabs, "Team Button"));
+            Serialized(laserGames, "_teamButtonsParent", Rect(laserGames.transform, "Teams"));
+            var entry = Part<NexusUINexusListEntry>(prefabs, "Nexus Entry");
+            entry._mouseInteraction = entry.gameObject.AddComponent<MouseInteraction>();
+            entry._buttonPrevTeam = Part<MouseInteraction>(entry, "Previous Team");
+            entry._buttonNextTeam = Part<MouseInteraction>(entry, "Next Team");
+            Serialized(laserGames, "_nexusEntryPrefab", entry);
+            Serialized(laserGames, "_nexusEntriesParent", Rect(laserGames.transform, "Nexuses"));
+            Serialized(laserGames, "_controllerButtonPromptsLayoutGroup", Part<FastLayoutGroup>(laserGames, "Button Prompts"));
+            Serialized(laserGames, "_startGameButton", Part<MouseInteraction>(laserGames, "Start Match"));
+
+            ui._tabFastTravel = new NexusUI.TabSetup { TabButton = Part<Button>(ui, "Fast Travel Tab"), Content = fastTravel };
+            ui._tabLaserGames = new NexusUI.TabSetup { TabButton = Part<Button>(ui, "Laser Games Tab"), Content = laserGames };
+            ui._tabFastTravel.TabButton.gameObject.AddComponent<Animator>();
+            ui._tabLaserGames.TabButton.gameObject.AddComponent<Animator>();
+            return ui;
         }
 
         static void PingHud(Transform ui)

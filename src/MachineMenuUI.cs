@@ -38,6 +38,11 @@ public abstract class MachineMenuUI<T> : UIMenu where T : struct, IMachineInstan
 		OnOpen();
 	}
 
+	public override void OpenFor(GenericMachineInstanceRef machine)
+	{
+		Open((MachineInstanceRef<T>)machine);
+	}
+
 	public override void OnClose(bool closeCarouselUI = true)
 	{
 		base.OnClose(closeCarouselUI);

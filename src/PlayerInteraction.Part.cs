@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Rewired;
 using UnityEngine;
 
 public partial class PlayerInteraction
@@ -38,6 +39,8 @@ public partial class PlayerInteraction
         {
             outlinedInteractables.Add(targetInteractable);
             hasOutlineOn = true;
+            if (ReInput.players.GetPlayer(0).GetButtonDown("Interact"))
+                targetInteractable.Interact();
         }
     }
 

@@ -24,6 +24,11 @@ public class UIMenu : MonoBehaviour
 		SetVisible(true);
 	}
 
+	public virtual void OpenFor(GenericMachineInstanceRef machine)
+	{
+		OnOpen();
+	}
+
 	public virtual void OnClose(bool closeCarouselUI = true)
 	{
 		SetVisible(false);

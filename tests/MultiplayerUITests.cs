@@ -6,148 +6,106 @@ using static PowerTests;
 
 public class MultiplayerUITests
 {
-    sealed class NexusMenu
+    static MachineInstanceRef<NexusInstance> Nexus(int x, string name, EMultiplayerTeam team)
     {
-        public MachineManager Manager = NewManager();
-        public NexusDefinition Def = NewDef<NexusDefinition>("nexus");
-        public NexusUI UI;
-        public NexusUIFastTravelTab FastTravel;
-        public NexusUILaserGamesTab LaserGames;
-        public Player Player;
-
-        public NexusMenu()
-        {
-            Def.FastTravelInputHoldDuration = 1f;
-            Def.StartMatchInputHoldDuration = 2f;
-            Player = new GameObject("Player").AddComponent<Player>();
-            UI = new GameObject("Nexus Menu").AddComponent<NexusUI>();
-            UI._mouseInteraction = UI.gameObject.AddComponent<MouseInteraction>();
-            UI._nameInputField = new GameObject("Name").AddComponent<NameInputField>();
-            FastTravel = Tab<NexusUIFastTravelTab>("Fast Travel");
-            var entry = new GameObject("Entry").AddComponent<NexusUITeleportTarget>();
-            entry._mouseInteraction = entry.gameObject.AddComponent<MouseInteraction>();
-            Set(FastTravel, "_teleportEntryPrefab", entry.gameObject);
-            LaserGames = Tab<NexusUILaserGamesTab>("Laser Games");
-            var teamButton = new GameObject("Team").AddComponent<NexusUIPlayerTeamButton>();
-            Set(LaserGames, "_teamButtonPrefab", teamButton);
-            Set(LaserGames, "_controllerButtonPromptsLayoutGroup", LaserGames.gameObject.AddComponent<FastLayoutGroup>());
-            Set(LaserGames, "_startGameButton", LaserGames.gameObject.AddComponent<MouseInteraction>());
-            UI._tabFastTravel = new NexusUI.TabSetup { TabButton = Button("Fast Travel Tab"), Content = FastTravel };
-            UI._tabLaserGames = new NexusUI.TabSetup { TabButton = Button("Laser Games Tab"), Content = LaserGames };
-            Engine.Frame(0.1f);
-        }
-
-        T Tab<T>(string name) where T : NexusUITab
-        {
-            var panel = new GameObject(name);
-            panel.transform.SetParent(UI.transform, false);
-            return panel.AddComponent<T>();
-        }
-
-        static Button Button(string name)
-        {
-            var button = new GameObject(name).AddComponent<Button>();
-            button.gameObject.AddComponent<Animator>();
-            return button;
-        }
-
-        public MachineInstanceRef<NexusInstance> Nexus(int x, string name, EMultiplayerTeam team)
-        {
-            var nexus = (MachineInstanceRef<NexusInstance>)Manager.Build(Def, 0, new Vector3Int(x, 0, 0));
-            nexus.Get().displayName = name;
-            nexus.Get().team = team;
-            return nexus;
-        }
-
-        public void Dispose()
-        {
-            UI.OnClose();
-            Clear(UI, Player, Manager, Def);
-        }
+        var nexus = MachineTests.Build<NexusInstance>("Nexus", x);
+        nexus.Get().NetworkAction_SetName(name);
+        nexus.Get().NetworkAction_SetTeam(team);
+        return nexus;
     }
 
-    static void Set(object target, string field, object value)
+    internal static void Interact(Vector3 machine)
     {
-        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
+        NetworkLibrary.LocalPlayer.transform.position = machine + new Vector3(0f, 0f, -5f);
+        Rewired.Player input = Rewired.ReInput.players.GetPlayer(0);
+        input.SetButton("Interact", true);
+        Engine.Frame(0.1f);
+        input.SetButton("Interact", false);
     }
+
+    static NexusUI Open(MachineInstanceRef<NexusInstance> nexus)
+    {
+        Interact(nexus.Get().Position);
+        return Object.FindObjectOfType<NexusUI>();
+    }
+
+    static T Tab<T>(NexusUI menu) where T : NexusUITab => menu.GetComponentInChildren<T>(true);
 
     [Fact]
-    public void TheFastTravelListSortsGreenBlueRedNoneAndHoldingAnEntryTeleportsThePlayer()
+    public void InteractingWithANexusOpensItsMenuWhoseFastTravelListSortsGreenBlueRedNoneAndHoldingAnEntryTeleportsThePlayer()
     {
-        var menu = new NexusMenu();
-        MachineInstanceRef<NexusInstance> home = menu.Nexus(0, "Home", EMultiplayerTeam.None);
+        Session.Start();
+        MachineInstanceRef<NexusInstance> home = Nexus(0, "Home", EMultiplayerTeam.None);
         home.Get().freeTeleports = true;
-        home.Get().commonInfo.IsProtected = true;
-        menu.Nexus(10, "Zulu", EMultiplayerTeam.None);
-        menu.Nexus(20, "Red", EMultiplayerTeam.Team_1);
-        menu.Nexus(30, "Blue", EMultiplayerTeam.Team_2);
-        menu.Nexus(40, "Green", EMultiplayerTeam.Team_3);
-        menu.Nexus(50, "Alpha", EMultiplayerTeam.None);
+        Nexus(10, "Zulu", EMultiplayerTeam.None);
+        Nexus(20, "Red", EMultiplayerTeam.Team_1);
+        Nexus(30, "Blue", EMultiplayerTeam.Team_2);
+        Nexus(40, "Green", EMultiplayerTeam.Team_3);
+        Nexus(50, "Alpha", EMultiplayerTeam.None);
 
-        menu.UI.Open(home);
-        var entries = menu.FastTravel.GetComponentsInChildren<NexusUITeleportTarget>().Select(e => e._nexusName.text);
-        Assert.Equal(new[] { "Green", "Blue", "Red", "Alpha", "Zulu" }, entries);
+        NexusUI menu = Open(home);
+        Assert.True(menu.IsOpen);
+        Assert.Equal(home.instanceId, MenuSystem.openMachine.instanceId);
+        var fastTravel = Tab<NexusUIFastTravelTab>(menu);
+        NexusUITeleportTarget[] entries = fastTravel.GetComponentsInChildren<NexusUITeleportTarget>();
+        Assert.Equal(new[] { "Green", "Blue", "Red", "Alpha", "Zulu" }, entries.Select(e => e._nexusName.text));
 
-        NexusUITeleportTarget target = menu.FastTravel.GetComponentsInChildren<NexusUITeleportTarget>()[1];
-        target._mouseInteraction.mouseDownCallback();
+        entries[1]._mouseInteraction.mouseDownCallback();
         Run(0.5f);
-        Assert.Equal(0.5f, target._teleportProgressBar.fillAmount, 1);
+        Assert.Equal(0.5f, entries[1]._teleportProgressBar.fillAmount, 1);
         Run(0.6f);
-        Assert.Equal(new Vector3(30f, 0f, 0f), menu.Player.transform.position);
-        Assert.False(menu.FastTravel.DoesConsumeBackButton());
-        menu.Dispose();
+        Assert.Equal(new Vector2(30f, 0f), new Vector2(Player.instance.transform.position.x, Player.instance.transform.position.z));
+        Assert.False(fastTravel.DoesConsumeBackButton());
+        menu.OnClose();
+        Session.End();
     }
 
     [Fact]
     public void ATeleportIsRefusedToTheInspectedNexusAnUnlistedOneOrWithoutCharge()
     {
-        var menu = new NexusMenu();
-        menu.Def.teleportEnergyCost = 1f;
-        MachineInstanceRef<NexusInstance> home = menu.Nexus(0, "Home", EMultiplayerTeam.None);
-        home.Get().commonInfo.IsProtected = true;
-        MachineInstanceRef<NexusInstance> other = menu.Nexus(10, "Other", EMultiplayerTeam.Team_1);
-        menu.UI.Open(home);
+        Session.Start();
+        MachineInstanceRef<NexusInstance> home = Nexus(0, "Home", EMultiplayerTeam.None);
+        MachineInstanceRef<NexusInstance> other = Nexus(10, "Other", EMultiplayerTeam.Team_1);
+        var fastTravel = Tab<NexusUIFastTravelTab>(Open(home));
 
-        Assert.False(menu.FastTravel.CanTeleportFromNexus(home.instanceId, out NexusUIFastTravelTab.ETeleportResult result));
+        Assert.False(fastTravel.CanTeleportFromNexus(home.instanceId, out NexusUIFastTravelTab.ETeleportResult result));
         Assert.Equal(NexusUIFastTravelTab.ETeleportResult.Error_InvalidNexus, result);
-        Assert.False(menu.FastTravel.CanTeleportFromNexus(other.instanceId, out result));
+        Assert.False(fastTravel.CanTeleportFromNexus(other.instanceId, out result));
         Assert.Equal(NexusUIFastTravelTab.ETeleportResult.Error_NotEnoughCharge, result);
-        menu.FastTravel.TryToStartTeleport(other.instanceId);
-        Assert.False(menu.FastTravel.DoesConsumeBackButton());
+        fastTravel.TryToStartTeleport(other.instanceId);
+        Assert.False(fastTravel.DoesConsumeBackButton());
         home.Get().freeTeleports = true;
-        Assert.True(menu.FastTravel.CanTeleportFromNexus(other.instanceId, out result));
-        menu.Dispose();
+        Assert.True(fastTravel.CanTeleportFromNexus(other.instanceId, out result));
+        Session.End();
     }
 
     [Fact]
     public void TheLaserGamesTabOffersBlueRedGreenWithTheNexusTeamPickedAndItsStartTimerStopsWhenTheNexusMoves()
     {
-        var menu = new NexusMenu();
-        MachineInstanceRef<NexusInstance> home = menu.Nexus(0, "Home", EMultiplayerTeam.Team_1);
-        home.Get().isUsedForGames = true;
-        var local = menu.Player.gameObject.AddComponent<NetworkedPlayer>();
+        NetworkedPlayer local = Session.Start();
+        MachineInstanceRef<NexusInstance> home = Nexus(0, "Home", EMultiplayerTeam.Team_1);
+        home.Get().NetworkAction_SetIsUsedForGames(true);
         local.currentNexusInstance = home.Get();
-        var localPlayer = typeof(Mirror.NetworkClient).GetProperty("localPlayer");
-        localPlayer.SetValue(null, menu.Player.gameObject.AddComponent<Mirror.NetworkIdentity>());
-        menu.UI.Open(home);
-        menu.UI.CurrentTab = NexusUI.ETab.LaserGames;
-        menu.UI.OnClose();
-        menu.UI.Open(home);
+        NexusUI menu = Open(home);
+        menu.CurrentTab = NexusUI.ETab.LaserGames;
+        menu.OnClose();
+        menu = Open(home);
 
-        NexusUIPlayerTeamButton[] buttons = menu.LaserGames.GetComponentsInChildren<NexusUIPlayerTeamButton>();
+        var laserGames = Tab<NexusUILaserGamesTab>(menu);
+        NexusUIPlayerTeamButton[] buttons = laserGames.GetComponentsInChildren<NexusUIPlayerTeamButton>();
         Assert.Equal(new[] { EMultiplayerTeam.Team_2, EMultiplayerTeam.Team_1, EMultiplayerTeam.Team_3 }, buttons.Select(b => b.Data));
         Assert.Equal(new[] { true, false, true }, buttons.Select(b => b._button.interactable));
-        Assert.False(menu.UI._tabLaserGames.TabButton.interactable);
+        Assert.False(menu._tabLaserGames.TabButton.interactable);
 
-        menu.LaserGames.StartMatchStartTimer();
+        laserGames.StartMatchStartTimer();
         Run(1f);
-        var progress = (Image)typeof(NexusUILaserGamesTab).GetField("_startMatchProgressBar", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(menu.LaserGames);
+        var progress = (Image)typeof(NexusUILaserGamesTab).GetField("_startMatchProgressBar", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(laserGames);
         Assert.Equal(0.5f, progress.fillAmount, 1);
         home.Get().gridInfo.originGridCoord = new Vector3Int(2, 0, 0);
         Run(0.2f);
         Assert.False(progress.enabled);
-        localPlayer.SetValue(null, null);
-        menu.Dispose();
+        menu.OnClose();
+        Session.End();
     }
 
     static MultiplayerGameState StartGame(NetworkedPlayer host, int gameId)
