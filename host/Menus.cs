@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,8 +14,10 @@ namespace Host
             menus.gameObject.AddComponent<Canvas>();
             Transform prefabs = Child(menus, "Prefabs");
             GamesHud(menus, prefabs);
-            Transform machines = Object.FindObjectOfType<MachineManager>().transform.Find("Machine Prefabs");
+            var manager = Object.FindObjectOfType<MachineManager>();
+            Transform machines = manager.transform.Find("Machine Prefabs");
             OpenedBy(machines.Find("Nexus"), NexusMenu(menus, prefabs));
+            OpenedBy(machines.Find("Planter"), PlanterMenu(menus, manager.machineDefinitions.OfType<PlanterDefinition>().First().capacity));
         }
 
         static void OpenedBy(Transform visuals, UIMenu menu)
@@ -28,6 +32,20 @@ namespace Host
             var menu = Part<T>(menus, name);
             menu.gameObject.AddComponent<CanvasGroup>();
             return menu;
+        }
+
+        static PlanterUI PlanterMenu(Component menus, int capacity)
+        {
+            var ui = Menu<PlanterUI>(menus, "Planter Menu");
+            ui.outputInventoryUI = Part<InventoryGridUI>(ui, "Output");
+            ui.plantSlots = new List<PlanterSlotUI>();
+            for (int i = 0; i < capacity; i++)
+            {
+                var slot = Part<PlanterSlotUI>(ui, "Plant " + i);
+                slot.planterSlot = Part<InventoryResourceSlotUI>(slot, "Slot");
+                ui.plantSlots.Add(slot);
+            }
+            return ui;
         }
 
         static NexusUI NexusMenu(Component menus, Transform prefabs)

@@ -1,3 +1,3 @@
-public class MachineMenuWithInventoryUI<T> : UIMenu where T : struct
+public abstract class MachineMenuWithInventoryUI<T> : MachineMenuUI<T> where T : struct, IMachineInstance<T>
 {
 }

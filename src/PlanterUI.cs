@@ -40,4 +40,23 @@ public class PlanterUI : MachineMenuWithInventoryUI<PlanterInstance>
 	/// Grid coordinates of the current selection.
 	/// </summary>
 	public Vector2Int selectedCoords;
+
+	public override MachineTypeEnum GetMachineEnumType()
+	{
+		return MachineTypeEnum.Planter;
+	}
+
+	public override void SoftRefresh()
+	{
+		PlanterInstance.PlantSlot[] slots = _currentMachine.Get().plantSlots;
+		for (int i = 0; i < plantSlots.Count; i++)
+		{
+			if (slots[i].state == PlanterInstance.PlantState.Empty)
+				plantSlots[i].planterSlot.Clear();
+			else
+				plantSlots[i].planterSlot.Set(slots[i].GetSeedId(), 1);
+			plantSlots[i].percentGrownText.text = Mathf.RoundToInt(slots[i].progress * 100f) + "%";
+			plantSlots[i].fillImage.fillAmount = slots[i].progress;
+		}
+	}
 }

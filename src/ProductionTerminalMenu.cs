@@ -106,4 +106,9 @@ public class ProductionTerminalMenu : MachineMenuWithInventoryUI<ProductionTermi
 	/// Whether the station can be upgraded; used by the upgrade prompt and button.
 	/// </summary>
 	public bool canUpgradeStation;
+
+	public override MachineTypeEnum GetMachineEnumType()
+	{
+		return MachineTypeEnum.ProductionTerminal;
+	}
 }

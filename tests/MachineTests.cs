@@ -34,6 +34,15 @@ public class MachineTests
         return (MachineInstanceRef<T>)Build(name, x, y, z, yaw, recipe);
     }
 
+    internal static void Interact(Vector3 machine)
+    {
+        NetworkLibrary.LocalPlayer.transform.position = machine + new Vector3(0f, 0f, -5f);
+        Rewired.Player input = Rewired.ReInput.players.GetPlayer(0);
+        input.SetButton("Interact", true);
+        Engine.Frame(0.1f);
+        input.SetButton("Interact", false);
+    }
+
     internal static void Run(float seconds, float dt = 0.1f)
     {
         for (float t = 0f; t < seconds - 1e-4f; t += dt)
@@ -208,6 +217,27 @@ public class MachineTests
         Assert.Equal(new[] { new ResourceStack(4, 2), new ResourceStack(1, 5) }, planter.Get().TakeAll(false));
         Assert.Equal(new[] { new ResourceStack(4, 2) }, planter.Get().TakeAll(true));
         Assert.Equal(new[] { new ResourceStack(1, 5) }, planter.Get().TakeAll(false));
+    }
+
+    [Fact]
+    public void InteractingWithAPlanterOpensItsMenuWhichShowsEachSlotsSeedAndGrowth()
+    {
+        using var game = new Game();
+        var planter = Build<PlanterInstance>("Planter", 0);
+        planter.Get().GetOutputInventory().resources[0] = new ResourceStack(4, 1);
+        Interact(Vector3.zero);
+        var menu = UnityEngine.Object.FindObjectOfType<PlanterUI>();
+        Assert.True(menu.IsOpen);
+
+        Run(1.5f);
+        PlanterInstance.PlantSlot slot = planter.Get().plantSlots[0];
+        Assert.Equal(PlanterInstance.PlantState.Growing, slot.state);
+        Assert.Equal(4, menu.plantSlots[0].planterSlot.resId);
+        Assert.Equal(slot.progress, menu.plantSlots[0].fillImage.fillAmount, 1);
+        Assert.Equal(Mathf.RoundToInt(slot.progress * 100f) + "%", menu.plantSlots[0].percentGrownText.text);
+        Assert.False(menu.plantSlots[1].planterSlot.filled);
+        Assert.Equal("0%", menu.plantSlots[1].percentGrownText.text);
+        menu.OnClose();
     }
 
     [Fact]

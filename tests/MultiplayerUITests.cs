@@ -14,18 +14,9 @@ public class MultiplayerUITests
         return nexus;
     }
 
-    internal static void Interact(Vector3 machine)
-    {
-        NetworkLibrary.LocalPlayer.transform.position = machine + new Vector3(0f, 0f, -5f);
-        Rewired.Player input = Rewired.ReInput.players.GetPlayer(0);
-        input.SetButton("Interact", true);
-        Engine.Frame(0.1f);
-        input.SetButton("Interact", false);
-    }
-
     static NexusUI Open(MachineInstanceRef<NexusInstance> nexus)
     {
-        Interact(nexus.Get().Position);
+        MachineTests.Interact(nexus.Get().Position);
         return Object.FindObjectOfType<NexusUI>();
     }
 
