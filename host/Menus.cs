@@ -18,6 +18,7 @@ namespace Host
             Transform machines = manager.transform.Find("Machine Prefabs");
             OpenedBy(machines.Find("Nexus"), NexusMenu(menus, prefabs));
             OpenedBy(machines.Find("Planter"), PlanterMenu(menus, manager.machineDefinitions.OfType<PlanterDefinition>().First().capacity));
+            OpenedBy(machines.Find("Production Terminal"), TerminalMenu(menus));
         }
 
         static void OpenedBy(Transform visuals, UIMenu menu)
@@ -45,6 +46,16 @@ namespace Host
                 slot.planterSlot = Part<InventoryResourceSlotUI>(slot, "Slot");
                 ui.plantSlots.Add(slot);
             }
+            return ui;
+        }
+
+        static ProductionTerminalMenu TerminalMenu(Component menus)
+        {
+            var ui = Menu<ProductionTerminalMenu>(menus, "Production Terminal Menu");
+            ui.mouseUpgradeButton = Part<ProductionTerminalUpgradeButton>(ui, "Upgrade Button");
+            ui.mouseUpgradeButton.validButtonColor = Color.green;
+            ui.mouseUpgradeButton.invalidButtonColor = Color.red;
+            ui.celebration = Child(ui.transform, "Celebration").gameObject.AddComponent<ProductionTerminalCelebration>();
             return ui;
         }
 

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class ProductionTerminalCelebration : MonoBehaviour
@@ -32,4 +34,13 @@ public class ProductionTerminalCelebration : MonoBehaviour
 	[Space(10f)]
 	[SerializeField]
 	public Animator textAnimator;
+
+	public void Play(int tier, List<Unlock> newTechs)
+	{
+		gameObject.SetActive(true);
+		mainTitle.text = mainTitleDropshadow.text = "T" + tier;
+		newTech.text = newTechDropShadow.text = string.Join("\n", newTechs.Select(unlock => unlock.unlockName));
+		celebrationVFX.Play();
+		textAnimator.Play("Celebration");
+	}
 }

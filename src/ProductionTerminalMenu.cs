@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 
@@ -110,5 +111,42 @@ public class ProductionTerminalMenu : MachineMenuWithInventoryUI<ProductionTermi
 	public override MachineTypeEnum GetMachineEnumType()
 	{
 		return MachineTypeEnum.ProductionTerminal;
+	}
+
+	public override void Init()
+	{
+		base.Init();
+		mouseUpgradeButton.mouseLeftClickCallback += OnClickUpgrade;
+	}
+
+	public override void OnOpen()
+	{
+		base.OnOpen();
+		prevUpgrade = _currentMachine.Get().myTierNum;
+	}
+
+	public override void SoftRefresh()
+	{
+		ref ProductionTerminalInstance terminal = ref _currentMachine.Get();
+		int tier = terminal.myTierNum;
+		upgradedThisFrame = tier != prevUpgrade;
+		if (upgradedThisFrame)
+			celebration.Play(tier, terminal.myDef.tierChanges[tier - 1].bonuses.unlockRewards);
+		prevUpgrade = tier;
+
+		bool hasNextTier = terminal.myDef.tierChanges != null && tier < terminal.myDef.tierChanges.Count;
+		ProductionTerminalDefinition.ResourceRequirementData[] required = hasNextTier ? terminal.myDef.tierChanges[tier].resourcesRequired : new ProductionTerminalDefinition.ResourceRequirementData[0];
+		canUpgradeStation = hasNextTier && required.All(requirement => Player.instance.networkedPlayer.serverInventory.GetResourceAmount(requirement.resType.UniqueId) >= requirement.quantity);
+		upgradeResourceList.text = string.Join("\n", required.Select(requirement => ResourceInfo.GetInfo(requirement.resType.UniqueId).GetDisplayName() + " x" + requirement.quantity));
+		energyAvailable.text = terminal.energy.ToString("n0");
+		energyRequired.text = ((tier + 1) * (tier + 1)).ToString("n0");
+		mouseUpgradeButton.Refresh(canUpgradeStation, tier);
+	}
+
+	public void OnClickUpgrade()
+	{
+		if (!canUpgradeStation)
+			return;
+		NetworkLibrary.NetworkAction(new UpgradeProductionTerminalAction { info = new UpgradeProductionTerminalInfo { machineId = _currentMachine.instanceId, unlockLevel = _currentMachine.Get().myTierNum + 1 } });
 	}
 }

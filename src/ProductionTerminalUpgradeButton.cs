@@ -44,4 +44,13 @@ public class ProductionTerminalUpgradeButton : MouseInteraction
 	/// Whether the upgrade button should act on a click.
 	/// </summary>
 	public bool canUpgrade;
+
+	public void Refresh(bool canUpgrade, int tier)
+	{
+		this.canUpgrade = canUpgrade;
+		buttonStatusText.text = tier == 0 ? REPAIR_LOC_STRING : string.Format(UPGRADE_LOC_STRING, tier, tier + 1);
+		buttonBG.color = canUpgrade ? validButtonColor : invalidButtonColor;
+		insufficientFundsCG.alpha = canUpgrade ? 0f : 1f;
+		upgradeAvailableCG.alpha = canUpgrade ? 1f : 0f;
+	}
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 using static MachineTests;
 
@@ -76,6 +77,36 @@ public class ProductionTerminalTests
 
         callbacks.Interact();
         Assert.True(callbacks.cachedInstance.isActive);
+    }
+
+    [Fact]
+    public void TheTerminalsMenuOpensOnInteractingAndItsUpgradeButtonRepairsItOnceThePlayerHasTheResourcesThenCelebrates()
+    {
+        using var game = new MachineTests.Game();
+        var terminal = Terminal();
+        Interact(new Vector3(10f, 0f, 10f));
+        var menu = Object.FindObjectOfType<ProductionTerminalMenu>();
+        Assert.True(menu.IsOpen);
+        Engine.Frame(0.1f);
+        Assert.Equal("Repair Terminal", menu.mouseUpgradeButton.buttonStatusText.text);
+        Assert.Equal("Iron Ingot x5", menu.upgradeResourceList.text);
+        Assert.Equal(1f, menu.mouseUpgradeButton.insufficientFundsCG.alpha);
+        menu.mouseUpgradeButton.OnPointerClick(new PointerEventData());
+        Assert.Equal(0, terminal.Get().myTierNum);
+
+        CommandTerminal.Terminal.Shell.RunCommand("add Iron_Ingot 5");
+        Engine.Frame(0.1f);
+        Assert.True(menu.mouseUpgradeButton.canUpgrade);
+        menu.mouseUpgradeButton.OnPointerClick(new PointerEventData());
+        Assert.Equal(1, terminal.Get().myTierNum);
+        Assert.Equal(0, game.Player.serverInventory.GetResourceAmount(3));
+        Engine.Frame(0.1f);
+        Assert.True(menu.celebration.gameObject.activeSelf);
+        Assert.Equal("T1", menu.celebration.mainTitle.text);
+        Assert.Equal("Assembler", menu.celebration.newTech.text);
+        Assert.Equal("Upgrade Terminal T1 -> T2", menu.mouseUpgradeButton.buttonStatusText.text);
+        Assert.False(menu.canUpgradeStation);
+        menu.OnClose();
     }
 
     [Fact]
