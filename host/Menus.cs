@@ -19,6 +19,7 @@ namespace Host
             OpenedBy(machines.Find("Nexus"), NexusMenu(menus, prefabs));
             OpenedBy(machines.Find("Planter"), PlanterMenu(menus, manager.machineDefinitions.OfType<PlanterDefinition>().First().capacity));
             OpenedBy(machines.Find("Production Terminal"), TerminalMenu(menus));
+            OpenedBy(machines.Find("Fuel Generator"), PowerNetworkMenu(menus));
         }
 
         static void OpenedBy(Transform visuals, UIMenu menu)
@@ -45,6 +46,18 @@ namespace Host
                 var slot = Part<PlanterSlotUI>(ui, "Plant " + i);
                 slot.planterSlot = Part<InventoryResourceSlotUI>(slot, "Slot");
                 ui.plantSlots.Add(slot);
+            }
+            return ui;
+        }
+
+        static PowerMenu PowerNetworkMenu(Component menus)
+        {
+            var ui = Menu<PowerMenu>(menus, "Power Menu");
+            ui.powerUsageInfos = new MachineUsageInfoUI[4];
+            for (int i = 0; i < ui.powerUsageInfos.Length; i++)
+            {
+                ui.powerUsageInfos[i] = Part<MachineUsageInfoUI>(ui, "Usage " + i);
+                ui.powerUsageInfos[i].gameObject.AddComponent<CanvasGroup>();
             }
             return ui;
         }

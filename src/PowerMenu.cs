@@ -74,6 +74,16 @@ public class PowerMenu : CarouselMenu
 		Open(_lastPowerNetworkIndex);
 	}
 
+	public override void OpenFor(GenericMachineInstanceRef machine)
+	{
+		PowerNetwork network = NetworkLookup.singleton.powerNetworkLookup.networks.Find(candidate => candidate.devices.Contains(machine));
+		if (network == null)
+			return;
+
+		NetworkLookup.singleton.referencedPowerNetwork = network;
+		OnOpen();
+	}
+
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	public override void ProcessInput()
 	{

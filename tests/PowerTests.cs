@@ -212,33 +212,6 @@ public class PowerTests
         Assert.Equal(new Vector3(30f, 0f, 32f), placement);
     }
 
-    internal static T Part<T>(Component owner, string name) where T : Component
-    {
-        var part = new GameObject(name).AddComponent<T>();
-        part.transform.SetParent(owner.transform, false);
-        return part;
-    }
-
-    static PowerMenu NewPowerMenu(int recipeId)
-    {
-        var menu = new GameObject("Power Menu").AddComponent<PowerMenu>();
-        menu.satisfactionFill = Part<UnityEngine.UI.Image>(menu, "Satisfaction");
-        menu.satisfactionText = Part<TMPro.TextMeshProUGUI>(menu, "Satisfaction Text");
-        menu.productionFill = Part<UnityEngine.UI.Image>(menu, "Production");
-        menu.productionText = Part<TMPro.TextMeshProUGUI>(menu, "Production Text");
-        menu.accumulatorFill = Part<UnityEngine.UI.Image>(menu, "Accumulator");
-        menu.accumulatorText = Part<TMPro.TextMeshProUGUI>(menu, "Accumulator Text");
-        menu.networkSpecificInfoCG = Part<CanvasGroup>(menu, "Network Info");
-        menu.noNetworkMessage = Part<CanvasGroup>(menu, "No Network");
-        var usage = Part<MachineUsageInfoUI>(menu, "Usage");
-        usage.gameObject.AddComponent<CanvasGroup>();
-        usage.recipeID = recipeId;
-        usage.powerUsage01 = Part<UnityEngine.UI.Image>(usage, "Usage 1");
-        usage.powerUsage02 = Part<UnityEngine.UI.Image>(usage, "Usage 2");
-        menu.powerUsageInfos = new[] { usage };
-        return menu;
-    }
-
     static PowerNetwork NewNetwork(float providing, int recipeId, int perMachine)
     {
         var network = new PowerNetwork { providingResources = providing, maxUsable = 100f, maxAvailable = 100f, totalUsedResources = 1500f };
@@ -248,23 +221,28 @@ public class PowerTests
         return network;
     }
 
+    static PowerMenu OpenPowerMenu(PowerNetwork network)
+    {
+        network.devices.Add(Generator("Fuel Generator", 6).GetGenericRef());
+        MachineTests.Interact(new Vector3(6f, 0f, 0f));
+        return Object.FindObjectOfType<PowerMenu>();
+    }
+
     [Fact]
-    public void ThePowerMenuShowsTheSatisfactionAndUsageOfTheReferencedNetwork()
+    public void InteractingWithAFuelGeneratorOpensThePowerMenuOnItsNetworkShowingItsSatisfactionAndUsage()
     {
         using var game = new MachineTests.Game();
         var recipe = new SchematicsRecipeData { recipeId = 77, resultId = 3, resIds = new[] { 1 }, resAmounts = new[] { 1 }, powerConsumption = 5 };
         Crafting.CraftingManager.recipeDictionary[3] = recipe;
         var assembler = MachineTests.Build<AssemblerInstance>("Assembler", 0);
         assembler.Get().SetRecipe(recipe);
-        var player = new GameObject("Local Player").AddComponent<PlayerNetwork>();
         PowerNetwork network = NewNetwork(50f, 3, 10);
         network.devices.Add(assembler);
-        NetworkLookup.singleton.referencedPowerNetwork = network;
-        PowerMenu menu = NewPowerMenu(3);
 
-        menu.OnOpen();
+        PowerMenu menu = OpenPowerMenu(network);
 
         Assert.True(menu.isVisible);
+        Assert.Same(network, NetworkLookup.singleton.referencedPowerNetwork);
         Assert.Equal(0.5f, menu.satisfactionFill.fillAmount);
         Assert.Equal("50", menu.satisfactionText.text);
         Assert.Equal(Color.Lerp(Color.red, Color.green, 0.5f), menu.satisfactionFill.color);
@@ -278,35 +256,32 @@ public class PowerTests
         Crafting.CraftingManager.recipeDictionary.Remove(3);
         NetworkLookup.singleton.powerNetworkLookup.networks.Clear();
         NetworkLookup.singleton.referencedPowerNetwork = null;
-        Clear(player, menu);
     }
 
     [Fact]
     public void InMultiplayerTheMenuRequestsTheNetworkTheCarouselMovedToAndClosesWhenItIsGone()
     {
+        using var game = new MachineTests.Game();
         var player = new GameObject("Local Player").AddComponent<PlayerNetwork>();
         PowerNetwork first = NewNetwork(10f, -1, 0);
         PowerNetwork second = NewNetwork(90f, -1, 0);
-        NetworkLookup.singleton.referencedPowerNetwork = first;
-        PowerMenu menu = NewPowerMenu(3);
-        menu.OnOpen();
+        PowerMenu menu = OpenPowerMenu(first);
         GameManager.isSingleplayer = false;
 
         menu.powerNetworkIndex = 1;
-        menu.ProcessInput();
+        Engine.Frame(0.1f);
         Assert.Equal(1, player.powerNetworkLookupKey);
         Assert.Same(second, NetworkLookup.singleton.referencedPowerNetwork);
         Assert.Equal(1, menu._lastPowerNetworkIndex);
+        Assert.Equal("90", menu.satisfactionText.text);
 
         NetworkLookup.singleton.referencedPowerNetwork = null;
-        menu.powerNetworkIndex = 1;
-        menu.ProcessInput();
+        Engine.Frame(0.1f);
         Assert.False(menu.isVisible);
         Assert.Equal(-1, player.powerNetworkLookupKey);
 
         GameManager.isSingleplayer = true;
         NetworkLookup.singleton.powerNetworkLookup.networks.Clear();
-        Clear(player, menu);
     }
 
     [Fact]
