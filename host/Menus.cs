@@ -14,6 +14,10 @@ namespace Host
             menus.gameObject.AddComponent<Canvas>();
             Transform prefabs = Child(menus, "Prefabs");
             GamesHud(menus, prefabs);
+            MenuSystem.menus[MenuType.Mole] = Menu<MoleUI>(menus, "MOLE Menu");
+            var size = Menu<TerrainManipulatorSizeUI>(menus, "MOLE Size Menu");
+            Serialized(size, "radialButtonPrefab", Part<RadialMenuButtonUI>(prefabs, "Radial Button"));
+            MenuSystem.menus[MenuType.MoleSize] = size;
             var manager = Object.FindObjectOfType<MachineManager>();
             Transform machines = manager.transform.Find("Machine Prefabs");
             OpenedBy(machines.Find("Nexus"), NexusMenu(menus, prefabs));

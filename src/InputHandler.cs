@@ -22,6 +22,25 @@ public class InputHandler : MonoBehaviour
 		return ReInput.players.GetPlayer(0).GetButton("Interact");
 	}
 
+	public void Update()
+	{
+		if (Player.instance == null)
+			return;
+		Rewired.Player input = ReInput.players.GetPlayer(0);
+		ToggleMenu(input, RewiredConsts.Action.MoleMenu, MenuType.Mole);
+		ToggleMenu(input, RewiredConsts.Action.MoleSizeMenu, MenuType.MoleSize);
+	}
+
+	public void ToggleMenu(Rewired.Player input, string action, MenuType menu)
+	{
+		if (!input.GetButtonDown(action))
+			return;
+		if (MenuSystem.openMenus.Contains(menu))
+			MenuSystem.Close(menu);
+		else
+			MenuSystem.OpenMenu(menu, null, true);
+	}
+
 	public void BarCheck()
 	{
 		if (barResource == ResourceInfo.nullInfo)

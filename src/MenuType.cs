@@ -2,5 +2,7 @@ public enum MenuType
 {
 	MainMenu,
 	Pause,
-	Settings
+	Settings,
+	Mole,
+	MoleSize
 }

@@ -5,6 +5,8 @@ public static class RewiredConsts
         public const string Sprint = "Sprint";
         public const string SprintModifier = "SprintModifier";
         public const string PauseMenu = "PauseMenu";
+        public const string MoleMenu = "MoleMenu";
+        public const string MoleSizeMenu = "MoleSizeMenu";
         public const string Select = "Select";
         public const string ScrollNexusUIUp = "ScrollNexusUIUp";
         public const string ScrollNexusUIDown = "ScrollNexusUIDown";

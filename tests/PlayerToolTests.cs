@@ -434,6 +434,35 @@ public class PlayerToolTests
         }
     }
 
+    static void Press(string action)
+    {
+        Rewired.Player input = Rewired.ReInput.players.GetPlayer(0);
+        input.SetButton(action, true);
+        Engine.Frame(0.1f);
+        input.SetButton(action, false);
+    }
+
+    [Fact]
+    public void TheMoleMenusOpenOnTheirInputActionsOneAtATimeAndCloseOnThemAgain()
+    {
+        Session.Start();
+        var mole = Object.FindObjectOfType<MoleUI>();
+        var size = Object.FindObjectOfType<TerrainManipulatorSizeUI>();
+        Assert.False(mole.isVisible);
+
+        Press("MoleMenu");
+        Assert.True(mole.isVisible);
+        Assert.Equal(1f, mole.canvasGroup.alpha);
+        Assert.False(MenuSystem.isPlayerContext);
+        Press("MoleSizeMenu");
+        Assert.True(size.isVisible);
+        Assert.False(mole.isVisible);
+        Press("MoleSizeMenu");
+        Assert.False(size.isVisible);
+        Assert.True(MenuSystem.isPlayerContext);
+        Session.End();
+    }
+
     [Fact]
     public void TheCameraRigFollowsThePlayerAtDistance24KeepingItsSideAndThePingListensOnTheMainCamera()
     {
