@@ -127,7 +127,11 @@ namespace Host
             hud.m_activeGame = Child(hud.transform, "Active Game").gameObject;
             hud.m_lootWorld = Part<LootWorldHUD>(hud, "Loot World");
             hud.m_lootWorld.gameObject.SetActive(false);
-            hud.m_lootWorld.m_uiTeams = new[] { Part<UIMultiplayerGamesTeam>(hud.m_lootWorld, "Team 1"), Part<UIMultiplayerGamesTeam>(hud.m_lootWorld, "Team 2") };
+            hud.m_lootWorld.m_uiTeams = new UIMultiplayerGamesTeam[CONFIG.MaxNexusPlayerTeams];
+            for (int i = 0; i < hud.m_lootWorld.m_uiTeams.Length; i++)
+            {
+                hud.m_lootWorld.m_uiTeams[i] = Part<UIMultiplayerGamesTeam>(hud.m_lootWorld, "Team " + (i + 1));
+            }
             hud.m_asteroids = Part<AsteroidsHUD>(hud, "Asteroids");
             hud.m_asteroids.gameObject.SetActive(false);
 
@@ -138,6 +142,7 @@ namespace Host
             row.m_mouseInteraction = row.gameObject.AddComponent<MouseInteraction>();
             row.m_label = Part<TextMeshProUGUI>(row, "Label");
             row.m_overrideToggle = Part<ToggleUI>(row, "Override");
+            row.m_overrideToggle.gameObject.AddComponent<MouseInteraction>();
             row.m_settingsSlider = Part<SliderUI>(row, "Value");
             row.m_settingsSlider.slider = Part<Slider>(row.m_settingsSlider, "Slider");
             row.m_settingsSlider.valueText = Part<TextMeshProUGUI>(row.m_settingsSlider, "Value Text");

@@ -16,7 +16,8 @@ public class UIMenu : MonoBehaviour
 		if (!isVisible)
 			return;
 		ProcessInput();
-		SoftRefresh();
+		if (isVisible)
+			SoftRefresh();
 	}
 
 	public virtual void OnOpen()

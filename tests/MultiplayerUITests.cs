@@ -142,7 +142,34 @@ public class MultiplayerUITests
         Assert.False(hud.m_asteroids.gameObject.activeSelf);
         Assert.True(hud._matchOverInstance.gameObject.activeSelf);
         Assert.True(hud._matchOverInstance.m_matchEndAsteroids.activeSelf);
-        Assert.Equal("Stat Row: Total Time:", hud._matchOverInstance.m_statsParent.GetChild(1).name);
+        Assert.Equal(new[] { "Stat Row: Total Time:", "Stat Row: Your Points:", "Stat Row: Shots:", "Stat Row: Hits:", "Stat Row: Accuracy:" }, Enumerable.Range(1, 5).Select(i => hud._matchOverInstance.m_statsParent.GetChild(i).name));
+        EndGames();
+    }
+
+    [Fact]
+    public void TheGamesHudShowsTheLootTeamsPointsTheLocalTeamAndHealthAndTheLootMatchOver()
+    {
+        NetworkedPlayer host = Session.Start();
+        foreach ((int x, EMultiplayerTeam team) in new[] { (0, EMultiplayerTeam.Loot), (10, EMultiplayerTeam.Loot), (20, EMultiplayerTeam.Loot), (30, EMultiplayerTeam.Loot), (40, EMultiplayerTeam.Loot), (60, EMultiplayerTeam.Team_2), (70, EMultiplayerTeam.Team_4) })
+            Nexus(x, "Nexus " + x, team).Get().NetworkAction_SetIsUsedForGames(true);
+        MultiplayerGameState game = StartGame(host, 802);
+        var hud = Object.FindObjectOfType<MultiplayerGamesHUD>();
+        LootWorldHUD loot = hud.m_lootWorld;
+        Assert.True(loot.gameObject.activeSelf);
+        Assert.False(hud.m_asteroids.gameObject.activeSelf);
+        MultiplayerGameState.PlayerState local = game.GetLocalPlayerState();
+        Assert.Equal(new[] { false, true, false, false }, loot.m_uiTeams.Select(t => t.localPlayerTeamIndicator.activeSelf));
+        Assert.Equal(game.GetTeamScores()[EMultiplayerTeam.Team_2].ToString(), loot.m_uiTeams[1].scoreLabel.text);
+        Assert.Equal(local.Health.ToString(), loot.m_playerHealth.text);
+        Assert.Equal(local.Shield.ToString(), loot.m_playerShield.text);
+
+        NetworkingManager.GameLaunchInitializedRealTime -= 10f;
+        NetworkLibrary.Host_ProcessAction((Mirror.NetworkConnectionToClient)Mirror.NetworkClient.connection, new MultiplayerGameAction { GameActionId = (byte)EMultiplayerActionType.RequestEndGame, GameActionData = "Victory" });
+        Run(0.2f);
+        Assert.False(loot.gameObject.activeSelf);
+        Assert.True(hud._matchOverInstance.m_matchEndLoot.activeSelf);
+        Assert.False(hud._matchOverInstance.m_matchEndAsteroids.activeSelf);
+        Assert.Equal("Stat Row: Team Points:", hud._matchOverInstance.m_statsParent.GetChild(2).name);
         EndGames();
     }
 

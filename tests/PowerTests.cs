@@ -231,7 +231,7 @@ public class PowerTests
     [Fact]
     public void InteractingWithAFuelGeneratorOpensThePowerMenuOnItsNetworkShowingItsSatisfactionAndUsage()
     {
-        using var game = new MachineTests.Game();
+        var game = new MachineTests.Game();
         var recipe = new SchematicsRecipeData { recipeId = 77, resultId = 3, resIds = new[] { 1 }, resAmounts = new[] { 1 }, powerConsumption = 5 };
         Crafting.CraftingManager.recipeDictionary[3] = recipe;
         var assembler = MachineTests.Build<AssemblerInstance>("Assembler", 0);
@@ -253,6 +253,7 @@ public class PowerTests
         Assert.Equal(1f, menu.networkSpecificInfoCG.alpha);
         Assert.Equal(0f, menu.noNetworkMessage.alpha);
 
+        game.Dispose();
         Crafting.CraftingManager.recipeDictionary.Remove(3);
         NetworkLookup.singleton.powerNetworkLookup.networks.Clear();
         NetworkLookup.singleton.referencedPowerNetwork = null;
