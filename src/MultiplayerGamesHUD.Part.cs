@@ -6,6 +6,8 @@ public partial class MultiplayerGamesHUD
 
 	public void Update()
 	{
+		if (NetworkLibrary.LocalPlayer == null)
+			return;
 		MultiplayerGameLogic logic = MultiplayerGameState.ActiveLogic;
 		if (_game == null && MultiplayerGameState.instance.IsGameRunning)
 		{
