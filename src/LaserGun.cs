@@ -763,6 +763,7 @@ public class LaserPingTool : LaserToolBase
         base.Setup(laserTool, laserGunInfo);
         _pingVFXInstances = new Dictionary<uint, List<PingVFXInstance>>();
         _availableIndeces = new List<int>(System.Linq.Enumerable.Range(0, MAX_PING_INDICATORS));
+        Array.Clear(_pingInstances, 0, MAX_PING_INDICATORS);
     }
 
     public override void OnPress()
