@@ -86,6 +86,7 @@ namespace Host
             player.djManager = player.gameObject.AddComponent<DJManager>();
             player.gameObject.AddComponent<PlayerQuestSystem>();
             PlayerParts(player);
+            PingHud(player.uiParent);
             return body;
         }
 
@@ -102,6 +103,7 @@ namespace Host
             new GameObject("Context").AddComponent<GameContext>();
             BuildHud();
             PlayerSceneParts();
+            BuildMenus();
         }
 
         static void Serialized(Component component, string field, object value)

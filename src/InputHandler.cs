@@ -30,6 +30,8 @@ public class InputHandler : MonoBehaviour
 		ToggleMenu(input, RewiredConsts.Action.PauseMenu, MenuType.Pause);
 		ToggleMenu(input, RewiredConsts.Action.Inventory, MenuType.Inventory);
 		ToggleMenu(input, RewiredConsts.Action.TechTree, MenuType.TechTree);
+		ToggleMenu(input, RewiredConsts.Action.MoleMenu, MenuType.Mole);
+		ToggleMenu(input, RewiredConsts.Action.MoleSizeMenu, MenuType.MoleSize);
 	}
 
 	public void ToggleMenu(Rewired.Player input, string action, MenuType menu)

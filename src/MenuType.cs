@@ -4,5 +4,7 @@ public enum MenuType
 	Pause,
 	Settings,
 	Inventory,
-	TechTree
+	TechTree,
+	Mole,
+	MoleSize
 }

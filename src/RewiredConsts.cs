@@ -7,6 +7,8 @@ public static class RewiredConsts
         public const string PauseMenu = "PauseMenu";
         public const string Inventory = "Inventory";
         public const string TechTree = "TechTree";
+        public const string MoleMenu = "MoleMenu";
+        public const string MoleSizeMenu = "MoleSizeMenu";
         public const string Select = "Select";
         public const string ScrollNexusUIUp = "ScrollNexusUIUp";
         public const string ScrollNexusUIDown = "ScrollNexusUIDown";

@@ -16,7 +16,8 @@ public class UIMenu : MonoBehaviour
 		if (!isVisible)
 			return;
 		ProcessInput();
-		SoftRefresh();
+		if (isVisible)
+			SoftRefresh();
 	}
 
 	public static void RefreshAllUIElements()
@@ -31,6 +32,11 @@ public class UIMenu : MonoBehaviour
 	public virtual void OnOpen()
 	{
 		SetVisible(true);
+	}
+
+	public virtual void OpenFor(GenericMachineInstanceRef machine)
+	{
+		OnOpen();
 	}
 
 	public virtual void OnClose(bool closeCarouselUI = true)

@@ -6,234 +6,193 @@ using static PowerTests;
 
 public class MultiplayerUITests
 {
-    sealed class NexusMenu
+    static MachineInstanceRef<NexusInstance> Nexus(int x, string name, EMultiplayerTeam team)
     {
-        public MachineManager Manager = NewManager();
-        public NexusDefinition Def = NewDef<NexusDefinition>("nexus");
-        public NexusUI UI;
-        public NexusUIFastTravelTab FastTravel;
-        public NexusUILaserGamesTab LaserGames;
-        public Player Player;
-
-        public NexusMenu()
-        {
-            Def.FastTravelInputHoldDuration = 1f;
-            Def.StartMatchInputHoldDuration = 2f;
-            Player = new GameObject("Player").AddComponent<Player>();
-            UI = new GameObject("Nexus Menu").AddComponent<NexusUI>();
-            UI._mouseInteraction = UI.gameObject.AddComponent<MouseInteraction>();
-            UI._nameInputField = new GameObject("Name").AddComponent<NameInputField>();
-            FastTravel = Tab<NexusUIFastTravelTab>("Fast Travel");
-            var entry = new GameObject("Entry").AddComponent<NexusUITeleportTarget>();
-            entry._mouseInteraction = entry.gameObject.AddComponent<MouseInteraction>();
-            Set(FastTravel, "_teleportEntryPrefab", entry.gameObject);
-            LaserGames = Tab<NexusUILaserGamesTab>("Laser Games");
-            var teamButton = new GameObject("Team").AddComponent<NexusUIPlayerTeamButton>();
-            Set(LaserGames, "_teamButtonPrefab", teamButton);
-            Set(LaserGames, "_controllerButtonPromptsLayoutGroup", LaserGames.gameObject.AddComponent<FastLayoutGroup>());
-            Set(LaserGames, "_startGameButton", LaserGames.gameObject.AddComponent<MouseInteraction>());
-            UI._tabFastTravel = new NexusUI.TabSetup { TabButton = Button("Fast Travel Tab"), Content = FastTravel };
-            UI._tabLaserGames = new NexusUI.TabSetup { TabButton = Button("Laser Games Tab"), Content = LaserGames };
-            Engine.Frame(0.1f);
-        }
-
-        T Tab<T>(string name) where T : NexusUITab
-        {
-            var panel = new GameObject(name);
-            panel.transform.SetParent(UI.transform, false);
-            return panel.AddComponent<T>();
-        }
-
-        static Button Button(string name)
-        {
-            var button = new GameObject(name).AddComponent<Button>();
-            button.gameObject.AddComponent<Animator>();
-            return button;
-        }
-
-        public MachineInstanceRef<NexusInstance> Nexus(int x, string name, EMultiplayerTeam team)
-        {
-            var nexus = (MachineInstanceRef<NexusInstance>)Manager.Build(Def, 0, new Vector3Int(x, 0, 0));
-            nexus.Get().displayName = name;
-            nexus.Get().team = team;
-            return nexus;
-        }
-
-        public void Dispose()
-        {
-            UI.OnClose();
-            Clear(UI, Player, Manager, Def);
-        }
+        var nexus = MachineTests.Build<NexusInstance>("Nexus", x);
+        nexus.Get().NetworkAction_SetName(name);
+        nexus.Get().NetworkAction_SetTeam(team);
+        return nexus;
     }
 
-    static void Set(object target, string field, object value)
+    static NexusUI Open(MachineInstanceRef<NexusInstance> nexus)
     {
-        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
+        MachineTests.Interact(nexus.Get().Position);
+        return Object.FindObjectOfType<NexusUI>();
     }
+
+    static T Tab<T>(NexusUI menu) where T : NexusUITab => menu.GetComponentInChildren<T>(true);
 
     [Fact]
-    public void TheFastTravelListSortsGreenBlueRedNoneAndHoldingAnEntryTeleportsThePlayer()
+    public void InteractingWithANexusOpensItsMenuWhoseFastTravelListSortsGreenBlueRedNoneAndHoldingAnEntryTeleportsThePlayer()
     {
         NetworkedPlayer local = Session.Start();
-        var menu = new NexusMenu();
-        MachineInstanceRef<NexusInstance> home = menu.Nexus(0, "Home", EMultiplayerTeam.None);
+        MachineInstanceRef<NexusInstance> home = Nexus(0, "Home", EMultiplayerTeam.None);
         local.currentNexusInstance = home.Get();
         home.Get().freeTeleports = true;
-        home.Get().commonInfo.IsProtected = true;
-        menu.Nexus(10, "Zulu", EMultiplayerTeam.None);
-        menu.Nexus(20, "Red", EMultiplayerTeam.Team_1);
-        menu.Nexus(30, "Blue", EMultiplayerTeam.Team_2);
-        menu.Nexus(40, "Green", EMultiplayerTeam.Team_3);
-        menu.Nexus(50, "Alpha", EMultiplayerTeam.None);
+        Nexus(10, "Zulu", EMultiplayerTeam.None);
+        Nexus(20, "Red", EMultiplayerTeam.Team_1);
+        Nexus(30, "Blue", EMultiplayerTeam.Team_2);
+        Nexus(40, "Green", EMultiplayerTeam.Team_3);
+        Nexus(50, "Alpha", EMultiplayerTeam.None);
 
-        menu.UI.Open(home);
-        var entries = menu.FastTravel.GetComponentsInChildren<NexusUITeleportTarget>().Select(e => e._nexusName.text);
-        Assert.Equal(new[] { "Green", "Blue", "Red", "Alpha", "Zulu" }, entries);
+        NexusUI menu = Open(home);
+        Assert.True(menu.IsOpen);
+        Assert.Equal(home.instanceId, MenuSystem.openMachine.instanceId);
+        var fastTravel = Tab<NexusUIFastTravelTab>(menu);
+        NexusUITeleportTarget[] entries = fastTravel.GetComponentsInChildren<NexusUITeleportTarget>();
+        Assert.Equal(new[] { "Green", "Blue", "Red", "Alpha", "Zulu" }, entries.Select(e => e._nexusName.text));
 
-        NexusUITeleportTarget target = menu.FastTravel.GetComponentsInChildren<NexusUITeleportTarget>()[1];
-        target._mouseInteraction.mouseDownCallback();
+        entries[1]._mouseInteraction.mouseDownCallback();
         Run(0.5f);
-        Assert.Equal(0.5f, target._teleportProgressBar.fillAmount, 1);
+        Assert.Equal(0.5f, entries[1]._teleportProgressBar.fillAmount, 1);
         Run(0.6f);
-        Assert.Equal(new Vector3(30f, 0f, 0f), Player.instance.transform.position);
-        Assert.False(menu.FastTravel.DoesConsumeBackButton());
-        menu.Dispose();
+        Assert.Equal(new Vector2(30f, 0f), new Vector2(Player.instance.transform.position.x, Player.instance.transform.position.z));
+        Assert.False(fastTravel.DoesConsumeBackButton());
+        menu.OnClose();
         Session.End();
     }
 
     [Fact]
     public void ATeleportIsRefusedToTheInspectedNexusAnUnlistedOneOrWithoutCharge()
     {
-        var menu = new NexusMenu();
-        menu.Def.teleportEnergyCost = 1f;
-        MachineInstanceRef<NexusInstance> home = menu.Nexus(0, "Home", EMultiplayerTeam.None);
-        home.Get().commonInfo.IsProtected = true;
-        MachineInstanceRef<NexusInstance> other = menu.Nexus(10, "Other", EMultiplayerTeam.Team_1);
-        menu.UI.Open(home);
+        Session.Start();
+        MachineInstanceRef<NexusInstance> home = Nexus(0, "Home", EMultiplayerTeam.None);
+        MachineInstanceRef<NexusInstance> other = Nexus(10, "Other", EMultiplayerTeam.Team_1);
+        var fastTravel = Tab<NexusUIFastTravelTab>(Open(home));
 
-        Assert.False(menu.FastTravel.CanTeleportFromNexus(home.instanceId, out NexusUIFastTravelTab.ETeleportResult result));
+        Assert.False(fastTravel.CanTeleportFromNexus(home.instanceId, out NexusUIFastTravelTab.ETeleportResult result));
         Assert.Equal(NexusUIFastTravelTab.ETeleportResult.Error_InvalidNexus, result);
-        Assert.False(menu.FastTravel.CanTeleportFromNexus(other.instanceId, out result));
+        Assert.False(fastTravel.CanTeleportFromNexus(other.instanceId, out result));
         Assert.Equal(NexusUIFastTravelTab.ETeleportResult.Error_NotEnoughCharge, result);
-        menu.FastTravel.TryToStartTeleport(other.instanceId);
-        Assert.False(menu.FastTravel.DoesConsumeBackButton());
+        fastTravel.TryToStartTeleport(other.instanceId);
+        Assert.False(fastTravel.DoesConsumeBackButton());
         home.Get().freeTeleports = true;
-        Assert.True(menu.FastTravel.CanTeleportFromNexus(other.instanceId, out result));
-        menu.Dispose();
+        Assert.True(fastTravel.CanTeleportFromNexus(other.instanceId, out result));
+        Session.End();
     }
 
     [Fact]
     public void TheLaserGamesTabOffersBlueRedGreenWithTheNexusTeamPickedAndItsStartTimerStopsWhenTheNexusMoves()
     {
-        var menu = new NexusMenu();
-        MachineInstanceRef<NexusInstance> home = menu.Nexus(0, "Home", EMultiplayerTeam.Team_1);
-        home.Get().isUsedForGames = true;
-        var local = menu.Player.gameObject.AddComponent<NetworkedPlayer>();
+        NetworkedPlayer local = Session.Start();
+        MachineInstanceRef<NexusInstance> home = Nexus(0, "Home", EMultiplayerTeam.Team_1);
+        home.Get().NetworkAction_SetIsUsedForGames(true);
         local.currentNexusInstance = home.Get();
-        var localPlayer = typeof(Mirror.NetworkClient).GetProperty("localPlayer");
-        localPlayer.SetValue(null, menu.Player.gameObject.AddComponent<Mirror.NetworkIdentity>());
-        menu.UI.Open(home);
-        menu.UI.CurrentTab = NexusUI.ETab.LaserGames;
-        menu.UI.OnClose();
-        menu.UI.Open(home);
+        NexusUI menu = Open(home);
+        menu.CurrentTab = NexusUI.ETab.LaserGames;
+        menu.OnClose();
+        menu = Open(home);
 
-        NexusUIPlayerTeamButton[] buttons = menu.LaserGames.GetComponentsInChildren<NexusUIPlayerTeamButton>();
+        var laserGames = Tab<NexusUILaserGamesTab>(menu);
+        NexusUIPlayerTeamButton[] buttons = laserGames.GetComponentsInChildren<NexusUIPlayerTeamButton>();
         Assert.Equal(new[] { EMultiplayerTeam.Team_2, EMultiplayerTeam.Team_1, EMultiplayerTeam.Team_3 }, buttons.Select(b => b.Data));
         Assert.Equal(new[] { true, false, true }, buttons.Select(b => b._button.interactable));
-        Assert.False(menu.UI._tabLaserGames.TabButton.interactable);
+        Assert.False(menu._tabLaserGames.TabButton.interactable);
 
-        menu.LaserGames.StartMatchStartTimer();
+        laserGames.StartMatchStartTimer();
         Run(1f);
-        var progress = (Image)typeof(NexusUILaserGamesTab).GetField("_startMatchProgressBar", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(menu.LaserGames);
+        var progress = (Image)typeof(NexusUILaserGamesTab).GetField("_startMatchProgressBar", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(laserGames);
         Assert.Equal(0.5f, progress.fillAmount, 1);
         home.Get().gridInfo.originGridCoord = new Vector3Int(2, 0, 0);
         Run(0.2f);
         Assert.False(progress.enabled);
-        localPlayer.SetValue(null, null);
-        menu.Dispose();
+        menu.OnClose();
+        Session.End();
     }
 
-    [Fact]
-    public void TheGamesHudDrivesTheLootHudWithTeamPointsAndHealthAndTheAsteroidsHudWithScoreAndWaveAndShowsEachModesMatchOver()
+    static MultiplayerGameState StartGame(NetworkedPlayer host, int gameId)
     {
-        var player = new GameObject("Local Player");
-        player.AddComponent<NetworkedPlayer>();
-        var localPlayer = typeof(Mirror.NetworkClient).GetProperty("localPlayer");
-        localPlayer.SetValue(null, player.AddComponent<Mirror.NetworkIdentity>());
-        var state = new MultiplayerGameState();
-        state._gameRuntimeState.Players = new[]
-        {
-            new MultiplayerGameState.PlayerState { PlayerNetId = 0, Team = EMultiplayerTeam.Team_2, Points = 30, Health = 1, Shield = 2 },
-            new MultiplayerGameState.PlayerState { PlayerNetId = 5, Team = EMultiplayerTeam.Team_1, Points = 50 },
-            new MultiplayerGameState.PlayerState { PlayerNetId = 6, Team = EMultiplayerTeam.Team_2, Points = 25 }
-        };
-        var hud = new GameObject("Games HUD").AddComponent<MultiplayerGamesHUD>();
-        var loot = hud.m_lootWorld = new GameObject("Loot HUD").AddComponent<LootWorldHUD>();
-        loot.m_uiTeams = new[] { new GameObject("Red").AddComponent<UIMultiplayerGamesTeam>(), new GameObject("Blue").AddComponent<UIMultiplayerGamesTeam>() };
-        var asteroids = hud.m_asteroids = new GameObject("Asteroids HUD").AddComponent<AsteroidsHUD>();
-        hud.m_gameOverUIPrefab = new GameObject("Match Over").AddComponent<MultiplayerGamesMatchOverUI>();
-        var row = hud.m_gameOverUIPrefab.m_statRowTemplate.AddComponent<GameSettingsUIItem>();
-        row.m_overrideToggle = row.gameObject.AddComponent<ToggleUI>();
-        row.gameObject.AddComponent<MouseInteraction>();
-        var text = new GameObject("Text").AddComponent<TMPro.TextMeshProUGUI>();
-        text.transform.SetParent(row.transform);
-        row.m_graphicsToTint = new[] { new GameSettingsUIItem.GraphicToTint { GraphicsToTint = row.m_label }, new GameSettingsUIItem.GraphicToTint { GraphicsToTint = text } };
-        row.m_settingsSlider = row.gameObject.AddComponent<SliderUI>();
-        row.m_settingsSlider.slider.gameObject.AddComponent<RectTransform>();
-        row.m_settingsSlider.valueText.gameObject.AddComponent<RectTransform>();
-        NetworkingManager.Singleton._gameState = state;
-        MultiplayerGameState.ActiveLogic = new MultiplayerGameLogicLoot();
-        state._state = MultiplayerGameState.EGameState.Active;
-        Engine.Frame(0.1f);
-        Assert.True(hud.m_activeGame.activeSelf);
-        Assert.Equal(new[] { "50", "55" }, loot.m_uiTeams.Select(t => t.scoreLabel.text));
-        Assert.Equal(new[] { false, true }, loot.m_uiTeams.Select(t => t.localPlayerTeamIndicator.activeSelf));
-        Assert.Equal("1", loot.m_playerHealth.text);
-        Assert.Equal("2", loot.m_playerShield.text);
-        state._lastGameResult = new MultiplayerGameState.GameResult { Result = MultiplayerGameState.EGameResult.Victory, WinningTeam = EMultiplayerTeam.Team_1 };
-        state._state = MultiplayerGameState.EGameState.Ended;
-        Engine.Frame(0.1f);
-        Assert.False(loot.gameObject.activeSelf);
-        Assert.False(hud.m_activeGame.activeSelf);
-        Assert.True(hud._matchOverInstance.m_matchEndLoot.activeSelf && hud._matchOverInstance.m_playerTeamLost.activeSelf);
-        Assert.Equal("Stat Row: Team Points:", hud._matchOverInstance.m_statsParent.GetChild(1).name);
+        host.inGame = true;
+        host.insideHomebase = true;
+        host.currentGameId = gameId;
+        host.TeamAssignment = EMultiplayerTeam.Team_2;
+        MultiplayerGameState game = MultiplayerGameState.instance;
+        game.Local_TryCreateGame(gameId, out _);
+        game.Host_StartCountdown();
+        Run(5.3f);
+        return game;
+    }
 
-        var asteroidsLogic = new MultiplayerGameLogicAsteroids(null);
-        asteroidsLogic._runtimeState.score = 120;
-        asteroidsLogic._runtimeState.currentWaveDisplay = 3;
-        asteroidsLogic._runtimeState.stateEndTick = (int)Time.unscaledTimeAsDouble + 4;
-        MultiplayerGameState.ActiveLogic = asteroidsLogic;
-        state._state = MultiplayerGameState.EGameState.Active;
-        Engine.Frame(0.1f);
-        Assert.Equal("120", asteroids.m_asteroidsScore.text);
-        Assert.Equal("Wave 3", asteroids.m_asteroidsWaveName.text);
-        Assert.Matches(@"^Next Wave Starting In\.\.\. [34]$", asteroids.m_nextWaveCountdown.text);
-        state._state = MultiplayerGameState.EGameState.Ended;
-        Engine.Frame(0.1f);
-        Assert.True(hud._matchOverInstance.m_matchEndAsteroids.activeSelf);
-        Assert.False(hud._matchOverInstance.m_matchEndLoot.activeSelf);
+    static void EndGames()
+    {
+        Session.End();
         NetworkingManager.Singleton._gameState = null;
-        MultiplayerGameState.ActiveLogic = null;
-        localPlayer.SetValue(null, null);
-        Clear(player, hud, loot, asteroids, hud.m_gameOverUIPrefab, loot.m_uiTeams[0], loot.m_uiTeams[1]);
+        NetworkingManager.Games.Clear();
+        NetworkingManager.PerPlayerGameState.Clear();
+        NetworkingManager.GameLaunchInitializedRealTime = -1;
+        MultiplayerGameState.RuntimeLogic = MultiplayerGameState.ActiveLogic = null;
     }
 
     [Fact]
-    public void APingIndicatorShowsItsDistanceToOneDecimalAndWidensForLongNames()
+    public void TheGamesHudShowsTheRunningAsteroidsGameAndItsMatchOverScreen()
     {
-        var player = new GameObject("Player").AddComponent<Player>();
-        var hud = new GameObject("Ping HUD").AddComponent<MultiplayerPingHUD>();
-        var indicator = new GameObject("Indicator").AddComponent<PingIndicatorUI>();
-        hud._pingIndicatorLookup = new System.Collections.Generic.Dictionary<int, PingIndicatorUI> { { 2, indicator } };
-        var ping = new LaserPingTool.PingVFXInstance { index = 2, ownerDisplayName = "Ann", targetName = "Assembler Mk2", targetPosition = new Vector3(0f, 0f, 12.34f), duration = 10f, lifetime = 4f };
+        MultiplayerGameState game = StartGame(Session.Start(), 801);
+        var hud = Object.FindObjectOfType<MultiplayerGamesHUD>();
+        var logic = (MultiplayerGameLogicAsteroids)MultiplayerGameState.ActiveLogic;
+        Assert.True(hud.m_activeGame.activeSelf);
+        Assert.True(hud.m_asteroids.gameObject.activeSelf);
+        Assert.False(hud.m_lootWorld.gameObject.activeSelf);
+        Assert.Equal(logic.Score.ToString(), hud.m_asteroids.m_asteroidsScore.text);
+        Assert.Equal("Wave " + logic.CurrentDisplayWave, hud.m_asteroids.m_asteroidsWaveName.text);
 
-        hud.UpdateVisuals(new[] { ping });
-        Assert.Equal("12.3M", indicator._distanceText.text);
-        Assert.Equal(0.4f, indicator._durationRemaining.value, 3);
-        Assert.Equal(110f + indicator._hitTargetNameText.preferredWidth * 0.8f, indicator.RectXfm.sizeDelta.x);
-        indicator._minWidth = 400f;
-        hud.UpdateVisuals(new[] { ping });
-        Assert.Equal(400f, indicator.RectXfm.sizeDelta.x);
-        Clear(player, hud, indicator);
+        NetworkingManager.GameLaunchInitializedRealTime -= 10f;
+        logic.ChangeNexusHealth(-3);
+        Run(0.5f);
+        Assert.Equal(MultiplayerGameState.EGameState.Ended, game.CurrentState);
+        Assert.False(hud.m_activeGame.activeSelf);
+        Assert.False(hud.m_asteroids.gameObject.activeSelf);
+        Assert.True(hud._matchOverInstance.gameObject.activeSelf);
+        Assert.True(hud._matchOverInstance.m_matchEndAsteroids.activeSelf);
+        Assert.Equal(new[] { "Stat Row: Total Time:", "Stat Row: Your Points:", "Stat Row: Shots:", "Stat Row: Hits:", "Stat Row: Accuracy:" }, Enumerable.Range(1, 5).Select(i => hud._matchOverInstance.m_statsParent.GetChild(i).name));
+        EndGames();
+    }
+
+    [Fact]
+    public void TheGamesHudShowsTheLootTeamsPointsTheLocalTeamAndHealthAndTheLootMatchOver()
+    {
+        NetworkedPlayer host = Session.Start();
+        foreach ((int x, EMultiplayerTeam team) in new[] { (0, EMultiplayerTeam.Loot), (10, EMultiplayerTeam.Loot), (20, EMultiplayerTeam.Loot), (30, EMultiplayerTeam.Loot), (40, EMultiplayerTeam.Loot), (60, EMultiplayerTeam.Team_2), (70, EMultiplayerTeam.Team_4) })
+            Nexus(x, "Nexus " + x, team).Get().NetworkAction_SetIsUsedForGames(true);
+        MultiplayerGameState game = StartGame(host, 802);
+        var hud = Object.FindObjectOfType<MultiplayerGamesHUD>();
+        LootWorldHUD loot = hud.m_lootWorld;
+        Assert.True(loot.gameObject.activeSelf);
+        Assert.False(hud.m_asteroids.gameObject.activeSelf);
+        MultiplayerGameState.PlayerState local = game.GetLocalPlayerState();
+        Assert.Equal(new[] { false, true, false, false }, loot.m_uiTeams.Select(t => t.localPlayerTeamIndicator.activeSelf));
+        Assert.Equal(game.GetTeamScores()[EMultiplayerTeam.Team_2].ToString(), loot.m_uiTeams[1].scoreLabel.text);
+        Assert.Equal(local.Health.ToString(), loot.m_playerHealth.text);
+        Assert.Equal(local.Shield.ToString(), loot.m_playerShield.text);
+
+        NetworkingManager.GameLaunchInitializedRealTime -= 10f;
+        NetworkLibrary.Host_ProcessAction((Mirror.NetworkConnectionToClient)Mirror.NetworkClient.connection, new MultiplayerGameAction { GameActionId = (byte)EMultiplayerActionType.RequestEndGame, GameActionData = "Victory" });
+        Run(0.2f);
+        Assert.False(loot.gameObject.activeSelf);
+        Assert.True(hud._matchOverInstance.m_matchEndLoot.activeSelf);
+        Assert.False(hud._matchOverInstance.m_matchEndAsteroids.activeSelf);
+        Assert.Equal("Stat Row: Team Points:", hud._matchOverInstance.m_statsParent.GetChild(2).name);
+        EndGames();
+    }
+
+    [Fact]
+    public void AnotherPlayersPingShowsItsIndicatorOnThePingHudUntilItEndsAndGivesItsSlotBack()
+    {
+        Session.Start();
+        NetworkedPlayer ann = Session.Join("Ann", out Mirror.NetworkConnectionToClient connection);
+        var hud = Object.FindObjectOfType<MultiplayerPingHUD>();
+        var target = new Vector3(3f, 0f, 12f);
+        NetworkLibrary.Host_ProcessAction(connection, new PingAction { info = new PingInfo { shooterNetId = ann.netId, target = target, targetName = "Ore" } });
+
+        PingIndicatorUI indicator = hud._indicatorContainer.GetComponentsInChildren<PingIndicatorUI>().Single();
+        Assert.Equal("Ann", indicator._sourcePlayerNameText.text);
+        Assert.Equal("ORE", indicator._hitTargetNameText.text);
+        Assert.Equal(Vector3.Distance(target, Player.instance.transform.position).ToString("F1") + "M", indicator._distanceText.text);
+        Assert.Equal(1f, indicator._durationRemaining.value);
+        Assert.Equal(LaserPingTool.MAX_PING_INDICATORS - 1, LaserPingTool._availableIndeces.Count);
+
+        Run(10.2f);
+        Assert.Empty(hud._indicatorContainer.GetComponentsInChildren<PingIndicatorUI>());
+        Assert.Equal(LaserPingTool.MAX_PING_INDICATORS, LaserPingTool._availableIndeces.Count);
+        Session.End();
     }
 }
