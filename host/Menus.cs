@@ -82,6 +82,7 @@ namespace Host
             ui._mouseInteraction = Part<MouseInteraction>(ui, "Cancel Active Game");
             ui._gameConfirmationMenu = Menu<GameConfirmationMenu>(menus, "Game Confirmation");
             ui._nameInputField = Part<NameInputField>(ui, "Name");
+            ui._nameInputField.characterLimit = 12;
 
             var fastTravel = Part<NexusUIFastTravelTab>(ui, "Fast Travel");
             var target = Part<NexusUITeleportTarget>(prefabs, "Teleport Target");

@@ -53,6 +53,36 @@ public class MultiplayerUITests
     }
 
     [Fact]
+    public void TheNexusMenusNameFieldStripsControlCharactersCapsItsLengthAndRenamesTheNexusOrFallsBackToPlayer()
+    {
+        Session.Start();
+        MachineInstanceRef<NexusInstance> home = Nexus(0, "Home", EMultiplayerTeam.None);
+        NameInputField field = Open(home)._nameInputField;
+        Assert.Equal("4 / 12", field.characterLimitText.text);
+
+        field.Focus();
+        Engine.Frame(0.1f);
+        field.inputField.text = "Ri\tp\nley\u0007";
+        Assert.Equal("Ripley", field.Name);
+        field.inputField.text = "ABCDEFGHIJKLMNOP";
+        Assert.Equal("12 / 12", field.characterLimitText.text);
+        field.OnUnfocus();
+        Engine.Frame(0.1f);
+        Assert.Equal("ABCDEFGHIJKL", home.Get().displayName);
+
+        field.Focus();
+        Engine.Frame(0.1f);
+        field.inputField.text = "   ";
+        field.OnUnfocus();
+        Engine.Frame(0.1f);
+        Assert.Equal("Player", home.Get().displayName);
+        Assert.Null(NameInputField.FocusedInputField);
+        Assert.Equal('\0', field.ValidateInputCallback("ABCDEFGHIJKLM", 13, 'a'));
+        Assert.Equal(ColorLib.RedStatus, field.characterLimitText.color);
+        Session.End();
+    }
+
+    [Fact]
     public void ATeleportIsRefusedToTheInspectedNexusAnUnlistedOneOrWithoutCharge()
     {
         Session.Start();
