@@ -73,21 +73,9 @@ namespace Host
                 ui.ShowPresetOverrideState();
             });
 
-            var row = Part<GameSettingsUIItem>(prefabs, "Row");
+            var row = SettingsRow(prefabs, "Row");
             row.SettingsItem = new GameModeItem();
-            row.m_mouseInteraction = row.gameObject.AddComponent<MouseInteraction>();
-            row.m_label = Part<TextMeshProUGUI>(row, "Label");
-            row.m_overrideToggle = Part<ToggleUI>(row, "Override");
-            row.m_overrideToggle.gameObject.AddComponent<MouseInteraction>();
-            row.m_settingsSlider = Part<SliderUI>(row, "Value");
-            row.m_settingsSlider.slider = Part<Slider>(row.m_settingsSlider, "Slider");
             ((RectTransform)row.m_settingsSlider.slider.transform).sizeDelta = new Vector2(200f, 20f);
-            row.m_settingsSlider.valueText = Part<TextMeshProUGUI>(row.m_settingsSlider, "Value Text");
-            row.m_graphicsToTint = new[]
-            {
-                new GameSettingsUIItem.GraphicToTint { GraphicsToTint = row.m_label },
-                new GameSettingsUIItem.GraphicToTint { GraphicsToTint = Part<TextMeshProUGUI>(row.m_overrideToggle, "Text") }
-            };
             row.m_graphicsToTint[1].GraphicsToTint.gameObject.AddComponent<LocalizedTextMeshProUGUI>();
             var panel = Part<GameSettingsUIContent>(prefabs, "Panel");
             panel.itemPrefab = row.gameObject;
@@ -130,6 +118,24 @@ namespace Host
             tab.options = new[] { cat, voice, music, quality };
             Part<ButtonMappingsUI>(options, "Key Bindings");
             Part<ToggleKeyboardLayoutButton>(options, "Keyboard Layout");
+        }
+
+        static GameSettingsUIItem SettingsRow(Component parent, string name)
+        {
+            var row = Part<GameSettingsUIItem>(parent, name);
+            row.m_mouseInteraction = row.gameObject.AddComponent<MouseInteraction>();
+            row.m_label = Part<TextMeshProUGUI>(row, "Label");
+            row.m_overrideToggle = Part<ToggleUI>(row, "Override");
+            row.m_overrideToggle.gameObject.AddComponent<MouseInteraction>();
+            row.m_settingsSlider = Part<SliderUI>(row, "Value");
+            row.m_settingsSlider.slider = Part<Slider>(row.m_settingsSlider, "Slider");
+            row.m_settingsSlider.valueText = Part<TextMeshProUGUI>(row.m_settingsSlider, "Value Text");
+            row.m_graphicsToTint = new[]
+            {
+                new GameSettingsUIItem.GraphicToTint { GraphicsToTint = row.m_label },
+                new GameSettingsUIItem.GraphicToTint { GraphicsToTint = Part<TextMeshProUGUI>(row.m_overrideToggle, "Text") }
+            };
+            return row;
         }
 
         static GameSettingUI Row(Component parent, SettingsOptions setting, GameSettingUI.SettingType type)

@@ -138,16 +138,7 @@ namespace Host
 
             var matchOver = Part<MultiplayerGamesMatchOverUI>(prefabs, "Match Over");
             matchOver.m_statsParent = Rect(matchOver.transform, "Stats");
-            var row = Part<GameSettingsUIItem>(matchOver.m_statsParent, "Stat Row");
-            matchOver.m_statRowTemplate = row.gameObject;
-            row.m_mouseInteraction = row.gameObject.AddComponent<MouseInteraction>();
-            row.m_label = Part<TextMeshProUGUI>(row, "Label");
-            row.m_overrideToggle = Part<ToggleUI>(row, "Override");
-            row.m_overrideToggle.gameObject.AddComponent<MouseInteraction>();
-            row.m_settingsSlider = Part<SliderUI>(row, "Value");
-            row.m_settingsSlider.slider = Part<Slider>(row.m_settingsSlider, "Slider");
-            row.m_settingsSlider.valueText = Part<TextMeshProUGUI>(row.m_settingsSlider, "Value Text");
-            row.m_graphicsToTint = new[] { new GameSettingsUIItem.GraphicToTint { GraphicsToTint = row.m_label }, new GameSettingsUIItem.GraphicToTint { GraphicsToTint = Part<TextMeshProUGUI>(row.m_overrideToggle, "Text") } };
+            matchOver.m_statRowTemplate = SettingsRow(matchOver.m_statsParent, "Stat Row").gameObject;
             hud.m_gameOverUIPrefab = matchOver;
         }
     }

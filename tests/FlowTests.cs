@@ -10,16 +10,7 @@ using Xunit;
 
 public class FlowTests
 {
-    static FlowManager BootToMenu()
-    {
-        Host.Program.Boot();
-        for (int frame = 0; frame < 2000 && !SceneManager.GetSceneByName(FlowManager.MAIN_MENU_SCENE_NAME).isLoaded; frame++)
-        {
-            Engine.Frame(0.02f);
-        }
-        Engine.Frame(0.02f);
-        return FlowManager.instance;
-    }
+    static FlowManager BootToMenu() => Session.BootToMenu();
 
     static void LoadScreen(FlowManager.ScreenType screen, Action callback = null)
     {

@@ -37,15 +37,17 @@ public class MultiplayerTests
                 Engine.Frame(0.25f);
         }
 
-        public void Dispose()
-        {
-            Session.End();
-            NetworkingManager.Singleton._gameState = null;
-            NetworkingManager.Games.Clear();
-            NetworkingManager.PerPlayerGameState.Clear();
-            NetworkingManager.GameLaunchInitializedRealTime = -1;
-            MultiplayerGameState.RuntimeLogic = MultiplayerGameState.ActiveLogic = null;
-        }
+        public void Dispose() => EndGames();
+    }
+
+    internal static void EndGames()
+    {
+        Session.End();
+        NetworkingManager.Singleton._gameState = null;
+        NetworkingManager.Games.Clear();
+        NetworkingManager.PerPlayerGameState.Clear();
+        NetworkingManager.GameLaunchInitializedRealTime = -1;
+        MultiplayerGameState.RuntimeLogic = MultiplayerGameState.ActiveLogic = null;
     }
 
     static void Start(Net net, int gameId)

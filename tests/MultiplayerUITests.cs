@@ -143,16 +143,6 @@ public class MultiplayerUITests
         return game;
     }
 
-    static void EndGames()
-    {
-        Session.End();
-        NetworkingManager.Singleton._gameState = null;
-        NetworkingManager.Games.Clear();
-        NetworkingManager.PerPlayerGameState.Clear();
-        NetworkingManager.GameLaunchInitializedRealTime = -1;
-        MultiplayerGameState.RuntimeLogic = MultiplayerGameState.ActiveLogic = null;
-    }
-
     [Fact]
     public void TheGamesHudShowsTheRunningAsteroidsGameAndItsMatchOverScreen()
     {
@@ -174,7 +164,7 @@ public class MultiplayerUITests
         Assert.True(hud._matchOverInstance.gameObject.activeSelf);
         Assert.True(hud._matchOverInstance.m_matchEndAsteroids.activeSelf);
         Assert.Equal(new[] { "Stat Row: Total Time:", "Stat Row: Your Points:", "Stat Row: Shots:", "Stat Row: Hits:", "Stat Row: Accuracy:" }, Enumerable.Range(1, 5).Select(i => hud._matchOverInstance.m_statsParent.GetChild(i).name));
-        EndGames();
+        MultiplayerTests.EndGames();
     }
 
     [Fact]
@@ -201,7 +191,7 @@ public class MultiplayerUITests
         Assert.True(hud._matchOverInstance.m_matchEndLoot.activeSelf);
         Assert.False(hud._matchOverInstance.m_matchEndAsteroids.activeSelf);
         Assert.Equal("Stat Row: Team Points:", hud._matchOverInstance.m_statsParent.GetChild(2).name);
-        EndGames();
+        MultiplayerTests.EndGames();
     }
 
     [Fact]

@@ -13,12 +13,7 @@ public class SettingsTests
 {
     static MainMenuUI BootToMenu()
     {
-        Host.Program.Boot();
-        for (int frame = 0; frame < 2000 && !SceneManager.GetSceneByName(FlowManager.MAIN_MENU_SCENE_NAME).isLoaded; frame++)
-        {
-            Engine.Frame(0.02f);
-        }
-        Engine.Frame(0.02f);
+        Session.BootToMenu();
         return MainMenuUI.instance;
     }
 
