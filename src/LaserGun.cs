@@ -226,11 +226,13 @@ public abstract class LaserToolBase
     public virtual void Activate()
     {
         isModeActive = true;
+        OnActivate();
     }
 
     public virtual void Deactivate()
     {
         isModeActive = false;
+        OnDeactivate();
     }
 }
 

@@ -482,12 +482,16 @@ public class PlayerToolTests
             Assert.Equal(24f, (rig.nextFixedUpdatePosition - rig.followXfm.position).magnitude, 3);
         }
 
-        LaserPingTool ping = Player.instance.equipment.laserGun.ping;
+        PlayerEquipment equipment = Player.instance.equipment;
+        LaserGunInfo laser = equipment.laserGun.laserGunInfo;
         CameraEventHandler events = Camera.main.GetComponent<CameraEventHandler>();
         Assert.Null(events.OnPreRenderEvent);
-        ping.OnActivate();
+        equipment.Equip(laser);
+        equipment.Select(laser);
+        Engine.Frame(0.02f);
         Assert.NotNull(events.OnPreRenderEvent);
-        ping.OnDeactivate();
+        equipment.Unequip(laser);
+        Engine.Frame(0.02f);
         Assert.Null(events.OnPreRenderEvent);
         Session.End();
     }
