@@ -79,6 +79,7 @@ namespace Host
             row.m_label = Part<TextMeshProUGUI>(row, "Label");
             row.m_overrideToggle = Part<ToggleUI>(row, "Override");
             row.m_overrideToggle.gameObject.AddComponent<MouseInteraction>();
+            row.m_overrideToggle.m_uiComponents = new ToggleUI.UIComponents { graphics = new Graphic[] { Part<Image>(row.m_overrideToggle, "Box") } };
             row.m_settingsSlider = Part<SliderUI>(row, "Value");
             row.m_settingsSlider.slider = Part<Slider>(row.m_settingsSlider, "Slider");
             ((RectTransform)row.m_settingsSlider.slider.transform).sizeDelta = new Vector2(200f, 20f);

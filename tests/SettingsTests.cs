@@ -390,4 +390,47 @@ public class SettingsTests
         row.SetIsOverrideOn(false);
         Assert.False(row.m_settingsSlider.slider.interactable);
     }
+
+    [Fact]
+    public void OnTheOfflineTabARowStartsOverriddenUnlessItsLockIsOpenOrItIsAToggleBeforeTheMapSettingsAndARowWithHotbarItemsIsLocked()
+    {
+        using var screen = new NewGameScreen();
+        LevelDefinition alien = GameModeSetting.instance.MapsToSelectFrom.Find(map => map.name == "Map_AlienWorld");
+        screen.Row("General_CatSounds").SettingsItem.ProgressionLockedByCode = "Map_Valley";
+        screen.Row("General_NoScanRequirements").SettingsItem.Hotbar_Items_Total = 2;
+        try
+        {
+            screen.ui.OnClickSettingsButton();
+            GameplayUI._instance.ClosePopup(true);
+            Session.Run(0.1f);
+            GameSettingsUIItem scans = screen.Row("General_NoScanRequirements");
+            Assert.True(scans.IsOverrideOn);
+            Assert.False(scans.IsInteractable);
+            Assert.Equal(Color.grey, scans.m_overrideToggle.m_uiComponents.graphics[0].color);
+            GameSettingsUIItem Selected(string name)
+            {
+                GameSettingsUIItem row = screen.Row(name);
+                row.SetIsSelected(true);
+                Session.Run(0.1f);
+                return row;
+            }
+
+            GameSettingsUIItem cost = Selected("General_CraftingCostMultiplier");
+            Assert.True(cost.IsOverrideOn);
+            Assert.False(cost.m_overrideToggle.gameObject.activeSelf);
+            Assert.Equal(Color.white, cost.m_overrideToggle.m_uiComponents.graphics[0].color);
+            Assert.False(Selected("General_CatSounds").IsOverrideOn);
+
+            alien.IsUnlocked = false;
+            GameSettingsUIItem quests = Selected("General_NoQuests");
+            Assert.False(quests.IsOverrideOn);
+            Assert.True(quests.m_overrideToggle.gameObject.activeSelf);
+        }
+        finally
+        {
+            alien.IsUnlocked = true;
+            screen.Row("General_CatSounds").SettingsItem.ProgressionLockedByCode = null;
+            screen.Row("General_NoScanRequirements").SettingsItem.Hotbar_Items_Total = 0;
+        }
+    }
 }
