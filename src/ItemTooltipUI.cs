@@ -18,7 +18,9 @@ public class ItemTooltipUI : MonoBehaviour
 
 	public void Dissable_ToolTip(string settingName, string lockCode)
 	{
-		EnableGameObject(!string.IsNullOrEmpty(lockCode) && !MenuProgressionLock.Is_Unlocked(lockCode));
+		bool locked = !string.IsNullOrEmpty(lockCode) && !MenuProgressionLock.Is_Unlocked(lockCode);
+		GetComponentInChildren<Canvas>(true).enabled = locked;
+		EnableGameObject(locked);
 	}
 
 	public void EnableGameObject(bool enable)

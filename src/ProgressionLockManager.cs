@@ -1,6 +1,7 @@
+using System.Linq;
 using UnityEngine;
 
 public static class ProgressionLockManager
 {
-	public static ItemTooltipUI MouseToolTip => Object.FindObjectOfType<ItemTooltipUI>();
+	public static ItemTooltipUI MouseToolTip => Object.FindObjectsOfType<ItemTooltipUI>(true).FirstOrDefault();
 }

@@ -433,4 +433,29 @@ public class SettingsTests
             screen.Row("General_NoScanRequirements").SettingsItem.Hotbar_Items_Total = 0;
         }
     }
+
+    [Fact]
+    public void HoveringARowBehindAClosedProgressionLockShowsTheTooltipAndLeavingItHidesIt()
+    {
+        using var screen = new NewGameScreen();
+        GameSettingsUIItem quests = screen.Row("General_NoQuests");
+        quests.SettingsItem.ProgressionLockedByCode = "Map_Canyon";
+        ItemTooltipUI tooltip = screen.menu.GetComponentInChildren<ItemTooltipUI>(true);
+        Canvas canvas = tooltip.GetComponentInChildren<Canvas>(true);
+        try
+        {
+            quests.OnPlayerMouseEnter();
+            Assert.True(tooltip.gameObject.activeSelf && canvas.enabled);
+            quests.OnPlayerMouseExit();
+            Assert.False(tooltip.gameObject.activeSelf || canvas.enabled);
+            quests.OnPlayerMouseEnter();
+            Assert.True(tooltip.gameObject.activeSelf && canvas.enabled);
+            screen.Row("General_CatSounds").OnPlayerMouseEnter();
+            Assert.False(tooltip.gameObject.activeSelf);
+        }
+        finally
+        {
+            quests.SettingsItem.ProgressionLockedByCode = null;
+        }
+    }
 }
