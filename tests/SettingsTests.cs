@@ -458,4 +458,38 @@ public class SettingsTests
             quests.SettingsItem.ProgressionLockedByCode = null;
         }
     }
+
+    [Fact]
+    public void ARowsSliderTakesItsItemsLimitsLabelsValueTextAndTemplateAndStepsMinMiddleMaxWhenTheItemSaysSo()
+    {
+        GameModeItem item = GameModeItem.FindItem("General_CraftingCostMultiplier");
+        item.SliderLabel_Min = "Cheap";
+        item.SliderLabel_Max = "Costly";
+        item.SliderLabel_Neutral = "Normal";
+        item.SkipLeftRightNavAmongOtherValuesThanMinMinMidMaxDefault = true;
+        try
+        {
+            using var screen = new NewGameScreen();
+            GameSettingsUIItem cost = screen.Row("General_CraftingCostMultiplier");
+            SliderUI slider = cost.m_settingsSlider;
+            SliderUI ore = screen.Row("World_OrePerVoxel").m_settingsSlider;
+            Assert.Equal(new[] { "Cheap", "Costly", "Normal", "1", "10" }, new[] { slider.minLabel.text, slider.maxLabel.text, slider.SliderTickLabel.text, ore.minLabel.text, ore.maxLabel.text });
+            Assert.False(slider.SliderTickLabel.enabled);
+            Assert.True(slider.valueText.enabled);
+
+            slider.SetWithoutNotify(1f);
+            slider.StepValue(1);
+            Assert.Equal(1.125f, slider.slider.value);
+            slider.StepValue(1);
+            Assert.Equal(2f, slider.slider.value);
+            item.SliderDisplayValueOverride = "x{0}";
+            cost.SelectOption(0.5f);
+            Assert.Equal("x50%", slider.valueText.text);
+        }
+        finally
+        {
+            item.SliderLabel_Min = item.SliderLabel_Max = item.SliderLabel_Neutral = item.SliderDisplayValueOverride = null;
+            item.SkipLeftRightNavAmongOtherValuesThanMinMinMidMaxDefault = null;
+        }
+    }
 }
