@@ -492,4 +492,20 @@ public class SettingsTests
             item.SkipLeftRightNavAmongOtherValuesThanMinMinMidMaxDefault = null;
         }
     }
+
+    [Fact]
+    public void ACardDescribesItsPresetByItsHintAndResettingTheCustomSettingsClearsTheLiveGameSettings()
+    {
+        using var screen = new NewGameScreen();
+        var ui = screen.ui;
+        ui._uiPresetButtons[1].OnPlayerMouseClick();
+        Assert.Equal("No scanning, cheap crafting and ore that never runs out.", ui.m_selectedModeDescription.text);
+
+        SaveState.instance.gameModeSettings.Add(new SaveState.GameModeSettingSaveInfo { definitionName = "World_OrePerVoxel", value = 7f });
+        ui._uiPresetButtons[3].OnPlayerMouseClick();
+        ui.m_settingsButton.onClick.Invoke();
+        ui.m_resetAllButton.onClick.Invoke();
+        GameplayUI._instance.ClosePopup(true);
+        Assert.Empty(SaveState.instance.gameModeSettings);
+    }
 }
