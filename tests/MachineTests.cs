@@ -241,6 +241,21 @@ public class MachineTests
     }
 
     [Fact]
+    public void SeedsPickedUpFromAnOpenPlantersSlotRefreshItsInventoryWhichGroupsTheSeedsLeft()
+    {
+        using var game = new Game();
+        var planter = Build<PlanterInstance>("Planter", 0);
+        Interact(Vector3.zero);
+        Inventory seeds = planter.GetGenericRef().GetInventory(0);
+        seeds.resources[0] = new ResourceStack(4, 2);
+        seeds.resources[1] = new ResourceStack(4, 10);
+        MouseCursorBuffer.instance.TryPickUpFromMachineSlot(planter.GetGenericRef(), 0, 1, SlotTransferMode.HalfStack);
+        Assert.Equal(7, seeds.resources[0].amount);
+        Assert.True(seeds.resources[1].isEmpty);
+        UnityEngine.Object.FindObjectOfType<PlanterUI>().OnClose();
+    }
+
+    [Fact]
     public void APlanterThatNeedsPowerDoesNotGrowWithoutIt()
     {
         using var game = new Game();
