@@ -154,6 +154,28 @@ public class MultiplayerUITests
     }
 
     [Fact]
+    public void TheCancelGameClickAsksForConfirmationOnlyOnANexusInTheRunningGame()
+    {
+        NetworkedPlayer host = Session.Start();
+        MachineInstanceRef<NexusInstance> home = Nexus(0, "Home", EMultiplayerTeam.Team_2);
+        MachineInstanceRef<NexusInstance> other = Nexus(10, "Other", EMultiplayerTeam.Team_1);
+        host.currentNexusId = home.instanceId;
+        StartGame(host, 801);
+
+        NexusUI menu = Open(other);
+        menu._mouseInteraction.OnPointerClick(null);
+        Assert.False(menu._gameConfirmationMenu.isVisible);
+        menu.OnClose();
+        menu = Open(home);
+        menu._mouseInteraction.OnPointerClick(null);
+        Assert.True(menu._gameConfirmationMenu.isVisible);
+        Assert.Equal(MultiplayerGameState.EGameState.Active, menu._gameConfirmationMenu._confirmationType);
+        menu._gameConfirmationMenu.OnClose();
+        menu.OnClose();
+        EndGames();
+    }
+
+    [Fact]
     public void TheGamesHudShowsTheRunningAsteroidsGameAndItsMatchOverScreen()
     {
         MultiplayerGameState game = StartGame(Session.Start(), 801);
