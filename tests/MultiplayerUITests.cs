@@ -176,6 +176,20 @@ public class MultiplayerUITests
     }
 
     [Fact]
+    public void AnotherPlayersNameShownRefreshesTheOpenNexusMenuAtOnce()
+    {
+        Session.Start();
+        NexusUI menu = Open(Nexus(0, "Home", EMultiplayerTeam.None));
+        Nexus(10, "Far", EMultiplayerTeam.None);
+        var fastTravel = Tab<NexusUIFastTravelTab>(menu);
+        Assert.Empty(fastTravel.GetComponentsInChildren<NexusUITeleportTarget>());
+        Session.Join("Ann", out _);
+        Assert.Equal(new[] { "Far" }, fastTravel.GetComponentsInChildren<NexusUITeleportTarget>().Select(e => e._nexusName.text));
+        menu.OnClose();
+        Session.End();
+    }
+
+    [Fact]
     public void TheGamesHudShowsTheRunningAsteroidsGameAndItsMatchOverScreen()
     {
         MultiplayerGameState game = StartGame(Session.Start(), 801);
