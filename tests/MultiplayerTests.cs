@@ -270,7 +270,7 @@ public class MultiplayerTests
     }
 
     [Fact]
-    public void LootNeedsFiveLootAndABlueAndOrangeNexusTheOwningTeamGainsPointsAndAHitStealsThem()
+    public void LootNeedsFiveLootAndABlueAndOrangeNexusTheOwningTeamGainsPointsAndAHitStealsThemWithAHudMessage()
     {
         using var net = new Net(802);
         var loot = (MultiplayerGameLoot)GameData.instance.GetGameInfo(802);
@@ -295,8 +295,11 @@ public class MultiplayerTests
         Assert.False(logic.TryGetLootableNexusPlayerIsIn(def.instances[lootNexuses[1]].ToBounds(), new[] { lootNexuses[2] }, out _));
 
         logic.FromCustomGameStateData("Blue,100;Orange,300");
+        HUDMessageManager.messages.Clear();
         net.Game.OnPlayerShoot(new ShootInfo { shooterNetId = net.Host.netId, hitType = ShootInfo.EHitType.Player, hitData = net.Remote.netId.ToString() });
         Assert.Equal("Blue,300;Orange,100", logic.GetCustomGameStateData());
+        Assert.EndsWith(" stole 200 from Remote", Assert.Single(HUDMessageManager.messages));
+        HUDMessageManager.messages.Clear();
 
         MachineManager.Instance.machineRefById[orange].Get<NexusInstance>().isUsedForGames = false;
         net.Run(0.5f);
