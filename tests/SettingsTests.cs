@@ -385,4 +385,122 @@ public class SettingsTests
         row.SetIsOverrideOn(false);
         Assert.False(row.m_settingsSlider.slider.interactable);
     }
+
+    [Fact]
+    public void OnTheOfflineTabARowStartsOverriddenUnlessItsLockIsOpenOrItIsAToggleBeforeTheMapSettingsAndARowWithHotbarItemsIsLocked()
+    {
+        using var screen = new NewGameScreen();
+        LevelDefinition alien = GameModeSetting.instance.MapsToSelectFrom.Find(map => map.name == "Map_AlienWorld");
+        screen.Row("General_CatSounds").SettingsItem.ProgressionLockedByCode = "Map_Valley";
+        screen.Row("General_NoScanRequirements").SettingsItem.Hotbar_Items_Total = 2;
+        try
+        {
+            screen.ui.OnClickSettingsButton();
+            GameplayUI._instance.ClosePopup(true);
+            Session.Run(0.1f);
+            GameSettingsUIItem scans = screen.Row("General_NoScanRequirements");
+            Assert.True(scans.IsOverrideOn);
+            Assert.False(scans.IsInteractable);
+            Assert.Equal(Color.grey, scans.m_overrideToggle.m_uiComponents.graphics[0].color);
+            GameSettingsUIItem Selected(string name)
+            {
+                GameSettingsUIItem row = screen.Row(name);
+                row.SetIsSelected(true);
+                Session.Run(0.1f);
+                return row;
+            }
+
+            GameSettingsUIItem cost = Selected("General_CraftingCostMultiplier");
+            Assert.True(cost.IsOverrideOn);
+            Assert.False(cost.m_overrideToggle.gameObject.activeSelf);
+            Assert.Equal(Color.white, cost.m_overrideToggle.m_uiComponents.graphics[0].color);
+            Assert.False(Selected("General_CatSounds").IsOverrideOn);
+
+            alien.IsUnlocked = false;
+            GameSettingsUIItem quests = Selected("General_NoQuests");
+            Assert.False(quests.IsOverrideOn);
+            Assert.True(quests.m_overrideToggle.gameObject.activeSelf);
+        }
+        finally
+        {
+            alien.IsUnlocked = true;
+            screen.Row("General_CatSounds").SettingsItem.ProgressionLockedByCode = null;
+            screen.Row("General_NoScanRequirements").SettingsItem.Hotbar_Items_Total = 0;
+        }
+    }
+
+    [Fact]
+    public void HoveringARowBehindAClosedProgressionLockShowsTheTooltipAndLeavingItHidesIt()
+    {
+        using var screen = new NewGameScreen();
+        GameSettingsUIItem quests = screen.Row("General_NoQuests");
+        quests.SettingsItem.ProgressionLockedByCode = "Map_Canyon";
+        ItemTooltipUI tooltip = screen.menu.GetComponentInChildren<ItemTooltipUI>(true);
+        Canvas canvas = tooltip.GetComponentInChildren<Canvas>(true);
+        try
+        {
+            quests.OnPlayerMouseEnter();
+            Assert.True(tooltip.gameObject.activeSelf && canvas.enabled);
+            quests.OnPlayerMouseExit();
+            Assert.False(tooltip.gameObject.activeSelf || canvas.enabled);
+            quests.OnPlayerMouseEnter();
+            Assert.True(tooltip.gameObject.activeSelf && canvas.enabled);
+            screen.Row("General_CatSounds").OnPlayerMouseEnter();
+            Assert.False(tooltip.gameObject.activeSelf);
+        }
+        finally
+        {
+            quests.SettingsItem.ProgressionLockedByCode = null;
+        }
+    }
+
+    [Fact]
+    public void ARowsSliderTakesItsItemsLimitsLabelsValueTextAndTemplateAndStepsMinMiddleMaxWhenTheItemSaysSo()
+    {
+        GameModeItem item = GameModeItem.FindItem("General_CraftingCostMultiplier");
+        item.SliderLabel_Min = "Cheap";
+        item.SliderLabel_Max = "Costly";
+        item.SliderLabel_Neutral = "Normal";
+        item.SkipLeftRightNavAmongOtherValuesThanMinMinMidMaxDefault = true;
+        try
+        {
+            using var screen = new NewGameScreen();
+            GameSettingsUIItem cost = screen.Row("General_CraftingCostMultiplier");
+            SliderUI slider = cost.m_settingsSlider;
+            SliderUI ore = screen.Row("World_OrePerVoxel").m_settingsSlider;
+            Assert.Equal(new[] { "Cheap", "Costly", "Normal", "1", "10" }, new[] { slider.minLabel.text, slider.maxLabel.text, slider.SliderTickLabel.text, ore.minLabel.text, ore.maxLabel.text });
+            Assert.False(slider.SliderTickLabel.enabled);
+            Assert.True(slider.valueText.enabled);
+
+            slider.SetWithoutNotify(1f);
+            slider.StepValue(1);
+            Assert.Equal(1.125f, slider.slider.value);
+            slider.StepValue(1);
+            Assert.Equal(2f, slider.slider.value);
+            item.SliderDisplayValueOverride = "x{0}";
+            cost.SelectOption(0.5f);
+            Assert.Equal("x50%", slider.valueText.text);
+        }
+        finally
+        {
+            item.SliderLabel_Min = item.SliderLabel_Max = item.SliderLabel_Neutral = item.SliderDisplayValueOverride = null;
+            item.SkipLeftRightNavAmongOtherValuesThanMinMinMidMaxDefault = null;
+        }
+    }
+
+    [Fact]
+    public void ACardDescribesItsPresetByItsHintAndResettingTheCustomSettingsClearsTheLiveGameSettings()
+    {
+        using var screen = new NewGameScreen();
+        var ui = screen.ui;
+        ui._uiPresetButtons[1].OnPlayerMouseClick();
+        Assert.Equal("No scanning, cheap crafting and ore that never runs out.", ui.m_selectedModeDescription.text);
+
+        SaveState.instance.gameModeSettings.Add(new SaveState.GameModeSettingSaveInfo { definitionName = "World_OrePerVoxel", value = 7f });
+        ui._uiPresetButtons[3].OnPlayerMouseClick();
+        ui.m_settingsButton.onClick.Invoke();
+        ui.m_resetAllButton.onClick.Invoke();
+        GameplayUI._instance.ClosePopup(true);
+        Assert.Empty(SaveState.instance.gameModeSettings);
+    }
 }
