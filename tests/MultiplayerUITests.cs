@@ -162,7 +162,7 @@ public class MultiplayerUITests
         Assert.Equal(MultiplayerGameState.EGameState.Active, menu._gameConfirmationMenu._confirmationType);
         menu._gameConfirmationMenu.OnClose();
         menu.OnClose();
-        EndGames();
+        MultiplayerTests.EndGames();
     }
 
     [Fact]
