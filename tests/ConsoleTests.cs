@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using CommandTerminal;
-using Mirror;
 using UnityEngine;
 using Xunit;
 
@@ -12,27 +11,13 @@ public class ConsoleTests
     sealed class GameScene : IDisposable
     {
         readonly List<GameObject> objects = new List<GameObject>();
-        readonly bool wasSinglePlayer = FlowManager.isSinglePlayerGame;
 
         public GameScene()
         {
-            FlowManager.isSinglePlayerGame = true;
-            Add("Console").AddComponent<SOAPI>();
-            Add("Progression").AddComponent<ProgressionManager>();
-            Add("Quests").AddComponent<PlayerQuestSystem>();
-            World world = Add("World").AddComponent<World>();
-            world.bounds = new Bounds(Vector3.zero, new Vector3(2000f, 2000f, 2000f));
-
-            GameObject playerObject = Add("Player");
-            Body = playerObject.AddComponent<PlayerFirstPersonController>();
-            NetworkedPlayer networked = playerObject.AddComponent<NetworkedPlayer>();
-            networked.serverInventory = new ServerInventory(networked);
-            Player player = playerObject.AddComponent<Player>();
-            player.networkedPlayer = networked;
-            player.fpcontroller = Body;
-            Inventory = networked.serverInventory;
-
-            Home = Spawn("Home", new Vector3(5f, 10f, 5f));
+            Session.Start();
+            Body = Player.instance.fpcontroller;
+            Inventory = NetworkLibrary.LocalPlayer.serverInventory;
+            Home = UnityEngine.Object.FindObjectOfType<PlayerSpawnLocationData>();
             Lima = Spawn("Lima", new Vector3(100f, 20f, -40f));
             GameObject pad = new GameObject("Pad");
             pad.transform.SetParent(Lima.transform, false);
@@ -64,9 +49,7 @@ public class ConsoleTests
         public void Dispose()
         {
             objects.ForEach(UnityEngine.Object.DestroyImmediate);
-            Player._instance = null;
-            World.ins = null;
-            FlowManager.isSinglePlayerGame = wasSinglePlayer;
+            Session.End();
             Terminal.IsClosed = true;
         }
     }
@@ -194,7 +177,7 @@ public class ConsoleTests
 
         Assert.Equal(new List<string> { "<color=#ffd420>Unable to find a Teleport point that matches \"nowhere\" </color>" }, Run("tp nowhere"));
         Assert.Equal(new Vector3(1f, 2f, 3f), scene.Body.transform.position);
-        Assert.Equal(new Vector3(5f, 10f, 5f), scene.Home.transform.position);
+        Assert.Equal(new Vector3(0f, 10f, 0f), scene.Home.transform.position);
     }
 
     [Fact]
@@ -202,35 +185,18 @@ public class ConsoleTests
     {
         using var scene = new GameScene();
         FlowManager.isSinglePlayerGame = false;
-        Remote(scene, "Ada", 900, new Vector3(-30f, 0f, 30f));
-        Remote(scene, "Lima", 901, new Vector3(60f, 0f, 60f));
-        try
-        {
-            Run("tp home");
-            Assert.Equal(new Vector3(5f, 12f, 5f), scene.Body.transform.position);
+        NetworkedPlayer ada = Session.Join("Ada", out _);
+        ada.display.transform.position = new Vector3(-30f, 0f, 30f);
+        Session.Join("Lima", out _).display.transform.position = new Vector3(60f, 0f, 60f);
 
-            Assert.Equal(new List<string> { "<b>Teleported rocketeer(s) to \"[color=yellow]Lima[/color]\"</b>" }, Run("tp lima"));
-            Assert.Equal(new Vector3(60f, 1f, 60f), scene.Body.transform.position);
+        Run("tp home");
+        Assert.Equal(new Vector3(0f, 12f, 0f), scene.Body.transform.position);
 
-            Run("tp 900");
-            Assert.Equal(new Vector3(-30f, 1f, 30f), scene.Body.transform.position);
-        }
-        finally
-        {
-            NetworkServer.spawned.Remove(900);
-            NetworkServer.spawned.Remove(901);
-        }
-    }
+        Assert.Equal(new List<string> { "<b>Teleported rocketeer(s) to \"[color=yellow]Lima[/color]\"</b>" }, Run("tp lima"));
+        Assert.Equal(new Vector3(60f, 1f, 60f), scene.Body.transform.position);
 
-    static void Remote(GameScene scene, string name, uint netId, Vector3 position)
-    {
-        GameObject go = scene.Add(name);
-        NetworkedPlayer player = go.AddComponent<NetworkedPlayer>();
-        player.netId = netId;
-        player.display = go.AddComponent<NetworkedThirdPerson>();
-        player.display.displayNameRaw = name;
-        go.transform.position = position;
-        NetworkServer.spawned[netId] = go.AddComponent<NetworkIdentity>();
+        Run("tp " + ada.netId);
+        Assert.Equal(new Vector3(-30f, 1f, 30f), scene.Body.transform.position);
     }
 
     [Fact]
