@@ -235,13 +235,7 @@ public class MultiplayerTests
     [Fact]
     public void ALightningColumnWeighsItsDistanceFromTheLandmassMovesToAConductorAtItsEdgeAndDamagesMachinesDownToTheGround()
     {
-        World world = new GameObject("World").AddComponent<World>();
-        world.bounds = new Bounds(Vector3.zero, new Vector3(200f, 200f, 200f));
-        MachineManager manager = PowerTests.NewManager();
-        var prefab = new GameObject("Crank Visuals").AddComponent<PowerGeneratorVisuals>();
-        prefab.gameObject.SetActive(false);
-        var def = PowerTests.NewDef<PowerGeneratorDefinition>("crank_generator");
-        def.visualsPrefab = prefab;
+        using var game = new MachineTests.Game();
         var column = new StrikeColumn { _topmostCoord = new Vector3Int(30, 10, 0) };
 
         column.CalculateWeight(10f, 50f);
@@ -249,8 +243,8 @@ public class MultiplayerTests
         Assert.Equal(0.5f, column.strikeWeight);
         Assert.Equal(column.topmostCoord, column.CalculateLightningDamage(3, 3));
 
-        GenericMachineInstanceRef edge = manager.Build(def, 0, new Vector3Int(30, 10, 3));
-        GenericMachineInstanceRef ground = manager.Build(def, 0, new Vector3Int(30, 0, 0));
+        GenericMachineInstanceRef edge = MachineTests.Build("Power Generator", 30, 10, 3);
+        GenericMachineInstanceRef ground = MachineTests.Build("Power Generator", 30, 0, 0);
         Rod edgeRod = edge.GetInstance().AddComponent<Rod>();
         Rod groundRod = ground.GetInstance().AddComponent<Rod>();
         Assert.Equal(new Vector3Int(30, 10, 3), column.CalculateLightningDamage(3, 3));
@@ -258,7 +252,6 @@ public class MultiplayerTests
         column.DamageMachinesDownwards(ground);
         Assert.Equal(12, edgeRod.damage);
         Assert.Equal(12, groundRod.damage);
-        PowerTests.Clear(manager, prefab, world, edgeRod, groundRod);
     }
 
     static uint Nexus(Net net, int x, EMultiplayerTeam team)

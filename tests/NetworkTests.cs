@@ -157,7 +157,7 @@ public class NetworkTests
 
     static MachineInstanceRef<AssemblerInstance> Assembler(Host host, int x)
     {
-        return (MachineInstanceRef<AssemblerInstance>)host.machines.Build(PowerTests.NewDef<AssemblerDefinition>("assembler"), 0, new Vector3Int(x, 0, 0));
+        return MachineTests.Build<AssemblerInstance>("Assembler", x);
     }
 
     static Inventory Input(MachineInstanceRef<AssemblerInstance> machine) => machine.GetGenericRef().GetInventory(0);
@@ -268,15 +268,13 @@ public class NetworkTests
     public void BuildActionsPlaceThroughTheManagerChargeTheCostSetTheRecipeAndKeepTheirRules()
     {
         using var host = new Host();
-        var def = PowerTests.NewDef<AssemblerDefinition>("assembler");
-        def.UniqueId = 9001;
-        host.machines.RegisterMachineDefinition(def);
+        int assembler = MachineTests.Def("Assembler").UniqueId;
         host.player.serverInventory.TryAddResourceOrQuantity(Iron, 10, out _);
         var build = new SimpleBuildAction
         {
             resourceCostID = Iron,
             resourceCostAmount = 4,
-            info = new SimpleBuildInfo { machines = new[] { new NetworkBuildInfo.MachineData { resId = 9001, gridPosition = new Vector3Int(4, 0, 0) } } }
+            info = new SimpleBuildInfo { machines = new[] { new NetworkBuildInfo.MachineData { resId = assembler, gridPosition = new Vector3Int(4, 0, 0) } } }
         };
         NetworkLibrary.NetworkAction(build);
         uint id = build.info.machines[0].machineId;
@@ -287,12 +285,12 @@ public class NetworkTests
 
         var recipe = new SchematicsRecipeData { recipeId = 9004, resIds = new[] { Iron }, resAmounts = new[] { 1 } };
         GameData.instance.schematicsRecipes.Add(recipe);
-        var withRecipe = new BuildWithRecipeInfo { recipe = 9004, machines = new[] { new NetworkBuildInfo.MachineData { resId = 9001, gridPosition = new Vector3Int(8, 0, 0) } } };
+        var withRecipe = new BuildWithRecipeInfo { recipe = 9004, machines = new[] { new NetworkBuildInfo.MachineData { resId = assembler, gridPosition = new Vector3Int(8, 0, 0) } } };
         NetworkLibrary.NetworkAction(new BuildWithRecipeAction { info = withRecipe });
         GameData.instance.schematicsRecipes.Remove(recipe);
         Assert.Same(recipe, host.machines.machineRefById[withRecipe.machines[0].machineId].Get<AssemblerInstance>().targetRecipe);
 
-        var multi = new MultiPlaceBuildInfo { buildResourceID = 9001, allPositions = { new Vector3Int(12, 0, 0) } };
+        var multi = new MultiPlaceBuildInfo { buildResourceID = assembler, allPositions = { new Vector3Int(12, 0, 0) } };
         NetworkLibrary.NetworkAction(new MultiPlaceBuildAction { info = multi });
         Assert.False(host.machines.TryGetMachineAt(new Vector3Int(12, 0, 0), out _));
         string logistics = RuleSystem.KeyToGameRule[GameRuleType.IncreasedLogistics];
