@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Text;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -22,7 +21,17 @@ namespace Host
             BuildOptions(menu);
 
             var load = Part<LoadReplayPopup>(menu, "Load Game");
-            Button(menu, "Load Game Button", () => ListSaves(load));
+            MainMenuUI.instance = menu;
+            load.savePrefab = Part<SaveDescriptionUI>(prefabs, "Save");
+            load.savePrefab.xfm = Part<Image>(load.savePrefab, "Highlight").rectTransform;
+            load.savePrefab.saveDateText = Part<TextMeshProUGUI>(load.savePrefab, "Date");
+            load.savePrefab.version = Part<TextMeshProUGUI>(load.savePrefab, "Version");
+            load.savePrefab.fileName = Part<TextMeshProUGUI>(load.savePrefab, "File Name");
+            load.savePrefab.tmpsToRecolor = new List<TextMeshProUGUI> { load.savePrefab.version, load.savePrefab.fileName };
+            load.savePrefab.validSaveColor = Color.white;
+            load.savePrefab.invalidSaveColor = Color.red;
+            load.savePrefab.gameObject.AddComponent<ReplayOption>();
+            Button(menu, "Load Game Button", load.ListSaves);
 
             var friends = Part<FriendsMenu>(menu, "Friends");
             friends.gameObject.SetActive(false);
@@ -158,43 +167,6 @@ namespace Host
             dropdown.offsetEntry = -30f;
             dropdown.openButton = Button(dropdown, "Open", dropdown.OnPressOpenListButton);
             return dropdown;
-        }
-
-        static void ListSaves(LoadReplayPopup load)
-        {
-            foreach (Transform old in load.transform)
-            {
-                Object.Destroy(old.gameObject);
-            }
-            foreach (string file in Platform.cloudSaves.ListCloudSaves())
-            {
-                Platform.cloudSaves.LoadCachedMetadata(file, out SaveState.SaveMetadata metadata);
-                var row = Part<SaveDescriptionUI>(load, file);
-                row.xfm.gameObject.AddComponent<Image>();
-                row.saveDateText.gameObject.AddComponent<RectTransform>();
-                row.tmpsToRecolor.Add(row.version);
-                row.tmpsToRecolor.Add(row.fileName);
-                row.validSaveColor = Color.white;
-                row.invalidSaveColor = Color.red;
-                var option = row.gameObject.AddComponent<ReplayOption>();
-                option.Init(load, metadata.GetPlaytimeText(), file);
-                row.Setup(metadata, true, null, null, () => Play(() => FlowManager.LoadSaveGame(ReadSave(option.fileName))), () => GameplayUI.OpenPopupYesNo("Delete Save", option.fileName, "Delete", confirm =>
-                {
-                    if (confirm && Platform.cloudSaves.DeleteCloudSave(option.fileName) == FileCloudSaveMgr.OK)
-                    {
-                        Object.Destroy(row.gameObject);
-                    }
-                }, false));
-            }
-        }
-
-        static SaveState ReadSave(string file)
-        {
-            var data = new List<byte>();
-            Platform.cloudSaves.LoadCloudSave(file, "save", data);
-            SaveState state = SaveState.DeserializeObject<SaveState>(Encoding.UTF8.GetString(data.ToArray()));
-            state.inRAM = true;
-            return state;
         }
 
         static void Play(Action start)

@@ -350,6 +350,7 @@ public partial class FlowManager : MonoBehaviour
 
 		if (loadingState != null)
 		{
+			SaveState.instance = loadingState;
 			targetSetting.Apply(loadingState.worldSettings[SettingsMap.settingsRef[typeof(WeatherSetting)]].value);
 		}
 

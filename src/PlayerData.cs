@@ -4,7 +4,14 @@ using UnityEngine;
 
 public class PlayerData : MonoBehaviour
 {
-    public SaveState saveState = new SaveState();
+    public SaveState saveState => SaveState.instance;
+
+    public float playStartTime;
+
+    public void Start()
+    {
+        playStartTime = Time.time;
+    }
 
     public void SaveGame()
     {
@@ -14,7 +21,9 @@ public class PlayerData : MonoBehaviour
         if (MachineManager.Instance != null)
             MachineManager.Instance.SaveAll(saveState);
         saveState.worldSettings = new List<SaveState.WorldSettingSaveInfo> { new SaveState.WorldSettingSaveInfo { value = SettingsMap.instance.GetSettingOfType<WeatherSetting>().value } };
-        var metadata = new SaveState.SaveMetadata { gameVersion = Application.version, isCustomGame = saveState.HasCustomGameSettings };
+        saveState.playtime += Time.time - playStartTime;
+        playStartTime = Time.time;
+        var metadata = new SaveState.SaveMetadata { gameVersion = Application.version, isCustomGame = saveState.HasCustomGameSettings, playtime = saveState.playtime };
         Platform.cloudSaves.WriteCloudSave(saveState.name, new Dictionary<string, byte[]>
         {
             { "save", Encoding.UTF8.GetBytes(SaveState.SerializeObject(saveState)) },
@@ -22,5 +31,14 @@ public class PlayerData : MonoBehaviour
         });
         if (notification != null)
             notification.readyToGoAway = true;
+    }
+
+    public static SaveState ReadSave(string file)
+    {
+        var data = new List<byte>();
+        Platform.cloudSaves.LoadCloudSave(file, "save", data);
+        SaveState state = SaveState.DeserializeObject<SaveState>(Encoding.UTF8.GetString(data.ToArray()));
+        state.inRAM = true;
+        return state;
     }
 }

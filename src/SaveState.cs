@@ -9,6 +9,7 @@ public partial class SaveState
 
 	public string name;
 	public int day;
+	public float playtime;
 	public List<WorldSettingSaveInfo> worldSettings = new List<WorldSettingSaveInfo>();
 	public List<BuildableSaveData> machines = new List<BuildableSaveData>();
 

@@ -11,6 +11,7 @@ public class StateManager : MonoBehaviour
 	public void InitializeNewGame(Action callback)
 	{
 		FlowManager.instance._saveToLoad = null;
+		SaveState.instance = new SaveState { name = DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss"), gameModeSettings = FlowManager.instance._newGameSettingsOverride };
 		StartCoroutine(FlowManager.instance.InitializeInventoryAndPrebuiltMachines(false));
 		callback?.Invoke();
 	}

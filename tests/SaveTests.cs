@@ -48,35 +48,37 @@ public class SaveTests
     }
 
     [Fact]
-    public void AGameSavedOnQuitIsListedLoadedAndDeletedFromTheLoadScreen()
+    public void ANewGameSavedByThePauseMenusQuitIsListedWithItsPlaytimeLoadedWithItsMachinesAndDeleted()
     {
-        BootToMenu().newGameUI.m_startGameButton.onClick.Invoke();
-        Frames(10);
+        Session.Start();
+        string save = Player.instance.data.saveState.name;
         var weather = SettingsMap.instance.GetSettingOfType<WeatherSetting>();
         weather.value = 3;
-        Player.instance.data.saveState.name = "Menu Save";
-        Player.instance.data.saveState.day = 5;
-        FlowManager.QuitToMainMenu(true);
-        MainMenuUI menu = Frames(10);
+        MachineTests.Build("Assembler", 0, recipe: 701);
+        Session.Run(61f, 1f);
+        HudTests.Press(RewiredConsts.Action.PauseMenu);
+        Array.Find(MenuSystem.menus[MenuType.Pause].GetComponentsInChildren<Button>(), b => b.name == "Quit to Main Menu").onClick.Invoke();
+        MainMenuUI menu = Frames(20);
         weather.value = 0;
 
-        SaveDescriptionUI row = OpenLoadScreen(menu, "Menu Save");
+        SaveDescriptionUI row = OpenLoadScreen(menu, save);
         Assert.Equal(Application.version, row.version.text);
         Assert.Equal(0f, row.invalidSaveMask.alpha);
-        Assert.Equal("Menu Save", row.GetComponent<ReplayOption>().fileName);
+        Assert.Equal("0h 01m", row.playtimeText.text);
         row.OnPointerClick(null);
-        Frames(10);
+        Frames(20);
         Assert.True(SceneManager.GetSceneByName(FlowManager.GAME_SCENE_NAME).isLoaded);
         Assert.True(FlowManager.isSinglePlayerGame);
-        Assert.Equal(5, FlowManager.instance._saveToLoad.day);
+        Assert.Equal(save, Player.instance.data.saveState.name);
         Assert.Equal(3, weather.value);
+        Assert.True(MachineManager.Instance.TryGetMachineAt(Vector3Int.zero, out _));
 
-        FlowManager.QuitToMainMenu();
-        row = OpenLoadScreen(Frames(10), "Menu Save");
+        Session.End();
+        row = OpenLoadScreen(MainMenuUI.instance, save);
         row.OpenDeleteSavePopup();
         GameplayUI._instance.ClosePopup(true);
         Frames(1);
-        Assert.DoesNotContain("Menu Save", Platform.cloudSaves.ListCloudSaves());
+        Assert.DoesNotContain(save, Platform.cloudSaves.ListCloudSaves());
         Assert.True(row == null);
         weather.value = 0;
         FlowManager.instance._saveToLoad = null;
