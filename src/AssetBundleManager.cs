@@ -8,5 +8,9 @@ public static class AssetBundleManager
 	{
 		loadedSceneGroup = sceneGroup;
 		loadedAdditiveScenes = additiveScenes;
+		if (sceneGroup == "TITLE")
+		{
+			FlowManager.QuitToMainMenu();
+		}
 	}
 }

@@ -1,3 +1,4 @@
+using Mirror;
 using UnityEngine;
 
 public class UIMenu : MonoBehaviour
@@ -16,7 +17,7 @@ public class UIMenu : MonoBehaviour
 		if (!isVisible)
 			return;
 		ProcessInput();
-		if (isVisible)
+		if (isVisible && NetworkClient.active)
 			SoftRefresh();
 	}
 

@@ -1,12 +1,13 @@
 using System.Collections.Generic;
 using Mirror;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class DisconnectScreenTests
 {
     [Fact]
-    public void ADroppedClientBringsUpTheScreenThatCountsDownReconnectsToTheSavedAddressAndGoesToTheMainMenu()
+    public void ADroppedClientBringsUpTheScreenThatCountsDownReconnectsToTheSavedAddressAndGoesBackToTheMainMenu()
     {
         Session.Start();
         NetworkManager manager = NetworkManager.singleton;
@@ -50,8 +51,10 @@ public class DisconnectScreenTests
         Assert.Equal("TITLE", AssetBundleManager.loadedSceneGroup);
         Assert.False(NetworkingManager.Singleton.IsConnecting);
         Assert.False(NetworkClient.active);
+        Session.Run(0.4f);
+        Assert.True(SceneManager.GetSceneByName(FlowManager.MAIN_MENU_SCENE_NAME).isLoaded);
+        Assert.False(SceneManager.GetSceneByName(FlowManager.GAME_SCENE_NAME).isLoaded);
 
-        Session.End();
         NetworkLibrary.NetworkIsUsable = NetworkLibrary.ReconnectToggle = NetworkLibrary.IsMainGameLoaded = NetworkLibrary.NetworkWasConnected = false;
         EventsDispatcher.Instance = new EventsDispatcher();
         AssetBundleManager.loadedSceneGroup = null;
