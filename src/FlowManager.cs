@@ -143,6 +143,7 @@ public partial class FlowManager : MonoBehaviour
 			else if (sceneToLoad.name == MAIN_MENU_SCENE_NAME)
 			{
 				currentScreen = ScreenType.MainMenu;
+				PlayMainMenuMusic();
 			}
 			else if (sceneToLoad.name == GAME_SCENE_NAME)
 			{

@@ -63,6 +63,16 @@ public class FlowTests
     }
 
     [Fact]
+    public void TheTitleMusicPlaysOnTheFirstMainMenu()
+    {
+        FlowManager earlier = BootToMenu();
+        UnityEngine.Object.Destroy(earlier.gameObject);
+        FlowManager flow = BootToMenu();
+        Assert.NotSame(earlier, flow);
+        Assert.True(flow.titleMusic.IsPlaying);
+    }
+
+    [Fact]
     public void QuitToMainMenuSavesOnlyASinglePlayerGameWhenAskedAndAnnouncesTheClosingScreen()
     {
         BootToMenu();
