@@ -14,7 +14,9 @@ namespace Host
         {
             var menu = Rect(null, "Main Menu").gameObject.AddComponent<MainMenuUI>();
             var prefabs = Child(menu.transform, "Prefabs");
-            Part<GameplayUI>(menu, "Popups");
+            var popups = Part<GameplayUI>(menu, "Popups");
+            Button(popups, "Confirm", () => popups.ClosePopup(true));
+            Button(popups, "Cancel", () => popups.ClosePopup(false));
             Part<ExtInputManager>(menu, "Input");
             Part<Canvas>(Part<ItemTooltipUI>(menu, "Tooltip"), "Canvas");
             menu.newGameUI = BuildNewGame(menu, prefabs);
@@ -31,6 +33,7 @@ namespace Host
             load.savePrefab.validSaveColor = Color.white;
             load.savePrefab.invalidSaveColor = Color.red;
             load.savePrefab.gameObject.AddComponent<ReplayOption>();
+            Button(load.savePrefab, "Delete", load.savePrefab.OpenDeleteSavePopup);
             Button(menu, "Load Game Button", load.ListSaves);
 
             var friends = Part<FriendsMenu>(menu, "Friends");
@@ -84,15 +87,24 @@ namespace Host
 
             var row = SettingsRow(prefabs, "Row");
             row.SettingsItem = new GameModeItem();
+            row.m_mouseInteraction.clickEvent.AddListener(row.OnPlayerClick);
+            row.m_settingsSlider.slider.onValueChanged.AddListener(row.m_settingsSlider.OnValueChange);
+            row.m_settingsSlider.sliderStepMultiplier = 0.1f;
             ((RectTransform)row.m_settingsSlider.slider.transform).sizeDelta = new Vector2(200f, 20f);
             row.m_graphicsToTint[1].GraphicsToTint.gameObject.AddComponent<LocalizedTextMeshProUGUI>();
             var panel = Part<GameSettingsUIContent>(prefabs, "Panel");
             panel.itemPrefab = row.gameObject;
             panel.subCategoryPrefab = Part<TextMeshProUGUI>(prefabs, "Sub Category").gameObject;
             ui.m_panelPrefab = panel.gameObject;
-            ui.m_tabPrefab = Part<GameSettingsUITab>(prefabs, "Tab").gameObject;
+            var tab = Part<GameSettingsUITab>(prefabs, "Tab");
+            tab.m_mouseInteraction = tab.gameObject.AddComponent<MouseInteraction>();
+            tab.m_mouseInteraction.clickEvent.AddListener(tab.OnPlayerMouseClick);
+            ui.m_tabPrefab = tab.gameObject;
             ui.m_gameSettingsTabs = new List<GameSettingsTab> { GameSettingsTab.Offline, GameSettingsTab.Offline, GameSettingsTab.Offline, GameSettingsTab.Offline };
-            ui.m_presetButtonPrefab = Part<NewGameUIPresetButton>(prefabs, "Card").gameObject;
+            var card = Part<NewGameUIPresetButton>(prefabs, "Card");
+            card.mouseInteraction = card.gameObject.AddComponent<MouseInteraction>();
+            card.mouseInteraction.clickEvent.AddListener(card.OnPlayerMouseClick);
+            ui.m_presetButtonPrefab = card.gameObject;
             return ui;
         }
 

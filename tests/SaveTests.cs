@@ -75,8 +75,8 @@ public class SaveTests
 
         Session.End();
         row = OpenLoadScreen(MainMenuUI.instance, save);
-        row.OpenDeleteSavePopup();
-        GameplayUI._instance.ClosePopup(true);
+        row.transform.Find("Delete").GetComponent<Button>().onClick.Invoke();
+        SettingsTests.Answer("Confirm");
         Frames(1);
         Assert.DoesNotContain(save, Platform.cloudSaves.ListCloudSaves());
         Assert.True(row == null);
@@ -103,7 +103,7 @@ public class SaveTests
         Input.SetKey(KeyCode.W, false);
         old.OnPointerExit(null);
         Assert.Equal("Old World", GameplayUI._instance.popupText);
-        GameplayUI._instance.ClosePopup(false);
+        SettingsTests.Answer("Cancel");
         Assert.Contains("Old World", Platform.cloudSaves.ListCloudSaves());
         Platform.cloudSaves.DeleteCloudSave("Old World");
     }

@@ -17,6 +17,8 @@ public class SettingsTests
         return MainMenuUI.instance;
     }
 
+    internal static void Answer(string button) => GameplayUI._instance.transform.Find(button).GetComponent<Button>().onClick.Invoke();
+
     static GameSettingUI Option(SettingsOptions setting) => Object.FindObjectOfType<SettingsTab>().options.First(row => row.setting == setting);
 
     [Fact]
@@ -275,8 +277,8 @@ public class SettingsTests
         Assert.Equal(new[] { "Standard", "Creative", "AlienLife", "Custom" }, ui._uiPresetButtons.Select(card => card.name));
 
         screen.menu.ChangeScreen(MainMenuUI.EScreen.New);
-        ui._uiPresetButtons[1].OnPlayerMouseClick();
-        ui._uiPresetButtons[3].OnPlayerMouseClick();
+        ui._uiPresetButtons[1].mouseInteraction.OnPointerClick(null);
+        ui._uiPresetButtons[3].mouseInteraction.OnPointerClick(null);
         Assert.Equal(new[] { "Valley", "Alien World" }, ui.m_mapDropdown.options.Select(option => option.text.text));
         ui.m_mapDropdown.openButton.onClick.Invoke();
         ui.m_mapDropdown.options[1].clickEvent.Invoke();
@@ -286,9 +288,13 @@ public class SettingsTests
 
         ui.m_settingsButton.onClick.Invoke();
         Assert.Equal(MainMenuUI.EScreen.NewCustom, screen.menu.CurrentScreen);
+        ui._uiTabs[1].Tab.m_mouseInteraction.OnPointerClick(null);
+        Assert.Equal(1, ui.GetSelectedTabIndex());
+        ui._uiTabs[0].Tab.m_mouseInteraction.OnPointerClick(null);
         var cost = screen.Row("General_CraftingCostMultiplier");
-        cost.SelectOption(0.5f);
-        cost.OnPlayerClick();
+        cost.m_settingsSlider.slider.value = 0.5f;
+        Assert.Equal("50%", cost.m_settingsSlider.valueText.text);
+        cost.m_mouseInteraction.OnPointerClick(null);
         ui.ShowPresetOverrideState();
         Assert.Equal("[3 settings active]", ui.m_activeOptionsLabel.text);
 
@@ -335,16 +341,16 @@ public class SettingsTests
         Assert.Equal("[2 settings active]", ui.m_activeOptionsLabel.text);
 
         ui._uiPresetButtons[1].OnPlayerMouseClick();
-        ui.OnClickSettingsButton();
-        GameplayUI._instance.ClosePopup(true);
+        ui.m_settingsButton.onClick.Invoke();
+        Answer("Confirm");
         Assert.Equal(0.25f, screen.Row("General_CraftingCostMultiplier").GetValue());
         Assert.Equal("Map_Valley", screen.flow.curLevel.name);
 
         ui._uiPresetButtons[3].OnPlayerMouseClick();
         ui.ShowPresetOverrideState();
         Assert.Equal("[3 settings active]", ui.m_activeOptionsLabel.text);
-        ui.OnClickResetAllSettings();
-        GameplayUI._instance.ClosePopup(true);
+        ui.m_resetAllButton.onClick.Invoke();
+        Answer("Confirm");
         Assert.Empty(ui.GetCustomModePreset().Settings);
         Assert.Equal(1f, screen.Row("General_CraftingCostMultiplier").GetValue());
         Assert.Equal(4f, screen.Row("World_OrePerVoxel").GetValue());

@@ -499,6 +499,10 @@ namespace UnityEngine
             {
                 return remap.TryGetValue(o, out Object copy) ? copy : o;
             }
+            if (value is Delegate call && call.Target is Object target && remap.TryGetValue(target, out Object targetCopy))
+            {
+                return Delegate.CreateDelegate(call.GetType(), targetCopy, call.Method);
+            }
             Type type = value.GetType();
             if (type.IsPrimitive || type.IsEnum || type.IsValueType && type.Assembly == typeof(Engine).Assembly)
             {
