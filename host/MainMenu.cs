@@ -112,6 +112,7 @@ namespace Host
         {
             var options = Part<SettingsMenu>(menu, "Options");
             var tab = Part<SettingsTab>(options, "Tab");
+            tab.mouseInteraction = tab.gameObject.AddComponent<MouseInteraction>();
             tab.settingHeight = 40f;
             tab.settingPadding = 10f;
             tab.scrollViewport = Rect(tab.transform, "Viewport");

@@ -58,7 +58,8 @@ public class SettingsTab : MonoBehaviour
     #region PUBLIC INTERFACE
     public void Init(System.Action clickCB)
     {
-
+        mouseInteraction.mouseLeftClickCallback = clickCB;
+        scrollbar.onValueChanged.AddListener(value => ForceLayoutUpdateFromScrollbar());
     }
 
     /// <summary>

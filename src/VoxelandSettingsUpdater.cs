@@ -16,6 +16,7 @@ public class VoxelandSettingsUpdater : MonoBehaviour
         EventSystem.current.AddListener(EVENT.TerrainTextureQualityChanged, OnTerrainTextureQualityChanged);
         EventSystem.current.AddListener(EVENT.AnisotropicTextureSettingChanged, OnAnisotropicTextureSettingChanged);
         EventSystem.current.AddListener(EVENT.VoxelMeshQualitySettingsChanged, OnVoxelMeshQualitySettingsChanged);
+        OnTerrainTextureQualityChanged();
     }
     
     public void OnDestroy()

@@ -179,7 +179,7 @@ public class RenderTests
         PlayerPrefsUtils.TrySetInt(SettingsOptions.TerrainTextureQuality.ToString(), (int)TerrainTextureQualityOptions.Low);
         EventSystem.current.NotifyListeners(EVENT.TerrainTextureQualityChanged, null);
         Assert.Same(low, updater.voxeland.settings.VOXELAND_CHUNK_MATERIAL);
-        Assert.Equal(1, updater.voxeland.mapRebakes);
+        Assert.Equal(2, updater.voxeland.mapRebakes);
 
         PlayerPrefsUtils.TrySetInt(SettingsOptions.TerrainTextureQuality.ToString(), (int)TerrainTextureQualityOptions.High);
         EventSystem.current.NotifyListeners(EVENT.TerrainTextureQualityChanged, null);

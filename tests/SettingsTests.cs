@@ -140,10 +140,12 @@ public class SettingsTests
     }
 
     [Fact]
-    public void SettingsListSizesItsContentAndMapsTheScrollbarToARow()
+    public void ASettingsTabIsSelectedByItsClickSizesItsContentAndItsScrollbarSelectsARow()
     {
         BootToMenu();
         var tab = Object.FindObjectOfType<SettingsTab>();
+        tab.mouseInteraction.OnPointerClick(null);
+        Assert.True(tab.selected && tab.selectedCG.gameObject.activeSelf);
         var rows = tab.options;
         tab.RefreshLayout(rows.Take(2).ToArray());
         Assert.False(tab.scrollbar.gameObject.activeSelf);
@@ -153,14 +155,29 @@ public class SettingsTests
 
         for (int row = 0; row < 4; row++)
         {
-            tab.SetSelectedCarat(row);
-            tab.ForceLayoutUpdateFromScrollbar();
+            tab.scrollbar.value = 1f - row / 3f;
             Assert.Equal(row, tab.optionSelectedInt);
             Assert.Equal(1f, tab.options[row].selectionCG.alpha);
         }
 
         tab.SetFirstSelected();
         Assert.Equal(0f, tab.scrollbar.value);
+    }
+
+    [Fact]
+    public void ATerrainQualityChosenInTheOptionsIsAppliedToTheGamesTerrain()
+    {
+        BootToMenu();
+        DropdownUI quality = Option(SettingsOptions.TerrainTextureQuality).dropdown;
+        quality.openButton.onClick.Invoke();
+        quality.options[1].clickEvent.Invoke();
+        Session.Start();
+        VoxelandSettingsUpdater updater = Object.FindObjectOfType<VoxelandSettingsUpdater>();
+        Assert.Same(updater.materialQualitySettings.materialLookup[0].lowQualityMaterial, updater.voxeland.settings.VOXELAND_CHUNK_MATERIAL);
+        Session.End();
+        quality = Option(SettingsOptions.TerrainTextureQuality).dropdown;
+        quality.openButton.onClick.Invoke();
+        quality.options[0].clickEvent.Invoke();
     }
 
     [Fact]
