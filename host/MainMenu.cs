@@ -4,7 +4,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Object = UnityEngine.Object;
 
 namespace Host
 {
@@ -39,7 +38,7 @@ namespace Host
             var friends = Part<FriendsMenu>(menu, "Friends");
             friends.gameObject.SetActive(false);
             friends.entryPrefab = Part<TechServerBrowserEntry>(prefabs, "Entry");
-            friends.entryPrefab.JoinButton = Button(friends.entryPrefab, "Join", () => Play(() => FlowManager.JoinGameAsClient()));
+            friends.entryPrefab.JoinButton = Part<Button>(friends.entryPrefab, "Join");
             Part<TextMeshProUGUI>(friends.entryPrefab.JoinButton, "Label");
             menu.multiplayerButton = Button(menu, "Multiplayer", () => friends.gameObject.SetActive(true)).gameObject;
 
@@ -180,12 +179,6 @@ namespace Host
             dropdown.offsetEntry = -30f;
             dropdown.openButton = Button(dropdown, "Open", dropdown.OnPressOpenListButton);
             return dropdown;
-        }
-
-        static void Play(Action start)
-        {
-            FlowManager.LoadScreen(FlowManager.ScreenType.Game, start);
-            MainMenuUI.instance.Close();
         }
 
         static Button Button(Component parent, string name, UnityAction onClick)

@@ -15,10 +15,22 @@ public class FriendsMenu : MonoBehaviour
 
 	public int indents;
 
+	public void OnEnable()
+	{
+		foreach (TechServerBrowserEntry game in games)
+		{
+			Destroy(game.gameObject);
+		}
+		games.Clear();
+		friends.Clear();
+		((SteamLobbyConnector)NetworkConnector.instance.currentLobbyConnector).RequestFriendsList(this);
+	}
+
 	public TechServerBrowserEntry AddGame(TechFriend friend)
 	{
 		TechServerBrowserEntry entry = Instantiate(entryPrefab, listRoot);
 		entry.friend = friend;
+		entry.JoinButton.onClick.AddListener(friend.JoinLobby);
 		entry.gameObject.SetActive(true);
 		games.Add(entry);
 		return entry;

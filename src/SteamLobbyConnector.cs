@@ -250,7 +250,8 @@ public class SteamLobbyConnector : LobbyConnector {
 
 			TechFriend friend = new TechFriend {
 
-				friendName = x.Owner.Name
+				friendName = x.Owner.Name,
+				lobby = new PlatformLobby { isFromSteam = true, lobby = x }
 
 			};
 

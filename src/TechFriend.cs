@@ -59,6 +59,7 @@ public class TechFriend : IComparable<TechFriend>
 
     public void JoinLobby()
     {
+        ((SteamLobbyConnector)NetworkConnector.instance.currentLobbyConnector).JoinLobby(lobby);
     }
 
     public void InviteToJoin()
