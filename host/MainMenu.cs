@@ -71,19 +71,6 @@ namespace Host
             };
             entry.enableObjects = new[] { true, true, true };
 
-            var presetName = Part<TMP_InputField>(settings, "Preset Name");
-            Button(settings, "Save Preset", () => GameModePlayerPresetManager.Save(presetName.text, ui.GetCustomModePreset().ConvertToGameSettingsSaveInfo()));
-            Button(settings, "Load Preset", () =>
-            {
-                var custom = ui.GetCustomModePreset();
-                custom.Settings.Clear();
-                foreach (var saved in GameModePlayerPresetManager.Load(presetName.text).Settings)
-                {
-                    custom.SetValue(GameModeItem.FindItem(saved.definitionName), saved.value);
-                }
-                ui.ShowPresetOverrideState();
-            });
-
             var row = SettingsRow(prefabs, "Row");
             row.SettingsItem = new GameModeItem();
             row.m_mouseInteraction.clickEvent.AddListener(row.OnPlayerClick);

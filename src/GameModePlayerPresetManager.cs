@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using Mirror;
 using static SaveState;
 using UnityEngine;
@@ -11,22 +10,6 @@ public class GameModePlayerPresetManager
         /// Subfolder name under which player presets are saved.
         /// </summary>
         public const string FOLDER = "presets";
-
-        public static string GetPath(string name)
-        {
-                return Path.Combine(Application.persistentDataPath, FOLDER, name + ".json");
-        }
-
-        public static void Save(string name, List<GameModeSettingSaveInfo> settings)
-        {
-                Directory.CreateDirectory(Path.GetDirectoryName(GetPath(name)));
-                File.WriteAllText(GetPath(name), JsonUtility.ToJson(new PlayerPreset { Settings = settings, _name = name }));
-        }
-
-        public static PlayerPreset Load(string name)
-        {
-                return JsonUtility.FromJson<PlayerPreset>(File.ReadAllText(GetPath(name)));
-        }
 
         [Serializable]
         public class PlayerPreset

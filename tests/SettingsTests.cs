@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using GPUInstancer;
 using TMPro;
@@ -255,32 +254,6 @@ public class SettingsTests
             ItemTooltipUI.currentMouseInteraction = oldHover;
             SaveState.instance = oldSave;
         }
-    }
-
-    [Fact]
-    public void PlayerPresetIsSavedFromTheCustomSettingsAndLoadedBack()
-    {
-        using var screen = new NewGameScreen();
-        var ui = screen.ui;
-        ui._uiPresetButtons[3].OnPlayerMouseClick();
-        ui.m_settingsButton.onClick.Invoke();
-        var cost = screen.Row("General_CraftingCostMultiplier");
-        cost.SelectOption(0.5f);
-        cost.OnPlayerClick();
-
-        ui.m_screenSettings.GetComponentInChildren<TMP_InputField>().text = "Test Preset";
-        screen.Press("Save Preset");
-        string path = GameModePlayerPresetManager.GetPath("Test Preset");
-        Assert.Equal(GameModePlayerPresetManager.FOLDER, Path.GetFileName(Path.GetDirectoryName(path)));
-        Assert.Equal("Test Preset", GameModePlayerPresetManager.Load("Test Preset")._name);
-
-        ui.m_resetAllButton.onClick.Invoke();
-        GameplayUI._instance.ClosePopup(true);
-        Assert.Equal(1f, cost.GetValue());
-        screen.Press("Load Preset");
-        File.Delete(path);
-        Assert.Equal(0.5f, cost.GetValue());
-        Assert.Equal(new[] { "General_CraftingCostMultiplier=0.5" }, ui.GetCustomModePreset().ConvertToGameSettingsSaveInfo().Select(entry => entry.definitionName + "=" + entry.value));
     }
 
     [Fact]
