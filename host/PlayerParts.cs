@@ -73,6 +73,8 @@ namespace Host
             equipment.pickaxe.impactSoundParams.eventReference = Event("event:/SFX/Pickaxe Impact");
             equipment.pickaxe.breakSoundParams.eventReference = Event("event:/SFX/Pickaxe Break");
             equipment.flashlight = Tool<Flashlight>(arms, "Flashlight", "Flashlight");
+            equipment.flashlight.spotLight = Part(equipment.flashlight.transform, "Spot Light").gameObject.AddComponent<Light>();
+            equipment.flashlight.spotLight.enabled = false;
             equipment.hcd = networked.gameObject.AddComponent<HCD>();
             equipment.hcd.info = (EquippableResourceInfo)Resource("HCD_Cube");
             equipment.hcd.dynamicLight = Part(networked.transform, "HCD Light").gameObject.AddComponent<Light>();

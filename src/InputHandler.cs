@@ -32,6 +32,20 @@ public class InputHandler : MonoBehaviour
 		ToggleMenu(input, RewiredConsts.Action.TechTree, MenuType.TechTree);
 		ToggleMenu(input, RewiredConsts.Action.MoleMenu, MenuType.Mole);
 		ToggleMenu(input, RewiredConsts.Action.MoleSizeMenu, MenuType.MoleSize);
+		for (int slot = 0; slot < PlayerToolbar.MaximumSlotsPerArea; slot++)
+		{
+			if (input.GetButtonDown(RewiredConsts.Action.ToolbarSlot + (slot + 1)))
+				Player.instance.toolbar.Select(slot);
+		}
+		EquippableResourceInfo tool = Player.instance.equipment.selected;
+		if (tool == null || !MenuSystem.isPlayerContext || tool.ProcessSpecialInput())
+			return;
+		if (input.GetButtonDown(RewiredConsts.Action.Use))
+			tool.OnPress();
+		else if (input.GetButton(RewiredConsts.Action.Use))
+			tool.OnHold();
+		else if (input.GetButtonUp(RewiredConsts.Action.Use))
+			tool.OnRelease();
 	}
 
 	public void ToggleMenu(Rewired.Player input, string action, MenuType menu)

@@ -1054,6 +1054,8 @@ public partial class PlayerConsoleCheats
             if (added > 0)
             {
                 Terminal.Log($"Added {added} of {itemSO.name} (Total: {inventory.GetResourceAmount(itemSO.UniqueId)}) to Inventory. Was capped at max stack {itemSO.maxItemStack}");
+                if (args.Skip(1).Any(e => e.String.Equals("true", IC_COMPARE)))
+                    Player.instance.toolbar.AttachToolAtFirstFreeSlot(itemSO);
             }
             else
             {

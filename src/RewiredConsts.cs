@@ -10,6 +10,8 @@ public static class RewiredConsts
         public const string MoleMenu = "MoleMenu";
         public const string MoleSizeMenu = "MoleSizeMenu";
         public const string Select = "Select";
+        public const string Use = "Use";
+        public const string ToolbarSlot = "ToolbarSlot";
         public const string ScrollNexusUIUp = "ScrollNexusUIUp";
         public const string ScrollNexusUIDown = "ScrollNexusUIDown";
         public const string ScrollNexusUIVertical = "ScrollNexusUIVertical";

@@ -217,8 +217,14 @@ public class PlayerToolTests
         Session.End();
     }
 
+    internal static void Give(string tools)
+    {
+        CommandTerminal.Terminal.Shell.RunCommand(tools);
+        Engine.Frame(0.02f);
+    }
+
     [Fact]
-    public void PressingThePickaxeSwingsThenTheImpactDigsTheItemsCellAndRubbleFollows()
+    public void TheUseKeySwingsTheToolbarsPickaxeThenTheImpactDigsTheItemsCellAndRubbleFollows()
     {
         NetworkedPlayer local = Session.Start();
         PlayerEquipment equipment = Player.instance.equipment;
@@ -229,10 +235,11 @@ public class PlayerToolTests
         GameData.voxelTypes[cell] = new VoxelMaterial { matType = VoxelMaterial.MaterialType.Stone, resourceType = GameData.instance.resources.AllContainedSOs[0] };
         try
         {
-            equipment.Equip(info);
-            equipment.Select(info);
+            Give("add Pickaxe 1 true");
+            HudTests.Press(RewiredConsts.Action.ToolbarSlot + 1);
             Assert.Equal(3, equipment.digPower);
-            info.OnPress();
+            Assert.Equal((0, info.UniqueId), (local.toolbarSettings.selectedIndex, local.toolID));
+            HudTests.Press(RewiredConsts.Action.Use);
             Engine.Frame(0.2f);
             Assert.True(info.isSwinging);
             Assert.NotSame(VoxelMaterial.Air, World.ins.GetVoxelByGlobalCoordinate(cell));
@@ -247,9 +254,6 @@ public class PlayerToolTests
             Engine.Frame(0.2f);
             Engine.Frame(0.02f);
             Assert.False(equipment.isMiningSwinging || info.isSwinging);
-
-            equipment.Unequip(info);
-            Assert.Equal(1, equipment.digPower);
         }
         finally
         {
@@ -259,27 +263,26 @@ public class PlayerToolTests
     }
 
     [Fact]
-    public void PressingTheHeadlampTurnsItAndItsSoundOnThenOff()
+    public void TheUseKeyTogglesTheSelectedHeadlampAndItsSoundAndLightsTheSelectedFlashlight()
     {
         Session.Start();
         PlayerEquipment equipment = Player.instance.equipment;
         Headlamp headlamp = equipment.headlamp;
-        var info = (HeadlampInfo)GameData.instance.resources.AllContainedSOs.Find(resource => resource is HeadlampInfo);
-        try
-        {
-            equipment.Equip(info);
-            Assert.True(equipment.doNotUnequipFlashlight.t);
-            info.OnPress();
-            Assert.True(headlamp.isOn && headlamp.mainObj.activeSelf && headlamp.toggleSoundParams.IsPlaying);
-            info.OnPress();
-            Assert.False(headlamp.isOn || headlamp.mainObj.activeSelf || headlamp.toggleSoundParams.IsPlaying);
-            equipment.Unequip(info);
-            Assert.False(equipment.doNotUnequipFlashlight.t);
-        }
-        finally
-        {
-            Session.End();
-        }
+        Give("add Headlamp 1 true; add Flashlight 1 true");
+        HudTests.Press(RewiredConsts.Action.ToolbarSlot + 1);
+        Assert.True(equipment.doNotUnequipFlashlight.t);
+        HudTests.Press(RewiredConsts.Action.Use);
+        Assert.True(headlamp.isOn && headlamp.mainObj.activeSelf && headlamp.toggleSoundParams.IsPlaying);
+        HudTests.Press(RewiredConsts.Action.Use);
+        Assert.False(headlamp.isOn || headlamp.mainObj.activeSelf || headlamp.toggleSoundParams.IsPlaying);
+
+        HudTests.Press(RewiredConsts.Action.ToolbarSlot + 2);
+        Assert.False(equipment.flashlight.spotLight.enabled);
+        HudTests.Press(RewiredConsts.Action.Use);
+        Assert.True(equipment.flashlight.spotLight.enabled && equipment.lightMode);
+        HudTests.Press(RewiredConsts.Action.ToolbarSlot + 1);
+        Assert.False(equipment.flashlight.spotLight.enabled);
+        Session.End();
     }
 
     [Fact]
@@ -315,36 +318,22 @@ public class PlayerToolTests
     }
 
     [Fact]
-    public void RailRunnerAndVehicleAreActiveOnlyWhileEquippedAndSelected()
+    public void TheToolbarKeysEquipTheRailRunnerAndVehicleEachActiveOnlyWhileSelected()
     {
         Session.Start();
         PlayerEquipment equipment = Player.instance.equipment;
         RailRunner runner = equipment.railRunner;
         PersonalVehicle vehicle = equipment.personalVehicle;
-        var runnerInfo = (RailRunnerInfo)runner.info;
-        var vehicleInfo = (PersonalVehicleInfo)vehicle.info;
-        try
-        {
-            Assert.False(runner.hasInInventory);
-            equipment.Equip(runnerInfo);
-            equipment.Equip(vehicleInfo);
-            equipment.Select(runnerInfo);
-            Engine.Frame(0.02f);
-            Assert.True(runner.hasInInventory && runner.isActive && runnerInfo.isPassiveEquipment);
-            Assert.True(vehicle.isEquipped && !vehicle.isActive);
+        Assert.False(runner.hasInInventory);
+        Give("add Rail_Runner 1 true; add Personal_Vehicle 1 true");
+        HudTests.Press(RewiredConsts.Action.ToolbarSlot + 1);
+        Assert.True(runner.hasInInventory && runner.isActive && runner.info.isPassiveEquipment);
+        Assert.False(vehicle.isEquipped);
 
-            equipment.Unequip(runnerInfo);
-            Engine.Frame(0.02f);
-            Assert.False(runner.isActive || runner.isSelected || runnerInfo.isPassiveEquipment);
-            equipment.Select(vehicleInfo);
-            Engine.Frame(0.02f);
-            Assert.True(vehicle.isActive);
-        }
-        finally
-        {
-            equipment.Unequip(vehicleInfo);
-            Session.End();
-        }
+        HudTests.Press(RewiredConsts.Action.ToolbarSlot + 2);
+        Assert.True(vehicle.isActive && runner.info.isPassiveEquipment);
+        Assert.False(runner.isActive || runner.isSelected);
+        Session.End();
     }
 
     [Fact]

@@ -1,4 +1,4 @@
-// Stand-in for Rewired.Player: action states that the host or a test sets by action id or name, read back per frame.
+// Stand-in for Rewired.Player: action states that the host or a test sets by action id or name, read back per frame, and the vibration level that stopping vibration clears.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -51,6 +51,8 @@ namespace Rewired
 
         public bool GetButtonDown(int actionId) => isPlaying && actions.TryGetValue(actionId, out ActionState state) && state.IsDown();
 
+        public bool GetButtonUp(string actionName) => isPlaying && actions.TryGetValue(ActionId(actionName), out ActionState state) && state.IsUp();
+
         public bool GetAnyButtonDown()
         {
             bool any = false;
@@ -65,8 +67,11 @@ namespace Rewired
 
         public float GetAxisRaw(int actionId) => isPlaying && actions.TryGetValue(actionId, out ActionState state) ? state.value : 0f;
 
+        public float vibration { get; set; }
+
         public void StopVibration()
         {
+            vibration = 0f;
         }
 
         static int ActionId(string actionName)
@@ -90,14 +95,18 @@ namespace Rewired
             public bool pending;
             int frame = -1;
 
-            public bool IsDown()
+            public bool IsDown() => value != 0f && Changed();
+
+            public bool IsUp() => value == 0f && Changed();
+
+            bool Changed()
             {
                 if (pending)
                 {
                     pending = false;
                     frame = Time.frameCount;
                 }
-                return value != 0f && frame == Time.frameCount;
+                return frame == Time.frameCount;
             }
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input and KeyCode: keys that the host or a test presses and releases; no mouse is pressed.
+// Stand-in for UnityEngine.Input and KeyCode: keys and mouse buttons that the host or a test presses and releases.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -19,12 +19,15 @@ namespace UnityEngine
     public static class Input
     {
         static readonly Dictionary<KeyCode, int> keys = new Dictionary<KeyCode, int>();
+        static readonly Dictionary<int, int> mouseButtons = new Dictionary<int, int>();
 
         public static void SetKey(KeyCode key, bool down) => Set(keys, key, down);
 
         public static bool GetKeyDown(KeyCode key) => keys.TryGetValue(key, out int frame) && frame == Time.frameCount;
 
-        public static bool GetMouseButtonDown(int button) => false;
+        public static void SetMouseButton(int button, bool down) => Set(mouseButtons, button, down);
+
+        public static bool GetMouseButtonDown(int button) => mouseButtons.TryGetValue(button, out int frame) && frame == Time.frameCount;
 
         static void Set<T>(Dictionary<T, int> pressedAt, T code, bool down)
         {
