@@ -572,9 +572,13 @@ public class LaserGunTool : LaserToolBase
         }
 
         // Gun Fired!
+        NetworkedThirdPerson hitPlayer = _hasRaycastHit ? _raycastHit.collider.GetComponentInParent<NetworkedThirdPerson>() : null;
         var shootInfo = new ShootInfo() {
             shooterNetId = NetworkLibrary.LocalPlayer.netId,
             origin = position,
+            target = target,
+            hitType = hitPlayer != null ? ShootInfo.EHitType.Player : _hasRaycastHit ? ShootInfo.EHitType.DefaultHit : ShootInfo.EHitType.NoHit,
+            hitData = hitPlayer != null ? hitPlayer.networkedPlayer.netId.ToString() : null,
             targets = null,
             hitCount = 0,
             balloonIndex = -1,
@@ -605,6 +609,8 @@ public class LaserGunTool : LaserToolBase
 
     public static void ShowShot(ShootInfo info)
     {
+        LaserGunInfo.LaserGunSettings settings = LaserGunInfo.LaserGun.laserGunInfo.gunModeSettings;
+        LaserGunInfo.LaserGun.ping.lightManager.SetupForLaserGun(Color.red, info.hit ? settings.lineLightRangeCurve : settings.lineLightRangeCurveMiss, info.hit ? settings.lineLightIntensityCurve : settings.lineLightIntensityCurveMiss, settings.timeToLeaveShotOnScreen, info.origin, info.target);
         int index = -1;
 
         for (int a = 0; a < _shotVFXInstances.Count; a++) {
@@ -665,6 +671,8 @@ public class LaserGunTool : LaserToolBase
 
     public override void UpdateRaycast()
     {
+        Transform aim = Camera.main.transform;
+        _hasRaycastHit = Physics.Raycast(new Ray(aim.position, aim.forward), out _raycastHit, Settings.rayDistance);
     }
 
     public void ToggleLockAudioLoop(bool play)
@@ -833,6 +841,8 @@ public class LaserPingTool : LaserToolBase
 
     public override void UpdateRaycast()
     {
+        _hasRaycastHit = Player.instance.inspector.GetInspectorContext(ref inspectorContext, raycastRange);
+        _raycastHit = inspectorContext.raycastHit;
     }
 
     public void UpdateLaser()
@@ -841,6 +851,13 @@ public class LaserPingTool : LaserToolBase
 
     public void FirePing()
     {
+        UpdateRaycast();
+        if (!_hasRaycastHit)
+            return;
+        inspectorContext.TryGetTargetName(out string targetName);
+        inspectorContext.TryGetTargetIconResourceId(out int targetResourceId);
+        NetworkLibrary.NetworkAction(new PingAction { info = new PingInfo { origin = muzzle.position, target = _raycastHit.point, hitNormal = _raycastHit.normal, targetName = targetName, targetResourceId = targetResourceId } });
+        lightManager.SetupForPingTool(Vector3.Distance(muzzle.position, _raycastHit.point), Color.white, muzzle.position, _raycastHit.point);
     }
 
     public static void ShowPing(PingInfo pingInfo)

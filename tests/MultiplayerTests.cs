@@ -151,68 +151,85 @@ public class MultiplayerTests
 
     sealed class Gun : IDisposable
     {
-        public readonly PlayerEquipment Equipment = Player.instance.equipment;
         public readonly LaserGun Laser = Player.instance.equipment.laserGun;
-        public readonly LaserGunInfo Info = Player.instance.equipment.laserGun.laserGunInfo;
 
-        public Gun()
+        public Gun(NetworkedPlayer target)
         {
-            Equipment.Equip(Info);
-            Equipment.Select(Info);
+            PlayerToolTests.Give("add Laser_Gun 1 true");
+            HudTests.Press(RewiredConsts.Action.ToolbarSlot + 1);
+            Transform aim = Camera.main.transform;
+            target.transform.position = aim.position + aim.forward * 10f;
         }
 
         public void Dispose()
         {
-            Equipment.Unequip(Info);
             if (MultiplayerHatch.serverHatch != null)
                 UnityEngine.Object.DestroyImmediate(MultiplayerHatch.serverHatch.gameObject);
             MultiplayerHatch.serverHatch = null;
         }
     }
 
-    [Fact]
-    public void TheLaserGunShootsOnPressAgainOnlyAfterItsCooldownAndNotWhileLockedAndSwitchesModes()
+    static void Hold(string action, float seconds)
     {
-        using var net = new Net(0);
-        using var gun = new Gun();
         Rewired.Player input = Rewired.ReInput.players.GetPlayer(0);
-        input.SetButton("CycleInventory", true);
+        input.SetButton(action, true);
+        Session.Run(seconds);
+        input.SetButton(action, false);
         Engine.Frame(0.02f);
-        input.SetButton("CycleInventory", false);
-        Assert.Equal(LaserGun.EToolState.Laser, gun.Laser.ToolState);
-
-        net.Host.TeamAssignment = EMultiplayerTeam.Loot;
-        gun.Info.OnPress();
-        Assert.Equal(0.3f, gun.Laser.gun._cooldownTimer);
-        Assert.Same(net.Host, MultiplayerHatch.serverHatch.unlockedBy);
-        gun.Laser.gun._cooldownTimer = 0.1f;
-        gun.Info.OnHold();
-        Assert.Equal(0.1f, gun.Laser.gun._cooldownTimer);
-        net.Run(0.5f);
-        Assert.Equal(LaserGunTool.EState.ReadyToFire, gun.Laser.gun.State);
-        gun.Laser.OnPress();
-        gun.Laser.OnHold();
-        Assert.Equal(0.3f, gun.Laser.gun._cooldownTimer);
-
-        gun.Laser.gun.IsSightTrainedOnEnemy = true;
-        for (int i = 0; i < 5; i++)
-        {
-            Engine.Frame(0.25f);
-            gun.Laser.OnHold();
-        }
-        Assert.Equal(LaserGunTool.EState.Locked, gun.Laser.gun.State);
-        gun.Laser.gun._cooldownTimer = 0f;
-        gun.Info.OnPress();
-        Assert.Equal(0f, gun.Laser.gun._cooldownTimer);
     }
 
     [Fact]
-    public void APingSentByAnotherPlayerShowsAtItsTargetAndASecondPlayersPingTakesAnotherSlot()
+    public void TheUseKeyFiresTheToolbarsLaserGunAtTheOtherPlayerLightsTheShotRepeatsAfterItsCooldownAndNotWhileLocked()
+    {
+        using var net = new Net(801);
+        Start(net, 801);
+        using var gun = new Gun(net.Remote);
+        HudTests.Press("CycleInventory");
+        Assert.Equal(LaserGun.EToolState.Laser, gun.Laser.ToolState);
+
+        HudTests.Press(RewiredConsts.Action.Use);
+        Assert.Same(net.Host, MultiplayerHatch.serverHatch.unlockedBy);
+        Assert.True(net.Game.TryGetPlayerStateById(net.Host.netId, out MultiplayerGameState.PlayerState shooter) && shooter.ShotsHit == 1);
+        Assert.True(net.Game.TryGetPlayerStateById(net.Remote.netId, out MultiplayerGameState.PlayerState target) && target.TimesHit == 1);
+        Light[] lights = gun.Laser.ping.lightManager.lights;
+        Assert.True(lights[1].enabled);
+        Assert.Equal(net.Remote.transform.position.z - 0.5f, lights[1].transform.position.z, 3);
+        Assert.Equal(LaserGunTool.EState.OnCooldown, gun.Laser.gun.State);
+
+        Hold(RewiredConsts.Action.Use, 0.2f);
+        Assert.True(net.Game.TryGetPlayerStateById(net.Host.netId, out shooter) && shooter.ShotsFired == 1);
+        Hold(RewiredConsts.Action.Use, 0.2f);
+        Assert.True(net.Game.TryGetPlayerStateById(net.Host.netId, out shooter) && shooter.ShotsFired == 2);
+        Session.Run(0.5f);
+        Assert.False(lights[1].enabled);
+
+        gun.Laser.gun._lockDuration = 1f;
+        Engine.Frame(0.02f);
+        Hold(RewiredConsts.Action.Use, 0.2f);
+        Assert.Equal(LaserGunTool.EState.Locked, gun.Laser.gun.State);
+        Assert.True(net.Game.TryGetPlayerStateById(net.Host.netId, out shooter) && shooter.ShotsFired == 2);
+
+        Rewired.Player input = Rewired.ReInput.players.GetPlayer(0);
+        input.vibration = 1f;
+        Input.SetMouseButton(0, true);
+        HudTests.Press("Reload");
+        Input.SetMouseButton(0, false);
+        Assert.Equal(0f, input.vibration);
+        Assert.Equal(LaserGun.EToolState.Ping, gun.Laser.ToolState);
+    }
+
+    [Fact]
+    public void TheUseKeyPingsFromTheLaserGunAndPingsFromOtherPlayersShowAtTheirTargetsAndOnThePingHud()
     {
         using var net = new Net(0);
-        using var gun = new Gun();
-        NetworkedPlayer third = Session.Join("Third", out NetworkConnectionToClient thirdConnection);
+        using var gun = new Gun(net.Remote);
+        HudTests.Press(RewiredConsts.Action.Use);
+        PingInfo sent = net.RemoteConnection.received.OfType<NetworkLibrary.InfoMessage>().Select(m => m.info).OfType<PingInfo>().Single();
+        Assert.Equal((net.Host.netId, net.Remote.transform.position.z - 0.5f), (sent.shooterNetId, sent.target.z));
+        Assert.True(gun.Laser.ping.lightManager.lights[0].enabled);
+        Assert.DoesNotContain(LaserPingTool._pingInstances, p => p.active);
 
+        NetworkedPlayer third = Session.Join("Third", out NetworkConnectionToClient thirdConnection);
         Assert.True(NetworkLibrary.Host_ProcessAction(net.RemoteConnection, new PingAction { info = new PingInfo { target = new Vector3(5f, 0f, 5f), targetName = "Ore" } }));
         Assert.True(NetworkLibrary.Host_ProcessAction(thirdConnection, new PingAction { info = new PingInfo { target = new Vector3(-5f, 0f, 8f), targetName = "Rock" } }));
         LaserPingTool.PingVFXInstance[] shown = LaserPingTool._pingInstances.Where(p => p.active).Reverse().ToArray();
@@ -220,6 +237,8 @@ public class MultiplayerTests
         Assert.Equal(new[] { new Vector3(5f, 0f, 5f), new Vector3(-5f, 0f, 8f) }, shown.Select(p => p.pingObject.VehicleRoot.position));
         Assert.Equal(new[] { "ORE", "ROCK" }, shown.Select(p => p.pingObject.nameText.text));
         Assert.All(shown, p => Assert.True(p.pingObject.isVisible));
+        PingIndicatorUI[] indicators = Player.instance.uiParent.GetComponentInChildren<MultiplayerPingHUD>()._pingIndicatorLookup.Values.Where(i => i.gameObject.activeSelf).ToArray();
+        Assert.Equal(new[] { "Remote", "Third" }, indicators.Select(i => i._sourcePlayerNameText.text).OrderBy(n => n));
         foreach (var go in UnityEngine.Object.FindObjectsOfType<InWorldPing>().Select(p => p.gameObject).Concat(UnityEngine.Object.FindObjectsOfType<BakedBezierCurvePingSimulator>().Select(b => b.gameObject)).ToArray())
             UnityEngine.Object.DestroyImmediate(go);
         Array.Clear(LaserPingTool._pingInstances, 0, LaserPingTool.MAX_PING_INDICATORS);
