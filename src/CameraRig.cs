@@ -26,6 +26,14 @@ public class CameraRig : MonoBehaviour {
 		SnapToPos();
 	}
 
+	public void FixedUpdate() {
+		FixedUpdatePos();
+	}
+
+	public void LateUpdate() {
+		SnapToPos();
+	}
+
 	public Vector3 targetFixedUpdatePosition {
 		get {
 			// Keeps the current viewing direction but fixes the distance at 24. The height is

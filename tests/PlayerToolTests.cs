@@ -453,7 +453,7 @@ public class PlayerToolTests
     }
 
     [Fact]
-    public void TheCameraRigFollowsThePlayerAtDistance24KeepingItsSideAndThePingListensOnTheMainCamera()
+    public void TheCameraRigFollowsAMovingPlayerBackToDistance24AndThePingListensOnTheMainCameraWhileTheLaserGunIsHeld()
     {
         NetworkedPlayer local = Session.Start();
         CameraRig rig = local.GetComponentInChildren<CameraRig>();
@@ -465,22 +465,17 @@ public class PlayerToolTests
         {
             local.transform.position += new Vector3(3f, 0f, 0f);
             Engine.Frame(0.02f);
-            rig.FixedUpdatePos();
-            rig.SnapToPos();
-            Assert.True(rig.nextFixedUpdatePosition.z < rig.followXfm.position.z);
-            Assert.Equal(24f, (rig.nextFixedUpdatePosition - rig.followXfm.position).magnitude, 3);
         }
+        Session.Run(1f);
+        Assert.True(rig.transform.position.z < rig.followXfm.position.z);
+        Assert.Equal(24f, (rig.transform.position - rig.followXfm.position).magnitude, 3);
 
-        PlayerEquipment equipment = Player.instance.equipment;
-        LaserGunInfo laser = equipment.laserGun.laserGunInfo;
         CameraEventHandler events = Camera.main.GetComponent<CameraEventHandler>();
         Assert.Null(events.OnPreRenderEvent);
-        equipment.Equip(laser);
-        equipment.Select(laser);
-        Engine.Frame(0.02f);
+        Give("add Laser_Gun 1 true");
+        HudTests.Press(RewiredConsts.Action.ToolbarSlot + 1);
         Assert.NotNull(events.OnPreRenderEvent);
-        equipment.Unequip(laser);
-        Engine.Frame(0.02f);
+        HudTests.Press(RewiredConsts.Action.ToolbarSlot + 2);
         Assert.Null(events.OnPreRenderEvent);
         Session.End();
     }
