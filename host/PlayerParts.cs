@@ -214,6 +214,7 @@ namespace Host
         static ThirdPersonTool AvatarTool(Transform body, string name, string resource)
         {
             var tool = Child(body, name).gameObject.AddComponent<ThirdPersonTool>();
+            tool.toolObj = tool.gameObject;
             tool.equipmentInfo = resource == null ? null : (EquippableResourceInfo)Resource(resource);
             return tool;
         }

@@ -190,6 +190,7 @@ public partial class NetworkedPlayer : NetworkBehaviour
         DebugUtility.Print("Local Player Singleton Created", $"{netId}");
         GetComponentInChildren<Player>(true).gameObject.SetActive(true);
         Player.instance.networkedPlayer = this;
+        SetMyName();
         networkedInventory.Callback += Player.instance.inventory.SetFromNetwork;
         NetworkLibrary.RunStateChange();
         RequestInitialSaveData();

@@ -120,6 +120,10 @@ public partial class ThirdPersonDisplayAnimator : MonoBehaviour
 
     public void SetEquippedTool(EquippableResourceInfo equippedTool, Vector3 targetPos, int usageStatus)
     {
+        foreach (ThirdPersonTool tool in new[] { pickaxe, scanner, omniseeker, sparks, paladin, lasergun })
+        {
+            tool.UpdateVisibility(equippedTool);
+        }
     }
 
     public void Update()

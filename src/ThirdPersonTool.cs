@@ -25,6 +25,8 @@ public class ThirdPersonTool : MonoBehaviour
 
     public void UpdateVisibility(EquippableResourceInfo equippedInfo)
     {
+        isVisible = equipmentInfo != null && equippedInfo == equipmentInfo;
+        toolObj.SetActive(isVisible);
     }
 
     /// <summary>

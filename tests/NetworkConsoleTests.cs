@@ -34,7 +34,7 @@ public class NetworkConsoleTests
         NetworkedPlayer remote = Session.Join("Remote", out NetworkConnectionToClient connection);
         int logs = Terminal.Buffer.Logs.Count;
         Terminal.Shell.RunCommand("mp_showplayers");
-        Assert.Equal(new[] { $"> Name: , Colour: P{NetworkLibrary.LocalPlayer.netId}, Team: Loot", $"> Name: Remote, Colour: P{remote.netId}, Team: Loot" },
+        Assert.Equal(new[] { $"> Name: {Steamworks.SteamClient.Name}, Colour: P{NetworkLibrary.LocalPlayer.netId}, Team: Loot", $"> Name: Remote, Colour: P{remote.netId}, Team: Loot" },
             Terminal.Buffer.Logs.Skip(logs).Select(log => log.message).OrderBy(message => message));
         Terminal.Shell.RunCommand("mp_disconnect");
         Assert.Equal("Disconnected the client players", LastLog());

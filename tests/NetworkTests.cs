@@ -67,7 +67,7 @@ public class NetworkTests
         Assert.Equal(NetworkAction.NetworkActionType.Cheat, cheat.actionType);
         Assert.Equal(cheat.actionID, cheat.info.actionID);
         Assert.Equal(host.player.netId, cheat.info.senderNetId);
-        Assert.Equal("Player " + host.player.netId, cheat.info.senderDisplayNameRichText);
+        Assert.Equal(Steamworks.SteamClient.Name, cheat.info.senderDisplayNameRichText);
         Assert.Empty(host.player.pendingActions);
         Assert.True(cheat.Equals(new CheatAction { actionID = cheat.actionID }));
         Assert.False(cheat.Equals(new CheatAction { actionID = "other" }));

@@ -481,7 +481,7 @@ public class PlayerToolTests
     }
 
     [Fact]
-    public void IKEffectorCountsAsUsedOnlyForItsTargetWithWeightAndARemoteBodysToolsShowWhenVisible()
+    public void IKEffectorCountsAsUsedOnlyForItsTargetWithWeightAndARemoteBodyShowsTheToolItsPlayerHolds()
     {
         Session.Start();
         PlayerIK ik = Player.instance.ik;
@@ -495,12 +495,15 @@ public class PlayerToolTests
         Assert.Same(grip, ik.leftHand.target);
         Assert.Equal(0.5f, ik.leftHand.rotationWeight);
 
-        ThirdPersonDisplayAnimator body = Session.Join("Remote", out _).display.animator;
+        NetworkedPlayer remote = Session.Join("Remote", out _);
+        ThirdPersonDisplayAnimator body = remote.display.animator;
         Assert.True(body.gameObject.activeInHierarchy);
         Assert.Same(body.GetComponentInChildren<ThirdPersonScanner>(true).GetComponent<ThirdPersonTool>(), body.scanner);
-        Assert.False(body.pickaxe.IsActive());
-        body.pickaxe.isVisible = true;
-        Assert.True(body.pickaxe.IsActive());
+        Assert.False(body.pickaxe.IsActive() || body.pickaxe.gameObject.activeInHierarchy);
+        remote.UpdateEquipment(body.pickaxe.equipmentInfo.UniqueId, Vector3.zero, 0);
+        Engine.Frame(0.02f);
+        Assert.True(body.pickaxe.IsActive() && body.pickaxe.gameObject.activeInHierarchy);
+        Assert.False(body.lasergun.IsActive() || body.lasergun.gameObject.activeInHierarchy);
         body.mole.isVisible = true;
         body.mole.currentSpeed = 0.05f;
         Assert.False(body.mole.IsActive());
