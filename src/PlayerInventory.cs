@@ -68,9 +68,10 @@ public class PlayerInventory : InventoryWrapper
                 this.inventory.Clear();
                 break;
             case Mirror.SyncIDictionary<int, NetworkInventorySlot>.Operation.OP_REMOVE: 
-                // Finds the slot by resourceId rather than key; if no slot matches, FindIndex
-                // returns -1 and RemoveAt throws.
-                inventory.RemoveAt(inventory.FindIndex((NetworkInventorySlot s) => s.resID == slot.resID));
+                // The host keeps no copy, as for adds. A client finds the slot by resourceId rather
+                // than key; if no slot matches, FindIndex returns -1 and RemoveAt throws.
+                if (!Mirror.NetworkServer.active)
+                    inventory.RemoveAt(inventory.FindIndex((NetworkInventorySlot s) => s.resID == slot.resID));
                 ToolbarUI.instance.SetFromPlayer();
                 break;
         }

@@ -1,6 +1,6 @@
 /// <summary>
-/// Inventory kept on the server side for one networked player; the add and remove hooks do nothing
-/// here.
+/// Inventory kept on the server side for one networked player; its hooks write the player's slots
+/// into the player's networked inventory, the client's copy.
 /// </summary>
 public partial class ServerInventory : InventoryWrapper
 {
@@ -11,13 +11,24 @@ public partial class ServerInventory : InventoryWrapper
 
     public void UpdateNetworkedInventory()
     {
+        foreach (NetworkInventorySlot slot in inventory)
+        {
+            player.networkedInventory[slot.resID] = slot;
+        }
     }
 
     public override void OnAddedResource(int resId)
     {
+        UpdateNetworkedInventory();
     }
 
     public override void OnRemovedResource(int resId)
     {
+        player.networkedInventory.Remove(resId);
+    }
+
+    public override void RefreshUI()
+    {
+        UpdateNetworkedInventory();
     }
 }

@@ -20,29 +20,24 @@ public class PlayerTests
     }
 
     [Fact]
-    public void PlayerInventoryAppliesNetworkSlotsAndDictionaryChangesByResource()
+    public void TheServerInventoryWritesItsSlotsToTheClientsCopyWhichAppliesThemByResource()
     {
         NetworkedPlayer local = Session.Start();
+        PlayerToolTests.Give("add Iron_Ore 10; add Copper_Ore 5");
+        local.serverInventory.TryRemoveResourceOrQuantity(1, 4);
+        Assert.Equal(new[] { (1, 6), (2, 5) }, local.networkedInventory.Select(p => (p.Key, p.Value.quantity)).OrderBy(p => p));
+        PlayerToolTests.Give("clear_inventory");
+        Assert.Equal(0, local.networkedInventory.Count);
+
         PlayerInventory inventory = Player.instance.inventory;
+        Assert.Empty(inventory.inventory);
         inventory.SetFromNetwork(new NetworkInventorySlot(1, 10), false);
         inventory.SetFromNetwork(new NetworkInventorySlot(2, 5), false);
         inventory.SetFromNetwork(new NetworkInventorySlot(1, 30), false);
         inventory.SetFromNetwork(new NetworkInventorySlot(3, 4), true);
         Assert.Equal(new[] { (1, 30), (2, 5) }, inventory.ToNetworkDiffs().Select(s => (s.resID, s.quantity)));
-
         inventory.SetFromNetwork(new NetworkInventorySlot(1, 0), false);
         Assert.Equal(new[] { 2 }, inventory.inventory.Select(s => s.resID));
-
-        local.networkedInventory.Add(4, new NetworkInventorySlot(4, 2));
-        inventory.SetFromNetwork(new NetworkInventorySlot(4, 9), false);
-        local.networkedInventory[4] = new NetworkInventorySlot(4, 1);
-        local.networkedInventory.Add(2, new NetworkInventorySlot(2, 5));
-        local.networkedInventory.Remove(2);
-        Assert.Equal(new[] { (4, 9) }, inventory.ToNetworkDiffs().Select(s => (s.resID, s.quantity)));
-        Assert.Throws<ArgumentOutOfRangeException>(() => inventory.SetFromNetwork(SyncIDictionary<int, NetworkInventorySlot>.Operation.OP_REMOVE, 7, new NetworkInventorySlot(7, 1)));
-
-        local.networkedInventory.Clear();
-        Assert.Empty(inventory.ToNetworkDiffs());
         Session.End();
     }
 
