@@ -25,4 +25,15 @@ public class MeterUI : MonoBehaviour
 	public bool flashingDanger;
 	public float dangerStartTime;
 	public delegate void OnStartFlashing();
+
+	public void Update()
+	{
+		bool danger = fillBar.fillAmount < dangerFlashThreshold;
+		if (danger && !flashingDanger)
+		{
+			dangerStartTime = Time.time;
+			onStartFlashing?.Invoke();
+		}
+		flashingDanger = danger;
+	}
 }

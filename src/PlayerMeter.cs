@@ -35,6 +35,7 @@ public class PlayerMeter : MonoBehaviour
             // 0.02 s frame adds 0.1.
             Refill(Time.deltaTime * depreciationSpeed);
         }
+        ui.fillBar.fillAmount = fillAmount;
     }
 
     public void Refill()

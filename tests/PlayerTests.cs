@@ -68,11 +68,14 @@ public class PlayerTests
     }
 
     [Fact]
-    public void EnergyRefillsOutsideBuildModeUpToTheBalancedMaximum()
+    public void EnergyRefillsOutsideBuildModeUpToTheBalancedMaximumAndTheHudMeterFlashesWhileItIsLow()
     {
         Session.Start();
         PlayerMeter meter = Player.instance.GetComponent<PlayerMeter>();
         Assert.Equal(100f, meter.maxAmount);
+        Engine.Frame(0.02f);
+        Assert.True(meter.ui.flashingDanger);
+        Assert.Equal(meter.fillAmount, meter.ui.fillBar.fillAmount);
 
         meter.currentAmount = 50f;
         GameModeManager.SwitchActionMode(ActionMode.Build);
@@ -82,6 +85,9 @@ public class PlayerTests
         GameModeManager.SwitchActionMode(ActionMode.None);
         Engine.Frame(0.02f);
         Assert.Equal(50.1f, meter.currentAmount, 3);
+        Engine.Frame(0.02f);
+        Assert.False(meter.ui.flashingDanger);
+        Assert.Equal(0.502f, meter.ui.fillBar.fillAmount, 3);
 
         meter.currentAmount = 99.99f;
         Engine.Frame(0.02f);
