@@ -46,6 +46,7 @@ namespace Host
             player.interaction._interactionRange = 10f;
             player.interaction.defaultMask = 1 | 1 << LayerMask.NameToLayer("Machine");
             hub.gameObject.AddComponent<PlayerMeter>();
+            Part(hub, "Body").gameObject.AddComponent<CapsuleCollider>().gameObject.layer = LayerMask.NameToLayer("PlayerBody");
 
             player.playerFog = Part(hub, "Fog").gameObject.AddComponent<PlayerFog>();
             player.playerFog.nearGroundFogPS = Particles(player.playerFog.transform, "Near Ground Fog");

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using FMOD.Studio;
 using FMODUnity;
 using NaughtyAttributes;
 using UnityEngine;
@@ -49,6 +51,35 @@ public class AudioTriggerZone : TriggerZone
 
 
     public PlayerQuestSystem pqs;
+
+    public Dictionary<string, EventInstance> playingEvents = new Dictionary<string, EventInstance>();
+
+    public override void OnZoneEnter(bool isLocalPlayer)
+    {
+        Trigger(GameEventTrigger.TriggerEnter, isLocalPlayer);
+    }
+
+    public override void OnZoneExit(bool isLocalPlayer)
+    {
+        Trigger(GameEventTrigger.TriggerExit, isLocalPlayer);
+    }
+
+    public void Trigger(GameEventTrigger gameEvent, bool isLocalPlayer)
+    {
+        if (!isLocalPlayer && !triggerForAllPlayers)
+            return;
+        foreach (AudioTrigger audioTrigger in audioTriggers)
+        {
+            if (audioTrigger.trigger != gameEvent)
+                continue;
+            if (audioTrigger.fmodType == FmodEventParameter.Parameter)
+                RuntimeManager.StudioSystem.setParameterByName(audioTrigger.parameter, audioTrigger.value);
+            else if (audioTrigger.soundAction == AudioStartStop.Start)
+                (playingEvents[audioTrigger.eventReference.Path] = RuntimeManager.CreateInstance(audioTrigger.eventReference)).start();
+            else if (playingEvents.Remove(audioTrigger.eventReference.Path, out EventInstance playing))
+                playing.stop(STOP_MODE.ALLOWFADEOUT);
+        }
+    }
     
     public enum ZoneIgnoreCondition
     {

@@ -117,6 +117,9 @@ public class PlayerFog : MonoBehaviour
             SetDarkMode(wantsDarkMode);
         }
 
+        _fogBoxes = new List<FogOverrideBox>(FindObjectsOfType<FogOverrideBox>());
+        _fogBoxWeights = _fogBoxes.ConvertAll(box => box.Evaluate(transform.position));
+
         // Applying every frame means inspector edits and overrides show up without an explicit
         // refresh call.
         this.ApplySettings();

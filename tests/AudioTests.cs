@@ -100,6 +100,24 @@ public class AudioTests
     }
 
     [Fact]
+    public void WalkingIntoTheCaveZoneStartsItsAmbienceAndWalkingOutStopsIt()
+    {
+        NetworkedPlayer local = Session.Start();
+        var zone = Object.FindObjectOfType<AudioTriggerZone>();
+        local.transform.position = zone.transform.position;
+        Engine.Frame(0.02f);
+        EventInstance cave = zone.playingEvents["event:/Ambience/Cave"];
+        cave.getPlaybackState(out PLAYBACK_STATE state);
+        Assert.Equal(PLAYBACK_STATE.PLAYING, state);
+        local.transform.position += new Vector3(0f, 0f, 30f);
+        Engine.Frame(0.02f);
+        cave.getPlaybackState(out state);
+        Assert.Equal(PLAYBACK_STATE.STOPPED, state);
+        Assert.Empty(zone.playingEvents);
+        Session.End();
+    }
+
+    [Fact]
     public void PlayerAudioFindsTheSoundForAnActionOnTheWorldsContextualSoundType()
     {
         Session.Start();

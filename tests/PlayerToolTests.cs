@@ -180,6 +180,20 @@ public class PlayerToolTests
     }
 
     [Fact]
+    public void ThePlayerInTheCaveFogBoxWeighsItFullyAndOutsideItNothing()
+    {
+        NetworkedPlayer local = Session.Start();
+        PlayerFog fog = Player.instance.playerFog;
+        Engine.Frame(0.02f);
+        Assert.Same(Object.FindObjectOfType<FogOverrideBox>(), Assert.Single(fog._fogBoxes));
+        Assert.Equal(new[] { 0f }, fog._fogBoxWeights);
+        local.transform.position = new Vector3(0f, -10f, 0f);
+        Engine.Frame(0.02f);
+        Assert.Equal(new[] { 1f }, fog._fogBoxWeights);
+        Session.End();
+    }
+
+    [Fact]
     public void DarkModeFollowsTheSettingEachFrame()
     {
         Session.Start();

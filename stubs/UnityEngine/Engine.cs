@@ -1,4 +1,4 @@
-// Stand-in for the Unity player loop: the start (the player log and the start-up methods), the live objects, their messages in Unity's order, coroutines and frames.
+// Stand-in for the Unity player loop: the start (the player log and the start-up methods), the live objects, their messages in Unity's order (trigger enter and exit on each physics step), coroutines and frames.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,6 +19,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         static readonly List<Object> pendingDestroy = new List<Object>();
         static readonly object nextFrame = new object();
+        static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
         static List<Component> deferred;
         static Scene building;
 
@@ -55,6 +56,7 @@ namespace UnityEngine
             {
                 Time.fixedTime += Time.fixedDeltaTime;
                 Broadcast("FixedUpdate");
+                Triggers();
             }
             Broadcast("Update");
             ResumeCoroutines(false);
@@ -297,6 +299,55 @@ namespace UnityEngine
                 if (started.Contains(behaviour))
                 {
                     Send(behaviour, message);
+                }
+            }
+        }
+
+        static void Triggers()
+        {
+            var now = new HashSet<(Collider, Collider)>();
+            var colliders = new List<Collider>(FindAll<Collider>(false));
+            foreach (Collider trigger in colliders.FindAll(collider => collider.enabled && collider.isTrigger))
+            {
+                foreach (Collider other in colliders)
+                {
+                    if (other != trigger && other.enabled && trigger.Overlaps(other.transform.position, 0f))
+                    {
+                        now.Add((trigger, other));
+                    }
+                }
+            }
+            foreach ((Collider trigger, Collider other) in now)
+            {
+                if (!touching.Contains((trigger, other)))
+                {
+                    SendTrigger(trigger, "OnTriggerEnter", other);
+                    SendTrigger(other, "OnTriggerEnter", trigger);
+                }
+            }
+            foreach ((Collider trigger, Collider other) in touching)
+            {
+                if (!now.Contains((trigger, other)))
+                {
+                    SendTrigger(trigger, "OnTriggerExit", other);
+                    SendTrigger(other, "OnTriggerExit", trigger);
+                }
+            }
+            touching = now;
+        }
+
+        static void SendTrigger(Collider target, string message, Collider other)
+        {
+            foreach (Component component in target.gameObject.components.ToArray())
+            {
+                MethodInfo method = component is Behaviour { enabled: true } && !component.destroyed ? component.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(Collider) }, null) : null;
+                try
+                {
+                    method?.Invoke(component, new object[] { other });
+                }
+                catch (TargetInvocationException e)
+                {
+                    Debug.LogException(e.InnerException);
                 }
             }
         }
