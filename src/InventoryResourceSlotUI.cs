@@ -1,8 +1,9 @@
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-public class InventoryResourceSlotUI : MonoBehaviour
+public class InventoryResourceSlotUI : MonoBehaviour, IPointerClickHandler
 {
 	[SerializeField] public Image icon;
 	[SerializeField] public TextMeshProUGUI quantityText;
@@ -21,6 +22,18 @@ public class InventoryResourceSlotUI : MonoBehaviour
 		icon.sprite = ResourceInfo.GetInfo(resId).icon;
 		icon.enabled = filled;
 		quantityText.text = quantity > 1 ? quantity.ToString() : "";
+	}
+
+	public void OnPointerClick(PointerEventData eventData)
+	{
+		if (GetComponentInParent<InventoryUI>() == null)
+			return;
+		MouseCursorBuffer hand = MouseCursorBuffer.instance;
+		bool right = eventData.button == PointerEventData.InputButton.Right;
+		if (hand.isActive)
+			hand.TryTransferToMyInventorySlot(right ? SlotTransferMode.Single : SlotTransferMode.WholeStack, order);
+		else if (filled)
+			hand.TryPickUpFromMyInventory(order, right ? SlotTransferMode.HalfStack : SlotTransferMode.WholeStack);
 	}
 
 	public void Clear()

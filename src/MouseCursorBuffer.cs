@@ -519,7 +519,7 @@ public class MouseCursorBuffer
 		bool isPlayerInventory)
 	{
 		MachineManager.Instance.TryGetMachineRef(machineId, out GenericMachineInstanceRef machine);
-        ResourceStack transferringSlot = machine != GenericMachineInstanceRef.Null ? machine.GetInventory(machineInventoryIndex).resources[targetSlotNum] : new ResourceStack(Player.instance.networkedPlayer.serverInventory.inventory[targetSlotNum].resID, Player.instance.networkedPlayer.serverInventory.inventory[targetSlotNum].quantity);
+        ResourceStack transferringSlot = machine != GenericMachineInstanceRef.Null ? machine.GetInventory(machineInventoryIndex).resources[targetSlotNum] : !isPickup ? uiStack : new ResourceStack(Player.instance.networkedPlayer.serverInventory.inventory[targetSlotNum].resID, Player.instance.networkedPlayer.serverInventory.inventory[targetSlotNum].quantity);
 		if (ResourceInfo.GetInfo(transferringSlot.resourceId).allowStacking == false)
 		{
 			numToTransfer = Mathf.Min(numToTransfer, 1);
@@ -587,6 +587,17 @@ public class MouseCursorBuffer
 				machineSlotDelta = new List<NetworkInventorySlot>();
 				successfulTransfer &= playerInv.TransferResources(machine.GetInventory(machineInventoryIndex), numToTransfer, targetSlotNum, directionIn: !isPickup, changeOutput: machineSlotDelta);
 			}
+			else if (isPickup)
+			{
+				int pickedResId = Player.instance.networkedPlayer.serverInventory.inventory[targetSlotNum].resID;
+				successfulTransfer &= Player.instance.networkedPlayer.serverInventory.TryRemoveResourceOrQuantity(pickedResId, numToTransfer);
+				InitStack(new NetworkInventorySlot(pickedResId, numToTransfer));
+				break;
+			}
+			else
+			{
+				successfulTransfer &= Player.instance.networkedPlayer.serverInventory.TryAddResourceOrQuantity(type, numToTransfer, out _) == numToTransfer;
+			}
 			if (isActive)
 			{
 				count = Mathf.Max(count - numToTransfer, 0);
@@ -602,8 +613,8 @@ public class MouseCursorBuffer
 			// need to check the below incase the transfer fails, or the server's copy didn't match the sent over value
 			machineSlotDelta = new List<NetworkInventorySlot>();
 			successfulTransfer &= machine.isValid ? playerInv.TransferResources(machine.GetInventory(machineInventoryIndex), 1,
-				targetSlotNum, directionIn: !isPickup, changeOutput: machineSlotDelta) : playerInv.TransferResources(Player.instance.networkedPlayer.serverInventory.inventory, 1,
-				targetSlotNum, directionIn: !isPickup, changeOutput: machineSlotDelta);
+				targetSlotNum, directionIn: !isPickup, changeOutput: machineSlotDelta) : isPickup ? playerInv.TransferResources(Player.instance.networkedPlayer.serverInventory.inventory, 1,
+				targetSlotNum, directionIn: !isPickup, changeOutput: machineSlotDelta) : Player.instance.networkedPlayer.serverInventory.TryAddResourceOrQuantity(type, 1, out _) == 1;
 			
 			if (isActive)
 			{

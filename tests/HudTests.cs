@@ -204,33 +204,36 @@ public class HudTests
         Session.End();
     }
 
+    static void Click(InventoryResourceSlotUI slot, UnityEngine.EventSystems.PointerEventData.InputButton button)
+    {
+        slot.OnPointerClick(new UnityEngine.EventSystems.PointerEventData { button = button });
+        Engine.Frame(0.02f);
+    }
+
     [Fact]
-    public void TheOpenInventoryShowsThePlayersSlotsAndTheMouseCanvasTheHeldStackUntilItIsCancelled()
+    public void ClicksOnTheOpenInventorysSlotsPickUpHalfOrAllAndDropAllOrOneOfTheHeldStackThatTheMouseCanvasShows()
     {
         NetworkedPlayer local = Session.Start();
         Press(RewiredConsts.Action.Inventory);
-        GenericMachineInstanceRef machine = PlayerToolTests.Generator(new Vector3Int(4, 0, 0), false, out _).GetGenericRef();
-        machine.GetInventory(0).TryAddResourceOrQuantity(4, 6, out _);
-        local.serverInventory.TryAddResourceOrQuantity(4, 3, out _);
-        MouseCursorBuffer hand = MouseCursorBuffer.instance;
+        PlayerToolTests.Give("add Iron_Ore 10");
         InventoryResourceSlotUI held = Object.FindObjectOfType<MouseUICanvas>().mouseStack;
-        InventoryResourceSlotUI slot = InventoryUI.instance.slots[0];
-        hand.InitStack(new NetworkInventorySlot(4, 4));
-        hand.InitSlotAssociation(machine, 0, 0);
-        Engine.Frame(0.02f);
-        Assert.Equal((4, "3"), (slot.resId, slot.quantityText.text));
-        Assert.Equal((4, "4"), (held.resId, held.quantityText.text));
-
-        hand.TryTransferToMyInventorySlot(SlotTransferMode.Single, 0);
-        Engine.Frame(0.02f);
-        Assert.Equal("4", slot.quantityText.text);
-        Assert.Equal("3", held.quantityText.text);
-
-        int fuel = machine.GetInventory(0).resources[0].amount;
-        hand.TryCancel();
-        Assert.Equal(fuel + 3, machine.GetInventory(0).resources[0].amount);
-        Engine.Frame(0.02f);
+        List<InventoryResourceSlotUI> slots = InventoryUI.instance.slots;
+        var left = UnityEngine.EventSystems.PointerEventData.InputButton.Left;
+        var right = UnityEngine.EventSystems.PointerEventData.InputButton.Right;
+        Click(slots[0], right);
+        Assert.Equal((1, "5"), (held.resId, held.quantityText.text));
+        Assert.Equal("5", slots[0].quantityText.text);
+        Click(slots[0], left);
         Assert.False(held.gameObject.activeSelf);
+        Assert.Equal("10", slots[0].quantityText.text);
+
+        Click(slots[0], left);
+        Assert.Equal("10", held.quantityText.text);
+        Assert.False(slots[0].filled);
+        Click(slots[1], right);
+        Assert.Equal("9", held.quantityText.text);
+        Assert.Equal((1, 1), (slots[0].resId, slots[0].quantity));
+        Assert.Equal(1, local.networkedInventory[1].quantity);
         Assert.Same(Player.instance.uiParent, Player.instance.GetComponent<PlayerMeter>().ui.transform.parent);
         Press(RewiredConsts.Action.Inventory);
         Session.End();
