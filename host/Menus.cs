@@ -16,7 +16,7 @@ namespace Host
             GamesHud(menus, prefabs);
             MenuSystem.menus[MenuType.Mole] = Menu<MoleUI>(menus, "MOLE Menu");
             var size = Menu<TerrainManipulatorSizeUI>(menus, "MOLE Size Menu");
-            Serialized(size, "radialButtonPrefab", Part<RadialMenuButtonUI>(prefabs, "Radial Button"));
+            Serialized(size, "radialButtonPrefab", RadialButton(prefabs, "Radial Button"));
             MenuSystem.menus[MenuType.MoleSize] = size;
             var manager = Object.FindObjectOfType<MachineManager>();
             Transform machines = manager.transform.Find("Machine Prefabs");

@@ -90,7 +90,10 @@ namespace Host
             equipment.railRunner = Tool<RailRunner>(hub, "Rail Runner", "Rail_Runner");
             equipment.personalVehicle = Tool<PersonalVehicle>(hub, "Personal Vehicle", "Personal_Vehicle");
             Part(hub, "Jetpack").gameObject.AddComponent<Jetpack>().resourceInfo = Resource("Jetpack");
-            Part(hub, "MOLE").gameObject.AddComponent<TerrainManipulator>();
+            var mole = Part(hub, "MOLE").gameObject.AddComponent<TerrainManipulator>();
+            mole.currentMode = new TunnelMode { dimensionsOptions = new List<TerrainManipulatorMode.DimensionOption>() };
+            foreach (int size in new[] { 2, 4, 6, 8 })
+                mole.currentMode.dimensionsOptions.Add(new TerrainManipulatorMode.DimensionOption { dimensions = Vector3Int.one * size, namedSprite = new NamedSprite { itemName = size + "x" + size + "x" + size, sprite = new Sprite { name = size + "x" + size + "x" + size } } });
             equipment.laserGun = Laser(arms);
 
             player.audio.pickaxeSwing = Sound("event:/SFX/Pickaxe Swing");

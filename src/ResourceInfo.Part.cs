@@ -13,6 +13,7 @@ using System.Text.Json.Serialization;
 [JsonDerivedType(typeof(RailRunnerInfo), "RailRunner")]
 [JsonDerivedType(typeof(PersonalVehicleInfo), "PersonalVehicle")]
 [JsonDerivedType(typeof(LaserGunInfo), "LaserGun")]
+[JsonDerivedType(typeof(EquippableResourceInfo), "Equippable")]
 public partial class ResourceInfo
 {
 	[Serializable]

@@ -22,6 +22,8 @@ public class TerrainManipulator : MonoBehaviour
         public bool HasFinalResult => removedVoxels > 0;
     }
 
+    public TerrainManipulatorMode currentMode;
+
     public static bool IsLocalTerrainMutable = true;
     public static int discoveredMineQuantity;
 

@@ -77,11 +77,11 @@ public class ConsoleTests
         Assert.Contains("<b>Search results for:\niron ore</b>\n", log);
         Assert.Contains("\n<b>Resources (1):</b>\n[color=#FBBE15]Resource 'Iron_Ore' (ID: 1)[/color]\nProbably displayed the first few results, console has a max limit of displayable characters.", log);
 
-        int listStart = log.IndexOf(log.First(l => l.StartsWith("<b>List of 14 objects</b>\n")));
-        Assert.Equal("<b>List of 14 objects</b>\n1. [ - Iron_Ore (ID: 1)]               2. [ - Copper_Ore (ID: 2)]               ", log[listStart]);
+        int listStart = log.IndexOf(log.First(l => l.StartsWith("<b>List of 15 objects</b>\n")));
+        Assert.Equal("<b>List of 15 objects</b>\n1. [ - Iron_Ore (ID: 1)]               2. [ - Copper_Ore (ID: 2)]               ", log[listStart]);
         Assert.Equal("3. [ - Iron_Ingot (ID: 3)]               4. [ - Plantmatter (ID: 4)]               ", log[listStart + 1]);
         Assert.Equal("5. [Core - Research_Core (ID: 5)]               6. [ - Pickaxe (ID: 6)]               ", log[listStart + 2]);
-        Assert.Equal($"Changeset #: {Application.version}", log[listStart + 7]);
+        Assert.Equal($"Changeset #: {Application.version}", log[listStart + 8]);
     }
 
     [Fact]
@@ -115,15 +115,15 @@ public class ConsoleTests
         Run("clear_inventory");
         Assert.Empty(scene.Inventory.inventory);
 
-        Assert.Equal(new List<string> { "Added 659 items to Inventory" }, Run("fill_inventory"));
+        Assert.Equal(new List<string> { "Added 660 items to Inventory" }, Run("fill_inventory"));
         Assert.True(scene.Inventory._disableResourceBulk);
-        Assert.Equal(new[] { 250, 250, 100, 50, 1, 1, 1, 1, 1, 1, 1, 1, 1 }, scene.Inventory.inventory.Select(s => s.quantity));
+        Assert.Equal(new[] { 250, 250, 100, 50, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 }, scene.Inventory.inventory.Select(s => s.quantity));
 
         Assert.Equal(new List<string> { "Added total of 1000 of pure data cores" }, Run("givecores"));
         Assert.Equal(1, scene.Inventory.GetResourceAmount(5));
         Assert.Equal(new List<string> { "All data core types cleared from inventory" }, Run("takecores"));
         Assert.Equal(0, scene.Inventory.GetResourceAmount(5));
-        Assert.Equal(13, scene.Inventory.inventory.Count);
+        Assert.Equal(14, scene.Inventory.inventory.Count);
     }
 
     [Fact]

@@ -4,17 +4,6 @@ using Xunit;
 
 public class PlayerToolTests
 {
-    class DigMode : TerrainManipulatorMode
-    {
-        public override int numTargetVoxels => _currentDimensions.x * _currentDimensions.y * _currentDimensions.z;
-        public override void OnUse(bool isShooting, TerrainManipulator parentObj) { }
-        public override void OnStopUsing() { }
-        public override void OnTurnOff() { }
-        public override void OnTurnOn() { }
-        public override TerrainManipulator.Mode type => default;
-        public override void Refresh(bool isUsing, bool isOn) { }
-    }
-
     static TerrainManipulatorMode.DimensionOption Option(string name, int x, int y, int z)
     {
         return new TerrainManipulatorMode.DimensionOption { dimensions = new Vector3Int(x, y, z), namedSprite = new NamedSprite { itemName = name } };
@@ -354,7 +343,7 @@ public class PlayerToolTests
     public void MoleDimensionsGoByNameAndDigDurationFallsWithHardness()
     {
         Session.Start();
-        var mode = new DigMode();
+        var mode = new TunnelMode();
         mode.dimensionsOptions = new List<TerrainManipulatorMode.DimensionOption> { Option("Small", 1, 1, 1), Option("Wide", 3, 1, 3) };
         try
         {
@@ -421,7 +410,7 @@ public class PlayerToolTests
         Session.Start();
         Vector3 from = Player.instance.cam.transform.position;
         GameObject rock = Box("Rock", from + new Vector3(0f, 0f, 15f));
-        var mode = new DigMode();
+        var mode = new TunnelMode();
         try
         {
             Assert.True(mode.Voxelcast(from, Vector3.forward, out Vector3 hitPos, out Vector3 normal));
@@ -446,9 +435,10 @@ public class PlayerToolTests
     }
 
     [Fact]
-    public void TheMoleMenusOpenOnTheirInputActionsOneAtATimeAndCloseOnThemAgain()
+    public void TheMoleMenusOpenOnTheirInputActionsOneAtATimeAndTheSizeMenuSetsTheSizeTheStickPointsAt()
     {
         Session.Start();
+        TerrainManipulatorMode mode = Player.instance.GetComponentInChildren<TerrainManipulator>(true).currentMode;
         var mole = Object.FindObjectOfType<MoleUI>();
         var size = Object.FindObjectOfType<TerrainManipulatorSizeUI>();
         Assert.False(mole.isVisible);
@@ -460,6 +450,16 @@ public class PlayerToolTests
         Press("MoleSizeMenu");
         Assert.True(size.isVisible);
         Assert.False(mole.isVisible);
+        Assert.Equal(new[] { "2x2x2", "4x4x4", "6x6x6", "8x8x8" }, size.radialButtons.ConvertAll(button => button.resourceName.text));
+        Assert.Equal(-1, size.selectedIndex);
+        foreach ((string stick, string name) in new[] { ("Move Vertical", "4x4x4"), ("Move Horizontal", "2x2x2") })
+        {
+            Rewired.ReInput.players.GetPlayer(0).SetButton(stick, true);
+            Engine.Frame(0.02f);
+            Rewired.ReInput.players.GetPlayer(0).SetButton(stick, false);
+            Assert.Equal(name, mode.GetCurrentDimensionsByName());
+            Assert.True(size.radialButtons[size.selectedIndex].isHighlighted);
+        }
         Press("MoleSizeMenu");
         Assert.False(size.isVisible);
         Assert.True(MenuSystem.isPlayerContext);
