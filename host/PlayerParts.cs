@@ -46,6 +46,7 @@ namespace Host
             player.interaction._interactionRange = 10f;
             player.interaction.defaultMask = 1 | 1 << LayerMask.NameToLayer("Machine");
             hub.gameObject.AddComponent<PlayerMeter>();
+            Part(hub, "Body").gameObject.AddComponent<CapsuleCollider>().gameObject.layer = LayerMask.NameToLayer("PlayerBody");
 
             player.playerFog = Part(hub, "Fog").gameObject.AddComponent<PlayerFog>();
             player.playerFog.nearGroundFogPS = Particles(player.playerFog.transform, "Near Ground Fog");
@@ -73,6 +74,8 @@ namespace Host
             equipment.pickaxe.impactSoundParams.eventReference = Event("event:/SFX/Pickaxe Impact");
             equipment.pickaxe.breakSoundParams.eventReference = Event("event:/SFX/Pickaxe Break");
             equipment.flashlight = Tool<Flashlight>(arms, "Flashlight", "Flashlight");
+            equipment.flashlight.spotLight = Part(equipment.flashlight.transform, "Spot Light").gameObject.AddComponent<Light>();
+            equipment.flashlight.spotLight.enabled = false;
             equipment.hcd = networked.gameObject.AddComponent<HCD>();
             equipment.hcd.info = (EquippableResourceInfo)Resource("HCD_Cube");
             equipment.hcd.dynamicLight = Part(networked.transform, "HCD Light").gameObject.AddComponent<Light>();
@@ -87,7 +90,10 @@ namespace Host
             equipment.railRunner = Tool<RailRunner>(hub, "Rail Runner", "Rail_Runner");
             equipment.personalVehicle = Tool<PersonalVehicle>(hub, "Personal Vehicle", "Personal_Vehicle");
             Part(hub, "Jetpack").gameObject.AddComponent<Jetpack>().resourceInfo = Resource("Jetpack");
-            Part(hub, "MOLE").gameObject.AddComponent<TerrainManipulator>();
+            var mole = Part(hub, "MOLE").gameObject.AddComponent<TerrainManipulator>();
+            mole.currentMode = new TunnelMode { dimensionsOptions = new List<TerrainManipulatorMode.DimensionOption>() };
+            foreach (int size in new[] { 2, 4, 6, 8 })
+                mole.currentMode.dimensionsOptions.Add(new TerrainManipulatorMode.DimensionOption { dimensions = Vector3Int.one * size, namedSprite = new NamedSprite { itemName = size + "x" + size + "x" + size, sprite = new Sprite { name = size + "x" + size + "x" + size } } });
             equipment.laserGun = Laser(arms);
 
             player.audio.pickaxeSwing = Sound("event:/SFX/Pickaxe Swing");
@@ -212,6 +218,7 @@ namespace Host
         static ThirdPersonTool AvatarTool(Transform body, string name, string resource)
         {
             var tool = Child(body, name).gameObject.AddComponent<ThirdPersonTool>();
+            tool.toolObj = tool.gameObject;
             tool.equipmentInfo = resource == null ? null : (EquippableResourceInfo)Resource(resource);
             return tool;
         }

@@ -4,17 +4,6 @@ using Xunit;
 
 public class PlayerToolTests
 {
-    class DigMode : TerrainManipulatorMode
-    {
-        public override int numTargetVoxels => _currentDimensions.x * _currentDimensions.y * _currentDimensions.z;
-        public override void OnUse(bool isShooting, TerrainManipulator parentObj) { }
-        public override void OnStopUsing() { }
-        public override void OnTurnOff() { }
-        public override void OnTurnOn() { }
-        public override TerrainManipulator.Mode type => default;
-        public override void Refresh(bool isUsing, bool isOn) { }
-    }
-
     static TerrainManipulatorMode.DimensionOption Option(string name, int x, int y, int z)
     {
         return new TerrainManipulatorMode.DimensionOption { dimensions = new Vector3Int(x, y, z), namedSprite = new NamedSprite { itemName = name } };
@@ -180,6 +169,20 @@ public class PlayerToolTests
     }
 
     [Fact]
+    public void ThePlayerInTheCaveFogBoxWeighsItFullyAndOutsideItNothing()
+    {
+        NetworkedPlayer local = Session.Start();
+        PlayerFog fog = Player.instance.playerFog;
+        Engine.Frame(0.02f);
+        Assert.Same(Object.FindObjectOfType<FogOverrideBox>(), Assert.Single(fog._fogBoxes));
+        Assert.Equal(new[] { 0f }, fog._fogBoxWeights);
+        local.transform.position = new Vector3(0f, -10f, 0f);
+        Engine.Frame(0.02f);
+        Assert.Equal(new[] { 1f }, fog._fogBoxWeights);
+        Session.End();
+    }
+
+    [Fact]
     public void DarkModeFollowsTheSettingEachFrame()
     {
         Session.Start();
@@ -217,8 +220,14 @@ public class PlayerToolTests
         Session.End();
     }
 
+    internal static void Give(string tools)
+    {
+        CommandTerminal.Terminal.Shell.RunCommand(tools);
+        Engine.Frame(0.02f);
+    }
+
     [Fact]
-    public void PressingThePickaxeSwingsThenTheImpactDigsTheItemsCellAndRubbleFollows()
+    public void TheUseKeySwingsTheToolbarsPickaxeThenTheImpactDigsTheItemsCellAndRubbleFollows()
     {
         NetworkedPlayer local = Session.Start();
         PlayerEquipment equipment = Player.instance.equipment;
@@ -229,10 +238,11 @@ public class PlayerToolTests
         GameData.voxelTypes[cell] = new VoxelMaterial { matType = VoxelMaterial.MaterialType.Stone, resourceType = GameData.instance.resources.AllContainedSOs[0] };
         try
         {
-            equipment.Equip(info);
-            equipment.Select(info);
+            Give("add Pickaxe 1 true");
+            HudTests.Press(RewiredConsts.Action.ToolbarSlot + 1);
             Assert.Equal(3, equipment.digPower);
-            info.OnPress();
+            Assert.Equal((0, info.UniqueId), (local.toolbarSettings.selectedIndex, local.toolID));
+            HudTests.Press(RewiredConsts.Action.Use);
             Engine.Frame(0.2f);
             Assert.True(info.isSwinging);
             Assert.NotSame(VoxelMaterial.Air, World.ins.GetVoxelByGlobalCoordinate(cell));
@@ -247,9 +257,6 @@ public class PlayerToolTests
             Engine.Frame(0.2f);
             Engine.Frame(0.02f);
             Assert.False(equipment.isMiningSwinging || info.isSwinging);
-
-            equipment.Unequip(info);
-            Assert.Equal(1, equipment.digPower);
         }
         finally
         {
@@ -259,27 +266,26 @@ public class PlayerToolTests
     }
 
     [Fact]
-    public void PressingTheHeadlampTurnsItAndItsSoundOnThenOff()
+    public void TheUseKeyTogglesTheSelectedHeadlampAndItsSoundAndLightsTheSelectedFlashlight()
     {
         Session.Start();
         PlayerEquipment equipment = Player.instance.equipment;
         Headlamp headlamp = equipment.headlamp;
-        var info = (HeadlampInfo)GameData.instance.resources.AllContainedSOs.Find(resource => resource is HeadlampInfo);
-        try
-        {
-            equipment.Equip(info);
-            Assert.True(equipment.doNotUnequipFlashlight.t);
-            info.OnPress();
-            Assert.True(headlamp.isOn && headlamp.mainObj.activeSelf && headlamp.toggleSoundParams.IsPlaying);
-            info.OnPress();
-            Assert.False(headlamp.isOn || headlamp.mainObj.activeSelf || headlamp.toggleSoundParams.IsPlaying);
-            equipment.Unequip(info);
-            Assert.False(equipment.doNotUnequipFlashlight.t);
-        }
-        finally
-        {
-            Session.End();
-        }
+        Give("add Headlamp 1 true; add Flashlight 1 true");
+        HudTests.Press(RewiredConsts.Action.ToolbarSlot + 1);
+        Assert.True(equipment.doNotUnequipFlashlight.t);
+        HudTests.Press(RewiredConsts.Action.Use);
+        Assert.True(headlamp.isOn && headlamp.mainObj.activeSelf && headlamp.toggleSoundParams.IsPlaying);
+        HudTests.Press(RewiredConsts.Action.Use);
+        Assert.False(headlamp.isOn || headlamp.mainObj.activeSelf || headlamp.toggleSoundParams.IsPlaying);
+
+        HudTests.Press(RewiredConsts.Action.ToolbarSlot + 2);
+        Assert.False(equipment.flashlight.spotLight.enabled);
+        HudTests.Press(RewiredConsts.Action.Use);
+        Assert.True(equipment.flashlight.spotLight.enabled && equipment.lightMode);
+        HudTests.Press(RewiredConsts.Action.ToolbarSlot + 1);
+        Assert.False(equipment.flashlight.spotLight.enabled);
+        Session.End();
     }
 
     [Fact]
@@ -315,43 +321,29 @@ public class PlayerToolTests
     }
 
     [Fact]
-    public void RailRunnerAndVehicleAreActiveOnlyWhileEquippedAndSelected()
+    public void TheToolbarKeysEquipTheRailRunnerAndVehicleEachActiveOnlyWhileSelected()
     {
         Session.Start();
         PlayerEquipment equipment = Player.instance.equipment;
         RailRunner runner = equipment.railRunner;
         PersonalVehicle vehicle = equipment.personalVehicle;
-        var runnerInfo = (RailRunnerInfo)runner.info;
-        var vehicleInfo = (PersonalVehicleInfo)vehicle.info;
-        try
-        {
-            Assert.False(runner.hasInInventory);
-            equipment.Equip(runnerInfo);
-            equipment.Equip(vehicleInfo);
-            equipment.Select(runnerInfo);
-            Engine.Frame(0.02f);
-            Assert.True(runner.hasInInventory && runner.isActive && runnerInfo.isPassiveEquipment);
-            Assert.True(vehicle.isEquipped && !vehicle.isActive);
+        Assert.False(runner.hasInInventory);
+        Give("add Rail_Runner 1 true; add Personal_Vehicle 1 true");
+        HudTests.Press(RewiredConsts.Action.ToolbarSlot + 1);
+        Assert.True(runner.hasInInventory && runner.isActive && runner.info.isPassiveEquipment);
+        Assert.False(vehicle.isEquipped);
 
-            equipment.Unequip(runnerInfo);
-            Engine.Frame(0.02f);
-            Assert.False(runner.isActive || runner.isSelected || runnerInfo.isPassiveEquipment);
-            equipment.Select(vehicleInfo);
-            Engine.Frame(0.02f);
-            Assert.True(vehicle.isActive);
-        }
-        finally
-        {
-            equipment.Unequip(vehicleInfo);
-            Session.End();
-        }
+        HudTests.Press(RewiredConsts.Action.ToolbarSlot + 2);
+        Assert.True(vehicle.isActive && runner.info.isPassiveEquipment);
+        Assert.False(runner.isActive || runner.isSelected);
+        Session.End();
     }
 
     [Fact]
     public void MoleDimensionsGoByNameAndDigDurationFallsWithHardness()
     {
         Session.Start();
-        var mode = new DigMode();
+        var mode = new TunnelMode();
         mode.dimensionsOptions = new List<TerrainManipulatorMode.DimensionOption> { Option("Small", 1, 1, 1), Option("Wide", 3, 1, 3) };
         try
         {
@@ -418,7 +410,7 @@ public class PlayerToolTests
         Session.Start();
         Vector3 from = Player.instance.cam.transform.position;
         GameObject rock = Box("Rock", from + new Vector3(0f, 0f, 15f));
-        var mode = new DigMode();
+        var mode = new TunnelMode();
         try
         {
             Assert.True(mode.Voxelcast(from, Vector3.forward, out Vector3 hitPos, out Vector3 normal));
@@ -443,9 +435,10 @@ public class PlayerToolTests
     }
 
     [Fact]
-    public void TheMoleMenusOpenOnTheirInputActionsOneAtATimeAndCloseOnThemAgain()
+    public void TheMoleMenusOpenOnTheirInputActionsOneAtATimeAndTheSizeMenuSetsTheSizeTheStickPointsAt()
     {
         Session.Start();
+        TerrainManipulatorMode mode = Player.instance.GetComponentInChildren<TerrainManipulator>(true).currentMode;
         var mole = Object.FindObjectOfType<MoleUI>();
         var size = Object.FindObjectOfType<TerrainManipulatorSizeUI>();
         Assert.False(mole.isVisible);
@@ -457,6 +450,16 @@ public class PlayerToolTests
         Press("MoleSizeMenu");
         Assert.True(size.isVisible);
         Assert.False(mole.isVisible);
+        Assert.Equal(new[] { "2x2x2", "4x4x4", "6x6x6", "8x8x8" }, size.radialButtons.ConvertAll(button => button.resourceName.text));
+        Assert.Equal(-1, size.selectedIndex);
+        foreach ((string stick, string name) in new[] { ("Move Vertical", "4x4x4"), ("Move Horizontal", "2x2x2") })
+        {
+            Rewired.ReInput.players.GetPlayer(0).SetButton(stick, true);
+            Engine.Frame(0.02f);
+            Rewired.ReInput.players.GetPlayer(0).SetButton(stick, false);
+            Assert.Equal(name, mode.GetCurrentDimensionsByName());
+            Assert.True(size.radialButtons[size.selectedIndex].isHighlighted);
+        }
         Press("MoleSizeMenu");
         Assert.False(size.isVisible);
         Assert.True(MenuSystem.isPlayerContext);
@@ -464,7 +467,7 @@ public class PlayerToolTests
     }
 
     [Fact]
-    public void TheCameraRigFollowsThePlayerAtDistance24KeepingItsSideAndThePingListensOnTheMainCamera()
+    public void TheCameraRigFollowsAMovingPlayerBackToDistance24AndThePingListensOnTheMainCameraWhileTheLaserGunIsHeld()
     {
         NetworkedPlayer local = Session.Start();
         CameraRig rig = local.GetComponentInChildren<CameraRig>();
@@ -476,28 +479,23 @@ public class PlayerToolTests
         {
             local.transform.position += new Vector3(3f, 0f, 0f);
             Engine.Frame(0.02f);
-            rig.FixedUpdatePos();
-            rig.SnapToPos();
-            Assert.True(rig.nextFixedUpdatePosition.z < rig.followXfm.position.z);
-            Assert.Equal(24f, (rig.nextFixedUpdatePosition - rig.followXfm.position).magnitude, 3);
         }
+        Session.Run(1f);
+        Assert.True(rig.transform.position.z < rig.followXfm.position.z);
+        Assert.Equal(24f, (rig.transform.position - rig.followXfm.position).magnitude, 3);
 
-        PlayerEquipment equipment = Player.instance.equipment;
-        LaserGunInfo laser = equipment.laserGun.laserGunInfo;
         CameraEventHandler events = Camera.main.GetComponent<CameraEventHandler>();
         Assert.Null(events.OnPreRenderEvent);
-        equipment.Equip(laser);
-        equipment.Select(laser);
-        Engine.Frame(0.02f);
+        Give("add Laser_Gun 1 true");
+        HudTests.Press(RewiredConsts.Action.ToolbarSlot + 1);
         Assert.NotNull(events.OnPreRenderEvent);
-        equipment.Unequip(laser);
-        Engine.Frame(0.02f);
+        HudTests.Press(RewiredConsts.Action.ToolbarSlot + 2);
         Assert.Null(events.OnPreRenderEvent);
         Session.End();
     }
 
     [Fact]
-    public void IKEffectorCountsAsUsedOnlyForItsTargetWithWeightAndARemoteBodysToolsShowWhenVisible()
+    public void IKEffectorCountsAsUsedOnlyForItsTargetWithWeightAndARemoteBodyShowsTheToolItsPlayerHolds()
     {
         Session.Start();
         PlayerIK ik = Player.instance.ik;
@@ -511,12 +509,15 @@ public class PlayerToolTests
         Assert.Same(grip, ik.leftHand.target);
         Assert.Equal(0.5f, ik.leftHand.rotationWeight);
 
-        ThirdPersonDisplayAnimator body = Session.Join("Remote", out _).display.animator;
+        NetworkedPlayer remote = Session.Join("Remote", out _);
+        ThirdPersonDisplayAnimator body = remote.display.animator;
         Assert.True(body.gameObject.activeInHierarchy);
         Assert.Same(body.GetComponentInChildren<ThirdPersonScanner>(true).GetComponent<ThirdPersonTool>(), body.scanner);
-        Assert.False(body.pickaxe.IsActive());
-        body.pickaxe.isVisible = true;
-        Assert.True(body.pickaxe.IsActive());
+        Assert.False(body.pickaxe.IsActive() || body.pickaxe.gameObject.activeInHierarchy);
+        remote.UpdateEquipment(body.pickaxe.equipmentInfo.UniqueId, Vector3.zero, 0);
+        Engine.Frame(0.02f);
+        Assert.True(body.pickaxe.IsActive() && body.pickaxe.gameObject.activeInHierarchy);
+        Assert.False(body.lasergun.IsActive() || body.lasergun.gameObject.activeInHierarchy);
         body.mole.isVisible = true;
         body.mole.currentSpeed = 0.05f;
         Assert.False(body.mole.IsActive());
