@@ -63,6 +63,7 @@ public partial class MachineManager : MonoBehaviour
     {
         for (int i = 0; i < machineLists.Count; i++)
             machineLists[i].UpdateAll(shouldElapseTime, isRefresh);
+        NetworkLookup.singleton.powerNetworkLookup.Refresh(this);
         SimUpdateCallTimingAction.RunDue(shouldElapseTime ? Time.deltaTime : 0f);
     }
 

@@ -51,9 +51,10 @@ public class MachineTests
 
     static MachineInstanceRef<AssemblerInstance> PoweredAssembler(int x, bool powered = true)
     {
+        if (powered)
+            Build<PowerGeneratorInstance>("Fuel Generator", x - 1).Get().GetFuelInventory().TryAddResourceOrQuantity(4, 5, out _);
         var assembler = Build<AssemblerInstance>("Assembler", x, recipe: 701);
-        assembler.Get().gridInfo.isConnectedToGrid = powered;
-        assembler.Get().gridInfo.transientPowerRatio = 1f;
+        Engine.Frame(0.1f);
         return assembler;
     }
 
@@ -85,9 +86,8 @@ public class MachineTests
         Assert.Equal(first.instIndex, list.IndicesVisibleNow[0]);
         var save = new SaveState();
         game.Machines.SaveAll(save);
-        SaveState.BuildableSaveData saved = Assert.Single(save.machines);
-        Assert.Equal(first.instanceId, saved.machineId);
-        Assert.Equal(901, saved.resId);
+        Assert.DoesNotContain(save.machines, saved => saved.machineId == second.instanceId);
+        Assert.Equal(901, save.machines.Find(saved => saved.machineId == first.instanceId).resId);
     }
 
     [Fact]
@@ -417,7 +417,7 @@ public class MachineTests
         MachineManager machines = MachineManager.Instance;
         try
         {
-            Assert.Equal(6, machines.machineRefById.Count);
+            Assert.Equal(7, machines.machineRefById.Count);
             machines.TryGetMachineAt(Vector3Int.zero, out GenericMachineInstanceRef assembler);
             Assert.Equal(701, assembler.Get<AssemblerInstance>().targetRecipe.recipeId);
             Assert.Equal(0.2f, assembler.Get<AssemblerInstance>().timeCrafting, 3);
@@ -439,7 +439,7 @@ public class MachineTests
             Player.instance.data.SaveGame();
             Assert.Equal(growth + 0.5f, planter.Get<PlanterInstance>().plantSlots[0].growthProgress, 3);
             List<SaveState.BuildableSaveData> saved = Player.instance.data.saveState.machines;
-            Assert.Equal(6, saved.Count);
+            Assert.Equal(7, saved.Count);
             Assert.Equal(cooldown + 0.5f, ((BlastSmelterDefinition.ExtraBlastSmelterSaveData)saved.Find(m => m.originGridCoord.x == 4).extraData).cooldown, 3);
         }
         finally

@@ -4,11 +4,6 @@ using Xunit;
 
 public class PowerTests
 {
-    internal static MachineManager NewManager()
-    {
-        return new GameObject("Machines").AddComponent<MachineManager>();
-    }
-
     internal static T NewDef<T>(string name) where T : ScriptableObject, new()
     {
         T def = new T();
@@ -20,13 +15,6 @@ public class PowerTests
     {
         for (float t = 0f; t < seconds - 1e-4f; t += dt)
             Engine.Frame(dt);
-    }
-
-    internal static void Clear(params Object[] objects)
-    {
-        foreach (Object obj in objects)
-            Object.DestroyImmediate(obj is Component component ? component.gameObject : obj);
-        BuildController.nearbyMachine = GenericMachineInstanceRef.Null;
     }
 
     static MachineInstanceRef<PowerGeneratorInstance> Generator(string name, int x, int z = 0)
@@ -212,51 +200,70 @@ public class PowerTests
         Assert.Equal(new Vector3(30f, 0f, 32f), placement);
     }
 
-    static PowerNetwork NewNetwork(float providing, int recipeId, int perMachine)
+    static MachineInstanceRef<PowerGeneratorInstance> FuelledGenerator(int x, int assemblers)
     {
-        var network = new PowerNetwork { providingResources = providing, maxUsable = 100f, maxAvailable = 100f, totalUsedResources = 1500f };
-        if (recipeId >= 0)
-            network.powerTypeLookup.dict[recipeId] = perMachine;
-        NetworkLookup.singleton.powerNetworkLookup.networks.Add(network);
-        return network;
+        var generator = MachineTests.Build<PowerGeneratorInstance>("Fuel Generator", x);
+        generator.Get().GetFuelInventory().TryAddResourceOrQuantity(4, 5, out _);
+        for (int i = 1; i <= assemblers; i++)
+            MachineTests.Build("Assembler", x + i, recipe: 701);
+        return generator;
     }
 
-    static PowerMenu OpenPowerMenu(PowerNetwork network)
+    static PowerNetwork NetworkOf(GenericMachineInstanceRef machine) => NetworkLookup.singleton.powerNetworkLookup.networks.Find(network => network.devices.Contains(machine));
+
+    [Fact]
+    public void MachinesOnEachOthersAxlePortsShareTheirGeneratorsOutputByDemandUntilOneIsErased()
     {
-        network.devices.Add(Generator("Fuel Generator", 6).GetGenericRef());
-        MachineTests.Interact(new Vector3(6f, 0f, 0f));
+        using var game = new MachineTests.Game();
+        var generator = FuelledGenerator(0, 3);
+        GenericMachineInstanceRef apart = MachineTests.Build("Assembler", -1, 0, 2);
+        Run(0.2f);
+
+        PowerNetwork network = NetworkOf(generator.GetGenericRef());
+        Assert.Equal(4, network.devices.Count);
+        Assert.Equal(100f, network.maxAvailable);
+        Assert.Equal(150f, network.maxUsable);
+        Assert.Equal(50, network.powerTypeLookup.dict[3]);
+        GenericMachineInstanceRef last = network.devices[3];
+        Assert.Equal(2f / 3f, last.GetGridInfo().transientPowerRatio, 4);
+        Assert.True(last.GetPowerInfo().hasValidPower);
+        Assert.Equal(0f, apart.GetGridInfo().transientPowerRatio);
+        Assert.Single(NetworkOf(apart).devices);
+
+        NetworkLibrary.NetworkAction(new EraseMachineAction { info = new EraseMachineInfo { machineIDs = new[] { network.devices[1].instanceId } } });
+        Run(0.2f);
+        Assert.Equal(2, NetworkOf(last).devices.Count);
+        Assert.Equal(0f, last.GetGridInfo().transientPowerRatio);
+        Assert.False(last.GetPowerInfo().hasValidPower);
+        Assert.Single(NetworkOf(generator.GetGenericRef()).devices);
+    }
+
+    static PowerMenu OpenPowerMenu(int x)
+    {
+        MachineTests.Interact(new Vector3(x, 0f, 0f));
         return Object.FindObjectOfType<PowerMenu>();
     }
 
     [Fact]
     public void InteractingWithAFuelGeneratorOpensThePowerMenuOnItsNetworkShowingItsSatisfactionAndUsage()
     {
-        var game = new MachineTests.Game();
-        var recipe = new SchematicsRecipeData { recipeId = 77, resultId = 3, resIds = new[] { 1 }, resAmounts = new[] { 1 }, powerConsumption = 5 };
-        Crafting.CraftingManager.recipeDictionary[3] = recipe;
-        var assembler = MachineTests.Build<AssemblerInstance>("Assembler", 0);
-        assembler.Get().SetRecipe(recipe);
-        PowerNetwork network = NewNetwork(50f, 3, 10);
-        network.devices.Add(assembler);
+        using var game = new MachineTests.Game();
+        var generator = FuelledGenerator(6, 3);
+        Run(0.2f);
 
-        PowerMenu menu = OpenPowerMenu(network);
+        PowerMenu menu = OpenPowerMenu(6);
 
         Assert.True(menu.isVisible);
-        Assert.Same(network, NetworkLookup.singleton.referencedPowerNetwork);
-        Assert.Equal(0.5f, menu.satisfactionFill.fillAmount);
-        Assert.Equal("50", menu.satisfactionText.text);
-        Assert.Equal(Color.Lerp(Color.red, Color.green, 0.5f), menu.satisfactionFill.color);
-        Assert.Equal(0.015f, menu.accumulatorFill.fillAmount, 4);
-        Assert.Equal("<b>1.5<color=#4d5eff>MW/</b>100kW", menu.accumulatorText.text);
-        Assert.Equal(0.05f, menu.powerUsageInfos[0].powerUsage01.fillAmount, 4);
-        Assert.Equal(0.05f, menu.powerUsageInfos[0].powerUsage02.fillAmount, 4);
+        Assert.Same(NetworkOf(generator.GetGenericRef()), NetworkLookup.singleton.referencedPowerNetwork);
+        Assert.Equal(2f / 3f, menu.satisfactionFill.fillAmount, 4);
+        Assert.Equal("67", menu.satisfactionText.text);
+        Assert.Equal(Color.Lerp(Color.red, Color.green, 2f / 3f), menu.satisfactionFill.color);
+        Assert.Equal("<b>100<color=#4d5eff>kW/</b>150kW", menu.accumulatorText.text);
+        Assert.Equal(1f, menu.powerUsageInfos[0].powerUsage01.fillAmount, 4);
+        Assert.Equal(0f, menu.powerUsageInfos[0].powerUsage02.fillAmount, 4);
         Assert.Equal(1f, menu.networkSpecificInfoCG.alpha);
         Assert.Equal(0f, menu.noNetworkMessage.alpha);
-
-        game.Dispose();
-        Crafting.CraftingManager.recipeDictionary.Remove(3);
-        NetworkLookup.singleton.powerNetworkLookup.networks.Clear();
-        NetworkLookup.singleton.referencedPowerNetwork = null;
+        menu.Close();
     }
 
     [Fact]
@@ -264,25 +271,26 @@ public class PowerTests
     {
         using var game = new MachineTests.Game();
         NetworkedPlayer player = game.Player;
-        PowerNetwork first = NewNetwork(10f, -1, 0);
-        PowerNetwork second = NewNetwork(90f, -1, 0);
-        PowerMenu menu = OpenPowerMenu(first);
+        FuelledGenerator(6, 1);
+        var other = FuelledGenerator(20, 3);
+        Run(0.2f);
+        PowerMenu menu = OpenPowerMenu(6);
         FlowManager.isSinglePlayerGame = false;
 
         menu.powerNetworkIndex = 1;
         Engine.Frame(0.1f);
         Assert.Equal(1, player.powerNetworkLookupKey);
-        Assert.Same(second, NetworkLookup.singleton.referencedPowerNetwork);
+        Assert.Same(NetworkOf(other.GetGenericRef()), NetworkLookup.singleton.referencedPowerNetwork);
         Assert.Equal(1, menu._lastPowerNetworkIndex);
-        Assert.Equal("90", menu.satisfactionText.text);
+        Assert.Equal("67", menu.satisfactionText.text);
 
-        NetworkLookup.singleton.referencedPowerNetwork = null;
+        var erased = NetworkLookup.singleton.referencedPowerNetwork.devices.ConvertAll(device => device.instanceId).ToArray();
+        NetworkLibrary.NetworkAction(new EraseMachineAction { info = new EraseMachineInfo { machineIDs = erased } });
+        Engine.Frame(0.1f);
         Engine.Frame(0.1f);
         Assert.False(menu.isVisible);
         Assert.Equal(-1, player.powerNetworkLookupKey);
-
         FlowManager.isSinglePlayerGame = true;
-        NetworkLookup.singleton.powerNetworkLookup.networks.Clear();
     }
 
     [Fact]

@@ -8,11 +8,8 @@ public class ProductionTerminalTests
 {
     static MachineInstanceRef<ProductionTerminalInstance> Terminal()
     {
-        Build("Axle", 8, 0, 10);
-        var terminal = Build<ProductionTerminalInstance>("Production Terminal", 10, 0, 10);
-        terminal.Get().gridInfo.isConnectedToGrid = true;
-        terminal.Get().gridInfo.transientPowerRatio = 1f;
-        return terminal;
+        Build<PowerGeneratorInstance>("Fuel Generator", 9, 0, 10).Get().GetFuelInventory().TryAddResourceOrQuantity(4, 5, out _);
+        return Build<ProductionTerminalInstance>("Production Terminal", 10, 0, 10);
     }
 
     static void ClearSignals()
