@@ -383,10 +383,11 @@ public struct BlastSmelterInstance : IMachineInstance<BlastSmelterInstance, Blas
             case AddResourceValidationType.AllowSame:
                 if (inventoryIndex == 0)
                 {
-                    bool cond = me.CanTakeResourceHelper(resId, out _);
+                    bool cond = me.CanTakeResourceHelper(resId, out SchematicsRecipeData newTarget);
 
                     if (cond)
                     {
+                        me.targetRecipe = newTarget;
                         me.commonInfo.resourceInventories[inventoryIndex].Contains(resId, out slotNum, -1);
                     }
 
@@ -414,12 +415,12 @@ public struct BlastSmelterInstance : IMachineInstance<BlastSmelterInstance, Blas
     {
         if (targetRecipe == null)
         {
-            newTarget = null;
-            return true;
+            newTarget = ResourceInfo.GetInfo(resId).relevantSchematics.Find(recipe => recipe.resIds.Length == 1);
+            return newTarget != null;
         }
 
-        // Refuses a resource equal to the current recipe's result; with no recipe any resource
-        // passes.
+        // Refuses a resource equal to the current recipe's result; with no recipe a resource
+        // passes when a one-ingredient recipe smelts it, which becomes the target.
         if (targetRecipe.resultId == resId)
         {
             newTarget = null;

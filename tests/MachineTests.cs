@@ -155,7 +155,6 @@ public class MachineTests
     static MachineInstanceRef<BlastSmelterInstance> Smelter(int x, int ore, int fuel)
     {
         var smelter = Build<BlastSmelterInstance>("Blast Smelter", x);
-        smelter.Get().targetRecipe = GameData.instance.GetRecipe(702);
         smelter.Get().AddResources(1, out _, ore);
         smelter.Get().GetFuelInventory().TryAddResourceOrQuantity(4, fuel, out _);
         return smelter;
@@ -194,6 +193,7 @@ public class MachineTests
         smelter.GetFuelInventory().resources[1] = new ResourceStack(1, 1);
         Assert.False(smelter.ValidateAddResources(1, 2, out _, AddResourceValidationType.AllowSame));
         Assert.False(smelter.ValidateAddResources(3, 0, out _, AddResourceValidationType.AllowSame));
+        Assert.False(Build<BlastSmelterInstance>("Blast Smelter", 6).Get().ValidateAddResources(2, 0, out _, AddResourceValidationType.AllowSame));
         Assert.Equal(new[] { new ResourceStack(4, 3), new ResourceStack(1, 1), new ResourceStack(1, 10) }, game.Machines.Deconstruct(small.instanceId));
     }
 
