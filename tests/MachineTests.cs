@@ -307,6 +307,11 @@ public class MachineTests
         Assert.True(unfueled.Get().isCrafting);
         Assert.Equal(MachineInstanceStatus.WaitingForFuel, unfueled.Get().powerInfo.machineInstanceStat);
         Assert.Equal(0, unfueled.Get().GetOutputInventory().Count);
+
+        unfueled.Get().GetFuelInventory().TryAddResourceOrQuantity(4, 5, out _);
+        Run(0.2f);
+        Assert.Equal(MachineInstanceStatus.Nominal, unfueled.Get().powerInfo.machineInstanceStat);
+        Assert.True(unfueled.Get().GetOutputInventory().Count > 0);
     }
 
     [Fact]
