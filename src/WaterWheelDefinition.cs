@@ -101,6 +101,7 @@ public class WaterWheelDefinition : MachineDefinition<WaterWheelInstance, WaterW
     {
         // Direction wraps over four steps; e.g. direction 3 plus 2 gives 1.
         inst.gridInfo.currentUncheckedDir = (byte)((inst.gridInfo.currentUncheckedDir + amount) % 4);
+        base.RotateBy(ref inst, amount);
     }
     
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -154,8 +154,8 @@ public class PowerTests
         Assert.True(first.Get().axleConnector.inputOccupied);
 
         NetworkLibrary.NetworkAction(new RotateMachineAction { info = new RotateMachineInfo { machineID = first.instanceId, targetYaw = 270 } });
-        first.Get().myDef.RotateBy(first.GetGenericRef(), 2);
-        Assert.Equal(1, first.Get().gridInfo.currentUncheckedDir);
+        Assert.Equal(270, first.Get().gridInfo.yawRotation);
+        Assert.Equal(3, first.Get().gridInfo.currentUncheckedDir);
 
         NetworkLibrary.NetworkAction(new EraseMachineAction { info = new EraseMachineInfo { machineIDs = new[] { second.instanceId } } });
         Assert.Empty(first.Get().axleConnector.connections);
