@@ -675,8 +675,7 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
     [MethodImpl(MethodImplOptions.NoInlining)]
     public int SetupVisualsDataStruct(in int instIndex)
     {
-        if (GenerateData(instIndex) is StreamedMachineData<T, V> streamedData)
-            visualsList[instIndex] = streamedData;
+        visualsList[instIndex] = GenerateData(instIndex) is StreamedMachineData<T, V> streamedData ? streamedData : NewStreamedData(instIndex);
         return instIndex;
     }
 
@@ -726,6 +725,11 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     public virtual ITypedStreamedMachineInstance<T, V> GenerateData(int instIndex)
+    {
+        return NewStreamedData(instIndex);
+    }
+
+    public StreamedMachineData<T, V> NewStreamedData(int instIndex)
     {
         ref T inst = ref myArray[instIndex];
         GridInfo gridInfo = inst.GetMyGridInfo();
@@ -1016,6 +1020,11 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
             inst.myDef.OnDeconstruct(ref inst);
         }
         RemoveVisuals(index, showEraseAnimation);
+        for (int i = IndicesVisibleNow.Length - 1; i >= 0; i--)
+        {
+            if (IndicesVisibleNow[i] == index)
+                IndicesVisibleNow.RemoveRange(i, 1);
+        }
         IsActive[index] = false;
         IndexAmongMyType[index] = -1;
         myArray[index] = default;

@@ -34,6 +34,19 @@ public class ConveyorTests
     }
 
     [Fact]
+    public void ABuiltBeltsVisualsScrollItsSurfaceAtItsSpeed()
+    {
+        using var game = new MachineTests.Game();
+        var belt = Build("Conveyor", 0, 0, 0);
+        Tick(3);
+
+        var visuals = belt.Get().myDef.machineList.visualsList[belt.instIndex];
+        Assert.Same(belt.Get().myDef, visuals.definition);
+        Assert.NotEqual(0f, Time.fixedTime);
+        Assert.Equal(-Time.fixedTime * belt.Get().beltSpeed * visuals.definition.myScrollSpeed, visuals.localDynamicMatrices[0].GetPosition().x, 3);
+    }
+
+    [Fact]
     public void AResourceStopsWhereTheNextBeltLeavesItsSpacing()
     {
         using var game = new MachineTests.Game();
