@@ -223,6 +223,8 @@ public static partial class NetworkLibrary
             if (recipe != null)
                 machine.Get<AssemblerInstance>().SetRecipe(recipe);
         }
+        if (info is HvcBuildInfo cable)
+            machine.GetGridInfo().endPos = cable.endPos;
     }
 
     #endregion

@@ -293,12 +293,32 @@ public class PowerTests
         FlowManager.isSinglePlayerGame = true;
     }
 
+    static MachineInstanceRef<HighVoltageCableInstance> Cable(int x, int z, Vector3 end)
+    {
+        var machine = new NetworkBuildInfo.MachineData { resId = MachineTests.Def("High Voltage Cable").UniqueId, gridPosition = new Vector3Int(x, 0, z) };
+        var info = new HvcBuildInfo { endPos = end, machines = new[] { machine } };
+        NetworkLibrary.NetworkAction(new HVCBuildAction { info = info });
+        return (MachineInstanceRef<HighVoltageCableInstance>)NetworkLibrary.GetGenericMachineInstance(info.machines[0].machineId);
+    }
+
+    [Fact]
+    public void ACableCarriesItsGeneratorsPowerToTheMachineAtItsEnd()
+    {
+        using var game = new MachineTests.Game();
+        var generator = FuelledGenerator(0, 0);
+        Cable(1, 0, new Vector3(0f, 0f, 6f));
+        GenericMachineInstanceRef assembler = MachineTests.Build("Assembler", 1, 0, 6);
+        Run(0.2f);
+
+        Assert.Equal(3, NetworkOf(generator.GetGenericRef()).devices.Count);
+        Assert.True(assembler.GetPowerInfo().hasValidPower);
+    }
+
     [Fact]
     public void ACableBetweenTwoPointsGetsItsMatricesAndThePoolHandsOutAndRecyclesHologramCables()
     {
         using var game = new MachineTests.Game();
-        var cable = MachineTests.Build<HighVoltageCableInstance>("High Voltage Cable", 1, 0, 1);
-        cable.Get().gridInfo.endPos = new Vector3(0f, 0f, 4f);
+        var cable = Cable(1, 1, new Vector3(0f, 0f, 4f));
         Engine.Frame(0.1f);
         Engine.Frame(0.1f);
 
