@@ -139,6 +139,13 @@ namespace Host
             terrain.defaultChunkMeshTemplateSimple = new Mesh { name = "Chunk Simple" };
             terrain.defaultChunkMeshTemplateSimpleDetailed = new Mesh { name = "Chunk Simple Detailed" };
             Object.FindObjectOfType<World>().currentTerrain = terrain;
+            terrain.gameObject.layer = Layers.terrain;
+            foreach (VoxelRegion region in GameData.instance.voxelRegions)
+            {
+                var ground = terrain.gameObject.AddComponent<BoxCollider>();
+                ground.center = (Vector3)(region.min + region.max + Vector3Int.one) * 0.5f;
+                ground.size = region.max - region.min + Vector3Int.one;
+            }
 
             var fog = new GameObject("Cave Fog").AddComponent<FogOverrideBox>();
             fog.fogProfile = new FogProfile();
@@ -170,6 +177,10 @@ namespace Host
         static T Visuals<T>(Transform prefabs, string name) where T : Component
         {
             var visuals = Child(prefabs, name).gameObject.AddComponent<T>();
+            visuals.gameObject.layer = LayerMask.NameToLayer("Machine");
+            var body = visuals.gameObject.AddComponent<BoxCollider>();
+            body.size = Vector3.one * 0.9f;
+            visuals.gameObject.AddComponent<Frobbable>().boxCollider = body;
             var grid = Part<MeshFilter>(visuals.transform, "Grid");
             grid.sharedMesh = gridMesh;
             grid.gameObject.AddComponent<MeshRenderer>().sharedMaterial = gridMaskMaterial;

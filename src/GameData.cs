@@ -34,6 +34,7 @@ public partial class GameData : ScriptableObject
 
 	public static readonly Dictionary<Vector3Int, VoxelMaterial> voxelTypes = new Dictionary<Vector3Int, VoxelMaterial>();
 	public static readonly HashSet<Vector3Int> consumptionBlocks = new HashSet<Vector3Int>();
+	public List<VoxelRegion> voxelRegions = new List<VoxelRegion>();
 	public GameDataGroup<QuestData> quests = new GameDataGroup<QuestData>();
 
 	private Dictionary<int, ResourceInfo> _resourcesById;
@@ -96,6 +97,22 @@ public partial class GameData : ScriptableObject
 			unlock.resourceType = LinkResource(unlock.resourceType);
 		foreach (UpgradeInfo upgrade in upgrades.AllContainedSOs)
 			upgrade.ResourceType = LinkResource(upgrade.ResourceType);
+		foreach (VoxelRegion region in voxelRegions)
+		{
+			region.material.resourceType = LinkResource(region.material.resourceType);
+			for (int x = region.min.x; x <= region.max.x; x++)
+			{
+				for (int y = region.min.y; y <= region.max.y; y++)
+				{
+					for (int z = region.min.z; z <= region.max.z; z++)
+					{
+						voxelTypes[new Vector3Int(x, y, z)] = region.material;
+						if (region.consumptionBlock)
+							consumptionBlocks.Add(new Vector3Int(x, y, z));
+					}
+				}
+			}
+		}
 	}
 
 	private ResourceInfo LinkResource(ResourceInfo reference)

@@ -693,12 +693,15 @@ public partial class MachineInstanceList<T, V> : ITypedMachineList<T>, IMachineL
         Stack<MachineVisuals<T, V>> pool = GetVisualsPool(def);
         MachineVisuals<T, V> visuals = pool.Count > 0 ? pool.Pop() : UnityEngine.Object.Instantiate(def.visualsPrefab);
         visuals.gameObject.SetActive(true);
+        visuals.name = def.visualsPrefab.name;
         visuals.transform.position = streamedData.translation;
         visuals.transform.rotation = streamedData.rotation;
         visuals.instanceRef = streamedData._instanceRef;
         MachineFMODSource[] sources = def.audioSources;
         visuals.CopyAudio(ref sources);
         streamedData.visuals = visuals;
+        if (visuals.TryGetComponent(out Frobbable frobbable))
+            frobbable.streamData = new StreamableData { _instanceRef = streamedData._instanceRef };
         streamedData.rigGO = visuals.gameObject;
         Transform[] children = visuals.GetComponentsInChildren<Transform>();
         streamedData.visualGOs = new GameObject[children.Length];

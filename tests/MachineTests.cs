@@ -43,6 +43,29 @@ public class MachineTests
         input.SetButton("Interact", false);
     }
 
+    static string Inspect(Vector3 target)
+    {
+        NetworkLibrary.LocalPlayer.transform.position += target - new Vector3(0f, 0f, 5f) - Player.instance.cam.transform.position;
+        Rewired.Player input = Rewired.ReInput.players.GetPlayer(0);
+        input.SetButton("Interact", true);
+        Engine.Frame(0.1f);
+        input.SetButton("Interact", false);
+        return InspectorUI.ins.panel.activeSelf ? InspectorUI.ins.targetName.text : null;
+    }
+
+    [Fact]
+    public void HoldingInteractNamesTheMachineAndTheTerrainsOreThePlayerLooksAt()
+    {
+        using var game = new Game();
+        Build("Assembler", 0);
+        Build("Blast Smelter", 3);
+
+        Assert.Equal("Assembler", Inspect(Vector3.zero));
+        Assert.Equal("Blast Smelter", Inspect(new Vector3(3f, 0f, 0f)));
+        Assert.Equal("Iron Ore", Inspect(new Vector3(23.5f, 3.5f, 20f)));
+        Assert.Null(Inspect(new Vector3(23.5f, 5.5f, 20f)));
+    }
+
     internal static void Run(float seconds, float dt = 0.1f)
     {
         for (float t = 0f; t < seconds - 1e-4f; t += dt)
@@ -333,21 +356,7 @@ public class MachineTests
         Assert.Empty(inserter.TakeAll());
     }
 
-    static MachineInstanceRef<MemoryTreeInstance> MemoryTree()
-    {
-        var tree = Build<MemoryTreeInstance>("Memory Tree", 20, 0, 20);
-        var place = new Vector3Int(21, 3, 20);
-        GameData.voxelTypes[place] = new VoxelMaterial { resourceType = new ResourceInfo { UniqueId = 7 } };
-        GameData.consumptionBlocks.Add(place);
-        return tree;
-    }
-
-    static void ClearCorePlace(MachineInstanceRef<MemoryTreeInstance> tree)
-    {
-        MachineManager.Instance.Erase(tree);
-        GameData.voxelTypes.Remove(new Vector3Int(21, 3, 20));
-        GameData.consumptionBlocks.Remove(new Vector3Int(21, 3, 20));
-    }
+    static MachineInstanceRef<MemoryTreeInstance> MemoryTree() => Build<MemoryTreeInstance>("Memory Tree", 20, 0, 20);
 
     [Fact]
     public void AMemoryTreeBuildsTheCoreInItsInventoryAfterItsBuildDurationAtAValidPlaceAndRefundsIt()
@@ -361,12 +370,12 @@ public class MachineTests
         Run(0.2f);
 
         Assert.Equal(1, tree.Get().pendingCoreCount);
-        Assert.Equal(new Vector3Int(21, 3, 20), tree.Get().pendingCores[0].place);
+        Assert.Equal(new Vector3Int(20, 3, 20), tree.Get().pendingCores[0].place);
         Assert.Equal(ResearchCoreConfig.Cost, tree.Get().pendingCores[0].coreType);
         Assert.True(tree.Get().GetInputInventory().resources[0].isEmpty);
-        Assert.Equal(0, GameState.ConnectionSingleton.GetConnectedMachinesNoInterruptAtVertex(new Vector3Int(21, 3, 20)).pipeCount);
+        Assert.Equal(0, GameState.ConnectionSingleton.GetConnectedMachinesNoInterruptAtVertex(new Vector3Int(20, 3, 20)).pipeCount);
         Assert.Equal(new[] { new ResourceStack(ResearchCoreConfig.Cost, 1) }, tree.Get().GetAllResourcesOnDeconstruct());
-        ClearCorePlace(tree);
+        game.Machines.Erase(tree);
     }
 
     [Fact]
@@ -387,7 +396,7 @@ public class MachineTests
         Assert.True(tree.Get().Destructed);
         Assert.Empty(MemoryTreeMachineList.currentlyActiveList);
         Assert.Equal(synced, Assert.Single(tree.Get().myDef.builtCores));
-        ClearCorePlace(tree);
+        game.Machines.Erase(tree);
     }
 
     [Fact]
