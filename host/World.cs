@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using GPUInstancer;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
@@ -64,6 +65,12 @@ namespace Host
             nexus.visualsPrefab = Visuals<MachineVisuals<NexusInstance, NexusDefinition>>(prefabs, "Nexus");
 
             ((MultiplayerGameLoot)GameData.instance.GetGameInfo(802)).NexusDefinition = nexus;
+            foreach (var kind in manager.machineDefinitions.GroupBy(definition => definition.GetType()))
+            {
+                var group = new ReplaceGroup { buildables = kind.ToArray() };
+                foreach (BuilderInfo definition in group.buildables)
+                    definition.replaceGroup = group;
+            }
         }
 
         static MachineVisuals<ProductionTerminalInstance, ProductionTerminalDefinition> Terminal(Transform prefabs)

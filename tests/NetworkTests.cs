@@ -337,7 +337,7 @@ public class NetworkTests
     }
 
     [Fact]
-    public void BuilderHelpersVariantsNeedAnOwnedScanPowerRotationReplaceAndBuildModes()
+    public void BuilderHelpersVariantsNeedAnOwnedScanPowerRotationAndBuildModes()
     {
         var def = PowerTests.NewDef<AssemblerDefinition>("assembler");
         var unlock = new Unlock { UniqueId = 77 };
@@ -352,10 +352,6 @@ public class NetworkTests
 
         def.snapRotationCheckOffset = -2;
         Assert.True(def.uses180Rotations);
-        def.replaceGroup = new ReplaceGroup { buildables = new BuilderInfo[] { def } };
-        Assert.False(def.CanBeReplaced());
-        def.replaceGroup.buildables = new BuilderInfo[] { def, PowerTests.NewDef<AssemblerDefinition>("other") };
-        Assert.True(def.CanBeReplaced());
 
         Assert.Equal(2, BuilderInfo.BuildMode.DiagonalLine.ToIndex());
         Assert.Equal(0, (BuilderInfo.BuildMode.HorizontalPlane | BuilderInfo.BuildMode.VerticalLine).ToIndex());
@@ -391,31 +387,27 @@ public class NetworkTests
     public void MachineActionsReplaceUpgradeTheTerminalPowerAndShareAnotherPlayersTempBelts()
     {
         using var host = new Host();
-        var old = Assembler(host, 0);
-        var better = PowerTests.NewDef<AssemblerDefinition>("better_assembler");
-        better.UniqueId = 9003;
-        host.machines.RegisterMachineDefinition(better);
-        var group = new ReplaceGroup();
-        group.buildables = new BuilderInfo[] { old.GetGenericRef().GetBuilderInfo(), better };
-        old.GetGenericRef().GetBuilderInfo().replaceGroup = group;
-        NetworkLibrary.NetworkAction(new ReplaceAction { info = new ReplaceInfo { machineInstanceID = old.instanceId, replaceOptionIndex = 1, machineIDsToReplace = new List<uint> { old.instanceId } } });
-        Assert.False(host.machines.TryGetMachineRef(old.instanceId, out _));
+        GenericMachineInstanceRef belt = MachineTests.Build("Conveyor", 0);
+        Assert.False(MachineTests.Def("Assembler").CanBeReplaced());
+        Assert.True(belt.GetBuilderInfo().CanBeReplaced());
+        int hub = System.Array.IndexOf(belt.GetBuilderInfo().replaceGroup.buildables, MachineTests.Def("Conveyor Hub"));
+        NetworkLibrary.NetworkAction(new ReplaceAction { info = new ReplaceInfo { machineInstanceID = belt.instanceId, replaceOptionIndex = hub, machineIDsToReplace = new List<uint> { belt.instanceId } } });
+        Assert.False(host.machines.TryGetMachineRef(belt.instanceId, out _));
         Assert.True(host.machines.TryGetMachineAt(Vector3Int.zero, out GenericMachineInstanceRef replaced));
-        Assert.Same(better, replaced.GetBuilderInfo());
+        Assert.Same(MachineTests.Def("Conveyor Hub"), replaced.GetBuilderInfo());
 
-        var terminalDef = PowerTests.NewDef<ProductionTerminalDefinition>("production_terminal");
-        terminalDef.tierChanges = new List<ProductionTerminalDefinition.UpgradeTier> { new ProductionTerminalDefinition.UpgradeTier { resourcesRequired = new[] { new ProductionTerminalDefinition.ResourceRequirementData { resType = ResourceInfo.GetInfo(Iron), quantity = 5 } } } };
-        var terminal = (MachineInstanceRef<ProductionTerminalInstance>)host.machines.Build(terminalDef, 0, new Vector3Int(10, 0, 10));
+        var terminal = MachineTests.Build<ProductionTerminalInstance>("Production Terminal", 10, 0, 10);
         var upgrade = new UpgradeProductionTerminalInfo { machineId = terminal.instanceId, unlockLevel = 1 };
         Assert.Contains("reported a failure", Captured(() => NetworkLibrary.NetworkAction(new UpgradeProductionTerminalAction { info = upgrade })));
-        host.player.serverInventory.TryAddResourceOrQuantity(Iron, 5, out _);
+        host.player.serverInventory.TryAddResourceOrQuantity(3, 5, out _);
         NetworkLibrary.NetworkAction(new UpgradeProductionTerminalAction { info = upgrade });
         Assert.Equal(1, terminal.Get().myTierNum);
-        Assert.Equal(0, host.player.serverInventory.GetResourceAmount(Iron));
+        Assert.Equal(0, host.player.serverInventory.GetResourceAmount(3));
 
-        replaced.GetGridInfo().transientPowerRatio = 0.5f;
-        NetworkLibrary.NetworkAction(new ActivatePowerAction { info = new ActivatePowerInfo { machineIDs = new[] { replaced.instanceId } } });
-        Assert.True(replaced.GetGridInfo().transientPowerRatio > 0.5f);
+        GenericMachineInstanceRef assembler = MachineTests.Build("Assembler", 4);
+        assembler.GetGridInfo().transientPowerRatio = 0.5f;
+        NetworkLibrary.NetworkAction(new ActivatePowerAction { info = new ActivatePowerInfo { machineIDs = new[] { assembler.instanceId } } });
+        Assert.True(assembler.GetGridInfo().transientPowerRatio > 0.5f);
 
         NetworkedPlayer remote = host.Join("Remote", out NetworkConnectionToClient connection);
         var belts = new[] { new ConveyorBuilder.TempBeltData { gridPosition = new Vector3Int(1, 2, 3) } };
