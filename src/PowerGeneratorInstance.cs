@@ -162,6 +162,12 @@ public partial struct PowerGeneratorInstance : IMachineInstance<PowerGeneratorIn
         return result;
     }
 
+    public bool ValidateAddResources(int resId, int inventoryIndex, out int slotNum, AddResourceValidationType validationType)
+    {
+        slotNum = 0;
+        return ResourceInfo.GetInfo(resId).isFuel && GenericMachineResourceFunctions.ValidateAddResourceSimple(this, resId, inventoryIndex, out slotNum, validationType);
+    }
+
     [System.Runtime.CompilerServices.MethodImpl(
             System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
     public bool AddResources(int resId, out int remainder, int count)

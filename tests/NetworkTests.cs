@@ -202,6 +202,21 @@ public class NetworkTests
     }
 
     [Fact]
+    public void TheExchangeActionPutsIntoAMachinesSlotOnlyWhatTheMachineTakesThere()
+    {
+        using var host = new Host();
+        GenericMachineInstanceRef generator = MachineTests.Build("Fuel Generator", 0);
+        host.player.serverInventory.TryAddResourceOrQuantity(Iron, 5, out _);
+        host.player.serverInventory.TryAddResourceOrQuantity(4, 5, out _);
+        ExchangeMachineAction Put(int resId) => new ExchangeMachineAction { info = new ExchangeMachineInfo { machineId = generator.instanceId, resId = resId, quantity = 2 } };
+
+        Assert.Contains("reported a failure", Captured(() => NetworkLibrary.NetworkAction(Put(Iron))));
+        NetworkLibrary.NetworkAction(Put(4));
+        Assert.Equal(new ResourceStack(4, 2), generator.GetInventory(0).resources[0]);
+        Assert.Equal(5, host.player.serverInventory.GetResourceAmount(Iron));
+    }
+
+    [Fact]
     public void InventoryActionsSortTakeAllSetTheFilterAndRepair()
     {
         using var host = new Host();
