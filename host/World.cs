@@ -65,6 +65,7 @@ namespace Host
             nexus.visualsPrefab = Visuals<MachineVisuals<NexusInstance, NexusDefinition>>(prefabs, "Nexus");
 
             ((MultiplayerGameLoot)GameData.instance.GetGameInfo(802)).NexusDefinition = nexus;
+            manager.machineDefinitions.Add(GameData.instance.resources.AllContainedSOs.OfType<ResearchCoreDefinition>().First());
             foreach (var kind in manager.machineDefinitions.GroupBy(definition => definition.GetType()))
             {
                 var group = new ReplaceGroup { buildables = kind.ToArray() };

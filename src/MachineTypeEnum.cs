@@ -18,5 +18,6 @@ public enum MachineTypeEnum
     Axle,
     TeleporterPad,
     Accelerator,
-    MotherBrain
+    MotherBrain,
+    ResearchCore
 }

@@ -1,4 +1,4 @@
-public class ResearchCoreDefinition : ResourceInfo
+public class ResearchCoreDefinition : MachineDefinition<ResearchCoreInstance, ResearchCoreDefinition>
 {
     public enum CoreType
     {
@@ -6,4 +6,9 @@ public class ResearchCoreDefinition : ResourceInfo
     }
 
     public CoreType coreType;
+
+    public override MachineTypeEnum GetInstanceType()
+    {
+        return MachineTypeEnum.ResearchCore;
+    }
 }

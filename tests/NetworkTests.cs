@@ -314,14 +314,10 @@ public class NetworkTests
         RuleSystem.instance.ActiveRules.enabledRules[logistics] = false;
         Assert.True(host.machines.TryGetMachineAt(new Vector3Int(12, 0, 0), out _));
 
-        var core = PowerTests.NewDef<AssemblerDefinition>("research_core");
-        core.UniqueId = 9005;
-        core.builderType = BuilderInfo.BuilderType.ResearchCoreBuilder;
-        host.machines.RegisterMachineDefinition(core);
         var coreInfo = new ResearchCoreBuildInfo { buildPosition = new Vector3Int(16, 0, 0) };
         NetworkLibrary.NetworkAction(new ResearchCoreBuildAction { info = coreInfo });
         Assert.True(host.machines.TryGetMachineAt(coreInfo.buildPosition, out GenericMachineInstanceRef placed));
-        Assert.Same(core, placed.GetBuilderInfo());
+        Assert.Same(ResourceInfo.GetInfo(ResearchCoreConfig.Cost), placed.GetBuilderInfo());
         Assert.Contains("reported a failure", Captured(() => NetworkLibrary.NetworkAction(new ResearchCoreBuildAction { info = coreInfo })));
     }
 
