@@ -43,6 +43,29 @@ public class MachineTests
         input.SetButton("Interact", false);
     }
 
+    static string Inspect(Vector3 target)
+    {
+        NetworkLibrary.LocalPlayer.transform.position += target - new Vector3(0f, 0f, 5f) - Player.instance.cam.transform.position;
+        Rewired.Player input = Rewired.ReInput.players.GetPlayer(0);
+        input.SetButton("Interact", true);
+        Engine.Frame(0.1f);
+        input.SetButton("Interact", false);
+        return InspectorUI.ins.panel.activeSelf ? InspectorUI.ins.targetName.text : null;
+    }
+
+    [Fact]
+    public void HoldingInteractNamesTheMachineAndTheTerrainsOreThePlayerLooksAt()
+    {
+        using var game = new Game();
+        Build("Assembler", 0);
+        Build("Blast Smelter", 3);
+
+        Assert.Equal("Assembler", Inspect(Vector3.zero));
+        Assert.Equal("Blast Smelter", Inspect(new Vector3(3f, 0f, 0f)));
+        Assert.Equal("Iron Ore", Inspect(new Vector3(23.5f, 3.5f, 20f)));
+        Assert.Null(Inspect(new Vector3(23.5f, 5.5f, 20f)));
+    }
+
     internal static void Run(float seconds, float dt = 0.1f)
     {
         for (float t = 0f; t < seconds - 1e-4f; t += dt)
@@ -51,9 +74,10 @@ public class MachineTests
 
     static MachineInstanceRef<AssemblerInstance> PoweredAssembler(int x, bool powered = true)
     {
+        if (powered)
+            Build<PowerGeneratorInstance>("Fuel Generator", x - 1).Get().GetFuelInventory().TryAddResourceOrQuantity(4, 5, out _);
         var assembler = Build<AssemblerInstance>("Assembler", x, recipe: 701);
-        assembler.Get().gridInfo.isConnectedToGrid = powered;
-        assembler.Get().gridInfo.transientPowerRatio = 1f;
+        Engine.Frame(0.1f);
         return assembler;
     }
 
@@ -85,9 +109,8 @@ public class MachineTests
         Assert.Equal(first.instIndex, list.IndicesVisibleNow[0]);
         var save = new SaveState();
         game.Machines.SaveAll(save);
-        SaveState.BuildableSaveData saved = Assert.Single(save.machines);
-        Assert.Equal(first.instanceId, saved.machineId);
-        Assert.Equal(901, saved.resId);
+        Assert.DoesNotContain(save.machines, saved => saved.machineId == second.instanceId);
+        Assert.Equal(901, save.machines.Find(saved => saved.machineId == first.instanceId).resId);
     }
 
     [Fact]
@@ -155,7 +178,6 @@ public class MachineTests
     static MachineInstanceRef<BlastSmelterInstance> Smelter(int x, int ore, int fuel)
     {
         var smelter = Build<BlastSmelterInstance>("Blast Smelter", x);
-        smelter.Get().targetRecipe = GameData.instance.GetRecipe(702);
         smelter.Get().AddResources(1, out _, ore);
         smelter.Get().GetFuelInventory().TryAddResourceOrQuantity(4, fuel, out _);
         return smelter;
@@ -194,6 +216,7 @@ public class MachineTests
         smelter.GetFuelInventory().resources[1] = new ResourceStack(1, 1);
         Assert.False(smelter.ValidateAddResources(1, 2, out _, AddResourceValidationType.AllowSame));
         Assert.False(smelter.ValidateAddResources(3, 0, out _, AddResourceValidationType.AllowSame));
+        Assert.False(Build<BlastSmelterInstance>("Blast Smelter", 6).Get().ValidateAddResources(2, 0, out _, AddResourceValidationType.AllowSame));
         Assert.Equal(new[] { new ResourceStack(4, 3), new ResourceStack(1, 1), new ResourceStack(1, 10) }, game.Machines.Deconstruct(small.instanceId));
     }
 
@@ -307,6 +330,11 @@ public class MachineTests
         Assert.True(unfueled.Get().isCrafting);
         Assert.Equal(MachineInstanceStatus.WaitingForFuel, unfueled.Get().powerInfo.machineInstanceStat);
         Assert.Equal(0, unfueled.Get().GetOutputInventory().Count);
+
+        unfueled.Get().GetFuelInventory().TryAddResourceOrQuantity(4, 5, out _);
+        Run(0.2f);
+        Assert.Equal(MachineInstanceStatus.Nominal, unfueled.Get().powerInfo.machineInstanceStat);
+        Assert.True(unfueled.Get().GetOutputInventory().Count > 0);
     }
 
     [Fact]
@@ -328,21 +356,7 @@ public class MachineTests
         Assert.Empty(inserter.TakeAll());
     }
 
-    static MachineInstanceRef<MemoryTreeInstance> MemoryTree()
-    {
-        var tree = Build<MemoryTreeInstance>("Memory Tree", 20, 0, 20);
-        var place = new Vector3Int(21, 3, 20);
-        GameData.voxelTypes[place] = new VoxelMaterial { resourceType = new ResourceInfo { UniqueId = 7 } };
-        GameData.consumptionBlocks.Add(place);
-        return tree;
-    }
-
-    static void ClearCorePlace(MachineInstanceRef<MemoryTreeInstance> tree)
-    {
-        MachineManager.Instance.Erase(tree);
-        GameData.voxelTypes.Remove(new Vector3Int(21, 3, 20));
-        GameData.consumptionBlocks.Remove(new Vector3Int(21, 3, 20));
-    }
+    static MachineInstanceRef<MemoryTreeInstance> MemoryTree() => Build<MemoryTreeInstance>("Memory Tree", 20, 0, 20);
 
     [Fact]
     public void AMemoryTreeBuildsTheCoreInItsInventoryAfterItsBuildDurationAtAValidPlaceAndRefundsIt()
@@ -356,12 +370,12 @@ public class MachineTests
         Run(0.2f);
 
         Assert.Equal(1, tree.Get().pendingCoreCount);
-        Assert.Equal(new Vector3Int(21, 3, 20), tree.Get().pendingCores[0].place);
+        Assert.Equal(new Vector3Int(20, 3, 20), tree.Get().pendingCores[0].place);
         Assert.Equal(ResearchCoreConfig.Cost, tree.Get().pendingCores[0].coreType);
         Assert.True(tree.Get().GetInputInventory().resources[0].isEmpty);
-        Assert.Equal(0, GameState.ConnectionSingleton.GetConnectedMachinesNoInterruptAtVertex(new Vector3Int(21, 3, 20)).pipeCount);
+        Assert.Equal(0, GameState.ConnectionSingleton.GetConnectedMachinesNoInterruptAtVertex(new Vector3Int(20, 3, 20)).pipeCount);
         Assert.Equal(new[] { new ResourceStack(ResearchCoreConfig.Cost, 1) }, tree.Get().GetAllResourcesOnDeconstruct());
-        ClearCorePlace(tree);
+        game.Machines.Erase(tree);
     }
 
     [Fact]
@@ -382,7 +396,7 @@ public class MachineTests
         Assert.True(tree.Get().Destructed);
         Assert.Empty(MemoryTreeMachineList.currentlyActiveList);
         Assert.Equal(synced, Assert.Single(tree.Get().myDef.builtCores));
-        ClearCorePlace(tree);
+        game.Machines.Erase(tree);
     }
 
     [Fact]
@@ -417,7 +431,7 @@ public class MachineTests
         MachineManager machines = MachineManager.Instance;
         try
         {
-            Assert.Equal(6, machines.machineRefById.Count);
+            Assert.Equal(7, machines.machineRefById.Count);
             machines.TryGetMachineAt(Vector3Int.zero, out GenericMachineInstanceRef assembler);
             Assert.Equal(701, assembler.Get<AssemblerInstance>().targetRecipe.recipeId);
             Assert.Equal(0.2f, assembler.Get<AssemblerInstance>().timeCrafting, 3);
@@ -439,7 +453,7 @@ public class MachineTests
             Player.instance.data.SaveGame();
             Assert.Equal(growth + 0.5f, planter.Get<PlanterInstance>().plantSlots[0].growthProgress, 3);
             List<SaveState.BuildableSaveData> saved = Player.instance.data.saveState.machines;
-            Assert.Equal(6, saved.Count);
+            Assert.Equal(7, saved.Count);
             Assert.Equal(cooldown + 0.5f, ((BlastSmelterDefinition.ExtraBlastSmelterSaveData)saved.Find(m => m.originGridCoord.x == 4).extraData).cooldown, 3);
         }
         finally
