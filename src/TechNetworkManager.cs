@@ -18,6 +18,7 @@ public class TechNetworkManager : NetworkManager
 
     public override void OnStartClient()
     {
+        NetworkLibrary.RegisterHandlers();
         NetworkConnector.wasHost = NetworkServer.active;
         NetworkConnector.isClient = !NetworkServer.active;
     }
