@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Crafting;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,9 +7,6 @@ namespace Host
 {
     public static partial class Scenes
     {
-        static readonly SchematicsHeader[] schematicsTabs = { new SchematicsHeader { name = "Intermediates", filterName = "Intermediates" }, new SchematicsHeader { name = "Plants", filterName = "Plants" } };
-        static readonly SchematicsSubHeader schematicsGroup = new SchematicsSubHeader { name = "Basics" };
-
         static void BuildHud()
         {
             var hud = Rect(null, "HUD");
@@ -127,7 +123,7 @@ namespace Host
             page.joystickLongWait = 0.4f;
             page.joystickShortWait = 0.2f;
             page.filterUI = new TabFilterUI { filterUnits = new List<TabFilterUI.FilterUnit>() };
-            foreach (SchematicsHeader header in schematicsTabs)
+            foreach (SchematicsHeader header in GameData.instance.schematicsHeaders)
             {
                 var tab = Ui<MouseInteraction>(page, header.filterName);
                 page.filterUI.filterUnits.Add(new TabFilterUI.FilterUnit
@@ -171,16 +167,11 @@ namespace Host
             page.changeTabsPrompt = Prompt(page, "Change Tabs");
 
             var knowledge = Ui<KnowledgeDataHolder>(page, "Knowledge");
-            knowledge.schematicsHeaderTextOverrides[schematicsGroup] = schematicsGroup.name;
-            knowledge.schematicsHeaderColorOverrides[schematicsGroup] = Color.white;
-            bool register = !CraftingManager.allRecipesByCategory.ContainsKey(schematicsTabs[0]);
             foreach (SchematicsRecipeData recipe in GameData.instance.schematicsRecipes)
             {
+                knowledge.schematicsHeaderTextOverrides[recipe.subHeader] = recipe.subHeader.name;
+                knowledge.schematicsHeaderColorOverrides[recipe.subHeader] = Color.white;
                 recipe.targetObject = Child(knowledge.transform, ResourceInfo.GetInfo(recipe.resultId).displayName).gameObject;
-                if (register)
-                {
-                    CraftingManager.AddRecipe(recipe.resultId, recipe, schematicsTabs[recipe.growthTime > 0f ? 1 : 0], schematicsGroup, false);
-                }
             }
             return page;
         }

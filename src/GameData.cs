@@ -26,6 +26,7 @@ public partial class GameData : ScriptableObject
 	public GameDataGroup<KeyItemData> keyItems = new GameDataGroup<KeyItemData>();
 	public GameDataGroup<DatabankEntryData> databankEntries = new GameDataGroup<DatabankEntryData>();
 	public GameDataGroup<NarrativeEntryData> narrativeEntries = new GameDataGroup<NarrativeEntryData>();
+	public List<SchematicsHeader> schematicsHeaders = new List<SchematicsHeader>();
 	public List<SchematicsRecipeData> schematicsRecipes = new List<SchematicsRecipeData>();
 	public float assemblerSpeedMultiplier = 1f;
 	public float smelterSpeedMultiplier = 1f;
@@ -91,6 +92,7 @@ public partial class GameData : ScriptableObject
 				if (TryGetResource(resId, out ResourceInfo info))
 					info.relevantSchematics.Add(recipe);
 			}
+			Crafting.CraftingManager.AddRecipe(recipe.resultId, recipe, recipe.header, recipe.subHeader, schematicsHeaders.IndexOf(recipe.header) == 3);
 		}
 		foreach (Unlock unlock in unlocks.AllContainedSOs)
 			unlock.resourceType = LinkResource(unlock.resourceType);

@@ -14,6 +14,8 @@ public class SchematicsRecipeData
     public int planterPlantId;
     public float growthTime;
     public int powerConsumption;
+    public SchematicsHeader header;
+    public SchematicsSubHeader subHeader;
     [NonSerialized] public Unlock unlock;
     [NonSerialized] public GameObject targetObject;
     [NonSerialized] public object extraData;

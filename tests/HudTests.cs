@@ -119,7 +119,7 @@ public class HudTests
         seen.Add(page.filterUI.selectedIndex);
         player.SetButton("Look Horizontal", false);
 
-        Assert.Equal(new[] { 1, 1, 0, 1, 0, 1 }, seen);
+        Assert.Equal(new[] { 1, 1, 2, 3, 0, 1 }, seen);
         Press(RewiredConsts.Action.Inventory);
         Session.End();
     }

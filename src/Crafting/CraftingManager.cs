@@ -18,7 +18,7 @@ namespace Crafting
 
 		public static void AddRecipe(int resultId, SchematicsRecipeData recipe, SchematicsHeader header, SchematicsSubHeader subHeader, bool onPowerTab)
 		{
-			recipeDictionary[resultId] = recipe;
+			recipeDictionary[recipe.recipeId] = recipe;
 			if (!allRecipesByCategory.TryGetValue(header, out Dictionary<SchematicsSubHeader, List<SchematicsRecipeData>> groups))
 				allRecipesByCategory[header] = groups = new Dictionary<SchematicsSubHeader, List<SchematicsRecipeData>>();
 			if (!groups.TryGetValue(subHeader, out List<SchematicsRecipeData> recipes))
