@@ -53,16 +53,15 @@ public partial class InventoryWrapper
 
     public int GetResourceAmount(int resId)
     {
-        int index = inventory.FindIndex(s => s.resID == resId);
-        return index == -1 ? 0 : inventory[index].quantity;
+        return GetTotalAmount(resId);
     }
 
     public int GetFreeSlotIndex(int resId)
     {
-        int index = inventory.FindIndex(s => s.resID == resId);
+        int index = inventory.FindIndex(s => s.resID == resId && s.quantity < ResourceInfo.GetInfo(resId).maxItemStack);
         if (index == -1)
             return ResourceInfo.GetInfo(resId).maxItemStack > 0 ? inventory.Count : -1;
-        return inventory[index].quantity < ResourceInfo.GetInfo(resId).maxItemStack ? index : -1;
+        return index;
     }
 
     public int TryAddResourceOrQuantity(int resId, int count, out int remainder)
@@ -83,7 +82,7 @@ public partial class InventoryWrapper
         OnAddedResource(resId);
         push?.Invoke(category, added, resId);
         RefreshUI();
-        return added;
+        return remainder > 0 ? added + TryAddResourceOrQuantity(resId, remainder, out remainder) : added;
     }
 
     public bool CanUseSlot(int slotIndex, int count, int resId)
@@ -148,18 +147,6 @@ public partial class InventoryWrapper
     {
         if (amount > 0)
             return TryAddResourceOrQuantity(info.UniqueId, amount, out _) > 0;
-        int index = inventory.FindIndex(s => s.resID == info.UniqueId);
-        if (amount == 0 || index == -1 || inventory[index].quantity < -amount)
-            return false;
-        if (inventory[index].quantity == -amount)
-        {
-            RemoveSlot(index);
-            return true;
-        }
-        NetworkInventorySlot slot = inventory[index];
-        slot.quantity += amount;
-        inventory[index] = slot;
-        RefreshUI();
-        return true;
+        return TryRemoveResourceOrQuantity(info.UniqueId, -amount);
     }
 }

@@ -119,22 +119,22 @@ public class ConsoleTests
         Assert.True(scene.Inventory._disableResourceBulk);
         Assert.Equal(new[] { 250, 250, 100, 50, 1, 1, 1, 1, 1, 1, 1, 1, 1 }, scene.Inventory.inventory.Select(s => s.quantity));
 
-        Assert.Equal(new List<string> { "Added total of 1000 of pure data cores" }, Run("givecores"));
-        Assert.Equal(1, scene.Inventory.GetResourceAmount(5));
+        Assert.Equal(new List<string> { "Added total of 12 of pure data cores" }, Run("givecores 12"));
+        Assert.Equal(12, scene.Inventory.GetResourceAmount(5));
         Assert.Equal(new List<string> { "All data core types cleared from inventory" }, Run("takecores"));
         Assert.Equal(0, scene.Inventory.GetResourceAmount(5));
         Assert.Equal(13, scene.Inventory.inventory.Count);
     }
 
     [Fact]
-    public void AddReportsUnknownNamesFullStacksAndTooManyArguments()
+    public void AddReportsUnknownNamesPutsMoreThanAFullStackInANewSlotAndRefusesTooManyArguments()
     {
         using var scene = new GameScene();
 
         Assert.Equal(new List<string> { "Error: Unable to find resource(s) for search value unobtainium" }, Run("add unobtainium"));
         Assert.Equal(new List<string> { "Error: add takes between 1 and 3 arguments, 4 given" }, Run("add 1 2 3 4"));
         Run("add iron_ore");
-        Assert.Equal(new List<string> { "Error: Failed to add Iron_Ore to Inventory. There is no available slot for Iron_Ore type" }, Run("add iron_ore 5"));
+        Assert.Equal(new List<string> { "Added 5 of Iron_Ore (Total: 255) to Inventory. Was capped at max stack 250" }, Run("add iron_ore 5"));
         Assert.Empty(Run("add research_core"));
 
         Run("clear_inventory");
