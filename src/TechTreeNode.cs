@@ -1,8 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-public class TechTreeNode : MonoBehaviour
+public class TechTreeNode : MonoBehaviour, IPointerClickHandler
 {
 	public enum TechState
 	{
@@ -58,6 +59,13 @@ public class TechTreeNode : MonoBehaviour
 		myFade.ToggleActiveState(seen || currentState != TechState.NotResearched);
 		background.color = currentState == TechState.Researched ? Unlock.GetCategoryColor(nodeUnlock.category)
 			: currentState == TechState.NotResearched ? Color.grey : Color.black;
+	}
+
+	public void OnPointerClick(PointerEventData eventData)
+	{
+		if (currentState == TechState.NotResearched && Player.instance.networkedPlayer.serverInventory.GetResourceAmount(nodeUnlock.resourceType.UniqueId) >= nodeUnlock.unlockCost)
+			NetworkLibrary.NetworkAction(new UnlockTechAction { info = new UnlockTechInfo { unlockID = nodeUnlock.UniqueId, drawPower = true } });
+		myContainer._myGrid.SelectUnlock(nodeUnlock);
 	}
 
 	public bool isHighlighted()

@@ -125,7 +125,7 @@ public class HudTests
     }
 
     [Fact]
-    public void TheTechTreeKeyShowsTheGamesUnlocksByCategoryAndReopeningShowsAnUnlockResearched()
+    public void TheTechTreeKeyShowsTheGamesUnlocksByCategoryAndAClickOnAnAffordableNodeResearchesIt()
     {
         Session.Start();
         Press(RewiredConsts.Action.TechTree);
@@ -138,10 +138,11 @@ public class HudTests
         Assert.Same(line._targetTech, line._requiredTech);
         Assert.False(line.myCanvas.gameObject.activeSelf);
 
-        NetworkLibrary.NetworkAction(new UnlockTechAction { info = new UnlockTechInfo { unlockID = 101 } });
-        Press(RewiredConsts.Action.TechTree);
-        Press(RewiredConsts.Action.TechTree);
+        CommandTerminal.Terminal.Shell.RunCommand("givecores 12");
+        tree.allNodes[0].OnPointerClick(null);
+        tree.allNodes[1].OnPointerClick(null);
         Assert.Equal(new[] { TechTreeNode.TechState.Researched, TechTreeNode.TechState.NotResearched }, Array.ConvertAll(tree.allNodes, n => n.currentState));
+        Assert.Equal(7, Player.instance.networkedPlayer.serverInventory.GetResourceAmount(5));
         Assert.Equal(Unlock.GetCategoryColor(Unlock.TechCategory.Logistics), tree.allNodes[0].background.color);
         Assert.Equal(Color.grey, tree.allNodes[1].background.color);
 
