@@ -21,6 +21,16 @@ public class RecipeListIngredientUI : MonoBehaviour
 
 	[SerializeField] public Image xmark;
 
+	public void Set(ResourceInfo info, int amount, bool hasEnough)
+	{
+		checkmark.enabled = hasEnough;
+		xmark.enabled     = !hasEnough;
+		text.text      = $"{amount} {info.displayName}";
+		text.color     = hasEnough ? defaultColor : notEnoughColor;
+		icon.sprite    = info.icon;
+		icon.color     = Color.white;
+	}
+
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void SetForThresher(ResourceInfo info)
 	{

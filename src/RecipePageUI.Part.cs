@@ -18,6 +18,8 @@ public partial class RecipePageUI
 		}
 	}
 
+	public SchematicsRecipeData selectedRecipe => _slotsPool.Find(slot => slot.gridCoords.Equals(_selectedCoords))?.recipe;
+
 	public void Awake()
 	{
 		filterUI.Init(this);
@@ -25,6 +27,7 @@ public partial class RecipePageUI
 
 	public void Update()
 	{
+		Crafting.CraftingManager.UpdateCraftQueue(Time.deltaTime);
 		if (!isOpen)
 		{
 			return;
@@ -32,6 +35,7 @@ public partial class RecipePageUI
 		if (hasFocus)
 		{
 			ProcessJoystick();
+			Craft(Input.GetKeyDown(KeyCode.Space) ? 1 : Input.GetKeyDown(KeyCode.AltGr) ? 5 : Input.GetKeyDown(KeyCode.B) ? GetCraftableCount(selectedRecipe) : 0);
 		}
 		bool rebuild = _needRebuildList;
 		UpdateCraftingPage();
@@ -68,7 +72,7 @@ public partial class RecipePageUI
 			AddHeader(group.Key);
 			foreach (SchematicsRecipeData recipe in group.Value)
 			{
-				AddSlot(recipe, ResourceInfo.GetInfo(recipe.resultId));
+				AddSlot(recipe, ResourceInfo.GetInfo(recipe.resultId)).recipe = recipe;
 			}
 		}
 		FinishPreviousRow();
@@ -133,6 +137,35 @@ public partial class RecipePageUI
 		resourceName.text = selected.displayName;
 		resourceIcon.sprite = selected.icon;
 		cancelCraftingButton.alpha = Crafting.CraftingManager.IsResourceInCraftingQueue(selected) ? 1f : 0f;
+		SchematicsRecipeData recipe = selectedRecipe;
+		InventoryWrapper inventory = Player.instance.networkedPlayer.serverInventory;
+		for (int i = 0; i < ingredientListUnits.Count; i++)
+		{
+			ingredientListUnits[i].gameObject.SetActive(recipe != null && i < recipe.resIds.Length);
+			if (ingredientListUnits[i].gameObject.activeSelf)
+			{
+				ingredientListUnits[i].Set(ResourceInfo.GetInfo(recipe.resIds[i]), recipe.resAmounts[i], inventory.GetResourceAmount(recipe.resIds[i]) >= recipe.resAmounts[i]);
+			}
+		}
+	}
+
+	public int GetCraftableCount(SchematicsRecipeData recipe)
+	{
+		int count = recipe != null ? int.MaxValue : 0;
+		for (int i = 0; recipe != null && i < recipe.resIds.Length; i++)
+		{
+			count = Mathf.Min(count, Player.instance.networkedPlayer.serverInventory.GetResourceAmount(recipe.resIds[i]) / recipe.resAmounts[i]);
+		}
+		return count;
+	}
+
+	public void Craft(int count)
+	{
+		if (count > 0 && selectedRecipe != null)
+		{
+			Crafting.CraftingManager.AddToCraftQueue(selectedRecipe, count);
+			UpdateInspector();
+		}
 	}
 
 	public partial class DisplayResourceSorter

@@ -69,10 +69,18 @@ public class HudTests
         Session.End();
     }
 
-    [Fact]
-    public void TheInventoryKeyOpensTheRecipePageOnTheGamesRecipesItsTabsSwitchAndCancelTakesOneFromTheQueue()
+    static void Key(KeyCode key)
     {
-        Session.Start();
+        Input.SetKey(key, true);
+        Engine.Frame(0.02f);
+        Input.SetKey(key, false);
+    }
+
+    [Fact]
+    public void TheRecipePageShowsTheGamesRecipesAndTheIngredientsItsCraftKeysQueueTheSelectedRecipeCraftedInTurnAndCancelTakesOne()
+    {
+        NetworkedPlayer local = Session.Start();
+        CommandTerminal.Terminal.Shell.RunCommand("add 1 6; add 2 3");
         Press(RewiredConsts.Action.Inventory);
         var menu = (InventoryAndCraftingUI)MenuSystem.menus[MenuType.Inventory];
         RecipePageUI page = menu.recipePage;
@@ -81,18 +89,22 @@ public class HudTests
         Assert.Equal(new Vector2Int(2, 0), page._slotsPool[2].gridCoords);
         Assert.Equal(5, page._numEmptyBackdropsUsed);
         Assert.Equal("Basics", page._headerRowsPool[0].thisText.text);
+        Assert.Equal(new[] { "2 Iron Ore", "1 Copper Ore" }, page.ingredientListUnits.FindAll(r => r.gameObject.activeSelf).ConvertAll(r => r.text.text));
+
+        Key(KeyCode.B);
+        Key(KeyCode.Space);
+        page.cancelCraftingButton.GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(new[] { 701, 701, 701 }, Crafting.CraftingManager.craftingQueue.currentQueue.ConvertAll(r => r.recipeId));
+        Session.Run(6.1f);
+        Assert.Empty(Crafting.CraftingManager.craftingQueue.currentQueue);
+        Assert.Equal((3, 0, 0), (local.serverInventory.GetResourceAmount(3), local.serverInventory.GetResourceAmount(1), local.serverInventory.GetResourceAmount(2)));
 
         page.filterUI.filterUnits[1].mouseInteraction.OnPointerClick(null);
         Engine.Frame(0.02f);
         Assert.True(page.filterUI.filterUnits[1].selectedMask.gameObject.activeSelf);
         Assert.True(page.filterUI.filterUnits[0].leftUnselectedMask.gameObject.activeSelf);
         Assert.Equal("Plantmatter", Assert.Single(page._slotsPool).nameText.text);
-
-        Crafting.CraftingManager.AddToCraftQueue(ResourceInfo.GetInfo(4), 2);
-        Crafting.CraftingManager.AddToCraftQueue(ResourceInfo.GetInfo(3), 1);
-        page.cancelCraftingButton.GetComponent<Button>().onClick.Invoke();
-        Assert.Equal(new[] { 4, 3 }, Crafting.CraftingManager.craftingQueue.currentQueue.ConvertAll(r => r.UniqueId));
-        Crafting.CraftingManager.craftingQueue.currentQueue.Clear();
+        Assert.Equal(Color.red, page.ingredientListUnits[0].text.color);
         Press(RewiredConsts.Action.Inventory);
         Assert.False(page.isOpen);
         Session.End();

@@ -6,7 +6,8 @@ namespace Crafting
 	{
 		public class CraftingQueueInfo
 		{
-			public List<ResourceInfo> currentQueue = new List<ResourceInfo>();
+			public List<SchematicsRecipeData> currentQueue = new List<SchematicsRecipeData>();
+			public float craftTimer;
 		}
 
 		public static Dictionary<int, SchematicsRecipeData> recipeDictionary = new Dictionary<int, SchematicsRecipeData>();
@@ -36,22 +37,35 @@ namespace Crafting
 			return craftingQueue;
 		}
 
-		public static void AddToCraftQueue(ResourceInfo resource, int count)
+		public static void AddToCraftQueue(SchematicsRecipeData recipe, int count)
 		{
 			for (int i = 0; i < count; i++)
-				craftingQueue.currentQueue.Add(resource);
+				craftingQueue.currentQueue.Add(recipe);
 		}
 
 		public static bool IsResourceInCraftingQueue(ResourceInfo resource)
 		{
-			return craftingQueue.currentQueue.Contains(resource);
+			return craftingQueue.currentQueue.Exists(recipe => ResourceInfo.GetInfo(recipe.resultId) == resource);
+		}
+
+		public static void UpdateCraftQueue(float deltaTime)
+		{
+			if (craftingQueue.currentQueue.Count == 0)
+				return;
+			SchematicsRecipeData recipe = craftingQueue.currentQueue[0];
+			craftingQueue.craftTimer += deltaTime;
+			if (craftingQueue.craftTimer < recipe.craftTimeMult)
+				return;
+			craftingQueue.craftTimer = 0f;
+			craftingQueue.currentQueue.RemoveAt(0);
+			NetworkLibrary.NetworkAction(new CraftAction { info = new CraftInfo { recipeId = recipe.recipeId } });
 		}
 
 		public static void RemoveFromCraftQueue(ResourceInfo resource, int count)
 		{
 			for (int i = craftingQueue.currentQueue.Count - 1; i >= 0 && count > 0; i--)
 			{
-				if (craftingQueue.currentQueue[i] == resource)
+				if (ResourceInfo.GetInfo(craftingQueue.currentQueue[i].resultId) == resource)
 				{
 					craftingQueue.currentQueue.RemoveAt(i);
 					count--;
