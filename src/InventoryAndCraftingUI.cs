@@ -17,6 +17,7 @@ public class InventoryAndCraftingUI : UIMenu
 		recipePage.Open();
 		recipePage.hasFocus = true;
 		recipePage._needRebuildList = true;
+		NetworkLibrary.NetworkAction(new QuestStatusAction { info = new EmptyNetworkInfo(), questCompleted = QuestStatusAction.ClientAuthQuests.OpenMenu, extraData = (int)QuestStatusAction.QuestMenus.Crafting });
 	}
 
 	public override void OnClose(bool closeCarouselUI = true)

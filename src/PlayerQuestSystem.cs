@@ -73,6 +73,15 @@ public class PlayerQuestSystem : MonoBehaviour
 			CompleteQuest(quest);
 	}
 
+	public void AddProgress(QuestStatusAction.ClientAuthQuests act)
+	{
+		foreach (QuestData quest in activeQuests.ToArray())
+		{
+			if (Array.IndexOf(quest.clientAuthQuests, act) >= 0)
+				AddProgress(quest, 1);
+		}
+	}
+
 	public void CompleteQuest(QuestData quest)
 	{
 		activeQuests.Remove(quest);

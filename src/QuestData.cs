@@ -23,6 +23,7 @@ public partial class QuestData : UniqueIdScriptableObject
 	public string description;
 	public int requiredAmount = 1;
 	public QuestReference PreviousQuest;
+	public QuestStatusAction.ClientAuthQuests[] clientAuthQuests = new QuestStatusAction.ClientAuthQuests[0];
 
 	[NonSerialized]
 	public int currentAmount;

@@ -54,6 +54,15 @@ public class QuestStatusAction : NetworkAction
         return true;
     }
 
+    public override void HandleResponse(bool success)
+    {
+        base.HandleResponse(success);
+        if (success)
+        {
+            PlayerQuestSystem.Instance.AddProgress(questCompleted);
+        }
+    }
+
     #region Utils
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -10,7 +10,12 @@ public class TechNetworkManager : NetworkManager
 
     public override void Awake() => base.Awake();
 
-    public override void OnServerAddPlayer(NetworkConnection conn) => base.OnServerAddPlayer(conn);
+    public override void OnServerAddPlayer(NetworkConnection conn)
+    {
+        base.OnServerAddPlayer(conn);
+        int[] firstQuests = GameData.instance.quests.AllContainedSOs.FindAll(quest => quest.PreviousQuest.IsNone).ConvertAll(quest => quest.index).ToArray();
+        NetworkLibrary.Host_SendInfoTo(conn, new QuestStatusInfo { questIDs = firstQuests, numStarted = firstQuests.Length });
+    }
 
     public override void OnStartHost() => NetworkConnector.isHost = true;
 

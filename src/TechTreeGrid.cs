@@ -71,6 +71,7 @@ public class TechTreeGrid : UIMenu
 	{
 		base.OnOpen();
 		RefreshStates();
+		NetworkLibrary.NetworkAction(new QuestStatusAction { info = new EmptyNetworkInfo(), questCompleted = QuestStatusAction.ClientAuthQuests.OpenMenu, extraData = (int)QuestStatusAction.QuestMenus.Research });
 	}
 
 	public int GetDepth(Unlock unlock, List<Unlock> inCategory, int guard)

@@ -395,12 +395,12 @@ public class ConsoleTests
         using var scene = new GameScene();
         PlayerQuestSystem quests = PlayerQuestSystem.Instance;
         Dictionary<int, QuestData> byId = quests.QuestDictionary;
-        quests.StartQuest(byId[601]);
+        quests.CompleteQuest(byId[600]);
         quests.CompleteQuest(byId[601]);
         quests.CompleteQuest(byId[602]);
 
         Assert.Equal(new List<string> { "Active Quests", "------------------", "<#ffd420>" + Line(byId[603]) + "</color>" }, Run("quests_active"));
-        Assert.Equal(new List<string> { "Completed Quests", "------------------", "<#ffd420>" + Line(byId[601]) + "</color>", "<#ffd420>" + Line(byId[602]) + "</color>" }, Run("qc"));
+        Assert.Equal(new List<string> { "Completed Quests", "------------------", "<#ffd420>" + Line(byId[600]) + "</color>", "<#ffd420>" + Line(byId[601]) + "</color>", "<#ffd420>" + Line(byId[602]) + "</color>" }, Run("qc"));
     }
 
     [Fact]

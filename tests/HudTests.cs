@@ -23,27 +23,23 @@ public class HudTests
     static object Field(object target, string name) => target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 
     [Fact]
-    public void TheTrackerShowsAStartedQuestWithItsProgressThenHidesItAndShowsTheNextWhenFinished()
+    public void TheTrackerShowsTheFirstQuestTheHostSendsItsProgressAsMenusOpenAndThenTheNextQuest()
     {
         Session.Start();
         QuestUI tracker = Player.instance.uiParent.GetComponentInChildren<QuestUI>();
-        var quests = Player.instance.GetComponent<PlayerQuestSystem>();
-        QuestData mine = GameData.instance.quests.AllContainedSOs.Find(q => q.name == "Q_Mine_Iron");
         Session.Run(0.6f);
-        quests.StartQuest(mine);
-        Session.Run(0.06f);
-        Assert.Equal("Mine Iron Ore", tracker.tasks[0].textField.text);
+        Assert.Equal("Open the Inventory and the Tech Tree", tracker.tasks[0].textField.text);
         Assert.False(tracker.tasks[1].gameObject.activeSelf);
 
-        quests.AddProgress(mine, 4);
-        Engine.Frame(0.02f);
-        Assert.Equal(0.4f, tracker.tasks[0].progressFill.fillAmount);
+        Press(RewiredConsts.Action.Inventory);
+        Assert.Equal(0.5f, tracker.tasks[0].progressFill.fillAmount);
         Assert.Equal(Color.white, tracker.tasks[0].progressFill.color);
 
-        quests.AddProgress(mine, 6);
+        Press(RewiredConsts.Action.TechTree);
         Session.Run(0.06f);
-        Assert.Equal("Smelt Iron Ingots", tracker.tasks[0].textField.text);
-        Assert.Equal(new[] { "Q_Smelt_Iron" }, tracker.curQuests.ConvertAll(q => q.name));
+        Assert.Equal("Mine Iron Ore", tracker.tasks[0].textField.text);
+        Assert.Equal(new[] { "Q_Mine_Iron" }, tracker.curQuests.ConvertAll(q => q.name));
+        Press(RewiredConsts.Action.TechTree);
         Session.End();
     }
 

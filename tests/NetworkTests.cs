@@ -61,6 +61,8 @@ public class NetworkTests
         Assert.Equal(typeof(PingInfo), NetworkAction.NetworkActionType.Ping.GetInfoType());
 
         host.Join("Remote", out NetworkConnectionToClient remote);
+        Assert.Equal(new[] { 600 }, Assert.IsType<QuestStatusInfo>(Assert.IsType<NetworkLibrary.InfoMessage>(Assert.Single(remote.received)).info).questIDs);
+        remote.received.Clear();
         var cheat = new CheatAction { info = new CheatInfo() };
         NetworkLibrary.NetworkAction(cheat);
         Assert.Same(cheat.info, Assert.IsType<NetworkLibrary.InfoMessage>(Assert.Single(remote.received)).info);
