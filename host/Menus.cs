@@ -93,6 +93,8 @@ namespace Host
             var laserGames = Part<NexusUILaserGamesTab>(ui, "Laser Games");
             Serialized(laserGames, "_teamButtonPrefab", Part<NexusUIPlayerTeamButton>(prefabs, "Team Button"));
             Serialized(laserGames, "_teamButtonsParent", Rect(laserGames.transform, "Teams"));
+            Serialized(laserGames, "_matchButtonPrefab", Part<NexusUIMatchTypeButton>(prefabs, "Match Button"));
+            Serialized(laserGames, "_matchButtonsParent", Rect(laserGames.transform, "Matches"));
             var entry = Part<NexusUINexusListEntry>(prefabs, "Nexus Entry");
             entry._mouseInteraction = entry.gameObject.AddComponent<MouseInteraction>();
             entry._buttonPrevTeam = Part<MouseInteraction>(entry, "Previous Team");

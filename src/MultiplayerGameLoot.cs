@@ -321,7 +321,7 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
 
     public override string GetCustomGameStateData()
     {
-        string[] teamScores = new string[2];
+        string[] teamScores = { "Blue,", "Orange," };
         foreach (var team in NexusDefinition.teamNexuses)
         {
             if (team.team == EMultiplayerTeam.Team_2)

@@ -853,8 +853,7 @@ public partial class MultiplayerGameState
 			if (!kvp.Value.TryGetComponent(out NetworkedPlayer player) || player.currentGameId != currentGameData.UniqueId)
 				return false;
 
-			//Find the state of this player corresponding that was downloaded on this host's machine...
-			return Array.Find(runtimeState.Players, p => p.PlayerNetId == player.netId).Health > 0;
+			return player.IsReadyToStartMultiplayerGame;
 		});
 		
 		// Total is at least 1, so later ready/total ratios never divide by zero.
@@ -1043,6 +1042,13 @@ public partial class MultiplayerGameState
 
 			//Everyone is in limbo, waiting for all players in this game to indicate ready...
 			case EGameState.ReadyingUp:
+				_timer += dt;
+				if (NetworkServer.active)
+				{
+					Host_UpdatePlayersReadyState(out int readyPlayers, out int totalPlayers);
+					if (ActiveGameData.CanStartGame(_timer, readyPlayers, totalPlayers))
+						Host_StartCountdown();
+				}
 				break;
 
 			//As soon as one player in the group indicates they anxiously want to start, let's start the countdown

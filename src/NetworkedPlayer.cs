@@ -331,6 +331,7 @@ public partial class NetworkedPlayer : NetworkBehaviour
 
             serverInventory.loadSaveBuffer = string.Empty;
             LoadInventoryFromSave(incomingSaveData);
+            SetPlayerFinishedLoading();
         }
     }
 

@@ -145,6 +145,8 @@ public class NexusUI : MachineMenuUI<NexusInstance>
         base.Init();
         
         _nameInputField.OnFinishedEditing += OnFinishedEditingNexusName;
+        _tabFastTravel.TabButton.onClick.AddListener(() => CurrentTab = ETab.FastTravel);
+        _tabLaserGames.TabButton.onClick.AddListener(() => CurrentTab = ETab.LaserGames);
     }
 
     /// <summary>

@@ -133,6 +133,8 @@ public class NexusUILaserGamesTab : NexusUITab
     public override void Init(NexusUI nexusUI)
     {
         _nexusUI = nexusUI;
+        _startGameButton.mouseDownCallback = StartMatchStartTimer;
+        _startGameButton.mouseUpCallback = StopMatchStartTimer;
     }
     
     public override void OnHide()
@@ -183,6 +185,12 @@ public class NexusUILaserGamesTab : NexusUITab
             CreatePlayerTeamButton(EMultiplayerTeam.Team_2);
             CreatePlayerTeamButton(EMultiplayerTeam.Team_1);
             CreatePlayerTeamButton(EMultiplayerTeam.Team_3);
+        }
+
+        if (_matchButtons.Count == 0)
+        {
+            foreach (MultiplayerGameData match in GameData.instance.multiplayerGames.AllContainedSOs.Where(_ => _.ShowInNexusMenu))
+                CreateMatchButton(match);
         }
 
         SelectPlayerTeam(_playerTeamButtons.Last().Data);
@@ -267,6 +275,9 @@ public class NexusUILaserGamesTab : NexusUITab
                 StopMatchStartTimer();
                 return;
             }
+
+            if (_startMatchProgressBar.fillAmount >= 1f)
+                StartMatchNow();
         }
 
         // The start button needs the local Nexus to be involved and a match to be chosen.
@@ -284,6 +295,13 @@ public class NexusUILaserGamesTab : NexusUITab
         NexusUIPlayerTeamButton newButton = Instantiate(_teamButtonPrefab, _teamButtonsParent);
         newButton.Init(team, SelectPlayerTeam);
         _playerTeamButtons.Add(newButton);
+    }
+    
+    public void CreateMatchButton(MultiplayerGameData match)
+    {
+        NexusUIMatchTypeButton newButton = Instantiate(_matchButtonPrefab, _matchButtonsParent);
+        newButton.Init(match, SelectMatch);
+        _matchButtons.Add(newButton);
     }
     
     public void SelectPlayerTeam(EMultiplayerTeam team)

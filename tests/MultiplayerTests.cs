@@ -17,6 +17,7 @@ public class MultiplayerTests
         {
             Join(Host, gameId, 1, EMultiplayerTeam.Team_2);
             Remote = Join(Session.Join("Remote", out RemoteConnection), gameId, 2, EMultiplayerTeam.Team_4);
+            Remote.RequestInitialSaveData(RemoteConnection);
         }
 
         static NetworkedPlayer Join(NetworkedPlayer player, int gameId, uint nexusId, EMultiplayerTeam team)
@@ -53,8 +54,7 @@ public class MultiplayerTests
     static void Start(Net net, int gameId)
     {
         net.Game.Local_TryCreateGame(gameId, out _);
-        net.Game.Host_StartCountdown();
-        net.Run(5.25f);
+        net.Run(5.5f);
     }
 
     static bool Send(NetworkConnectionToClient sender, EMultiplayerActionType type, string data)
@@ -70,7 +70,7 @@ public class MultiplayerTests
         Assert.True(game.Local_TryCreateGame(801, out _));
         Assert.Equal(MultiplayerGameState.EGameState.ReadyingUp, game.CurrentState);
 
-        game.Host_StartCountdown();
+        net.Run(0.25f);
         Assert.Equal(MultiplayerGameState.EGameState.Countdown, game.CurrentState);
         net.Run(4.5f);
         Assert.True(game.TryGetCurrentCountdown(out float countdown) && countdown == 4f);
@@ -97,8 +97,7 @@ public class MultiplayerTests
         Assert.True(Send(net.RemoteConnection, EMultiplayerActionType.StartNewGame, "801"));
         Assert.Same(net.Game, NetworkingManager.PerPlayerGameState[net.Remote.netId]);
 
-        net.Game.Host_StartCountdown();
-        net.Run(5.25f);
+        net.Run(5.5f);
         Assert.False(Send(net.RemoteConnection, EMultiplayerActionType.StartNewGame, "801"));
         Assert.False(Send((NetworkConnectionToClient)NetworkClient.connection, EMultiplayerActionType.RequestEndGame, "Victory"));
 
@@ -334,6 +333,21 @@ public class MultiplayerTests
         Console("mp_end");
         Assert.Equal(MultiplayerGameState.EGameResult.PlayerCancelledMatch, game.LastGameResult.Result);
         Assert.False(net.Host.inGame);
+    }
+
+    [Fact]
+    public void ALootGameStartedOnTheConsoleWaitsForASecondReadyPlayerThenCountsDownAndRunsWithoutTeamNexuses()
+    {
+        using var net = new Net(802);
+        net.Remote.inGame = false;
+        Assert.Equal("Started multiplayer game [Loot] (Loot World)", Console("mp_start Loot World").Last());
+        net.Run(1f);
+        Assert.Equal(MultiplayerGameState.EGameState.ReadyingUp, net.Game.CurrentState);
+
+        net.Remote.inGame = true;
+        net.Run(5.5f);
+        Assert.True(NetworkingManager.GameIsRunning);
+        Assert.Equal("Blue,;Orange,", MultiplayerGameState.ActiveLogic.GetCustomGameStateData());
     }
 
     [Fact]

@@ -102,14 +102,15 @@ public class MultiplayerUITests
     }
 
     [Fact]
-    public void TheLaserGamesTabOffersBlueRedGreenWithTheNexusTeamPickedAndItsStartTimerStopsWhenTheNexusMoves()
+    public void TheLaserGamesTabOffersTeamsAndMatchesAndHoldingStartWithANexusPickedStartsTheMatchUnlessTheNexusMoves()
     {
         NetworkedPlayer local = Session.Start();
         MachineInstanceRef<NexusInstance> home = Nexus(0, "Home", EMultiplayerTeam.Team_1);
         home.Get().NetworkAction_SetIsUsedForGames(true);
         local.currentNexusInstance = home.Get();
+        Nexus(10, "Rival", EMultiplayerTeam.Team_2).Get().NetworkAction_SetIsUsedForGames(true);
         NexusUI menu = Open(home);
-        menu.CurrentTab = NexusUI.ETab.LaserGames;
+        menu._tabLaserGames.TabButton.onClick.Invoke();
         menu.OnClose();
         menu = Open(home);
 
@@ -118,16 +119,31 @@ public class MultiplayerUITests
         Assert.Equal(new[] { EMultiplayerTeam.Team_2, EMultiplayerTeam.Team_1, EMultiplayerTeam.Team_3 }, buttons.Select(b => b.Data));
         Assert.Equal(new[] { true, false, true }, buttons.Select(b => b._button.interactable));
         Assert.False(menu._tabLaserGames.TabButton.interactable);
+        NexusUIMatchTypeButton[] matches = laserGames.GetComponentsInChildren<NexusUIMatchTypeButton>();
+        Assert.Equal(new[] { "Defend The Nexus", "Loot World" }, matches.Select(m => m.Data.DisplayName));
+        Assert.Equal(new[] { false, true }, matches.Select(m => m._button.interactable));
 
-        laserGames.StartMatchStartTimer();
+        laserGames.GetComponentsInChildren<NexusUINexusListEntry>().Single(e => e._nexusName.text == "Rival")._mouseInteraction.OnPointerClick(null);
+        MouseInteraction start = laserGames.GetComponentsInChildren<MouseInteraction>().Single(m => m.name == "Start Match");
+        start.OnPointerDown(null);
         Run(1f);
         var progress = (Image)typeof(NexusUILaserGamesTab).GetField("_startMatchProgressBar", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(laserGames);
         Assert.Equal(0.5f, progress.fillAmount, 1);
         home.Get().gridInfo.originGridCoord = new Vector3Int(2, 0, 0);
         Run(0.2f);
         Assert.False(progress.enabled);
+        Assert.False(MultiplayerGameState.instance.IsInGame);
+
+        home.Get().gridInfo.originGridCoord = Vector3Int.zero;
+        start.OnPointerDown(null);
+        Run(2.3f);
+        Assert.Equal(MultiplayerGameState.EGameState.Countdown, MultiplayerGameState.instance.CurrentState);
+        Run(5.2f);
+        Assert.True(MultiplayerGameState.instance.IsGameRunning);
+        Assert.True(Object.FindObjectOfType<MultiplayerGamesHUD>().m_activeGame.activeSelf);
+        start.OnPointerUp(null);
         menu.OnClose();
-        Session.End();
+        MultiplayerTests.EndGames();
     }
 
     static MultiplayerGameState StartGame(NetworkedPlayer host, int gameId)
@@ -138,8 +154,7 @@ public class MultiplayerUITests
         host.TeamAssignment = EMultiplayerTeam.Team_2;
         MultiplayerGameState game = MultiplayerGameState.instance;
         game.Local_TryCreateGame(gameId, out _);
-        game.Host_StartCountdown();
-        Run(5.3f);
+        Run(5.4f);
         return game;
     }
 
@@ -209,6 +224,9 @@ public class MultiplayerUITests
         NetworkedPlayer host = Session.Start();
         foreach ((int x, EMultiplayerTeam team) in new[] { (0, EMultiplayerTeam.Loot), (10, EMultiplayerTeam.Loot), (20, EMultiplayerTeam.Loot), (30, EMultiplayerTeam.Loot), (40, EMultiplayerTeam.Loot), (60, EMultiplayerTeam.Team_2), (70, EMultiplayerTeam.Team_4) })
             Nexus(x, "Nexus " + x, team).Get().NetworkAction_SetIsUsedForGames(true);
+        NetworkedPlayer ann = Session.Join("Ann", out Mirror.NetworkConnectionToClient connection);
+        (ann.inGame, ann.currentGameId, ann.TeamAssignment) = (true, 802, EMultiplayerTeam.Team_4);
+        ann.RequestInitialSaveData(connection);
         MultiplayerGameState game = StartGame(host, 802);
         var hud = Object.FindObjectOfType<MultiplayerGamesHUD>();
         LootWorldHUD loot = hud.m_lootWorld;
