@@ -57,7 +57,8 @@ public class MultiplayerUITests
     {
         Session.Start();
         MachineInstanceRef<NexusInstance> home = Nexus(0, "Home", EMultiplayerTeam.None);
-        NameInputField field = Open(home)._nameInputField;
+        NexusUI menu = Open(home);
+        NameInputField field = menu._nameInputField;
         Assert.Equal("4 / 12", field.characterLimitText.text);
 
         field.Focus();
@@ -79,6 +80,7 @@ public class MultiplayerUITests
         Assert.Null(NameInputField.FocusedInputField);
         Assert.Equal('\0', field.ValidateInputCallback("ABCDEFGHIJKLM", 13, 'a'));
         Assert.Equal(ColorLib.RedStatus, field.characterLimitText.color);
+        menu.OnClose();
         Session.End();
     }
 
@@ -88,7 +90,8 @@ public class MultiplayerUITests
         Session.Start();
         MachineInstanceRef<NexusInstance> home = Nexus(0, "Home", EMultiplayerTeam.None);
         MachineInstanceRef<NexusInstance> other = Nexus(10, "Other", EMultiplayerTeam.Team_1);
-        var fastTravel = Tab<NexusUIFastTravelTab>(Open(home));
+        NexusUI menu = Open(home);
+        var fastTravel = Tab<NexusUIFastTravelTab>(menu);
 
         Assert.False(fastTravel.CanTeleportFromNexus(home.instanceId, out NexusUIFastTravelTab.ETeleportResult result));
         Assert.Equal(NexusUIFastTravelTab.ETeleportResult.Error_InvalidNexus, result);
@@ -98,6 +101,7 @@ public class MultiplayerUITests
         Assert.False(fastTravel.DoesConsumeBackButton());
         home.Get().freeTeleports = true;
         Assert.True(fastTravel.CanTeleportFromNexus(other.instanceId, out result));
+        menu.OnClose();
         Session.End();
     }
 
