@@ -332,6 +332,7 @@ public partial class NetworkedPlayer : NetworkBehaviour
 
             serverInventory.loadSaveBuffer = string.Empty;
             LoadInventoryFromSave(incomingSaveData);
+            SetPlayerFinishedLoading();
         }
     }
 

@@ -23,27 +23,23 @@ public class HudTests
     static object Field(object target, string name) => target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 
     [Fact]
-    public void TheTrackerShowsAStartedQuestWithItsProgressThenHidesItAndShowsTheNextWhenFinished()
+    public void TheTrackerShowsTheFirstQuestTheHostSendsItsProgressAsMenusOpenAndThenTheNextQuest()
     {
         Session.Start();
         QuestUI tracker = Player.instance.uiParent.GetComponentInChildren<QuestUI>();
-        var quests = Player.instance.GetComponent<PlayerQuestSystem>();
-        QuestData mine = GameData.instance.quests.AllContainedSOs.Find(q => q.name == "Q_Mine_Iron");
         Session.Run(0.6f);
-        quests.StartQuest(mine);
-        Session.Run(0.06f);
-        Assert.Equal("Mine Iron Ore", tracker.tasks[0].textField.text);
+        Assert.Equal("Open the Inventory and the Tech Tree", tracker.tasks[0].textField.text);
         Assert.False(tracker.tasks[1].gameObject.activeSelf);
 
-        quests.AddProgress(mine, 4);
-        Engine.Frame(0.02f);
-        Assert.Equal(0.4f, tracker.tasks[0].progressFill.fillAmount);
+        Press(RewiredConsts.Action.Inventory);
+        Assert.Equal(0.5f, tracker.tasks[0].progressFill.fillAmount);
         Assert.Equal(Color.white, tracker.tasks[0].progressFill.color);
 
-        quests.AddProgress(mine, 6);
+        Press(RewiredConsts.Action.TechTree);
         Session.Run(0.06f);
-        Assert.Equal("Smelt Iron Ingots", tracker.tasks[0].textField.text);
-        Assert.Equal(new[] { "Q_Smelt_Iron" }, tracker.curQuests.ConvertAll(q => q.name));
+        Assert.Equal("Mine Iron Ore", tracker.tasks[0].textField.text);
+        Assert.Equal(new[] { "Q_Mine_Iron" }, tracker.curQuests.ConvertAll(q => q.name));
+        Press(RewiredConsts.Action.TechTree);
         Session.End();
     }
 
@@ -69,10 +65,18 @@ public class HudTests
         Session.End();
     }
 
-    [Fact]
-    public void TheInventoryKeyOpensTheRecipePageOnTheGamesRecipesItsTabsSwitchAndCancelTakesOneFromTheQueue()
+    static void Key(KeyCode key)
     {
-        Session.Start();
+        Input.SetKey(key, true);
+        Engine.Frame(0.02f);
+        Input.SetKey(key, false);
+    }
+
+    [Fact]
+    public void TheRecipePageShowsTheGamesRecipesAndTheIngredientsItsCraftKeysQueueTheSelectedRecipeCraftedInTurnAndCancelTakesOne()
+    {
+        NetworkedPlayer local = Session.Start();
+        CommandTerminal.Terminal.Shell.RunCommand("add 1 6; add 2 3");
         Press(RewiredConsts.Action.Inventory);
         var menu = (InventoryAndCraftingUI)MenuSystem.menus[MenuType.Inventory];
         RecipePageUI page = menu.recipePage;
@@ -81,18 +85,22 @@ public class HudTests
         Assert.Equal(new Vector2Int(2, 0), page._slotsPool[2].gridCoords);
         Assert.Equal(5, page._numEmptyBackdropsUsed);
         Assert.Equal("Basics", page._headerRowsPool[0].thisText.text);
+        Assert.Equal(new[] { "2 Iron Ore", "1 Copper Ore" }, page.ingredientListUnits.FindAll(r => r.gameObject.activeSelf).ConvertAll(r => r.text.text));
+
+        Key(KeyCode.B);
+        Key(KeyCode.Space);
+        page.cancelCraftingButton.GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(new[] { 701, 701, 701 }, Crafting.CraftingManager.craftingQueue.currentQueue.ConvertAll(r => r.recipeId));
+        Session.Run(6.1f);
+        Assert.Empty(Crafting.CraftingManager.craftingQueue.currentQueue);
+        Assert.Equal((3, 0, 0), (local.serverInventory.GetResourceAmount(3), local.serverInventory.GetResourceAmount(1), local.serverInventory.GetResourceAmount(2)));
 
         page.filterUI.filterUnits[1].mouseInteraction.OnPointerClick(null);
         Engine.Frame(0.02f);
         Assert.True(page.filterUI.filterUnits[1].selectedMask.gameObject.activeSelf);
         Assert.True(page.filterUI.filterUnits[0].leftUnselectedMask.gameObject.activeSelf);
         Assert.Equal("Plantmatter", Assert.Single(page._slotsPool).nameText.text);
-
-        Crafting.CraftingManager.AddToCraftQueue(ResourceInfo.GetInfo(4), 2);
-        Crafting.CraftingManager.AddToCraftQueue(ResourceInfo.GetInfo(3), 1);
-        page.cancelCraftingButton.GetComponent<Button>().onClick.Invoke();
-        Assert.Equal(new[] { 4, 3 }, Crafting.CraftingManager.craftingQueue.currentQueue.ConvertAll(r => r.UniqueId));
-        Crafting.CraftingManager.craftingQueue.currentQueue.Clear();
+        Assert.Equal(Color.red, page.ingredientListUnits[0].text.color);
         Press(RewiredConsts.Action.Inventory);
         Assert.False(page.isOpen);
         Session.End();
@@ -119,13 +127,13 @@ public class HudTests
         seen.Add(page.filterUI.selectedIndex);
         player.SetButton("Look Horizontal", false);
 
-        Assert.Equal(new[] { 1, 1, 0, 1, 0, 1 }, seen);
+        Assert.Equal(new[] { 1, 1, 2, 3, 0, 1 }, seen);
         Press(RewiredConsts.Action.Inventory);
         Session.End();
     }
 
     [Fact]
-    public void TheTechTreeKeyShowsTheGamesUnlocksByCategoryAndReopeningShowsAnUnlockResearched()
+    public void TheTechTreeKeyShowsTheGamesUnlocksByCategoryAndAClickOnAnAffordableNodeResearchesIt()
     {
         Session.Start();
         Press(RewiredConsts.Action.TechTree);
@@ -138,10 +146,11 @@ public class HudTests
         Assert.Same(line._targetTech, line._requiredTech);
         Assert.False(line.myCanvas.gameObject.activeSelf);
 
-        NetworkLibrary.NetworkAction(new UnlockTechAction { info = new UnlockTechInfo { unlockID = 101 } });
-        Press(RewiredConsts.Action.TechTree);
-        Press(RewiredConsts.Action.TechTree);
+        CommandTerminal.Terminal.Shell.RunCommand("givecores 12");
+        tree.allNodes[0].OnPointerClick(null);
+        tree.allNodes[1].OnPointerClick(null);
         Assert.Equal(new[] { TechTreeNode.TechState.Researched, TechTreeNode.TechState.NotResearched }, Array.ConvertAll(tree.allNodes, n => n.currentState));
+        Assert.Equal(7, Player.instance.networkedPlayer.serverInventory.GetResourceAmount(5));
         Assert.Equal(Unlock.GetCategoryColor(Unlock.TechCategory.Logistics), tree.allNodes[0].background.color);
         Assert.Equal(Color.grey, tree.allNodes[1].background.color);
 
