@@ -54,7 +54,7 @@ public class PowerNetworkLookup
             else if (device.GetPowerInfo().requiresPower)
                 network.maxUsable += consumption;
             if (device.machineType == MachineTypeEnum.Assembler && device.Get<AssemblerInstance>().targetRecipe != null)
-                network.powerTypeLookup.dict[device.Get<AssemblerInstance>().targetRecipe.resultId] = consumption;
+                network.powerTypeLookup.dict[device.Get<AssemblerInstance>().targetRecipe.recipeId] = consumption;
         }
         networks.RemoveRange(byRoot.Count, networks.Count - byRoot.Count);
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 public static class ResourceQuery
 {
-    public static List<GenericMachineInstanceRef> GetMachinesThatProduceThisItem(int resId)
+    public static List<GenericMachineInstanceRef> GetMachinesThatProduceThisItem(int recipeId)
     {
         List<GenericMachineInstanceRef> producers = new List<GenericMachineInstanceRef>();
         MachineManager manager = MachineManager.Instance;
@@ -13,7 +13,7 @@ public static class ResourceQuery
             if (machine.isValid && machine.machineType == MachineTypeEnum.Assembler)
             {
                 SchematicsRecipeData recipe = machine.Get<AssemblerInstance>().targetRecipe;
-                if (recipe != null && recipe.resultId == resId)
+                if (recipe != null && recipe.recipeId == recipeId)
                     producers.Add(machine);
             }
         }

@@ -223,7 +223,7 @@ public class PowerTests
         Assert.Equal(4, network.devices.Count);
         Assert.Equal(100f, network.maxAvailable);
         Assert.Equal(150f, network.maxUsable);
-        Assert.Equal(50, network.powerTypeLookup.dict[3]);
+        Assert.Equal(50, network.powerTypeLookup.dict[701]);
         GenericMachineInstanceRef last = network.devices[3];
         Assert.Equal(2f / 3f, last.GetGridInfo().transientPowerRatio, 4);
         Assert.True(last.GetPowerInfo().hasValidPower);
