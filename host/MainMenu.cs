@@ -118,11 +118,11 @@ namespace Host
             music.slider.enforceStepsForMouse = true;
             music.slider.decrementButton = Button(music.slider, "Less", () => music.slider.StepValue(-1));
             music.slider.incrementButton = Button(music.slider, "More", () => music.slider.StepValue(1));
-            music.Register(SettingsOptions.MusicVolume, (option, volume) => MusicManager.instance.musicEvent.setVolume(volume));
+            music.Register(SettingsOptions.MusicVolume, SettingsMenu.SetMusicVolume);
             var quality = Row(tab._contentXfm, SettingsOptions.TerrainTextureQuality, GameSettingUI.SettingType.Dropdown);
             quality.dropdown = Dropdown(quality, menu);
             quality.dropdown.InitList(Enum.GetNames(typeof(TerrainTextureQualityOptions)), "Quality");
-            quality.Register(SettingsOptions.TerrainTextureQuality, (SettingsOptions option, string value) => EventSystem.current.NotifyListeners(EVENT.TerrainTextureQualityChanged, null));
+            quality.Register(SettingsOptions.TerrainTextureQuality, SettingsMenu.SetTerrainTextureQuality);
             tab.options = new[] { cat, voice, music, quality };
             Part<ButtonMappingsUI>(options, "Key Bindings");
             Part<ToggleKeyboardLayoutButton>(options, "Keyboard Layout");

@@ -126,15 +126,9 @@ namespace Host
             }
             foreach (ResourceInfo resource in GameData.instance.resources.AllContainedSOs)
             {
-                Conveyor_Line.RESOURCE_PREFAB_PATHS[resource.UniqueId] = resource.name + " Conveyor";
                 Prototype(references.gpuiPrefabManager, "Conveyor_Resources:" + resource.name + ":0:0:0", Child(prefabs, resource.name + " Conveyor").gameObject);
             }
-            var painter = references.gameObject.AddComponent<TerrainLayerPainter>();
-            ObjectReferences.instance = references;
-            TerrainLayerPainter.instance = painter;
-            GPUI_Manager.instance?.Dispose();
-            new GPUI_Manager().Init();
-            GPUI_Manager.instance.InitConveyorResData();
+            references.gameObject.AddComponent<TerrainLayerPainter>();
 
             var terrain = new GameObject("Terrain").AddComponent<Voxeland>();
             terrain.gameObject.AddComponent<TerrainProxy>();

@@ -12,5 +12,8 @@ public class ObjectReferences : MonoBehaviour
     public void Awake()
     {
         instance = this;
+        GPUI_Manager.instance?.Dispose();
+        new GPUI_Manager().Init();
+        GPUI_Manager.instance.InitConveyorResData();
     }
 }

@@ -25,4 +25,14 @@ public class SettingsMenu : MonoBehaviour
 		selectedOption = option;
 		option.SetSelected(true);
 	}
+
+	public static void SetMusicVolume(SettingsOptions option, float volume)
+	{
+		MusicManager.instance.musicEvent.setVolume(volume);
+	}
+
+	public static void SetTerrainTextureQuality(SettingsOptions option, string quality)
+	{
+		EventSystem.current.NotifyListeners(EVENT.TerrainTextureQualityChanged, null);
+	}
 }
