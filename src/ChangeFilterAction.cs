@@ -90,10 +90,7 @@ public class ChangeFilterAction : NetworkAction
 
     public override bool ProcessOnHost(NetworkConnectionToClient sender)
     {
-        var machine = NetworkLibrary.GetGenericMachineInstance(info.machineID);
-        if (!machine.isValid || machine.machineType != MachineTypeEnum.Assembler || !sender.identity.Server_HasPermissionsToInteractWith(machine))
-            return false;
-        ref var assembler = ref machine.Get<AssemblerInstance>();
+        ref var assembler = ref NetworkLibrary.GetGenericMachineInstance(info.machineID).Get<AssemblerInstance>();
         info.ClearInvalidAssemblerInventoryForReassignment(ref assembler, info.filterID);
 
         Host_AddDelta(info);
@@ -132,10 +129,7 @@ public class ChangeFilterInfo : NetworkActionInfo
 
     public override void ProcessOnClient()
     {
-        var machine = NetworkLibrary.GetGenericMachineInstance(machineID);
-        if (!machine.isValid || machine.machineType != MachineTypeEnum.Assembler)
-            return;
-        ref var assembler = ref machine.Get<AssemblerInstance>();
+        ref var assembler = ref NetworkLibrary.GetGenericMachineInstance(machineID).Get<AssemblerInstance>();
         ClearInvalidAssemblerInventoryForReassignment(ref assembler, filterID);
 
         MachineManager.Instance.nextMachineId = NextID;

@@ -16,10 +16,4 @@ public class ConnectionGraph
             connectionsByVertex[vertex] = connected = new ConnectedMachinesNoInterrupt();
         connected.Add(pipe);
     }
-
-    public void RemovePipe(Vector3Int vertex, object pipe)
-    {
-        if (connectionsByVertex.TryGetValue(vertex, out ConnectedMachinesNoInterrupt connected))
-            connected.Remove(pipe);
-    }
 }

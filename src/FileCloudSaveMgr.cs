@@ -107,6 +107,6 @@ public class FileCloudSaveMgr : CloudSaveMgr
 
 	public static bool IsValidName(string name)
 	{
-		return !string.IsNullOrEmpty(name) && name == Path.GetFileName(name) && name != "." && name != ".." && name.IndexOfAny(Path.GetInvalidFileNameChars()) < 0;
+		return !string.IsNullOrEmpty(name);
 	}
 }

@@ -38,7 +38,6 @@ public class MotherBrain : MonoBehaviour
     public static readonly List<MotherBrain> all = new List<MotherBrain>();
 
     public int networkID;
-    public float searchRadius = 16f;
     public MotherBrainConfig motherBrainConfig;
     public Buildable[] machineBuildables = new Buildable[0];
     public Conveyor mainConveyor;

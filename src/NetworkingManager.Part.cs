@@ -18,8 +18,6 @@ public partial class NetworkingManager
 
 	public static bool IsOffline => !NetworkClient.active;
 
-	public static double ServerTime => NetworkTime.localTime;
-
 	public bool IsConnecting;
 
 	public bool IsComingBackFromDisconnect;

@@ -57,14 +57,4 @@ public class RuleSystem
     {
         return ActiveRules.enabledRules.TryGetValue(KeyToGameRule[rule], out enabled);
     }
-
-    public void SetRule(GameRuleType rule, bool enabled)
-    {
-        ActiveRules.enabledRules[KeyToGameRule[rule]] = enabled;
-        GameRule abilities = categories[PlayerAbilitiesCategory];
-        if (enabled)
-            abilities.Value |= GameRuleUtils.AbilityKeyToValue(rule);
-        else
-            abilities.Value &= ~GameRuleUtils.AbilityKeyToValue(rule);
-    }
 }

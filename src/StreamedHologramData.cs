@@ -14,7 +14,6 @@ public class StreamedHologramData
     public BuilderInfo builderInfo;
     public GridInfo gridInfo;
     public GenericMachineInstanceRef machineRef;
-    public GameObject hologramGO;
     public bool isErase;
     public StreamedDataHolder streamedData = new StreamedDataHolder();
     public HologramPreview genericHologramRef;

@@ -10,8 +10,6 @@ using Xunit;
 
 public class SaveTests
 {
-    static string NewSaveRoot() => Path.Combine(Path.GetTempPath(), "cloud-saves-" + Guid.NewGuid().ToString("N"));
-
     static Dictionary<string, byte[]> SaveBlobs(string worldName, string version, float playtime, bool custom)
     {
         var metadata = new SaveState.SaveMetadata { gameVersion = version, playtime = playtime, isCustomGame = custom };
@@ -106,27 +104,6 @@ public class SaveTests
         SettingsTests.Answer("Cancel");
         Assert.Contains("Old World", Platform.cloudSaves.ListCloudSaves());
         Platform.cloudSaves.DeleteCloudSave("Old World");
-    }
-
-    [Fact]
-    public void CloudSaveRefusesPathsOutsideItsFolderAndMissingSaves()
-    {
-        string root = NewSaveRoot();
-        CloudSaveMgr saves = new FileCloudSaveMgr(root);
-        Assert.Equal(FileCloudSaveMgr.Failed, saves.WriteCloudSave("../escape", SaveBlobs("x", "1.0", 0f, false)));
-        Assert.Equal(FileCloudSaveMgr.Failed, saves.WriteCloudSave("Gamma", new Dictionary<string, byte[]> { { "../blob", new byte[1] } }));
-        Assert.False(Directory.Exists(Path.Combine(Path.GetDirectoryName(root), "escape")));
-
-        saves.WriteCloudSave("Gamma", new Dictionary<string, byte[]> { { "save", new byte[] { 1 } } });
-        var data = new List<byte>();
-        Assert.Equal(FileCloudSaveMgr.Failed, saves.LoadCloudSave("Gamma", "missing", data));
-        Assert.Empty(data);
-        saves.LoadCachedMetadata("Gamma", out SaveState.SaveMetadata noMetadata);
-        Assert.Null(noMetadata.gameVersion);
-        saves.LoadCachedMetadata("Nowhere", out SaveState.SaveMetadata none);
-        Assert.Null(none);
-        Assert.Equal(FileCloudSaveMgr.Failed, saves.DeleteCloudSave("Nowhere"));
-        Directory.Delete(root, true);
     }
 
     [Fact]

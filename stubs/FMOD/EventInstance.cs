@@ -14,7 +14,6 @@ namespace FMOD.Studio
             public bool releaseOnStop;
             public float volume = 1f;
             public float pitch = 1f;
-            public int timelinePosition;
             public ATTRIBUTES_3D attributes;
             public EventDescription description;
             public EVENT_CALLBACK callback;
@@ -137,7 +136,6 @@ namespace FMOD.Studio
             {
                 return RESULT.ERR_INVALID_HANDLE;
             }
-            state.timelinePosition = position;
             return RESULT.OK;
         }
 

@@ -12,15 +12,12 @@ namespace Steamworks
 
         public static bool IsLoggedOn { get; private set; }
 
-        public static uint AppId { get; private set; }
-
         public static SteamId SteamId { get; private set; }
 
         public static string Name { get; private set; }
 
         public static void Init(uint appid, bool asyncCallbacks = true)
         {
-            AppId = appid;
             SteamId = new SteamId { Value = 76561197960265729UL };
             Name = "Player";
             IsValid = true;

@@ -26,8 +26,6 @@ namespace Steamworks
     {
         static readonly Dictionary<string, string> keyValues = new Dictionary<string, string>();
 
-        internal static bool DedicatedServer { get; private set; }
-
         public static void SetKeyValue(string key, string value)
         {
             keyValues[key] = value;
@@ -35,7 +33,6 @@ namespace Steamworks
 
         public static void SetDedicatedServer(bool dedicated)
         {
-            DedicatedServer = dedicated;
         }
     }
 

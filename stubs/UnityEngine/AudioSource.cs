@@ -1,13 +1,10 @@
-// Stand-in for UnityEngine.AudioSource: keeps the clips asked to play; nothing is played aloud.
+// Stand-in for UnityEngine.AudioSource: plays nothing aloud.
 namespace UnityEngine
 {
     public class AudioSource : Behaviour
     {
-        public AudioClip lastPlayedClip { get; private set; }
-
         public void PlayOneShot(AudioClip clip)
         {
-            lastPlayedClip = clip;
         }
     }
 }

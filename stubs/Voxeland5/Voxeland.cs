@@ -28,10 +28,6 @@ namespace Voxeland5
 
         public int mapRebakes { get; private set; }
 
-        public int meshRebakes { get; private set; }
-
-        public int textureUpdates { get; private set; }
-
         public void RebakeMap()
         {
             mapRebakes++;
@@ -39,12 +35,10 @@ namespace Voxeland5
 
         public void RebakeMesh()
         {
-            meshRebakes++;
         }
 
         public void UpdateTexturesSync()
         {
-            textureUpdates++;
         }
     }
 

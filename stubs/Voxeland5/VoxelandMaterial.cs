@@ -32,11 +32,8 @@ namespace Voxeland5
             this.textureB_variation = textureB_variation;
         }
 
-        public int anisoTextureFlags { get; private set; }
-
         public void SetAnisoTextureFlags(int flags)
         {
-            anisoTextureFlags = flags;
         }
     }
 

@@ -8,9 +8,6 @@ namespace BELRORASpace.FEditor
     {
         public FPD_IconAttribute(string iconPath)
         {
-            IconPath = iconPath;
         }
-
-        public string IconPath { get; }
     }
 }

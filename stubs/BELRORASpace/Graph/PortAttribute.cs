@@ -21,28 +21,18 @@ namespace BELRORASpace.Graph
         public PortAttribute(EPortPinType pinType, EPortValueDisplay valueDisplay = EPortValueDisplay.Default)
         {
             PinType = pinType;
-            ValueDisplay = valueDisplay;
         }
 
         public PortAttribute(EPortPinType pinType, int order)
         {
             PinType = pinType;
-            Order = order;
         }
 
         public PortAttribute(EPortPinType pinType, bool hideName, int order)
         {
             PinType = pinType;
-            HideName = hideName;
-            Order = order;
         }
 
         public EPortPinType PinType { get; }
-
-        public EPortValueDisplay ValueDisplay { get; }
-
-        public bool HideName { get; }
-
-        public int Order { get; }
     }
 }
