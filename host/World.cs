@@ -61,10 +61,8 @@ namespace Host
             Definition<BeaconDefinition>(manager, "Beacon").visualsPrefab = Visuals<MachineVisuals<BeaconInstance, BeaconDefinition>>(prefabs, "Beacon");
             Definition<VoltageStepperDefinition>(manager, "Voltage Stepper").visualsPrefab = Visuals<MachineVisuals<VoltageStepperInstance, VoltageStepperDefinition>>(prefabs, "Voltage Stepper");
             Definition<TeleporterPadDefinition>(manager, "Teleporter Pad").visualsPrefab = Visuals<TeleporterPadVisuals>(prefabs, "Teleporter Pad");
-            var nexus = Definition<NexusDefinition>(manager, "Nexus");
-            nexus.visualsPrefab = Visuals<MachineVisuals<NexusInstance, NexusDefinition>>(prefabs, "Nexus");
+            Definition<NexusDefinition>(manager, "Nexus").visualsPrefab = Visuals<MachineVisuals<NexusInstance, NexusDefinition>>(prefabs, "Nexus");
 
-            ((MultiplayerGameLoot)GameData.instance.GetGameInfo(802)).NexusDefinition = nexus;
             manager.machineDefinitions.Add(GameData.instance.resources.AllContainedSOs.OfType<ResearchCoreDefinition>().First());
             foreach (var kind in manager.machineDefinitions.GroupBy(definition => definition.GetType()))
             {
@@ -101,7 +99,7 @@ namespace Host
             Transform prefabs = new GameObject("Prefabs").transform;
             var rock = Child(prefabs, "Rock").gameObject;
             rock.AddComponent<Asteroid>();
-            ((MultiplayerGameAsteroids)GameData.instance.GetGameInfo(801)).Asteroids[0].Prefab = rock;
+            Resources.Load<AsteroidDefinition>("Rock Asteroid").Prefab = rock;
 
             var volume = new GameObject("Post Processing").AddComponent<PostProcessVolume>();
             volume.profile.settings.Add(new Bloom());

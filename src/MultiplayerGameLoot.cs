@@ -109,6 +109,8 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
     public Dictionary<uint, PlayerInNexusTimer> PlayerData => _playerData;
 
     public Dictionary<string, int> LootNexusPointsData = new Dictionary<string, int>();
+
+    public MultiplayerGameLogicLoot _stateSinceDeliveryFailure => this;
    
     public float lootRespawnSpeedMultiplier = 1f;
     public float LootRespawnSpeedMultiplier
@@ -344,8 +346,8 @@ public class MultiplayerGameLogicLoot : MultiplayerGameLogic
 
             if (!int.TryParse(teamPoints, out int points))
             {
-                if (!Mirror.NetworkClient.isConnected)
-                    points = LootNexusPointsData.TryGetValue(teamName, out int val) ? val : 0;
+                if (NetworkingManager.IsOffline)
+                    points = _stateSinceDeliveryFailure.LootNexusPointsData.TryGetValue(teamName, out int val) ? val : 0;
                 else continue;
             }
 

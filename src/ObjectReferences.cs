@@ -12,6 +12,10 @@ public class ObjectReferences : MonoBehaviour
     public void Awake()
     {
         instance = this;
+    }
+
+    public void Start()
+    {
         GPUI_Manager.instance?.Dispose();
         new GPUI_Manager().Init();
         GPUI_Manager.instance.InitConveyorResData();
