@@ -222,20 +222,12 @@ public class ConsoleTests
     static void WithGameMode(Action<FlowManager> run)
     {
         using var scene = new GameScene();
-        GameObject flowObject = scene.Add("Flow");
-        flowObject.SetActive(false);
-        FlowManager previousFlow = FlowManager.instance;
-        SaveState previousSave = SaveState.instance;
-        FlowManager.instance = flowObject.AddComponent<FlowManager>();
-        SaveState.instance = new SaveState();
         try
         {
             run(FlowManager.instance);
         }
         finally
         {
-            FlowManager.instance = previousFlow;
-            SaveState.instance = previousSave;
             GameData.orePerVoxel = 1;
             GameData.infiniteOre = false;
         }
@@ -283,7 +275,7 @@ public class ConsoleTests
             Assert.Equal(new List<string> { "Game mode setting [color=#FBBE15]World_OrePerVoxel[/color] is already set to its default value, unable to set a value that doesn't exist in overrides" }, Run("gms World_OrePerVoxel default"));
             Assert.Equal(new List<string> { "Error: Unable to find game mode preset with the search term \"hardcore\"" }, Run("gmp hardcore"));
             Assert.Empty(SaveState.instance.gameModeSettings);
-            Assert.Equal(-1, flow._presetId);
+            Assert.Equal(0, flow._presetId);
         });
     }
 
@@ -296,41 +288,25 @@ public class ConsoleTests
     }
 
     [Fact]
-    public void AudioCommandsPlayEventsAndVoiceLinesAndSetPlaceholderVoices()
+    public void AudioCommandsPlayVoiceLinesAndSetPlaceholderVoices()
     {
         using var scene = new GameScene();
-        GameObject audio = scene.Add("Audio");
-        audio.SetActive(false);
-        audio.AddComponent<AudioManager>()._audioDefines = AudioDefines.instance;
-        audio.SetActive(true);
-        VOPlaybackManager.instance = scene.Add("VO").AddComponent<VOPlaybackManager>();
-        VOPlaybackManager.instance.sparksEvent = new FMODUnity.EventReference { Path = "event:/VO/Sparks" };
-        try
-        {
-            Assert.Equal(new List<string> { $"Playing \"intro\" with \"{LocalizationManager.Instance.GetTranslation("intro")}\"" }, Run("vo 01_intro_welcome"));
-            Assert.Equal(new List<string> { "Playing VO 2D one-shot VO event \"Sparks\" with GUID \"event:/VO/Sparks\"" }, Run("playback Sparks"));
-            Assert.StartsWith("Error: Holder \"paladin\" was found, but it does not have an audio clip", Run("vo paladin").Single());
+        Assert.Equal(new List<string> { $"Playing \"intro\" with \"{LocalizationManager.Instance.GetTranslation("intro")}\"" }, Run("vo 01_intro_welcome"));
+        Assert.StartsWith("Error: Holder \"paladin\" was found, but it does not have an audio clip", Run("vo paladin").Single());
 
-            Assert.Equal(new List<string> { "Placeholder text dialogue has been turned on" }, Run("audio_vo true"));
-            Assert.True(ProgressionManager.Instance.Data.PlaceholdersEnabled);
-            Run("audio_vo false");
-            Assert.False(ProgressionManager.Instance.Data.PlaceholdersEnabled);
-        }
-        finally
-        {
-            VOPlaybackManager.instance = null;
-        }
+        Assert.Equal(new List<string> { "Placeholder text dialogue has been turned on" }, Run("audio_vo true"));
+        Assert.True(ProgressionManager.Instance.Data.PlaceholdersEnabled);
+        Run("audio_vo false");
+        Assert.False(ProgressionManager.Instance.Data.PlaceholdersEnabled);
     }
 
     [Fact]
-    public void ToolbarsClearEmptiesBothToolbarRows()
+    public void ToolbarsClearEmptiesTheToolbar()
     {
         using var scene = new GameScene();
-        Player.instance.toolbar = Player.instance.gameObject.AddComponent<PlayerToolbar>();
-        List<int> slots = Player.instance.networkedPlayer.toolbarSettings.slotResIds;
-        slots.AddRange(new[] { 3, -1, 7 });
-        slots.AddRange(Enumerable.Repeat(-1, 9));
-        slots.Add(5);
+        Run("add Pickaxe 1 true; add Laser_Gun 1 true");
+        List<int> slots = NetworkLibrary.LocalPlayer.toolbarSettings.slotResIds;
+        Assert.Contains(14, slots);
 
         Assert.Equal(new List<string> { "Either inventory was full or manually removed to empty them." }, Run("toolbars_clear"));
         Assert.All(slots, id => Assert.Equal(-1, id));

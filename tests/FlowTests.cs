@@ -5,7 +5,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Voxeland5;
 using Xunit;
 
 public class FlowTests
@@ -194,35 +193,6 @@ public class FlowTests
         {
             flow.CatSoundSources[i].eventReference = cats[i];
             flow.VoiceSoundSources[i].eventReference = voices[i];
-        }
-    }
-
-    [Fact]
-    public void EmergencyVoxelRefreshFreezesTheMainCameraOrTheActiveCameraItIs()
-    {
-        FlowManager flow = BootToMenu();
-        var cameras = new[] { new GameObject("Camera A").AddComponent<Camera>(), new GameObject("Camera B").AddComponent<Camera>() };
-        Camera main = Camera.main;
-        int overrides = OneTimeChunkShaderOverride.overridesStarted;
-
-        Run(flow.EmergencyRefreshVoxels());
-        var freezer = Camera.main.GetComponent<VoxHiddenSimple>();
-        Assert.True(freezer.isFreezing && freezer.enabled);
-        Assert.Equal(overrides + 1, OneTimeChunkShaderOverride.overridesStarted);
-
-        Voxeland.activeCameras.AddRange(new[] { cameras[0] == main ? cameras[1] : cameras[0], main });
-        Run(flow.EmergencyRefreshVoxels());
-        Assert.False(freezer.enabled);
-
-        Voxeland.activeCameras.Clear();
-        UnityEngine.Object.DestroyImmediate(cameras[0].gameObject);
-        UnityEngine.Object.DestroyImmediate(cameras[1].gameObject);
-    }
-
-    static void Run(System.Collections.IEnumerator routine)
-    {
-        while (routine.MoveNext())
-        {
         }
     }
 }

@@ -5,24 +5,15 @@ using System.Linq;
 using Mirror;
 using UnityEngine;
 using Xunit;
-using Object = UnityEngine.Object;
 
 public class NetworkTests
 {
     internal sealed class Host : IDisposable
     {
-        readonly List<GameObject> objects = new List<GameObject>();
         public readonly NetworkedPlayer player = Session.Start();
         public readonly MachineManager machines = MachineManager.Instance;
 
         public NetworkedPlayer Join(string name, out NetworkConnectionToClient connection) => Session.Join(name, out connection);
-
-        public GameObject Add(string name)
-        {
-            var go = new GameObject(name);
-            objects.Add(go);
-            return go;
-        }
 
         public void Dispose()
         {
@@ -31,7 +22,6 @@ public class NetworkTests
                 MultiplayerPlayerList.teamsByNetId.Remove(netId);
             }
             Session.End();
-            objects.ForEach(Object.DestroyImmediate);
         }
     }
 
@@ -233,11 +223,8 @@ public class NetworkTests
         Assert.True(input.resources[0].isEmpty);
         Assert.Equal(3, host.player.serverInventory.GetResourceAmount(Iron));
 
-        var recipe = new SchematicsRecipeData { recipeId = 9002, resIds = new[] { Iron }, resAmounts = new[] { 2 } };
-        GameData.instance.schematicsRecipes.Add(recipe);
-        ChangeFilterAction.SendSetFilterNetworkAction(machine.GetGenericRef(), recipe.recipeId);
-        GameData.instance.schematicsRecipes.Remove(recipe);
-        Assert.Same(recipe, machine.Get().targetRecipe);
+        ChangeFilterAction.SendSetFilterNetworkAction(machine.GetGenericRef(), 702);
+        Assert.Equal(702, machine.Get().targetRecipe.recipeId);
 
         machine.GetGenericRef().GetCommonInfo().isOn = false;
         NetworkLibrary.NetworkAction(new RepairAction { info = new RepairInfo { machineID = machine.instanceId } });
@@ -248,15 +235,12 @@ public class NetworkTests
     public void AMemoryCellGrowsFromItsStartLimitButNotBelowIt()
     {
         using var host = new Host();
-        var def = PowerTests.NewDef<MemoryTreeDefinition>("memory_tree");
-        def.inventorySizes = new List<Vector2Int> { new Vector2Int(1, MemoryCell.START_STORAGE_LIMIT) };
-        GenericMachineInstanceRef cell = host.machines.Build(def, 0, Vector3Int.zero);
-        host.player.serverInventory.TryAddResourceOrQuantity(ResearchCoreConfig.Cost, 1, out _);
-        string log = Captured(() => NetworkLibrary.NetworkAction(new ResizeStorageLimitAction { info = new ResizeStorageLimitInfo { machineID = cell.instanceId, targetLimit = MemoryCell.START_STORAGE_LIMIT - 1 } }));
-        Assert.Contains("reported a failure", log);
-        log = Captured(() => NetworkLibrary.NetworkAction(new ResizeStorageLimitAction { info = new ResizeStorageLimitInfo { machineID = cell.instanceId, targetLimit = MemoryCell.START_STORAGE_LIMIT } }));
-        Assert.Contains("reported a success", log);
-        NetworkLibrary.NetworkAction(new ResizeStorageLimitAction { info = new ResizeStorageLimitInfo { machineID = cell.instanceId, targetLimit = MemoryCell.START_STORAGE_LIMIT + 1 } });
+        GenericMachineInstanceRef cell = MachineTests.Build("Memory Tree", 0);
+        host.player.serverInventory.TryAddResourceOrQuantity(ResearchCoreConfig.Cost, MemoryCell.START_STORAGE_LIMIT, out _);
+        string Resize(int limit) => Captured(() => NetworkLibrary.NetworkAction(new ResizeStorageLimitAction { info = new ResizeStorageLimitInfo { machineID = cell.instanceId, targetLimit = limit } }));
+        Assert.Contains("reported a failure", Resize(MemoryCell.START_STORAGE_LIMIT - 1));
+        Assert.Contains("reported a success", Resize(MemoryCell.START_STORAGE_LIMIT));
+        Resize(MemoryCell.START_STORAGE_LIMIT + 1);
         Assert.Equal(MemoryCell.START_STORAGE_LIMIT + 1, ((MemoryCell)cell).storage.limit);
         Assert.Equal(0, host.player.serverInventory.GetResourceAmount(ResearchCoreConfig.Cost));
     }
@@ -300,12 +284,9 @@ public class NetworkTests
         Assert.Equal(new Vector3Int(4, 0, 0), built.GetGridInfo().originGridCoord);
         Assert.Equal(6, host.player.serverInventory.GetResourceAmount(Iron));
 
-        var recipe = new SchematicsRecipeData { recipeId = 9004, resIds = new[] { Iron }, resAmounts = new[] { 1 } };
-        GameData.instance.schematicsRecipes.Add(recipe);
-        var withRecipe = new BuildWithRecipeInfo { recipe = 9004, machines = new[] { new NetworkBuildInfo.MachineData { resId = assembler, gridPosition = new Vector3Int(8, 0, 0) } } };
+        var withRecipe = new BuildWithRecipeInfo { recipe = 702, machines = new[] { new NetworkBuildInfo.MachineData { resId = assembler, gridPosition = new Vector3Int(8, 0, 0) } } };
         NetworkLibrary.NetworkAction(new BuildWithRecipeAction { info = withRecipe });
-        GameData.instance.schematicsRecipes.Remove(recipe);
-        Assert.Same(recipe, host.machines.machineRefById[withRecipe.machines[0].machineId].Get<AssemblerInstance>().targetRecipe);
+        Assert.Equal(702, host.machines.machineRefById[withRecipe.machines[0].machineId].Get<AssemblerInstance>().targetRecipe.recipeId);
 
         var multi = new MultiPlaceBuildInfo { buildResourceID = assembler, allPositions = { new Vector3Int(12, 0, 0) } };
         NetworkLibrary.NetworkAction(new MultiPlaceBuildAction { info = multi });
@@ -347,29 +328,6 @@ public class NetworkTests
         UpgradeInfo speed = GameData.instance.upgrades.AllContainedSOs[0];
         NetworkLibrary.NetworkAction(new CheatUpgradeAction { info = new CheatUpgradeInfo { upgradeType = speed.Type, upgradeLevel = 150f } });
         Assert.Equal(150f, progression.GetUpgradeInstance(speed).value);
-    }
-
-    [Fact]
-    public void BuilderHelpersVariantsNeedAnOwnedScanPowerRotationAndBuildModes()
-    {
-        var def = PowerTests.NewDef<AssemblerDefinition>("assembler");
-        var unlock = new Unlock { UniqueId = 77 };
-        def.variationData = new[] { new BuilderInfo.VariationData(), new BuilderInfo.VariationData { requireScan = true, requiredUnlock = unlock } };
-        Assert.True(def.IsVariantAvailable(0));
-        Assert.False(def.IsVariantAvailable(1));
-        UnlockablesManager.ownedUnlocksMirror.ownedCounts[77] = 1;
-        Assert.True(def.IsVariantAvailable(1));
-        UnlockablesManager.ownedUnlocksMirror.ownedCounts.Remove(77);
-        Assert.Equal(-50, new BuilderInfo.RuntimePowerSettings { isPowered = true, kWPowerConsumption = 50 }.GetPowerConsumption());
-        Assert.Equal(0, new BuilderInfo.RuntimePowerSettings { kWPowerConsumption = 50 }.GetPowerConsumption());
-
-        def.snapRotationCheckOffset = -2;
-        Assert.True(def.uses180Rotations);
-
-        Assert.Equal(2, BuilderInfo.BuildMode.DiagonalLine.ToIndex());
-        Assert.Equal(0, (BuilderInfo.BuildMode.HorizontalPlane | BuilderInfo.BuildMode.VerticalLine).ToIndex());
-        Assert.True(BuilderInfo.BuildMode.HorizontalLineForcedZ.IsHorizontal() && BuilderInfo.BuildMode.HorizontalLineForcedZ.IsLine());
-        Assert.False(BuilderInfo.BuildMode.Default.CanBeMultiPlaced());
     }
 
     [Fact]

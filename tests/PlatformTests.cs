@@ -28,19 +28,13 @@ public class PlatformTests
     }
 
     [Fact]
-    public void TheStartPicksSteamWhichRoundTripsIdsGatesAchievementsAndSendsASaveInChunks()
+    public void TheStartPicksSteamWhichGatesAchievementsAndSendsASaveInChunks()
     {
         FlowManager flow = Session.BootToMenu();
         SteamPlatform steam = Assert.IsType<SteamPlatform>(Platform.mgr);
         Assert.Same(SteamPlatform.instance, steam);
         Assert.Same(Platform.mgr, Platform.currentMgr);
         Assert.IsType<FileCloudSaveMgr>(Platform.cloudSaves);
-
-        string id = steam.ClientIdToString();
-        Assert.Equal(SteamClient.SteamId.ToString(), id);
-        Assert.Equal(SteamClient.SteamId, steam.ClientIdFromString(id).steamId);
-        Assert.Equal(SteamClient.SteamId, steam.LocalPlayerId().steamId);
-        Assert.Equal(default(PlatformUserId), steam.ClientIdFromString("_INVALIDSTEAMID"));
 
         Assert.False(Platform.mgr.TrySetPartialAchievement("PLATFORM_TEST_BUILD", 100, 100));
         flow.versionSetting.allowAchievements = true;

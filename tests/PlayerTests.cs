@@ -45,7 +45,7 @@ public class PlayerTests
     public void HeldStackTakesFromItsMachineSlotGivesOneToAnInventorySlotAndCancelsBack()
     {
         NetworkedPlayer local = Session.Start();
-        GenericMachineInstanceRef machine = PlayerToolTests.Generator(new Vector3Int(4, 0, 0), false, out _).GetGenericRef();
+        GenericMachineInstanceRef machine = MachineTests.Build("Fuel Generator", 4);
         machine.GetInventory(0).TryAddResourceOrQuantity(4, 10, out _);
         local.serverInventory.TryAddResourceOrQuantity(4, 3, out _);
         MouseCursorBuffer hand = MouseCursorBuffer.instance;

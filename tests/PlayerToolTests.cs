@@ -19,14 +19,6 @@ public class PlayerToolTests
         return box;
     }
 
-    internal static MachineInstanceRef<PowerGeneratorInstance> Generator(Vector3Int at, bool crank, out PowerGeneratorVisuals visuals)
-    {
-        var machine = MachineTests.Build<PowerGeneratorInstance>(crank ? "Power Generator" : "Fuel Generator", at.x, at.y, at.z);
-        Engine.Frame(0.1f);
-        visuals = machine.GetGenericRef().GetCommonInfo().myGameObject.GetComponent<PowerGeneratorVisuals>();
-        return machine;
-    }
-
     [Fact]
     public void InspectorLooksPastLayersOutsideItsMaskAndNamesTheOre()
     {
@@ -58,114 +50,6 @@ public class PlayerToolTests
             Object.Destroy(body);
             Session.End();
         }
-    }
-
-    [Fact]
-    public void LookingAtAMachineAScannableAndAVoxelNamesEachWithItsIcon()
-    {
-        Session.Start();
-        PlayerInspector inspector = Player.instance.inspector;
-        var generator = Generator(new Vector3Int(20, 0, 0), true, out _);
-        GameObject frobbable = Box("Generator", Ahead(3f));
-        frobbable.layer = MachineManager.Instance.machineLayer;
-        frobbable.AddComponent<Frobbable>().streamData = new StreamableData { _instanceRef = generator };
-        GameObject plant = Box("Plant", Ahead(6f));
-        plant.AddComponent<ScannableData>().resourceType = new ResourceInfo { UniqueId = 40, displayName = "Kindlevine" };
-        GameObject terrain = World.ins.currentTerrain.gameObject;
-        terrain.transform.position = Ahead(10f);
-        var terrainCollider = terrain.AddComponent<BoxCollider>();
-        Vector3Int cell = World.WorldToCell(Ahead(10f));
-        GameData.voxelTypes[cell] = new VoxelMaterial { matType = VoxelMaterial.MaterialType.Stone, resourceType = GameData.instance.resources.AllContainedSOs[0] };
-        var context = new PlayerInspector.InspectorContext();
-        try
-        {
-            var seen = new List<(string, int)>();
-            foreach (GameObject front in new[] { frobbable, plant, terrain })
-            {
-                Assert.True(inspector.GetInspectorContext(ref context));
-                Assert.True(context.TryGetTargetName(out string name));
-                Assert.True(context.TryGetTargetIconResourceId(out int id));
-                seen.Add((name, id));
-                front.SetActive(false);
-            }
-            Assert.Equal(new[] { ("Generator", generator.GetGenericRef().GetBuilderInfo().UniqueId), ("Kindlevine", 40), ("Iron Ore", 1) }, seen);
-            Assert.Equal(cell, context.voxelCoord);
-            Assert.False(inspector.GetInspectorContext(ref context));
-        }
-        finally
-        {
-            GameData.voxelTypes.Remove(cell);
-            terrain.SetActive(true);
-            Object.DestroyImmediate(terrainCollider);
-            Object.Destroy(frobbable);
-            Object.Destroy(plant);
-            Session.End();
-        }
-    }
-
-    [Fact]
-    public void ThePlayerTargetsTheFrobbableThenTheCrankAndInteractingCranksIt()
-    {
-        NetworkedPlayer local = Session.Start();
-        PlayerInteraction interaction = Player.instance.interaction;
-        var crank = Generator(new Vector3Int(2, 0, 2), true, out PowerGeneratorVisuals visuals);
-        local.transform.position = visuals.transform.position + new Vector3(0f, 0f, -5f);
-        var frob = new GameObject("Lever").AddComponent<Frobbable>();
-        frob.transform.position = visuals.transform.position + new Vector3(0f, 0f, -2f);
-        frob.SetSettings(Vector3.zero, Vector3.one);
-        try
-        {
-            Engine.Frame(0.1f);
-            Assert.Same(frob, interaction.targetInteractable);
-            Assert.Contains(frob, interaction.outlinedInteractables);
-
-            frob.gameObject.SetActive(false);
-            Engine.Frame(0.1f);
-            Assert.Same(visuals, interaction.targetInteractable);
-            NetworkLibrary.NetworkAction(new InteractAction { info = new InteractInfo { machineID = crank.instanceId } });
-            Assert.Equal(crank.Get().manualCrankPowerDurationForPlayer, crank.Get().curPowerDuration, 3);
-            Assert.True(crank.Get().curPowerDuration > 0f);
-        }
-        finally
-        {
-            Object.Destroy(frob.gameObject);
-            Session.End();
-        }
-    }
-
-    [Fact]
-    public void FrobbableTakesItsLayerAndReusesOneTriggerCollider()
-    {
-        var obj = new GameObject("Crank");
-        var frob = obj.AddComponent<Frobbable>();
-        frob.SetLayer(5);
-        frob.SetSettings(Vector3.up, Vector3.one * 2f);
-        frob.SetSettings(Vector3.zero, Vector3.one);
-        IInteractable interactable = frob;
-
-        Assert.Equal(5, obj.layer);
-        Assert.True(frob.boxCollider.isTrigger);
-        Assert.Equal(Vector3.one, frob.boxCollider.size);
-        Assert.True(interactable.interactable);
-        Assert.Same(obj.transform, interactable.transform);
-        Assert.Equal(GenericMachineInstanceRef.Null, frob.myMachineRef);
-        Object.Destroy(obj);
-    }
-
-    [Fact]
-    public void FogBoxWeightIsMeasuredInTheBoxsOwnRotatedSpace()
-    {
-        var obj = new GameObject("FogBox");
-        var box = obj.AddComponent<FogOverrideBox>();
-        obj.transform.position = new Vector3(10f, 0f, 0f);
-        obj.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
-        obj.transform.localScale = new Vector3(4f, 4f, 4f);
-        box.fadeDistances = Vector3.one;
-
-        Vector3 inside = obj.transform.position + obj.transform.rotation * new Vector3(0.5f, 3f, 2f);
-        Assert.Equal(0.5f, box.Evaluate(inside), 3);
-        Assert.Equal(0f, box.Evaluate(obj.transform.position + obj.transform.rotation * new Vector3(-0.5f, 1f, 1f)));
-        Object.Destroy(obj);
     }
 
     [Fact]

@@ -4,13 +4,6 @@ using Xunit;
 
 public class PowerTests
 {
-    internal static T NewDef<T>(string name) where T : ScriptableObject, new()
-    {
-        T def = new T();
-        def.name = name;
-        return def;
-    }
-
     internal static void Run(float seconds, float dt = 0.1f)
     {
         for (float t = 0f; t < seconds - 1e-4f; t += dt)
@@ -36,7 +29,7 @@ public class PowerTests
         Assert.True(crank.interactable);
         Assert.False(machine.Get().powerInfo.hasValidPower);
 
-        crank.Interact();
+        MachineTests.Interact(crank.transform.position);
         Assert.Equal(12f, machine.Get().curPowerDuration, 3);
         Run(6f);
         Assert.True(machine.Get().powerInfo.hasValidPower);

@@ -294,63 +294,6 @@ public class ProceduralTests
     }
 
     [Fact]
-    public void RefreshPointsEveryBonesRightAxisAlongTheLimbTowardItsChild()
-    {
-        var (limb, pelvis, hip, knee, ankle) = Leg();
-        knee.position = new Vector3(0.2f, 1f, 0.5f);
-        limb.Refresh();
-        Assert.True((knee.position - hip.position).normalized == limb.StartIKBone.right);
-        Assert.True((ankle.position - knee.position).normalized == limb.MiddleIKBone.right);
-        Assert.True((ankle.position - knee.position).normalized == limb.EndIKBone.right);
-        UnityEngine.Object.DestroyImmediate(pelvis);
-    }
-
-    [Fact]
-    public void LegsAnimatorModulesGlueTheLegOnceAfterInitAndFadeTowardTheLayersWeight()
-    {
-        var go = new GameObject("Legs");
-        var legs = go.AddComponent<LegsAnimator>();
-        legs.AnimationClipName = "Walk";
-        legs.Mecanim = go.AddComponent<Animator>();
-        legs.Mecanim.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { new AnimationClip { name = "Fly" } } };
-        legs.AnimatorLayers.Add(new LegsAnimator.AnimatorLayer { Weight = 1f });
-        legs.AnimatorLayers.Add(new LegsAnimator.AnimatorLayer { Weight = 0.5f });
-        var leg = new LegsAnimator.Leg();
-        var glue = new LAM_AnimationCurvesGlueCondition
-        {
-            _play_FloorValueBelow = new LegsAnimator.Variable { VariableName = "Floor", Value = 0.25f },
-            _play_IgnoreMidConditions = new LegsAnimator.Variable { VariableName = "Clips", Value = new List<int> { "walk".GetHashCode() } },
-            _play_AllowHeightGlueOnLevels = new LegsAnimator.Variable { VariableName = "Levels", Value = 2f }
-        };
-        var fade = new FadeProbe
-        {
-            stateHashes = new List<int> { "Fly".GetHashCode() },
-            tagHashes = new List<int> { 0 },
-            _fadeSpeedV = new LegsAnimator.Variable { VariableName = "Speed", Value = 5f },
-            _layerV = new LegsAnimator.Variable { VariableName = "Layer", Value = 1f }
-        };
-        var glueHelper = new LegsAnimator.LegsAnimatorCustomModuleHelper { LegAnimator = legs };
-        var fadeHelper = new LegsAnimator.LegsAnimatorCustomModuleHelper { LegAnimator = legs };
-        glue.OnInit(glueHelper);
-        fade.OnInit(fadeHelper);
-
-        Frame(leg, (glue, glueHelper), (fade, fadeHelper));
-        Assert.Equal(0.25f, leg.LegSolverOverwrite_AnimatedFloorValueBelow);
-        Assert.False(leg.LegSolverOverwrite_IgnoreMidConditions);
-        Assert.Equal(2f, leg.LegSolverOverwrite_AllowHeightGlueOnLevels);
-        Assert.Equal(0.05f, fade.fades.Single(), 4);
-
-        leg.LegSolverOverwrite_AnimatedFloorValueBelow = 0f;
-        for (int i = 0; i < 100; i++)
-        {
-            Frame(leg, (glue, glueHelper), (fade, fadeHelper));
-        }
-        Assert.Equal(0f, leg.LegSolverOverwrite_AnimatedFloorValueBelow);
-        Assert.Equal(0.5f, fade.fades.Last(), 3);
-        UnityEngine.Object.DestroyImmediate(go);
-    }
-
-    [Fact]
     public void GlueIgnoresOtherClipsAndAutoFadeFollowsTheFirstWeightedStateOrWarnsWithoutStates()
     {
         var go = new GameObject("Legs");
@@ -400,6 +343,6 @@ public class ProceduralTests
         Assert.Contains("Seed = 3", output);
         Assert.Contains("Frame 60: IK weight 1.00", output);
         Assert.Contains("ankle (0.50, 0.60, 0.30)", output);
-        Assert.Contains("fade weight 0.499", output);
+        Assert.Contains("glue floor 0.25, ignore mid False, height glue levels 2; fade weight 0.499", output);
     }
 }

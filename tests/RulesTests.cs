@@ -60,19 +60,17 @@ public class RulesTests
     public void AMachineMultiPlacedIntoTheInventoryKeepsItsData()
     {
         using var host = new NetworkTests.Host();
-        var def = PowerTests.NewDef<AssemblerDefinition>("assembler");
-        def.UniqueId = 9011;
-        host.machines.RegisterMachineDefinition(def);
+        int assembler = MachineTests.Def("Assembler").UniqueId;
         string logistics = RuleSystem.KeyToGameRule[GameRuleType.IncreasedLogistics];
         RuleSystem.instance.ActiveRules.enabledRules[logistics] = true;
         host.player.serverInventory.TryAddResourceOrQuantity(Iron, 1, out _);
-        var info = new MultiPlaceBuildInfo { buildResourceID = 9011, putInInventory = true, allPositions = { new Vector3Int(24, 0, 0) } };
+        var info = new MultiPlaceBuildInfo { buildResourceID = assembler, putInInventory = true, allPositions = { new Vector3Int(24, 0, 0) } };
         info.allCosts[0] = new ResourceStack(Iron, 1);
         NetworkLibrary.NetworkAction(new MultiPlaceBuildAction { info = info });
         RuleSystem.instance.ActiveRules.enabledRules[logistics] = false;
 
         SaveState.BuildableSaveData kept = host.player.serverInventory.removedMachines.Single();
-        Assert.Equal(9011, kept.resId);
+        Assert.Equal(assembler, kept.resId);
         Assert.Equal(new Vector3Int(24, 0, 0), kept.originGridCoord);
     }
 
@@ -135,15 +133,11 @@ public class RulesTests
     public void ANewAssemblerFilterTakesBackTheSlotsItClearsAndThePlayersStacksOfThemAsToBeBuiltRows()
     {
         using var host = new NetworkTests.Host();
-        var def = PowerTests.NewDef<AssemblerDefinition>("assembler");
-        var machine = (MachineInstanceRef<AssemblerInstance>)host.machines.Build(def, 0, new Vector3Int(28, 0, 0));
+        var machine = MachineTests.Build<AssemblerInstance>("Assembler", 28);
         machine.GetGenericRef().GetInventory(0).resources[1] = new ResourceStack(Iron, 3);
         host.player.serverInventory.TryAddResourceOrQuantity(Iron, 5, out _);
-        var recipe = new SchematicsRecipeData { recipeId = 9041, resIds = new[] { 2 }, resAmounts = new[] { 1 } };
-        GameData.instance.schematicsRecipes.Add(recipe);
-        var action = new ChangeFilterAction { info = new ChangeFilterInfo { machineID = machine.instanceId, machineType = MachineTypeEnum.Assembler, filterID = recipe.recipeId } };
+        var action = new ChangeFilterAction { info = new ChangeFilterInfo { machineID = machine.instanceId, machineType = MachineTypeEnum.Assembler, filterID = 703 } };
         NetworkLibrary.NetworkAction(action);
-        GameData.instance.schematicsRecipes.Remove(recipe);
 
         Assert.Equal(new[] { (Iron, 3), (Iron, 5) }, action.info.items.Select(i => (i.resourceId, i.amount)));
         Assert.All(action.GetPlayerInventoryChanges(), row => Assert.Equal(AssemblerResourceSlot.TO_BE_BUILT_SLOT, row.slotIndex));
