@@ -144,7 +144,7 @@ public class ConsoleTests
     }
 
     [Fact]
-    public void TeleportToCoordinatesANamedSpawnAndListTargets()
+    public void TeleportToCoordinatesANamedSpawnButNotAnUnknownNameAndListTargets()
     {
         using var scene = new GameScene();
 
@@ -163,21 +163,14 @@ public class ConsoleTests
         scene.Body.transform.position = Vector3.zero;
         Run("tp");
         Assert.Equal(new Vector3(100f, 22f, -40f), scene.Body.transform.position);
+        Vector3 home = scene.Home.transform.position;
+        Assert.Equal(new List<string> { "<color=#ffd420>Unable to find a Teleport point that matches \"nowhere\" </color>" }, Run("tp nowhere"));
+        Assert.Equal(new Vector3(100f, 22f, -40f), scene.Body.transform.position);
+        Assert.Equal(home, scene.Home.transform.position);
 
         List<string> targets = Run("tplist");
         Assert.Equal(new[] { "Home", "Lima", "mining start" }, targets.Take(3));
         Assert.Equal(new[] { "XRAY", "Production_Terminal" }, targets.Skip(targets.Count - 2));
-    }
-
-    [Fact]
-    public void TeleportToAnUnknownNameStaysPut()
-    {
-        using var scene = new GameScene();
-        scene.Body.transform.position = new Vector3(1f, 2f, 3f);
-
-        Assert.Equal(new List<string> { "<color=#ffd420>Unable to find a Teleport point that matches \"nowhere\" </color>" }, Run("tp nowhere"));
-        Assert.Equal(new Vector3(1f, 2f, 3f), scene.Body.transform.position);
-        Assert.Equal(new Vector3(0f, 10f, 0f), scene.Home.transform.position);
     }
 
     [Fact]

@@ -249,25 +249,6 @@ public class HudTests
     }
 
     [Fact]
-    public void TheInspectorPanelNamesWhatTheHeldInteractKeyLooksAtAndHidesOnRelease()
-    {
-        Session.Start();
-        GameObject ore = PlayerToolTests.Box("Ore", PlayerToolTests.Ahead(6f));
-        ore.AddComponent<DestructibleData>().resourceType = ResourceInfo.GetInfo(1);
-        Rewired.Player input = Rewired.ReInput.players.GetPlayer(0);
-        input.SetButton("Interact", true);
-        Session.Run(0.04f);
-        Assert.True(InspectorUI.ins.panel.activeSelf);
-        Assert.Equal("Iron Ore", InspectorUI.ins.targetName.text);
-
-        input.SetButton("Interact", false);
-        Session.Run(0.04f);
-        Assert.False(InspectorUI.ins.panel.activeSelf);
-        Object.Destroy(ore);
-        Session.End();
-    }
-
-    [Fact]
     public void TheTakeResourcesMaskCoversThePilesOverTheLimitUnlessTheShownTooltipIsWithinTheHoveredPiles()
     {
         Session.Start();

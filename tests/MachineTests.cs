@@ -63,6 +63,8 @@ public class MachineTests
         Assert.Equal("Assembler", Inspect(Vector3.zero));
         Assert.Equal("Blast Smelter", Inspect(new Vector3(3f, 0f, 0f)));
         Assert.Equal("Iron Ore", Inspect(new Vector3(23.5f, 3.5f, 20f)));
+        Engine.Frame(0.1f);
+        Assert.False(InspectorUI.ins.panel.activeSelf);
         Assert.Null(Inspect(new Vector3(23.5f, 5.5f, 20f)));
     }
 

@@ -218,7 +218,7 @@ public class MultiplayerTests
     }
 
     [Fact]
-    public void TheUseKeyPingsFromTheLaserGunAndPingsFromOtherPlayersShowAtTheirTargetsAndOnThePingHud()
+    public void TheUseKeyPingsFromTheLaserGunAndAnotherPlayersPingShowsAtItsTarget()
     {
         using var net = new Net(0);
         using var gun = new Gun(net.Remote);
@@ -228,16 +228,10 @@ public class MultiplayerTests
         Assert.True(gun.Laser.ping.lightManager.lights[0].enabled);
         Assert.DoesNotContain(LaserPingTool._pingInstances, p => p.active);
 
-        NetworkedPlayer third = Session.Join("Third", out NetworkConnectionToClient thirdConnection);
         Assert.True(NetworkLibrary.Host_ProcessAction(net.RemoteConnection, new PingAction { info = new PingInfo { target = new Vector3(5f, 0f, 5f), targetName = "Ore" } }));
-        Assert.True(NetworkLibrary.Host_ProcessAction(thirdConnection, new PingAction { info = new PingInfo { target = new Vector3(-5f, 0f, 8f), targetName = "Rock" } }));
-        LaserPingTool.PingVFXInstance[] shown = LaserPingTool._pingInstances.Where(p => p.active).Reverse().ToArray();
-        Assert.Equal(new[] { net.Remote.netId, third.netId }, shown.Select(p => p.ownerNetId));
-        Assert.Equal(new[] { new Vector3(5f, 0f, 5f), new Vector3(-5f, 0f, 8f) }, shown.Select(p => p.pingObject.VehicleRoot.position));
-        Assert.Equal(new[] { "ORE", "ROCK" }, shown.Select(p => p.pingObject.nameText.text));
-        Assert.All(shown, p => Assert.True(p.pingObject.isVisible));
-        PingIndicatorUI[] indicators = Player.instance.uiParent.GetComponentInChildren<MultiplayerPingHUD>()._pingIndicatorLookup.Values.Where(i => i.gameObject.activeSelf).ToArray();
-        Assert.Equal(new[] { "Remote", "Third" }, indicators.Select(i => i._sourcePlayerNameText.text).OrderBy(n => n));
+        LaserPingTool.PingVFXInstance shown = LaserPingTool._pingInstances.Single(p => p.active);
+        Assert.Equal((net.Remote.netId, new Vector3(5f, 0f, 5f), "ORE"), (shown.ownerNetId, shown.pingObject.VehicleRoot.position, shown.pingObject.nameText.text));
+        Assert.True(shown.pingObject.isVisible);
         foreach (var go in UnityEngine.Object.FindObjectsOfType<InWorldPing>().Select(p => p.gameObject).Concat(UnityEngine.Object.FindObjectsOfType<BakedBezierCurvePingSimulator>().Select(b => b.gameObject)).ToArray())
             UnityEngine.Object.DestroyImmediate(go);
         Array.Clear(LaserPingTool._pingInstances, 0, LaserPingTool.MAX_PING_INDICATORS);

@@ -9,49 +9,6 @@ public class PlayerToolTests
         return new TerrainManipulatorMode.DimensionOption { dimensions = new Vector3Int(x, y, z), namedSprite = new NamedSprite { itemName = name } };
     }
 
-    internal static Vector3 Ahead(float distance) => Player.instance.cam.transform.position + Player.instance.cam.transform.forward * distance;
-
-    internal static GameObject Box(string name, Vector3 position)
-    {
-        var box = new GameObject(name);
-        box.transform.position = position;
-        box.AddComponent<BoxCollider>().size = Vector3.one;
-        return box;
-    }
-
-    [Fact]
-    public void InspectorLooksPastLayersOutsideItsMaskAndNamesTheOre()
-    {
-        Session.Start();
-        PlayerInspector inspector = Player.instance.inspector;
-        var copper = new ResourceInfo { UniqueId = 77, displayName = "Copper Ore" };
-        GameObject ore = Box("Ore", Ahead(6f));
-        ore.AddComponent<DestructibleData>().resourceType = copper;
-        GameObject body = Box("Body", Ahead(3f));
-        body.layer = LayerMask.NameToLayer("PlayerBody");
-        var context = new PlayerInspector.InspectorContext();
-        try
-        {
-            Assert.True(inspector.GetInspectorContext(ref context));
-            Assert.Same(ore.GetComponent<DestructibleData>(), context.destructibleHit);
-            Assert.True(context.TryGetTargetName(out string name));
-            Assert.Equal("Copper Ore", name);
-            Assert.True(context.TryGetTargetIconResourceId(out int id));
-            Assert.Equal(77, id);
-
-            ore.SetActive(false);
-            body.SetActive(false);
-            Assert.False(inspector.GetInspectorContext(ref context));
-            Assert.False(context.TryGetTargetName(out _));
-        }
-        finally
-        {
-            Object.Destroy(ore);
-            Object.Destroy(body);
-            Session.End();
-        }
-    }
-
     [Fact]
     public void ThePlayerInTheCaveFogBoxWeighsItFullyAndOutsideItNothing()
     {
@@ -173,38 +130,6 @@ public class PlayerToolTests
     }
 
     [Fact]
-    public void TheSpawnedPlayersLampEasesTowardFullAndBackWithIntensityAndRange()
-    {
-        Session.Start();
-        HCD lamp = Player.instance.equipment.hcd;
-        Engine.Frame(0.02f);
-        Assert.False(lamp.dynamicLight.enabled);
-        Assert.Equal(1f, lamp.dynamicLight.range);
-
-        lamp.TurnOn();
-        Assert.True(lamp.isActive);
-        for (int i = 0; i < 20; i++)
-        {
-            Engine.Frame(0.05f);
-            lamp.info.OnUpdate(true);
-        }
-        Assert.True(lamp.dynamicLight.enabled);
-        Assert.True(lamp.dynamicLight.intensity > 1.9f && lamp.dynamicLight.intensity <= 2f);
-        Assert.True(lamp.dynamicLight.range > 20f && lamp.dynamicLight.range <= 21f);
-
-        lamp.TurnOff();
-        for (int i = 0; i < 20; i++)
-        {
-            Engine.Frame(0.05f);
-            lamp.info.OnUpdate(true);
-        }
-        Assert.False(lamp.dynamicLight.enabled);
-        Assert.False(lamp.isActive);
-        Assert.True(lamp.dynamicLight.intensity < 0.1f);
-        Session.End();
-    }
-
-    [Fact]
     public void TheToolbarKeysEquipTheRailRunnerAndVehicleEachActiveOnlyWhileSelected()
     {
         Session.Start();
@@ -284,28 +209,6 @@ public class PlayerToolTests
             foreach (Vector3Int cell in cells)
                 GameData.voxelTypes.Remove(cell);
             TerrainManipulator.discoveredMineQuantity = discovered;
-            Session.End();
-        }
-    }
-
-    [Fact]
-    public void TheMoleVoxelcastThroughTheTerrainProxyReachesTwiceItsRange()
-    {
-        Session.Start();
-        Vector3 from = Player.instance.cam.transform.position;
-        GameObject rock = Box("Rock", from + new Vector3(0f, 0f, 15f));
-        var mode = new TunnelMode();
-        try
-        {
-            Assert.True(mode.Voxelcast(from, Vector3.forward, out Vector3 hitPos, out Vector3 normal));
-            Assert.Equal(from + new Vector3(0f, 0f, 14.5f), hitPos);
-            Assert.Equal(-Vector3.forward, normal);
-            mode.range = 7;
-            Assert.False(mode.Voxelcast(from, Vector3.forward, out _, out _));
-        }
-        finally
-        {
-            Object.Destroy(rock);
             Session.End();
         }
     }

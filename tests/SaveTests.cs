@@ -35,16 +35,6 @@ public class SaveTests
         return menu.GetComponentInChildren<LoadReplayPopup>().GetComponentsInChildren<SaveDescriptionUI>().Single(row => row.fileName.text == save);
     }
 
-    static MainMenuUI BootToMenu()
-    {
-        Host.Program.Boot();
-        for (int frame = 0; frame < 2000 && !SceneManager.GetSceneByName(FlowManager.MAIN_MENU_SCENE_NAME).isLoaded; frame++)
-        {
-            Engine.Frame(0.02f);
-        }
-        return Frames(1);
-    }
-
     [Fact]
     public void ANewGameSavedByThePauseMenusQuitIsListedWithItsPlaytimeLoadedWithItsMachinesAndDeleted()
     {
@@ -85,7 +75,8 @@ public class SaveTests
     [Fact]
     public void ASaveOfAnotherVersionIsMarkedInvalidAndItsDeleteKeyAsksFirst()
     {
-        MainMenuUI menu = BootToMenu();
+        Session.BootToMenu();
+        MainMenuUI menu = MainMenuUI.instance;
         Platform.cloudSaves.WriteCloudSave("Old World", SaveBlobs("Old World", "0.9", 600f, true));
         SaveDescriptionUI old = OpenLoadScreen(menu, "Old World");
         Assert.Equal("0h 10m", old.playtimeText.text);
