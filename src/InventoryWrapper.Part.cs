@@ -27,7 +27,7 @@ public partial class InventoryWrapper
 
     public bool TryRemoveResourceOrQuantity(int resId, int count, bool peekOnly = false)
     {
-        if (count <= 0 || GetTotalAmount(resId) < count)
+        if (count <= 0 || GetResourceAmount(resId) < count)
             return false;
         if (peekOnly)
             return true;
@@ -53,20 +53,9 @@ public partial class InventoryWrapper
         return true;
     }
 
-    public int GetTotalAmount(int resId)
-    {
-        int total = 0;
-        foreach (NetworkInventorySlot slot in inventory)
-        {
-            if (slot.resID == resId)
-                total += slot.quantity;
-        }
-        return total;
-    }
-
     public bool CanRemoveItemCountFromPlayerInventory_ClientApproximation(string playerName, ResourceStack cost, out int available, out List<string> slotIdsInvolved)
     {
-        available = cost.resourceId >= 0 ? GetTotalAmount(cost.resourceId) : 0;
+        available = cost.resourceId >= 0 ? GetResourceAmount(cost.resourceId) : 0;
         slotIdsInvolved = new List<string>();
         for (int i = 0; i < inventory.Count; i++)
         {

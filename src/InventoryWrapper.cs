@@ -53,7 +53,13 @@ public partial class InventoryWrapper
 
     public int GetResourceAmount(int resId)
     {
-        return GetTotalAmount(resId);
+        int total = 0;
+        foreach (NetworkInventorySlot slot in inventory)
+        {
+            if (slot.resID == resId)
+                total += slot.quantity;
+        }
+        return total;
     }
 
     public int GetFreeSlotIndex(int resId)

@@ -23,7 +23,7 @@ public class PlayerCrafting : MonoBehaviour
         {
             bool canCraft = true;
             for (int i = 0; i < recipe.resIds.Length && canCraft; i++)
-                canCraft = inventory.GetTotalAmount(recipe.resIds[i]) >= (i < recipe.resAmounts.Length ? recipe.resAmounts[i] : 1);
+                canCraft = inventory.GetResourceAmount(recipe.resIds[i]) >= (i < recipe.resAmounts.Length ? recipe.resAmounts[i] : 1);
             if (canCraft)
                 recipes.Add(recipe);
         }
