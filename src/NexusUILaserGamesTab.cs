@@ -194,8 +194,6 @@ public class NexusUILaserGamesTab : NexusUITab
         }
 
         SelectPlayerTeam(_playerTeamButtons.Last().Data);
-        // With no match buttons, FirstOrDefault gives null and SelectMatch returns at once, so the
-        // nexus list is not refreshed.
         SelectMatch(_matchButtons.FirstOrDefault()?.Data);
     }
 

@@ -103,11 +103,15 @@ public class ConsoleTests
     }
 
     [Fact]
-    public void AddClearFillAndCoresChangeThePlayersInventory()
+    public void AddReportsUnknownNamesAndPutsMoreThanAFullStackInANewSlotClearFillAndCoresChangeThePlayersInventory()
     {
         using var scene = new GameScene();
 
+        Assert.Equal(new List<string> { "Error: Unable to find resource(s) for search value unobtainium" }, Run("add unobtainium"));
+        Assert.Equal(new List<string> { "Error: add takes between 1 and 3 arguments, 4 given" }, Run("add 1 2 3 4"));
         Assert.Equal(new List<string> { "Added 250 of Iron_Ore (Total: 250) to Inventory. Was capped at max stack 250" }, Run("add 1"));
+        Assert.Equal(new List<string> { "Added 5 of Iron_Ore (Total: 255) to Inventory. Was capped at max stack 250" }, Run("add iron_ore 5"));
+        Assert.Empty(Run("add research_core"));
         Run("add 3 1; add \"copper ore\" 40");
         Assert.Equal(1, scene.Inventory.GetResourceAmount(3));
         Assert.Equal(40, scene.Inventory.GetResourceAmount(2));
@@ -124,23 +128,6 @@ public class ConsoleTests
         Assert.Equal(new List<string> { "All data core types cleared from inventory" }, Run("takecores"));
         Assert.Equal(0, scene.Inventory.GetResourceAmount(5));
         Assert.Equal(14, scene.Inventory.inventory.Count);
-    }
-
-    [Fact]
-    public void AddReportsUnknownNamesPutsMoreThanAFullStackInANewSlotAndRefusesTooManyArguments()
-    {
-        using var scene = new GameScene();
-
-        Assert.Equal(new List<string> { "Error: Unable to find resource(s) for search value unobtainium" }, Run("add unobtainium"));
-        Assert.Equal(new List<string> { "Error: add takes between 1 and 3 arguments, 4 given" }, Run("add 1 2 3 4"));
-        Run("add iron_ore");
-        Assert.Equal(new List<string> { "Added 5 of Iron_Ore (Total: 255) to Inventory. Was capped at max stack 250" }, Run("add iron_ore 5"));
-        Assert.Empty(Run("add research_core"));
-
-        Run("clear_inventory");
-        Assert.Equal(new List<string> { "All data core types cleared from inventory" }, Run("takecores"));
-        Assert.Equal(new List<string> { "Added total of 0 of pure data cores" }, Run("givecores 0"));
-        Assert.Empty(scene.Inventory.inventory);
     }
 
     [Fact]

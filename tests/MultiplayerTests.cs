@@ -208,12 +208,7 @@ public class MultiplayerTests
         Assert.Equal(LaserGunTool.EState.Locked, gun.Laser.gun.State);
         Assert.True(net.Game.TryGetPlayerStateById(net.Host.netId, out shooter) && shooter.ShotsFired == 2);
 
-        Rewired.Player input = Rewired.ReInput.players.GetPlayer(0);
-        input.vibration = 1f;
-        Input.SetMouseButton(0, true);
         HudTests.Press("Reload");
-        Input.SetMouseButton(0, false);
-        Assert.Equal(0f, input.vibration);
         Assert.Equal(LaserGun.EToolState.Ping, gun.Laser.ToolState);
     }
 

@@ -375,10 +375,11 @@ public class NetworkTests
         Assert.Equal(1, terminal.Get().myTierNum);
         Assert.Equal(0, host.player.serverInventory.GetResourceAmount(3));
 
-        GenericMachineInstanceRef assembler = MachineTests.Build("Assembler", 4);
-        assembler.GetGridInfo().transientPowerRatio = 0.5f;
+        GenericMachineInstanceRef generator = PowerTests.FuelledGenerator(3, 3).GetGenericRef();
+        MachineTests.Run(0.2f);
+        GenericMachineInstanceRef assembler = PowerTests.NetworkOf(generator).devices[3];
         NetworkLibrary.NetworkAction(new ActivatePowerAction { info = new ActivatePowerInfo { machineIDs = new[] { assembler.instanceId } } });
-        Assert.True(assembler.GetGridInfo().transientPowerRatio > 0.5f);
+        Assert.Equal(2f / 3f + 0.1f, assembler.GetGridInfo().transientPowerRatio, 4);
 
         NetworkedPlayer remote = host.Join("Remote", out NetworkConnectionToClient connection);
         var belts = new[] { new ConveyorBuilder.TempBeltData { gridPosition = new Vector3Int(1, 2, 3) } };

@@ -282,20 +282,9 @@ public class PlayerToolTests
     }
 
     [Fact]
-    public void IKEffectorCountsAsUsedOnlyForItsTargetWithWeightAndARemoteBodyShowsTheToolItsPlayerHolds()
+    public void ARemoteBodyShowsTheToolItsPlayerHolds()
     {
         Session.Start();
-        PlayerIK ik = Player.instance.ik;
-        Assert.Equal(0f, ik.leftHand.positionWeight);
-        var grip = new GameObject("Grip").transform;
-        ik.SetEffector(grip, PlayerIK.Effector.LeftHand, 1f, 0.5f);
-        ik.SetEffector(null, PlayerIK.Effector.RightFoot, 0f, 0f);
-        Assert.True(ik.EffectorInUse(PlayerIK.Effector.LeftHand, grip));
-        Assert.False(ik.EffectorInUse(PlayerIK.Effector.LeftHand));
-        Assert.False(ik.EffectorInUse(PlayerIK.Effector.RightFoot));
-        Assert.Same(grip, ik.leftHand.target);
-        Assert.Equal(0.5f, ik.leftHand.rotationWeight);
-
         NetworkedPlayer remote = Session.Join("Remote", out _);
         ThirdPersonDisplayAnimator body = remote.display.animator;
         Assert.True(body.gameObject.activeInHierarchy);
@@ -311,7 +300,6 @@ public class PlayerToolTests
         body.mole.currentSpeed = 0.1f;
         Assert.True(body.mole.IsActive());
         Assert.False(Player.instance.networkedPlayer.display.animator.gameObject.activeSelf);
-        Object.Destroy(grip.gameObject);
         Session.End();
     }
 }

@@ -193,7 +193,7 @@ public class PowerTests
         Assert.Equal(new Vector3(30f, 0f, 32f), placement);
     }
 
-    static MachineInstanceRef<PowerGeneratorInstance> FuelledGenerator(int x, int assemblers)
+    internal static MachineInstanceRef<PowerGeneratorInstance> FuelledGenerator(int x, int assemblers)
     {
         var generator = MachineTests.Build<PowerGeneratorInstance>("Fuel Generator", x);
         generator.Get().GetFuelInventory().TryAddResourceOrQuantity(4, 5, out _);
@@ -202,7 +202,7 @@ public class PowerTests
         return generator;
     }
 
-    static PowerNetwork NetworkOf(GenericMachineInstanceRef machine) => NetworkLookup.singleton.powerNetworkLookup.networks.Find(network => network.devices.Contains(machine));
+    internal static PowerNetwork NetworkOf(GenericMachineInstanceRef machine) => NetworkLookup.singleton.powerNetworkLookup.networks.Find(network => network.devices.Contains(machine));
 
     [Fact]
     public void MachinesOnEachOthersAxlePortsShareTheirGeneratorsOutputByDemandUntilOneIsErased()

@@ -24,8 +24,8 @@ public class ProductionTerminalTests
     {
         using var game = new MachineTests.Game();
         var terminal = Terminal();
-        terminal.Get().state = 2;
-        terminal.Get().energy = 3f;
+        CommandTerminal.Terminal.Shell.RunCommand("add Iron_Ingot 5");
+        NetworkLibrary.NetworkAction(new UpgradeProductionTerminalAction { info = new UpgradeProductionTerminalInfo { machineId = terminal.instanceId, unlockLevel = 1 } });
 
         Engine.Frame(0.1f);
         Engine.Frame(0.1f);
@@ -35,13 +35,12 @@ public class ProductionTerminalTests
         Assert.NotNull(receiver);
         Assert.Equal(new Vector3(9f, 0.5f, 10f), receiver.transform.position);
         Assert.All(callbacks.receivers.GetRange(1, 3), Assert.Null);
-        Assert.Equal(3.5f, callbacks.cachedInstance.energy, 3);
         Run(1f);
-        Assert.Equal(4f, callbacks.cachedInstance.energy);
-        Assert.Equal(2, callbacks.cachedInstance.myTierNum);
-        Assert.False(callbacks.unlockLevelToggleObjects[0].group[0].activeSelf);
-        Assert.True(callbacks.unlockLevelToggleObjects[1].group[0].activeSelf);
-        Assert.True(receiver.interactable);
+        Assert.Equal(1f, callbacks.cachedInstance.energy);
+        Assert.Equal(1, callbacks.cachedInstance.myTierNum);
+        Assert.True(callbacks.unlockLevelToggleObjects[0].group[0].activeSelf);
+        Assert.False(callbacks.unlockLevelToggleObjects[1].group[0].activeSelf);
+        Assert.True(receiver.showHoverDescriptor && receiver.interactable);
 
         Assert.Equal(-1, MainReceiver.DequeueSignal());
         MainReceiver.QueueSignal(new NarrativeEntryData { xpAmount = 5, data = "signal", setsHasSignal = true, set = "Yellow" });

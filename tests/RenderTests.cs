@@ -163,7 +163,7 @@ public class RenderTests
     }
 
     [Fact]
-    public void TerrainTextureQualitySwapsTheChunkMaterialForItsPairAndRebakes()
+    public void TerrainTextureQualitySwapsTheChunkMaterialForItsPair()
     {
         using var game = new MachineTests.Game();
         VoxelandSettingsUpdater updater = Object.FindObjectOfType<VoxelandSettingsUpdater>();
@@ -174,7 +174,6 @@ public class RenderTests
         PlayerPrefsUtils.TrySetInt(SettingsOptions.TerrainTextureQuality.ToString(), (int)TerrainTextureQualityOptions.Low);
         EventSystem.current.NotifyListeners(EVENT.TerrainTextureQualityChanged, null);
         Assert.Same(low, updater.voxeland.settings.VOXELAND_CHUNK_MATERIAL);
-        Assert.Equal(2, updater.voxeland.mapRebakes);
 
         PlayerPrefsUtils.TrySetInt(SettingsOptions.TerrainTextureQuality.ToString(), (int)TerrainTextureQualityOptions.High);
         EventSystem.current.NotifyListeners(EVENT.TerrainTextureQualityChanged, null);

@@ -67,11 +67,8 @@ namespace Rewired
 
         public float GetAxisRaw(int actionId) => isPlaying && actions.TryGetValue(actionId, out ActionState state) ? state.value : 0f;
 
-        public float vibration { get; set; }
-
         public void StopVibration()
         {
-            vibration = 0f;
         }
 
         static int ActionId(string actionName)

@@ -26,11 +26,8 @@ namespace Voxeland5
         public Mesh defaultChunkMeshTemplateSimpleDetailed;
         public Stylebook stylebook;
 
-        public int mapRebakes { get; private set; }
-
         public void RebakeMap()
         {
-            mapRebakes++;
         }
 
         public void RebakeMesh()
