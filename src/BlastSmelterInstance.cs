@@ -396,7 +396,7 @@ public struct BlastSmelterInstance : IMachineInstance<BlastSmelterInstance, Blas
                 if (inventoryIndex != 2)
                     return me.commonInfo.resourceInventories[inventoryIndex].Contains(resId);
                 else
-                    return me.commonInfo.resourceInventories[inventoryIndex].Contains(resId, out slotNum, 0, me.myDef.slotLimiter_2) &&
+                    return (me.commonInfo.resourceInventories[inventoryIndex].Contains(resId, out slotNum, 0, me.myDef.slotLimiter_2) || me.commonInfo.resourceInventories[inventoryIndex].Count == 0) &&
                         ResourceInfo.GetInfo(resId).isFuel;
         }
 

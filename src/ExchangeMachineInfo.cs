@@ -28,7 +28,7 @@ public class ExchangeMachineInfo : NetworkActionInfo
         {
             int held = slot.isEmpty ? 0 : slot.amount;
             if ((!slot.isEmpty && slot.resourceId != resId) || held + quantity > ResourceInfo.GetInfo(resId).maxItemStack
-                || !machine.instListRef.ValidateAddResources(machine.instIndex, resId, inventoryIndex, out _, AddResourceValidationType.InventoryTransfer)
+                || !machine.instListRef.ValidateAddResources(machine.instIndex, resId, inventoryIndex, out _, machine.instListRef.GetSourceDef().GetAddResourcesValidation(inventoryIndex))
                 || !player.serverInventory.TryRemoveResourceOrQuantity(resId, quantity, peekOnly: true))
                 return false;
             if (peekOnly)

@@ -9,4 +9,6 @@ public interface IMachineDefinition
     void Register(MachineManager machineManager);
 
     List<ResourceStack> GetAllResourcesOnDeconstruct(in GenericMachineInstanceRef machineRef);
+
+    AddResourceValidationType GetAddResourcesValidation(int inventoryIndex);
 }

@@ -311,5 +311,10 @@ public abstract class MachineDefinition<TInstance, TDefinition> : BuilderInfo, I
         return GetAllResourcesOnDeconstruct(ref machineRef.Get<TInstance>());
     }
 
+    public AddResourceValidationType GetAddResourcesValidation(int inventoryIndex)
+    {
+        return inventoryIndex == 2 ? addResourcesValidation_2 : addResourcesValidation_0;
+    }
+
     #endregion
 }

@@ -428,7 +428,9 @@ public struct ThresherInstance : IMachineInstance<ThresherInstance, ThresherDefi
             powerInfo.machineInstanceStat = myCraftingStat;
             powerInfo.kinePowerDelta = energyConsumption;
             
-            GetOutputInventory().TryAddResourceOrQuantity(curSchematic.resultId, (int)(plantsSpent * craftingEfficiency), out _);
+            progress += plantsSpent * craftingEfficiency;
+            GetOutputInventory().TryAddResourceOrQuantity(curSchematic.resultId, (int)progress, out _);
+            progress -= (int)progress;
         }
         else
         {

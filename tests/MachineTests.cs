@@ -177,11 +177,17 @@ public class MachineTests
         Assert.False(game.Machines.TryGetMachineAt(Vector3Int.zero, out _));
     }
 
+    static void Put(uint machineId, int inventory, int resId, int quantity)
+    {
+        NetworkLibrary.LocalPlayer.serverInventory.TryAddResourceOrQuantity(resId, quantity, out _);
+        NetworkLibrary.NetworkAction(new ExchangeMachineAction { info = new ExchangeMachineInfo { machineId = machineId, inventoryIndex = inventory, resId = resId, quantity = quantity } });
+    }
+
     static MachineInstanceRef<BlastSmelterInstance> Smelter(int x, int ore, int fuel)
     {
         var smelter = Build<BlastSmelterInstance>("Blast Smelter", x);
-        smelter.Get().AddResources(1, out _, ore);
-        smelter.Get().GetFuelInventory().TryAddResourceOrQuantity(4, fuel, out _);
+        Put(smelter.instanceId, 0, 1, ore);
+        Put(smelter.instanceId, 2, 4, fuel);
         return smelter;
     }
 
@@ -212,6 +218,8 @@ public class MachineTests
         Assert.Equal(0, small.Get().GetOutputInventory().Count);
         Assert.Equal(0, unfueled.Get().GetOutputInventory().Count);
         Assert.Equal(2f, unfueled.Get().cooldown);
+        Put(unfueled.instanceId, 2, 1, 1);
+        Assert.Equal(0, unfueled.Get().GetFuelInventory().Count);
 
         ref BlastSmelterInstance smelter = ref small.Get();
         Assert.True(smelter.ValidateAddResources(4, 2, out _, AddResourceValidationType.AllowSame));
@@ -297,8 +305,8 @@ public class MachineTests
     static MachineInstanceRef<ThresherInstance> Thresher(int x, int plants, int fuel)
     {
         var thresher = Build<ThresherInstance>("Thresher", x);
-        thresher.Get().GetInputInventory().TryAddResourceOrQuantity(4, plants, out _);
-        thresher.Get().GetFuelInventory().TryAddResourceOrQuantity(4, fuel, out _);
+        Put(thresher.instanceId, 1, 4, plants);
+        Put(thresher.instanceId, 2, 4, fuel);
         return thresher;
     }
 
@@ -319,6 +327,17 @@ public class MachineTests
     }
 
     [Fact]
+    public void AThresherKeepsEachFramesFractionOfAnItemAndOutputsAtTheGamesFrameStep()
+    {
+        using var game = new Game();
+        var thresher = Thresher(0, 10, 5);
+
+        Run(1f, 0.02f);
+
+        Assert.Equal(28, thresher.Get().GetOutputInventory().Count);
+    }
+
+    [Fact]
     public void AThresherWaitsForPlantsAndForFuel()
     {
         using var game = new Game();
@@ -333,7 +352,7 @@ public class MachineTests
         Assert.Equal(MachineInstanceStatus.WaitingForFuel, unfueled.Get().powerInfo.machineInstanceStat);
         Assert.Equal(0, unfueled.Get().GetOutputInventory().Count);
 
-        unfueled.Get().GetFuelInventory().TryAddResourceOrQuantity(4, 5, out _);
+        Put(unfueled.instanceId, 2, 4, 5);
         Run(0.2f);
         Assert.Equal(MachineInstanceStatus.Nominal, unfueled.Get().powerInfo.machineInstanceStat);
         Assert.True(unfueled.Get().GetOutputInventory().Count > 0);
