@@ -352,6 +352,7 @@ public partial class FlowManager : MonoBehaviour
 		if (loadingState != null)
 		{
 			SaveState.instance = loadingState;
+			instance._presetId = loadingState.presetId;
 			targetSetting.Apply(loadingState.worldSettings[SettingsMap.settingsRef[typeof(WeatherSetting)]].value);
 		}
 

@@ -21,6 +21,7 @@ public class PlayerData : MonoBehaviour
         if (MachineManager.Instance != null)
             MachineManager.Instance.SaveAll(saveState);
         saveState.worldSettings = new List<SaveState.WorldSettingSaveInfo> { new SaveState.WorldSettingSaveInfo { value = SettingsMap.instance.GetSettingOfType<WeatherSetting>().value } };
+        saveState.presetId = FlowManager.instance._presetId;
         saveState.playtime += Time.time - playStartTime;
         playStartTime = Time.time;
         var metadata = new SaveState.SaveMetadata { gameVersion = Application.version, isCustomGame = saveState.HasCustomGameSettings, playtime = saveState.playtime };

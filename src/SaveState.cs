@@ -24,6 +24,8 @@ public partial class SaveState
 
 	public bool speedrun;
 
+	public int presetId = -1;
+
 	[Serializable]
 	public class GameModeSettingSaveInfo
 	{

@@ -101,6 +101,15 @@ public class RulesTests
     }
 
     [Fact]
+    public void ANewGameMinesByItsModesOrePerVoxel()
+    {
+        using var host = new NetworkTests.Host();
+        GameData.voxelTypes[new Vector3Int(5, -3, 5)] = new VoxelMaterial { matType = VoxelMaterial.MaterialType.Stone, resourceType = ResourceInfo.GetInfo(Iron) };
+        Dig(new Vector3Int(5, -3, 5));
+        Assert.Equal(4, host.player.serverInventory.GetResourceAmount(Iron));
+    }
+
+    [Fact]
     public void AChangedGameModeSettingReachesTheVoxelsTheSmeltersAndTheHiddenCoreSlot()
     {
         using var host = new NetworkTests.Host();

@@ -73,6 +73,32 @@ public class SaveTests
     }
 
     [Fact]
+    public void ACreativeGameLoadedAfterAStandardGameRunsOnItsPresetAndMinesByIt()
+    {
+        Session.BootToMenu();
+        NewGameUI ui = MainMenuUI.instance.newGameUI;
+        MainMenuUI.instance.ChangeScreen(MainMenuUI.EScreen.New);
+        ui._uiPresetButtons[1].mouseInteraction.OnPointerClick(null);
+        ui.m_startGameButton.onClick.Invoke();
+        Frames(20);
+        string save = Player.instance.data.saveState.name;
+        HudTests.Press(RewiredConsts.Action.PauseMenu);
+        Array.Find(MenuSystem.menus[MenuType.Pause].GetComponentsInChildren<Button>(), b => b.name == "Quit to Main Menu").onClick.Invoke();
+        Frames(20);
+        Session.Start();
+        Session.End();
+
+        OpenLoadScreen(MainMenuUI.instance, save).OnPointerClick(null);
+        Frames(20);
+        GameModeSetting modes = GameModeSetting.instance;
+        Assert.Equal(0.25f, modes.GetValue(modes.FindItem("General_CraftingCostMultiplier")));
+        Assert.True(GameData.infiniteOre);
+        Session.End();
+        Platform.cloudSaves.DeleteCloudSave(save);
+        FlowManager.instance._saveToLoad = null;
+    }
+
+    [Fact]
     public void ASaveOfAnotherVersionIsMarkedInvalidAndItsDeleteKeyAsksFirst()
     {
         Session.BootToMenu();
