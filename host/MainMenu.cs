@@ -123,7 +123,6 @@ namespace Host
             quality.dropdown = Dropdown(quality, menu);
             quality.dropdown.InitList(Enum.GetNames(typeof(TerrainTextureQualityOptions)), "Quality");
             quality.Register(SettingsOptions.TerrainTextureQuality, SettingsMenu.SetTerrainTextureQuality);
-            tab.options = new[] { cat, voice, music, quality };
             Part<ButtonMappingsUI>(options, "Key Bindings");
             Part<ToggleKeyboardLayoutButton>(options, "Keyboard Layout");
         }

@@ -91,7 +91,8 @@ namespace Host
             equipment.personalVehicle = Tool<PersonalVehicle>(hub, "Personal Vehicle", "Personal_Vehicle");
             Part(hub, "Jetpack").gameObject.AddComponent<Jetpack>().resourceInfo = Resource("Jetpack");
             var mole = Part(hub, "MOLE").gameObject.AddComponent<TerrainManipulator>();
-            mole.currentMode = new TunnelMode { dimensionsOptions = new List<TerrainManipulatorMode.DimensionOption>() };
+            mole.info = (EquippableResourceInfo)Resource("MOLE");
+            mole.currentMode = new TunnelMode { dimensionsOptions = new List<TerrainManipulatorMode.DimensionOption>(), _aimingTransform = player.cam.transform };
             foreach (int size in new[] { 2, 4, 6, 8 })
                 mole.currentMode.dimensionsOptions.Add(new TerrainManipulatorMode.DimensionOption { dimensions = Vector3Int.one * size, namedSprite = new NamedSprite { itemName = size + "x" + size + "x" + size, sprite = new Sprite { name = size + "x" + size + "x" + size } } });
             equipment.laserGun = Laser(arms);

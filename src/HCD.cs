@@ -65,6 +65,14 @@ public class HCD : Equipment
     }
 
 
+    public override void OnPress()
+    {
+        if (_isOn)
+            TurnOff();
+        else
+            TurnOn();
+    }
+
     // Call this function to turn on the light
     public void TurnOn()
     {

@@ -87,7 +87,10 @@ public partial class RecipePageUI
 		int rows = Mathf.Max(_numSlotRows, 1);
 		_selectedCoords = new Vector2Int(Mathf.Clamp(coords.x, 0, NUM_COLUMNS - 1), Mathf.Clamp(coords.y, 0, rows - 1));
 		_targetScroll = rows > 1 ? 1f - (float)_selectedCoords.y / (rows - 1) : 1f;
-		UpdateSelectionState();
+		ResourceInfo selected = selectedResourceType;
+		highlightCursor.alpha = isOpen && selected != null ? 1f : 0f;
+		highlightCursorXfm.anchoredPosition = new Vector2(_selectedCoords.x * SLOT_HEIGHT, -_selectedCoords.y * SLOT_HEIGHT);
+		UpdateInspector();
 	}
 
 	public void SetTabIndex(int index)
@@ -113,10 +116,7 @@ public partial class RecipePageUI
 
 	public void UpdateSelectionState()
 	{
-		ResourceInfo selected = selectedResourceType;
-		highlightCursor.alpha = isOpen && selected != null ? 1f : 0f;
-		highlightCursorXfm.anchoredPosition = new Vector2(_selectedCoords.x * SLOT_HEIGHT, -_selectedCoords.y * SLOT_HEIGHT);
-		UpdateInspector();
+		SetCoords(_slotsPool.Find(slot => slot.GetComponent<MouseInteraction>().isHovered)?.gridCoords ?? _selectedCoords);
 	}
 
 	public void InitRenderTexture()

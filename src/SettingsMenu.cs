@@ -14,6 +14,10 @@ public class SettingsMenu : MonoBehaviour
 				foreach (SettingsTab other in tabs)
 					other.Set(other == tab);
 			});
+			tab.RefreshLayout(tab.GetComponentsInChildren<GameSettingUI>(true));
+			tab.SetFirstSelected();
+			foreach (GameSettingUI option in tab.options)
+				option.RefreshValueFromPlayerPrefs();
 		}
 	}
 

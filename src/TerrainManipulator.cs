@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Rewired;
 using UnityEngine;
 
 public class TerrainManipulator : MonoBehaviour
@@ -23,9 +24,35 @@ public class TerrainManipulator : MonoBehaviour
     }
 
     public TerrainManipulatorMode currentMode;
+    public EquippableResourceInfo info;
+    public bool isUsing;
 
     public static bool IsLocalTerrainMutable = true;
     public static int discoveredMineQuantity;
+
+    public void Update()
+    {
+        bool isOn = Player.instance.equipment.selected == info;
+        if (isOn && MenuSystem.isPlayerContext && ReInput.players.GetPlayer(0).GetButton(RewiredConsts.Action.Use))
+            UseManipulator(true);
+        else
+            EndUseManipulator();
+        currentMode.Refresh(isUsing, isOn);
+    }
+
+    public void UseManipulator(bool isShooting)
+    {
+        if (!isUsing)
+            currentMode.OnUse(isShooting, this);
+        isUsing = true;
+    }
+
+    public void EndUseManipulator()
+    {
+        if (isUsing)
+            currentMode.OnStopUsing();
+        isUsing = false;
+    }
 
     public static bool MODIFY_MOLE_TERRAIN(Vector3 center, Vector3Int min, Vector3Int max, Mode type, out DigResultInfo digResultInfo, bool onlyModifySingleVoxel)
     {

@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 [Serializable]
 public class TunnelMode : TerrainManipulatorMode
@@ -13,6 +14,7 @@ public class TunnelMode : TerrainManipulatorMode
 
     public override void OnStopUsing()
     {
+        _currentProgress = 0f;
     }
 
     public override void OnTurnOff()
@@ -25,5 +27,14 @@ public class TunnelMode : TerrainManipulatorMode
 
     public override void Refresh(bool isUsing, bool isOn)
     {
+        if (!isUsing || !Voxelcast(aimingTransform.position, aimingTransform.forward, out Vector3 hitPos, out Vector3 normalDir))
+            return;
+        _currentProgress += Time.deltaTime / currentDigDuration;
+        if (_currentProgress < 1f)
+            return;
+        _currentProgress = 0f;
+        Vector3 centerPt = hitPos - normalDir * 0.5f;
+        Vector3Int intMin = World.WorldToCell(centerPt - (Vector3)_currentDimensions * 0.5f);
+        NetworkLibrary.NetworkAction(new MOLEAction { info = new MOLEActionInfo { type = type, shape = MOLEActionInfo.Shape.Cube, currentSize = _currentDimensions.x, centerPt = centerPt, intMin = intMin, intMax = intMin + _currentDimensions - Vector3Int.one } });
     }
 }

@@ -107,6 +107,23 @@ public class HudTests
     }
 
     [Fact]
+    public void HoveringARecipeSelectsItAndTheCraftKeyCraftsIt()
+    {
+        NetworkedPlayer local = Session.Start();
+        CommandTerminal.Terminal.Shell.RunCommand("add 1 6");
+        Press(RewiredConsts.Action.Inventory);
+        RecipePageUI page = ((InventoryAndCraftingUI)MenuSystem.menus[MenuType.Inventory]).recipePage;
+        page._slotsPool[1].GetComponent<MouseInteraction>().OnPointerEnter(null);
+        Assert.Equal(702, page.selectedRecipe.recipeId);
+        Key(KeyCode.Space);
+        Assert.Equal(702, Assert.Single(Crafting.CraftingManager.craftingQueue.currentQueue).recipeId);
+        Session.Run(3f);
+        Assert.Equal((1, 5), (local.serverInventory.GetResourceAmount(3), local.serverInventory.GetResourceAmount(1)));
+        Press(RewiredConsts.Action.Inventory);
+        Session.End();
+    }
+
+    [Fact]
     public void TheRightStickChangesTabOnAPushThenRepeatsAfterTheLongWaitAndEachShortWait()
     {
         Session.Start();

@@ -96,6 +96,14 @@ public class PlayerTests
     }
 
     [Fact]
+    public void TheHostsNameTagReadsThePlatformUsersNameOnceItsSyncVarHookRuns()
+    {
+        NetworkedThirdPerson display = Session.Start().display;
+        Assert.Equal("<cspace=0.2em><color=#B3FF73>Host</color></cspace>\n" + Steamworks.SteamClient.Name, display.nameDisplay.text);
+        Session.End();
+    }
+
+    [Fact]
     public void TheNamesSettingShowsOrHidesAPlayersNameAndTeamIcon()
     {
         Session.Start();

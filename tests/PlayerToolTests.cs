@@ -4,11 +4,6 @@ using Xunit;
 
 public class PlayerToolTests
 {
-    static TerrainManipulatorMode.DimensionOption Option(string name, int x, int y, int z)
-    {
-        return new TerrainManipulatorMode.DimensionOption { dimensions = new Vector3Int(x, y, z), namedSprite = new NamedSprite { itemName = name } };
-    }
-
     [Fact]
     public void ThePlayerInTheCaveFogBoxWeighsItFullyAndOutsideItNothing()
     {
@@ -74,9 +69,9 @@ public class PlayerToolTests
         PlayerEquipment equipment = Player.instance.equipment;
         Pickaxe pickaxe = equipment.pickaxe;
         var info = (PickaxeInfo)pickaxe.info;
-        local.transform.position = new Vector3(2.5f, 1.2f, 3.7f);
-        var cell = new Vector3Int(2, 1, 3);
-        GameData.voxelTypes[cell] = new VoxelMaterial { matType = VoxelMaterial.MaterialType.Stone, resourceType = GameData.instance.resources.AllContainedSOs[0] };
+        local.transform.position = new Vector3(21.5f, 3.2f, 20.7f);
+        var cell = new Vector3Int(21, 3, 20);
+        VoxelMaterial ore = GameData.voxelTypes[cell];
         try
         {
             Give("add Pickaxe 1 true");
@@ -101,7 +96,7 @@ public class PlayerToolTests
         }
         finally
         {
-            GameData.voxelTypes.Remove(cell);
+            GameData.voxelTypes[cell] = ore;
             Session.End();
         }
     }
@@ -130,6 +125,22 @@ public class PlayerToolTests
     }
 
     [Fact]
+    public void TheUseKeyTurnsTheSelectedHcdsLampOnToFullAndTheNextPressOff()
+    {
+        Session.Start();
+        HCD hcd = Player.instance.equipment.hcd;
+        Give("add HCD_Cube 1 true");
+        HudTests.Press(RewiredConsts.Action.ToolbarSlot + 1);
+        HudTests.Press(RewiredConsts.Action.Use);
+        Session.Run(1f);
+        Assert.True(hcd.isOn && hcd.dynamicLight.enabled);
+        Assert.Equal(2f, hcd.dynamicLight.intensity, 2);
+        HudTests.Press(RewiredConsts.Action.Use);
+        Assert.False(hcd.isOn || hcd.dynamicLight.enabled);
+        Session.End();
+    }
+
+    [Fact]
     public void TheToolbarKeysEquipTheRailRunnerAndVehicleEachActiveOnlyWhileSelected()
     {
         Session.Start();
@@ -152,34 +163,33 @@ public class PlayerToolTests
     public void MoleDimensionsGoByNameAndDigDurationFallsWithHardness()
     {
         Session.Start();
-        var mode = new TunnelMode();
-        mode.dimensionsOptions = new List<TerrainManipulatorMode.DimensionOption> { Option("Small", 1, 1, 1), Option("Wide", 3, 1, 3) };
+        TerrainManipulatorMode mode = Player.instance.GetComponentInChildren<TerrainManipulator>(true).currentMode;
         try
         {
             mode._currentProgress = 0.5f;
             mode.Setup();
             Assert.Equal(0f, mode.currentProgress);
             Assert.Same(GameContext.instance.aimingTransform, mode.aimingTransform);
-            Assert.Equal(2, mode.GetValidSizeOptions().Count);
+            Assert.Equal(4, mode.GetValidSizeOptions().Count);
 
-            mode.SetCurrentDimensions("Wide");
-            Assert.Equal(new Vector3Int(3, 1, 3), mode.currentDimensions);
-            Assert.Equal("Wide", mode.GetCurrentDimensionsByName());
-            Assert.Equal(0.01f * 3f / Mathf.Log(250f, 2.5f), mode.perVoxelActionDuration, 5);
-            Assert.Equal(mode.perVoxelActionDuration * 9f, mode.currentDigDuration, 5);
+            mode.SetCurrentDimensions("4x4x4");
+            Assert.Equal(new Vector3Int(4, 4, 4), mode.currentDimensions);
+            Assert.Equal("4x4x4", mode.GetCurrentDimensionsByName());
+            Assert.Equal(0.01f * 4f / Mathf.Log(250f, 2.5f), mode.perVoxelActionDuration, 5);
+            Assert.Equal(mode.perVoxelActionDuration * 64f, mode.currentDigDuration, 5);
 
             mode.SetCurrentDimensions("Huge");
-            Assert.Equal(new Vector3Int(3, 1, 3), mode.currentDimensions);
+            Assert.Equal(new Vector3Int(4, 4, 4), mode.currentDimensions);
 
-            mode.SetCurrentDimensions(new Vector3Int(1, 1, 1));
-            Assert.Equal("Small", mode.GetCurrentDimensionsByName());
+            mode.SetCurrentDimensions(new Vector3Int(2, 2, 2));
+            Assert.Equal("2x2x2", mode.GetCurrentDimensionsByName());
 
             mode.totalVoxelHardness = 0;
-            Assert.Equal(0.01f, mode.perVoxelActionDuration, 5);
+            Assert.Equal(0.02f, mode.perVoxelActionDuration, 5);
             mode.logarithmicReductionBase = 1f;
             mode.totalVoxelHardness = 250;
-            mode.SetCurrentDimensions("Wide");
-            Assert.Equal(new Vector3Int(1, 1, 1), mode.currentDimensions);
+            mode.SetCurrentDimensions("4x4x4");
+            Assert.Equal(new Vector3Int(2, 2, 2), mode.currentDimensions);
         }
         finally
         {
@@ -191,15 +201,14 @@ public class PlayerToolTests
     public void AMoleDigSentByThePlayerIsRefusedForASizeItsShapeLacksAndClearsItsCellsOtherwise()
     {
         Session.Start();
-        var cells = new[] { Vector3Int.zero, new Vector3Int(1, 0, 0), Vector3Int.one };
-        foreach (Vector3Int cell in cells)
-            GameData.voxelTypes[cell] = new VoxelMaterial { matType = VoxelMaterial.MaterialType.Stone };
+        var cells = new[] { new Vector3Int(20, 3, 20), new Vector3Int(21, 3, 20), new Vector3Int(22, 3, 20) };
+        VoxelMaterial ore = GameData.voxelTypes[cells[0]];
         int discovered = TerrainManipulator.discoveredMineQuantity;
         try
         {
             foreach ((MOLEActionInfo.Shape shape, int size, int left) in new[] { (MOLEActionInfo.Shape.Cube, 3, 3), (MOLEActionInfo.Shape.Cube, 2, 2), (MOLEActionInfo.Shape.Sphere, 3, 0) })
             {
-                NetworkLibrary.NetworkAction(new MOLEAction { info = new MOLEActionInfo { shape = shape, currentSize = size, centerPt = new Vector3(1.5f, 0.5f, 0.5f), intMax = Vector3Int.one } });
+                NetworkLibrary.NetworkAction(new MOLEAction { info = new MOLEActionInfo { shape = shape, currentSize = size, centerPt = new Vector3(21.5f, 3.5f, 20.5f), intMin = cells[0], intMax = cells[2] } });
                 Assert.Equal(left, System.Array.FindAll(cells, GameData.voxelTypes.ContainsKey).Length);
                 Assert.Equal(left == 3, GameData.voxelTypes.ContainsKey(cells[1]));
             }
@@ -207,7 +216,7 @@ public class PlayerToolTests
         finally
         {
             foreach (Vector3Int cell in cells)
-                GameData.voxelTypes.Remove(cell);
+                GameData.voxelTypes[cell] = ore;
             TerrainManipulator.discoveredMineQuantity = discovered;
             Session.End();
         }
@@ -251,6 +260,43 @@ public class PlayerToolTests
         Assert.False(size.isVisible);
         Assert.True(MenuSystem.isPlayerContext);
         Session.End();
+    }
+
+    [Fact]
+    public void HoldingUseWithTheMoleAimedAtGroundDigsABlockOfTheChosenSizeThereOnceItsDigDurationPassesAndReleasingStopsIt()
+    {
+        NetworkedPlayer local = Session.Start();
+        TerrainManipulatorMode mode = Player.instance.GetComponentInChildren<TerrainManipulator>(true).currentMode;
+        Rewired.Player input = Rewired.ReInput.players.GetPlayer(0);
+        var row = new List<Vector3Int>();
+        for (int x = 20; x <= 27; x++)
+            row.Add(new Vector3Int(x, 3, 20));
+        VoxelMaterial ore = GameData.voxelTypes[row[0]];
+        local.transform.position += new Vector3(21.5f, 3.5f, 15f) - mode.aimingTransform.position;
+        try
+        {
+            Press("MoleSizeMenu");
+            input.SetButton("Move Vertical", true);
+            Engine.Frame(0.02f);
+            input.SetButton("Move Vertical", false);
+            Press("MoleSizeMenu");
+            Give("add MOLE 1 true");
+            HudTests.Press(RewiredConsts.Action.ToolbarSlot + 1);
+            input.SetButton(RewiredConsts.Action.Use, true);
+            Session.Run(mode.currentDigDuration / 2f);
+            input.SetButton(RewiredConsts.Action.Use, false);
+            Session.Run(mode.currentDigDuration);
+            Assert.Equal(8, row.FindAll(GameData.voxelTypes.ContainsKey).Count);
+            input.SetButton(RewiredConsts.Action.Use, true);
+            Session.Run(mode.currentDigDuration + 0.1f);
+            input.SetButton(RewiredConsts.Action.Use, false);
+            Assert.Equal(new[] { 23, 24, 25, 26, 27 }, row.FindAll(GameData.voxelTypes.ContainsKey).ConvertAll(cell => cell.x));
+        }
+        finally
+        {
+            row.ForEach(cell => GameData.voxelTypes[cell] = ore);
+            Session.End();
+        }
     }
 
     [Fact]

@@ -164,6 +164,26 @@ public class SettingsTests
     }
 
     [Fact]
+    public void AfterARestartTheOptionsTabIsLaidOutAndItsRowsShowTheStoredValues()
+    {
+        (int cat, float music, int quality) = (PlayerPrefs.GetInt("CatSounds", 0), PlayerPrefs.GetFloat("MusicVolume", 0f), PlayerPrefs.GetInt("TerrainTextureQuality", 0));
+        PlayerPrefs.SetInt("CatSounds", 1);
+        PlayerPrefs.SetFloat("MusicVolume", 0.3f);
+        PlayerPrefs.SetInt("TerrainTextureQuality", 1);
+        BootToMenu();
+        var tab = Object.FindObjectOfType<SettingsTab>();
+        Assert.True(Option(SettingsOptions.CatSounds).toggle.IsOn);
+        Assert.Equal(0.3f, Option(SettingsOptions.MusicVolume).slider.slider.value);
+        Assert.Equal(1, Option(SettingsOptions.TerrainTextureQuality).dropdown.SelectedOption);
+        Assert.Equal(200f, tab._contentXfm.rect.height);
+        Assert.True(tab.scrollbar.gameObject.activeSelf);
+        Assert.Equal(1f, tab.options[3].selectionCG.alpha);
+        PlayerPrefs.SetInt("CatSounds", cat);
+        PlayerPrefs.SetFloat("MusicVolume", music);
+        PlayerPrefs.SetInt("TerrainTextureQuality", quality);
+    }
+
+    [Fact]
     public void ATerrainQualityChosenInTheOptionsIsAppliedToTheGamesTerrain()
     {
         BootToMenu();

@@ -1,4 +1,4 @@
-// Stand-in for Mirror's code-generation attributes: markers only; the marked methods run as direct calls and SyncVars stay plain fields.
+// Stand-in for Mirror's code-generation attributes: markers only; the marked methods run as direct calls and SyncVars stay plain fields whose hooks NetworkBehaviour runs.
 using System;
 
 namespace Mirror

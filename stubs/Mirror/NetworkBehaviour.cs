@@ -1,4 +1,7 @@
-// Stand-in for Mirror.NetworkBehaviour: the in-process host's view of a spawned object and the start/stop callbacks the server and client raise.
+// Stand-in for Mirror.NetworkBehaviour: the in-process host's view of a spawned object, the start/stop callbacks the server and client raise and the hooks of SyncVars whose value changed since the last frame.
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 namespace Mirror
@@ -54,6 +57,29 @@ namespace Mirror
 
         public virtual void OnStopAuthority()
         {
+        }
+
+        internal IEnumerator RunSyncVarHooks()
+        {
+            var seen = new Dictionary<FieldInfo, object>();
+            while (true)
+            {
+                foreach (FieldInfo field in GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    string hook = field.GetCustomAttribute<SyncVarAttribute>()?.hook;
+                    if (hook == null)
+                    {
+                        continue;
+                    }
+                    object value = field.GetValue(this);
+                    if (seen.TryGetValue(field, out object old) && !Equals(old, value))
+                    {
+                        GetType().GetMethod(hook, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, new[] { old, value });
+                    }
+                    seen[field] = value;
+                }
+                yield return null;
+            }
         }
     }
 }

@@ -76,6 +76,7 @@ namespace Mirror
             foreach (NetworkBehaviour behaviour in behaviours)
             {
                 behaviour.netIdentity = identity;
+                identity.StartCoroutine(behaviour.RunSyncVarHooks());
                 behaviour.OnStartServer();
             }
             if (NetworkClient.isConnected)
