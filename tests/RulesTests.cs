@@ -104,8 +104,10 @@ public class RulesTests
     public void ANewGameMinesByItsModesOrePerVoxel()
     {
         using var host = new NetworkTests.Host();
-        GameData.voxelTypes[new Vector3Int(5, -3, 5)] = new VoxelMaterial { matType = VoxelMaterial.MaterialType.Stone, resourceType = ResourceInfo.GetInfo(Iron) };
-        Dig(new Vector3Int(5, -3, 5));
+        var cell = new Vector3Int(27, 3, 20);
+        VoxelMaterial ore = GameData.voxelTypes[cell];
+        Dig(cell);
+        GameData.voxelTypes[cell] = ore;
         Assert.Equal(4, host.player.serverInventory.GetResourceAmount(Iron));
     }
 
@@ -113,8 +115,7 @@ public class RulesTests
     public void AChangedGameModeSettingReachesTheVoxelsTheSmeltersAndTheHiddenCoreSlot()
     {
         using var host = new NetworkTests.Host();
-        var cell = new Vector3Int(5, -3, 5);
-        GameData.voxelTypes[cell] = new VoxelMaterial { matType = VoxelMaterial.MaterialType.Stone, resourceType = ResourceInfo.GetInfo(Iron) };
+        var cell = new Vector3Int(27, 3, 20);
         var core = new ResourceInfo { UniqueId = 9031, name = "Rules_Core", maxItemStack = 1, isCategoryInventory = true, isPackable = true, isRefinedResource = true };
         GameData.instance.resources.AllContainedSOs.Add(core);
         try
@@ -132,7 +133,6 @@ public class RulesTests
         {
             Terminal.Shell.RunCommand("gms World_OrePerVoxel default; gms World_InfiniteOre default; gms Machines_Smelter1SpeedMultiplier default");
             GameData.instance.resources.AllContainedSOs.Remove(core);
-            GameData.voxelTypes.Remove(cell);
             GameData.orePerVoxel = 1;
             GameData.infiniteOre = false;
         }
