@@ -792,6 +792,7 @@ public class LaserPingTool : LaserToolBase
 
     public override void OnRelease()
     {
+        lightManager.HideForPingTool();
     }
 
     public override void OnActivate()
@@ -803,6 +804,7 @@ public class LaserPingTool : LaserToolBase
     public override void OnDeactivate()
     {
         Camera.main.GetComponent<CameraEventHandler>().OnPreRenderEvent -= OnPostCameraRefresh;
+        lightManager.HideForPingTool();
     }
 
     public override void OnUpdate()
@@ -977,6 +979,7 @@ public class LaserPingTool : LaserToolBase
         {
             active = true,
             index = oldestPing.index,
+            ownerNetId = oldestPing.ownerNetId,
             pingObject = GameObject.Instantiate<GameObject>(LaserGunInfo.LaserGun.laserGunInfo.pingModeSettings.pingIndicatorVFX.gameObject).GetComponent<InWorldPing>()
         };
         _pingVFXInstances[oldestPing.ownerNetId][oldestPing.index] = _pingInstances[index];

@@ -103,6 +103,8 @@ public class MultiplayerGameAction : NetworkAction
 
                 if (NetworkingManager.PerPlayerGameState.TryAdd(sender.identity.netId, NetworkingManager.GetGameStateInstance(gameId, sender.identity.netId)))
                 {
+                    NetworkedPlayer player = sender.identity.GetComponent<NetworkedPlayer>();
+                    (player.inGame, player.currentGameId) = (true, NetworkingManager.PerPlayerGameState[sender.identity.netId]._activeGameId);
                     if (NetworkingManager.Games.ContainsKey(gameId))
                     {
                         NetworkingManager.Games[gameId].CreationClientCache.Add(sender.identity.netId, NetworkingManager.PerPlayerGameState[sender.identity.netId]);

@@ -318,6 +318,7 @@ public partial class MultiplayerGameState
 			RuntimeLogic = multiplayerGameDataReference.GetRuntimeState();
 			RuntimeLogic.OnGameCreate(multiplayerGameDataReference, null);
 			Host_InitGameRuntimeState();
+			CreationClientCache.Clear();
 
 			if (NetworkClient.active)
 			{

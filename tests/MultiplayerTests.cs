@@ -13,22 +13,13 @@ public class MultiplayerTests
         public readonly NetworkedPlayer Remote;
         public readonly MultiplayerGameAsteroids Asteroids = (MultiplayerGameAsteroids)GameData.instance.GetGameInfo(801);
 
-        public Net(int gameId)
+        public Net()
         {
-            Join(Host, gameId, 1, EMultiplayerTeam.Team_2);
-            Remote = Join(Session.Join("Remote", out RemoteConnection), gameId, 2, EMultiplayerTeam.Team_4);
+            Remote = Session.Join("Remote", out RemoteConnection);
             Remote.RequestInitialSaveData(RemoteConnection);
         }
 
-        static NetworkedPlayer Join(NetworkedPlayer player, int gameId, uint nexusId, EMultiplayerTeam team)
-        {
-            player.inGame = true;
-            player.insideHomebase = true;
-            player.currentGameId = gameId;
-            player.currentNexusId = nexusId;
-            player.TeamAssignment = team;
-            return player;
-        }
+        public bool Create(int gameId) => Game.Local_TryCreateGame(gameId, out _) && Send(RemoteConnection, EMultiplayerActionType.StartNewGame, gameId.ToString());
 
         public MultiplayerGameState Game => MultiplayerGameState.instance;
 
@@ -53,7 +44,7 @@ public class MultiplayerTests
 
     static void Start(Net net, int gameId)
     {
-        net.Game.Local_TryCreateGame(gameId, out _);
+        net.Create(gameId);
         net.Run(5.5f);
     }
 
@@ -65,9 +56,9 @@ public class MultiplayerTests
     [Fact]
     public void AGameIsCreatedCountsDownFiveSecondsStartsWithAPointEachAndEndsInVictoryAfterTheFinalWave()
     {
-        using var net = new Net(801);
+        using var net = new Net();
         MultiplayerGameState game = net.Game;
-        Assert.True(game.Local_TryCreateGame(801, out _));
+        Assert.True(net.Create(801));
         Assert.Equal(MultiplayerGameState.EGameState.ReadyingUp, game.CurrentState);
 
         net.Run(0.25f);
@@ -77,7 +68,6 @@ public class MultiplayerTests
         net.Run(0.75f);
         Assert.True(NetworkingManager.GameIsRunning);
         Assert.All(game.RuntimeState.Players, p => Assert.Equal(1, p.Points));
-        Assert.Equal(EMultiplayerTeam.Loot, net.Remote.TeamAssignment);
 
         NetworkingManager.GameLaunchInitializedRealTime -= 10f;
         net.Run(45f);
@@ -91,11 +81,12 @@ public class MultiplayerTests
     [Fact]
     public void AGameJoinsItsPlayersRefusesLateJoinsAndEndsOnlyOnTheLeadersRequestTenSecondsAfterTheStart()
     {
-        using var net = new Net(801);
+        using var net = new Net();
         net.Game.Local_TryCreateGame(801, out _);
         Assert.Same(net.Game, NetworkingManager.PerPlayerGameState[net.Host.netId]);
         Assert.True(Send(net.RemoteConnection, EMultiplayerActionType.StartNewGame, "801"));
         Assert.Same(net.Game, NetworkingManager.PerPlayerGameState[net.Remote.netId]);
+        Assert.Equal((true, 801, true, 801), (net.Host.inGame, net.Host.currentGameId, net.Remote.inGame, net.Remote.currentGameId));
 
         net.Run(5.5f);
         Assert.False(Send(net.RemoteConnection, EMultiplayerActionType.StartNewGame, "801"));
@@ -115,7 +106,7 @@ public class MultiplayerTests
     [Fact]
     public void AsteroidsSpawnInWavesAShotDestroysThoseWithinTwentyAndThreeHitsOnTheNexusEndTheGame()
     {
-        using var net = new Net(801);
+        using var net = new Net();
         MultiplayerGameAsteroids settings = net.Asteroids;
         settings.UseRandomSeeds = true;
         Start(net, 801);
@@ -180,7 +171,7 @@ public class MultiplayerTests
     [Fact]
     public void TheUseKeyFiresTheToolbarsLaserGunAtTheOtherPlayerLightsTheShotRepeatsAfterItsCooldownAndNotWhileLocked()
     {
-        using var net = new Net(801);
+        using var net = new Net();
         Start(net, 801);
         using var gun = new Gun(net.Remote);
         HudTests.Press("CycleInventory");
@@ -220,21 +211,57 @@ public class MultiplayerTests
     [Fact]
     public void TheUseKeyPingsFromTheLaserGunAndAnotherPlayersPingShowsAtItsTarget()
     {
-        using var net = new Net(0);
+        using var net = new Net();
         using var gun = new Gun(net.Remote);
         HudTests.Press(RewiredConsts.Action.Use);
         PingInfo sent = net.RemoteConnection.received.OfType<NetworkLibrary.InfoMessage>().Select(m => m.info).OfType<PingInfo>().Single();
         Assert.Equal((net.Host.netId, net.Remote.transform.position.z - 0.5f), (sent.shooterNetId, sent.target.z));
-        Assert.True(gun.Laser.ping.lightManager.lights[0].enabled);
         Assert.DoesNotContain(LaserPingTool._pingInstances, p => p.active);
 
         Assert.True(NetworkLibrary.Host_ProcessAction(net.RemoteConnection, new PingAction { info = new PingInfo { target = new Vector3(5f, 0f, 5f), targetName = "Ore" } }));
         LaserPingTool.PingVFXInstance shown = LaserPingTool._pingInstances.Single(p => p.active);
         Assert.Equal((net.Remote.netId, new Vector3(5f, 0f, 5f), "ORE"), (shown.ownerNetId, shown.pingObject.VehicleRoot.position, shown.pingObject.nameText.text));
         Assert.True(shown.pingObject.isVisible);
+        EndPings();
+    }
+
+    static void EndPings()
+    {
         foreach (var go in UnityEngine.Object.FindObjectsOfType<InWorldPing>().Select(p => p.gameObject).Concat(UnityEngine.Object.FindObjectsOfType<BakedBezierCurvePingSimulator>().Select(b => b.gameObject)).ToArray())
             UnityEngine.Object.DestroyImmediate(go);
         Array.Clear(LaserPingTool._pingInstances, 0, LaserPingTool.MAX_PING_INDICATORS);
+    }
+
+    [Fact]
+    public void PingsOfTwoOtherPlayersBeyondTheirOneAtATimeAllShow()
+    {
+        using var net = new Net();
+        Session.Join("Ann", out NetworkConnectionToClient ann);
+        foreach (NetworkConnectionToClient sender in new[] { net.RemoteConnection, net.RemoteConnection, ann, ann, net.RemoteConnection })
+            Assert.True(NetworkLibrary.Host_ProcessAction(sender, new PingAction { info = new PingInfo { target = new Vector3(5f, 0f, 5f), targetName = "Ore" } }));
+        Assert.Equal(5, LaserPingTool._pingInstances.Count(p => p.active));
+        EndPings();
+    }
+
+    [Fact]
+    public void ThePingsLaserLightsShineWhileTheUseKeyIsHeldAndGoOutOnReleaseOrWhenTheGunIsPutAway()
+    {
+        using var net = new Net();
+        using var gun = new Gun(net.Remote);
+        Light[] lights = gun.Laser.ping.lightManager.lights;
+        Rewired.Player input = Rewired.ReInput.players.GetPlayer(0);
+        input.SetButton(RewiredConsts.Action.Use, true);
+        Session.Run(0.1f);
+        Assert.True(lights[0].enabled);
+        input.SetButton(RewiredConsts.Action.Use, false);
+        Engine.Frame(0.02f);
+        Assert.DoesNotContain(lights, l => l.enabled);
+
+        input.SetButton(RewiredConsts.Action.Use, true);
+        Session.Run(0.1f);
+        HudTests.Press(RewiredConsts.Action.ToolbarSlot + 2);
+        input.SetButton(RewiredConsts.Action.Use, false);
+        Assert.DoesNotContain(lights, l => l.enabled);
     }
 
     sealed class Rod : MonoBehaviour, ILightningConductive, IHittable
@@ -279,7 +306,7 @@ public class MultiplayerTests
     [Fact]
     public void LootNeedsFiveLootAndABlueAndOrangeNexusTheOwningTeamGainsPointsAndAHitStealsThemWithAHudMessage()
     {
-        using var net = new Net(802);
+        using var net = new Net();
         var loot = (MultiplayerGameLoot)GameData.instance.GetGameInfo(802);
         NexusDefinition def = loot.NexusDefinition;
         uint[] lootNexuses = new uint[5];
@@ -294,6 +321,7 @@ public class MultiplayerTests
         uint orange = Nexus(net, 70, EMultiplayerTeam.Team_4);
         Assert.True(loot.CanCreateGame(out _));
 
+        (net.Host.TeamAssignment, net.Remote.TeamAssignment) = (EMultiplayerTeam.Team_2, EMultiplayerTeam.Team_4);
         Start(net, 802);
         var logic = (MultiplayerGameLogicLoot)MultiplayerGameState.ActiveLogic;
         Assert.Equal(EMultiplayerTeam.Team_4, net.Game.RuntimeState.Players.Single(p => p.PlayerNetId == net.Remote.netId).Team);
@@ -324,7 +352,7 @@ public class MultiplayerTests
     [Fact]
     public void TheConsoleListsTheGameNexusesByTeamStartsAGameByItsIndexPrintsItAndEndsIt()
     {
-        using var net = new Net(801);
+        using var net = new Net();
         uint blue = Nexus(net, 20, EMultiplayerTeam.Team_2);
         uint red = Nexus(net, 10, EMultiplayerTeam.Team_1);
         Assert.Equal(new[] { "Showing all currently active nexus points in game", "Attacking Team B - RED (Pink)", $"ID: {red}, Position: (10.00, 0.00, 0.00)", "Defender Team A - BLUE (Cyan)", $"ID: {blue}, Position: (20.00, 0.00, 0.00)" }, Console("mp_list_nexuses"));
@@ -336,8 +364,6 @@ public class MultiplayerTests
         Console("mp_end");
         Assert.Equal(MultiplayerGameState.EGameState.TimedOut, net.Game.CurrentState);
 
-        net.Host.inGame = true;
-        net.Host.currentGameId = 801;
         Start(net, 801);
         MultiplayerGameState game = net.Game;
         Console("mp_end");
@@ -351,13 +377,12 @@ public class MultiplayerTests
     [Fact]
     public void ALootGameStartedOnTheConsoleWaitsForASecondReadyPlayerThenCountsDownAndRunsWithoutTeamNexuses()
     {
-        using var net = new Net(802);
-        net.Remote.inGame = false;
+        using var net = new Net();
         Assert.Equal("Started multiplayer game [Loot] (Loot World)", Console("mp_start Loot World").Last());
         net.Run(1f);
         Assert.Equal(MultiplayerGameState.EGameState.ReadyingUp, net.Game.CurrentState);
 
-        net.Remote.inGame = true;
+        Assert.True(Send(net.RemoteConnection, EMultiplayerActionType.StartNewGame, "802"));
         net.Run(5.5f);
         Assert.True(NetworkingManager.GameIsRunning);
         Assert.Equal("Blue,;Orange,", MultiplayerGameState.ActiveLogic.GetCustomGameStateData());
@@ -366,7 +391,7 @@ public class MultiplayerTests
     [Fact]
     public void ANexusBuiltByAnotherPlayerTeleportsOnItsChargeTakesSettingsUnlessProtectedOrInAGameAndSavesThem()
     {
-        using var net = new Net(801);
+        using var net = new Net();
         uint id = Nexus(net, 0, EMultiplayerTeam.Team_2);
         ref NexusInstance nexus = ref MachineManager.Instance.machineRefById[id].Get<NexusInstance>();
         nexus.commonInfo.resourceInventories[0].resources[0] = new ResourceStack { resourceId = 5, amount = 3 };
@@ -401,7 +426,7 @@ public class MultiplayerTests
     [Fact]
     public void PointsStayWithinZeroAnd999LootPlayersShareATeamAndAPlayerHitRecentlyKeepsTheNormalCooldown()
     {
-        using var net = new Net(801);
+        using var net = new Net();
         Start(net, 801);
         MultiplayerGameState game = net.Game;
         game.GivePointsToPlayer(net.Host.netId, 2000);
@@ -423,17 +448,15 @@ public class MultiplayerTests
     [Fact]
     public void ACancelledGameSendsItsPlayerHomeAndAGameLostAloneEndsInDefeat()
     {
-        using var net = new Net(801);
-        net.Remote.inGame = false;
+        using var net = new Net();
         MultiplayerGameState game = net.Game;
         game.Local_TryCreateGame(801, out _);
         game.Host_CancelGame();
         Assert.Equal(MultiplayerGameState.EGameState.TimedOut, game.CurrentState);
         Assert.False(net.Host.inGame);
 
-        net.Host.inGame = true;
-        net.Host.currentGameId = 801;
-        Start(net, 801);
+        game.Local_TryCreateGame(801, out _);
+        net.Run(5.5f);
         NetworkingManager.GameLaunchInitializedRealTime -= 10f;
         ((MultiplayerGameLogicAsteroids)MultiplayerGameState.ActiveLogic).ChangeNexusHealth(-3);
         net.Run(0.5f);

@@ -150,14 +150,13 @@ public class MultiplayerUITests
         MultiplayerTests.EndGames();
     }
 
-    static MultiplayerGameState StartGame(NetworkedPlayer host, int gameId)
+    static MultiplayerGameState StartGame(NetworkedPlayer host, int gameId, Mirror.NetworkConnectionToClient joining = null)
     {
-        host.inGame = true;
-        host.insideHomebase = true;
-        host.currentGameId = gameId;
         host.TeamAssignment = EMultiplayerTeam.Team_2;
         MultiplayerGameState game = MultiplayerGameState.instance;
         game.Local_TryCreateGame(gameId, out _);
+        if (joining != null)
+            NetworkLibrary.Host_ProcessAction(joining, new MultiplayerGameAction { GameActionId = (byte)EMultiplayerActionType.StartNewGame, GameActionData = gameId.ToString() });
         Run(5.4f);
         return game;
     }
@@ -229,9 +228,8 @@ public class MultiplayerUITests
         foreach ((int x, EMultiplayerTeam team) in new[] { (0, EMultiplayerTeam.Loot), (10, EMultiplayerTeam.Loot), (20, EMultiplayerTeam.Loot), (30, EMultiplayerTeam.Loot), (40, EMultiplayerTeam.Loot), (60, EMultiplayerTeam.Team_2), (70, EMultiplayerTeam.Team_4) })
             Nexus(x, "Nexus " + x, team).Get().NetworkAction_SetIsUsedForGames(true);
         NetworkedPlayer ann = Session.Join("Ann", out Mirror.NetworkConnectionToClient connection);
-        (ann.inGame, ann.currentGameId, ann.TeamAssignment) = (true, 802, EMultiplayerTeam.Team_4);
         ann.RequestInitialSaveData(connection);
-        MultiplayerGameState game = StartGame(host, 802);
+        MultiplayerGameState game = StartGame(host, 802, connection);
         var hud = Object.FindObjectOfType<MultiplayerGamesHUD>();
         LootWorldHUD loot = hud.m_lootWorld;
         Assert.True(loot.gameObject.activeSelf);
