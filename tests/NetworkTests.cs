@@ -135,12 +135,13 @@ public class NetworkTests
         Assert.Same(avatar, NetworkLibrary.playerVisuals[remote.netId]);
         Assert.Equal("Remote", avatar.nameDisplay.text);
         host.player.display.displayNameRaw = "Me";
-        host.player.display.DisplayName(null, "Me");
+        Engine.Frame(0.02f);
         Assert.Equal("<cspace=0.2em><color=#B3FF73>Host</color></cspace>\nMe", host.player.display.nameDisplay.text);
 
         avatar.transform.Find("mapIndicator").gameObject.AddComponent<SpriteRenderer>();
         avatar.colors = new List<PlayerColorPaletteData> { new PlayerColorPaletteData(), new PlayerColorPaletteData { namePlateColorNew = Color.red } };
-        avatar.SetColorPalette(PlayerColorPalette.NULL, PlayerColorPalette.Red);
+        avatar.networkColor = PlayerColorPalette.Red;
+        Engine.Frame(0.02f);
         Assert.Equal(Color.red, avatar.nameDisplay.color);
 
         avatar.SetInvulnerableState(true);

@@ -33,7 +33,7 @@ static class Session
         NetworkManager.singleton.OnServerAddPlayer(connection);
         var remote = connection.identity.GetComponent<NetworkedPlayer>();
         remote.display.displayNameRaw = name;
-        remote.display.DisplayName(null, name);
+        Engine.Frame(0.02f);
         return remote;
     }
 
