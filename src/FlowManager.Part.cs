@@ -15,6 +15,7 @@ public partial class FlowManager
 
 	public IEnumerator InitializeInventoryAndPrebuiltMachines(bool hasSaveFile)
 	{
+		GameModeSetting.ApplyModeToMachines();
 		GameModeSetting.ApplyModeToResources();
 		while (MachineManager.Instance == null)
 			yield return null;
