@@ -61,20 +61,29 @@ namespace Mirror
 
         internal IEnumerator RunSyncVarHooks()
         {
+            const BindingFlags members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            var hooks = new List<(FieldInfo field, MethodInfo hook)>();
+            foreach (FieldInfo field in GetType().GetFields(members))
+            {
+                string hook = field.GetCustomAttribute<SyncVarAttribute>()?.hook;
+                if (hook != null)
+                {
+                    hooks.Add((field, GetType().GetMethod(hook, members)));
+                }
+            }
+            if (hooks.Count == 0)
+            {
+                yield break;
+            }
             var seen = new Dictionary<FieldInfo, object>();
             while (true)
             {
-                foreach (FieldInfo field in GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                foreach ((FieldInfo field, MethodInfo hook) in hooks)
                 {
-                    string hook = field.GetCustomAttribute<SyncVarAttribute>()?.hook;
-                    if (hook == null)
-                    {
-                        continue;
-                    }
                     object value = field.GetValue(this);
                     if (seen.TryGetValue(field, out object old) && !Equals(old, value))
                     {
-                        GetType().GetMethod(hook, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, new[] { old, value });
+                        hook.Invoke(this, new[] { old, value });
                     }
                     seen[field] = value;
                 }
