@@ -114,7 +114,7 @@ namespace BELRORASpace.FProceduralAnimation
             {
                 if (_layerMode != null)
                 {
-                    int mod = (int)_layerMode.GetValue(helper.IndividualPelvisData);
+                    int mod = (int)_layerMode.GetValueIList<float>(helper.IndividualPelvisData);
                     if (mod == (int)ELayerSelectMode.Auto)
                     {
                         for (int i = 0; i < stateHashes.Count; i++)
