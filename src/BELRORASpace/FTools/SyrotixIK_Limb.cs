@@ -69,7 +69,7 @@ namespace BELRORASpace.FTools
         public Quaternion EndBoneMapping
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { if (EndIKBone.Transform != null) return EndIKBone.Transform.rotation; else return Quaternion.identity; }
+            get { return endBoneMapping; }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { endBoneMapping = value; UseEndBoneMapping = true; }
         }
@@ -448,7 +448,10 @@ namespace BELRORASpace.FTools
                 rootBone.transform = _root;
                 hasRoot = true;
 
-                IKBones = new IKBone[] { rootBone, start, middle, end };
+                if (IKBones != null && IKBones.Length > 4)
+                    IKBones = new IKBone[] { rootBone, start, middle, end, IKBones[4] };
+                else
+                    IKBones = new IKBone[] { rootBone, start, middle, end };
             }
 
             if (ParentReference() == null)
