@@ -95,9 +95,12 @@ namespace BELRORASpace.FTools
                 // Unity's normalized gives a zero vector when childPosition equals this bone's
                 // position, so right becomes zero.
                 right = (childPosition - Transform.position).normalized;
-                // forward is built from the stored up, which this method never changes; while up
-                // is zero, forward is zero too.
+                up = orientationNormal.normalized;
+                // forward is built from up, which is taken from the given orientation normal.
                 forward = Vector3.Cross(up, right);
+                Quaternion defaultTargetRotation = Quaternion.LookRotation(childPosition - Transform.position, orientationNormal);
+                targetToLocalSpace = RotationToLocal(Transform.rotation, defaultTargetRotation);
+                defaultLocalPoleNormal = Quaternion.Inverse(Transform.rotation) * orientationNormal;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -124,7 +127,7 @@ namespace BELRORASpace.FTools
             {
                 // direction must be non-zero and not parallel to orientationNormal, or
                 // LookRotation cannot build a valid basis.
-                return ParentRotation * Quaternion.Inverse(defaultLocalRotation) * Quaternion.LookRotation(direction, orientationNormal);
+                return Quaternion.LookRotation(direction, orientationNormal) * Quaternion.Inverse(targetToLocalSpace);
             }
 
         }
