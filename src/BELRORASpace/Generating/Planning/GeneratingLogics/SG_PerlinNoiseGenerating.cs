@@ -46,9 +46,9 @@ namespace BELRORASpace.Generating.Planning.GeneratingLogics
                     if (arr.AnyBall == false)
                     {
                         UnityEngine.Random.InitState(planner.CurrentSeed + overflow);
-                        // A large integer multiple of 9999 moves sampling to a distant noise
+                        // A random integer offset in [-1000, 1000) moves sampling to another noise
                         // region.
-                        Vector3 randomPosition = new Vector3(9999, 9999, 9999) * UnityEngine.Random.Range(-1000, 1000);
+                        Vector3 randomPosition = Vector3.one * UnityEngine.Random.Range(-1000, 1000);
 
                         // Each task fills only its own Y slice, so writes never share a cell.
                         Parallel.For(0, levels,
