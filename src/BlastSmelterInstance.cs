@@ -156,8 +156,8 @@ public struct BlastSmelterInstance : IMachineInstance<BlastSmelterInstance, Blas
         {
             if (HasResourcesToCraft())
             {
-                // Fuel for this blast is taken before resources are moved.
-                hasFuel = ConsumeFuel();
+                // Fuel for this blast is taken as resources are moved.
+                RefreshHasFuel();
                 TakeResourcesToCraft();
 
                 queuedBlastAnim = true;

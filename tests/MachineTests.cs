@@ -204,7 +204,7 @@ public class MachineTests
         Assert.True(smelter.Get().GetOutputInventory().Contains(3, 1));
         Assert.Equal(1, smelter.Get().GetOutputInventory().Count);
         Assert.Equal(18, smelter.Get().GetInputInventory().Count);
-        Assert.Equal(1, smelter.Get().GetFuelInventory().Count);
+        Assert.Equal(2, smelter.Get().GetFuelInventory().Count);
         Assert.True(smelter.Get().myDef.machineList.visualsList[smelter.instIndex].rigGO.GetComponentInChildren<ParticleSystem>().isPlaying);
     }
 
