@@ -241,6 +241,10 @@ public partial class DropdownUI : MonoBehaviour
         // open the dropdown
         else
         {
+            // Close any other dropdown that is still open before this one takes the slot
+            if (null != OpenDropdown && OpenDropdown != this)
+                OpenDropdown.ToggleList(false);
+
             // Show the click blocker first - ensures that the whole parent chain is active (scene may start with parents inactive
             showingOptions_ = true;
             // The blocker is a full-size invisible button under this object; clicking it anywhere
@@ -518,6 +522,9 @@ public partial class DropdownUI : MonoBehaviour
         _clickBlocker = new GameObject("ClickBlockerModal");
         var xfm = _clickBlocker.AddComponent<RectTransform>();
         xfm.SetParent(gameObject.transform);
+        xfm.SetAsFirstSibling();
+        xfm.anchorMin = Vector2.zero;
+        xfm.anchorMax = Vector2.one;
         xfm.anchoredPosition = new Vector3(0, 0, 0);
         xfm.sizeDelta = new Vector3(0, 0, 0);
 

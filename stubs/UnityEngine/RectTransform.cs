@@ -11,6 +11,10 @@ namespace UnityEngine
 
         public Vector2 sizeDelta { get; set; }
 
+        public Vector2 anchorMin { get; set; }
+
+        public Vector2 anchorMax { get; set; }
+
         public Vector2 anchoredPosition
         {
             get => new Vector2(localPosition.x, localPosition.y);

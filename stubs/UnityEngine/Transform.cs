@@ -61,6 +61,8 @@ namespace UnityEngine
             }
         }
 
+        public void SetAsFirstSibling() => SetSiblingIndex(0);
+
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public Transform Find(string path)

@@ -17,6 +17,8 @@ namespace UnityEngine
 
         public static Vector2 zero => new Vector2(0f, 0f);
 
+        public static Vector2 one => new Vector2(1f, 1f);
+
         public float magnitude => (float)Math.Sqrt(x * x + y * y);
 
         public Vector2 normalized
