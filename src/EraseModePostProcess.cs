@@ -34,10 +34,10 @@ public class EraseModePostProcess : MonoBehaviour
 		Vector3 toRight = camera.transform.right * tan_fov * camAspect;
 		Vector3 toTop = camera.transform.up * tan_fov;
 
-		Vector3 topLeft = (-camera.transform.forward*camFar - toRight + toTop).normalized * camFar;
-		Vector3 topRight = (-camera.transform.forward*camFar + toRight + toTop).normalized * camFar;
-		Vector3 bottomRight = (-camera.transform.forward*camFar + toRight - toTop).normalized * camFar;
-		Vector3 bottomLeft = (-camera.transform.forward*camFar - toRight - toTop).normalized * camFar;
+		Vector3 topLeft = (camera.transform.forward - toRight + toTop).normalized * camFar;
+		Vector3 topRight = (camera.transform.forward + toRight + toTop).normalized * camFar;
+		Vector3 bottomRight = (camera.transform.forward + toRight - toTop).normalized * camFar;
+		Vector3 bottomLeft = (camera.transform.forward - toRight - toTop).normalized * camFar;
 		
 		frustumCorners.SetRow (0, TerrainProxy.instance.RaycastManipulator(originalPos, topLeft, camFar));
 		frustumCorners.SetRow (1, TerrainProxy.instance.RaycastManipulator(originalPos, topRight, camFar));

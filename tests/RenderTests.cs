@@ -102,7 +102,7 @@ public class RenderTests
         camera.fieldOfView = 90f;
         camera.farClipPlane = 2f;
         var wall = TerrainProxy.instance.gameObject.AddComponent<BoxCollider>();
-        wall.center = new Vector3(0f, 5f, -1.5f);
+        wall.center = new Vector3(0f, 5f, 1f);
         wall.size = new Vector3(20f, 10f, 1f);
 
         typeof(EraseModePostProcess).GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(eraseMode, new object[] { null, null });
@@ -113,7 +113,7 @@ public class RenderTests
         Assert.True(((Vector3)origin).magnitude <= Time.fixedDeltaTime + 1e-4f);
         for (int row = 0; row < 2; row++)
         {
-            Assert.Equal(-1f, corners[row, 2] + origin.z, 3);
+            Assert.Equal(0.5f, corners[row, 2] + origin.z, 3);
             Assert.True(corners[row, 1] > 0f);
             Assert.True(new Vector3(corners[row, 0], corners[row, 1], corners[row, 2]).magnitude < 2f);
         }
