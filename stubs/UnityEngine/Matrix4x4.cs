@@ -128,6 +128,11 @@ namespace UnityEngine
                 m20 * point.x + m21 * point.y + m22 * point.z + m23) / w;
         }
 
+        public Vector3 MultiplyPoint3x4(Vector3 point) => new Vector3(
+            m00 * point.x + m01 * point.y + m02 * point.z + m03,
+            m10 * point.x + m11 * point.y + m12 * point.z + m13,
+            m20 * point.x + m21 * point.y + m22 * point.z + m23);
+
         public static Matrix4x4 Translate(Vector3 vector) => TRS(vector, Quaternion.identity, Vector3.one);
 
         public static Matrix4x4 Rotate(Quaternion q) => TRS(Vector3.zero, q, Vector3.one);
