@@ -144,10 +144,7 @@ public static class LocsUtility {
             return toTranslate;
         }
 
-        if (hashConversions.TryGetValue(toTranslate, out string ret)) {
-            return ret;
-        }
-
-        return toTranslate;
+        string hash = LookupHashString(toTranslate);
+        return TranslateStringFromHash(hash, toTranslate, context);
     }
 }
