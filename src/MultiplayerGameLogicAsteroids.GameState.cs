@@ -181,9 +181,6 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
           if (_runtimeState.currentWaveDefinitionIndex >= Settings.Waves.Length)
           {
             _runtimeState.currentWaveDefinitionIndex = 0;
-            ++_runtimeState.loopNumber;
-
-            _waveDefinitionsPlayedThisLoop.Clear();
           }
 
           if(_runtimeState.currentWaveDefinitionIndex == initialTarget || reachedEnd)
