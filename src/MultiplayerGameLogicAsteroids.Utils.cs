@@ -65,9 +65,13 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
 
     public Vector3 RandomPointInSphere()
     {
-      // Every component is non-negative, so the points only cover the positive octant of the unit
-      // cube.
-      return new Vector3(Random01(), Random01(), Random01());
+      // Samples the cube [-1, 1) and keeps only points inside the unit sphere, away from the origin.
+      Vector3 point;
+      do
+      {
+        point = new Vector3(RandomRange(-1f, 1f), RandomRange(-1f, 1f), RandomRange(-1f, 1f));
+      } while (point.sqrMagnitude > 1f || point.sqrMagnitude == 0f);
+      return point;
     }
 
     public Vector3 RandomPointOnSphere()
