@@ -81,8 +81,8 @@ public class NexusUI : MachineMenuUI<NexusInstance>
 
     private ETab _currentTab;
     /// <summary>
-    /// Setting the tab moves controller focus to tab content before the new panel is shown, so
-    /// OnControllerFocus runs on the tab that was active before the change.
+    /// Setting the tab unfocuses the previous target before the new panel is shown, then moves
+    /// controller focus to the new tab's content.
     /// </summary>
     public ETab CurrentTab
     {
@@ -90,13 +90,14 @@ public class NexusUI : MachineMenuUI<NexusInstance>
         set
         {
             _currentTab = value;
-            SetControllerFocus(EControllerFocus.TabContent);
+            SetControllerFocus(EControllerFocus.None);
             RefreshNexusLockState();
 
             _tabFastTravel.SetSelected(value == ETab.FastTravel);
             _tabLaserGames.SetSelected(value == ETab.LaserGames);
 
             ShowTab(value, true);
+            SetControllerFocus(EControllerFocus.TabContent);
         }
     }
 
