@@ -119,6 +119,9 @@ public class NexusUIFastTravelTab : NexusUITab
             return;
         }
         
+        // Keep the row index inside the list after entries were removed by a refresh
+        _selectedTeleportRowIndex = Mathf.Clamp(_selectedTeleportRowIndex, 0, Mathf.Max(0, _orderedUIElements.Count - 1));
+        
         // Controller Click
         if (ReInput.players.GetPlayer(0).GetButtonDown(RewiredConsts.Action.Select)
             && _orderedUIElements.Count > 0)
@@ -160,9 +163,10 @@ public class NexusUIFastTravelTab : NexusUITab
 
     public override void UpdateWhileOpen()
     {
-        // Turns on each frame from the sign of the normalised timer alone.
-        _teleportEnabledMessage.SetActive(NormalisedTeleportTimer < 0.0f);
-        _teleportErrorNoCharge.SetActive(NormalisedTeleportTimer >= 0.0f);
+        // Turns on each frame from whether this Nexus has the charge to teleport.
+        bool hasCharge = _nexusUI.GetNexusInstance().CanTeleportFromHere();
+        _teleportEnabledMessage.SetActive(hasCharge);
+        _teleportErrorNoCharge.SetActive(!hasCharge);
     }
 
     public override bool DoesConsumeBackButton()

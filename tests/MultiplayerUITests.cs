@@ -22,6 +22,8 @@ public class MultiplayerUITests
 
     static T Tab<T>(NexusUI menu) where T : NexusUITab => menu.GetComponentInChildren<T>(true);
 
+    static GameObject Message(NexusUIFastTravelTab tab, string field) => (GameObject)typeof(NexusUIFastTravelTab).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(tab);
+
     [Fact]
     public void InteractingWithANexusOpensItsMenuWhoseFastTravelListSortsGreenBlueRedNoneAndHoldingAnEntryTeleportsThePlayer()
     {
@@ -45,6 +47,8 @@ public class MultiplayerUITests
         entries[1]._mouseInteraction.mouseDownCallback();
         Run(0.5f);
         Assert.Equal(0.5f, entries[1]._teleportProgressBar.fillAmount, 1);
+        Assert.True(Message(fastTravel, "_teleportEnabledMessage").activeSelf);
+        Assert.False(Message(fastTravel, "_teleportErrorNoCharge").activeSelf);
         Run(0.6f);
         Assert.Equal(new Vector2(30f, 0f), new Vector2(Player.instance.transform.position.x, Player.instance.transform.position.z));
         Assert.False(fastTravel.DoesConsumeBackButton());
