@@ -101,7 +101,7 @@ public class NexusUILaserGamesTab : NexusUITab
     private bool _isControllingNexusList;
 
     /// <summary>
-    /// Where the Nexus stood when the tab was shown; the start timer cancels if it drifts past the
+    /// Where the Nexus stood when the start timer began; the start timer cancels if it drifts past the
     /// tolerance.
     /// </summary>
     private Vector3 _myNexusPosition;
@@ -110,6 +110,7 @@ public class NexusUILaserGamesTab : NexusUITab
     {
         _isStartingMatch = true;
         _startMatchTimeStart = Time.time;
+        _myNexusPosition = _nexusUI.GetNexusInstance().Position;
     }
     
     public void StopMatchStartTimer()
@@ -471,13 +472,11 @@ public class NexusUILaserGamesTab : NexusUITab
         // Ensure order
         _validNexuses.Sort(NexusUILaserGamesSorter);
 
-        int rowIndex = 0;
         foreach (MachineInstanceRef<NexusInstance> nexusInstance in _validNexuses)
         {
-            // The index only ever grows, up to Count - 1 at most; it is reset only when the list
-            // gets controller focus.
-            _selectedNexusEntryRowIndex = Mathf.Max(_selectedNexusEntryRowIndex, rowIndex);
-            rowIndex++;
+            // The index is kept within the current rows, up to Count - 1 at most; it is reset only
+            // when the list gets controller focus.
+            _selectedNexusEntryRowIndex = Mathf.Min(_selectedNexusEntryRowIndex, _validNexuses.Count - 1);
             
             if (!_nexusInstanceIdsToUIEntries.TryGetValue(nexusInstance.instanceId, out NexusUINexusListEntry entry))
                 continue;
