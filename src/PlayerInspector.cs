@@ -469,10 +469,10 @@ public class PlayerInspector : MonoBehaviour
             // Do the frobbables last.
             if (!context.hitScannable && !context.hitDestructible)
             {
-                if (hit.collider.GetComponentInParent<Frobbable>() != null)
+                if (context.raycastHit.collider.GetComponentInParent<Frobbable>() != null)
                 {
                     context.hitFrobbable = true;
-                    context.frobbableHit = hit.collider.GetComponentInParent<Frobbable>();
+                    context.frobbableHit = context.raycastHit.collider.GetComponentInParent<Frobbable>();
                 }
             }
         }
