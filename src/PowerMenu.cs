@@ -141,15 +141,17 @@ public class PowerMenu : CarouselMenu
 		#endregion
 
 		#region Accumulator
-		// Both values are rewritten in place on the network into display units, so they no longer
-		// hold raw amounts after this call.
-		GetTranslatedEnergyUnits(ref network.totalUsedResources, out string totalResourceUnitType1);
-		GetTranslatedEnergyUnits(ref network.maxUsable, out string totalResourceUnitType2);
-		float locMaxUsable=network.maxUsable;
+		// Both values are copied and converted into display units, so the network keeps its raw
+		// amounts.
+		float usedDisplay = network.totalUsedResources;
+		float maxUsableDisplay = network.maxUsable;
+		GetTranslatedEnergyUnits(ref usedDisplay, out string totalResourceUnitType1);
+		GetTranslatedEnergyUnits(ref maxUsableDisplay, out string totalResourceUnitType2);
+		float locMaxUsable=maxUsableDisplay;
 		// Using Epsilon instead of 0 keeps the accumulator fill from dividing by zero.
 		if(locMaxUsable==0) {locMaxUsable=Mathf.Epsilon;}
-		accumulatorFill.fillAmount   =  (float)(network.totalUsedResources/locMaxUsable);
-		accumulatorText.text         = $"<b>{network.totalUsedResources}<color=#4d5eff>{totalResourceUnitType1}/</b>{network.maxUsable}{totalResourceUnitType2}";
+		accumulatorFill.fillAmount   =  (float)(usedDisplay/locMaxUsable);
+		accumulatorText.text         = $"<b>{usedDisplay}<color=#4d5eff>{totalResourceUnitType1}/</b>{maxUsableDisplay}{totalResourceUnitType2}";
 		SetFillImageVertGradientColor(ref accumulatorFill, accumulatorFill.fillAmount);
 		#endregion
 
