@@ -129,12 +129,12 @@ public partial class ProductionTerminalCallbacks : MonoBehaviour, IInteractable
         var desiredEnergy = inst.energy;
         if (isActive)
         {
-            desiredEnergy = Mathf.Min(myDef.energyCapacity, desiredEnergy);
+            desiredEnergy = myDef.energyCapacity;
         }
-        // The energy target is state squared, capped at capacity. For example, state 30 targets
+        // When inactive, the energy target is state squared, capped at capacity. For example, state 30 targets
         // 900 energy.
         var stateSquared = inst.state * inst.state;
-        if (desiredEnergy < stateSquared || desiredEnergy > stateSquared)
+        if (!isActive && (desiredEnergy < stateSquared || desiredEnergy > stateSquared))
         {
             desiredEnergy = Mathf.Min(myDef.energyCapacity, stateSquared);
         }

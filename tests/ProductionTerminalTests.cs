@@ -73,6 +73,9 @@ public class ProductionTerminalTests
 
         callbacks.Interact();
         Assert.True(callbacks.cachedInstance.isActive);
+        terminal.Get().myDef.energyCapacity = 64f;
+        Run(1f);
+        Assert.True(callbacks.cachedInstance.energy > 49f);
     }
 
     [Fact]
