@@ -46,8 +46,8 @@ public partial class RadialMenuButtonUI : MonoBehaviour
 					positionInCircle;
 		iconPivot.localEulerAngles = new Vector3(0, 0, -(index * arcSpacing));
 
-		// A quarter of pi in radians, yet it is added to degrees below.
-		float vertAngle = (2 * Mathf.PI) / 8; // 45 offset
+		// An eighth of a full turn in degrees, added to degrees below.
+		float vertAngle = 360f / 8; // 45 offset
 
 		for (int i = 0; i < 8; i++) {
 			float outXfmAngle     = i * arcSpacing       + (arcSpacing / 2f);

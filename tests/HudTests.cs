@@ -191,7 +191,7 @@ public class HudTests
         Assert.Equal(0f, Mathf.DeltaAngle(button.iconPivot.localEulerAngles.z, -135f), 3);
         button.SetPositionInCircle(3, 8);
         Assert.Equal(0f, Mathf.DeltaAngle(button.iconPivot.localEulerAngles.z, 0f), 3);
-        Assert.Equal(0f, Mathf.DeltaAngle(button.div.localEulerAngles.z, 2 * Mathf.PI / 8 - 22.5f), 3);
+        Assert.Equal(0f, Mathf.DeltaAngle(button.div.localEulerAngles.z, 360f / 8 - 22.5f), 3);
 
         button.Highlight();
         Assert.Equal(1f, button.hoveringGroup.alpha);
