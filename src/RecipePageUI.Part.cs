@@ -47,12 +47,6 @@ public partial class RecipePageUI
 
 	public void LayOutRecipes()
 	{
-		_curPlacementIndex = 0;
-		_numSlotsUsed = 0;
-		_numHeaderRowsUsed = 0;
-		_numEmptyBackdropsUsed = 0;
-		_curHeight = 0f;
-		_slotsIndices.Clear();
 		_curResInfoList.Clear();
 		_numSlotRows = 0;
 		if (!filterUI.hasFilterSet || filterUI.CurrentRecipeSet == null || !filterUI.CurrentRecipeSet.TryGetValue(filterUI.currentTag, out Dictionary<SchematicsSubHeader, List<SchematicsRecipeData>> groups))

@@ -585,6 +585,12 @@ public partial class RecipePageUI : MonoBehaviour
 				_emptyBackdropsPool.RemoveAt(num2);
 			}
 		}
+		_numSlotsUsed = 0;
+		_numHeaderRowsUsed = 0;
+		_numEmptyBackdropsUsed = 0;
+		_curPlacementIndex = 0;
+		_curHeight = 0f;
+		_slotsIndices.Clear();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -599,7 +605,7 @@ public partial class RecipePageUI : MonoBehaviour
 		newSlot.transform.SetSiblingIndex((curPlacementIndex < 0) ? numSlotsUsed : _curPlacementIndex);
 		Vector2Int vector2Int = new Vector2Int(_curPlacementIndex % 8, _curPlacementIndex / 8);
 		newSlot.gridCoords = vector2Int;
-		newSlot.nameText.text = res.displayName;
+		newSlot.nameText.text = (res != null) ? res.displayName : PlayerState.instance.GetAdjustedName(recipe.targetObject, KnowledgeName.InUIType.Craft);
 		// Machine variants get a second name colour and their special icon. The icon object is
 		// active only when a sprite is set.
 		newSlot.nameText.color = ((!(recipe.extraData is KnowledgeDataHolder.MachineVariant)) ? new Color(0.8901961f, 0.6352941f, 32f / 85f) : new Color(0.627451f, 0.66666675f, 0.553508f));
