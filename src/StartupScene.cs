@@ -68,6 +68,7 @@ public class StartupScene : MonoBehaviour
 
         // Loads build index 1 asynchronously.
         AsyncOperation async = SceneManager.LoadSceneAsync(1);
+        async.allowSceneActivation = false;
         float boot = 0;
 
         while (!async.isDone)
