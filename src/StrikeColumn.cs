@@ -174,9 +174,8 @@ public partial class StrikeColumn
 
 
 
-		// The bottom search is centred on x = 0, z = 0 at the bottom height, not under the
-		// column's own x/z.
-		bool hitMachinesBottom = GetClosestHitMachine(Vector3Int.up*bottommostCoordHeight,strikeRadius, out GenericMachineInstanceRef hitLowestMachine, out bool hitRod1, out Vector3Int bottom);		
+		// The bottom search is centred under the column's own x/z at the bottom height.
+		bool hitMachinesBottom = GetClosestHitMachine(new Vector3Int(topmostCoord.x, bottommostCoordHeight, topmostCoord.z),strikeRadius, out GenericMachineInstanceRef hitLowestMachine, out bool hitRod1, out Vector3Int bottom);		
 		bool hitMachines = GetClosestHitMachine(topmostCoord,strikeRadius, out GenericMachineInstanceRef hitFirstMachine, out bool hitRod2, out Vector3Int posn);
 
 
@@ -185,9 +184,9 @@ public partial class StrikeColumn
 		if(startObj.GetGridInfo().originGridCoord.y > bottommostCoordHeight)
 			bottom = topmostCoord;
 
-		// Without hits, the top falls back to the column top and the bottom to the origin column
-		// at bottom height; 6.0 is passed as the search width.
-		var machinesToDamage = MachineManager.Instance.GetMachinesDownwards(hitMachines ? posn : topmostCoord, hitMachinesBottom ? bottom : (Vector3Int.up*bottommostCoordHeight), 6.0f);
+		// Without hits, the top falls back to the column top and the bottom to the column's own
+		// x/z at bottom height; 6.0 is passed as the search width.
+		var machinesToDamage = MachineManager.Instance.GetMachinesDownwards(hitMachines ? posn : topmostCoord, hitMachinesBottom ? bottom : new Vector3Int(topmostCoord.x, bottommostCoordHeight, topmostCoord.z), 6.0f);
 
 
 
