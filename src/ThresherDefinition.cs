@@ -382,7 +382,7 @@ public struct ThresherInstance : IMachineInstance<ThresherInstance, ThresherDefi
             myCraftingStat = MachineInstanceStatus.Nominal;
             if (Equals(curSchematic, default(SchematicsRecipeData)))
             {
-                if (TakePlantsToThresh())
+                if (HasPlantsToThresh())
                 {
                     StartCrafting(curSchematic);
                 }
@@ -399,12 +399,13 @@ public struct ThresherInstance : IMachineInstance<ThresherInstance, ThresherDefi
             return;
         }else if (isCrafting)
         {
-            // Sets the WaitingForFuel status but does not return, so fuel can still burn below;
-            // later status writes may overwrite it.
+            // Sets the WaitingForFuel status and returns, so no fuel burns and no output is made
+            // this tick.
             if ((!hasFuel && usesFuel) || !isOn)
             {
                 powerInfo.machineInstanceStat = MachineInstanceStatus.WaitingForFuel;
                 powerInfo.kinePowerDelta = 0;
+                return;
             }
 
             if (Equals(curSchematic, default(SchematicsRecipeData)))

@@ -318,7 +318,7 @@ public class MachineTests
 
         Engine.Frame(0.1f);
         Assert.True(thresher.Get().isCrafting);
-        Assert.Equal(8, thresher.Get().GetInputInventory().Count);
+        Assert.Equal(9, thresher.Get().GetInputInventory().Count);
         Engine.Frame(0.1f);
 
         Assert.True(thresher.Get().GetOutputInventory().Contains(2, 2));
