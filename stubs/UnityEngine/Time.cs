@@ -9,7 +9,7 @@ namespace UnityEngine
         static double now;
         static float levelLoadTime;
 
-        public static float time { get; private set; }
+        public static float time => (float)now;
 
         public static float deltaTime { get; private set; }
 
@@ -33,7 +33,6 @@ namespace UnityEngine
         {
             frameCount++;
             deltaTime = seconds;
-            time += seconds;
             now += seconds;
         }
 
