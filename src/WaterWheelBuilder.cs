@@ -225,7 +225,7 @@ public class WaterWheelBuilder : MachineInstanceDefaultBuilder
                     {
                         for (var length = 0; length < myDef.maxAxleExtensionAmount; length++)
                         {
-                            // Only a length past the reach ends the sweep; the old test here was always true.
+                            // Only a length past the reach ends the sweep.
                             if (length >= myDef.maxAxleExtensionAmount)
                             {
                                 hasProblem = false;

@@ -8,7 +8,7 @@ namespace BELRORASpace.FTools
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override float GetDiff(float current, float desired)
         {
-            // Desired minus current, as FMuscle_Angle, so the motor pushes toward the target (was current - desired).
+            // Desired minus current, as FMuscle_Angle, so the motor pushes toward the target.
             return desired - current;
         }
     }

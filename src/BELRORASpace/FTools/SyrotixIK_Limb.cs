@@ -311,7 +311,7 @@ namespace BELRORASpace.FTools
             {
                 FeetStretchWeight = Mathf.Clamp01((stretchValue * FeetStretchSensitivity) - FeetFadeQuicker);
 
-                if (FeetStretchLimit <= 1f) // Running in fixed way (was < 1f, which GetStretchValue never lets through here)
+                if (FeetStretchLimit <= 1f) // Running in fixed way
                 {
                     if (CompiledWeight > 0f)
                     {
@@ -354,7 +354,7 @@ namespace BELRORASpace.FTools
 
             ankleIKBone.Transform.rotation = preRot;
             if (FeetIKBone.ParentRotation != Quaternion.identity)
-                ankleIKBone.Transform.localRotation = IKBone.RotationToLocal(ankleIKBone.Transform.parent.rotation, ankleIKBone.Transform.rotation); // World rotation, as RotationToLocal expects (was localRotation)
+                ankleIKBone.Transform.localRotation = IKBone.RotationToLocal(ankleIKBone.Transform.parent.rotation, ankleIKBone.Transform.rotation); // World rotation, as RotationToLocal expects
 
             ankleIKBone.Transform.position = Vector3.Lerp(ankleIKBone.Transform.position, anklePosition, Mathf.Clamp01(heelRot));
         }
@@ -522,7 +522,7 @@ namespace BELRORASpace.FTools
 
                 Vector3 directionVector = end.Transform.position - middle.Transform.position;
 
-                // Init takes the child's position, not a direction (directions were passed here)
+                // Init takes the child's position, not a direction
                 IKBones[3].Init(Root, end.Transform.position + directionVector, AutoHintMode == FIK_HintMode.EndForward ? end.Transform.forward : Vector3.zero);
 
                 if (AutoHintMode == FIK_HintMode.OnGoal)

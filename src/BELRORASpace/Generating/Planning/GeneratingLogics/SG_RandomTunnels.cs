@@ -101,7 +101,7 @@ namespace BELRORASpace.Generating.Planning.GeneratingLogics
             }
 
             // Vertical centering at the end
-            // Counts -dir.y steps down (i < dir.y never ran for a negative dir.y)
+            // Counts -dir.y steps down
             if (dir.x != 0 && dir.y < 0)
                 for (int i = 0; i < -dir.y; i++) { sizeDirectrions.Add(FindDifferentDirections.VertVector); endYMove--; }
             else if (dir.x != 0 && dir.y > 0)
@@ -279,7 +279,7 @@ namespace BELRORASpace.Generating.Planning.GeneratingLogics
                                             UnityEngine.Random.InitState(UnityEngine.Random.Range(0, 999) + branches);
 
                                             {
-                                                // Counts -dir.y steps down (i < dir.y never ran for a negative dir.y)
+                                                // Counts -dir.y steps down
                                                 if (dir.x != 0 && dir.y < 0)
                                                     for (int i = 0; i < -dir.y; i++) sizeDirectrions.Add(FindDifferentDirections.VertVector);
                                                 else
