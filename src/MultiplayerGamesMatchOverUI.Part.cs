@@ -51,6 +51,6 @@ public partial class MultiplayerGamesMatchOverUI
         AddStatRow(LOC_STAT_PLAYER_POINTS, playerState.Points.ToString());
         AddStatRow(LOC_STAT_SHOTS, playerState.ShotsFired.ToString());
         AddStatRow(LOC_STAT_HITS, playerState.ShotsHit.ToString());
-        AddStatRow(LOC_STAT_ACCURACY, Mathf.RoundToInt(100f * playerState.ShotsHit / Mathf.Max(1, (int)playerState.ShotsFired)) + "%");
+        AddStatRow(LOC_STAT_ACCURACY, Mathf.RoundToInt(100f * playerState.ShotsHit / Mathf.Max(1, playerState.ShotsFired)) + "%");
     }
 }

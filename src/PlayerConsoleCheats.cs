@@ -950,7 +950,6 @@ public partial class PlayerConsoleCheats
     [RegisterCommand("playback|vo", Help = "Play a voice over line by ID (Narrative Entry Data or VO Key)", MinArgCount = 1, MaxArgCount = 1, AutocompleteMethod = nameof(PlayVoiceOver_Autocomplete), Hint = "\nTo see list of all available resourves use command: <b>LIST_NARRATIVE</b>\nvo 02_Info_ActivateBlastDrill_1      : Will play the VO associated with 02_Info_ActivateBlastDrill_1")]
     public static void PlayVoiceOver(CommandArg[] args)
     {
-        NarrativeManager narrativeManager = NarrativeManager.main;
         // Narrative entries are matched first, by exact name ignoring case. Only if none matches
         // is the argument tried as a VO key.
         NarrativeEntryData narrativeEntryData = GameData.instance.narrativeEntries.AllContainedSOs.FirstOrDefault(narrative => narrative.name.Equals(args[0].String, IC_COMPARE));

@@ -150,7 +150,7 @@ public class PowerMenu : CarouselMenu
 		float locMaxUsable=maxUsableDisplay;
 		// Using Epsilon instead of 0 keeps the accumulator fill from dividing by zero.
 		if(locMaxUsable==0) {locMaxUsable=Mathf.Epsilon;}
-		accumulatorFill.fillAmount   =  (float)(usedDisplay/locMaxUsable);
+		accumulatorFill.fillAmount   =  usedDisplay/locMaxUsable;
 		accumulatorText.text         = $"<b>{usedDisplay}<color=#4d5eff>{totalResourceUnitType1}/</b>{maxUsableDisplay}{totalResourceUnitType2}";
 		SetFillImageVertGradientColor(ref accumulatorFill, accumulatorFill.fillAmount);
 		#endregion

@@ -81,8 +81,7 @@ public partial class RecipePageUI
 		int rows = Mathf.Max(_numSlotRows, 1);
 		_selectedCoords = new Vector2Int(Mathf.Clamp(coords.x, 0, NUM_COLUMNS - 1), Mathf.Clamp(coords.y, 0, rows - 1));
 		_targetScroll = rows > 1 ? 1f - (float)_selectedCoords.y / (rows - 1) : 1f;
-		ResourceInfo selected = selectedResourceType;
-		highlightCursor.alpha = isOpen && selected != null ? 1f : 0f;
+		highlightCursor.alpha = isOpen && selectedResourceType != null ? 1f : 0f;
 		highlightCursorXfm.anchoredPosition = new Vector2(_selectedCoords.x * SLOT_HEIGHT, -_selectedCoords.y * SLOT_HEIGHT);
 		UpdateInspector();
 	}
