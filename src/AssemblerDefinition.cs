@@ -235,13 +235,13 @@ public partial class AssemblerDefinition : MachineDefinition<AssemblerInstance, 
                     // Sounds fire on the frame the progress first passes the threshold; a null
                     // source is skipped.
                     if (streamedData.definition.runtimeVisuals.armExtendAudio != null
-                        && lastAnimFrame < 1 && Mathf.RoundToInt(235 * inst.progress) >= 1)
+                        && lastAnimFrame < AssemblerVisuals.armExtendSoundFrame && Mathf.RoundToInt(235 * inst.progress) >= AssemblerVisuals.armExtendSoundFrame)
                     {
                         streamedData.definition.runtimeVisuals.armExtendAudio.PlayOneShot();
                     }
 
                     if (streamedData.definition.runtimeVisuals.armRetractAudio != null
-                        && lastAnimFrame < 166 && Mathf.RoundToInt(235 * inst.progress) >= 166)
+                        && lastAnimFrame < AssemblerVisuals.armRetractSoundFrame && Mathf.RoundToInt(235 * inst.progress) >= AssemblerVisuals.armRetractSoundFrame)
                     {
                         streamedData.definition.runtimeVisuals.armRetractAudio.PlayOneShot();
                     }
