@@ -3,7 +3,7 @@ public partial class HighVoltageCableMachineList
     public bool isAnyConnectableCollidersDirty;
     public bool isForceUpdating;
 
-    public void GetConnectionEvidence(out int startIndex, out int endIndex)
+    public void GetConnectionIndices(out int startIndex, out int endIndex)
     {
         startIndex = -1;
         endIndex = -1;

@@ -10,18 +10,18 @@ public partial class HighVoltageCableMachineList : MachineInstanceList<HighVolta
         base.Init(machineDef);
         // Connection indices are recomputed after every change to the list (init, destroy,
         // collider add) so they never go stale.
-        GetConnectionEvidence(out startConnIndex, out endConnIndex);
+        GetConnectionIndices(out startConnIndex, out endConnIndex);
     }
 
     public override void Destroy(int index, uint instance, bool showEraseAnimation = true) {
         base.Destroy(index, instance, showEraseAnimation);
-        GetConnectionEvidence(out startConnIndex, out endConnIndex);
+        GetConnectionIndices(out startConnIndex, out endConnIndex);
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public override void AddCollider(int addedColliderIndex, System.Span<Matrix4x4> worldMatrices) {
         base.AddCollider(addedColliderIndex, worldMatrices);
-        GetConnectionEvidence(out startConnIndex, out endConnIndex);
+        GetConnectionIndices(out startConnIndex, out endConnIndex);
         // Marks colliders dirty so ScheduleJobsToPushGPUData skips ordinary pushes until something
         // clears the flag.
         this.isAnyConnectableCollidersDirty = true;

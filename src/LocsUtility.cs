@@ -84,7 +84,7 @@ public static class LocsUtility {
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static string TranslateStringFromHash(string hash, string original=null, UnityEngine.Object context=null) {
         string text;
-        if (Conveyor_String_Inherit_Handler.TryGetCurrentString(hash, context, out text)) {
+        if (WordlistLookup.TryGetCurrentString(hash, context, out text)) {
             return Regex.Unescape(text);
         }
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-public static class Conveyor_String_Inherit_Handler
+public static class WordlistLookup
 {
     public static bool TryGetCurrentString(string hash, UnityEngine.Object context, out string text)
     {
