@@ -21,10 +21,13 @@ public class NetworkConsoleTests
         Assert.Equal("Lobby Player Count: Cannot be under 1 player", LastLog());
         Assert.Equal(4, lobby._maxPlayerCount);
 
+        Terminal.Shell.RunCommand("mp_start 0");
+        Session.Run(0.04f);
+        Terminal.Shell.RunCommand("mp_end");
         Terminal.Shell.RunCommand("lobby_player_count 2");
         Assert.Equal(2, lobby._maxPlayerCount);
         Assert.True(manager._startHostNextStop);
-        Session.Run(0.04f);
+        Assert.DoesNotContain("Exception", NetworkTests.Captured(() => Session.Run(0.04f)));
         Assert.False(manager._startHostNextStop);
         Assert.False(host);
         Assert.True(NetworkServer.active && NetworkClient.active && NetworkClient.connection.isAuthenticated);
@@ -41,6 +44,6 @@ public class NetworkConsoleTests
         Assert.False(connection.isReady);
         Assert.Null(connection.identity);
         Assert.True(NetworkClient.active);
-        Session.End();
+        MultiplayerTests.EndGames();
     }
 }

@@ -27,7 +27,7 @@ public class NetworkTests
 
     static readonly int Iron = GameData.instance.resources.AllContainedSOs.First(r => r.maxItemStack >= 50).UniqueId;
 
-    static string Captured(Action act)
+    internal static string Captured(Action act)
     {
         TextWriter console = Console.Out;
         var output = new StringWriter();
