@@ -157,7 +157,6 @@ public struct BlastSmelterInstance : IMachineInstance<BlastSmelterInstance, Blas
             if (HasResourcesToCraft())
             {
                 // Fuel for this blast is taken as resources are moved.
-                RefreshHasFuel();
                 TakeResourcesToCraft();
 
                 queuedBlastAnim = true;
