@@ -69,7 +69,8 @@ public abstract partial class MultiplayerGameLogic
   {
     MultiplayerGameState gameState = MultiplayerGameState.instance;
     int gameId = gameState != null ? gameState._activeGameId : 0;
-    _sessions.DataRef = Array.FindAll(_sessions.DataRef, session => NetworkClient.spawned.ContainsKey(session.PlayerNetId));
+    if (Array.Exists(_sessions.DataRef, session => !NetworkClient.spawned.ContainsKey(session.PlayerNetId)))
+      _sessions.DataRef = Array.FindAll(_sessions.DataRef, session => NetworkClient.spawned.ContainsKey(session.PlayerNetId));
     foreach (NetworkIdentity identity in NetworkClient.spawned.Values)
     {
       if (!identity.TryGetComponent(out NetworkedPlayer player) || !player.inGame || player.currentGameId != gameId || _sessions.IndexOf(player.netId) >= 0)
