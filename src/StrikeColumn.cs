@@ -175,7 +175,8 @@ public partial class StrikeColumn
 
 
 		// The bottom search is centred under the column's own x/z at the bottom height.
-		bool hitMachinesBottom = GetClosestHitMachine(new Vector3Int(topmostCoord.x, bottommostCoordHeight, topmostCoord.z),strikeRadius, out GenericMachineInstanceRef hitLowestMachine, out bool hitRod1, out Vector3Int bottom);		
+		Vector3Int columnBottom = new Vector3Int(topmostCoord.x, bottommostCoordHeight, topmostCoord.z);
+		bool hitMachinesBottom = GetClosestHitMachine(columnBottom,strikeRadius, out GenericMachineInstanceRef hitLowestMachine, out bool hitRod1, out Vector3Int bottom);		
 		bool hitMachines = GetClosestHitMachine(topmostCoord,strikeRadius, out GenericMachineInstanceRef hitFirstMachine, out bool hitRod2, out Vector3Int posn);
 
 
@@ -186,7 +187,7 @@ public partial class StrikeColumn
 
 		// Without hits, the top falls back to the column top and the bottom to the column's own
 		// x/z at bottom height; 6.0 is passed as the search width.
-		var machinesToDamage = MachineManager.Instance.GetMachinesDownwards(hitMachines ? posn : topmostCoord, hitMachinesBottom ? bottom : new Vector3Int(topmostCoord.x, bottommostCoordHeight, topmostCoord.z), 6.0f);
+		var machinesToDamage = MachineManager.Instance.GetMachinesDownwards(hitMachines ? posn : topmostCoord, hitMachinesBottom ? bottom : columnBottom, 6.0f);
 
 
 
