@@ -190,6 +190,7 @@ public partial class FlowManager : MonoBehaviour
 			Debug.LogError($"Already transitioning to {targetScreen}");
 			yield break;
 		}
+		isTransitioning = true;
 
 		var needsToInit = currentScreen == ScreenType.Any;
 		var sceneToLoad = targetScreen == ScreenType.MainMenu ? MAIN_MENU_SCENE_NAME : (needsToInit ? UI_SCENE_NAME : GAME_SCENE_NAME);

@@ -45,8 +45,13 @@ public class FlowTests
 
         var finished = Listen(EVENT.FinishedLoadingScreen);
         bool calledBack = false;
-        LoadScreen(FlowManager.ScreenType.Game, () => calledBack = true);
+        int calledBackAgain = 0;
+        FlowManager.LoadScreen(FlowManager.ScreenType.Game, () => calledBack = true);
+        FlowManager.LoadScreen(FlowManager.ScreenType.Game, () => calledBackAgain++);
+        LoadScreen(FlowManager.ScreenType.Game);
         Assert.True(calledBack);
+        Assert.Equal(0, calledBackAgain);
+        Assert.Single(finished);
         Assert.True(Loaded(FlowManager.GAME_SCENE_NAME));
         Assert.False(Loaded(FlowManager.MAIN_MENU_SCENE_NAME));
         Assert.NotNull(Player.instance);
@@ -100,7 +105,7 @@ public class FlowTests
     public void TheHostsSaveArrivesInChunksAndLoadsOnTheLastOneWhileALaterCopyIsRefused()
     {
         FlowManager flow = BootToMenu();
-        string whole = SaveState.SerializeObject(new SaveState { name = "hosted", day = 4 });
+        string whole = SaveState.SerializeObject(new SaveState { name = "hosted", day = 4, worldSettings = { new SaveState.WorldSettingSaveInfo() } });
         int third = whole.Length / 3;
         string[] chunks = { whole.Substring(0, third), whole.Substring(third, third), whole.Substring(2 * third) };
 
