@@ -242,8 +242,8 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
     {
 
         var curList = list;
-        // A refresh walks every slot; a normal tick stops at firstHubIndex so hubs are skipped.
-        var numToDo = isRefresh ? actualSize : firstHubIndex;
+        // Only the first numActiveBelts entries are belts; hubs are kept in hubsToProcess.
+        var numToDo = numActiveBelts;
         for (var i = 0; i < numToDo; i++)
         {
             ref var beltInst = ref curList[beltProcessOrder[i]];

@@ -34,6 +34,19 @@ public class ConveyorTests
     }
 
     [Fact]
+    public void ABeltBuiltAfterAHubMovesItsResourceOnceAFrame()
+    {
+        using var game = new MachineTests.Game();
+        Build("Conveyor", 0, 0, 0);
+        Build("Conveyor Hub", 10, 0, 10);
+        var belt = Build("Conveyor", 20, 0, 0);
+        belt.Get().TryAddResAtStart(new ResTransportData { resId = 1, pos = 0.1f });
+
+        Tick(25);
+        Assert.Equal(0.6f, belt.Get().curResPositions[0].pos, 3);
+    }
+
+    [Fact]
     public void ABuiltBeltsVisualsScrollItsSurfaceAtItsSpeed()
     {
         using var game = new MachineTests.Game();
