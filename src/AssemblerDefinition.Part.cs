@@ -8,7 +8,6 @@ public partial class AssemblerDefinition
         public MachineFMODSource armRetractAudio;
     }
 
-    [NonSerialized] public AssemblerVisStateData customUpdateSavedData;
     [NonSerialized] RuntimeVisuals _runtimeVisuals;
 
     public RuntimeVisuals runtimeVisuals => _runtimeVisuals ??= new RuntimeVisuals

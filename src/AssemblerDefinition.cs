@@ -104,9 +104,9 @@ public partial class AssemblerDefinition : MachineDefinition<AssemblerInstance, 
         streamedData.frameSavedData.machineActive = inst.IsMachineRunning();
         streamedData.frameSavedData.machineProgress = inst.progress;
 
-        // The animation state lives on the definition, so every streamed assembler shares this one
-        // state value.
-        UpdateAnims(ref streamedData, ref inst, ref streamedData.definition.customUpdateSavedData, dynamicLocalMatrices);
+        // Each streamed assembler animates from its own state, set on its streamed data when it
+        // streams in.
+        UpdateAnims(ref streamedData, ref inst, ref Unsafe.Unbox<AssemblerVisStateData>(streamedData.state), dynamicLocalMatrices);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -334,7 +334,7 @@ public struct AssemblerInstance : IMachineInstance<AssemblerInstance, AssemblerD
 
             inv.TryAddResourceOrQuantity(resId, (short)count, out remainder, firstSlot);
 
-            return false;
+            return true;
         }
         else
         {

@@ -110,7 +110,7 @@ public partial class BlastSmelterDefinition : MachineDefinition<BlastSmelterInst
         // Progress shown is input count over chunkMaximum: 250 of 500 gives 0.5.
         streamedData.frameSavedData.machineProgress = inst.commonInfo.resourceInventories[0].Count / inst.myDef.chunkMaximum;
 
-        UpdateAnims(ref streamedData, ref inst, ref streamedData.definition.customUpdateSavedData);
+        UpdateAnims(ref streamedData, ref inst, ref Unsafe.Unbox<BlastSmelterVisStateData>(streamedData.state));
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -188,6 +188,7 @@ public partial class BlastSmelterDefinition : MachineDefinition<BlastSmelterInst
         // Clamps a saved cooldown to the current runtime maximum so a lowered setting fires at
         // once.
         inst.cooldown = Mathf.Min(extraData.cooldown, inst._myDef.runtimeSettings.cooldown);
+        inst.currentFuelInfo = ResourceInfo.GetInfo(extraData.fuelType);
         inst.hasFuel = extraData.isCrafting;
     }
     #endregion

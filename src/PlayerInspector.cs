@@ -475,6 +475,8 @@ public class PlayerInspector : MonoBehaviour
                     context.frobbableHit = context.raycastHit.collider.GetComponentInParent<Frobbable>();
                 }
             }
+
+            context.currentInspected = context.raycastHit.collider.gameObject;
         }
 
         

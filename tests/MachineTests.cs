@@ -61,6 +61,7 @@ public class MachineTests
         Build("Blast Smelter", 3);
 
         Assert.Equal("Assembler", Inspect(Vector3.zero));
+        Assert.True(InspectorUI.ins.icon.activeSelf);
         Assert.Equal("Blast Smelter", Inspect(new Vector3(3f, 0f, 0f)));
         Assert.Equal("Iron Ore", Inspect(new Vector3(23.5f, 3.5f, 20f)));
         Engine.Frame(0.1f);
@@ -100,6 +101,8 @@ public class MachineTests
         Assert.Equal(2, list.IndicesVisibleNow.Length);
         Assert.Equal(second.instIndex, list.IndicesVisibleNow[1]);
         Assert.Equal(new Vector3(3f, 0f, 0f), list.visualsList[second.instIndex].visuals.transform.position);
+        Assert.False(list.visualsList[first.instIndex].visualGOs[1].activeSelf);
+        Assert.False(list.visualsList[second.instIndex].visualGOs[1].activeSelf);
         int active = 0;
         list.RunFunctionOnAllActive((ref AssemblerInstance inst) => active++);
         Assert.Equal(2, active);
@@ -122,7 +125,7 @@ public class MachineTests
         var assembler = PoweredAssembler(0);
         Assert.Equal(1, assembler.Get().GetInputInventory().targetResourceId);
         Assert.Equal(3, assembler.Get().GetOutputInventory().targetResourceId);
-        assembler.Get().AddResources(2, out _, 1);
+        Assert.True(assembler.Get().AddResources(2, out _, 1));
         assembler.Get().AddResources(1, out _, 2);
 
         Engine.Frame(0.1f);
@@ -206,6 +209,13 @@ public class MachineTests
         Assert.Equal(18, smelter.Get().GetInputInventory().Count);
         Assert.Equal(2, smelter.Get().GetFuelInventory().Count);
         Assert.True(smelter.Get().myDef.machineList.visualsList[smelter.instIndex].rigGO.GetComponentInChildren<ParticleSystem>().isPlaying);
+
+        var save = new SaveState();
+        game.Machines.SaveAll(save);
+        game.Machines.Erase(smelter.GetGenericRef());
+        game.Machines.LoadAll(save);
+        game.Machines.TryGetMachineAt(Vector3Int.zero, out GenericMachineInstanceRef loaded);
+        Assert.Equal(4, loaded.Get<BlastSmelterInstance>().currentFuelInfo.UniqueId);
     }
 
     [Fact]

@@ -1,6 +1,0 @@
-using System;
-
-public partial class BlastSmelterDefinition
-{
-    [NonSerialized] public BlastSmelterVisStateData customUpdateSavedData;
-}
