@@ -251,13 +251,13 @@ public partial class PowerGeneratorDefinition : MachineDefinition<PowerGenerator
 
         var saveExtra = JsonUtility.FromJson<ExtraGeneratorSaveData>(saveData.extraData);
 
-        // A save with no fuel or no duration left keeps the freshly initialized state, meaning no
-        // fuel and stopped.
-        if (saveExtra.fuelLeft <= 0 || saveExtra.powerDuration <= 0)
+        // A save with no duration left, or a fuel generator's save with no fuel, keeps the freshly
+        // initialized state, meaning no fuel and stopped. A crank generator runs without fuel.
+        if ((saveExtra.fuelLeft <= 0 && !inst.isCrankDriven) || saveExtra.powerDuration <= 0)
             return;
 
         inst.currentFuelInfo = ResourceInfo.GetInfo(saveExtra.fuelType);
-        inst.hasFuel = true;
+        inst.hasFuel = saveExtra.fuelLeft > 0;
         inst.fuelLeft = saveExtra.fuelLeft;
         inst.curPowerDuration = saveExtra.powerDuration;
     }

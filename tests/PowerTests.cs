@@ -75,7 +75,7 @@ public class PowerTests
     }
 
     [Fact]
-    public void ACrankGeneratorSavesWithoutFuelAndLoadsStopped()
+    public void ACrankGeneratorSavesWithoutFuelAndLoadsWithTheRunTimeItHadLeft()
     {
         using var game = new MachineTests.Game();
         var cranked = Generator("Power Generator", 8);
@@ -87,7 +87,8 @@ public class PowerTests
         game.Machines.LoadAll(save);
 
         Assert.True(game.Machines.TryGetMachineAt(new Vector3Int(8, 0, 0), out GenericMachineInstanceRef crankRef));
-        Assert.Equal(0f, crankRef.Get<PowerGeneratorInstance>().curPowerDuration);
+        Assert.Equal(20f, crankRef.Get<PowerGeneratorInstance>().curPowerDuration);
+        Assert.False(crankRef.Get<PowerGeneratorInstance>().hasFuel);
     }
 
     [Fact]
