@@ -318,6 +318,7 @@ public partial class GPUI_Manager
         {
             foreach (DataForGPUI data in allMeshDatas)
             {
+                if (data == null) continue;
                 if (data.objectMatrices.IsCreated) data.objectMatrices.Dispose();
                 if (data.objectVariations.IsCreated) data.objectVariations.Dispose();
             }
@@ -647,7 +648,6 @@ public partial class GPUI_Manager
         {
             Profiler.MarkAllThreadsDirty();
         }
-        DataHelper<DataForGPUI>.ClearArray(allMeshDatas);
         if (settings.prefab == null)
         {
             return default(DataForGPUI);

@@ -72,9 +72,11 @@ public class RenderTests
         var settings = new GpuiPrefabSettings[22];
         for (int i = 0; i < settings.Length; i++)
         {
-            settings[i] = new GpuiPrefabSettings { prefab = assembler.prefabObject.GetComponent<GPUInstancerPrefab>() };
+            settings[i] = new GpuiPrefabSettings { prefab = i == 19 || i == 20 ? null : assembler.prefabObject.GetComponent<GPUInstancerPrefab>() };
         }
         gpui.InitMeshListForRes(0, settings, GPUI_Manager.ClearBufferType.DynamicMachineMesh);
+        Assert.Equal(22, gpui.allMeshDatas.Count);
+        Assert.Null(gpui.allMeshDatas[19]);
 
         Assert.Equal(0, gpui.GetGroupIdForPrototype(assembler, GPUI_Manager.ClearBufferType.DynamicMachineMesh));
         gpui.GetGroupIdForPrototype(assembler, GPUI_Manager.ClearBufferType.StaticMachineMesh);
@@ -91,6 +93,8 @@ public class RenderTests
         Assert.Equal(-1, gpui.GetGroupIdForPrototype(null, GPUI_Manager.ClearBufferType.DynamicMachineMesh));
         var unknown = new GPUInstancerPrefabPrototype { hierarchyPath = "Machine:IBogus:Small:Odd:Body:0" };
         Assert.Equal(-1, gpui.GetGroupIdForPrototype(unknown, GPUI_Manager.ClearBufferType.DynamicMachineMesh));
+        gpui.Dispose();
+        Assert.Null(gpui.allMeshDatas);
     }
 
     [Fact]
