@@ -257,10 +257,9 @@ public partial class GameSettingsUIItem : MonoBehaviour
                 break;
 
             case EGameModeSettingControlType.Slider:
-                // With an active override, the slider is also reset to the default here.
+                // With an active override, the slider keeps the player's value.
                 if (IsOverrideActive)
                 {
-                    m_settingsSlider.Set(GetDefaultValue(out bool _));
                     m_overrideToggle.GetComponent<MouseInteraction>().SetTooltipText(
                         IsSelected ? MenuPreferences.Tooltip_KeepCustomGameSettings : MenuPreferences.GetTooltip_CustomGameSettings(_menu.IsInCustomMode));
                 }

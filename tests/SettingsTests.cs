@@ -400,6 +400,13 @@ public class SettingsTests
         Assert.True(row.m_settingsSlider.slider.interactable);
         row.SetIsOverrideOn(false);
         Assert.False(row.m_settingsSlider.slider.interactable);
+
+        var cost = screen.Row("General_CraftingCostMultiplier");
+        cost.SetIsInteractable(true);
+        cost.SetIsOverrideOn(true);
+        cost.m_settingsSlider.slider.value = 0.5f;
+        cost.SetIsSelected(true);
+        Assert.Equal(0.5f, cost.GetValue());
     }
 
     [Fact]
