@@ -326,6 +326,12 @@ public class ProceduralTests
         Frame(leg, (glue, glueHelper), (fade, fadeHelper));
         Assert.Equal(7f, leg.LegSolverOverwrite_AnimatedFloorValueBelow);
         Assert.True(glue.initialized);
+        legs.AnimationClipName = "Walk";
+        var otherLeg = new LegsAnimator.Leg();
+        Frame(leg, (glue, glueHelper));
+        Frame(otherLeg, (glue, glueHelper));
+        Assert.Equal(0.25f, leg.LegSolverOverwrite_AnimatedFloorValueBelow);
+        Assert.Equal(0.25f, otherLeg.LegSolverOverwrite_AnimatedFloorValueBelow);
         Assert.Equal(1, fade.lastAutoWeightIndex);
         Assert.Equal(0.8f, fade.enabledMultiplier, 3);
 

@@ -36,34 +36,31 @@ namespace BELRORASpace.FProceduralAnimation
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void Leg_LateUpdate(LegsAnimator.LegsAnimatorCustomModuleHelper helper, LegsAnimator.Leg leg)
         {
-            // The overrides are applied on one call only; the flag stays set until OnInit clears
-            // it again.
-            if (initialized == false)
+            // The overrides are applied for each leg on every call, so a clip change is seen on
+            // the next one; the flag marks that they have been applied once.
+            for (int i = 0; i < animatorHashes.Count; i++)
             {
-                for (int i = 0; i < animatorHashes.Count; i++)
+                // A hash counts as a match against either the lower-case clip name hash or the
+                // full clip name hash.
+                bool found = false;
+
+                // Checking for lower case or full compare
+                if (animatorHashes[i] == helper.AnimationClipNameHashLOWER) { found = true; } else if (animatorHashes[i] == helper.AnimationClipNameHash) { found = true; }
+
+                if (found)
                 {
-                    // A hash counts as a match against either the lower-case clip name hash or the
-                    // full clip name hash.
-                    bool found = false;
+                    leg.LegSolverOverwrite_AnimatedFloorValueBelow = (float)FloorValueBelowVar.GetValue(helper.IndividualPelvisData);
+                    // Mid conditions are ignored only when the floor value is zero or below: 0
+                    // gives true, 0.1 gives false.
+                    leg.LegSolverOverwrite_IgnoreMidConditions = leg.LegSolverOverwrite_AnimatedFloorValueBelow <= 0f;
 
-                    // Checking for lower case or full compare
-                    if (animatorHashes[i] == helper.AnimationClipNameHashLOWER) { found = true; } else if (animatorHashes[i] == helper.AnimationClipNameHash) { found = true; }
+                    leg.LegSolverOverwrite_AllowHeightGlueOnLevels = (float)AllowHeightGlueOnLevelVar.GetValue(helper.IndividualPelvisData);
 
-                    if (found)
-                    {
-                        leg.LegSolverOverwrite_AnimatedFloorValueBelow = (float)FloorValueBelowVar.GetValue(helper.IndividualPelvisData);
-                        // Mid conditions are ignored only when the floor value is zero or below: 0
-                        // gives true, 0.1 gives false.
-                        leg.LegSolverOverwrite_IgnoreMidConditions = leg.LegSolverOverwrite_AnimatedFloorValueBelow <= 0f;
-
-                        leg.LegSolverOverwrite_AllowHeightGlueOnLevels = (float)AllowHeightGlueOnLevelVar.GetValue(helper.IndividualPelvisData);
-
-                        // The first matching hash wins and the remaining hashes are not checked.
-                        break;
-                    }
+                    // The first matching hash wins and the remaining hashes are not checked.
+                    break;
                 }
-                initialized = true;
             }
+            initialized = true;
 
         }
 
