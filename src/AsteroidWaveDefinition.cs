@@ -52,13 +52,12 @@ public class AsteroidWaveDefinition : ScriptableObject
         public int LimitToMaxPlayers;
 
         /// <summary>
-        /// Adds CoopMaxAlivePerPlayer exactly once, whatever the player count, so any per-player
-        /// scaling must happen in the caller. Example: MaxAlive 3 with CoopMaxAlivePerPlayer 2
-        /// gives 5.
+        /// Adds CoopMaxAlivePerPlayer once for each player in the game beyond the first. Example:
+        /// MaxAlive 3 with CoopMaxAlivePerPlayer 2 gives 3 for one player and 7 for three.
         /// </summary>
         public int GetMaxAlive()
         {
-            return MaxAlive + CoopMaxAlivePerPlayer;
+            return MaxAlive + CoopMaxAlivePerPlayer * (MultiplayerGameState.instance.RuntimeState.Players.Length - 1);
         }
     }
 }

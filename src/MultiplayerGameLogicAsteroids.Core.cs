@@ -81,7 +81,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
         if (asteroidInstance.DoesOrbit)
           asteroidInstance.Instance.transform.position = Quaternion.RotateTowards(Quaternion.identity, asteroidInstance.RotationDirection, (Time.unscaledTime - asteroidInstance.StartTime) * asteroidInstance.OrbitalSpeed) * asteroidInstance.Position;
         else
-          asteroidInstance.Instance.transform.position = asteroidInstance.Position + asteroidInstance.Position * (((float)(double)NetworkTime.localTime - asteroidInstance.StartTime) * asteroidInstance.LinearSpeed / Vector3.Distance(asteroidInstance.Position, asteroidInstance.Instance.transform.position));
+          asteroidInstance.Instance.transform.position = asteroidInstance.Instance.transform.position + (asteroidInstance.Position * ((AsteroidsCurrentSpeedMultiplier * asteroidInstance.LinearSpeed) / asteroidInstance.SecondsToHitTarget)) * (dt / Vector3.Distance(asteroidInstance.Position, asteroidInstance.Instance.transform.position));
       }
 
       return;

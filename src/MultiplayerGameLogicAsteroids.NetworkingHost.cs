@@ -62,18 +62,20 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
         };
 
         // Builds one offset per asteroid spawned at a minimum, with the first at the death point.
-        // The delegate indexes this list by the running asteroid count, not by its own place here.
+        // Each sub-asteroid placed at the death point takes the next offset in turn.
         for (int i = 1; i < _asteroids[asteroidIndex].AsteroidDefinition.SubAsteroids.Sum((setting) => setting.AutoSpawnNumberMin); ++i)
         {
           randomSpawnSpread.Add(UnityEngine.Random.insideUnitSphere * 50);
         }
+
+        int spreadIndex = 0;
 
         foreach (AsteroidDefinition.AutoSpawnSetting subAsteroidSettings in _asteroids[asteroidIndex].AsteroidDefinition.SubAsteroids)
         {
           Host_SendSpawnAsteroidNetworkAction(subAsteroidSettings.Asteroid, (int index, ref AsteroidSpawnInfo spawnInfo) =>
           {
             spawnInfo.StartTime = Time.unscaledTime;
-            spawnInfo.Position = asteroidPositionWhenDestroyed + randomSpawnSpread[index];
+            spawnInfo.Position = asteroidPositionWhenDestroyed + randomSpawnSpread[spreadIndex++];
           });
 
           int i = 0;

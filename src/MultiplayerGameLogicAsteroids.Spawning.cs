@@ -239,7 +239,7 @@ public partial class MultiplayerGameLogicAsteroids : MultiplayerGameLogic
         {
           int numberOfAsteroidsAlive = GetNumberOfAsteroidsAlivePerType(asteroids[i].Asteroid);
 
-          if (numberOfAsteroidsAlive >= asteroids[i].MaxAlive)
+          if (numberOfAsteroidsAlive >= asteroids[i].GetMaxAlive())
           {
             continue;
           }

@@ -615,7 +615,8 @@ public partial class MultiplayerGameState
 			ref var syncd = ref session.DataRef[i];
 
 			// Previous state wins when present, so values come from the last update and not from
-			// stateArray; the session copy is synced to it.
+			// stateArray, but a state built fresh above keeps the team it was just assigned; the
+			// session copy is synced to it.
 			var ns = existingPlayerState ?? current;
 
 			syncd.Shld = current.Shield = ns.Shield;
@@ -625,7 +626,7 @@ public partial class MultiplayerGameState
 			current.ShotsFired = ns.ShotsFired;
 			current.ShotsHit = ns.ShotsHit;
 			current.TimesHit = ns.TimesHit;
-			current.Team = ns.Team;
+			current.Team = needsNewState ? current.Team : ns.Team;
 
 			if (ADebug.IsOnOrAboveAlert(ADebug.DebugLevel.Verbose))
 			{
@@ -1058,9 +1059,9 @@ public partial class MultiplayerGameState
 				{
 					const float cdLength = 5f;
 					_timer += dt;
-					// Fires each frame once the 5-second mark is reached until the state leaves
-					// Countdown; Host_StartRunningGame does not change the state itself.
-					if (_timer >= cdLength)
+					// Fires once, on the frame that reaches the 5-second mark; the state leaves
+					// Countdown when the start action comes back.
+					if (_timer >= cdLength && _timer - dt < cdLength)
 					{
 						if (NetworkServer.active)
 							Host_StartRunningGame();
