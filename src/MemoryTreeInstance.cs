@@ -298,7 +298,8 @@ public partial struct MemoryTreeInstance : IMachineInstance<MemoryTreeInstance, 
 	public bool FindCorePlace(out Vector3Int place, ref int startSearchAt)
 	{
 		// The cursor is advanced past rejected entries and left on the found index, so a found
-		// place is returned again until it stops qualifying.
+		// place is returned again until it stops qualifying; a search that finds none starts the
+		// next one from the first entry.
 		for (;startSearchAt < MemoryTreeMachineList.ChecksPerTree; startSearchAt++)
 		{
 			//Filter 
@@ -333,6 +334,7 @@ public partial struct MemoryTreeInstance : IMachineInstance<MemoryTreeInstance, 
 			}
 		}
 
+		startSearchAt = 0;
 		place = default;
 		return false;
 	}

@@ -135,7 +135,7 @@ public class MouseCursorBuffer
         }
         else
         {
-            CmdTransferResources(mode, targetMachine, inventoryIndex, slotNum);
+            CmdTransferResources(mode, targetMachine, inventoryIndex, slotNum, amountToTransfer);
         }
 	}
 
@@ -413,12 +413,12 @@ public class MouseCursorBuffer
 	}
 
 	public void CmdTransferResources(SlotTransferMode mode, GenericMachineInstanceRef machine, int machineInventoryIndex, int targetSlotNum,
-		bool isPickup = false)
+		int amountToTransfer, bool isPickup = false)
 	{
 		if (GameContext.instance.serverState == GameContext.HeadlessServerState.LocalSession)
 			DoTransferResources(mode, machine.instanceId, machineInventoryIndex, targetSlotNum, isPickup, isPlayerInventory: false);
 		else
-			DoTransferXResources(desiredCountChange, mode, machine.instanceId, machineInventoryIndex, targetSlotNum, isPickup, false, clearBuffer: false);
+			DoTransferXResources(amountToTransfer, mode, machine.instanceId, machineInventoryIndex, targetSlotNum, isPickup, false, clearBuffer: false);
 	}
 
 	/// <summary>
