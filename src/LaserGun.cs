@@ -38,6 +38,7 @@ public class LaserGun : Equipment
         set
         {
             _toolState = value;
+            _wasActive = false;
             gun?.Deactivate();
             ping?.Deactivate();
         }

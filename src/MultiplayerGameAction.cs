@@ -94,7 +94,7 @@ public class MultiplayerGameAction : NetworkAction
                 return true;
             }
 
-            if (info.TryGetNewGameID(out int gameId))
+            if (info.TryGetNewGameID(sender.identity.netId, out int gameId))
             {
                 if (NetworkingManager.PerPlayerGameState.ContainsKey(sender.identity.netId) && !NetworkingManager.Games.ContainsKey(gameId + 1))
                 {
@@ -122,7 +122,7 @@ public class MultiplayerGameAction : NetworkAction
             return true;
         }
 
-        if (info.TryGetNewGameID(out int newGameId))
+        if (info.TryGetNewGameID(sender.identity.netId, out int newGameId))
         {
             // Overrides server's inner shared state
             NetworkingManager.PerPlayerGameState[sender.identity.netId] = NetworkingManager.GetGameStateInstance(newGameId, sender.identity.netId);

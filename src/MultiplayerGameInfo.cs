@@ -50,7 +50,7 @@ public class MultiplayerGameInfo : NetworkActionInfo
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    public bool TryGetNewGameID(out int gameId)
+    public bool TryGetNewGameID(uint playerNetId, out int gameId)
     {
         string[] arr = data.Split(NetworkingManager.SPLIT_V);
         gameId = System.Convert.ToInt32(arr[0]);
@@ -65,13 +65,13 @@ public class MultiplayerGameInfo : NetworkActionInfo
             {
                 gameId++;     // Part of Matchmaking ID
 
-                if (NetworkingManager.PerPlayerGameState.ContainsKey(NetworkClient.connection.identity.netId))
+                if (NetworkingManager.PerPlayerGameState.ContainsKey(playerNetId))
                 {
-                    gameId = new MultiplayerGameState(MultiplayerGameState.GameStateType.Server, gameId, NetworkClient.connection.identity.netId, NetworkingManager.PerPlayerGameState[NetworkClient.connection.identity.netId].PlayerNetIds).Key;
+                    gameId = new MultiplayerGameState(MultiplayerGameState.GameStateType.Server, gameId, playerNetId, NetworkingManager.PerPlayerGameState[playerNetId].PlayerNetIds).Key;
                 }
                 else
                 {
-                    gameId = new MultiplayerGameState(MultiplayerGameState.GameStateType.Server, gameId, NetworkClient.connection.identity.netId).Key;
+                    gameId = new MultiplayerGameState(MultiplayerGameState.GameStateType.Server, gameId, playerNetId).Key;
                 }
 
                 return true;

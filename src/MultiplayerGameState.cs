@@ -547,13 +547,11 @@ public partial class MultiplayerGameState
 	public void Host_UpdateActiveGameState()
 	{
 		//Used for both host and clients
-		if (ADebug.IsOnOrAboveAlert(ADebug.DebugLevel.Warning))
+		if (ActiveLogic == null)
 		{
-			if (ActiveLogic == null)
-			{
+			if (ADebug.IsOnOrAboveAlert(ADebug.DebugLevel.Warning))
 				ADebug.LogWarning($"(Host_UpdateActiveGameState) - ActiveLogic is missing, cannot update game state");
-				return;
-			}
+			return;
 		}
 
 		var session = RuntimeLogic.GetPlayerSessions();

@@ -85,8 +85,8 @@ public partial class MultiplayerGamesMatchOverUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Each stat is shown by reusing a settings item with no menu, so GetDefaultValue returns the
-    /// item's own default; the value argument is not applied to the row here.
+    /// Each stat is shown by reusing a settings item with no menu; the value is shown through the
+    /// item's display template in place of the slider's number.
     /// </summary>
     public void AddStatRow(string label, string value)
     {
@@ -100,6 +100,7 @@ public partial class MultiplayerGamesMatchOverUI : MonoBehaviour
             ControlType = EGameModeSettingControlType.Slider,
             DefaultValue = 0,
             ValueFormat = EGameModeSettingValueFormat.Number,
+            SliderDisplayValueOverride = value,
         });
 
         go.GetComponent<GameSettingsUIItem>().UpdateVisualState();

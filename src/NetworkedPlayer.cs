@@ -460,20 +460,7 @@ public partial class NetworkedPlayer : NetworkBehaviour
             {
                 if (transform == Player.instance.transform.root)
                 {
-                    if (pendingMouseBuffer != null)
-                    {
-                        foreach (NetworkInventorySlot pendingMouse in action
-                            .GetAffectedSlots())
-                        {
-                            pendingMouseBuffer.Add(new MouseBufferChange
-                            {
-                                resID = pendingMouse.resID,
-                                deltaQuantity = pendingMouse.quantity
-                            });
-                            mouseBuffer.Add(pendingMouse);
-                        }
-                    }
-                    else
+                    if (pendingMouseBuffer == null)
                     {
                         pendingMouseBuffer = new MouseBufferChange
                         {
@@ -485,6 +472,17 @@ public partial class NetworkedPlayer : NetworkBehaviour
                             resID = mouseBuffer.resID,
                             deltaQuantity = mouseBuffer.quantity
                         });
+                    }
+
+                    foreach (NetworkInventorySlot pendingMouse in action
+                        .GetAffectedSlots())
+                    {
+                        pendingMouseBuffer.Add(new MouseBufferChange
+                        {
+                            resID = pendingMouse.resID,
+                            deltaQuantity = pendingMouse.quantity
+                        });
+                        mouseBuffer.Add(pendingMouse);
                     }
 
                     MouseCursorBuffer.instance.type = mouseBuffer.resID;

@@ -197,9 +197,9 @@ public partial class NetworkedThirdPerson : NetworkBehaviour
 
                 if (m.name.Contains("Hologram"))
                 {
-                    ren.sharedMaterials[i].SetInt("_ZTestMode", !cachedIsInvulnerable ? 2 : 0);
-                    ren.sharedMaterials[i].SetInt("_ZTestModeInstant", !cachedIsInvulnerable ? 2 : 0);
-                    ren.sharedMaterials[i].EnableKeyword("INSTANT_HOLOGRAM_DISABLED");
+                    ren.materials[i].SetInt("_ZTestMode", !cachedIsInvulnerable ? 2 : 0);
+                    ren.materials[i].SetInt("_ZTestModeInstant", !cachedIsInvulnerable ? 2 : 0);
+                    ren.materials[i].EnableKeyword("INSTANT_HOLOGRAM_DISABLED");
                 }
             }
         }

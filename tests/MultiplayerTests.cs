@@ -176,6 +176,7 @@ public class MultiplayerTests
         using var gun = new Gun(net.Remote);
         HudTests.Press("CycleInventory");
         Assert.Equal(LaserGun.EToolState.Laser, gun.Laser.ToolState);
+        Assert.True(gun.Laser.gun.isModeActive);
 
         HudTests.Press(RewiredConsts.Action.Use);
         Assert.Same(net.Host, MultiplayerHatch.serverHatch.unlockedBy);

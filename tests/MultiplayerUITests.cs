@@ -222,6 +222,7 @@ public class MultiplayerUITests
         Assert.True(hud._matchOverInstance.gameObject.activeSelf);
         Assert.True(hud._matchOverInstance.m_matchEndAsteroids.activeSelf);
         Assert.Equal(new[] { "Stat Row: Total Time:", "Stat Row: Your Points:", "Stat Row: Shots:", "Stat Row: Hits:", "Stat Row: Accuracy:" }, Enumerable.Range(1, 5).Select(i => hud._matchOverInstance.m_statsParent.GetChild(i).name));
+        Assert.Equal("0%", hud._matchOverInstance.m_statsParent.GetChild(5).GetComponent<GameSettingsUIItem>().m_settingsSlider.valueText.text);
         MultiplayerTests.EndGames();
     }
 
