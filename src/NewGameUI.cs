@@ -327,6 +327,7 @@ public partial class NewGameUI : MonoBehaviour
     {
         m_screenEntry.SetActive(true);
         m_screenSettings.SetActive(false);
+        _mainMenuUI.ChangeScreen(MainMenuUI.EScreen.New);
 
         // Controller hints show only when player 0 last used a joystick. Checked each time the
         // entry screen is shown.

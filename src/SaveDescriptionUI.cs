@@ -223,8 +223,8 @@ public partial class SaveDescriptionUI : MouseInteraction
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void Update()
 	{
-		// Buttons are handled only while hovered, and only for saves whose version differs.
-		if (!isHovered || !(mySave.gameVersion != MainMenuUI.instance.saveVersionString))
+		// Buttons are handled only while hovered, and only for saves of the current version.
+		if (!isHovered || mySave.gameVersion != MainMenuUI.instance.saveVersionString)
 		{
 			return;
 		}

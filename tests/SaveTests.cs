@@ -53,7 +53,10 @@ public class SaveTests
         Assert.Equal(Application.version, row.version.text);
         Assert.Equal(0f, row.invalidSaveMask.alpha);
         Assert.Equal("0h 01m", row.playtimeText.text);
-        row.OnPointerClick(null);
+        row.OnPointerEnter(null);
+        Input.SetKey(KeyCode.Backspace, true);
+        Frames(1);
+        Input.SetKey(KeyCode.Backspace, false);
         Frames(20);
         Assert.True(SceneManager.GetSceneByName(FlowManager.GAME_SCENE_NAME).isLoaded);
         Assert.True(FlowManager.isSinglePlayerGame);
@@ -99,7 +102,7 @@ public class SaveTests
     }
 
     [Fact]
-    public void ASaveOfAnotherVersionIsMarkedInvalidAndItsDeleteKeyAsksFirst()
+    public void ASaveOfAnotherVersionIsMarkedInvalidIgnoresTheKeysAndItsDeleteButtonAsksFirst()
     {
         Session.BootToMenu();
         MainMenuUI menu = MainMenuUI.instance;
@@ -117,6 +120,8 @@ public class SaveTests
         Engine.Frame(0.02f);
         Input.SetKey(KeyCode.W, false);
         old.OnPointerExit(null);
+        Assert.NotEqual("Old World", GameplayUI._instance.popupText);
+        old.transform.Find("Delete").GetComponent<Button>().onClick.Invoke();
         Assert.Equal("Old World", GameplayUI._instance.popupText);
         SettingsTests.Answer("Cancel");
         Assert.Contains("Old World", Platform.cloudSaves.ListCloudSaves());

@@ -307,6 +307,8 @@ public class SettingsTests
         cost.m_mouseInteraction.OnPointerClick(null);
         ui.ShowPresetOverrideState();
         Assert.Equal("[3 settings active]", ui.m_activeOptionsLabel.text);
+        screen.Press("Back");
+        Assert.Equal(MainMenuUI.EScreen.New, screen.menu.CurrentScreen);
 
         FlowManager.isSinglePlayerGame = false;
         ui.m_startGameButton.onClick.Invoke();
