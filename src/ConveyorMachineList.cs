@@ -259,8 +259,8 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
             }
         }
 
-        // After a refresh the hub range is reset to empty.
-        if (isRefresh) firstHubIndex = actualSize;
+        // After a refresh the hub range is set again to the active hubs at the end of the array.
+        if (isRefresh) firstHubIndex = actualSize - numActiveHubs;
 
         needRefreshBeltOrder = false;
     }

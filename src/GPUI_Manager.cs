@@ -555,6 +555,11 @@ public partial class GPUI_Manager
         {
             // Check to see if the hierarchy path is valid
             flag = CreateGroupHelper(prototype, out dataForGPUI);
+            if (flag)
+            {
+                dataForGPUI.objectMatrices.Dispose();
+                dataForGPUI.objectVariations.Dispose();
+            }
         }
         else
         {
@@ -776,6 +781,8 @@ public partial class GPUI_Manager
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void TryInitPrototype(GPUInstancerPrefabManager mgr, GPUInstancerPrefabPrototype prototype, string errMsg)
     {
+        if (mgr.prefabList.Contains(prototype))
+            return;
         mgr.prefabList.Add(prototype);
 
         if (mgr.useLODGroups)

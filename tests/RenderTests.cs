@@ -34,6 +34,7 @@ public class RenderTests
         Assert.Equal(GameData.instance.resources.AllContainedSOs.Count + 1, gpui.convResGpuiList.Length);
         Assert.Same(ObjectReferences.instance.convResMapMarker, gpui.convResGpuiList[0].prototype);
         Assert.Equal("Copper_Ore Conveyor", gpui.convResGpuiList[2].prototype.prefabObject.name);
+        Assert.Equal(gpui.mainPrefabManager.prefabList.Distinct().Count(), gpui.mainPrefabManager.prefabList.Count);
 
         if (Time.frameCount % 2 == 0)
         {
