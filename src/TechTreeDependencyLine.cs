@@ -142,7 +142,7 @@ public class TechTreeDependencyLine : MonoBehaviour
 
         // Rises at least one 128 row, e.g. a row difference of 2 with myIndex 1 gives 2*128 + 34 +
         // 17 = 307.
-        var lineRiseV = Mathf.Max(Mathf.Abs(idx - _requiredTech.myContainer._myGrid.allNodesInCategory(_requiredTech.outputRecipe.unlock.category).IndexOf(_requiredTech) + 1), 1) * 128 + myIndex * 34 + 17;
+        var lineRiseV = Mathf.Max(Mathf.Abs(idx - _requiredTech.myContainer._myGrid.allNodesInCategory(_requiredTech.outputRecipe.unlock.category).IndexOf(_requiredTech)), 1) * 128 + myIndex * 34 + 17;
         if (n1) Debug.Log($"Index:  {myIndex},     xDistance:  {xDistance},       lineRise = {lineRiseV}");
 
         // With no more than one dependency, the arrow direction comes from world Y instead of the

@@ -137,7 +137,7 @@ public class ProceduralTests
     }
 
     [Fact]
-    public void TunnelsDescendALevelAsOftenAsTheyClimbOne()
+    public void TunnelsDescendALevelAsOftenAsTheyClimbOneAndStepBackBeforeGoingOn()
     {
         int climbs = 0, descents = 0;
         for (int seed = 0; seed < 60; seed++)
@@ -149,6 +149,10 @@ public class ProceduralTests
         }
         Assert.True(climbs > 5);
         Assert.InRange(descents, climbs / 2, climbs * 2);
+
+        // A straight run of 5 starts 5 out, steps 2 back and then 3 on, so it ends 6 out.
+        UnityEngine.Random.InitState(1);
+        Assert.Equal(6, SG_RandomTunnels.GetTunnel(null, null, 5, 1, 1, true, true).Max(c => Mathf.Abs(c.x) + Mathf.Abs(c.z)));
     }
 
     [Fact]

@@ -303,7 +303,7 @@ namespace BELRORASpace.FTools
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ApplyMaxStretchingPreprocessing(float maxStretch, float allowIKRotationFadeout = 2f)
         {
-            if (FeetStretchLimit > 1f) FeetStretchSensitivity = 0f;
+            if (FeetStretchLimit < 1f) FeetStretchSensitivity = 0f;
 
             float stretchValue = GetStretchValue(targetPosition);
 

@@ -167,13 +167,13 @@ namespace BELRORASpace.Generating.Planning.GeneratingLogics
                 {
                     bool alive = true;
 
-                    if (dir.x > 0) currx++;
+                    if (sizeDirectrions[s].x > 0) currx++;
                     else
-                    if (dir.x < 0) currx--;
+                    if (sizeDirectrions[s].x < 0) currx--;
                     else
-                    if (dir.z > 0) currz++;
+                    if (sizeDirectrions[s].z > 0) currz++;
                     else
-                    if (dir.z < 0) currz--;
+                    if (sizeDirectrions[s].z < 0) currz--;
 
                     for (int h = endYMove < 0 ? endYMove : 0; h < (endYMove > 0 ? endYMove + 1 : 1); h++)
                     {
