@@ -197,9 +197,11 @@ public partial class NetworkedThirdPerson : NetworkBehaviour
 
                 if (m.name.Contains("Hologram"))
                 {
-                    ren.materials[i].SetInt("_ZTestMode", !cachedIsInvulnerable ? 2 : 0);
-                    ren.materials[i].SetInt("_ZTestModeInstant", !cachedIsInvulnerable ? 2 : 0);
-                    ren.materials[i].EnableKeyword("INSTANT_HOLOGRAM_DISABLED");
+                    // The materials getter copies the array on each call, so it is read once.
+                    var own = ren.materials[i];
+                    own.SetInt("_ZTestMode", !cachedIsInvulnerable ? 2 : 0);
+                    own.SetInt("_ZTestModeInstant", !cachedIsInvulnerable ? 2 : 0);
+                    own.EnableKeyword("INSTANT_HOLOGRAM_DISABLED");
                 }
             }
         }
