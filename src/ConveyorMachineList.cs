@@ -886,7 +886,7 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
             (
                 belt.hubConns.Length > 1,
                 belt.myLength,
-                belt.hubConns[1]
+                belt.hubConns.Length > 1 ? belt.hubConns[1] : null
             );
 
             //Populate data for BLUE connection states, knowing the current belt's details.
@@ -920,10 +920,11 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
                 if (r.conv.isRamp || r.conv.isVerticalBelt) return;
 
                 var vec = r.conv.gridInfo.rotation * Vector3.forward;
-                var angle = Mathf.Atan2(hubBelt.gridInfo.rotation.y, hubBelt.gridInfo.rotation.x);
-                var beginningAngle = Mathf.Atan2(vec.y, vec.x);
+                var hubVec = hubBelt.gridInfo.rotation * Vector3.forward;
+                var angle = Mathf.Atan2(hubVec.x, hubVec.z);
+                var beginningAngle = Mathf.Atan2(vec.x, vec.z);
                 // Rounded to whole degrees so the 90 check below is an exact equality.
-                float yawDelta = (int)((angle - beginningAngle) * Mathf.Rad2Deg).Round();
+                float yawDelta = (int)Mathf.DeltaAngle(beginningAngle * Mathf.Rad2Deg, angle * Mathf.Rad2Deg).Round();
 
                 if (Mathf.Abs(yawDelta) == 90f)
                 {
@@ -966,7 +967,7 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
             var costMethod1 = outputRef == null ? EvaluateNormalRes(candidate, res) : 1000; //if already active
             var costMethod2 = outputRef != null ? EvaluateOutputRes(candidate, outputRef, inputRef) : 1000; //if RED
 
-            hubInputCandidates[i] = costMethod1 < costMethod2 ? hubInputCandidates[i] : hubInputCandidates[i];
+            hubInputCandidates[i] = candidate;
 
             belt.nextTakeIndex = index + 1;
         }
@@ -1165,7 +1166,7 @@ public partial class ConveyorMachineList : MachineInstanceList<ConveyorInstance,
                 if (!canFastForward)
                     continue;
 
-                newConnIndex = ffStart;
+                newConnIndex = i;
                 curOutputRef = belt.hubConns[belt.GetValidHubOutputIndex(i)];
                 // 1000 is returned when the skip is not onto the last output.
                 if (i < numOutputs - 1)

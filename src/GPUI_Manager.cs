@@ -323,6 +323,15 @@ public partial class GPUI_Manager
                 if (data.objectVariations.IsCreated) data.objectVariations.Dispose();
             }
         }
+        if (convResGpuiList != null)
+        {
+            foreach (DataForGPUI data in convResGpuiList)
+            {
+                if (data == null) continue;
+                if (data.objectMatrices.IsCreated) data.objectMatrices.Dispose();
+                if (data.objectVariations.IsCreated) data.objectVariations.Dispose();
+            }
+        }
         
         allMeshDatas = null;
         instance = null;
@@ -604,10 +613,10 @@ public partial class GPUI_Manager
                 dataForGPUI.groupId = mainPrefabManager.AddRuntimeModification(prototype);
                 if (updateTypeOverride == ClearBufferType.DynamicMapMarker && !flag2)
                 {
-                    dataForGPUI = allMeshDatas[(num2 + 8) * 3];
-                    if (dataForGPUI.groupId != -1)
+                    DataForGPUI mapMarkerData = allMeshDatas[(num2 + 8) * 3];
+                    if (mapMarkerData.groupId != -1)
                     {
-                        mapPrefabManager.RemoveRuntimeModification(dataForGPUI.groupId);
+                        mapPrefabManager.RemoveRuntimeModification(mapMarkerData.groupId);
                     }
                 }
             }
@@ -846,13 +855,8 @@ public partial class GPUI_Manager
                     num2 /= 2;
                 }
                 dataForGPUI.prototype.prefabObject.SetActive(value: true);
-                Transform transform = dataForGPUI.prototype.prefabObject.transform;
 
-                transform.position = residual.position;
-                transform.rotation = residual.rotation;
-                transform.localScale = new Vector3(num2, num2, num2);
-
-                float4x4 model = float4x4.TRS(transform.position, transform.rotation, transform.localScale);
+                float4x4 model = float4x4.TRS(residual.position, residual.rotation, new Vector3(num2, num2, num2));
 
                 objectMatrices.Add(model);
                 objectVariations.Add(new Vector4(residual.data, 0f, 0f, 0f));

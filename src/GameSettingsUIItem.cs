@@ -213,8 +213,6 @@ public partial class GameSettingsUIItem : MonoBehaviour
                     // default counts as on.
                     bool b = GetDefaultValue(out bool isInPreset2) != 0.0f;
 
-                    // When the item is not interactable, the shown switch state is inverted.
-                    b = IsInteractable ? b : !b;
                     m_settingsSlider.Set(b ? 1 : 0);
 
                     // The preset tooltip is shown only while the switch matches the item default,

@@ -379,6 +379,8 @@ public class MouseCursorBuffer
                                                     : 9,
                 _ => validInventorySlots[0]
             };
+            if (!validInventorySlots.Contains(bestInventorySlot))
+                bestInventorySlot = validInventorySlots[0];
             TryTransferToMyInventorySlot(mode, bestInventorySlot);
         }
     }

@@ -526,6 +526,7 @@ public partial class MultiplayerGameState
 		else if (_state == EGameState.Countdown)
 		{
 			//Host left this player hanging in the game countdown....
+			_state = EGameState.TimedOut;
 			if (ActiveGameData != null)
 			{
 				//Send player back home, if this is a final game review nexus, and we disconnected, this is a developer issue
@@ -665,13 +666,11 @@ public partial class MultiplayerGameState
 	
 	public void OnPlayerShoot(ShootInfo shotInfo)
 	{
-		if (ADebug.IsOnOrAboveAlert(ADebug.DebugLevel.Verbose))
+		if (ActiveLogic == null)
 		{
-			if (ActiveLogic == null)
-			{
+			if (ADebug.IsOnOrAboveAlert(ADebug.DebugLevel.Verbose))
 				ADebug.LogWarning($"(Host_UpdateActiveGameState) - ActiveLogic is missing, cannot update game state");
-				return;
-			}	
+			return;
 		}
 
 		ActiveLogic.OnWeaponShot(shotInfo);
@@ -797,9 +796,9 @@ public partial class MultiplayerGameState
 
 				var lastShot = session.LastHitTimestamp;
 
-				// The flag is true when two or more ticks have passed since the last hit, and it
+				// The flag is true when fewer than two ticks have passed since the last hit, and it
 				// overrides the class bonuses.
-				bool wasShotRecent = (NetworkClient.localTimestamp - lastShot) >= 2;
+				bool wasShotRecent = (NetworkClient.localTimestamp - lastShot) < 2;
 
 				if (wasShotRecent)
 					multiplier = 2.0f;
@@ -1207,9 +1206,8 @@ public partial class MultiplayerGameState
 
 	public bool AreAllPlayersStillConnected()
 	{
-		// Any entry that is the local player returns true straight away without checking the
-		// others.
-		if (_gameRuntimeState.Players.Any(p => p.IsLocalPlayer))
+		// A client that is not one of the game's players has nobody to check.
+		if (!_gameRuntimeState.Players.Any(p => p.IsLocalPlayer))
 		{
 			return true;
 		}

@@ -231,8 +231,8 @@ public class TechTreeDependencyLine : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows every segment again, then recolours the lines and arrows according to which node is
-    /// selected and the state of each node.
+    /// Shows every segment again in its built colour, then recolours the lines and arrows according
+    /// to which node is selected and the state of each node.
     /// </summary>
     public void RefreshState(Unlock selectedUnlock)
     {
@@ -248,6 +248,7 @@ public class TechTreeDependencyLine : MonoBehaviour
             var line = _lineSegments[i];
             if (line == null) continue;
             line.gameObject.SetActive(true);
+            line.color = Unlock.GetCategoryColor(_requiredTech.outputRecipe.unlock.category);
         }
 
 

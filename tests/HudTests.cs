@@ -176,6 +176,11 @@ public class HudTests
         Assert.True(tree.categoryButtons[2].selectedCategory);
         tree.categoryButtons[0].OnPointerClick(null);
         Assert.Equal(Unlock.TechCategory.Production, tree.shownCategory);
+
+        line._targetTech.OnPointerClick(null);
+        Assert.Contains(line._lineSegments, segment => segment.color.Equals(ColorLib.COLOR_OPENLORE_HIGHLIGHTED));
+        Array.Find(tree.allNodes, node => node != line._targetTech).OnPointerClick(null);
+        Assert.All(line._lineSegments, segment => Assert.Equal(Unlock.GetCategoryColor(line._requiredTech.outputRecipe.unlock.category), segment.color));
         Press(RewiredConsts.Action.TechTree);
         Session.End();
     }

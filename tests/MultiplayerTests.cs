@@ -420,7 +420,7 @@ public class MultiplayerTests
     }
 
     [Fact]
-    public void PointsStayWithinZeroAnd999LootPlayersShareATeamAndAPlayerHitRecentlyKeepsTheNormalCooldown()
+    public void PointsStayWithinZeroAnd999LootPlayersShareATeamAndAPlayerHitRecentlyHasTheCooldownDoubled()
     {
         using var net = new Net();
         Start(net, 801);
@@ -434,15 +434,15 @@ public class MultiplayerTests
         Assert.False(game.ArePlayersInTheSameTeam(net.Host.netId, 999));
         Assert.False(game.IsEnemyOfLocalPlayer(net.Remote));
 
-        Assert.Equal(2f, game.GetCurrentLaserGunCooldownMultiplier());
-        game.OnPlayerShoot(new ShootInfo { shooterNetId = net.Remote.netId, hitType = ShootInfo.EHitType.Player, hitData = net.Host.netId.ToString() });
         Assert.Equal(1f, game.GetCurrentLaserGunCooldownMultiplier());
-        net.Run(2.25f);
+        game.OnPlayerShoot(new ShootInfo { shooterNetId = net.Remote.netId, hitType = ShootInfo.EHitType.Player, hitData = net.Host.netId.ToString() });
         Assert.Equal(2f, game.GetCurrentLaserGunCooldownMultiplier());
+        net.Run(2.25f);
+        Assert.Equal(1f, game.GetCurrentLaserGunCooldownMultiplier());
     }
 
     [Fact]
-    public void ACancelledGameSendsItsPlayerHomeAndAGameLostAloneEndsInDefeat()
+    public void ACancelledGameSendsItsPlayerHomeEvenInTheCountdownAndAGameLostAloneEndsInDefeat()
     {
         using var net = new Net();
         MultiplayerGameState game = net.Game;
@@ -450,6 +450,14 @@ public class MultiplayerTests
         game.Host_CancelGame();
         Assert.Equal(MultiplayerGameState.EGameState.TimedOut, game.CurrentState);
         Assert.False(net.Host.inGame);
+
+        game.Local_TryCreateGame(801, out _);
+        net.Run(0.25f);
+        Assert.Equal(MultiplayerGameState.EGameState.Countdown, game.CurrentState);
+        game.Host_CancelGame();
+        net.Run(5.5f);
+        Assert.Equal(MultiplayerGameState.EGameState.TimedOut, game.CurrentState);
+        Assert.False(NetworkingManager.GameIsRunning);
 
         game.Local_TryCreateGame(801, out _);
         net.Run(5.5f);

@@ -29,8 +29,12 @@ public class RenderTests
     [Fact]
     public void ConveyorResourcesDrawOnAlternateFramesByTheirParityBitAtHalfScaleWithoutTheHighBits()
     {
+        GPUI_Manager previous;
+        using (new MachineTests.Game())
+            previous = GPUI_Manager.instance;
         using var game = new MachineTests.Game();
         GPUI_Manager gpui = GPUI_Manager.instance;
+        Assert.False(previous.convResGpuiList[2].objectMatrices.IsCreated);
         Assert.Equal(GameData.instance.resources.AllContainedSOs.Count + 1, gpui.convResGpuiList.Length);
         Assert.Same(ObjectReferences.instance.convResMapMarker, gpui.convResGpuiList[0].prototype);
         Assert.Equal("Copper_Ore Conveyor", gpui.convResGpuiList[2].prototype.prefabObject.name);

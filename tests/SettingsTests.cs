@@ -426,6 +426,7 @@ public class SettingsTests
             GameSettingsUIItem scans = screen.Row("General_NoScanRequirements");
             Assert.True(scans.IsOverrideOn);
             Assert.False(scans.IsInteractable);
+            Assert.Equal(scans.GetDefaultValue(out _), scans.m_settingsSlider.slider.value);
             Assert.Equal(Color.grey, scans.m_overrideToggle.m_uiComponents.graphics[0].color);
             GameSettingsUIItem Selected(string name)
             {
